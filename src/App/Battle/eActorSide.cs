@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace Samurai.App.Battle
+{
+    /// <summary>
+    /// Max is the number of sides, usable as an array size.
+    /// </summary>
+    public enum eActorSide
+    {
+        Player,
+        Enemy,
+
+        Max,
+    }
+}

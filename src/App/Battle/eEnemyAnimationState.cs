@@ -1,0 +1,20 @@
+using UnityEngine;
+
+namespace Samurai.App.Battle
+{
+    /// <summary>
+    /// 敵のアニメーション状態
+    /// </summary>
+    public enum eEnemyAnimationState
+    {
+        /// <summary>
+        /// Max marks the end of the list; add new states before it.
+        /// </summary>
+        None = 0,
+
+        Attack,
+        Swoon,
+  
+        Max,
+    }
+}

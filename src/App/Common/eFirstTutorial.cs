@@ -1,0 +1,18 @@
+namespace Samurai.App.Common {
+	/// <summary>
+	/// No001 to No009 equal 1 to 9. Max is 10, the count including None.
+	/// </summary>
+	public enum eFirstTutorial {
+		None,
+		No001,
+		No002,
+		No003,
+		No004,
+		No005,
+		No006,
+		No007,
+		No008,
+		No009,
+		Max
+	}
+}

@@ -1,0 +1,49 @@
+using UnityEngine;					//	Unity関連
+using System.Collections;			//	コルーチン用
+using System.Collections.Generic;
+using Pk2GmoEditer.RuntimeData;		//	Pk2ファイル構造定義
+using Samurai;						//	Sampleフレームワーク
+using Samurai.Graph;				//	グラフィック関連の何か
+using Samurai.App.Common;			//	ゲーム内部で共通的に使われるクラス
+
+namespace Samurai.App.Demo {
+
+	/// <summary>
+	/// Each step does nothing and finishes after one frame, so this cut only takes up its place in
+	/// the scene flow.
+	/// </summary>
+	public class cMbDemoScene003Cut006 : aMbDemoScene
+	{
+		public override IEnumerator Load( aSceneController sceneController )
+		{
+			
+			yield return null;
+		}
+		////////////////////////////////////////////////////////////////
+		/// @fn	public override IEnumerator Exec ()
+		/// 
+		/// @brief	描画処理を行う
+		/// 
+		/// @return	描画の実行中はnull、終了時はIEnumeratorを返す
+		////////////////////////////////////////////////////////////////
+		public override IEnumerator Exec( aSceneController sceneController )
+		{
+			
+			yield return null;
+		}
+		
+		////////////////////////////////////////////////////////////////
+		/// @fn	public override IEnumerator End ()
+		/// 
+		/// @brief	デモの終了処理を行う
+		/// 
+		/// @return	描画の実行中はnull、終了時はIEnumeratorを返す
+		////////////////////////////////////////////////////////////////
+		public override IEnumerator End( aSceneController sceneController )
+		{
+			
+			yield return null;
+		}
+	}
+	
+}

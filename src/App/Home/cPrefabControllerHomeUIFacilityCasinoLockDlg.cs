@@ -1,0 +1,92 @@
+using Samurai.App;
+using Samurai.App.Common;
+using Samurai.UI;
+using System;
+using System.Collections;
+
+namespace Samurai.App.Home
+{
+	//! 施設:カジノ
+	//	カジノ-解放ダイアログクラス
+	public class cPrefabControllerHomeUIFacilityCasinoLockDlg : aPrefabController {
+
+		private cMbUIControlIndexer	m_Indexer;
+		private cMbUIControlButton	m_CloseButton;
+		private bool				m_pressClose;
+
+		//! コンストラクタ
+		public cPrefabControllerHomeUIFacilityCasinoLockDlg( aSceneController parentScene ) : base ( parentScene ) {
+		}
+
+		// 作成
+		public IEnumerator Create()
+		{
+			cResourceManager	rm = ParentScene.ResourceManager;
+
+			cAssetBundle	ab = rm.Load( "UI/Home/UIFacilityCasinoLockDlg" );
+			while( ab.IsLoading )
+			{
+				yield return null;
+			}
+			rm.InstantiatePrefabUI( ab.Object, this, eLayer.UI );
+			ab.Unload( false );
+		}
+
+		//! 設定
+		public void SetUp(int drum)
+		{
+			// The message shows the level needed to unlock the given drum tier, as reported by the
+			// casino.
+			cFacilityCasino casino = GameManager.ParamManager.Casino;
+
+			// 解放レベル
+			int level = casino.DrumOpenLevel( drum );		
+
+			cUtility.searchIndexAndSetupComponent<UILabel>( m_Indexer, "Text" , delegate(UILabel text)
+				{ 
+					// Arguments are level then drum, matching the order expected by the text
+					// resource.
+					text.text = String.Format( Text.Get( "HomeCasinoRankLockDlgText" ),level , drum );
+				}
+			);
+		}
+
+		//! Closeを押したか
+		public bool PressClose()
+		{
+			return m_pressClose;
+		}
+
+	//#############################################################
+	// aPrefabController
+	//#############################################################
+		//! 始動
+		public override void Awake() {
+			m_Indexer =			Object.GetComponent<cMbUIControlIndexer>();
+			m_CloseButton =		m_Indexer.getUIController<cMbUIControlButton>( "CloseButton" );
+
+			ShowInit();
+		}
+
+		//! 時間のかかる初期化処理の終了報告
+		public override void Start() {
+			InitializeEnd();
+		}
+
+		//! 更新
+		public override void Update() {
+			if ( !IsInitialize )
+			{
+				return;
+			}
+			if ( IsPlaying )
+			{
+				return;
+			}
+
+			// The close flag latches true on Release until a later Press clears it.
+			if ( m_CloseButton.State == eBtnState.Release ) { m_pressClose = true; }
+			else if ( m_CloseButton.State == eBtnState.Press ) { m_pressClose = false; }
+		}
+	}
+}

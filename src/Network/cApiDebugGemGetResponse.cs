@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+using Rest;
+using ServerParam.Player;
+using ServerParam;
+
+namespace Samurai.Network
+{
+	/// <summary>
+	/// Reply to the gem grant. It holds only the result code and notices.
+	/// </summary>
+	public class cApiDebugGemGetResponse : aApiResponse
+	{
+		public enum eCode 
+		{
+			OK = 0,
+		}
+
+		//Rest種別
+		private eCode m_code;
+
+		public cApiDebugGemGetResponse()
+		{
+		}
+
+		public eCode code
+		{
+			get
+			{
+				return m_code ;
+			}
+			set
+			{
+				m_code = value ;
+			}
+		}
+
+		public override void Deserialize (Dictionary<string, object> familyList)
+		{
+			m_code = aParam.Deserialize_Enum<eCode>(aParam.GetString(familyList , "code")) ;
+			m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>(aParam.GetList(familyList , "Notices" , true) , true);
+		}
+	}
+}

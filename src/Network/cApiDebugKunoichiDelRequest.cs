@@ -1,0 +1,63 @@
+using UnityEngine;
+using Rest;
+using ServerParam.Player;
+using ServerParam;
+
+namespace Samurai.Network
+{
+	/// <summary>
+	/// Developer-only call that removes the character with the given kunoid.
+	/// </summary>
+	public class cApiDebugKunoichiDelRequest : aApiRequest
+	{	
+		private const int REQUEST_COUNT = 1;
+		
+		static readonly string API_NAME = "DebugKunoichiDel";
+		static readonly string API_PATH = "api/v1/debug/kunoichidel";
+		static readonly eServerType SERVER_TYPE = eServerType.Game;
+		static readonly bool AUTH_CHECK = true;
+		static readonly eHttpMethod HTTP_METHOD = eHttpMethod.Post;
+
+		public override int retryCount { get { return REQUEST_COUNT; } }
+		public override string apiName { get { return API_NAME; } }
+		public override string apiPath { get { return API_PATH; } }
+		public override eServerType serverType { get { return SERVER_TYPE; } }
+		public override bool authCheck { get { return AUTH_CHECK; } }
+		public override eHttpMethod httpMethod { get { return HTTP_METHOD; } }
+
+		//レスポンスデータ作成
+		public override aApiResponse createResponseData ()
+		{
+			return new cApiDebugKunoichiDelResponse () ;
+		}
+		
+		//Rest種別
+		private uint m_kunoid;
+
+		public cApiDebugKunoichiDelRequest()
+		{
+		}
+
+		public uint kunoid
+		{
+			get
+			{
+				return m_kunoid ;
+			}
+			set
+			{
+				m_kunoid = value ;
+			}
+		}
+		
+		public override string Serialize () 
+		{
+			// The body has the same shape as the add call. Only the path differs.
+			return "{\"kunoid\":" + m_kunoid.ToString() + ",}";
+		}
+		public override string GetQueryString ()
+		{
+			return null;
+		}
+	}
+}

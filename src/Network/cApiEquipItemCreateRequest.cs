@@ -1,0 +1,90 @@
+using System.Runtime;
+using System.Security.Cryptography;
+using UnityEngine;
+using System.Xml.Serialization;
+using Samurai.Shared;
+using Samurai.Network;
+using Samurai.Network.Request;
+
+namespace Samurai.Network
+{
+	//================================================
+	// API : EquipItemCreate
+	// URL : api/v1/smith/create
+	// EquipItemCreate
+	//
+	//[攻略]
+	//MHC使って装備品を作ろうとした
+	//
+	//[引数]
+	//id				//[Uint] 装備品のテーブルID
+	//
+	//[返値]
+	//成功時
+	//    {
+	//    "Notices": [   //アプリに対するお知らせ（初当たり後4回目以降なら空配列）
+	//        {            //１回のリクエストで複数の処理を実行した場合、それぞれアプリに対してお知らせしたい内容が含まれる場合があります。
+	//            "noticeID": 3020,    //お知らせID（2000番台はGame、それ以上はWeb）
+	//            "displayType": 1,    //お知らせの種別
+	//            "html": "<font size=\"3\" color=\"#ffffff\">汎用のお知らせ文章。自由文HTML※を入れて下さい。<br/>独自タグ：<br/>＊［図鑑］XX［図鑑］<br/>＊［使い方］XX［使い方］<br/>＊［地図］XX［地図］</font>"    //お知らせ内容（ノーティス向け）
+	//        }
+	//    ],
+	//        "code": "OK",  //ステータス
+	//        "money": 1234
+	//    }
+	//失敗時
+	//    {
+	//        "code": "EQUIPITEMCREATE_ERROR",  //ステータス
+	//        "message": "エラーメッセージ",
+	//    }
+	//================================================
+	/// <summary>
+	/// EquipItemCreateリクエストデータ
+	/// </summary>
+	/// <remarks>
+	/// MHC使って装備品を作ろうとした
+	/// </remarks>
+	public class cApiEquipItemCreateRequest : aApiRequest 
+	{
+		/// <summary>
+		/// One attempt; creating an item spends money, so the request is made once.
+		/// </summary>
+		private const int REQUEST_COUNT = 1;
+		private const string API_NAME = "EquipItemCreate";
+		private const string API_PATH = "api/v1/smith/create";
+		private const cApiUrls.eServerType SERVER_TYPE = cApiUrls.eServerType.Game;
+		private const bool AUTH_CHECK = true;
+		private const eHttpMethod HTTP_METHOD = eHttpMethod.Post;
+		
+		public override int retryCount { get { return REQUEST_COUNT; } }
+		public override string apiName { get { return API_NAME; } }
+		public override string apiPath { get { return API_PATH; } }
+		public override cApiUrls.eServerType serverType { get { return SERVER_TYPE; } }
+		public override bool authCheck {  get { return AUTH_CHECK; } }
+		public override eHttpMethod httpMethod { get { return HTTP_METHOD; } }
+		public override aApiResponse createResponseData() { return new cApiEquipItemCreateResponse(); }
+		
+		/// <summary>装備品のテーブルID</summary>
+		private uint m_id;
+		/// <summary>
+		/// Table ID of the item to make, not an owned-item ID.
+		/// </summary>
+		public uint id { get { return m_id; } set { m_id = value; } }
+			
+		/// <summary>
+		/// Writes the key "id" with the decimal text of the table ID.
+		/// </summary>
+		public override string Serialize()
+		{
+			return "{" + 				"\"id\":" + m_id.ToString() + ","			+ "}";
+		}
+		
+		/// <summary>
+		/// POST, so there is no query string.
+		/// </summary>
+		public override string GetQueryString()
+		{
+			return null;
+		}		
+	}
+}

@@ -1,0 +1,84 @@
+namespace Samurai.Network
+{
+	/// <summary>
+	/// アイテム一括装備API
+	/// </summary>
+	public class cApiSamuraiEquipAllRequest : aApiRequest
+	{
+		// 最大試行回数
+		private static readonly int REQUEST_COUNT = 1; 
+		// API名
+		private static readonly string API_NAME = "SamuraiEquipAll";
+		// パス
+		private static readonly string API_PATH = "api/v1/samurai/itemall";
+		// サーバー種類
+		private static readonly eServerType SERVER_TYPE = eServerType.Game;
+		// 認証情報設定の有無
+		private static readonly bool AUTH_CHECK = true;
+		// HTTPメソッド種類
+		private static readonly eHttpMethod HTTP_METHOD = eHttpMethod.Post;
+		// 最大試行回数
+		public override int retryCount
+		{
+			// One attempt only, because this call changes every equipment slot of one character.
+			get{ return REQUEST_COUNT; }
+		}
+		// API名
+		public override string apiName
+		{
+			get{ return API_NAME; }
+		}
+		// パス
+		public override string apiPath
+		{
+			get{ return API_PATH; }
+		}
+		// サーバー種類
+		public override eServerType serverType
+		{
+			get{ return SERVER_TYPE; }
+		}
+		// 認証情報設定の有無
+		public override bool authCheck
+		{
+			get{ return AUTH_CHECK; }
+		}
+		// HTTPメソッド種類
+		public override eHttpMethod httpMethod
+		{
+			get{ return HTTP_METHOD; }
+		}
+		// 返却用APIデータの作成
+		public override aApiResponse createResponseData()
+		{
+			// The reply is parsed by the response type returned here, so it must match this API.
+			return new cApiSamuraiEquipAllResponse();
+		}
+
+
+		// 侍のシリアルID
+		private uint m_samurai;
+
+		// 侍のシリアルID
+		public uint samurai
+		{
+			get{ return m_samurai; }
+			set{ m_samurai = value; }
+		}
+
+
+		// Jsonの作成
+		public override string Serialize()
+		{
+			// Only the character serial is sent, and the server picks the items. Example body:
+			// {"samurai":4,}.
+			return "{"
+				+ "\"samurai\":" + m_samurai
+				+ ",}";
+		}
+		public override string GetQueryString()
+		{
+			return null;
+		}
+	}
+}

@@ -1,0 +1,87 @@
+namespace Samurai.Network
+{
+	/// <summary>
+	/// 侍一斉取得API
+	/// </summary>
+	public class cApiSamuraiParamsGetRequest : aApiRequest
+	{
+		// 最大試行回数
+		private static readonly int REQUEST_COUNT = 1; 
+		// API名
+		private static readonly string API_NAME = "SamuraiParamsGet";
+		// パス
+		private static readonly string API_PATH = "api/v1/samurai/params";
+		// サーバー種類
+		private static readonly eServerType SERVER_TYPE = eServerType.Game;
+		// 認証情報設定の有無
+		private static readonly bool AUTH_CHECK = true;
+		// HTTPメソッド種類
+		private static readonly eHttpMethod HTTP_METHOD = eHttpMethod.Get;
+		// 最大試行回数
+		public override int retryCount
+		{
+			// One attempt only. This is a GET request that fetches several characters through the
+			// query string.
+			get{ return REQUEST_COUNT; }
+		}
+		// API名
+		public override string apiName
+		{
+			get{ return API_NAME; }
+		}
+		// パス
+		public override string apiPath
+		{
+			get{ return API_PATH; }
+		}
+		// サーバー種類
+		public override eServerType serverType
+		{
+			get{ return SERVER_TYPE; }
+		}
+		// 認証情報設定の有無
+		public override bool authCheck
+		{
+			get{ return AUTH_CHECK; }
+		}
+		// HTTPメソッド種類
+		public override eHttpMethod httpMethod
+		{
+			get{ return HTTP_METHOD; }
+		}
+		// 返却用APIデータの作成
+		public override aApiResponse createResponseData()
+		{
+			// The reply is parsed by the response type returned here, so it must match this API.
+			return new cApiSamuraiParamsGetResponse();
+		}
+
+
+		// 侍のシリアルID
+		private int[] m_serial = new int[0];
+
+		// 侍のシリアルID
+		public int[] serial
+		{
+			get{ return m_serial; }
+			set{ m_serial = value; }
+		}
+
+
+		// Jsonの作成
+		public override string Serialize()
+		{
+			// A GET request carries no body, so the serials go only into the query string.
+			return null;
+		}
+		public override string GetQueryString()
+		{
+			// The serials are joined with commas and then URL-escaped, so {3,15} becomes
+			// "serial=3%2C15". An empty array gives "serial=".
+			return "serial="
+			+ UnityEngine.WWW.EscapeURL(string.Join(",",System.Array.ConvertAll<int,string>(m_serial,
+				(val)=>{ return val.ToString(); })))
+			+ string.Empty;
+		}
+	}
+}

@@ -1,0 +1,24 @@
+using System.Collections;
+using RpcClient;
+using Battle.RpcDefine;
+
+namespace Samurai.Network
+{
+  /// <summary>
+  /// ReauthFailure marks a lost connection, kept apart from Failure (party wiped out).
+  /// </summary>
+  public enum eMultiplayResult
+  {
+    None,
+    Clear,
+    Failure,          // 全滅
+    ReauthFailure,    // 接続失敗
+  }
+
+  public interface iRpcClientListener
+    {
+        void Update();
+        IEnumerator ApplicationPause(bool pauseStatus);
+        IEnumerator ApplicationQuit();
+    }
+}

@@ -1,0 +1,11 @@
+namespace Samurai.SDebug
+{
+	using UnityEngine;
+	
+	/// <summary>
+	/// Empty placeholder type.
+	/// </summary>
+	public class cDebugOut
+	{
+	}
+}

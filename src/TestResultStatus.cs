@@ -1,0 +1,5 @@
+public enum TestResultStatus
+{
+	SUCCESS = 1,
+	FAILED  = 2,
+}

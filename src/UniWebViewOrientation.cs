@@ -1,0 +1,5 @@
+public enum UniWebViewOrientation
+{
+	Portrait  = 0,
+	LandScape = 1,
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace Samurai
+{
+    /// <summary>
+    /// Touch states a button reports; None is the default value zero.
+    /// </summary>
+    public enum eBtnState
+    {
+        None,
+        Press,
+        Hold,
+        HoldOn,
+        Release,
+        HoldRelease,
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace Samurai
+{
+    /// <summary>
+    /// Where downloaded or loaded data is kept.
+    /// </summary>
+    public enum eCacheType
+    {
+        UnityCache,
+        Cache,
+        Documents,
+        OnMemory,
+    }
+}

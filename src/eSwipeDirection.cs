@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace Samurai
+{
+    /// <summary>
+    /// Direction of a recognised swipe.
+    /// </summary>
+    public enum eSwipeDirection
+    {
+        Left,
+        Right,
+        Up,
+        Down,
+    }
+}

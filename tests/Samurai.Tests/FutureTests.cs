@@ -1,0 +1,46 @@
+using System;
+using Online.Common;
+using Xunit;
+
+namespace Samurai.Tests
+{
+	public class FutureTests
+	{
+		[Fact]
+		public void CompletedFutureHandsItsFirstValueToThen()
+		{
+			int got = 0;
+			var f = new Future<int>("value").Then(v => { got = v; });
+			Assert.Same(f, f.Eval());
+			f.Complate(7);
+			f.Complate(8);
+			Assert.Null(f.Eval());
+			Assert.Equal(7, got);
+			Assert.Equal(7, f.Value);
+		}
+
+		[Fact]
+		public void FailureWithoutCatchIsRethrownAndCancelEndsQuietly()
+		{
+			var failed = new Future("failed");
+			failed.Fail(new InvalidOperationException("x"));
+			Assert.Throws<InvalidOperationException>(() => failed.Eval());
+
+			var cancelled = new Future("cancelled");
+			cancelled.Cancel();
+			Assert.True(cancelled.IsComplated);
+			Assert.Null(cancelled.Eval());
+		}
+
+		[Fact]
+		public void WaitingFutureTimesOutIntoCatch()
+		{
+			Exception caught = null;
+			var f = new Future("slow", 1).Catch(ex => { caught = ex; return null; });
+			f.Eval();
+			System.Threading.Thread.Sleep(20);
+			Assert.Null(f.Eval());
+			Assert.IsType<TimeoutException>(caught);
+		}
+	}
+}

@@ -1,0 +1,7 @@
+// Stand-in for Unity's engine: CanvasRenderer (nothing drawn).
+namespace UnityEngine
+{
+	public sealed class CanvasRenderer : Component
+	{
+	}
+}

@@ -1,0 +1,5 @@
+// Stand-in for Unity's engine: UnityEngine.Events.UnityAction.
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+}

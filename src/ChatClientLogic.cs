@@ -1,7 +1,6 @@
 using System;
 
 using UnityEngine;
-using ExitGames.Client.Photon;
 
 public class ChatClientLogic
 {

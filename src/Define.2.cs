@@ -277,6 +277,8 @@ namespace Samurai
                 Grade,
                 Favo,
                 Max,
+
+                Fix = None,
             }
 
             // 詳細画面の返却値

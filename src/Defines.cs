@@ -73,6 +73,11 @@ namespace Samurai
 				Up,
 				Down,
 				Portal,
+
+				EnemyParty = Enemy,
+				BossParty = Boss,
+				ChestNormal = TreasureS,
+				ChestRare = TreasureL,
 			}
 			
 			// フィールドエフェクト
@@ -230,6 +235,8 @@ namespace Samurai
 				EnemyWeapon2,
 				Shadow,
 				Max,
+
+				Empty = None,
 			};
 			
 			// シェーダーリスト

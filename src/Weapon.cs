@@ -29,6 +29,24 @@ namespace Samurai
 				/// size arrays or bound loops.
 				/// </summary>
 				Max,
+
+				/// <summary>
+				/// The effects by what they do, No001 to No012 in order; NONE and Null are None.
+				/// </summary>
+				NONE = None,
+				Null = None,
+				ProcessChance = No001,
+				CounterFire = No002,
+				CounterSurge = No003,
+				CounterSea = No004,
+				CounterMountain = No005,
+				CounterEarth = No006,
+				AttackAfterSir = No007,
+				CounterSirFire = No008,
+				CounterSirSurge = No009,
+				CounterSirSea = No010,
+				CounterSirMountain = No011,
+				CounterSirEarth = No012,
 			};
 
 			// 武器の進行度
@@ -244,6 +262,7 @@ namespace Samurai
 				/// stored or serialised number.
 				/// </summary>
 				Max,
+				No000 = None,
 			};
 
 			// 剣の整列の仕方
@@ -277,6 +296,7 @@ namespace Samurai
 				Time,
 				SortNo,
 				Max,
+				Default = None,
 			}
 
 			// 武器種類
@@ -303,6 +323,15 @@ namespace Samurai
 				/// Max follows Kunoichi4 and takes 12 implicitly.
 				/// </summary>
 				Max,
+
+				/// <summary>
+				/// Non and eNone are None. A weapon icon is shown for the six weapons after Shield up to
+				/// Grade3.
+				/// </summary>
+				Non = None,
+				eNone = None,
+				Shield = None,
+				Grade3 = Staff,
 			};
 
 			// 戦利品ドロップクエスト情報

@@ -186,6 +186,9 @@ namespace Samurai
 
         public const string                     DownloadExecution               = ".download";                          // ダウンロードファイルの拡張子
         public const string                     CompressExecution               = ".compress";                          // 圧縮ファイルの拡張子
+
+        public const int                        MAX_STAGE_SETTING_SLOT          = 4;                                    // バトル演出に並ぶ侍の数
+        public const int                        MAX_ENEMY_MATCH                 = 5;                                    // バトル演出に並ぶ敵の数
     }
 
 }

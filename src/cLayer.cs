@@ -37,6 +37,15 @@ namespace Samurai
             CAMERA_DEPTH.Add((int)eLayer.Effect3D, 19);
             CAMERA_DEPTH.Add((int)eLayer.GenericUIEffect3D, 22);
             CAMERA_DEPTH.Add((int)eLayer.NGUICameraDummy, 0);
+            CAMERA_DEPTH.Add((int)eLayer.Default, 0);
+            CAMERA_DEPTH.Add((int)eLayer.Action3D2nd, 21);
+            CAMERA_DEPTH.Add((int)eLayer.UI_Under, 39);
+            CAMERA_DEPTH.Add((int)eLayer.UIEffect3D, 41);
+            CAMERA_DEPTH.Add((int)eLayer.Detail3D, 42);
+            CAMERA_DEPTH.Add((int)eLayer.UI_Over, 45);
+            CAMERA_DEPTH.Add((int)eLayer.UIEffect3D_Over, 46);
+            CAMERA_DEPTH.Add((int)eLayer.Generic, 60);
+            CAMERA_DEPTH.Add((int)eLayer.NoDisp, 0);
 
             // ゲーム全体設定 Camera.clearFlags
             CAMERA_CLEAR_FLAG.Add((int)eLayer.TutorialBlind, UnityEngine.CameraClearFlags.Depth);
@@ -52,6 +61,15 @@ namespace Samurai
             CAMERA_CLEAR_FLAG.Add((int)eLayer.Effect3D, UnityEngine.CameraClearFlags.Depth);
             CAMERA_CLEAR_FLAG.Add((int)eLayer.GenericUIEffect3D, UnityEngine.CameraClearFlags.Depth);
             CAMERA_CLEAR_FLAG.Add((int)eLayer.NGUICameraDummy, UnityEngine.CameraClearFlags.Nothing);
+            CAMERA_CLEAR_FLAG.Add((int)eLayer.Default, UnityEngine.CameraClearFlags.Nothing);
+            CAMERA_CLEAR_FLAG.Add((int)eLayer.Action3D2nd, UnityEngine.CameraClearFlags.Depth);
+            CAMERA_CLEAR_FLAG.Add((int)eLayer.UI_Under, UnityEngine.CameraClearFlags.Depth);
+            CAMERA_CLEAR_FLAG.Add((int)eLayer.UIEffect3D, UnityEngine.CameraClearFlags.Depth);
+            CAMERA_CLEAR_FLAG.Add((int)eLayer.Detail3D, UnityEngine.CameraClearFlags.Depth);
+            CAMERA_CLEAR_FLAG.Add((int)eLayer.UI_Over, UnityEngine.CameraClearFlags.Depth);
+            CAMERA_CLEAR_FLAG.Add((int)eLayer.UIEffect3D_Over, UnityEngine.CameraClearFlags.Depth);
+            CAMERA_CLEAR_FLAG.Add((int)eLayer.Generic, UnityEngine.CameraClearFlags.Depth);
+            CAMERA_CLEAR_FLAG.Add((int)eLayer.NoDisp, UnityEngine.CameraClearFlags.Nothing);
         }
         //===============================
     }

@@ -73,7 +73,7 @@ namespace Samurai
 				float	BaseH;
 				
 				//	スクリーンの座標系を決定する
-				if( m_ChachedMbManager.DisplayMode == HD_SCREEN_TYPE.VALUE.W640_H1136 )
+				if( m_ChachedMbManager.DisplayMode == eDisplayMode.Portrait )
 				{
 					BaseW = 640.0f;
 					BaseH = 1136.0f;

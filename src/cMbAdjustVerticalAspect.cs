@@ -17,7 +17,7 @@ namespace Samurai
             {
                 return;
             }
-            if ( manager.DisplayMode == DisplayMode.Vertical )
+            if ( manager.DisplayMode == eDisplayMode.Portrait )
             {
                 uiRoot.scalingStyle = global::UIRoot.Scaling.Constrained;
     

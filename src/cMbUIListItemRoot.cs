@@ -1,4 +1,5 @@
 using UnityEngine;
+using CSTransform = Samurai.CSTransform;
 
 /// <summary>
 /// リストの表示物をルートオブジェクトから細かく制御するクラス

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
+using CSTransform = Samurai.CSTransform;
 
 /// <summary>
 /// Virtual grid.

@@ -2,6 +2,7 @@ namespace Samurai
 {
 	using UnityEngine;
 	using Samurai.UI;
+	using Samurai.App;
 
 	/**
 		UIアトラスのキャッシュ管理を行うクラス.

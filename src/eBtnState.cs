@@ -13,5 +13,11 @@ namespace Samurai
         HoldOn,
         Release,
         HoldRelease,
+        Idle = None,
+        NormalIn = None,
+        Prepare = None,
+        Normal = None,
+        Push = Press,
+        PressLong = HoldOn,
     }
 }

@@ -25,5 +25,14 @@ namespace Samurai
         /// 31 is the highest layer Unity allows.
         /// </summary>
         NoDisp = 31,
+        Default = 0,
+        Effect3D = 17,
+        UI2 = 18,
+        Loading = 19,
+        UI7 = 20,
+        Movie = 21,
+        Fade = 22,
+        TutorialBlind = 23,
+        NGUICameraDummy = 24,
     }
 }

@@ -88,7 +88,7 @@ namespace Samurai.App
                         if (m_initializeEnded == false)
                         {
                             m_initializeEnded = true;
-                            Samurai.UI.CSTransform.SetSafeActive(gameObject, false);
+                            CSTransform.SetSafeActive(gameObject, false);
                             return true; //一回目だけ
                         }
 
@@ -160,7 +160,7 @@ namespace Samurai.App
                     && playing == false
                     && gameObject.activeSelf == true)
                 {
-                    Samurai.UI.CSTransform.SetSafeActive(gameObject, false);
+                    CSTransform.SetSafeActive(gameObject, false);
                 }
                 return playing;
             }
@@ -207,7 +207,7 @@ namespace Samurai.App
 
         public GameObject SearchObjectFromName(string name)
         {
-			return Samurai.UI.cUtility.SearchObjectFromNameFromPath( name , gameObject , true );
+			return cUtility.SearchObjectFromNameFromPath( name , gameObject , true );
 		}
 
         public T SearchUIController<T>(string name) where T : Samurai.UI.aMbUIControl
@@ -215,14 +215,14 @@ namespace Samurai.App
             GameObject obj = SearchObjectFromName(name);
             if (obj == null)
                 return null;
-            return Samurai.UI.CSTransform.GetSafeComponent<T>(obj);
+            return CSTransform.GetSafeComponent<T>(obj);
         }
         public T SearchComponent<T>(string name) where T : MonoBehaviour
         {
             GameObject obj = SearchObjectFromName(name);
             if (obj == null)
                 return null;
-            return Samurai.UI.CSTransform.GetSafeComponent<T>(obj);
+            return CSTransform.GetSafeComponent<T>(obj);
         }
         public bool SearchUILabelAndSetText(string name, string text)
         {
@@ -293,7 +293,7 @@ namespace Samurai.App
             if (m_inOutAnimeList.Count == 0)
             {
                 m_backupPosZ = this.gameObject.transform.position.z;
-                Samurai.UI.CSTransform.SetLocalZ(this.gameObject.transform, -10000.0f);
+                CSTransform.SetLocalZ(this.gameObject.transform, -10000.0f);
             }
             m_Hide = true;
         }
@@ -316,9 +316,9 @@ namespace Samurai.App
             {
                 // The saved value is a world Z but is applied as local Z; the two match only when
                 // the parent has no Z offset or scale.
-                Samurai.UI.CSTransform.SetLocalZ(this.gameObject.transform, m_backupPosZ);
+                CSTransform.SetLocalZ(this.gameObject.transform, m_backupPosZ);
             }
-            Samurai.UI.CSTransform.SetSafeActive(gameObject, true);
+            CSTransform.SetSafeActive(gameObject, true);
             foreach (cLinkerPrefab l in this.m_linkerList)
             {
                 l.controller.Show(delay);
@@ -349,7 +349,7 @@ namespace Samurai.App
             //アニメが無ければ画面外へ移動しておく
             if (m_inOutAnimeList.Count == 0)
             {
-                Samurai.UI.CSTransform.SetLocalZ(this.gameObject.transform, -10000.0f);
+                CSTransform.SetLocalZ(this.gameObject.transform, -10000.0f);
             }
 
             foreach (cLinkerPrefab l in this.m_linkerList)
@@ -391,12 +391,12 @@ namespace Samurai.App
 
 		public void SetSafeActive( bool flag )
 		{
-			Samurai.UI.CSTransform.SetSafeActive( gameObject , flag );
+			CSTransform.SetSafeActive( gameObject , flag );
 		}
 
 		public void setRootObject( GameObject root_obj )
 		{
-			Samurai.UI.CSTransform.SetParentNoChangeLocalTransform(gameObject, root_obj , true );
+			CSTransform.SetParentNoChangeLocalTransform(gameObject, root_obj , true );
 		}
 
 		/// <summary>

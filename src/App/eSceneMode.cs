@@ -11,5 +11,7 @@ namespace Samurai.App
         Additive,       //加算シーン
         Recycle,        //使い回しのシーン
         Preload,        //生成後非表示にしたまま使い回して後で取り出すシーン
+
+        None,
     }
 }

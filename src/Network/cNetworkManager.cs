@@ -4,7 +4,6 @@ namespace Samurai.Network
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using PaymentKit;
 
 public class cNetworkManager
 {

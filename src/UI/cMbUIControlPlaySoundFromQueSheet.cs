@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Samurai.Resource;
 using Samurai.App;
 using Samurai.Sound;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Samurai.Camera;
 
 namespace Samurai.UI
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Samurai.Camera;
 using Samurai.App;
 
 namespace Samurai.UI

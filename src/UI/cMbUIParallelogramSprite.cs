@@ -158,7 +158,7 @@ namespace Samurai.UI
 				float v1 = uvRect.w;
 				float v2 = uvRect.w;
 				float v3 = uvRect.y;
-				if (this.direction == eParallelogramDirection.X)
+				if (this.direction == eParallelogramDirection.Horizontal)
 				{
 					// Converts the slope width from pixels to UV units; for example width 200, UV
 					// width 0.5 and slope 20 give 0.05.
@@ -168,7 +168,7 @@ namespace Samurai.UI
 					float rateX = this.m_slopeWidth / width * (1f - this.power) + 1f * this.power;
 					// LEFT anchors the shape at the left edge (rect.x) and grows it rightward; the
 					// other branch anchors it at rect.z.
-					if (this.powerType == eParallelogramPowerType.LEFT)
+					if (this.powerType == eParallelogramPowerType.Left)
 					{
 						if (this.slope == eParallelogramSlope.LeftSlope)
 						{
@@ -222,7 +222,7 @@ namespace Samurai.UI
 					// Same blend on the vertical axis; a zero height is not guarded here and would
 					// divide by zero.
 					float rateY = this.m_slopeWidth / height * (1f - this.power) + 1f * this.power;
-					if (this.powerType == eParallelogramPowerType.LEFT)
+					if (this.powerType == eParallelogramPowerType.Left)
 					{
 						if (this.slope == eParallelogramSlope.LeftSlope)
 						{

@@ -1,10 +1,8 @@
-using App.UtageExtensions;
 using Samurai.App.Battle;
 using Samurai.App.Common;
 using Samurai.UI;
 using System;
 using UnityEngine;
-using Utage;
 
 namespace Samurai.App.Battle
 {

@@ -4,7 +4,6 @@ using Samurai.UI;
 using System;
 using System.Collections;
 using UnityEngine;
-using Utage;
 
 namespace Samurai.App.Battle 
 {

@@ -1,4 +1,3 @@
-using App.UtageExtensions;
 using Samurai.App.Common;
 using Samurai.UI;
 using UnityEngine;

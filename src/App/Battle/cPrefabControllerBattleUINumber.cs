@@ -3,7 +3,6 @@ using Samurai.App.Battle;
 using Samurai.App.Common;
 using UnityEngine;
 using DigitNumberTween = Samurai.UI.DigitNumberTween;
-using App.UtageExtensions;
 
 namespace Samurai.App.Battle
 {

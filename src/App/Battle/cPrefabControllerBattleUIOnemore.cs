@@ -1,8 +1,6 @@
-using App.UtageExtensions;
 using System;
 using Samurai.App.Common;
 using UnityEngine;
-using Utage;
 using Samurai.UI;
 
 namespace Samurai.App.Battle

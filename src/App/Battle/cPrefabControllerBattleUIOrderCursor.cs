@@ -2,7 +2,6 @@ using Samurai.App.Battle;
 using Samurai.App.Common;
 using Samurai.UI;
 using UnityEngine;
-using Utage;
 
 namespace Samurai.App.Battle 
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Xft;
 using Samurai.SDebug;
 using cMethod = MethodExtender.cMethod;
 using Samurai.App.Common;

@@ -11,7 +11,9 @@ namespace Samurai.App.Common
 		None = 0,
 		Enable,
 		Disable,
-		Max
+		Max,
+
+		Empty = None,
 	}
 
 	/// <summary>
@@ -49,7 +51,9 @@ namespace Samurai.App.Common
 		Type,
 		Count,
 		SamuraiType,
-		Max
+		Max,
+
+		Default = None,
 	}
 
 	public enum eSamuraiSpecialType
@@ -83,7 +87,13 @@ namespace Samurai.App.Common
 		Physical,
 		Agile,
 		Lucky,
-		Max
+		Max,
+
+		/// <summary>
+		/// Not types of a samurai's own: a friend's placeholder, and a samurai lent by a quest.
+		/// </summary>
+		Dummy = Max + 1,
+		QUEST,
 	}
 
 	public enum eScrollKind
@@ -165,7 +175,10 @@ namespace Samurai.App.Common
 		None = 0,
 		Male,
 		Female,
-		Max
+		Max,
+
+		Non = None,
+		EvsNull = None,
 	}
 
 	public enum eSkillEffect
@@ -597,7 +610,14 @@ namespace Samurai.App.Common
 	{
 		None = 0,
 		No001,
-		Max
+		Max,
+
+		/// <summary>
+		/// The three spa places.
+		/// </summary>
+		No1 = No001,
+		No2,
+		No3,
 	}
 	
 	/// <summary>
@@ -634,7 +654,16 @@ namespace Samurai.App.Common
 		Middle,
 		Senior,
 		Master,
-		Max
+		Max,
+
+		/// <summary>
+		/// The trainings by what they raise, Beginner to Master in order.
+		/// </summary>
+		eNone = None,
+		Guard = Beginner,
+		Agility = Middle,
+		Stupid = Senior,
+		Wisdom = Master,
 	}
 
 	public enum eTutorialItem{

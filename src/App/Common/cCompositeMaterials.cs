@@ -12,6 +12,7 @@ namespace Samurai.App.Common {
         // 合成素材の最大数は4種類。
         //
         public const int SlotMax = 4;
+        public const int MAXNUM = SlotMax;
 
         // 合成素材アイテムのID
         //

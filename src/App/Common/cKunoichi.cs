@@ -841,6 +841,32 @@ namespace Samurai.App.Common {
 			set { this.m_SpaDemo = value; }
 		}
 
+		/// <summary>The spa she is bathing in, None when she is not.</summary>
+		public eSpa Spa {
+			get {
+				var state = cGameManager.GetInstance().ParamManager.Spa.State;
+				return (state != null && state.isBathing && state.Kunoichi.ID == this.ID) ? eSpa.No1 : eSpa.None;
+			}
+		}
+
+		/// <summary>The time her bath ends; now when she is not bathing.</summary>
+		public cTime SpaTime {
+			get {
+				var spa = cGameManager.GetInstance().ParamManager.Spa;
+				if (this.Spa == eSpa.None || spa.State.StartAt == null) {
+					return new cTime();
+				}
+				cTime end = new cTime(spa.State.StartAt);
+				end.add(0, 0, spa.getMinute(eSpa.No1), 0);
+				return end;
+			}
+		}
+
+		/// <summary>Whether her life is below its maximum.</summary>
+		public bool Tired {
+			get { return this.Life < this.LifeMax; }
+		}
+
 		/// <summary>癒し計算</summary>
 		/// <returns>回復にかかる時間</returns>
 		public int cure() {

@@ -5,6 +5,11 @@ namespace Samurai.App.Common {
 	/// リーダースキルデータ
 	/// </summary>
 	public class cLeaderSkillData : cBaseSamuraiSkill2Data {
+		public static class eType
+		{
+			public const eLeaderSkill None = eLeaderSkill.None;
+		}
+
 		public cLeaderSkillData()
 		{
 		}

@@ -1,6 +1,5 @@
 using System.Linq;
 
-using Samurai.Framework.MiniJSON;
 
 namespace Samurai.App.Common
 {

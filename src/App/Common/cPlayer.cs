@@ -8,7 +8,6 @@ using Samurai.Network;
 using Samurai.App.Common;
 using Samurai.App.Home;
 using Samurai.App.Pvp;
-using GameDataEditor;
 using System.Linq;
 
 namespace Samurai.App.Common
@@ -60,6 +59,8 @@ namespace Samurai.App.Common
 		public const int DeckMax = 10;
 		public const int PvPAttackDeckMax = 1;
 		public const int PvPDefenceDeckMax = 1;
+		public const int DECK_SAMURAI_NUM = cDeck.RegularMax;
+		public const int ENEMY_NUM = 5;
 		
 		// 所持上限.
 		public static int GemMax = 999999999;

@@ -12,6 +12,11 @@ namespace Samurai.App.Common
 {
 	public class cPrefabControllerCommonSamuraiThumb : iPrefabControllerCommonThumb 
 	{
+		public static class eMode
+		{
+			public const int release = State_RequestRelease | State_RequestForceRelease;
+		}
+
 		private eSamuraiSort m_SortType       = eSamuraiSort.Rare;
 		private eSamuraiThumbType m_ThumbType = eSamuraiThumbType.Normal;
 		public const float LIST_SCALE = 0.9f;

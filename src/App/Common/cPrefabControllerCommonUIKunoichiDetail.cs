@@ -12,8 +12,6 @@ using Samurai.App.Home.MyPageStore;
 using Samurai.App.EquipCraftData;
 using Samurai.App.Battle;
 using Samurai.ThreeD;
-using SendLogKit;
-using PaymentKit;
 using Samurai.UI;
 using Samurai.Misc;
 

@@ -8,6 +8,8 @@ namespace Samurai.App.Common
 	/// </summary>
 	public class cPvpDeck
 	{
+		public const int MAX_SAMURAI_NUM = 4;
+
 		private cSamurai[] m_Samurai = new cSamurai[4];
 		
 		public cPvpDeck()

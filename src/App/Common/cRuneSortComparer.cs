@@ -13,6 +13,8 @@ namespace Samurai.App.Common
         public enum eSortScene
         {
             Default,            //ルーン図鑑
+
+            RuneList = Default,
         }
 
         /// <summary>

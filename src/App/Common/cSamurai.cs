@@ -11,7 +11,6 @@ using Samurai.App.Rpg;
 using Samurai.App.Spa;
 using Samurai.Network;
 using Samurai.Sound;
-using SendLogKit;
 using Samurai.Device;
 using Samurai.Device.Download;
 using Samurai.Util;
@@ -20,7 +19,6 @@ using System.Xml;
 using Samurai.App.Quest;
 using Samurai.App.Gimmick;
 using Samurai.Network.Android;
-using PaymentKit;
 
 namespace Samurai.App.Common
 {
@@ -34,6 +32,18 @@ namespace Samurai.App.Common
 		public const int Special4 = 4;
 		public const int Special5 = 5;
 		public const int Collabo = 6;
+		public const int SAMURAI_COMMAND_MAX = 7;
+
+		/// <summary>
+		/// Command slots by role: Wish is the first skill slot, Wish2 the special move.
+		/// </summary>
+		public enum eSamuraiCommand
+		{
+			Guard = cSamurai.Guard,
+			NormalAttack = cSamurai.NormalAttack,
+			Wish = cSamurai.Command2,
+			Wish2 = cSamurai.Special5,
+		}
 
 		public static int XorMask = 0;
 		public static int HPMin = 0;

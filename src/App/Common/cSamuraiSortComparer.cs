@@ -1300,6 +1300,9 @@ namespace Samurai.App.Common
             /// 選択リスト.
             /// </summary>
             ChoiceSelectList,
+
+            BaseSortTypeNoFeed = MaterialSamuraiList,
+            BaseSortTypeNoLevelMax = SamuraiList,
         }
     }
 }

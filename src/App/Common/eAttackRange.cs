@@ -21,5 +21,7 @@ namespace Samurai.App.Common
         /// </summary>
         PartyWithoutMyself, // 自分以外の味方全体
         Max,
+
+        Empty = None,
     }
 }

@@ -16,5 +16,7 @@ namespace Samurai.App.Common
         Series,
 
         Max,
+
+        Normal = None,
     }
 }

@@ -403,6 +403,9 @@ namespace Samurai.App.Common
         /// <summary>
         /// Max is 311, one past Reserve310.
         /// </summary>
-        Max
+        Max,
+
+        Empty = None,
+        Default = None,
     }
 }

@@ -267,5 +267,7 @@ namespace Samurai.App.Common
 
 		// ★ここは序数固定　絶対に途中に入れてはならない
 		Max,
+
+		_None = None,
 	}
 }

@@ -18,6 +18,8 @@ namespace Samurai.App.Common {
 		Item,       //アイテム使用
 		Typical2,	//通常攻撃2
 		Physical2,	//物理2
-		Max
+		Max,
+
+		Empty = None,
 	}
 }

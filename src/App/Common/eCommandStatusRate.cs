@@ -14,6 +14,8 @@ namespace Samurai.App.Common {
 		Fix80,
 		Fix90,
 		Fix100,
-		Max
+		Max,
+
+		None = Param,
 	}
 }

@@ -12,5 +12,7 @@ namespace Samurai.App.Common {
 		Support,		//補助型
 		Recovery,		//回復型
 		Max,
+
+		eNone = None,
 	}
 }

@@ -12,6 +12,21 @@ namespace Samurai.App.Common {
 		Light,		//光属性
 		Dark,		//闇属性
 		Almighty,	//無属性
-		Max
+		Max,
+
+		/// <summary>
+		/// Other names of the same elements. Diligence to Wisdom are the gacha's names, in element order.
+		/// </summary>
+		Non = None,
+		eBase = None,
+		Null = None,
+		Earth = Thunder,
+		Darkness = Dark,
+		Diligence = Fire,
+		Virtuous = Water,
+		Temperance = Thunder,
+		Ferocity = Wind,
+		Tranquil = Light,
+		Wisdom = Dark,
 	};
 }

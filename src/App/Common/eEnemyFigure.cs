@@ -114,5 +114,11 @@ namespace Samurai.App.Common
 		/// and the count.
 		/// </summary>
 		Max,
+
+		/// <summary>
+		/// An enemy with no figure of its own is drawn as a samurai with its Figure_weapon.
+		/// </summary>
+		Samurai = None,
+		USE_PLAYER = None,
 	}
 }

@@ -15,5 +15,7 @@ namespace Samurai.App.Common
 		Recipro,
 		Invisible,
 		Max,
+
+		Seek = Chase,
 	}
 }

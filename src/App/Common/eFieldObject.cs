@@ -186,6 +186,42 @@ namespace Samurai.App.Common {
 		Obstacle38,
 		Obstacle39,
 		Obstacle40,
-		Max
+		/// <summary>
+		/// Eight barriers that let only men through, then eight that let only women through.
+		/// </summary>
+		OnlyMaleBarrier0,
+		OnlyFemaleBarrier0 = OnlyMaleBarrier0 + 8,
+		Max = OnlyFemaleBarrier0 + 8,
+
+		/// <summary>
+		/// The field data's own names for the objects above, the first and last of each range:
+		/// Enemy01 is the boss, the stairs run Up1 (StairLeft) to Down4, and the ranges a field
+		/// actor may enter end at Floor16 (Zako_5) and at Portal (Item_Attack_UP).
+		/// </summary>
+		Empty = None,
+		NormalC2 = Start,
+		Item = Start,
+		Enemy01 = Boss,
+		Enemy09 = Enemy8,
+		TreasureA1 = ItemChest,
+		Money1 = MoneyChest,
+		TreasureA2 = LockedChest1,
+		TreasureA5 = LockedChest4,
+		TreasureB1 = UniqueChest1,
+		TreasureB4 = UniqueChest4,
+		Warp0 = Warp1,
+		PlayerS1 = Warp1,
+		PlayerS8 = Warp8,
+		TrapI1 = TrapA1,
+		TrapV1 = TrapE1,
+		PowerSpotItemLvMax = Power1,
+		KeyA1B = LockedGate1,
+		KeyA1F = LockedGate4,
+		OpenGate0 = Gate1,
+		CloseGate0 = GateB1,
+		StairLeft = Up1,
+		IceCaveDownC = Up4,
+		Zako_5 = Floor16,
+		Item_Attack_UP = Portal
 	}
 }

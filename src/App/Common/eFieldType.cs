@@ -34,6 +34,8 @@ namespace Samurai.App.Common {
 		No028,
 		No029,
 		No030,
-		Max
+		Max,
+
+		Event = Max + 1,
 	}
 }

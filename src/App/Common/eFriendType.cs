@@ -7,6 +7,8 @@ namespace Samurai.App.Common {
 		Guest,
 		Friend,
 		Official,
-		Max
+		Max,
+
+		Member = Friend,
 	}
 }

@@ -20,6 +20,9 @@ namespace Samurai.App.Common {
 		Sales14,
 		Sales15,
 		Sales16,
-		Max
+		Max,
+
+		MAX = Max,
+		BagSlot = ItemSlot,
 	}
 }

@@ -42,5 +42,15 @@ namespace Samurai.App.Common {
 		/// 31 is one past SkillCoin (30), so it equals the count of categories including None.
 		/// </summary>
 		Max					= 31,
+
+		/// <summary>
+		/// Other names of the same categories.
+		/// </summary>
+		NONE = None,
+		BoostItem = Boost,
+		CasinoItem = Casino,
+		GachaTicket = Ticket,
+		Gold = Money,
+		Etc = Money,
 	}
 }

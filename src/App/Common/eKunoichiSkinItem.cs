@@ -103,6 +103,8 @@ namespace Samurai.App.Common {
 		No097,
 		No098,
 		No099,
-		Max
+		Max,
+
+		InitFirst = No001,
 	}
 }

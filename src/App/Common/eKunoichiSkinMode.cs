@@ -5,6 +5,8 @@ namespace Samurai.App.Common {
 	public enum eKunoichiSkinMode {
 		WithEvent,
 		ItemOnly,
-		NoUsed
+		NoUsed,
+
+		All = WithEvent,
 	}
 }

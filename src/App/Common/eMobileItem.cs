@@ -67,6 +67,8 @@ namespace Samurai.App.Common
 		No058,
 		No059,
 		No060,
-		Max
+		Max,
+
+		INVALID = None,
 	}
 }

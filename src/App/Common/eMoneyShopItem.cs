@@ -22,6 +22,8 @@ namespace Samurai.App.Common
 		Sales14,
 		Sales15,
 		Sales16,
-		Max
+		Max,
+
+		MAX = Max,
 	}
 }

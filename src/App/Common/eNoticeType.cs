@@ -12,6 +12,8 @@ namespace Samurai.App.Common
 		CampaignFlagUpdate,
 		GachaButtonUpdate,
 		GachaBalloonUpdate,
-		Max
+		Max,
+
+		UnlockSamurai = CharaQuest,
 	}
 }

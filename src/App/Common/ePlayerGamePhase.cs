@@ -7,6 +7,9 @@ namespace Samurai.App.Common
 	{
 		Home,
 		Quest,
-		QuestDemo
+		QuestDemo,
+
+		Normal = Quest,
+		Battle = QuestDemo + 1,
 	}
 }

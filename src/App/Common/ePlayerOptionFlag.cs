@@ -31,6 +31,15 @@ namespace Samurai.App.Common
 		Reserved_DefaultOFF13,
 		Reserved_DefaultOFF14,
 		Reserved_DefaultOFF15,
-		Reserved_DefaultOFF16
+		Reserved_DefaultOFF16,
+
+		/// <summary>
+		/// Other names of the same flags.
+		/// </summary>
+		AutoBattleFF = BattleDemoSpeed,
+		AutoWave = BattleDemoSpeedWave,
+		AutoWaveBattle = AutoBattleWave,
+		VeteranAI = AutoBattleCommand,
+		VeteranAIWave = AutoBattleCommandWave,
 	}
 }

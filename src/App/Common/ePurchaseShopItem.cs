@@ -24,6 +24,8 @@ namespace Samurai.App.Common
 		Gem14,
 		SpecialBonus2,
 		SpecialBonusK2,
-		Max
+		Max,
+
+		Invalid = None,
 	}
 }

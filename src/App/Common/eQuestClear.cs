@@ -8,6 +8,8 @@ namespace Samurai.App.Common
 		No000,
 		No001,
 		No002,
-		Max
+		Max,
+
+		OK = No001,
 	}
 }

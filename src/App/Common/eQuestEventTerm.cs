@@ -17,6 +17,12 @@ namespace Samurai.App.Common
 		FieldTouch2,
 		EncountBefore2,
 		EncountAfter2,
-		FieldClear2
+		FieldClear2,
+
+		/// <summary>
+		/// The terms of a floor after the first, which are run again on each floor.
+		/// </summary>
+		FloorScenario = FieldStart2,
+		EnemyDead = FieldClear2,
 	}
 }

@@ -19,6 +19,9 @@ namespace Samurai.App.Common
 		Kunoichi,
 		Event,
 		Debug,
-		Max
+		Max,
+
+		Tutorial = Max + 1,
+		PVP,
 	}
 }

@@ -13,6 +13,16 @@ namespace Samurai.App.Common
 		Level6,
 		Level7,
 		Level8,
-		Max
+		Max,
+
+		/// <summary>
+		/// The thresholds the callers name: rarity warnings start at Level3, the special effect at Level5.
+		/// </summary>
+		SR = Level3,
+		Gold = Level3,
+		Precious1 = Level3,
+		R3MinS = Level3,
+		AA = Level3,
+		Super = Level5,
 	}
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PaymentKit;
 using System;
 using Samurai.App.SceneDefine;
 using Samurai.Network;

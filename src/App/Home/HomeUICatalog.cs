@@ -4,7 +4,6 @@ using Samurai.App.Home;
 using Samurai.App.Home.Catalog;
 using Samurai.App.Common;
 using Samurai.App.UICommon;
-using Samurai.Log;
 using Samurai.UI;
 using System;
 using System.Collections;

@@ -4,7 +4,6 @@ using System.Security.Cryptography;
 
 using Samurai.Network;
 using Samurai.App.Common;
-using Samurai.App.Game;
 
 namespace Samurai.App.Home
 {

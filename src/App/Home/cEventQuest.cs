@@ -5,18 +5,9 @@ using System.Collections.Generic;
 
 using Samurai.Network;
 using Samurai.App.Common;
-using Samurai.App.Game;
 
 namespace Samurai.App.Home
 {
-	public enum eEventFolder
-	{
-		None = 0,
-		Kunoichi,
-		Key,
-		KeyItem,
-		Event,
-	}
 	/// <summary>
 	/// Node of the event quest tree. Leaves hold a quest and have Folder None; nodes made with the
 	/// folder constructor hold children.

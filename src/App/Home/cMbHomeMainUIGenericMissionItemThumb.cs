@@ -2,7 +2,6 @@ using System;
 using Samurai.App.Common;
 using Samurai.UI;
 using UnityEngine;
-using DRAVOVEX;
 
 namespace Samurai.App.Home
 {

@@ -1,6 +1,5 @@
 using Samurai.App.Common;
 using Samurai.Network;
-using Samurai.ResourceManager;
 using Samurai.UI;
 using System;
 using System.Collections;

@@ -1,5 +1,4 @@
 using Samurai.App.Common;
-using Samurai.ResourceManager;
 using Samurai.UI;
 using System.Collections;
 

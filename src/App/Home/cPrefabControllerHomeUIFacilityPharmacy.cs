@@ -4,12 +4,9 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Samurai.Framework;
-using Samurai.Framework.LowLayer;
 using Samurai.UI;
 using Samurai.App.Common;
 using Samurai.App.UICommon;
-using Samurai.Framework.Camera;
 
 namespace Samurai.App.Home
 {

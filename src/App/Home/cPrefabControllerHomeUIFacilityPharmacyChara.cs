@@ -3,8 +3,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using Samurai.Framework;
-using Samurai.Framework.LowLayer;
 using Samurai.UI;
 using Samurai.App.Common;
 using Samurai.App.Battle;

@@ -4,8 +4,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Samurai.Framework;
-using Samurai.Framework.LowLayer;
 using Samurai.UI;
 using Samurai.App.Common;
 

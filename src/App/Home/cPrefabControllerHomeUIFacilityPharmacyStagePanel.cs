@@ -2,12 +2,9 @@
 
 using UnityEngine;
 using System;
-using Samurai.Framework;
-using Samurai.Framework.LowLayer;
 using Samurai.UI;
 using Samurai.App.Common;
 using Samurai.App.UICommon;
-using Samurai.Framework.Camera;
 
 namespace Samurai.App.Home
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 
 using Samurai.App.Common;
-using Samurai.App.Resources;
 using Samurai.App.UICommon;
 using Samurai.UI;
 using Samurai.App.Field;

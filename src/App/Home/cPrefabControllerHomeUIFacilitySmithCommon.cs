@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using Samurai.App.Common;
-using Samurai.App.Resources;
 using Samurai.UI;
 
 namespace Samurai.App.Home

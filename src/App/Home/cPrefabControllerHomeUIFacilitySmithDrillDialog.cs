@@ -2,7 +2,6 @@ using System.Collections;
 using System.Linq;
 using UnityEngine;
 using Samurai.App.Common;
-using Samurai.App.Resources;
 using Samurai.Network;
 using Samurai.UI;
 

@@ -3,7 +3,6 @@ using System.Linq;
 
 using Samurai.App.Common;
 using Samurai.App.Field;
-using Samurai.App.Resources;
 using Samurai.UI;
 
 namespace Samurai.App.Home

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Samurai.UI;
-using Samurai.VIewUtility;
 using Samurai.App.UICommon;
 using Samurai.App.Common;
 

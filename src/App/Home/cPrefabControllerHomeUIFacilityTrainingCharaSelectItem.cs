@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using Samurai.UI;
-using Samurai.VIewUtility;
 using Samurai.App.Battle;
 using Samurai.App.Common;
 using Samurai.App.UICommon;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using Samurai.UI;
-using Samurai.VIewUtility;
 
 namespace Samurai.App.Home
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Samurai.UI;
 using Samurai.App.Common;
-using Samurai.App.Net;
 
 namespace Samurai.App.Home
 {

@@ -4,7 +4,6 @@ namespace Samurai.App.Home
     using System.Collections.Generic;
     using System.Linq;
     using Samurai.App.Common;
-    using Samurai.App.HomeGeneric;
     using Samurai.UI;
     using UnityEngine;
 

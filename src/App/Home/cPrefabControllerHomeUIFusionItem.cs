@@ -2,7 +2,6 @@ namespace Samurai.App.Home
 {
     using System.Collections;
     using Samurai.App.Common;
-    using Samurai.App.HomeGeneric;
     using Samurai.App.UICommon;
     using Samurai.UI;
     using UnityEngine;

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 namespace Samurai.App.Home {
-	using DataDefine;
 
 	/// <summary>
 	/// プレゼントBOX画面.

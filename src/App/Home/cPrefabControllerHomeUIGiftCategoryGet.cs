@@ -1,8 +1,6 @@
 using UnityEngine;
 
 namespace Samurai.App.Home {
-	using DataDefine;
-	using DataTables;
 
 	public class cPrefabControllerHomeUIGiftCategoryGet : aPrefabController {
 

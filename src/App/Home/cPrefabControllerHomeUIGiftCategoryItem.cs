@@ -1,7 +1,6 @@
 using UnityEngine;
 
 namespace Samurai.App.Home {
-	using DataDefine;
 
 	public class cPrefabControllerHomeUIGiftCategoryItem : aPrefabController {
 		UILabel m_Title;

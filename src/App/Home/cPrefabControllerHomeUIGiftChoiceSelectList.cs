@@ -5,7 +5,6 @@ namespace Samurai.App.Home
 	using System.Collections.Generic;
 	using System.Linq;
 
-	using Params;
 	using Network;
 	using UI;
 	using UnityEngine;

@@ -3,7 +3,6 @@ namespace Samurai.App.Home {
 	using Samurai.App.UICommon;
 	using Samurai.App.Generic;
 	using Samurai.Network;
-	using Samurai.Network.Protocol;
 	using Samurai.UI;
 	using System.Collections;
 	using System.Collections.Generic;

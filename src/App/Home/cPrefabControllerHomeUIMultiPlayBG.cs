@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Samurai.UI;
 using Samurai.App.Common;
-using Samurai.App.Quest;
 using System;
 namespace Samurai.App.Home
 {

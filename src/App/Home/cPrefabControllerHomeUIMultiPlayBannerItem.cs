@@ -1,9 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UI2DTool;
 using Samurai.UI;
-using Samurai.App.Quest;
 using Samurai.App.Common;
 using System;
 namespace Samurai.App.Home

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using Samurai.UI;
 using Samurai.App.Common;
-using Samurai.App.Quest;
 
 namespace Samurai.App.Home {
 	/// <summary>

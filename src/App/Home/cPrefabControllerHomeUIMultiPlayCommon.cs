@@ -3,9 +3,7 @@ using System.Collections;
 
 using Samurai.UI;
 using Samurai.App.Common;
-using Samurai.App.GameDefine;
 
-using Samurai.App.Quest;
 
 namespace Samurai.App.Home {
 	/// <summary>

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Samurai.App.Common;
-using Samurai.Common;
 using Samurai.UI;
 
 namespace Samurai.App.Home

@@ -1,6 +1,5 @@
 using Samurai.App.Common;
 using Samurai.Network;
-using Samurai.Resource;
 using Samurai.UI;
 using System.Collections;
 using UnityEngine;

@@ -2,7 +2,6 @@ using Samurai.App.Common;
 using System.Collections;
 using Samurai.UI;
 using Samurai.Network;
-using Samurai.Resource;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -5,7 +5,6 @@ using UnityEngine;
 using Samurai.App.Common;
 using Samurai.App.UICommon;
 using Samurai.App.Generic;
-using Samurai.App.Generic.UIPrefab;
 using Samurai.UI;
 
 namespace Samurai.App.Home

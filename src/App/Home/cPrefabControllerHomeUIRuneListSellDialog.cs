@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Samurai.App.Common;
-using Samurai.App.Generic.UIPrefab;
 using Samurai.UI;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System.Collections;
 using Samurai.App.Common;
-using Samurai.App.Generic.UIPrefab;
 using Samurai.UI;
 using UnityEngine;
 

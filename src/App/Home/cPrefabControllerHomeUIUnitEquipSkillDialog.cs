@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
-using Extensions;
 
 using Samurai.UI;
 using Samurai.App.Common;

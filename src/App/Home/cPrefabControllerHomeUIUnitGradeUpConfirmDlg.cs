@@ -9,8 +9,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using ValraLix;
-using ValraLix.Net.API;
 
 
 using Samurai.App.Common;

@@ -6,7 +6,6 @@ namespace Samurai.App.Home
 	using Samurai.UI;
 	using Generic;
 	using Network;
-	using ProcApi;
 	// サムライベース
 	public class cPrefabControllerHomeUIUnitList : aPrefabController
 	{

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using Samurai.Network;
-using Samurai.Framework;
 using Samurai.ThreeD;
 using Samurai.UI;
 using Samurai.App.Common;

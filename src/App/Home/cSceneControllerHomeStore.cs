@@ -2,12 +2,9 @@ using System.Collections;
 using System.Linq;
 
 using Samurai.App.Common;
-using Samurai.Extensions;
 using Samurai.Network;
 using Samurai.Sound;
-using Samurai.State;
 using Samurai.App.Home.MyPageStore;
-using Samurai.App.Network;
 
 namespace Samurai.App.Home {
 

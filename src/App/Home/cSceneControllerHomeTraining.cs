@@ -6,19 +6,6 @@ using Samurai.App.Common;
 
 namespace Samurai.App.Home
 {
-	public enum eHomeTrainingPhase
-	{
-		Top,
-		Status,
-		CharaSelect,
-		SelectConfirm,
-		CancelConfirm,
-		SamuraiDetail,
-		ReturnAnim,
-		Result,//結果表示
-		GetBonus,
-		Return,
-	}
 	
 	public class cSceneControllerHomeTraining : aSceneController
 	{

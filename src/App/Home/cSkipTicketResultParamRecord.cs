@@ -1,6 +1,5 @@
 using System.Collections;
 using Samurai.App.Common;
-using Samurai.Common;
 using Samurai.Network;
 
 namespace Samurai.App.Home

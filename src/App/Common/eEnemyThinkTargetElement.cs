@@ -1,0 +1,10 @@
+namespace Samurai.App.Common
+{
+	/// <summary>
+	/// eElement plus one, None meaning no condition.
+	/// </summary>
+	public enum eEnemyThinkTargetElement
+	{
+		None = 0
+	}
+}

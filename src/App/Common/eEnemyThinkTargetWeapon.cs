@@ -1,0 +1,10 @@
+namespace Samurai.App.Common
+{
+	/// <summary>
+	/// eWeaponType plus one, None meaning no condition.
+	/// </summary>
+	public enum eEnemyThinkTargetWeapon
+	{
+		None = 0
+	}
+}

@@ -1,0 +1,55 @@
+namespace Samurai.App.Common
+{
+	/// <summary>
+	/// The condition a game mission checks; each NoXXX equals XXX.
+	/// </summary>
+	public enum eGameMissionType
+	{
+		No001 = 1,
+		No002 = 2,
+		No003 = 3,
+		No004 = 4,
+		No005 = 5,
+		No006 = 6,
+		No008 = 8,
+		No009 = 9,
+		No010 = 10,
+		No011 = 11,
+		No012 = 12,
+		No013 = 13,
+		No014 = 14,
+		No015 = 15,
+		No016 = 16,
+		No017 = 17,
+		No018 = 18,
+		No019 = 19,
+		No020 = 20,
+		No021 = 21,
+		No022 = 22,
+		No023 = 23,
+		No024 = 24,
+		No025 = 25,
+		No026 = 26,
+		No027 = 27,
+		No028 = 28,
+		No029 = 29,
+		No030 = 30,
+		No031 = 31,
+		No032 = 32,
+		No033 = 33,
+		No034 = 34,
+		No035 = 35,
+		No036 = 36,
+		No037 = 37,
+		No038 = 38,
+		No039 = 39,
+		No040 = 40,
+		No041 = 41,
+		No042 = 42,
+		No043 = 43,
+		No044 = 44,
+		No045 = 45,
+		No046 = 46,
+		No047 = 47
+	}
+}

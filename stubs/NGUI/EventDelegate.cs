@@ -1,0 +1,144 @@
+// Replaces NGUI: EventDelegate, the callback lists of buttons, tweens and inputs.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class EventDelegate
+{
+	public delegate void Callback();
+
+	Callback mCallback;
+
+	public bool oneShot = false;
+
+	public EventDelegate(Callback call)
+	{
+		mCallback = call;
+	}
+
+	public bool isValid { get { return mCallback != null; } }
+
+	public bool Execute()
+	{
+		if (mCallback == null) return false;
+		mCallback();
+		return true;
+	}
+
+	public override bool Equals(object obj)
+	{
+		if (obj == null) return !isValid;
+		if (obj is Callback) return mCallback != null && mCallback.Equals(obj);
+		EventDelegate other = obj as EventDelegate;
+		if (other != null) return ReferenceEquals(this, other) || (mCallback != null && mCallback.Equals(other.mCallback));
+		return false;
+	}
+
+	public override int GetHashCode()
+	{
+		return (mCallback != null) ? mCallback.GetHashCode() : 0;
+	}
+
+	public static void Execute(List<EventDelegate> list)
+	{
+		if (list == null) return;
+		for (int i = 0; i < list.Count; )
+		{
+			EventDelegate del = list[i];
+			if (del != null)
+			{
+				try
+				{
+					del.Execute();
+				}
+				catch (System.Exception ex)
+				{
+					Debug.LogError(ex.ToString());
+				}
+				if (i >= list.Count) break;
+				if (list[i] != del) continue;
+				if (del.oneShot)
+				{
+					list.RemoveAt(i);
+					continue;
+				}
+			}
+			++i;
+		}
+	}
+
+	public static bool IsValid(List<EventDelegate> list)
+	{
+		if (list == null) return false;
+		foreach (EventDelegate del in list)
+		{
+			if (del != null && del.isValid) return true;
+		}
+		return false;
+	}
+
+	public static EventDelegate Set(List<EventDelegate> list, Callback callback)
+	{
+		if (list == null) return null;
+		EventDelegate del = new EventDelegate(callback);
+		list.Clear();
+		list.Add(del);
+		return del;
+	}
+
+	public static void Set(List<EventDelegate> list, EventDelegate del)
+	{
+		if (list == null) return;
+		list.Clear();
+		list.Add(del);
+	}
+
+	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
+	{
+		return Add(list, callback, false);
+	}
+
+	public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
+	{
+		if (list == null) return null;
+		foreach (EventDelegate existing in list)
+		{
+			if (existing != null && existing.Equals(callback)) return existing;
+		}
+		EventDelegate del = new EventDelegate(callback);
+		del.oneShot = oneShot;
+		list.Add(del);
+		return del;
+	}
+
+	public static void Add(List<EventDelegate> list, EventDelegate ev)
+	{
+		Add(list, ev, ev.oneShot);
+	}
+
+	public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
+	{
+		if (list == null) return;
+		foreach (EventDelegate existing in list)
+		{
+			if (existing != null && existing.Equals(ev)) return;
+		}
+		EventDelegate copy = new EventDelegate(ev.mCallback);
+		copy.oneShot = oneShot;
+		list.Add(copy);
+	}
+
+	public static bool Remove(List<EventDelegate> list, Callback callback)
+	{
+		if (list == null) return false;
+		for (int i = 0; i < list.Count; ++i)
+		{
+			EventDelegate del = list[i];
+			if (del != null && del.Equals(callback))
+			{
+				list.RemoveAt(i);
+				return true;
+			}
+		}
+		return false;
+	}
+}

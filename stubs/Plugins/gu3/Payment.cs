@@ -1,0 +1,93 @@
+// Stand-in for the gu3 Payment SDK (store billing): no store is connected, so no product is bought and every purchase fails; only a test may set another answer.
+using UnityEngine;
+
+namespace gu3.Payment
+{
+	public interface IPaymentListener
+	{
+		void OnSetupSucceeded(string message);
+		void OnSetupFailed(string message);
+		void OnUpdateProductDetails(ProductContainer products);
+		void OnQueryInventoryFailed(string message);
+		void OnPurchaseSucceeded(PurchaseContainer purchases);
+		void OnPurchaseFailed(string message);
+		void OnPurchaseCanceled(string message);
+		void OnPurchaseAlreadyOwned(string message);
+		void OnPurchaseDeferred(string message);
+		void OnPurchaseFinished(bool isSuccess);
+	}
+
+	public static class PaymentKit
+	{
+		public static IPaymentListener EventListener { get; set; }
+
+		// For tests only: what the store answers instead of having no products and failing every purchase.
+		public static ProductContainer ProductsForTests { get; set; }
+		public static PurchaseContainer PurchaseForTests { get; set; }
+
+		public static void InitAndroid(string publicKey)
+		{
+		}
+
+		public static void RequestProductDetails(string[] productIds)
+		{
+			if (EventListener != null)
+				EventListener.OnUpdateProductDetails(ProductsForTests ?? new ProductContainer());
+		}
+
+		public static void StartPayment(string productId)
+		{
+			if (EventListener == null)
+				return;
+			if (PurchaseForTests != null)
+			{
+				EventListener.OnPurchaseSucceeded(PurchaseForTests);
+				EventListener.OnPurchaseFinished(true);
+				return;
+			}
+			EventListener.OnPurchaseFailed("no store is connected");
+			EventListener.OnPurchaseFinished(false);
+		}
+
+		public static void ResumePayment()
+		{
+		}
+	}
+
+	public class PaymentObserver : MonoBehaviour
+	{
+	}
+
+	public class Product
+	{
+		public string id;
+		public double price;
+		public string currency;
+		public string localizedPrice;
+	}
+
+	public class ProductContainer
+	{
+		public Product[] Contents = new Product[0];
+	}
+
+	public class Purchase
+	{
+		public string productId;
+		public string orderId;
+		public string data;
+		public string androidSignature;
+	}
+
+	public class PurchaseMeta
+	{
+		public string iOSDeprecatedReceipt;
+		public string iOSStoreReceipt;
+	}
+
+	public class PurchaseContainer
+	{
+		public PurchaseMeta Meta = new PurchaseMeta();
+		public Purchase[] Contents = new Purchase[0];
+	}
+}

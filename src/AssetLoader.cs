@@ -65,7 +65,7 @@ namespace Samurai
 		/// <summary>
 		/// システムデータの種類.
 		/// </summary>
-		protected eSystemDataType m_systemDataType = eSystemDataType.Common;
+		protected eSystemDataType m_systemDataType = eSystemDataType.None;
 		protected bool m_addLoadEnabled = false;
 
 		private cResourceManager m_mng = null;

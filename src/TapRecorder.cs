@@ -548,11 +548,11 @@ public class TapRecorder : MonoBehaviour
 					)
 				);
 				if (fixtureResult == null) {
-					TestModel.SendErrorLog("テストフィクスチャの結果取得に失敗しました");
+					TestModel.SendErrorLog("テストフィクスチャの結果取得に失敗しました", LogType.Error);
 					isFixtureSuccess = false;
 					yield return null;
 				} else if (fixtureResult.status != TestResultStatus.SUCCESS) {
-					TestModel.SendErrorLog("テストフィクスチャの実行に失敗しました");
+					TestModel.SendErrorLog("テストフィクスチャの実行に失敗しました", LogType.Error);
 					isFixtureSuccess = false;
 					yield return null;
 				}
@@ -598,7 +598,7 @@ public class TapRecorder : MonoBehaviour
 						TestModel.FinishTestCase(finishTestCasePostdata, onApiFailed, attachments)
 					);
 				} else {
-					TestModel.SendErrorLog("テストケースの結果取得に失敗しました");
+					TestModel.SendErrorLog("テストケースの結果取得に失敗しました", LogType.Error);
 				}
 			}
 		} // if (testId != String.Empty)

@@ -75,6 +75,11 @@ namespace Samurai
             PvPOpponentNoBattle,
             QuestApFew,
             CampaignApIsGone,
+
+            // Other names that the callers give OK.
+            Success = OK,
+            SUCCESS = OK,
+            _BLANK = OK,
         }
 
         public interface iMultiplayClientListener

@@ -187,7 +187,7 @@ namespace Samurai {
 				Common.cPlayer 				m_Player;
 				
 				List<Common.cSamurai>		m_SamuraiList;
-				List<Common.cEnemy>			m_EnemyList;
+				List<cEnemy>			m_EnemyList;
 
 				/// <summary>
 				/// Holds boxed sActivatedSkill values. Any change must be copied out, modified and
@@ -215,7 +215,7 @@ namespace Samurai {
 					m_GameParamManager = cGameManager.GetInstance().ParamManager;
 					m_Player = m_GameParamManager.Player;
 					m_SamuraiList = new List<Common.cSamurai>();
-					m_EnemyList = new List<Common.cEnemy>();
+					m_EnemyList = new List<cEnemy>();
 
 					m_ActivatedSkill = new ArrayList();
 				}
@@ -1092,7 +1092,7 @@ namespace Samurai {
 				bool checkActivateSkillTermEnemyHPRate( int rate ) {
 					int nowHP = 0;
 					int maxHP = 0;
-					foreach( Common.cEnemy enemy in m_BattleCalc.Enemy ) {
+					foreach( cEnemy enemy in m_BattleCalc.Enemy ) {
 						if( enemy == null ) {
 							continue;
 						}
@@ -1238,8 +1238,8 @@ namespace Samurai {
 					if( !data.checkActionElement( command.Element ) ) {
 						return false;
 					}
-					Common.cEnemy enemy = m_BattleCalc.getTargetEnemy();
-					List<Common.cEnemy> coacteeList = getTermCoacteeEnemyList( data, enemy );
+					cEnemy enemy = m_BattleCalc.getTargetEnemy();
+					List<cEnemy> coacteeList = getTermCoacteeEnemyList( data, enemy );
 					if( coacteeList == null || coacteeList.Count == 0 ) {
 						return false;
 					}
@@ -1315,11 +1315,11 @@ namespace Samurai {
 					if( samurai == null ) {
 						return false;
 					}
-					Common.cEnemy enemy = m_BattleCalc.getActorEnemy();
+					cEnemy enemy = m_BattleCalc.getActorEnemy();
 					if( enemy == null ) {
 						return false;
 					}
-					List<Common.cEnemy> actorList = getTermActorEnemyList( data, enemy );
+					List<cEnemy> actorList = getTermActorEnemyList( data, enemy );
 					if( actorList == null || actorList.Count == 0 ) {
 						return false;
 					}
@@ -1405,19 +1405,19 @@ namespace Samurai {
 						}	
 					}
 					else {
-						Common.cEnemy actor      = m_BattleCalc.getActorEnemy();
+						cEnemy actor      = m_BattleCalc.getActorEnemy();
 						if( actor == null ) {
 							return false;
 						}
-						List<Common.cEnemy> actorList = getTermActorEnemyList( data, actor );
+						List<cEnemy> actorList = getTermActorEnemyList( data, actor );
 						if( actorList == null || actorList.Count == 0 ) {
 							return false;
 						}
 						if( actorList.Contains( actor ) == false ) {
 							return false;
 						}
-						Common.cEnemy coactee      = m_BattleCalc.getTargetEnemy();
-						List<Common.cEnemy> coacteeList = getTermCoacteeEnemyList( data, coactee );
+						cEnemy coactee      = m_BattleCalc.getTargetEnemy();
+						List<cEnemy> coacteeList = getTermCoacteeEnemyList( data, coactee );
 						if( coacteeList == null || actorList.Count == 0 ) {
 							return false;
 						}
@@ -1478,11 +1478,11 @@ namespace Samurai {
 						}
 					}
 					else {
-						Common.cEnemy actor      = m_BattleCalc.getTargetEnemy();
+						cEnemy actor      = m_BattleCalc.getTargetEnemy();
 						if( actor == null ) {
 							actor = m_BattleCalc.getActorEnemy();
 						}
-						List<Common.cEnemy> actorList = getTermActorEnemyList( data, actor );
+						List<cEnemy> actorList = getTermActorEnemyList( data, actor );
 						if( actorList == null || actorList.Count == 0 ) {
 							return false;
 						}
@@ -1491,7 +1491,7 @@ namespace Samurai {
 								return false;
 							}
 						}
-						foreach( Common.cEnemy enemy in actorList ) {
+						foreach( cEnemy enemy in actorList ) {
 							int idx = m_BattleCalc.getEnemyIndex( enemy );
 							bool isEndActionMove = ( (int)data.TimingTrigger == (int)Common.eSkillTiming.EndAction && m_BattleCalc.Damage[idx] > 0 );
 							if( enemy.IsDead ) {
@@ -1538,11 +1538,11 @@ namespace Samurai {
 					if( samurai == null ) {
 						return false;
 					}
-					Common.cEnemy enemy = m_BattleCalc.getActorEnemy();		
+					cEnemy enemy = m_BattleCalc.getActorEnemy();		
 					if( enemy == null ) {		
 						return false;	
 					}
-					List<Common.cEnemy> actorList = getTermActorEnemyList( data, enemy );
+					List<cEnemy> actorList = getTermActorEnemyList( data, enemy );
 					if( actorList == null || actorList.Count == 0 ) {
 						return false;
 					}
@@ -1603,11 +1603,11 @@ namespace Samurai {
 					if( samurai == null ) {
 						return false;
 					}
-					Common.cEnemy enemy = m_BattleCalc.getActorEnemy();
+					cEnemy enemy = m_BattleCalc.getActorEnemy();
 					if( enemy == null ) {
 						return false;
 					}
-					List<Common.cEnemy> actorList = getTermActorEnemyList( data, enemy );
+					List<cEnemy> actorList = getTermActorEnemyList( data, enemy );
 					if( actorList == null || actorList.Count == 0 ) {
 						return false;
 					}
@@ -1706,7 +1706,7 @@ namespace Samurai {
 				/// <returns>true:発動フラグ</returns>
 				//---------------------------------------
 				public bool checkActivateSkillTermUniqueEnemyInDeck( int id ) {
-					foreach( Common.cEnemy enemy in m_BattleCalc.Enemy ) {
+					foreach( cEnemy enemy in m_BattleCalc.Enemy ) {
 						if( enemy == null ) {
 							continue;
 						}
@@ -1780,11 +1780,11 @@ namespace Samurai {
 				public bool checkActivateSkillTermSpecificUnitInEnemy(Common.cBaseSamuraiSkill2Data data) {
 					// Falls back to the target enemy when no enemy is acting, so the term can also
 					// be checked during the party's turn.
-					Common.cEnemy actor      = m_BattleCalc.getActorEnemy();
+					cEnemy actor      = m_BattleCalc.getActorEnemy();
 					if( actor == null ) {
 						actor = m_BattleCalc.getTargetEnemy();
 					}
-					List<Common.cEnemy> actorList = getTermActorEnemyList( data, actor );
+					List<cEnemy> actorList = getTermActorEnemyList( data, actor );
 					if( actorList == null || actorList.Count == 0 ) {
 						return false;
 					}
@@ -1861,7 +1861,7 @@ namespace Samurai {
 				/// <param name="effect">エフェクト表示</param>
 				/// <returns>true:付与した</returns>
 				//---------------------------------------
-				public bool calcAddLeaderSkillForEnemy( Common.cSamurai actor, Common.cLeaderSkill skill, Common.cEnemy enemy, bool effect = true ) {
+				public bool calcAddLeaderSkillForEnemy( Common.cSamurai actor, Common.cLeaderSkill skill, cEnemy enemy, bool effect = true ) {
 					if( !checkSkillTarget( skill.Data, enemy ) ) {
 						return false;
 					}
@@ -1884,7 +1884,7 @@ namespace Samurai {
 				/// <param name="effect_key">エフェクトキー値</param>
 				/// <returns>true:付与した</returns>
 				//---------------------------------------
-				public bool calcAddSamuraiSkillForEnemy( Common.cSamurai actor, Common.cSamuraiSkill skill, Common.cEnemy enemy, int effect_key ) {
+				public bool calcAddSamuraiSkillForEnemy( Common.cSamurai actor, Common.cSamuraiSkill skill, cEnemy enemy, int effect_key ) {
 					string cutinPath = string.Empty;
 					if( skill.Data.SimpleCutIn ) {
 						cutinPath = "samurai" + actor.Serial.ToString() + "/" + skill.Data.ID.ToString();
@@ -2018,7 +2018,7 @@ namespace Samurai {
 				/// <param name="enemy">対象敵</param>
 				/// <returns>true:対象</returns>
 				//---------------------------------------
-				bool checkSkillTarget( Common.cBaseSamuraiSkill2Data data, Common.cEnemy enemy ) {
+				bool checkSkillTarget( Common.cBaseSamuraiSkill2Data data, cEnemy enemy ) {
 					if( enemy == null ) {
 						return false;
 					}
@@ -2104,7 +2104,7 @@ namespace Samurai {
 				/// <param name="enemy">対象敵</param>
 				/// <returns>true:即時効果</returns>
 				//---------------------------------------
-				bool checkOneShotSkill( Common.cSamurai actor, Common.cBaseSamuraiSkill2Data data, Common.cEnemy enemy ) {
+				bool checkOneShotSkill( Common.cSamurai actor, Common.cBaseSamuraiSkill2Data data, cEnemy enemy ) {
 					if( !checkIsOneShotSkill( data ) ) {
 						return false;
 					}
@@ -2289,14 +2289,14 @@ namespace Samurai {
 				/// <param name="enemy">行動者</param>
 				/// <returns>敵リスト(範囲外はnull)</returns>
 				//---------------------------------------
-				public List<Common.cEnemy> getTermActorEnemyList( Common.cBaseSamuraiSkill2Data data, Common.cEnemy enemy ) {
+				public List<cEnemy> getTermActorEnemyList( Common.cBaseSamuraiSkill2Data data, cEnemy enemy ) {
 					if( data == null ) {
 						return null;
 					}
 					// The returned list is the shared m_EnemyList field, which
 					// getTermCoacteeEnemyList also uses. A later call overwrites an earlier
 					// result.
-					List<Common.cEnemy> list = m_EnemyList;
+					List<cEnemy> list = m_EnemyList;
 					m_EnemyList.Clear();
 					switch( data.TermActor.Range ) {
 					case Common.eAttackRange.None:
@@ -2305,7 +2305,7 @@ namespace Samurai {
 						// Covers the five enemy slots; empty slots are skipped. Dead enemies are
 						// kept unless check rejects them.
 						for( int i = 0 ; i < 5 ; ++i ) {
-							Common.cEnemy target = m_BattleCalc.Enemy[i];
+							cEnemy target = m_BattleCalc.Enemy[i];
 							if( target == null ) {
 								continue;
 							}
@@ -2383,18 +2383,18 @@ namespace Samurai {
 				/// <param name="enemy">対象者</param>
 				/// <returns>敵リスト(範囲外はnull)</returns>
 				//---------------------------------------
-				public List<Common.cEnemy> getTermCoacteeEnemyList( Common.cBaseSamuraiSkill2Data data, Common.cEnemy enemy ) {
+				public List<cEnemy> getTermCoacteeEnemyList( Common.cBaseSamuraiSkill2Data data, cEnemy enemy ) {
 					if( data == null ) {
 						return null;
 					}
-					List<Common.cEnemy> list = m_EnemyList;
+					List<cEnemy> list = m_EnemyList;
 					m_EnemyList.Clear();
 					switch( data.TermCoactee.Range ) {
 					case Common.eAttackRange.None:
 					case Common.eAttackRange.EnemySingle:
 					case Common.eAttackRange.EnemyAll:
 						for( int i = 0 ; i < 5 ; ++i ) {
-							Common.cEnemy target = m_BattleCalc.Enemy[i];
+							cEnemy target = m_BattleCalc.Enemy[i];
 							if( target == null ) {
 								continue;
 							}

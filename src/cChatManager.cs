@@ -1,7 +1,6 @@
 using System.Collections;
 
 using UnityEngine;
-using Phantom;
 
 using Samurai.Network;
 

@@ -39,7 +39,7 @@ namespace Samurai
 				Debug.LogException (new Exception("Manager Objecct Not found!"));
 				return false;
 			}
-			if(managerList[0].DisplayMode == enDisplayMode.PORTRAIT){
+			if(managerList[0].DisplayMode == eDisplayMode.Portrait){
 				if(UICamera.CountInputSources() > 0){
 					Vector2 PosScreen = UICamera.lastTouchPosition;
 					// 画面サイズを基準比率を使用して変換する
@@ -79,7 +79,7 @@ namespace Samurai
                 Debug.LogException(new Exception("Manager Objecct Not found!"));
                 return false;
             }
-			if(managerList[0].DisplayMode == enDisplayMode.PORTRAIT){
+			if(managerList[0].DisplayMode == eDisplayMode.Portrait){
 				if (UICamera.CountInputSources() > 0)
 				{
 					// Unlike GetTouchPointToNGUI this reads the pressed pointer 0 (touch on
@@ -170,7 +170,7 @@ namespace Samurai
 		{
 			GameObject obj = widget.gameObject;
 			GameObject root = NGUITools.GetRoot(obj);
-			UIRoot UIRoot = root.GetComponent<UIRoot>();
+			UIRoot UIRoot = root.GetComponent<global::UIRoot>();
 			
 			// 回転行列を除外する為にツリー自体のスケールを取得し逆算する
 			Vector3 rootScale = root.transform.lossyScale;

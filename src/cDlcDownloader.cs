@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using Samurai.App;
-using Samurai.App.ActorParam;
 using Samurai.App.Common;
 using Samurai.Network;
 using Samurai.Sound;
@@ -568,7 +567,7 @@ namespace Samurai {
 
 			// For a friend's samurai, only the atlas textures are loaded, never the actor or its
 			// related resources.
-			if ((int)samurai.FeedType == (int)cSamuraiData.eFeedType.Friend) {	//フレンドのダウンロードはtexture部分のみで許可する
+			if ((int)samurai.FeedType == (int)eFeedType.Friend) {	//フレンドのダウンロードはtexture部分のみで許可する
 				yield return LoadSamuraiAtlas (samurai);
 				yield break;
 			}

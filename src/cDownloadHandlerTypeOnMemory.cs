@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using Common;
 using Samurai.SDebug;
 using Samurai.App;
 using Samurai.Network;

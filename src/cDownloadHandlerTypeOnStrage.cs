@@ -1,5 +1,4 @@
 using Samurai.App;
-using Common;
 using Samurai.SDebug;
 using Samurai.Network;
 using System;
@@ -494,7 +493,7 @@ namespace Samurai
 							string serializedData = ab.PreWebBlobHeader.serializedData;
 							if (!string.IsNullOrEmpty(serializedData))
 							{
-								var checkWssd = Json.Deseriallize(serializedData, typeof(cWebStorageServerData)) as cWebStorageServerData;
+								var checkWssd = LitJson.JsonMapper.ToObject<cWebStorageServerData>(serializedData);
 								if (checkWssd != null && checkWssd.WebStorageServerError != null)
 								{
 									if (currentDlcVersion == null && cScriptReferences.GetNetworkManager() != null)

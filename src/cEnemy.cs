@@ -1,5 +1,6 @@
 using System.Collections;
 
+using Samurai.App;
 using Samurai.App.Common;
 
 using UnityEngine;

@@ -167,6 +167,7 @@ public class cFieldData
     };
 	public const string PlayerPrefsKey_FieldData="fa759d26555fb810d1e768064d5396ac";
 	public const string UniqueSecretKeyName="1272ae3048618eb267e7b6736774337f";
+	const string PlayerPrefsKey_MultiplayData="MultiplayFieldData";
 	bool m_KegareAnnounceFlag;
 	//------------------------------------------------------
 	cEnemyKilled m_EnemyKilled;
@@ -1735,7 +1736,7 @@ public class cFieldData
 				if((m_Stamp[j,i]&FloorSeek)!=0)
 				{
 					// Clears only the seek bit and keeps fill, stamp and look.
-					m_Stamp[j,i]&=(byte)(~(int)FloorSeek);
+					m_Stamp[j,i]&=unchecked((byte)~FloorSeek);
 				}
 			}
 		}
@@ -2461,6 +2462,25 @@ public class cFieldData
 		}
 	}
 
+	//------------------------------------------------------
+	public void SaveMultiplayData()
+	{
+		var cacheData=new cDataCache(PlayerPrefsKey_MultiplayData,"");
+		cacheData.Serialize<cMultiplayFieldData>(cGameManager.GetInstance().ParamManager.MultiplayFieldData);
+	}
+	//------------------------------------------------------
+	public bool LoadMultiplayData()
+	{
+		// Only a saved state of the current version is taken back.
+		var cacheData=new cDataCache(PlayerPrefsKey_MultiplayData,"");
+		cMultiplayFieldData data=cacheData.Deserialize<cMultiplayFieldData>();
+		if(data==null || data.IsVersionValid()==false)
+		{
+			return false;
+		}
+		cGameManager.GetInstance().ParamManager.MultiplayFieldData=data;
+		return true;
+	}
 	//------------------------------------------------------
 	static public void DeleteSecretKey()
 	{

@@ -14,5 +14,13 @@ namespace Samurai
 			// DLC-Backにあるとってくるやつが迷子だったのでとりあえずbinderで初期化したようもの
 			// 通常のアセットバンドルと同じことしてprefabをinstantiateするのに使う
 		}
+
+		/// <summary>
+		/// Runs a download handler's step on this loader, which lives across scenes.
+		/// </summary>
+		public Coroutine StartCooperativeCoroutine(System.Collections.IEnumerator routine)
+		{
+			return StartCoroutine(routine);
+		}
 	}
 }

@@ -8,8 +8,8 @@ using Samurai;
 using Samurai.App;
 
 using UnityEngine;
-using UnityEngine.Analytics;
 using UnityEngine.SocialPlatforms;
+using Debug = Samurai.Debug;
 
 using GooglePlayGames;
 
@@ -125,7 +125,7 @@ public class cMbGameCenter : aMb {
 		cMbGameCenter gamecenter = cMbGameCenter.GetInstance();
 		cGameManager gm = cGameManager.GetInstance();
 		cGameParamManager pm = gm.ParamManager;
-		cMission mission = pm.Mission;
+		Samurai.App.Common.cMission mission = pm.Mission;
 
 		foreach(uint ID in requestList.Keys ) {
 			int param = requestList[ID];

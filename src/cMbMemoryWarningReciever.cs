@@ -1,7 +1,10 @@
 using System.Collections;
 using System.Threading;
+using Samurai;
 using Samurai.App;
 using UnityEngine;
+using Debug = Samurai.Debug;
+using Time = UnityEngine.Time;
 
 // ネイティブの警告を受け取り、任意に解放を行うスクリプト
 

@@ -7,7 +7,7 @@ using Samurai.Network;
 
 using UnityEngine;
 
-public class cMbUniWebViewHelper : aMb {
+public class cMbUniWebViewHelper : Samurai.aMb {
 	Dictionary<string, string> m_OnReceivedMessage_args = new Dictionary<string, string>();
 	private UniWebView WebView { get; set; }
 	public String url {get; set;}

@@ -861,7 +861,7 @@ namespace Samurai
                                     // Slot 0 is marked as leader. Empty slots clear the mark in
                                     // the else branch.
                                     if (i == 0)
-                                        thumb.SetLeader();
+                                        thumb.SetLeader(true);
                                 }
                                 //編成データがないなら
                                 else

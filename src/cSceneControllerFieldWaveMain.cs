@@ -3,7 +3,6 @@ using System.Collections;
 using Samurai.App;
 using Samurai.App.Common;
 using Samurai.App.Home;
-using Samurai.Debug;
 
 namespace Samurai
 {

@@ -16,7 +16,7 @@ public class cTestMbUIComponent : MonoBehaviour
 				cMbUIVirtualGridItem item = Object.Instantiate<cMbUIVirtualGridItem>(m_BaseItem);
 				
 				GameObject obj = item.gameObject;
-				CSTransform.SetParent(obj,m_Grid.gameObject);
+				Samurai.CSTransform.SetParent(obj,m_Grid.gameObject);
 				
 				obj.transform.localPosition = Vector3.zero;
 				obj.transform.localScale= Vector3.one;

@@ -796,7 +796,7 @@ namespace Samurai
         /// <summary>
         /// コンポーネントを検索後、上限の中でコンポーネントの取り扱いを設定する
         /// </summary>
-        public static void searchIndexAndSetupComponent<T>(cMbUIControlIndexer indexer, string node, dSearchIndexAndSetupComponentProcess<T> process) where T : MonoBehaviour
+        public static void searchIndexAndSetupComponent<T>(this cMbUIControlIndexer indexer, string node, dSearchIndexAndSetupComponentProcess<T> process) where T : MonoBehaviour
         {
             GameObject tmp = indexer.getGameObject(node);
 

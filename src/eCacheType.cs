@@ -11,5 +11,6 @@ namespace Samurai
         Cache,
         Documents,
         OnMemory,
+        None,
     }
 }

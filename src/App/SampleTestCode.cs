@@ -5,9 +5,7 @@ using System.IO;
 using System;
 using System.Net;
 using Samurai.ThreeD;
-using Samurai.Net;
 using Samurai.App.Common;
-using Samurai.App.Params;
 
 public class TestModel
 {

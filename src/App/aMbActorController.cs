@@ -2,28 +2,13 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Samurai.App.Common;
-using Samurai.App.Debugs;
 using Samurai.App.Generic;
 using Samurai.App.ActorSettings;
-using Samurai.App.MotionGraph;
-using Samurai.App.Resource;
-using Samurai.App.SceneSettings;
-using Samurai.App.SystemFlag;
-using Samurai.Database;
-using Samurai.Measurement;
 using Samurai.Network;
-using Samurai.Param;
-using Samurai.PlayerData;
 using Samurai.Sound;
 using Samurai.SDebug;
-using Samurai.Text;
 using Samurai.ThreeD;
 using Samurai.UI;
-using Samurai.Main;
-using Samurai.Scene;
-using Samurai.Shader;
-using Samurai.Rendering;
-using Samurai.Common;
 
 namespace Samurai.App
 {

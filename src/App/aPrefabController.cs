@@ -566,7 +566,7 @@ namespace Samurai.App
 			get{ return this.m_destroyReservedWithGameObject; }
 		}
 		
-		public void Destroy( bool destroyGameObject )
+		public void Destroy( bool destroyGameObject = true )
 		{
 			this.OnDestroy();
 			// Taken out of the scene before its linked parts and children, which are then

@@ -115,6 +115,10 @@ namespace Samurai.App {
 		private cItemDropQuestTable				m_ItemDropQuestTable;							///< クエスト素材ドロップ
 		private cQuestEnvironmentTable			m_QuestEnvironmentTable;						///< クエスト環境テーブル
 		private cMission						m_Mission;										///< ミッション
+		private cDailyMission					m_DailyMission;									///< デイリーミッション
+		private cGameMission					m_GameMission;									///< ゲームミッション
+		private cMultiplayFieldData				m_MultiplayFieldData;							///< マルチプレイのフィールド
+		private cMultiplayQuestData[]			m_MultiplayQuestData;							///< マルチプレイクエスト
 		private System.Collections.Generic.List<cNoticeParam> m_MissionClearNoticeList;			///< ミッションクリアNoticeリスト
 		private cManagementData					m_ManagementData;								///< 管理テーブル
 		private cTutorialTable					m_TutorialTable;								///< チュートリアル
@@ -186,6 +190,10 @@ namespace Samurai.App {
 			m_ItemDropQuestTable		= new cItemDropQuestTable();
 			m_QuestEnvironmentTable		= new cQuestEnvironmentTable();
 			m_Mission					= new cMission();
+			m_DailyMission				= new cDailyMission();
+			m_GameMission				= new cGameMission();
+			m_MultiplayFieldData		= new cMultiplayFieldData();
+			m_MultiplayQuestData		= new cMultiplayQuestData[0];
 			m_MissionClearNoticeList	= new System.Collections.Generic.List<cNoticeParam>();
 			m_ManagementData			= new cManagementData();
 			m_TutorialTable				= new cTutorialTable();
@@ -304,6 +312,10 @@ namespace Samurai.App {
 			m_ItemDropQuestTable		= null;
 			m_QuestEnvironmentTable		= null;
 			m_Mission					= null;
+			m_DailyMission				= null;
+			m_GameMission				= null;
+			m_MultiplayFieldData		= null;
+			m_MultiplayQuestData		= null;
 			m_ManagementData			= null;
 			m_UIEnvironmentTable		= null;
 			m_UIRemembrance				= null;
@@ -355,7 +367,7 @@ namespace Samurai.App {
 			// and the masks change on every launch. This runs in the constructor before any table
 			// is loaded. The shown code never reads the masked values here, but anything the
 			// listed classes mask must not be stored before this point.
-			cSamuraiParam.XorMask = createXorMask();
+			Common.cSamuraiParam.XorMask = createXorMask();
 			cSamurai.XorMask = createXorMask();
 			cSamuraiCommand.XorMask = createXorMask();
 			cWeapon.XorMask = createXorMask();
@@ -2664,6 +2676,30 @@ namespace Samurai.App {
 			get{ return m_Mission; }	
 		}
 
+		public cDailyMission DailyMission{
+			get{ return m_DailyMission; }
+		}
+
+		public cGameMission GameMission{
+			get{ return m_GameMission; }
+		}
+
+		public cMultiplayFieldData MultiplayFieldData{
+			get{ return m_MultiplayFieldData; }
+		}
+
+		/// <summary>
+		/// [マルチプレイクエストを取得する] null for an index outside the table.
+		/// </summary>
+		public cMultiplayQuestData getMultiplayQuestData(int index){
+			if(index < 0 || index >= m_MultiplayQuestData.Length) return null;
+			return m_MultiplayQuestData[index];
+		}
+
+		public int getMultiplayQuestDataCount(){
+			return m_MultiplayQuestData.Length;
+		}
+
 		/// <summary>
 		/// [管理テーブルを取得する]
 		/// </summary>
@@ -3319,7 +3355,7 @@ namespace Samurai.App {
 						// A samurai whose quest data pairs it with this kunoichi through a
 						// collaboration command gets the cooperative cap. All other samurai get
 						// the normal maximum.
-						if(questData.CollaboCommand != eKunoichiCommand.None &&
+						if(questData.CollaboCommand != eCommandAction.None &&
 						   questData.CollaboQuestKunoichi == id)
 						{
 							return KunoichiIntimacyLevelMax_Cooperate;

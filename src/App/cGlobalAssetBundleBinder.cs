@@ -4,6 +4,7 @@ namespace Samurai.App {
     using System.IO;
     using UnityEngine;
     using Samurai.App.Common;
+    using Debug = Samurai.Debug;
 
     /// <summary>
     /// Holds asset bundles that stay loaded for the whole session, plus per-character, per-item and

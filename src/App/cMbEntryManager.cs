@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 
 // NetworkManager用
-using Samurai.Debug;
 using Samurai.Network;
 
 namespace Samurai.App
@@ -12,7 +11,7 @@ namespace Samurai.App
 public class cMbEntryManager : aMbManager
 {
 	static cMbEntryManager g_instance;
-	private Samurai.App.Time m_Time;
+	private Samurai.Time m_Time;
 	cResourceManager m_resourceManager;
 	cSceneManager m_sceneManager;
 	public cSceneManager SceneManager{
@@ -65,7 +64,7 @@ public class cMbEntryManager : aMbManager
 		// 自分自身を設定
 		g_instance=this;
 		
-		m_Time=Samurai.App.Time.GetInstance();
+		m_Time=Samurai.Time.GetInstance();
 
 		// ぐろーばる？りそーす読み込みーの
 		m_resourceManager=cResourceManager.GetInstance();

@@ -350,7 +350,7 @@ namespace Samurai.App
                 Debug.LogException(new Exception("Manager Objecct Not found!"));
                 return;
             }
-            if (managerList[0].DisplayMode == cResourceManager.eDisplayMode.COMPATIBLE)
+            if (managerList[0].DisplayMode == eDisplayMode.Portrait)
             {
                 var defaultWidth = 640.0f;
                 var defaultHeight = 1136.0f;

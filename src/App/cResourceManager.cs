@@ -7,6 +7,7 @@ namespace Samurai.App
 	using UnityEngine;
 
 	using Samurai;
+	using Debug = Samurai.Debug;
 
 	using Samurai.SDebug;
 
@@ -82,7 +83,7 @@ namespace Samurai.App
 
 		public event System.Action WantRepaint;
 
-		public System.Collections.Generic.List<Samurai.App.cAssetBundle> AssetBundleList
+		public System.Collections.Generic.List<Samurai.cAssetBundle> AssetBundleList
 		{
 			get
 			{
@@ -90,7 +91,7 @@ namespace Samurai.App
 			}
 		}
 
-		public System.Collections.Generic.List<Samurai.App.cAssetBundleBinder> AssetBundleBinderList
+		public System.Collections.Generic.List<Samurai.cAssetBundleBinder> AssetBundleBinderList
 		{
 			get
 			{
@@ -98,7 +99,7 @@ namespace Samurai.App
 			}
 		}
 
-		public System.Collections.Generic.List<Samurai.App.aWebContent> WebContentList
+		public System.Collections.Generic.List<Samurai.aWebContent> WebContentList
 		{
 			get
 			{
@@ -114,7 +115,7 @@ namespace Samurai.App
 			}
 		}
 
-		public System.Collections.Generic.List<Samurai.App.aDownloadHandler> downloadHandlerList
+		public System.Collections.Generic.List<Samurai.aDownloadHandler> downloadHandlerList
 		{
 			get
 			{
@@ -122,7 +123,7 @@ namespace Samurai.App
 			}
 		}
 
-		public System.Collections.Generic.List<Samurai.App.cSoResource> SoResourceList
+		public System.Collections.Generic.List<Samurai.cSoResource> SoResourceList
 		{
 			get
 			{
@@ -130,7 +131,7 @@ namespace Samurai.App
 			}
 		}
 
-		public System.Collections.Generic.List<Samurai.App.cUIAtlas> UIAtlasList
+		public System.Collections.Generic.List<Samurai.cUIAtlas> UIAtlasList
 		{
 			get
 			{
@@ -138,7 +139,7 @@ namespace Samurai.App
 			}
 		}
 
-		public System.Collections.Generic.List<Samurai.App.cMbResourceAsyncLoader> ResourceLoaderList
+		public System.Collections.Generic.List<Samurai.cMbResourceAsyncLoader> ResourceLoaderList
 		{
 			get
 			{

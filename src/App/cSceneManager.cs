@@ -273,7 +273,7 @@ namespace Samurai.App {
 			// sounds that carry across scenes.
 			if (m_isWaitSoundPlayEnd) {
 				Vector2 touchPos = Vector2.zero;
-				if( cInput.GetTouchScreenPosition(ref touchPos) ){
+				if( cInput.GetTouchScreenPosition(ref touchPos, 0) ){
 					cSoundManager sm = cSoundManager.GetInstance();
 					if( sm != null ){
 						sm.StopAccrossSceneAllForSystemCall();

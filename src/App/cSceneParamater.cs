@@ -214,7 +214,7 @@ namespace Samurai.App {
 		/// No escaping is done. An '&amp;', '?' or '=' inside value will break parsing when the
 		/// pair goes through the string overload of NextScene.
 		/// </summary>
-		public static string MakeParamater( string key, string value ){
+		public static string MakeParamater( string key, string value = "true" ){
 			return key + "=" + value;
 		}
     }

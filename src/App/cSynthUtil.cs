@@ -331,7 +331,7 @@ namespace Samurai.App
 		public App.Common.cSamurai getSynthSamurai()
 		{
 			Network.cGameServer server = m_manager.GameServer;
-			if(server.ResponseCode == Network.cGameServer.eResCode.OK){ //おまじない
+			if(server.ResponseCode == Network.eApiResponseCode.OK){ //おまじない
 				return server.getLastSamuraiComposited();
 			}else{
 				return null;
@@ -831,7 +831,7 @@ namespace Samurai.App
 
 			Network.cGameServer server = cGameManager.GetInstance().ParamManager.GameServer;
 			yield return cGameManager.StartCoroutine(server.createEquipItem(id));
-			if(server.ResponseCode == Network.cGameServer.eResCode.OK){ //おまじない
+			if(server.ResponseCode == Network.eApiResponseCode.OK){ //おまじない
 				m_EquipResult = true;
 			}
 		}
@@ -1096,7 +1096,7 @@ namespace Samurai.App
 			cGameParamManager manager = cGameManager.GetInstance().ParamManager;
 			Network.cGameServer server = manager.GameServer;
 			yield return cGameManager.StartCoroutine(server.setSamuraiEquipItem(sam, item, slot));
-			if(server.ResponseCode == Network.cGameServer.eResCode.OK){ //おまじない
+			if(server.ResponseCode == Network.eApiResponseCode.OK){ //おまじない
 				m_EquipResult = true;
 			}
 		}
@@ -1114,7 +1114,7 @@ namespace Samurai.App
 			cGameParamManager manager = cGameManager.GetInstance().ParamManager;
 			Network.cGameServer server = manager.GameServer;
 			yield return cGameManager.StartCoroutine(server.setSamuraiEquipItemAll(sam, needMoney));
-			if(server.ResponseCode == Network.cGameServer.eResCode.OK){ //おまじない
+			if(server.ResponseCode == Network.eApiResponseCode.OK){ //おまじない
 				m_EquipResult = true;
 			}
 		}
@@ -1133,7 +1133,7 @@ namespace Samurai.App
 			Network.cGameServer server = manager.GameServer;
 			yield return cGameManager.StartCoroutine(server.equipAllAndGradeUp(sam));
 
-			if(server.ResponseCode == Network.cGameServer.eResCode.OK){ //おまじない
+			if(server.ResponseCode == Network.eApiResponseCode.OK){ //おまじない
 				m_EquipResult = true;
 			}
 		}
@@ -1206,7 +1206,7 @@ namespace Samurai.App
 			cGameParamManager manager = cGameManager.GetInstance().ParamManager;
 			Network.cGameServer server = manager.GameServer;
 			yield return cGameManager.StartCoroutine(server.setKunoichiEquipItemAll(kuno, needMoney));
-			if(server.ResponseCode == Network.cGameServer.eResCode.OK){ //おまじない
+			if(server.ResponseCode == Network.eApiResponseCode.OK){ //おまじない
 				m_EquipResult = true;
 			}
 		}
@@ -1256,7 +1256,7 @@ namespace Samurai.App
 			}
 			Network.cGameServer server = cGameManager.GetInstance().ParamManager.GameServer;
 			yield return cGameManager.StartCoroutine(server.gradeupSamurai(sam));
-			if(server.ResponseCode == Network.cGameServer.eResCode.OK){ //おまじない
+			if(server.ResponseCode == Network.eApiResponseCode.OK){ //おまじない
 				m_EquipResult = true;
 			}
 		}
@@ -1282,7 +1282,7 @@ namespace Samurai.App
 			// The callback records the great-success flag and any item received. Both are reset
 			// above, so a failed call leaves them false and null.
 			yield return server.compositeSamurai(sam, mat, exp, (bool success, App.Common.cItem item)=>{IsGreatSuccess=success; PowerUpGetParts=item;});
-			if(server.ResponseCode == Network.cGameServer.eResCode.OK){ //おまじない
+			if(server.ResponseCode == Network.eApiResponseCode.OK){ //おまじない
 				m_PowerUpResult = true;
 			}
 		}

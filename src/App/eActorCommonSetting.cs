@@ -13,5 +13,11 @@ namespace Samurai.App
         Home,
 
         Max,
+
+        /// <summary>
+        /// The data checker's names for the battle and field settings.
+        /// </summary>
+        OnlyCommon = Battle,
+        OnlyWeapon = Field,
     }
 }

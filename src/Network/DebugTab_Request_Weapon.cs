@@ -1,8 +1,4 @@
 using System.Collections.Generic;
-using Samurai.Game;
-using Samurai.Master;
-using Samurai.Serial;
-using Samurai.Storehouse;
 using UnityEngine;
 using UnityEngine.UI;
 

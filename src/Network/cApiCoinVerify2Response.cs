@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Rest;
-using ServerParam.Player;
-using ServerParam;
 
 namespace Samurai.Network
 {

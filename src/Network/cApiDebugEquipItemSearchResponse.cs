@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
-using Rest;
-using ServerParam.Player;
-using ServerParam;
 
 namespace Samurai.Network
 {

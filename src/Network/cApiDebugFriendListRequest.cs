@@ -1,7 +1,4 @@
 using UnityEngine;
-using Rest;
-using ServerParam.Player;
-using ServerParam;
 
 namespace Samurai.Network
 {

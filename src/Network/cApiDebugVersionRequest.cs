@@ -1,7 +1,6 @@
 namespace Samurai.Network
 {
 	using UnityEngine;
-	using Debug = Samurai.SDebug.Debug;
 	using LitJson;
 
 	/// デバッグ用バージョン確認のリクエスト

@@ -4,7 +4,6 @@ namespace Samurai.Network
 	using System.Collections.Generic;
 	using Samurai;
 	using Samurai.App;
-	using Debug = Samurai.SDebug.Debug;
 	using LitJson;
 
 	/// デバッグ用バージョン確認リクエストのレスポンス

@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using UnityEngine;
 using System.Xml.Serialization;
-using Samurai.Shared;
 using Samurai.Network;
-using Samurai.Network.Response;
 
 namespace Samurai.Network
 {

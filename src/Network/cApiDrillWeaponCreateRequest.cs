@@ -2,9 +2,7 @@ using System.Runtime;
 using System.Security.Cryptography;
 using UnityEngine;
 using System.Xml.Serialization;
-using Samurai.Shared;
 using Samurai.Network;
-using Samurai.Network.Request;
 
 namespace Samurai.Network
 {
@@ -87,14 +85,14 @@ namespace Samurai.Network
 		/// <summary>
 		/// POST to the Game server with auth; the weapon ID goes in the JSON body.
 		/// </summary>
-		private const cApiUrls.eServerType SERVER_TYPE = cApiUrls.eServerType.Game;
+		private const eServerType SERVER_TYPE = eServerType.Game;
 		private const bool AUTH_CHECK = true;
 		private const eHttpMethod HTTP_METHOD = eHttpMethod.Post;
 		
 		public override int retryCount { get { return REQUEST_COUNT; } }
 		public override string apiName { get { return API_NAME; } }
 		public override string apiPath { get { return API_PATH; } }
-		public override cApiUrls.eServerType serverType { get { return SERVER_TYPE; } }
+		public override eServerType serverType { get { return SERVER_TYPE; } }
 		public override bool authCheck {  get { return AUTH_CHECK; } }
 		public override eHttpMethod httpMethod { get { return HTTP_METHOD; } }
 		public override aApiResponse createResponseData() { return new cApiDrillWeaponCreateResponse(); }

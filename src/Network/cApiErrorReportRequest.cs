@@ -2,9 +2,7 @@ using System.Runtime;
 using System.Security.Cryptography;
 using UnityEngine;
 using System.Xml.Serialization;
-using Samurai.Shared;
 using Samurai.Network;
-using Samurai.Network.Request;
 
 namespace Samurai.Network
 {
@@ -50,7 +48,7 @@ namespace Samurai.Network
 		private const int REQUEST_COUNT = 1;
 		private const string API_NAME = "ErrorReport";
 		private const string API_PATH = "api/v1/common/report";
-		private const cApiUrls.eServerType SERVER_TYPE = cApiUrls.eServerType.Game;
+		private const eServerType SERVER_TYPE = eServerType.Game;
 		/// <summary>
 		/// Auth is on, so reports can only be sent with a signed-in session.
 		/// </summary>
@@ -60,7 +58,7 @@ namespace Samurai.Network
 		public override int retryCount { get { return REQUEST_COUNT; } }
 		public override string apiName { get { return API_NAME; } }
 		public override string apiPath { get { return API_PATH; } }
-		public override cApiUrls.eServerType serverType { get { return SERVER_TYPE; } }
+		public override eServerType serverType { get { return SERVER_TYPE; } }
 		public override bool authCheck {  get { return AUTH_CHECK; } }
 		public override eHttpMethod httpMethod { get { return HTTP_METHOD; } }
 		public override aApiResponse createResponseData() { return new cApiErrorReportResponse(); }

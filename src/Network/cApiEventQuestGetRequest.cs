@@ -3,9 +3,7 @@ using System.Runtime;
 using System.Security.Cryptography;
 using UnityEngine;
 using System.Xml.Serialization;
-using Samurai.Shared;
 using Samurai.Network;
-using Samurai.Network.Request;
 
 namespace Samurai.Network
 {
@@ -59,7 +57,7 @@ namespace Samurai.Network
 		private const int REQUEST_COUNT = 1;
 		private const string API_NAME = "EventQuestGet";
 		private const string API_PATH = "api/v1/common/eventquest";
-		private const cApiUrls.eServerType SERVER_TYPE = cApiUrls.eServerType.Game;
+		private const eServerType SERVER_TYPE = eServerType.Game;
 		private const bool AUTH_CHECK = false;
 		/// <summary>
 		/// GET, so it sends no body and no parameters.
@@ -69,7 +67,7 @@ namespace Samurai.Network
 		public override int retryCount { get { return REQUEST_COUNT; } }
 		public override string apiName { get { return API_NAME; } }
 		public override string apiPath { get { return API_PATH; } }
-		public override cApiUrls.eServerType serverType { get { return SERVER_TYPE; } }
+		public override eServerType serverType { get { return SERVER_TYPE; } }
 		public override bool authCheck {  get { return AUTH_CHECK; } }
 		public override eHttpMethod httpMethod { get { return HTTP_METHOD; } }
 		public override aApiResponse createResponseData() { return new cApiEventQuestGetResponse(); }

@@ -2,9 +2,7 @@ using System.Runtime;
 using System.Security.Cryptography;
 using UnityEngine;
 using System.Xml.Serialization;
-using Samurai.Shared;
 using Samurai.Network;
-using Samurai.Network.Request;
 
 namespace Samurai.Network
 {
@@ -54,14 +52,14 @@ namespace Samurai.Network
 		private const int REQUEST_COUNT = 1;
 		private const string API_NAME = "FacilityParamGet";
 		private const string API_PATH = "api/v1/facility/param";
-		private const cApiUrls.eServerType SERVER_TYPE = cApiUrls.eServerType.Game;
+		private const eServerType SERVER_TYPE = eServerType.Game;
 		private const bool AUTH_CHECK = true;
 		private const eHttpMethod HTTP_METHOD = eHttpMethod.Get;
 		
 		public override int retryCount { get { return REQUEST_COUNT; } }
 		public override string apiName { get { return API_NAME; } }
 		public override string apiPath { get { return API_PATH; } }
-		public override cApiUrls.eServerType serverType { get { return SERVER_TYPE; } }
+		public override eServerType serverType { get { return SERVER_TYPE; } }
 		public override bool authCheck {  get { return AUTH_CHECK; } }
 		public override eHttpMethod httpMethod { get { return HTTP_METHOD; } }
 		public override aApiResponse createResponseData() { return new cApiFacilityParamGetResponse(); }

@@ -1,9 +1,7 @@
-using Samurai.Network.Params;
 using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;
 using UnityEngine;
 using UnityEngine.Networking;
-using Dordania.JMX.Client;
 
 namespace Samurai.Network
 {

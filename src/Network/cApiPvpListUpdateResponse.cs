@@ -1,4 +1,3 @@
-using MsgPack;
 using System.Collections.Generic;
 
 namespace Samurai.Network

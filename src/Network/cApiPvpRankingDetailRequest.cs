@@ -1,4 +1,3 @@
-using MsgPack;
 
 namespace Samurai.Network
 {

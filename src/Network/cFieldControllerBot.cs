@@ -4,8 +4,7 @@ using Samurai.App;
 using Samurai.App.Battle;
 using Samurai.App.Common;
 using Samurai.App.Field;
-using Samurai.Network.Battle.BattleRpc;
-using Samurai.Network.Field.FieldRpc;
+using Field.FieldRpc;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 

@@ -19,6 +19,20 @@ namespace Samurai.Network
 		/// also treat a weapon whose Serial equals it as a removal.
 		/// </summary>
 		public const int RemoveWeaponEequipSerial = 0;
+
+		/// <summary>
+		/// Names under which callers compare ResponseCode.
+		/// </summary>
+		public static class eResponseCode
+		{
+			public const eApiResponseCode OK = eApiResponseCode.OK;
+		}
+
+		public static class eResCode
+		{
+			public const eApiResponseCode OK = eApiResponseCode.OK;
+		}
+
 		Samurai.App.cGameParamManager   m_GameParamManager;
 		Common.cTime  m_ServerTime;
 		int           m_Day;
@@ -5226,7 +5240,7 @@ namespace Samurai.Network
 					Common.cItem ticket=null;
 					foreach(var itm in plist)
 					{
-						if(itm.ID==questInfo.SkipTicket)
+						if(itm.ID==(uint)questInfo.SkipTicket)
 						{
 							ticket=itm;
 							break;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Samurai;
 using Samurai.Network;
-using Samurai.Network.WebApi;
 
 
 namespace Samurai.Network

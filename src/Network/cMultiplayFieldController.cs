@@ -261,6 +261,7 @@ namespace Samurai.Network
                 logins = logins, enemies = enemies, questResult = new RpcClient.Define.MultiplayQuestResult[0]
             };
 
+            m_ResultStatus = eMultiplayResult.Sucess;
             resultCallback(result);
             authresult(result.result, string.Empty);
         }

@@ -398,7 +398,7 @@ public class cNetworkManager
         m_isRegister = false;
         m_isSignupProcess = false;
 
-        Network.Debug.SavePlayerSettings(string.Empty, string.Empty, string.Empty, gameURL);
+        Debug.SavePlayerSettings(string.Empty, string.Empty, string.Empty, gameURL);
     }
     
     public void Update()
@@ -464,11 +464,11 @@ public class cNetworkManager
             UnityEngine.PlayerPrefs.SetString("PLAYERPREFS_SECRET_KEY", registerRequest.secret_key);
             UnityEngine.PlayerPrefs.SetString("PLAYERPREFS_DEVICE_ID",registerResponse.device_id);
 
-            Network.Debug.SavePlayerSettings(registerRequest.udid, registerRequest.secret_key, registerResponse.device_id, gameURL);
+            Debug.SavePlayerSettings(registerRequest.udid, registerRequest.secret_key, registerResponse.device_id, gameURL);
 
             setDeviceIDToSmartBeat();
 
-            Network.Debug.Log(eTTY.Network, registerResponse.device_id);
+            Debug.Log(eTTY.Network, registerResponse.device_id);
             m_isRegister = true;
         }
     }
@@ -507,14 +507,14 @@ public class cNetworkManager
         ExpiresInMax = accesstokenResponse.expires_in * TimeSpan.TicksPerSecond;
         m_ExpiresIn = (long)(ExpiresInMax * expireTimeReference);
         
-        Network.Debug.Log(eTTY.Network, "m_AccessToken = " + (string.IsNullOrEmpty(m_AccessToken) ? "(empty)" : "***"));
-        Network.Debug.Log(eTTY.Network, "m_ExpiresIn\t= " + m_ExpiresIn);
+        Debug.Log(eTTY.Network, "m_AccessToken = " + (string.IsNullOrEmpty(m_AccessToken) ? "(empty)" : "***"));
+        Debug.Log(eTTY.Network, "m_ExpiresIn\t= " + m_ExpiresIn);
     }
 
     private static IEnumerator ErrorCommonDialog(string errorCode)
     {
         App.cGameManager gmng = App.cGameManager.GetInstance();
-        gmng.GenericUI.ShowCommonDialog( App.Text.Get("HttpErrorCode_CommonDialogTitle"), errorCode, (int)eDialogType.Information, false );
+        gmng.GenericUI.ShowCommonDialog( App.Text.Get("HttpErrorCode_CommonDialogTitle"), errorCode, 3, false );
         while( gmng.GenericUI.IsShowDialog )
         {
             yield return null;
@@ -617,13 +617,13 @@ public class cNetworkManager
         cApiSignupResponse signupResponse = (cApiSignupResponse)_request.getResponseData();
         if(signupResponse.is_created)
         {
-            Network.Debug.Log(eTTY.Network, "signup ok!");
+            Debug.Log(eTTY.Network, "signup ok!");
             UnityEngine.PlayerPrefs.SetString("PLAYERPREFS_PLAYER_NAME", signupName_escape);
-            Network.Debug.SavePlyaerSettingsName(signupName_escape, gameURL);
+            Debug.SavePlyaerSettingsName(signupName_escape, gameURL);
         }
         else
         {
-            Network.Debug.Log(eTTY.Network, "already signup!");
+            Debug.Log(eTTY.Network, "already signup!");
         }
         // The flag is set whether the account was newly created or already existed. The status is
         // then reloaded so that isSignup reflects the server.
@@ -650,7 +650,7 @@ public class cNetworkManager
         foreach(cLoginBonusParam param in signinResponse.bonuses){
             m_LoginBonus.Add(param);
         }
-        Network.Debug.Log(eTTY.Network, "player last_signed_in_at = " +signinResponse.last_signed_in_at);
+        Debug.Log(eTTY.Network, "player last_signed_in_at = " +signinResponse.last_signed_in_at);
         
         yield return App.cGameManager.StartCoroutine( App.cGameManager.GetInstance().initializeRegister() );
     }
@@ -690,7 +690,7 @@ public class cNetworkManager
             m_Result = true;
 
             string udid = Security.cKeyChain.Get("PLAYERPREFS_UUID", string.Empty);
-            Network.Debug.SavePlayerSettings(udid, SecretKey, DeviceID, gameURL);
+            Debug.SavePlayerSettings(udid, SecretKey, DeviceID, gameURL);
         }
         // m_isRegister is not cleared here. RequestAuthRegister then refreshes hosts and only
         // registers again if this instance was never registered, so the existing secret key is
@@ -820,7 +820,7 @@ public class cNetworkManager
         {
             UnityEngine.PlayerPrefs.SetString("PLAYERPREFS_PLAYER_NAME", name);
         }
-        Network.Debug.SavePlyaerSettingsName(name, gameURL);
+        Debug.SavePlyaerSettingsName(name, gameURL);
     }
     
     /// <summary>

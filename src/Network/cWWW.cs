@@ -358,12 +358,12 @@ namespace Samurai.Network
 		{
 			bool coroutine_break = false;
 			// requestCheck must run first; requestDone stops when the check reports true.
-			yield return cGameManager.StartCoroutine( requestCheck( timeout_limit, (a)=>{coroutine_break=a;} ) );
+			yield return requestCheck( timeout_limit, (a)=>{coroutine_break=a;} );
 			if( coroutine_break )
 			{	//通信エラーダイアログのコールバックから戻ってきた。
 				yield break;
 			}
-			yield return cGameManager.StartCoroutine( getResponse( timeout_limit ) );
+			yield return getResponse( timeout_limit );
 		}
 
 		//ReferenceObjectが参照をへらした数.

@@ -1,6 +1,5 @@
 using System.Collections;
 using RpcClient;
-using Battle.RpcDefine;
 
 namespace Samurai.Network
 {
@@ -13,6 +12,7 @@ namespace Samurai.Network
     Clear,
     Failure,          // 全滅
     ReauthFailure,    // 接続失敗
+    Sucess,           // 認証済み
   }
 
   public interface iRpcClientListener

@@ -5,7 +5,6 @@ namespace Samurai.SDebug
 	using System.Collections.Generic;
 	using Samurai.ThreeD;
 	using Samurai.App.Common;
-	using Samurai.App.Battle.Calc;
 	using Samurai.App.Battle;
 	using UnityEngine.UI;
 	

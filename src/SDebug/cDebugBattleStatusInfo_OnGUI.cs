@@ -3,7 +3,6 @@ namespace Samurai.SDebug
 	using Samurai.App;
 	using Samurai.App.Common;
 	using Samurai.App.Battle;
-	using Samurai.App.Battle.Calc;
 	using UnityEngine;
 	using System;
 
@@ -66,7 +65,7 @@ namespace Samurai.SDebug
 
 			if ( GUILayout.Button("close") ) {
 				// Closing hides the TTY view; nothing more is drawn this frame.
-				Debug.setTTY(eTTY.BattleStatus, false);
+				Samurai.Debug.setTTY(eTTY.BattleStatus, false);
 				return battleStatusScrollPosition;
 			}
 
@@ -159,7 +158,7 @@ namespace Samurai.SDebug
 					}
 
 					cBattleStatusTargetData data = paramMan.getBattleStatusTargetData(value);
-					if ( data.Target == eBattleStatusTarget.None ) {
+					if ( data.Target == eBattleFormulaUnitWork.None ) {
 						continue;
 					}
 

@@ -8,7 +8,7 @@ namespace Samurai.SDebug
 	/// Menu registration only; it adds no behaviour.
 	/// </summary>
 	[AddComponentMenu("Samurai/Editor/FieldEditorManager")]
-	public class cFieldEditorManager : Samurai.SDebug.aMbManager
+	public class cFieldEditorManager : Samurai.aMbManager
 	{
 	}
 }

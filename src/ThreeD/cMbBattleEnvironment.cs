@@ -1,8 +1,6 @@
 using UnityEngine;
 using Samurai.ThreeD;
 using Samurai.App.Common;
-using Samurai.Protocols.Battle;
-using Samurai.Protocols.Battle.Data;
 
 namespace Samurai.ThreeD
 {

@@ -1,6 +1,4 @@
 // Replaces NGUI: BetterList<T>, the growable buffer that widgets fill with vertices.
-using System.Collections.Generic;
-
 public class BetterList<T>
 {
 	public T[] buffer;
@@ -10,11 +8,6 @@ public class BetterList<T>
 	{
 		get { return buffer[i]; }
 		set { buffer[i] = value; }
-	}
-
-	public IEnumerator<T> GetEnumerator()
-	{
-		for (int i = 0; i < size; ++i) yield return buffer[i];
 	}
 
 	public void Add(T item)

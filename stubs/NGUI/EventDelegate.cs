@@ -76,15 +76,6 @@ public class EventDelegate
 		return false;
 	}
 
-	public static EventDelegate Set(List<EventDelegate> list, Callback callback)
-	{
-		if (list == null) return null;
-		EventDelegate del = new EventDelegate(callback);
-		list.Clear();
-		list.Add(del);
-		return del;
-	}
-
 	public static void Set(List<EventDelegate> list, EventDelegate del)
 	{
 		if (list == null) return;
@@ -125,20 +116,5 @@ public class EventDelegate
 		EventDelegate copy = new EventDelegate(ev.mCallback);
 		copy.oneShot = oneShot;
 		list.Add(copy);
-	}
-
-	public static bool Remove(List<EventDelegate> list, Callback callback)
-	{
-		if (list == null) return false;
-		for (int i = 0; i < list.Count; ++i)
-		{
-			EventDelegate del = list[i];
-			if (del != null && del.Equals(callback))
-			{
-				list.RemoveAt(i);
-				return true;
-			}
-		}
-		return false;
 	}
 }

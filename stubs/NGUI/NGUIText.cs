@@ -24,14 +24,10 @@ public static class NGUIText
 
 	public static int fontSize = 16;
 	public static float fontScale = 1f;
-	public static float spacingX = 0f;
 	public static float spacingY = 0f;
 	public static float finalSpacingX = 0f;
 	public static int rectWidth = 1000000;
-	public static int rectHeight = 1000000;
 	public static int regionWidth = 1000000;
-	public static int regionHeight = 1000000;
-	public static Alignment alignment = Alignment.Left;
 	public static bool encoding = false;
 	public static bool premultiply = false;
 	public static bool useSymbols = false;

@@ -20,8 +20,6 @@ public class UIAtlas : MonoBehaviour
 		set { mSprites = value; }
 	}
 
-	public Texture texture { get { return (material != null) ? material.mainTexture : null; } }
-
 	public float pixelSize { get { return mPixelSize; } }
 
 	public UISpriteData GetSprite(string name)

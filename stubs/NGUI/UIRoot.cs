@@ -1,4 +1,5 @@
-// Replaces NGUI: UIRoot, the top of a UI hierarchy and the height of its virtual screen.
+// Replaces NGUI: UIRoot, the top of a UI hierarchy: it scales itself so that its virtual screen is
+// activeHeight units high (2 / activeHeight, the height of an orthographic UI camera's view).
 using UnityEngine;
 
 public class UIRoot : MonoBehaviour
@@ -17,5 +18,24 @@ public class UIRoot : MonoBehaviour
 	public int activeHeight
 	{
 		get { return (scalingStyle == Scaling.Flexible) ? Screen.height : manualHeight; }
+	}
+
+	protected void Start()
+	{
+		UpdateScale();
+	}
+
+	protected void Update()
+	{
+		UpdateScale();
+	}
+
+	void UpdateScale()
+	{
+		int h = activeHeight;
+		if (h <= 0) return;
+		float size = 2f / h;
+		Vector3 ls = transform.localScale;
+		if (ls.x != size || ls.y != size || ls.z != size) transform.localScale = new Vector3(size, size, size);
 	}
 }

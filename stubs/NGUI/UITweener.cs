@@ -22,8 +22,6 @@ public abstract class UITweener : MonoBehaviour
 	public float duration = 1f;
 	public int tweenGroup = 0;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
-	public GameObject eventReceiver;
-	public string callWhenFinished;
 
 	bool mStarted = false;
 	float mStartTime = 0f;
@@ -100,17 +98,13 @@ public abstract class UITweener : MonoBehaviour
 		else Sample(mFactor, false);
 	}
 
-	/// <summary>Runs onFinished (one-shot entries once) and the eventReceiver's callWhenFinished, with current set to this tween.</summary>
+	/// <summary>Runs onFinished (one-shot entries once) with current set to this tween.</summary>
 	void Finish()
 	{
 		if (current == this) return;
 		UITweener before = current;
 		current = this;
 		EventDelegate.Execute(onFinished);
-		if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
-		{
-			eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
-		}
 		current = before;
 	}
 
@@ -134,11 +128,6 @@ public abstract class UITweener : MonoBehaviour
 	public void PlayForward()
 	{
 		Play(true);
-	}
-
-	public void PlayReverse()
-	{
-		Play(false);
 	}
 
 	public void Play(bool forward)

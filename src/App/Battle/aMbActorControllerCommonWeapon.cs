@@ -4,7 +4,6 @@ using UnityEngine;
 
 using Samurai.App;
 using Samurai.App.Battle;
-using Samurai.App.Marchen;
 
 namespace Samurai.App.Battle
 {

@@ -1,10 +1,10 @@
 using Samurai.App.Battle;
 using Samurai.App.Common;
-using Samurai.App.Master;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using eSide = Samurai.App.Battle.eActorSide;
 
 namespace Samurai.App.Battle
 {
@@ -457,7 +457,7 @@ namespace Samurai.App.Battle
             // Checks run in order and stop at the first success: a normal roll, then the
             // cooperation skill, then an element match, then a weapon-type match.
             int rand_ = UnityEngine.Random.Range(0, 100);
-            if (rand_ < Samurai.App.Battle.BC.KunoichiPursuitNormal)
+            if (rand_ < BC.KunoichiPursuitNormal)
                 result_ = true;
 
             // 禁忌の協力チェック
@@ -469,7 +469,7 @@ namespace Samurai.App.Battle
                 if (samurai_.Element == m_Player.Kunoichi.Element)
                 {
                     rand_ = UnityEngine.Random.Range(0, 100);
-                    if (rand_ < Samurai.App.Battle.BC.KunoichiPursuitElement)
+                    if (rand_ < BC.KunoichiPursuitElement)
                         result_ = true;
                 }
             }
@@ -479,7 +479,7 @@ namespace Samurai.App.Battle
                 if (samurai_.WeaponType == m_Player.Kunoichi.WeaponType)
                 {
                     rand_ = UnityEngine.Random.Range(0, 100);
-                    if (rand_ < Samurai.App.Battle.BC.KunoichiPursuitWeapon)
+                    if (rand_ < BC.KunoichiPursuitWeapon)
                         result_ = true;
                 }
             }
@@ -864,7 +864,7 @@ namespace Samurai.App.Battle
         {
             if (!m_isAllAttackBonusAdded)
             {
-                m_BonusRate += Samurai.App.Battle.BC.BonusRateAllAttack;
+                m_BonusRate += BC.BonusRateAllAttack;
                 m_isAllAttackBonusAdded = true;
             }
         } // addBonusRateAllAttack
@@ -876,7 +876,7 @@ namespace Samurai.App.Battle
         {
             if (!m_isWeakBonusAdded)
             {
-                m_BonusRate += Samurai.App.Battle.BC.BonusRateWeak;
+                m_BonusRate += BC.BonusRateWeak;
                 m_isWeakBonusAdded = true;
             }
         } // addBonusRateWeak
@@ -888,7 +888,7 @@ namespace Samurai.App.Battle
         {
             if (!m_isCriticalBonusAdded)
             {
-                m_BonusRate += Samurai.App.Battle.BC.BonusRateCritical;
+                m_BonusRate += BC.BonusRateCritical;
                 m_isCriticalBonusAdded = true;
             }
         } // addBonusRateCritical
@@ -1143,7 +1143,7 @@ namespace Samurai.App.Battle
 
         public void recalcActionForSamuraiAll()
         {
-            for (int i = 0; i < Samurai.App.Common.Constants.DECK_MAX_MAIN; i++)
+            for (int i = 0; i < Constants.DECK_MAX_MAIN; i++)
             {
                 recalcActionForSamurai(i);
             }
@@ -1293,7 +1293,7 @@ namespace Samurai.App.Battle
             if (battle_actor_ == null)
                 return;
 
-            battle_actor_.UpdateBattleStatus(timing, battle_actor_);
+            battle_actor_.UpdateBattleStatus(timing, battle_actor_, false);
         } // updateBattleStatusActor
 
         /// <summary>
@@ -1332,7 +1332,7 @@ namespace Samurai.App.Battle
                 if (enemy_.IsDead)
                     continue;
 
-                enemy_.UpdateBattleStatus(timing, actor);
+                enemy_.UpdateBattleStatus(timing, actor, false);
                 if (enemy_.PickReflexWall)
                 {
                     //画面に仕様しているエフェクトを削除用メソッドを呼び出し

@@ -1,6 +1,5 @@
 using System.Collections;
 using Samurai.ThreeD;
-using Samurai.ThreeD.Core;
 using Samurai.App.Common;
 
 namespace Samurai.App.Battle
@@ -15,7 +14,7 @@ namespace Samurai.App.Battle
 		/// </summary>
 		public void cureAfterAllAttack()
 		{
-			for(int index = 0; index < GameParameter.PARTY_MEMBER; ++index)
+			for(int index = 0; index < Constants.DECK_MAX_MAIN; ++index)
 			{
 				cSamurai cSamurai = m_Player.Deck.getSamurai(index);
 				if(cSamurai == null)	{ continue; }
@@ -35,12 +34,12 @@ namespace Samurai.App.Battle
 					if(BC.AllAttackCureHPRate > 0f)
 					{
 						string sequenceName = "cBattleCalc.cureAfterAllAttackHP";
-						m_BattleEffectBuffer.requestDamage(sequenceName, (aBattleSamurai)BattleDemo.Samurai[index], eDamageType.Cure, healHP, 1, 1);
+						m_BattleEffectBuffer.requestDamage(sequenceName, BattleDemo.Samurai[index], eDamageType.Cure, healHP, 1, 1);
 					}
 					if(BC.AllAttackCureCPRate > 0f)
 					{
 						string sequenceName = "cBattleCalc.cureAfterAllAttackCP";
-						m_BattleEffectBuffer.requestDamage(sequenceName, (aBattleSamurai)BattleDemo.Samurai[index], eDamageType.CureCP, addCP, 1, 1);
+						m_BattleEffectBuffer.requestDamage(sequenceName, BattleDemo.Samurai[index], eDamageType.CureCP, addCP, 1, 1);
 					}
 				}
 			}
@@ -52,7 +51,7 @@ namespace Samurai.App.Battle
 		void clearDownDamageAtOnce()
 		{
 			{
-				for (int index = 0; index < GameParameter.PARTY_MEMBER; index++)
+				for (int index = 0; index < Constants.DECK_MAX_MAIN; index++)
 				{
 					cSamurai cSamurai = m_Player.Deck.getSamurai(index);
 					if (cSamurai == null) { continue; }
@@ -124,7 +123,7 @@ namespace Samurai.App.Battle
 			for (int index = 0; index < 7; ++index)
 			{
 				cSamurai cSamurai = m_Player.Deck.getSamurai(index);
-				bool is_enemy = index >= GameParameter.PARTY_MEMBER;
+				bool is_enemy = index >= Constants.DECK_MAX_MAIN;
 				if (cSamurai == null)	{ continue; }
 				if (cSamurai.IsDead)	{ continue; }
 
@@ -138,7 +137,7 @@ namespace Samurai.App.Battle
 					cSamurai.PickReflexWall = false;
 				}
 			}
-			for (int index = 0; index < GameParameter.MAX_PARTY_ENEMY; ++index)
+			for (int index = 0; index < Constants.ENEMY_MAX; ++index)
 			{
 				cEnemy cEnemy = m_Enemy[index];
 				if (cEnemy == null)	{ continue; }
@@ -173,7 +172,7 @@ namespace Samurai.App.Battle
 
 				array.Add(cEnemy);
 			}
-			for (int index = 0; index < GameParameter.PARTY_MEMBER; index++)
+			for (int index = 0; index < Constants.DECK_MAX_MAIN; index++)
 			{
 				cSamurai cSamurai = m_Player.Deck.getSamurai(index);
 				if (cSamurai == null) { continue; }
@@ -197,7 +196,7 @@ namespace Samurai.App.Battle
 			cBattleActor performer = null;
 			// m_Performer is one index across both sides: samurai first, then enemies offset by
 			// PARTY_MEMBER. For example, with PARTY_MEMBER 4, a performer of 5 means enemy 1.
-			if (m_Performer < GameParameter.PARTY_MEMBER)
+			if (m_Performer < Constants.DECK_MAX_MAIN)
 			{
 				int index_samurai = m_Performer;
 				cSamurai cSamurai = m_Player.Deck.getSamurai(index_samurai);
@@ -208,7 +207,7 @@ namespace Samurai.App.Battle
 			}
 			else
 			{
-				int index_enemy = m_Performer - GameParameter.PARTY_MEMBER;
+				int index_enemy = m_Performer - Constants.DECK_MAX_MAIN;
 				cEnemy cEnemy = m_Enemy[index_enemy];
 				if (cEnemy != null)
 				{
@@ -408,8 +407,8 @@ namespace Samurai.App.Battle
 					// range picks a living enemy.
 					if (cEnemyActionData.Range == eAttackRange.EnemySingle)
 					{
-						targetIndexArray = new int[GameParameter.PARTY_MEMBER];
-						for (int index = 0; index < GameParameter.PARTY_MEMBER; ++index)
+						targetIndexArray = new int[Constants.DECK_MAX_MAIN];
+						for (int index = 0; index < Constants.DECK_MAX_MAIN; ++index)
 						{
 							cSamurai cSamurai = m_Player.Deck.getSamurai(index);
 							if (cSamurai == null) { continue; }
@@ -421,8 +420,8 @@ namespace Samurai.App.Battle
 					}
 					else
 					{
-						targetIndexArray = new int[GameParameter.MAX_PARTY_ENEMY];
-						for (int index = 0; index < GameParameter.MAX_PARTY_ENEMY; ++index)
+						targetIndexArray = new int[Constants.ENEMY_MAX];
+						for (int index = 0; index < Constants.ENEMY_MAX; ++index)
 						{
 							cEnemy cEnemy2 = m_Enemy[index];
 							if (cEnemy2 == null) { continue; }
@@ -819,7 +818,7 @@ namespace Samurai.App.Battle
 					var indexList = m_enemyCommandSelectDict.ClearAndGet("indexList");
 					var allList = m_enemyCommandSelectDict.ClearAndGet("allList");
 
-					for (int index = 0; index < GameParameter.MAX_PARTY_ENEMY; ++index)
+					for (int index = 0; index < Constants.ENEMY_MAX; ++index)
 					{
 						cEnemy cEnemy2 = m_Enemy[index];
 						if (cEnemy2 == null) { continue; }
@@ -860,7 +859,7 @@ namespace Samurai.App.Battle
 					var indexList = m_enemyCommandSelectDict.ClearAndGet("indexList");
 					var allList = m_enemyCommandSelectDict.ClearAndGet("allList");
 
-					for (int index = 0; index < GameParameter.MAX_PARTY_ENEMY; ++index)
+					for (int index = 0; index < Constants.ENEMY_MAX; ++index)
 					{
 						cEnemy cEnemy2 = m_Enemy[index];
 						if (cEnemy2 == null) { continue; }
@@ -909,7 +908,7 @@ namespace Samurai.App.Battle
 				// the cost and refreshing the HP display.
 				for (int index = 0; index < m_ActorTurnArray.Length; ++index)
 				{
-					if (m_ActorTurnArray[index] < GameParameter.PARTY_MEMBER)
+					if (m_ActorTurnArray[index] < Constants.DECK_MAX_MAIN)
 					{
 						int samuraiIndex = m_ActorTurnArray[index];
 
@@ -962,7 +961,7 @@ namespace Samurai.App.Battle
 			}
 			// True only when the previous actor in the order is an enemy and this samurai's first
 			// place in the order is the current slot.
-			return m_ActorTurnArray[m_ActorTurn - 1] >= GameParameter.PARTY_MEMBER && find == m_ActorTurn;
+			return m_ActorTurnArray[m_ActorTurn - 1] >= Constants.DECK_MAX_MAIN && find == m_ActorTurn;
 		}
 
 		/// <summary>

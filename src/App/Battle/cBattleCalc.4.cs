@@ -1,5 +1,4 @@
 using Samurai.App.Common;
-using Samurai.App.Chain;
 using Samurai.App.Field;
 using Samurai.ThreeD;
 using System;

@@ -8,7 +8,7 @@ namespace Samurai.App.Battle
 
         private void actionFeedbackKunoichiPursuit(int index)
         {
-            Samurai.App.Common.cEnemy enemy = m_Enemy[index];
+            cEnemy enemy = m_Enemy[index];
             if (enemy == null)
             {
                 return;
@@ -98,7 +98,7 @@ namespace Samurai.App.Battle
 
             for (int enemyIndex = 0; enemyIndex < eEnemyMax5; enemyIndex++)
             {
-                Samurai.App.Common.cEnemy enemy = m_Enemy[enemyIndex];
+                cEnemy enemy = m_Enemy[enemyIndex];
                 if (enemy == null)
                 {
                     continue;
@@ -149,7 +149,7 @@ namespace Samurai.App.Battle
             addBonusRateAllAttack();
             // 全滅完了ボーナス
             bool finish = true;
-            foreach (Samurai.App.Common.cEnemy enemy in m_Enemy)
+            foreach (cEnemy enemy in m_Enemy)
             {
                 if (enemy == null)
                 {
@@ -221,7 +221,7 @@ namespace Samurai.App.Battle
         // チャクラ回復
         private void feedbackKunoichiCommandGetChakra()
         {
-            if (m_MPGain == 0 || m_MPElement == POPE_COMMON.Enums.eElement.eNone) return;
+            if (m_MPGain == 0 || m_MPElement == Samurai.App.Common.eElement.None) return;
 
             for (int i = 0; i < 4; ++i)
             {
@@ -290,7 +290,7 @@ namespace Samurai.App.Battle
         {
             string tag = "cBattleCalc.feedbackKunoichiCommandStatusBuffEnemy_9999";
 
-            Samurai.App.Common.cEnemy enemy = m_Enemy[index];
+            cEnemy enemy = m_Enemy[index];
             if (enemy == null)
             {
                 return;
@@ -421,7 +421,7 @@ namespace Samurai.App.Battle
         {
             if (EnemyActionData.Icon != Samurai.App.Common.eCommandActionIcon.Heal)
             {
-                Samurai.App.Common.cEnemy enemy = m_Enemy[index];
+                cEnemy enemy = m_Enemy[index];
                 // ダウンしたなら true にする
                 bool down = false;
                 if (m_BattleDemo.Enemy[index] == null) return down;
@@ -477,7 +477,7 @@ namespace Samurai.App.Battle
         {
             for (int i = 0; i < eEnemyMax5; i++)
             {
-                Samurai.App.Common.cEnemy enemy = m_Enemy[i];
+                cEnemy enemy = m_Enemy[i];
                 if (enemy == null) continue;
                 if (enemy.IsDead) continue;
                 actionFeedbackEnemyHealMulti(i);
@@ -490,7 +490,7 @@ namespace Samurai.App.Battle
             // 怒りの闘気使用サムライの index
             int index = m_ActorIndex;
 
-            Samurai.App.Common.cEnemy enemy = m_Enemy[index];
+            cEnemy enemy = m_Enemy[index];
             // ダウンしたなら true にする
             bool down = false;
 
@@ -624,7 +624,7 @@ namespace Samurai.App.Battle
 					m_CommandActionData.AttackSeriesRandom : false);
 
                 // 戦闘ステータスの追加。サポートアクションかどうかの配列要素の追加も
-                if (m_CommandActionData.AddStatus != eAddStatusType.None)
+                if (m_CommandActionData.AddStatus != Samurai.App.Common.eBattleStatus.None)
                 {
                     Samurai.App.Common.cBattleStatus battleStatus = cBattleCalcCommon.createBattleStatus(
 						m_CommandActionData, getActorSamurai());
@@ -633,7 +633,7 @@ namespace Samurai.App.Battle
                 }
 
                 // ウエポン効果発動
-                if (m_CommandActionData.Icon == Samurai.App.Common.eCommandActionIcon.Physical && m_Player.Deck.getSamurai(m_ActorIndex).getWeaponEffect() != eWeaponEffect.None)
+                if (m_CommandActionData.Icon == Samurai.App.Common.eCommandActionIcon.Physical && m_Player.Deck.getSamurai(m_ActorIndex).getWeaponEffect() != Samurai.App.Common.eWeaponEffect.None)
                 {
                     calcWeaponEffectBattleStatus();
                 }
@@ -708,7 +708,7 @@ namespace Samurai.App.Battle
 					m_EnemyActionData.AttackSeriesRandom : false);
 
                 // 戦闘ステータスの追加とサポートアクションかどうかの配列要素の追加も
-                if (m_EnemyActionData.AddStatus != eAddStatusType.None)
+                if (m_EnemyActionData.AddStatus != Samurai.App.Common.eBattleStatus.None)
                 {
                     Samurai.App.Common.cBattleStatus battleStatus = cBattleCalcCommon.createBattleStatus(m_EnemyActionData);
                     m_BattleStatus.Add(battleStatus);
@@ -856,7 +856,7 @@ namespace Samurai.App.Battle
             bool stun = false;
             bool approvalDown = false;
 			Samurai.App.Common.cBattleFormulaParams formulaParams 
-				= cBattleCalcCommon.createBattleFormulaParamsDamage(ActionCommonData, actor, target);
+				= cBattleCalcCommon.createBattleFormulaParamsDamage(ActionCommonData, actor, target, false);
             if (hit)
             {
                 // ダメージ計算設定
@@ -955,7 +955,7 @@ namespace Samurai.App.Battle
 					if (m_BattleStatus.Count > 0) {
 						// サポートアクションの計算
 						bool isSamuraiActor = actor is Samurai.App.Common.cSamurai;
-						bool isEnemyTarget = target is Samurai.App.Common.cEnemy;
+						bool isEnemyTarget = target is cEnemy;
 						if (isSamuraiActor) {
 							if (isEnemyTarget)
 								calcSupportActionSamuraiEnemySingle(targetIndex);

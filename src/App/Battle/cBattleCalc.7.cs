@@ -23,18 +23,6 @@ namespace Samurai.App.Battle
 		}
 
 		//----------------------------------------------------------------------------------------------------
-		// vs 敵 要素相性
-		// None		: 相性なし
-		// Player	: プレイヤー有利
-		// Enemy	: 敵有利
-		private enum eAdvantage
-		{
-			None   = 0,
-			Player = 1,
-			Enemy  = 2,
-		}
-
-		//----------------------------------------------------------------------------------------------------
 		public enum eBattleStatusCategory
 		{
 			PositiveParameter = 0,	// ポジバフ-ステータス

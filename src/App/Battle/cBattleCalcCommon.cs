@@ -1,6 +1,5 @@
 using System;
 using Samurai.App.Common;
-using Samurai.App.Network;
 
 namespace Samurai.App.Battle
 {
@@ -1581,17 +1580,17 @@ namespace Samurai.App.Battle
         {
             // The down state is passed to the formula as a number: 1.0 when the target is down,
             // 0.0 when not.
-            return new cBattleFormulaParams(actor, target, data, isDown ? 1.0f : 0.0f);
+            return new cBattleFormulaParams(actor, target, data, new float[] { isDown ? 1.0f : 0.0f });
         }
 
         public static cBattleFormulaParams createBattleFormulaParamsDown(cActionCommonData data, cBattleActor actor, cBattleActor target)
         {
-            return new cBattleFormulaParams(actor, target, data);
+            return new cBattleFormulaParams(actor, target, data, null);
         }
 
         public static cBattleFormulaParams createBattleFormulaParamsStatusHit(cActionCommonData data, cBattleActor actor, cBattleActor target, float weapon_rate, float status_rate, float status_rate_range)
         {
-            return new cBattleFormulaParams(actor, target, data, weapon_rate, status_rate, status_rate_range);
+            return new cBattleFormulaParams(actor, target, data, new float[] { weapon_rate, status_rate, status_rate_range });
         }
 
         /// <summary>

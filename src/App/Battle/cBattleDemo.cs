@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using Samurai.App.Common;
 using Samurai.ThreeD;
+using eBattleSide = Samurai.App.Battle.eActorSide;
 
 namespace Samurai.App.Battle
 {
@@ -1266,7 +1267,7 @@ namespace Samurai.App.Battle
                 }
                 
                 string info_enemy = string.Empty;
-                foreach(Samurai.App.Common.cEnemy enemy in active_battle_calc.Enemy)
+                foreach(cEnemy enemy in active_battle_calc.Enemy)
                 {
                     info_enemy += enemy != null ? enemy.ID.ToString() : "empty";
                     info_enemy += " ";

@@ -17,7 +17,7 @@ namespace Samurai.App.Battle
 		cBattleDemo m_BattleDemo = null;
 		Samurai.ThreeD.cMbBattlePoint m_BattlePoint = null;
 		aMbActorControllerCommonBattle m_Kunoichi = null;
-		cMbActorControllerCommonSamurai[] m_Samurai = new cMbActorControllerCommonSamurai[Common.cDefine.MAX_STAGE_SETTING_SLOT];
+		cMbActorControllerCommonSamurai[] m_Samurai = new cMbActorControllerCommonSamurai[cDefine.MAX_STAGE_SETTING_SLOT];
 
 		Vector3 m_KunoichiBack = new Vector3(0.0f, 0.0f, -c_KunoichiBack);
 		float m_MoveTime;
@@ -46,7 +46,7 @@ namespace Samurai.App.Battle
 			m_Kunoichi.OnDemoPlay("Evacuate");
 
             if( !isOnlyTsuracchi ) {
-                for ( int i = 0; i < Common.cDefine.MAX_STAGE_SETTING_SLOT; ++i ) {
+                for ( int i = 0; i < cDefine.MAX_STAGE_SETTING_SLOT; ++i ) {
                     m_Samurai[i] = m_BattleDemo.Samurai[i];
                 }
                 // Slots are copied first because the delay pass walks m_Samurai.
@@ -81,7 +81,7 @@ namespace Samurai.App.Battle
 
         private void UpdateShowSamurai()
         {
-            for ( int i = 0; i < Common.cDefine.MAX_STAGE_SETTING_SLOT; ++i ) {
+            for ( int i = 0; i < cDefine.MAX_STAGE_SETTING_SLOT; ++i ) {
                 cMbActorControllerCommonSamurai s = m_Samurai[i];
                 if (null == s)
                     continue;

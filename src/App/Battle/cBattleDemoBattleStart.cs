@@ -25,21 +25,21 @@ namespace Samurai.App.Battle
 		cBattleDemo m_BattleDemo = null;
 		Samurai.ThreeD.cMbBattlePoint m_BattlePoint = null;
 		cMbActorControllerCommonKunoichi m_Kunoichi = null;
-		cMbActorControllerCommonSamurai[] m_Samurai = new cMbActorControllerCommonSamurai[Common.cDefine.MAX_STAGE_SETTING_SLOT];
-		cMbActorControllerCommonEnemy[] m_EnemyActor = new cMbActorControllerCommonEnemy[Common.cDefine.MAX_ENEMY_MATCH];
-		float[]                         m_EnemyMoveTime  = new float[Common.cDefine.MAX_ENEMY_MATCH];
-		Vector3[]                       m_EnemyDown      = new Vector3[Common.cDefine.MAX_ENEMY_MATCH];
+		cMbActorControllerCommonSamurai[] m_Samurai = new cMbActorControllerCommonSamurai[cDefine.MAX_STAGE_SETTING_SLOT];
+		cMbActorControllerCommonEnemy[] m_EnemyActor = new cMbActorControllerCommonEnemy[cDefine.MAX_ENEMY_MATCH];
+		float[]                         m_EnemyMoveTime  = new float[cDefine.MAX_ENEMY_MATCH];
+		Vector3[]                       m_EnemyDown      = new Vector3[cDefine.MAX_ENEMY_MATCH];
 		Vector3 m_KunoichiBack = new Vector3(0.0f, 0.0f, -c_KunoichiBack);
 
 		float m_MoveTime;
 		float m_Time = 0.0f;
 		bool m_MoveFlag;
 		bool m_BossFlag;
-		bool[] m_EnemyMoveFlag = new bool[Common.cDefine.MAX_ENEMY_MATCH];
-		bool[] m_EnemyMoveEnd = new bool[Common.cDefine.MAX_ENEMY_MATCH];
+		bool[] m_EnemyMoveFlag = new bool[cDefine.MAX_ENEMY_MATCH];
+		bool[] m_EnemyMoveEnd = new bool[cDefine.MAX_ENEMY_MATCH];
 
-		bool[] m_SamuraiEffectFlag = new bool[Common.cDefine.MAX_STAGE_SETTING_SLOT];
-		bool[] m_SamuraiShowEnd = new bool[Common.cDefine.MAX_STAGE_SETTING_SLOT];
+		bool[] m_SamuraiEffectFlag = new bool[cDefine.MAX_STAGE_SETTING_SLOT];
+		bool[] m_SamuraiShowEnd = new bool[cDefine.MAX_STAGE_SETTING_SLOT];
 
 		public cBattleDemoBattleStart(cBattleDemo parent, bool bossFlag)
 		{
@@ -55,14 +55,14 @@ namespace Samurai.App.Battle
 
 			m_BossFlag = bossFlag;
 
-			for(int i = 0;i < Common.cDefine.MAX_STAGE_SETTING_SLOT;++i)
+			for(int i = 0;i < cDefine.MAX_STAGE_SETTING_SLOT;++i)
 			{
 				m_Samurai[i] = m_BattleDemo.Samurai[i];
 				m_SamuraiEffectFlag[i] = false;
 				m_SamuraiShowEnd[i] = false;
 			}
 
-            for (int i = 0; i < Common.cDefine.MAX_ENEMY_MATCH; ++i)
+            for (int i = 0; i < cDefine.MAX_ENEMY_MATCH; ++i)
             {
                 m_EnemyActor[i] = m_BattleDemo.Enemy[i];
                 if (null == m_EnemyActor[i])
@@ -135,7 +135,7 @@ namespace Samurai.App.Battle
 
         private void UpdateShowSamurai()
         {
-            for ( int i = 0; i < Common.cDefine.MAX_STAGE_SETTING_SLOT; ++i ) {
+            for ( int i = 0; i < cDefine.MAX_STAGE_SETTING_SLOT; ++i ) {
                 cMbActorControllerCommonSamurai s = m_Samurai[i];
                 // A null, dead or already shown slot counts as finished, or IsEnd would never
                 // return true.
@@ -163,7 +163,7 @@ namespace Samurai.App.Battle
 
         private void UpdateMoveEnemy()
         {
-			for (int i = 0; i < Common.cDefine.MAX_ENEMY_MATCH; ++i)
+			for (int i = 0; i < cDefine.MAX_ENEMY_MATCH; ++i)
 			{
                 if (null == m_EnemyActor[i])
                     continue;
@@ -204,7 +204,7 @@ namespace Samurai.App.Battle
 			// 移動中
 			float moveTime = m_EnemyMoveTime[i];
 			float move = moveTime / c_MoveTime;
-            Common.cEnemy e;
+            cEnemy e;
 			if (move >= 1.0f)
 			{
 				// The clamp pins the ease input at its end value so the enemy lands exactly on its

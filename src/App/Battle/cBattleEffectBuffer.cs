@@ -380,7 +380,7 @@ namespace Samurai.App.Battle
         }
         eMode m_Mode = eMode.Full;
 
-        public void requestDamage(string key, aMbActorControllerCommonBattle actor, eDamageType type, int damage, int level, int count)
+        public void requestDamage(string key, aMbActorControllerCommonBattle actor, eDamageType type, int damage, int level, int count = 0)
         {
 
             if (!m_BufferDamage.ContainsKey(key))
@@ -434,7 +434,7 @@ namespace Samurai.App.Battle
             m_BufferEnemySkill[key] = new cEnemySkillCutinRequest(enemy, skill, type);
         }
 
-        public void requestStatus(string key, aMbActorControllerCommonBattle actor, cBattleStatus status, eKind kind, int level, bool isenemy, string quename)
+        public void requestStatus(string key, aMbActorControllerCommonBattle actor, cBattleStatus status, eKind kind, int level, bool isenemy, string quename = "")
         {
             // Requests without an actor are dropped with a warning, so every stored cStatusRequest
             // has an actor.

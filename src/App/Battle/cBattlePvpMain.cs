@@ -380,7 +380,7 @@ namespace Samurai.App.Battle
             }
 
             // 行動終了時効果
-            actor.UpdateBattleStatus(eTimingSkillEffectEnd.EndAction, actor);
+            actor.UpdateBattleStatus(eTimingSkillEffectEnd.EndAction, actor, false);
 		}
         public void actionFeedbackOverkill(cBattleDemo demo, cBattleEffectBuffer buffer)
         {

@@ -7,7 +7,6 @@ using Samurai.App;
 using Samurai.App.Common;
 using Samurai.App.Field;
 using Samurai.UI;
-using Samurai.View;
 
 namespace Samurai.App.Battle
 {

@@ -6,7 +6,6 @@ using Samurai.UI;
 using Samurai.App;
 using Samurai.App.Battle;
 using Samurai.App.Common;
-using Samurai.App.Menu;
 
 namespace Samurai.App.Battle
 {

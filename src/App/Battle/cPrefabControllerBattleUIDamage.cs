@@ -4,7 +4,6 @@ using Samurai.UI;
 using Samurai.App.Common;
 
 using Debug = UnityEngine.Debug;
-using PlayMakerFSM = MyPlayMakerFSM;
 
 namespace Samurai.App.Battle
 {
@@ -61,8 +60,8 @@ namespace Samurai.App.Battle
 			m_Damage[(int)eDamageType.Invalid] = Indexer.getGameObject("Invalid");           //無効
 			m_Damage[(int)eDamageType.Resist] = Indexer.getGameObject("Resist");             //耐性
 			m_Damage[(int)eDamageType.Break] = Indexer.getGameObject("Break");               //耐性貫通
-			m_Damage[(int)eDamageType.Absorb] = Indexer.getGameObject("Absorb");             //吸収
-			m_Damage[(int)eDamageType.Reflection] = Indexer.getGameObject("Reflection");     //反射
+			m_Damage[(int)eDamageType.Absorption] = Indexer.getGameObject("Absorb");             //吸収
+			m_Damage[(int)eDamageType.Reflex] = Indexer.getGameObject("Reflection");     //反射
 			m_Damage[(int)eDamageType.Total] = Indexer.getGameObject("Total");               //合計ダメージ
 			m_Damage[(int)eDamageType.CureCP] = Indexer.getGameObject("CureCP");             //回復CP
 

@@ -6,7 +6,6 @@ using Samurai.App.Common;
 using Samurai.App.UICommon;
 
 using Debug = UnityEngine.Debug;
-using PlayMakerFSM = MyPlayMakerFSM;
 
 namespace Samurai.App.Battle
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 
 using Samurai.UI;
-using PlayMakerFSM = MyPlayMakerFSM;
 
 namespace Samurai.App.Battle
 {

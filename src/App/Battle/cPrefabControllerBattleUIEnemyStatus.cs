@@ -3,7 +3,6 @@ using UnityEngine;
 using Samurai.UI;
 using Samurai.App.Common;
 using Samurai.App.UICommon;
-using PlayMakerFSM = MyPlayMakerFSM;
 
 namespace Samurai.App.Battle
 {

@@ -8,7 +8,6 @@ using Samurai.SDebug;
 using Samurai.Sound;
 using Samurai.ThreeD;
 using Samurai.UI;
-using Samurai.Utility;
 
 namespace Samurai.App.Battle
 {
@@ -3711,7 +3710,7 @@ namespace Samurai.App.Battle
 
 		public void ShowOneMore( eActorSide side )
 		{
-			if( side == eActorSide.PLAYER )
+			if( side == eActorSide.Player )
 			{
 				m_Onemore.PlayOneMorePlayer();
 			}

@@ -2,7 +2,6 @@ using Samurai.UI;
 using Samurai.App.Battle;
 using Samurai.App.Common;
 using UnityEngine;
-using DigitNumberTween = Samurai.UI.DigitNumberTween;
 
 namespace Samurai.App.Battle
 {

@@ -6,7 +6,6 @@ using Samurai.App.Common;
 using Samurai.App.Generic;
 using Samurai.App.Home;
 using Samurai.UI;
-using PedigreeFormat;
 
 namespace Samurai.App.Battle
 {

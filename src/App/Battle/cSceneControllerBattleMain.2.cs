@@ -7,7 +7,6 @@ namespace Samurai.App.Battle
     using cPrefabControllerCommonUIContinue = Samurai.App.Common.cPrefabControllerCommonUIContinue;
     using cMbBattlePointNode = Samurai.ThreeD.cMbBattlePointNode;
     using cSamurai = Samurai.App.Common.cSamurai;
-    using cEnemy = Samurai.App.Common.cEnemy;
     using cKunoichi = Samurai.App.Common.cKunoichi;
     using cActionCommonData = Samurai.App.Common.cActionCommonData;
     using cKunoichiCommandData = Samurai.App.Common.cKunoichiCommandData;

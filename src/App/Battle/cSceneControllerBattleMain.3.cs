@@ -6,6 +6,7 @@ using Samurai.App;
 using Samurai.App.Generic;
 using Samurai.App.Field;
 using System.Collections.Generic;
+using eSide = Samurai.App.Battle.eActorSide;
 
 namespace Samurai.App.Battle
 {

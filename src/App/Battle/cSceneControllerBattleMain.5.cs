@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Samurai.SDebug;
-using cMethod = MethodExtender.cMethod;
 using Samurai.App.Common;
 using Samurai.App.Field;
 using Samurai.ThreeD;

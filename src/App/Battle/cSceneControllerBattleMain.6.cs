@@ -6,8 +6,6 @@ using UnityEngine;
 
 using Samurai.App;
 using Samurai.App.Common;
-using Samurai.App.Common.Effect;
-using Samurai.App.Wwise;
 using Samurai.App.Field;
 using Samurai.Network;
 

@@ -763,7 +763,7 @@ public partial class cSceneControllerBattleMain : aSceneController {
 				}
 			}
 
-			Samurai.App.Common.cEnemy cEnemy = m_BattleCalc.Enemy[executor];
+			cEnemy cEnemy = m_BattleCalc.Enemy[executor];
 			// A downed enemy that acts is stood back up, both in the data and in the demo.
 			if (cEnemy != null && cEnemy.Down) {
 				cEnemy.Down = false;

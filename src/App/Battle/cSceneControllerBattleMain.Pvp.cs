@@ -37,7 +37,7 @@ namespace Samurai.App.Battle {
 		/// Enemyにかかっている状態を解除する
 		/// </summary>
 		private void clearBattleStatusEnemy(int ActorIndex , Samurai.App.Common.eBattleStatus target_status) {
-			Common.cEnemy enemy = m_BattleCalc.Enemy[ActorIndex];
+			cEnemy enemy = m_BattleCalc.Enemy[ActorIndex];
 			if ( enemy != null ) {
 				enemy.clearBattleStatus( target_status , string.Empty );
 			}

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Samurai.App.Common;
 using Samurai.App.Field;
-using cAssetData;
 
 namespace Samurai.App.Battle
 {

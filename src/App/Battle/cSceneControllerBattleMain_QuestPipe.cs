@@ -3,9 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Samurai.App.Common;
-using cAssetData;
-using DB;
-using Save;
 
 namespace Samurai.App.Battle
 {

@@ -2,7 +2,6 @@ using System;
 using Samurai;
 using Samurai.App;
 using Samurai.App.Common;
-using Samurai.Resource;
 using Samurai.ThreeD;
 
 namespace Samurai.App.Battle

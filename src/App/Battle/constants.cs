@@ -10,6 +10,16 @@ namespace Samurai.App.Battle
 		/// </summary>
 		public const int c_SamuraiMax = 4;
 
+		public const int DECK_MAX = Samurai.App.Common.cDeck.SamuraiMax;
+
+		public const int DECK_MAX_MAIN = Samurai.App.Common.cDeck.RegularMax;
+
+		public const int SAMURAI_NUM = c_SamuraiMax;
+
+		public const int ENEMY_NUM = c_EnemyMax;
+
+		public const int ENEMY_MAX = c_EnemyMax;
+
 		public const int c_SamuraiActiveMax = 4;
 
 		public const int c_EnemyMax = 5;

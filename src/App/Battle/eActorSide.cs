@@ -9,6 +9,8 @@ namespace Samurai.App.Battle
     {
         Player,
         Enemy,
+        Samurai = Player,
+        Rival = Enemy,
 
         Max,
     }

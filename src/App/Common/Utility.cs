@@ -1,9 +1,4 @@
 namespace Samurai.App.Common {
-    using Samurai.App.Common.Extensions;
-    using Samurai.App.Constants.UICommon;
-    using Samurai.App.Constants;
-    using Samurai.App.DataManager;
-    using Samurai.App.Managers;
     using System;
     using UnityEngine;
 
@@ -438,7 +433,17 @@ namespace Samurai.App.Common {
                 label.effectStyle = UILabel.Effect.None;
             }
         }
-        public static void setupParamChangeObjAnimation(GameObject up_obj)
+        public static string ReplaceFirst(this string text, string search, string replace)
+        {
+            int pos = text.IndexOf(search, StringComparison.Ordinal);
+            if (pos < 0)
+            {
+                return text;
+            }
+            return text.Substring(0, pos) + replace + text.Substring(pos + search.Length);
+        }
+
+        public static void setupParamChangeObjAnimation(this GameObject up_obj)
         {
             // The tangents give a start slope of tan 70°, about 2.75, and an end slope of tan 10°,
             // about 0.18. The curve rises fast and then settles.

@@ -1,4 +1,3 @@
-using Samurai.Server.Battle.Protocol;
 namespace Samurai.App.Common {
 	/// <summary>
 	/// Action data read from packed game data; load must consume fields in the exact order and

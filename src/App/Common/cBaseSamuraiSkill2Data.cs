@@ -1,5 +1,3 @@
-using Samurai.Server.Battle.Protocol;
-using SamuraiParam;
 using System;
 
 

@@ -2951,7 +2951,7 @@ Debug.Log( eTTY.Battle, "clearReflexWall::RemoveAt(" + index + ")" );
 		/// Two reads are therefore equal only if no status changed between them.
 		/// </summary>
 		public float RandomValue { get { updateBuffValue(); return m_Random; } }
-		public void setRandom() { cGameParamManager manager = cGameManager.GetInstance().ParamManager; m_Random = manager.Random.NextNormalizedValue(); }
+		public void setRandom() { cGameParamManager manager = cGameManager.GetInstance().ParamManager; m_Random = CSObject.NextNormalizedValue(manager.Random); }
 
 #region Wrapper
 		public bool ContainsSetProperty(string prop_name)
@@ -3063,7 +3063,7 @@ Debug.Log( eTTY.Battle, "clearReflexWall::RemoveAt(" + index + ")" );
 			for (int i=0; i<SIZE; ++i)
 			{
 				cBattleStatusTargetData target = manager.getBattleStatusTargetData((eBattleStatusTarget)i);
-				if (target.Target == eBattleStatusTarget._None) { continue; }
+				if (target.Target == eBattleFormulaUnitWork.None) { continue; }
 				m_BuffValue[i] = target.BuffInit;
 				m_BuffValueP[i] = target.BuffInit;
 			}
@@ -3078,7 +3078,7 @@ Debug.Log( eTTY.Battle, "clearReflexWall::RemoveAt(" + index + ")" );
 					eBattleStatusTarget target_type = st.Data.getCalcTarget(j);
 					if (target_type == eBattleStatusTarget._None) { continue; }
 					cBattleStatusTargetData target_data = manager.getBattleStatusTargetData(target_type);
-					if (target_data.Target == eBattleStatusTarget._None) { continue; }
+					if (target_data.Target == eBattleFormulaUnitWork.None) { continue; }
 					cBattleFormulaParams param = new cBattleFormulaParams(this, null, null, numbers);
 					float value = manager.BattleFormulaCalculator.calculate(st.Data.getCalcFormula(j), param);
 					param.Numbers = new float[2] { m_BuffValue[(int)target_type], value };
@@ -3096,7 +3096,7 @@ Debug.Log( eTTY.Battle, "clearReflexWall::RemoveAt(" + index + ")" );
 			for (int i=0; i<SIZE; ++i)
 			{
 				cBattleStatusTargetData target = manager.getBattleStatusTargetData((eBattleStatusTarget)i);
-				if (target.Target == eBattleStatusTarget._None) { continue; }
+				if (target.Target == eBattleFormulaUnitWork.None) { continue; }
 				float min = target.BuffFormula.Min;
 				float max = target.BuffFormula.Max;
 				m_BuffValue[i] = Mathf.Max(min, Mathf.Min(max, m_BuffValue[i]));
@@ -3112,7 +3112,7 @@ Debug.Log( eTTY.Battle, "clearReflexWall::RemoveAt(" + index + ")" );
 			cGameParamManager manager = cGameManager.GetInstance().ParamManager;
 			if (manager == null) { return; }
 			cBattleStatusTargetData target_data = manager.getBattleStatusTargetData(target);
-			if (target_data.Target == eBattleStatusTarget._None) { return; }
+			if (target_data.Target == eBattleFormulaUnitWork.None) { return; }
 			result = manager.BattleFormulaCalculator.calculateACT(this, target_data.Target.ToString());
 			});
 			return result;
@@ -3181,7 +3181,7 @@ Debug.Log( eTTY.Battle, "clearReflexWall::RemoveAt(" + index + ")" );
 			cGameParamManager manager = cGameManager.GetInstance().ParamManager;
 			if (manager == null) { return; }
 			cBattleStatusTargetData target_data = manager.getBattleStatusTargetData(target);
-			if (target_data.Target == eBattleStatusTarget._None) { return; }
+			if (target_data.Target == eBattleFormulaUnitWork.None) { return; }
 			cBattleFormulaParams param = new cBattleFormulaParams(this, null, null, null);
 			float value = target_value;
 			param.Numbers = new float[2] { src, value };

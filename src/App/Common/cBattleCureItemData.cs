@@ -51,7 +51,7 @@ namespace Samurai.App.Common
 		public override int ThumbFrac { get { return 100; } }
 		public override int IDtoIntThumb { get { return (int)this.ID; } }
 
-		public override int category { get { return (int)eItemCategoryItem.Category_Battle; } }
+		public override int category { get { return (int)eItemCategory.BattleCure; } }
 		public override int IDMaxThumb { get { return Count; } }
 
 		public string Flavor { get { return Text.Get(m_FlavorKey); } }

@@ -191,7 +191,7 @@ namespace Samurai.App.Common
 			cUtility.WrappingProfile("cBattleFormulaCalculator.calculate()", () => {
 				string expand_formula = expandFormula(formula, param);
 				// Evaluate returns the result as a double; it is narrowed to float here.
-				result = (float)Samurai.App.Common.cMath.Evaluate(expand_formula);
+				result = (float)Samurai.cMath.Evaluate(expand_formula);
 			});
 			return result;
 		}
@@ -207,7 +207,7 @@ namespace Samurai.App.Common
 			cUtility.WrappingProfile("cBattleFormulaCalculator.calculateACT()", () => {
 				// Here the whole formula is a single stat label with no prefix, such as a status
 				// name or number, not an expression.
-				result = (float)Samurai.App.Common.cMath.Evaluate(getWorkValue_ACT(actor, formula));
+				result = (float)Samurai.cMath.Evaluate(getWorkValue_ACT(actor, formula));
 			});
 			return result;
 		}
@@ -215,7 +215,7 @@ namespace Samurai.App.Common
 		public float calculateExpandedFormula(string expanded_formula, cBattleFormulaParams param) {
 			float result = 0;
 			cUtility.WrappingProfile("cBattleFormulaCalculator.calculateExpandedFormula()", () => {
-				result = (float)Samurai.App.Common.cMath.Evaluate(expandFormula(expanded_formula, param));
+				result = (float)Samurai.cMath.Evaluate(expandFormula(expanded_formula, param));
 			});
 			return result;
 		}

@@ -3,8 +3,6 @@ namespace Samurai.App.Common
 	using Network;
 
 
-	using DAC;
-	using Transition;
 
 	//=================================================================================================================================
 	/// <summary>

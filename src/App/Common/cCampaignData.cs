@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Samurai.Network;
-using Samurai.TownFacility;
 
 using Time = System.DateTime;
 

@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using Network;
-using Protocol;
 
 namespace Samurai.App.Common
 {
@@ -548,11 +546,11 @@ namespace Samurai.App.Common
                 return false;
             }
             
-            if ( CommandActionIcon == eCommandActionIcon.Typical ) {
+            if ( m_CommandActionIcon == eCommandActionIcon.Typical ) {
                 return false;
             }
             
-            if ( CommandActionIcon == eCommandActionIcon.Typical2 ) {
+            if ( m_CommandActionIcon == eCommandActionIcon.Typical2 ) {
                 return false;
             }
 

@@ -1,8 +1,4 @@
-using Samurai.App.Training;
-using Samurai.Message;
 using Samurai.UI;
-using Samurai.GUI;
-using Samurai.Constant;
 using Samurai.Network;
 using UnityEngine;
 

@@ -1,6 +1,4 @@
 using System;
-using Network;
-using Protocol;
 using UnityEngine;
 
 namespace Samurai.App.Common {

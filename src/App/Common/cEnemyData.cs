@@ -5,7 +5,6 @@ namespace Samurai.App.Common {
 	using Samurai.App.Field;
 	using Samurai.App.Battle;
 	using UnityEngine;
-	using Samurai.App.UI.Param;
 
 	/// <summary>
 	/// Enemy master record loaded from a binary table; most stats are held XOR-masked with XorMask

@@ -178,7 +178,7 @@ namespace Samurai.App.Common
 			// once and a failure keeps them all for a retry.
 			yield return cGameManager.StartCoroutine(server.sendEventMission(Param), null);
 
-			if( server.ResponseCode == eResponse.Success ){
+			if( server.ResponseCode == eApiResponseCode.OK ){
 				for( int i=0; i<m_Count; ++i ){
 					if( m_Data[i].Update ){
 						m_Data[i].Update = false;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Samurai.App.Home;
-using Samurai.Asset;
 using Samurai.Network;
 
 namespace Samurai.App.Common
@@ -175,7 +174,7 @@ namespace Samurai.App.Common
 						cGameServer server=ParamManager.GameServer;
 						yield return cGameManager.StartCoroutine(server.sendGameMission(id));
 						
-						if(server.ResponseCode==eReturnCode.OK){
+						if(server.ResponseCode==eApiResponseCode.OK){
 							// The complete flag is set before the reserve flag is cleared, and
 							// only on OK. A mission therefore shows as pending until the server
 							// accepts it.
@@ -202,13 +201,13 @@ namespace Samurai.App.Common
 		/// </summary>
 		private bool checkNone(eGameMission id,int param)
 		{
-			cMbGameCenter.reserveAchivementGameMission(id,getParam(id));
+			cMbGameCenter.reserveAchivementGameMission((uint)id,getParam(id));
 
 			return true;
 		}
 		private bool checkEqual(eGameMission id,int param)
 		{
-			cMbGameCenter.reserveAchivementGameMission(id,param);
+			cMbGameCenter.reserveAchivementGameMission((uint)id,param);
 
 			return (param==getParam(id));
 		}
@@ -218,13 +217,13 @@ namespace Samurai.App.Common
 		/// </summary>
 		private bool checkEqualOver(eGameMission id,int param)
 		{
-			cMbGameCenter.reserveAchivementGameMission(id,param);
+			cMbGameCenter.reserveAchivementGameMission((uint)id,param);
 
 			return (param>=getParam(id));
 		}
 		private bool checkEqualUnder(eGameMission id,int param)
 		{
-			cMbGameCenter.reserveAchivementGameMission(id,param);
+			cMbGameCenter.reserveAchivementGameMission((uint)id,param);
 
 			return (param<=getParam(id));
 		}

@@ -289,7 +289,7 @@ namespace Samurai.App.Common
 				default:
 					// The assertion only reports; execution continues and the property returns an
 					// empty string.
-					Debug.Assert(false,"アイテム注釈文字列取得抜け:"+m_Category.ToString());
+					UnityEngine.Debug.Assert(false,"アイテム注釈文字列取得抜け:"+m_Category.ToString());
 					break;
 			}
 			return string.Empty;
@@ -306,7 +306,7 @@ namespace Samurai.App.Common
 				case eItemCategory.Parts:			return li.getSamuraiPartsData(			(eSamuraiParts)m_ID).Flag;
 				case eItemCategory.Boost:			return li.getBoostItemData(				(eBoostItem)m_ID).Flag;
 				default:
-					Debug.Assert(false , "アイテムフラグ取得非対応:"+m_Category );
+					UnityEngine.Debug.Assert(false , "アイテムフラグ取得非対応:"+m_Category );
 					break;
 			}
 			// Any category not listed reports through the assertion and gives 0.
@@ -521,7 +521,7 @@ namespace Samurai.App.Common
 				case eItemCategory.SkillCoin:
 					return cGameManager.GetInstance().ParamManager.getSkillCoinItemData();
 				default:
-					Debug.Assert( false , "アイテムボックスをインスタンス化できません:"+m_Category);
+					UnityEngine.Debug.Assert( false , "アイテムボックスをインスタンス化できません:"+m_Category);
 					break;
 			}
 			// Categories with no master data give null after the assertion, so callers must handle

@@ -1,5 +1,4 @@
 namespace Samurai.App.Common {
-	using Ref;
 	using UnityEngine;
 
 	/// <summary>忍忍パック仕様アイテムデータ</summary>

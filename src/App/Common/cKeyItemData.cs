@@ -1,5 +1,4 @@
 namespace Samurai.App.Common {
-	using Ref;
 	using UnityEngine;
 
 	/// <summary>キーアイテムデータ</summary>

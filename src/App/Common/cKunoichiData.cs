@@ -347,7 +347,7 @@ namespace Samurai.App.Common
         /// "Actor/Kunoichi/kunoichi_012/kunoichi_012".
         /// </summary>
         public string ActorPath{get{return "Actor/Kunoichi/kunoichi_" + string.Format("{0:000}", (int)this.ID) + "/kunoichi_" + string.Format("{0:000}", (int)this.ID);}}
-        public string ActorPathFromSkin(eKunoichiSkinUsed used, bool skinItemOnly)
+        public string ActorPathFromSkin(eKunoichiSkinUsed used, bool skinItemOnly = false)
         {
             cGameManager manager = cGameManager.GetInstance();
             cGameParamManager param_manager = manager.ParamManager;

@@ -21,7 +21,7 @@ namespace Samurai.App.Common {
 		protected override string ThumbAssetBundleName	{	get { return string.Format( "No{0:000}", (int)ID / ThumbFrac * ThumbFrac );	}	}
 		public override int ThumbFrac { get { return 100; } }
 		public override int IDtoIntThumb { get { return ( int)ID; } }
-		public override int category { get { return (int)eShopCategory.KunoichiSkin; } }
+		public override int category { get { return (int)eItemCategory.KunoichiSkin; } }
 		public override int IDMaxThumb	{	get { return Count;		}	}
 		public eKunoichiSkinItem	ID { get; private set; }
 		public eKunoichi		Kunoichi { get; private set; }

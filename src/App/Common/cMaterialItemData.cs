@@ -39,7 +39,7 @@ namespace Samurai.App.Common
 
 		public override int category
 		{
-			get { return (int)CommonUtility.eItemCategory.MaterialItem; }
+			get { return (int)eItemCategory.Material; }
 		}
 
 		public override int IDMaxThumb

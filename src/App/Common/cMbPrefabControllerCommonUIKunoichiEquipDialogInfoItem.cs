@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Samurai.Domain;
 using Samurai.UI;
 using Samurai;
 

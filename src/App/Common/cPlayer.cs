@@ -1133,14 +1133,14 @@ namespace Samurai.App.Common
 		/// 侍情報更新.
 		/// </summary>
 		/// <param name="samurais">侍情報</param>
-		public void updateSamurais(cSamuraiParam[] samurais)
+		public void updateSamurais(Samurai.Network.cSamuraiParam[] samurais)
 		{
 			if(samurais == null)
 			{
 				return;
 			}
 			
-			foreach(cSamuraiParam param in samurais)
+			foreach(Samurai.Network.cSamuraiParam param in samurais)
 			{
 				// Only samurai already held are updated. Serials that are not found are ignored.
 				int i = m_SamuraiList.FindIndex(x=>(x.Serial == param.Serial));
@@ -1320,7 +1320,7 @@ namespace Samurai.App.Common
 				
 				if( data != null )
 				{
-					if( data.FeedType != eSamuraiFeed.MyItem )
+					if( data.FeedType != eFeedType.None )
 					{
 						// Material samurai are counted through their fixed material serial.
 						// Samurai with feed type MyItem fall through to the item list instead.
@@ -1633,7 +1633,7 @@ namespace Samurai.App.Common
 			// 所持不可能テーブルに加える.
 			foreach( var samurai in m_SamuraiList ) { if( samurai.IsNewSerial ) { bbn.Add(samurai.Serial); } }
 			m_SamuraiList.Clear();
-			foreach(cSamuraiParam sp in param.SamuraiList)
+			foreach(Samurai.Network.cSamuraiParam sp in param.SamuraiList)
 			{
 				cSamurai item = new cSamurai(sp);
 				item.IsNewSerial = bbn.Contains(sp.Serial);

@@ -249,7 +249,7 @@ namespace Samurai.App.Common
 				int index = bgList[ a ];
 				// Loads run in parallel up to the limit. A coroutine comes back only when the pool
 				// is full and must be awaited before more can start.
-				cor = cCoroutine.PoolOrStartByLimit( cPrefabControllerCommonDemo2DBG.Load( index ), corList );
+				cor = cCoroutine.PoolOrStartByLimit( cPrefabControllerCommonDemo2DBG.Load( index ), corList , 2 );
 				if( cor != null ){ yield return cor; }
 				// Progress is counted when a load is queued, not when it finishes, so the bar
 				// reaches 1 before the final Run loop drains the pool.
@@ -260,7 +260,7 @@ namespace Samurai.App.Common
 			for( int a = 0; a < picList.Count; a ++ )
 			{
 				int index = picList[ a ];
-				cor = cCoroutine.PoolOrStartByLimit( cPrefabControllerCommonDemo2DPicture.Load( index ), corList );
+				cor = cCoroutine.PoolOrStartByLimit( cPrefabControllerCommonDemo2DPicture.Load( index ), corList , 2 );
 				if( cor != null ){ yield return cor; }
 				gm.GenericUI.SetDownloadTargetRateDirectRise( ( ++ datacount ) * 1.0f / datacountmax );
 			}
@@ -270,7 +270,7 @@ namespace Samurai.App.Common
 			{
 				int[] v = actList[ a ];
 				string baseName = cPrefabControllerCommonDemo2DActor.getBaseCharaName( (eDemo2DCharacter)( v[ 0 ] ), v[ 1 ] );
-				cor = cCoroutine.PoolOrStartByLimit( cPrefabControllerCommonDemo2DActor.Load( baseName ), corList );
+				cor = cCoroutine.PoolOrStartByLimit( cPrefabControllerCommonDemo2DActor.Load( baseName ), corList , 2 );
 				if( cor != null ){ yield return cor; }
 				gm.GenericUI.SetDownloadTargetRateDirectRise( ( ++ datacount ) * 1.0f / datacountmax );
 			}
@@ -283,7 +283,7 @@ namespace Samurai.App.Common
 				if( gm.ResourceManager.IsExistsCPKFromPathCache( basename ) == false )
 				{
 					cAssetBundle cpk = gm.ResourceManager.LoadCPK( basename );
-					cor = cCoroutine.PoolOrStartByLimit( cCoroutine.IsLoadingAndUnload( cpk ), corList );
+					cor = cCoroutine.PoolOrStartByLimit( cCoroutine.IsLoadingAndUnload( cpk ), corList , 2 );
 					if( cor != null ){ yield return cor; }
 					gm.GenericUI.SetDownloadTargetRateDirectRise( ( ++ datacount ) * 1.0f / datacountmax );
 				}

@@ -141,7 +141,7 @@ namespace Samurai.App.Common
 		{
 			return getDir(ch) + getFilename(id,ch);
 		}
-		public static IEnumerator Load(string name,System.Action<cUIAtlas> callback)
+		public static IEnumerator Load(string name,System.Action<cUIAtlas> callback = null)
 		{
 			cResourceManager rm = cGameManager.GetInstance().ResourceManager;
 			// The second argument is true only when there is no callback.

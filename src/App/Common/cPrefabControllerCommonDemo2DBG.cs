@@ -184,7 +184,7 @@ namespace Samurai.App.Common
 			Release();
 		}
 		// BGロード.
-		public static IEnumerator Load(int id,System.Action<cUIAtlas> callback)
+		public static IEnumerator Load(int id,System.Action<cUIAtlas> callback = null)
 		{
 			// Background ids use three digits, e.g. id 5 loads "bg005/bg005".
 			string name = string.Format ("Actor2D/Demo2D/bg{0:000}/bg{0:000}",id);

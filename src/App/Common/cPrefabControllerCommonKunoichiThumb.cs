@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using TagName = cAccessor_XmlText.TagName;
 
 
 using Samurai.UI;
@@ -104,7 +103,7 @@ public class cPrefabControllerCommonKunoichiThumb : iPrefabControllerCommonThumb
 		// The placeholder starts hidden before check() and the style setters run.
 		CSTransform.SetSafeActive( m_FigUnknown, false );
 		
-		check(); // とりあえずチェック
+		check(0); // とりあえずチェック
 		setCatalogStyle(false); // 実績閲覧用(aptで別にシーンが切り替わるのが不便だから追加)
 		setUnknown(false);
 		

@@ -2,9 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using VelnoRia.Server.Master;
 using Samurai.UI;
-using Samurai.Param;
 using Samurai.App.UICommon;
 
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using Samurai.App.Notify;
 using Samurai.App.UICommon;
 
 namespace Samurai.App.Common
@@ -218,7 +217,7 @@ namespace Samurai.App.Common
             if ( this.IsPlaying     ) { return; }
 
             // True only in the frame the area button is released.
-            this.m_pressArea           = this.m_AreaButton.State == App.UICommon.eBtnState.Release;
+            this.m_pressArea           = this.m_AreaButton.State == eBtnState.Release;
         }        
 
         /// <summary>

@@ -222,7 +222,7 @@ public class cPrefabControllerCommonUICommandSkillButton : aPrefabController {
 			CSTransform.SetSafeActive(m_IconParent,false);
 			return;
 		}
-		if (data.ID == eSamuraiCommand.None) {
+		if (data.ID == eCommandAction.None) {
 			m_Button.Mode = eBtnInputMode.Disable;
 			CSTransform.SetSafeActive(m_IconParent,false);
 			return;
@@ -306,7 +306,7 @@ public class cPrefabControllerCommonUICommandSkillButton : aPrefabController {
 	}
 
 	public void SetSkillData(cSamuraiSkillData skill, bool isLearn = true) {
-		if (skill.ID == eSamuraiSkill.None) {
+		if (skill.ID == (int)eSamuraiSkill.None) {
 			m_Button.Mode = eBtnInputMode.Disable;
 			CSTransform.SetSafeActive(m_IconParent,false);
 			return;

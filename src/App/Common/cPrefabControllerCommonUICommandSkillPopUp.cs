@@ -276,7 +276,7 @@ namespace Samurai.App.Common
         /// <param name="offset">表示位置.</param>
         /// <param name="for_home">自分の城で使う用ですか</param>
         /// <param name="for_samura_detail">侍詳細で呼ばれる用 位置を変えるため</param>
-        public void set( cSamurai samurai, int index, int arrowIndex, Vector2 offset, bool for_home, bool for_samura_detail = false )
+        public void set( cSamurai samurai, int index, int arrowIndex, Vector2 offset, bool for_home = false, bool for_samura_detail = false )
         {
             // The level row is shown for every command except the COMMAND_MULTI slot.
             var isCommandMulti = (index == (int)eCommandAction.COMMAND_MULTI);
@@ -341,7 +341,7 @@ namespace Samurai.App.Common
             // comes from the caller.
             this.m_CommandIcon.SetCommandData( samurai, cdata, index, -1, for_home, false, false, false, false);
             // The icon is for display only, so taps on it are ignored.
-            this.m_CommandIcon.ButtonMode = cMbUIControlButton.eBtnInputMode.NoInput;
+            this.m_CommandIcon.ButtonMode = eBtnInputMode.NoInput;
 
             this.m_Offset.transform.localPosition = new Vector2( offset.x, offset.y );
 
@@ -380,7 +380,7 @@ namespace Samurai.App.Common
             CSTransform.SetSafeActive(m_Element.gameObject, false);
 
             this.m_SkillIcon.SetSkillData(samurai, index);
-            this.m_SkillIcon.ButtonMode = cMbUIControlButton.eBtnInputMode.NoInput;
+            this.m_SkillIcon.ButtonMode = eBtnInputMode.NoInput;
 
             this.m_Offset.transform.localPosition = new Vector2( offset.x, offset.y );
 
@@ -429,7 +429,7 @@ namespace Samurai.App.Common
 
             // for_home is always false here, unlike in set.
             this.m_CommandIcon.SetCommandData( samurai, cdata, index, -1, false/*for_home*/, false, false, false, false);
-            this.m_CommandIcon.ButtonMode = cMbUIControlButton.eBtnInputMode.NoInput;
+            this.m_CommandIcon.ButtonMode = eBtnInputMode.NoInput;
 
             this.m_CommandIcon.Show();
         }
@@ -454,7 +454,7 @@ namespace Samurai.App.Common
 
             // This is true only on frames where the button reports Release, so callers must poll
             // it every frame.
-            this.m_Cancel = this.m_CancelButton.State == cMbUIControlButton.eBtnState.Release;
+            this.m_Cancel = this.m_CancelButton.State == eBtnState.Release;
         }
     }
 

@@ -392,10 +392,10 @@ namespace Samurai.App.Common
             if (this.IsInitialize == false) return;
             if (this.IsPlaying == true) return;
 
-            this.m_YesPress = this.m_YesButton.State == cMbUIControlButton.eBtnState.Release;
-            this.m_NoPress = this.m_NoButton.State == cMbUIControlButton.eBtnState.Release;
-            this.m_BuyPress = this.m_BuyButton.State == cMbUIControlButton.eBtnState.Release;
-            this.m_CancelPress = this.m_CancelButton.State == cMbUIControlButton.eBtnState.Release;
+            this.m_YesPress = this.m_YesButton.State == eBtnState.Release;
+            this.m_NoPress = this.m_NoButton.State == eBtnState.Release;
+            this.m_BuyPress = this.m_BuyButton.State == eBtnState.Release;
+            this.m_CancelPress = this.m_CancelButton.State == eBtnState.Release;
         }
 
         /// <summary>

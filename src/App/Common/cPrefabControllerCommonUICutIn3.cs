@@ -210,7 +210,7 @@ namespace Samurai.App.Common
 
 
             // タップで処理終了.
-            if (m_Finished == false && this.m_Button != null && this.m_Button.State == cMbUIControlButton.eBtnState.Release)
+            if (m_Finished == false && this.m_Button != null && this.m_Button.State == eBtnState.Release)
             {
                 m_Finished = true;
 

@@ -1,10 +1,8 @@
 using System.Runtime.CompilerServices;
 
 using UnityEngine;
-using SamuraiCore;
 using Samurai;
 using Samurai.UI;
-using Samurai.Constant;
 using Samurai.Network;
 
 namespace Samurai.App.Common
@@ -69,7 +67,7 @@ namespace Samurai.App.Common
         {
             m_Item = item;
 
-            var manager = Samurai.cGameManager.GetInstance().ParamManager;
+            var manager = Samurai.App.cGameManager.GetInstance().ParamManager;
             var md = manager.ManagementData;
             
             var id = item;
@@ -104,14 +102,14 @@ namespace Samurai.App.Common
                     !string.IsNullOrEmpty(sid.CampaignText) ? sid.CampaignText : 
                     Text.Get(string.Format("GemStoreItemCampaign{0:D3}", sid.ID));
                 
-                Samurai.GUI.CSTransform.SetSafeActive(campaign, true);
+                CSTransform.SetSafeActive(campaign, true);
             }
             else
             {
-                Samurai.GUI.CSTransform.SetSafeActive(campaign, false);
+                CSTransform.SetSafeActive(campaign, false);
             }
 
-            Samurai.GUI.CSTransform.SetSafeActive(fade, false);
+            CSTransform.SetSafeActive(fade, false);
             
             // An empty sprite name falls back to the default gem icon.
             iconSprite.spriteName = !string.IsNullOrEmpty(sid.SpriteName) ? sid.SpriteName : "gem001";
@@ -127,7 +125,7 @@ namespace Samurai.App.Common
         /// </summary>
         int getValue()
         {
-            var manager = Samurai.cGameManager.GetInstance().ParamManager;
+            var manager = Samurai.App.cGameManager.GetInstance().ParamManager;
             var md = manager.ManagementData;
             var sid = md.getPurchaseShopItemData(m_Item);
             
@@ -142,7 +140,7 @@ namespace Samurai.App.Common
 
         string getLocalizedPrice()
         {
-            var manager = Samurai.cGameManager.GetInstance().ParamManager;
+            var manager = Samurai.App.cGameManager.GetInstance().ParamManager;
             var md = manager.ManagementData;
             var sid = md.getPurchaseShopItemData(m_Item);
             

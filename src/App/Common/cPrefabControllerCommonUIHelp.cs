@@ -1,11 +1,8 @@
 using Samurai;
-using Samurai.App.Training;
-using Samurai.GUI;
 using Samurai.UI;
 
 using System;
 using UnityEngine;
-using Samurai.Constant;
 using Samurai.Network;
 
 namespace Samurai.App.Common

@@ -343,7 +343,6 @@ namespace Samurai.App.Common {
 			case eItemCategory.SkillCoin:
 				break;
 			case eItemCategory.Money:
-			case eItemCategory.Gold:
 				break;
 			case eItemCategory.Kunoichi:
 			case eItemCategory.WeaponProgress:

@@ -5,15 +5,12 @@ using System.Linq;
 using UnityEngine;
 using Samurai.Network;
 using Samurai.Sound;
-using Samurai.Shop;
 using Samurai.App.UICommon;
 using Samurai.App.Home;
 using Samurai.App.Home.MyPageStore;
-using Samurai.App.EquipCraftData;
 using Samurai.App.Battle;
 using Samurai.ThreeD;
 using Samurai.UI;
-using Samurai.Misc;
 
 namespace Samurai.App.Common
 {
@@ -1222,7 +1219,7 @@ namespace Samurai.App.Common
                 cItem realItem = player.ItemList.find(eItemCategory.Equip, (uint)equip);
                 yield return cGameManager.StartCoroutine(server.setKunoichiEquipItem(kuno, slot, realItem));
                 // The local slot is only shown as equipped when the server accepts the change.
-                if (server.ResponseCode == eServerResponse.Success)
+                if (server.ResponseCode == eApiResponseCode.OK)
                 {
                     m_Accessory.EquipItem(kuno, slot);
                 }
@@ -1337,7 +1334,7 @@ namespace Samurai.App.Common
                 // サーバ処理
                 cGameServer server = cGameManager.GetInstance().ParamManager.GameServer;
                 yield return cGameManager.StartCoroutine(server.gradeupKunoichi(kuno));
-                if (server.ResponseCode == eServerResponse.Success)
+                if (server.ResponseCode == eApiResponseCode.OK)
                 {
                     // ステ・CP
                     cGameManager.StartCoroutine(ChangeInfo(true));

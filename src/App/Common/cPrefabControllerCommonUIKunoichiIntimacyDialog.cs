@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using Samurai.UI;
-using App;
 
 namespace Samurai.App.Common
 {

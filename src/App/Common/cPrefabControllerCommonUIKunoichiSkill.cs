@@ -76,8 +76,8 @@ namespace Samurai.App.Common
 			// Press is true only for the frame in which open or close was released; the owner must
 			// call Change itself.
 			m_Press = false;
-			if (m_OpenButton.State == Samurai.UI.eBtnState.Release
-				|| m_CloseButton.State == Samurai.UI.eBtnState.Release)
+			if (m_OpenButton.State == Samurai.eBtnState.Release
+				|| m_CloseButton.State == Samurai.eBtnState.Release)
 			{
 				m_Press = true;
 			}

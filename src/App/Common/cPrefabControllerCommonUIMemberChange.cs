@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using App;
 using Samurai.UI;
 using Samurai.App.Battle;
 

@@ -3,7 +3,6 @@ using System;
 using UnityEngine;
 
 using Samurai.UI;
-using Samurai.App.Command;
 
 //========================================
 // カスタム

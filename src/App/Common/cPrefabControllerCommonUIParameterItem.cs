@@ -5,7 +5,6 @@ using System.Collections;
 using UnityEngine;
 
 using Samurai.UI;
-using Samurai.App.UIAnimation;
 
 //========================================
 // カスタム

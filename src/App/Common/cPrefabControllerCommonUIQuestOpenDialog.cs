@@ -1,5 +1,4 @@
 using Samurai.UI;
-using dbg = Samurai.Debug.cDebugLog;
 using System;
 using System.Collections;
 using System.Collections.Generic;

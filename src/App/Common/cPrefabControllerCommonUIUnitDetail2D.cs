@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Samurai.Message;
 using Samurai.UI;
 
 namespace Samurai.App.Common {
@@ -160,7 +159,7 @@ namespace Samurai.App.Common {
 
             // The standing-figure object is shown only for samurai whose FeedType is Human.
             // Enemies and weapons always hide it.
-            if (m_Samurai == null || m_Samurai.Data.FeedType != cSamuraiDataBase.eFeedType.Human) {
+            if (m_Samurai == null || m_Samurai.Data.FeedType != eFeedType.Human) {
                 m_Stand.SetSafeActive(false);
             }
 

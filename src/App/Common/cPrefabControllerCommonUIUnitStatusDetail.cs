@@ -134,7 +134,7 @@ namespace Samurai.App.Common
 				for(int i = 0; i < m_variation.Count; ++i)
 				{
 					var wep = m_variation.get<cWeaponData>(i);
-					if(wep != null && m_ID == wep.ID)
+					if(wep != null && m_ID == (uint)wep.ID)
 					{
 						m_variationindex = i;
 					}
@@ -149,7 +149,7 @@ namespace Samurai.App.Common
 				{
 					var enemy = m_variation.get<cEnemyData>(i);
 					var select = false;
-					if(enemy != null && m_ID == enemy.ID )
+					if(enemy != null && m_ID == (uint)enemy.ID )
 					{
 						select = true;
 						m_variationindex = i;
@@ -344,10 +344,10 @@ namespace Samurai.App.Common
 			{
 			// m_ID and m_CatalogNo must be set here, because Apply uses m_ID to find the current
 			// variation index. A mode not listed ends Create without building the screen.
-			case eDetailMode.MaterialSamurai:	ab = rm.Load( "UI/Common/UIUnitStatusDetail", false );	m_ID = m_Samurai.ID;		m_CatalogNo = m_Samurai.Data.SortNo;	break;
-			case eDetailMode.StatusCatalogWeapon:	ab = rm.Load( "UI/Common/UIUnitStatusDetail", false );	m_ID = m_Weapon.ID;			m_CatalogNo = m_Weapon.Data.SortNo;		break;
-			case eDetailMode.StatusCatalogKunoichiWeapon:   ab = rm.Load("UI/Common/UIUnitStatusDetail", false); m_ID = m_Weapon.ID; m_CatalogNo = m_Weapon.Data.SortNo; break;
-			case eDetailMode.StatusCatalogEnemy:	ab = rm.Load( "UI/Common/UIUnitStatusDetail", false );	m_ID = m_Enemy.ID;			m_CatalogNo = m_Enemy.Data.SortNo;		break;
+			case eDetailMode.MaterialSamurai:	ab = rm.Load( "UI/Common/UIUnitStatusDetail", false );	m_ID = (uint)m_Samurai.ID;		m_CatalogNo = m_Samurai.Data.SortNo;	break;
+			case eDetailMode.StatusCatalogWeapon:	ab = rm.Load( "UI/Common/UIUnitStatusDetail", false );	m_ID = (uint)m_Weapon.ID;			m_CatalogNo = m_Weapon.Data.SortNo;		break;
+			case eDetailMode.StatusCatalogKunoichiWeapon:   ab = rm.Load("UI/Common/UIUnitStatusDetail", false); m_ID = (uint)m_Weapon.ID; m_CatalogNo = m_Weapon.Data.SortNo; break;
+			case eDetailMode.StatusCatalogEnemy:	ab = rm.Load( "UI/Common/UIUnitStatusDetail", false );	m_ID = (uint)m_Enemy.ID;			m_CatalogNo = m_Enemy.Data.SortNo;		break;
 			default:	yield break;
 			}
 			// ロード待ち
@@ -461,7 +461,7 @@ namespace Samurai.App.Common
 			m_AtlasOk = false;
 
 			// Spine表示のみなので3Dモデルだったらココ
-			if( m_Samurai.Data.FeedType == SamuraiData.eFeedType.MESH )
+			if( m_Samurai.Data.FeedType == eFeedType.MESH )
 			{
 				m_Detail3D = new cUnitDetail3D( ParentScene );
 				yield return m_Detail3D.Create( m_Samurai );
@@ -493,7 +493,7 @@ namespace Samurai.App.Common
 
 				bool IsModel = true;
 				// Spine表示のみなので3Dモデルだったらココ
-				if( m_Samurai.Data.FeedType == SamuraiData.eFeedType.MESH )
+				if( m_Samurai.Data.FeedType == eFeedType.MESH )
 				{
 					// A mesh samurai counts as ready only once its 3D model exists and reports
 					// ready. Other feed types need only the loader flag.
@@ -538,7 +538,7 @@ namespace Samurai.App.Common
 
 			if( m_Samurai != null )
 			{
-				if( m_Samurai.Data.FeedType == SamuraiData.eFeedType.MESH )
+				if( m_Samurai.Data.FeedType == eFeedType.MESH )
 				{
 					// Cue sheets are released only for mesh samurai, which are the only ones that
 					// load a 3D model.
@@ -560,7 +560,7 @@ namespace Samurai.App.Common
 			}
 
 			m_Samurai = sam;
-			m_ID = m_Samurai.ID;
+			m_ID = (uint)m_Samurai.ID;
 			m_CatalogNo = m_Samurai.Data.SortNo;
 
 			cGameManager.StartCoroutine(LoadSamurai());
@@ -795,7 +795,7 @@ namespace Samurai.App.Common
 				m_Enemy = new cEnemy(m_variation.get<cEnemyData>(index), 1, 1.0f);
 				yield return m_Detail3D.CreateEnemy(m_Enemy);
 				m_Profile_WeaponAndEnemy.SetEnemy(m_Enemy);
-				m_ID = m_Enemy.ID;
+				m_ID = (uint)m_Enemy.ID;
 				m_CatalogNo = m_Enemy.Data.SortNo;
 				m_Detail3D.SetEnable(true);
 				break;
@@ -815,7 +815,7 @@ namespace Samurai.App.Common
 				m_mbRarity.SetRarity(m_Weapon.Rare, m_Weapon.getRareMax());
 				applyRarityChangeButton();
 
-				m_ID = m_Weapon.ID;
+				m_ID = (uint)m_Weapon.ID;
 				m_CatalogNo = m_Weapon.Data.SortNo;
 				yield return m_Fig.ChangeValiation(m_Weapon);
 				break;
@@ -828,7 +828,7 @@ namespace Samurai.App.Common
 				m_mbRarity.SetRarity(m_Weapon.Rare, m_Weapon.getRareMax());
 				applyRarityChangeButton();
 
-				m_ID = m_Weapon.ID;
+				m_ID = (uint)m_Weapon.ID;
 				m_CatalogNo = m_Weapon.Data.SortNo;
 				yield return m_Fig.ChangeValiation(m_Weapon);
 				break;
@@ -989,7 +989,7 @@ namespace Samurai.App.Common
 			var genericUI	= scene.GameManager.GenericUI;
 			// Mesh samurai open the growth detail screen instead of this class. This class handles
 			// only the other feed types.
-			if (samurai.Data.FeedType == SamuraiData.eFeedType.MESH)
+			if (samurai.Data.FeedType == eFeedType.MESH)
 			{
 				genericUI.ShowLoading(true);
 				// 鎧武者ステータスを直接ユニット画面の動線とする
@@ -1142,7 +1142,7 @@ namespace Samurai.App.Common
 			{
 				eDetailResult result = eDetailResult.None;
 				cSamurai sam = samurais[index];
-				if (sam.Data.FeedType == SamuraiData.eFeedType.MESH)
+				if (sam.Data.FeedType == eFeedType.MESH)
 				{
 					genericUI.ShowLoading(true);
 					// 鎧武者ステータスを直接ユニット画面の動線とする

@@ -470,13 +470,13 @@ namespace Samurai.App.Common
             {
                 if (this.m_Swipe2.IsSwipe(eSwipeDirection.Left, 0))
                 {
-                    SoundManager.PlaySE(ePermanentlySE.se015_PageChange, false, "", "");
+                    SoundManager.PlaySE(ePermanentlySE.se015_PageChange, false);
                     this.swipeState = cPrefabControllerCommonUIWeaponDetail.SwipeState.LEFT;
                     this.IsSwipeHorizontal = true;
                 }
                 else if (this.m_Swipe2.IsSwipe(eSwipeDirection.Right, 0))
                 {
-                    SoundManager.PlaySE(ePermanentlySE.se015_PageChange, false, "", "");
+                    SoundManager.PlaySE(ePermanentlySE.se015_PageChange, false);
                     this.swipeState = cPrefabControllerCommonUIWeaponDetail.SwipeState.RIGHT;
                     this.IsSwipeHorizontal = true;
                 }
@@ -499,7 +499,7 @@ namespace Samurai.App.Common
                     CSTransform.SetSafeActive(this.m_PageUpButton.transform.parent.gameObject, true);
                     this.m_PageDownButton.Reset();
                     this.showCatalogButton(false, false);
-                    SoundManager.PlaySE(ePermanentlySE.se015_PageChange, false, "", "");
+                    SoundManager.PlaySE(ePermanentlySE.se015_PageChange, false);
                 }
             }
             if (this.m_PageUpButton.gameObject.activeInHierarchy && (this.m_PageUpButton.State == eBtnState.Release || (this.m_Swipe.IsSwipe(eSwipeDirection.Down, 0) && this.isSwipeEnable())))
@@ -509,7 +509,7 @@ namespace Samurai.App.Common
                 CSTransform.SetSafeActive(this.m_PageDownButton.transform.parent.gameObject, true);
                 this.m_PageUpButton.Reset();
                 this.showCatalogButton(!this.m_isSimple, false);
-                SoundManager.PlaySE(ePermanentlySE.se015_PageChange, false, "", "");
+                SoundManager.PlaySE(ePermanentlySE.se015_PageChange, false);
             }
         }
 

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
-using Samurai.Tutorial;
 using Samurai.UI;
-using Samurai.Message;
-using Samurai.UnityCommon;
 
 namespace Samurai.App.Common{
 	/// <summary>

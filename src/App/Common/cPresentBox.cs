@@ -504,7 +504,7 @@ namespace Samurai.App.Common
 			get
 			{
 				cSamuraiData samurai = SamuraiData;
-				if (samurai != null && samurai.FeedType != eMaterialType.NONE)
+				if (samurai != null && samurai.FeedType != eFeedType.None)
 				{
 					return true;
 				}

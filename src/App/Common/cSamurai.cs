@@ -4,21 +4,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using UnityEngine;
-using Error = Samurai.Network.Error;
 using Samurai.App.Battle;
-using Samurai.App.Commu;
-using Samurai.App.Rpg;
-using Samurai.App.Spa;
 using Samurai.Network;
 using Samurai.Sound;
-using Samurai.Device;
-using Samurai.Device.Download;
-using Samurai.Util;
 using System.Xml.Serialization;
 using System.Xml;
-using Samurai.App.Quest;
-using Samurai.App.Gimmick;
-using Samurai.Network.Android;
 
 namespace Samurai.App.Common
 {
@@ -299,7 +289,7 @@ namespace Samurai.App.Common
 		}
 
 
-		public cSamurai(cSamuraiData data, uint serial)
+		public cSamurai(cSamuraiData data, uint serial = 0)
 		{
 			reserveUpdateBuffValue();
 

@@ -442,7 +442,7 @@ namespace Samurai.App.Common
 		}
 		
 		// 付加パラメータをセット
-		public void update( cSamuraiParam param )
+		public void update( Samurai.Network.cSamuraiParam param )
 		{
 			m_aHP	= param.aHP;
 			m_aMP	= param.aMP;

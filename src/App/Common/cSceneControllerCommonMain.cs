@@ -81,7 +81,7 @@ namespace Samurai.App.Common
                 // exec is never set to true, so every pass polls the pressed button.
                 if( exec == false )
                 {
-                    if( m_Debug.Press == cPrefabControllerCommonDebug.eButton.None )
+                    if( m_Debug.Press == cPrefabControllerCommonDebug.eButton.Continue )
                     {
                         yield return null;
                         continue;

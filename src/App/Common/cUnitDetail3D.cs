@@ -118,7 +118,7 @@ namespace Samurai.App.Common
         public cUnitDetail3D(aSceneController parent)
         {
             m_ParentScene = parent;
-            m_Env = m_ParentScene.ParamManager.UIEnvironmentTable[eUIEnvironment.P00_Common_UnitDetail];
+            m_Env = m_ParentScene.ParamManager.UIEnvironmentTable.get(eUIEnvironment.P00_Common_UnitDetail);
         }
 
         /// <summary>
@@ -428,7 +428,7 @@ namespace Samurai.App.Common
             // Normal enemies use a per-figure controller name padded to four digits (figure 7
             // gives ...Enemy0007); all other figures share the samurai controller.
             string enemy_name = string.Format("Battle.cMbActorControllerEnemy{0:D4}", (int)enemy.Data.Figure);
-            if (enemy.Data.Figure != eEnemyFigure.NORMAL)
+            if (enemy.Data.Figure == eEnemyFigure.Samurai)
             {
                 enemy_name = "Battle.cMbActorControllerEnemySamurai";
             }

@@ -30,7 +30,7 @@ namespace Samurai.App.Common
 		}
 
 		//---------------------------------------------------------------------
-		public cWeapon(eWeapon id, uint serial)
+		public cWeapon(eWeapon id, uint serial = 0)
 		{
 			m_Serial    = serial;
 			Level		= 1;

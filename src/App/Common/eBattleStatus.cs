@@ -407,5 +407,6 @@ namespace Samurai.App.Common
 
         Empty = None,
         Default = None,
+        Clear_Wall = ClearWallElement,
     }
 }

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Samurai.App.Common;
-using Samurai.App.Common.CommonUI;
 
 namespace Samurai.App.Field
 {

@@ -252,7 +252,7 @@ namespace Samurai.App.Field {
 							if (skillID != eSamuraiSkill.NULL) {
 								var skillData	 = pm.getSamuraiSkillData(skillID);
 								var iconAtlas	 = new cCommonUISkillIcon();
-								cCoroutine.Pool(iconAtlas.loadAtlas(skillData.Icon), corList);
+								cCoroutine.Pool(iconAtlas.loadAtlas(skillData.Icon, false), corList);
 								m_commonUIAtlasList.Add(iconAtlas);
 							}
 						}
@@ -260,7 +260,7 @@ namespace Samurai.App.Field {
 						if (leaderSkillID != eLeaderSkill.NULL) {
 							var skillData	 = pm.getLeaderSkillData(leaderSkillID);
 							var iconAtlas	 = new cCommonUISkillIcon();
-							cCoroutine.Pool(iconAtlas.loadAtlas(skillData.Icon), corList);
+							cCoroutine.Pool(iconAtlas.loadAtlas(skillData.Icon, false), corList);
 							m_commonUIAtlasList.Add(iconAtlas);
 						}
 						cCoroutine.Pool(samurai.loadAtlas(false), corList);
@@ -397,7 +397,7 @@ namespace Samurai.App.Field {
 		/// </summary>
 		private void releaseFindSamuraiResource<T>(List<T> list, int samuraiDeckIndex, aSamuraiResourceBase[] reloadInfo) where T : aSamuraiResourceBase, new() {
 			if (reloadInfo != null && reloadInfo[0] != null) {
-				T nowResource	= aSamuraiResourceBase.Release<T>(list, samuraiDeckIndex);
+				aSamuraiResourceBase.Release<T>(list, samuraiDeckIndex);
 				reloadInfo[0].AddDeck(samuraiDeckIndex);
 			}
 		}

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Samurai.App.Common;
 using Samurai.Network;
-using RpcClient.Define;
+using ItemUseStatusCode = RpcClient.Define.ItemUseStatusCode;
 using UnityEngine;
 using Field.FieldRpc;
 
@@ -85,7 +85,7 @@ public class cFieldControllerMultiplay : aFieldController, iMultiplayFieldContro
 
     private cFieldLogic m_Logic;
 
-    public Samurai.App.Common.cChatManager chatManager
+    public cChatManager chatManager
     {
         get
         {
@@ -570,7 +570,7 @@ public class cFieldControllerMultiplay : aFieldController, iMultiplayFieldContro
         return false;
     }
 
-    public override IEnumerator itemUse(cItem item)
+    public override IEnumerator useItem(cItem item)
     {
         cGameServer server = this.m_ParamManager.GameServer;
         cGameManager gm = cGameManager.GetInstance();

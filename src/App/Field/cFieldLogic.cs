@@ -658,7 +658,7 @@ namespace Samurai.App.Field
                     {
                         result = ok;
                     }
-                    , cPrefabControllerCommonUIGenericDialog.CommonDialogType.Yes_No);
+                    );
 
                     while (true)
                     {
@@ -696,7 +696,7 @@ namespace Samurai.App.Field
                     {
                         result = ok;
                     }
-                    , cPrefabControllerCommonUIGenericDialog.CommonDialogType.Yes_No);
+                    );
 
                     while (true)
                     {
@@ -1107,6 +1107,14 @@ namespace Samurai.App.Field
         public bool checkJump()
         {
             return m_Phase == ePhase.Jump;
+        }
+
+        /// <summary>
+        /// Whether the field takes moves and updates now: set up and in play.
+        /// </summary>
+        public bool UpdateCheck()
+        {
+            return !m_Initializing && m_Phase == ePhase.InGame;
         }
 
         private void playTrapD1LoopSE()
@@ -1568,7 +1576,7 @@ namespace Samurai.App.Field
                     {
                         yes = ok;
                     }
-                    , cPrefabControllerCommonUIGenericDialog.CommonDialogType.Yes_No);
+                    );
 
                     while (GenericUI.IsShowDialog)
                     {
@@ -1738,7 +1746,7 @@ namespace Samurai.App.Field
                 yield return null;
             }
 
-            uiQuestStart.Destroy();
+            uiQuestStart.Destroy(true);
 
             this.initTime();
         }
@@ -1780,7 +1788,7 @@ namespace Samurai.App.Field
                 yield return null;
             }
 
-            uiQuestSuccess.Destroy();
+            uiQuestSuccess.Destroy(true);
         }
 
         protected IEnumerator executeQuestFailure()
@@ -1842,7 +1850,7 @@ namespace Samurai.App.Field
                 yield return null;
             }
 
-            uiQuestFailure.Destroy();
+            uiQuestFailure.Destroy(true);
         }
 
         /// <summary>
@@ -1864,7 +1872,7 @@ namespace Samurai.App.Field
 
             yield return cGameManager.StartCoroutine(uiStatus.execute(this.UI.Deck as cPrefabControllerFieldUIDeck, this.m_UnitIndex));
 
-            uiStatus.Destroy();
+            uiStatus.Destroy(true);
             uiStatus = null;
         }
 
@@ -1888,7 +1896,7 @@ namespace Samurai.App.Field
 
             yield return cGameManager.StartCoroutine(uiKunoichi.execute());
 
-            uiKunoichi.Destroy();
+            uiKunoichi.Destroy(true);
             uiKunoichi = null;
         }
 
@@ -1915,7 +1923,7 @@ namespace Samurai.App.Field
             // flow.
             m_Phase = uiMenu.Retire ? ePhase.Escape : ePhase.InGame;
 
-            uiMenu.Destroy();
+            uiMenu.Destroy(true);
             uiMenu = null;
         }
 
@@ -2043,7 +2051,7 @@ namespace Samurai.App.Field
 
             // 「遭遇」を隠す
             uiEncounters.Hide(0.0f);
-            uiEncounters.Destroy();
+            uiEncounters.Destroy(true);
 
             uiEncounters = null;
 
@@ -2082,7 +2090,7 @@ namespace Samurai.App.Field
                         {
                             yes = ok;
                         }
-                        , cPrefabControllerCommonUIGenericDialog.CommonDialogType.Yes_No);
+                        );
 
                         while (GenericUI.IsShowDialog)
                         {
@@ -2128,7 +2136,7 @@ namespace Samurai.App.Field
             }
 
             yield return cGameManager.StartCoroutine(UseUI.releasAtlas());
-            UseUI.Destroy();
+            UseUI.Destroy(true);
             UseUI = null;
             yield return null;
         }
@@ -2180,7 +2188,7 @@ namespace Samurai.App.Field
                     GenericUI.ShowYesNoDialog(Text.Get("FieldLockedGateTitle"), msg, (bool ok) => {
                         yes = ok;
                     }
-                    , cPrefabControllerCommonUIGenericDialog.CommonDialogType.Yes_No);
+                    );
 
                     while (GenericUI.IsShowDialog)
                     {
@@ -2333,7 +2341,7 @@ namespace Samurai.App.Field
 
                 GenericUI.ShowLoading(false);
                 yield return cGameManager.StartCoroutine(prefab.execute());
-                prefab.Destroy();
+                prefab.Destroy(true);
                 prefab = null;
             }
 
@@ -2466,7 +2474,7 @@ namespace Samurai.App.Field
 
             ok = pc.Result;
 
-            pc.Destroy();
+            pc.Destroy(true);
             pc = null;
 
             if (ok)
@@ -2516,7 +2524,7 @@ namespace Samurai.App.Field
             yield return cGameManager.StartCoroutine(demo.Load(id));
 
             yield return cGameManager.StartCoroutine(demo.Execute());
-            demo.Destroy();
+            demo.Destroy(true);
 
             GenericUI.FadeIn(0.0f);
 
@@ -2710,8 +2718,7 @@ namespace Samurai.App.Field
                             bool yes = false;
 
                             genericUI.ShowYesNoDialog(
-                                title, msg, x => { yes = x; },
-                                cPrefabControllerCommonUIGenericDialog.CommonDialogType.Yes_No);
+                                title, msg, x => { yes = x; });
                             while (genericUI.IsShowDialog) yield return null;
 
                             if (yes)
@@ -2721,11 +2728,9 @@ namespace Samurai.App.Field
                         }
                         else
                         {
-                            genericUI.ShowCommonDialog(
+                            genericUI.ShowOkDialog(
                                 Text.Get("QuestCampaignApIsGoneTitle2"),
-                                Text.Get("QuestCampaignApIsGoneMain2"),
-                                cPrefabControllerCommonUIGenericDialog.CommonDialogType.OK,
-                                false);
+                                Text.Get("QuestCampaignApIsGoneMain2"));
 
                             while (genericUI.IsShowDialog)
                                 yield return null;

@@ -38,17 +38,17 @@ namespace Samurai.App.Field
 			cResourceManager rm = cGameManager.GetInstance().ResourceManager;
 
 			Dictionary<string, List<string>>	dict = new Dictionary<string, List<string>>();
-			if (Data.Sky != eFieldMaterial.None) {
+			if (Data.Sky != eFieldType.None) {
 				string[] dirAndName = Data.GetBaseDirectoryAndName(Data.Sky, "BG01");
 				addDict(dict, dirAndName);
 			}
-			if (Data.Back != eFieldMaterial.None) {
+			if (Data.Back != eFieldType.None) {
 				// Any difficulty other than Easy uses the BG02_H background.
-				string filename = (Data.Difficulty == eFieldDifficulty.Easy)? "BG02": "BG02_H";
+				string filename = (Data.Difficulty == eQuestDifficulty.Normal)? "BG02": "BG02_H";
 				string[] dirAndName = Data.GetBaseDirectoryAndName(Data.Back, filename);
 				addDict(dict, dirAndName);
 			}
-			if (Data.Plane != eFieldMaterial.None) {
+			if (Data.Plane != eFieldType.None) {
 				string[] dirAndName = Data.GetBaseDirectoryAndName(Data.Plane, "BG03");
 				addDict(dict, dirAndName);
 			}

@@ -82,6 +82,26 @@ namespace Samurai.App.Field {
             }
         }
 
+        // Other players are shown while the cell they stand on is shown.
+        public void updateMultiplayPlayerDisplay() {
+            for (int i = 1; i < m_resourceController.Kunoichi.Length; i++) {
+                cMbFieldActorMultiplay kunoichi = m_resourceController.Kunoichi[i] as cMbFieldActorMultiplay;
+                if (kunoichi != null) {
+                    kunoichi.setDisplay(m_Object[kunoichi.X, kunoichi.Y].getDisplay());
+                }
+            }
+        }
+
+        // Other players on their way are shown while the cell they walk to is shown.
+        public void updateMultiplayPlayerMoveDisplay() {
+            for (int i = 1; i < m_resourceController.Kunoichi.Length; i++) {
+                cMbFieldActorMultiplay kunoichi = m_resourceController.Kunoichi[i] as cMbFieldActorMultiplay;
+                if (kunoichi != null && kunoichi.isMoving) {
+                    kunoichi.setDisplay(m_Object[kunoichi.targetX, kunoichi.targetY].getDisplay());
+                }
+            }
+        }
+
         //チャクラを回復する床の判定と実行
         public bool checkChakraGet() {
 

@@ -3,7 +3,6 @@ using UnityEngine;
 /// <summary>
 /// マルチ用フィールド追跡
 /// </summary>
-using Samurai.App.SceneDefine;
 
 namespace Samurai.App.Field
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using CallbackDefs;
 using Samurai.App;
 using Samurai.App.Common;
 using Samurai.App.ActorSettings;

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 /// <summary>
 /// マルチエネミー基底
 /// </summary>
-using Samurai.App.SceneDefine;
-using Samurai.App.Data;
 
 namespace Samurai.App.Field
 {
@@ -254,11 +252,11 @@ namespace Samurai.App.Field
 
 			findParticleController();
 			foreach(cMbParticleController p in m_ParticleSystems) {
-				Samurai.App.Common.CSTransform.SetSafeActive (p.gameObject, !flag);
+				CSTransform.SetSafeActive (p.gameObject, !flag);
 			}
 						
 			m_Disappear = flag;
-			Samurai.App.Common.CSTransform.SetSafeActive (m_Shadow, !flag);
+			CSTransform.SetSafeActive (m_Shadow, !flag);
 
 			return !flag;
 

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 /// <summary>
 /// マルチフィールド用動くオブジェクト
 /// </summary>
-using Samurai.App.SceneDefine;
 using Samurai.App.Field;
 
 namespace Samurai.App.Field

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 
 
-using Samurai.App.SceneDefine;
 using Samurai.Network;
 using System;
 
@@ -127,7 +126,7 @@ namespace Samurai.App.Field {
 
 
 			if (!cancel) {
-				m_Multiplay.RequestChatList ();
+				m_Multiplay.RequestChatList (0L);
 			}
 		}
 

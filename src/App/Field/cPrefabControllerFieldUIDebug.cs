@@ -73,7 +73,7 @@ namespace Samurai.App.Field
 			this.m_DifficultyLabel = this.SearchObjectFromName("Difficulty/Label").GetComponent<UILabel>();
 
 			// The memory check buttons are hidden unless the MemoryUsedCheck TTY flag is on.
-			if (Debug.hasTTY(eTTY.MemoryUsedCheck) == false)
+			if (Samurai.Debug.hasTTY(eTTY.MemoryUsedCheck) == false)
 			{
 				CSTransform.SetSafeActive(this.m_MemoryCheckFieldButton.gameObject, false);
 				CSTransform.SetSafeActive(this.m_MemoryCheckLoadCacheButton.gameObject, false);

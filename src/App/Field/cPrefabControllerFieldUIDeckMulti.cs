@@ -1,12 +1,8 @@
 using UnityEngine;
 using System;
-using Samurai.App.SceneDefine;
 using Samurai.Network;
 using RpcClient.Define;
 using Field.FieldRpc;
-using Skill;
-using Cls;
-using Chara;
 
 
 namespace Samurai.App.Field {

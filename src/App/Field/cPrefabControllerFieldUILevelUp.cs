@@ -83,7 +83,7 @@ public class cPrefabControllerFieldUILevelUp : aPrefabController{
     // 生成完了するまで制御を返さない.
     public IEnumerator create(){
         // UI表示.
-        this.m_Status = new cPrefabControllerHomeUIUnitGrowthDetailStatus( this.ParentScene, isRankup :true);
+        this.m_Status = new cPrefabControllerHomeUIUnitGrowthDetailStatus( this.ParentScene, null );
         yield return cGameManager.StartCoroutine( this.m_Status.Create( null, eLayer.UI_Over ) );
 
         // リソースの読み込み. 

@@ -117,6 +117,12 @@ namespace Samurai.App.Field {
     /// </summary>
     public cChatManager chatManager { get; private set; }
     /// <summary>
+    /// Battle markers over the enemies of a multiplayer field, and name tags over the other
+    /// players; like DeckMulti and UnitMulti, this single player UI builds none of them.
+    /// </summary>
+    public cPrefabControllerFieldUIMultiBattle[] MultiEnemyBattle { get; private set; } = new cPrefabControllerFieldUIMultiBattle[ 0 ];
+    private cPrefabControllerFieldUIMultiName[] m_multiName = new cPrefabControllerFieldUIMultiName[ 0 ];
+    /// <summary>
     /// 部隊交代演出UI プレハブ
     /// </summary>
     public cPrefabControllerCommonUIMemberChange MemberChange { get; private set; }
@@ -307,7 +313,7 @@ namespace Samurai.App.Field {
 
       // In a multiplayer quest that is still being resumed, the single player status and deck UI
       // are not built here.
-      if ( m_Player.GamePhase != eQuestGame.Multi
+      if ( !( m_resumptionHandler is cMultiplayQuestResumptionHandler )
         || m_resumptionHandler.IsOngoing == false ) {
         yield return cGameManager.StartCoroutine( createUIByModeForSingleplay() );
       }
@@ -607,6 +613,25 @@ namespace Samurai.App.Field {
         Controller.Update();
       }
 
+    }
+    /// <summary>
+    /// Gives another player a free name tag.
+    /// </summary>
+    public void pushMultiPlayerName( cMbFieldActorMultiplay player, string name, bool friend ) {
+      cPrefabControllerFieldUIMultiName tag = Array.Find( m_multiName, x => x.player == null );
+      if ( tag != null ) {
+        tag.Set( player, name, friend );
+      }
+    }
+
+    /// <summary>
+    /// Frees the name tag of a player who left.
+    /// </summary>
+    public void popMultiPlayerName( cMbFieldActorMultiplay player ) {
+      cPrefabControllerFieldUIMultiName tag = Array.Find( m_multiName, x => x.player == player );
+      if ( tag != null ) {
+        tag.Set( null, string.Empty, false );
+      }
     }
     #region プリロード
     /// <summary>

@@ -5,8 +5,6 @@ using Samurai.UI;
 using Samurai.App;
 using Samurai.App.Common;
 using Samurai.App.Home;
-using Samurai.App.Gacha;
-using Samurai.App.Logbook;
 
 namespace Samurai.App.Field {
 

@@ -6,7 +6,6 @@ using UnityEngine;
 
 using Samurai.UI;
 using Samurai.App.Common;
-using Samurai.App.Common.Quest;
 using Samurai.App.Home;
 
 namespace Samurai.App.Field

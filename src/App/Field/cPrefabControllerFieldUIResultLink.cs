@@ -3,10 +3,7 @@ namespace Samurai.App.Field
 {
 	using System;
 	using Samurai.App.Common;
-	using Samurai.App.Framework.Components;
-	using Samurai.App.Framework.Systems;
 	using Samurai.UI;
-	using Samurai.App.Interface;
 	using Samurai.App.Home;
 	
 	/// <summary>
@@ -194,7 +191,7 @@ namespace Samurai.App.Field
 					} else {
 						// Retry is blocked: the player sees why and the loop waits for the dialog
 						// to close before reading taps again.
-						GenericUI.ShowCommonDialog(Text.Get("FieldResultReplayErrorTitle"), errorMessage, eCommonDialogStyleFlag.OK, false);
+						GenericUI.ShowOkDialog(Text.Get("FieldResultReplayErrorTitle"), errorMessage);
 						while (GenericUI.IsShowDialog) {
 							yield return null;
 						}

@@ -1,7 +1,6 @@
 namespace Samurai.App.Field
 {
 	using Samurai.App.Common;
-	using Samurai.App.Framework.Components;
 	using Samurai.UI;
 	using System.Collections;
 	using UnityEngine;

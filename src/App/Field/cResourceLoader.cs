@@ -14,6 +14,45 @@ namespace Samurai.App.Field
 		}
 
 		/// <summary>
+		/// Preloads what the battles of the current field need: the model directory and the
+		/// thumbnail atlas of every enemy its parties hold. rateCallback gets the number of loads
+		/// each time one of them ends.
+		/// </summary>
+		public IEnumerator BattleLoad(System.Action<int> rateCallback)
+		{
+			cGameParamManager pm = cGameManager.GetInstance().ParamManager;
+			cFieldData fieldData = pm.FieldData;
+
+			HashSet<eEnemy> ids = new HashSet<eEnemy>();
+			for (int i = 0; i < cFieldData.EnemyMax; i++)
+			{
+				cEnemyParty party = fieldData.getEnemyPartyByID(i);
+				if (party == null)
+				{
+					continue;
+				}
+				for (int j = 0; j < 5; j++)
+				{
+					eEnemy id = party.getEnemyID(j);
+					if (id != eEnemy.NULL)
+					{
+						ids.Add(id);
+					}
+				}
+			}
+
+			int sum = ids.Count * 2;
+			foreach (eEnemy id in ids)
+			{
+				cEnemyData enemyData = pm.getEnemyData(id);
+				yield return cGameManager.StartCoroutine(Load(enemyData.PrefabNamePath));
+				rateCallback(sum);
+				yield return cGameManager.StartCoroutine(loadThumbAtlas(enemyData));
+				rateCallback(sum);
+			}
+		}
+
+		/// <summary>
 		/// リソースのロード
 		/// </summary>
 		private IEnumerator Load(string path)

@@ -941,6 +941,19 @@ namespace Samurai.App.Home
 
     public class cPrefabControllerHomeUICellItem : cPrefabControllerCommonSamuraiThumb
     {
+        /// <summary>
+        /// Thumb state flags as the list cells test them: suspended while an atlas load or
+        /// release of the thumb is running.
+        /// </summary>
+        public static class eState
+        {
+            public const int Loaded = State_Load;
+            public const int Loading = State_RequestLoad;
+            public const int ForceRelease = State_RequestForceRelease;
+            public const int LoadSuspended = eCommonThumbState.IS_LOADING_ATLAS;
+            public const int ReleaseSuspended = eCommonThumbState.IS_PARENT_LOADING;
+        }
+
         private int m_Serial = 0;
         private bool m_Selled = false;
 

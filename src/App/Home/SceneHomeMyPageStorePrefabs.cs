@@ -129,7 +129,7 @@ namespace Samurai.App.Home
 
             // A thumbnail is built only for entries with a category. Slot entries have none and
             // use the plain ItemFig sprite instead.
-            if( m_Data.ItemCategory != eCategory.None )
+            if( m_Data.ItemCategory != eItemCategory.None )
             {
                 cItem item = new cItem( m_Data.ItemCategory, m_Data.ItemID );
                 m_ItemThumb = new cPrefabControllerCommonItemThumb( ParentScene );
@@ -548,7 +548,7 @@ namespace Samurai.App.Home
 				yield return cGameManager.StartCoroutine( cUtility.CreateRoot( layer ) );
             }
 
-            if( m_Data.ItemCategory != eCategory.None )
+            if( m_Data.ItemCategory != eItemCategory.None )
             {
                 // The thumbnail shows the full quantity received, which is the base Unit plus the
                 // ExtraUnit bonus.
@@ -842,7 +842,7 @@ namespace Samurai.App.Home
         {
             m_Data = data;
 
-            if( m_Data.ItemCategory != eCategory.None )
+            if( m_Data.ItemCategory != eItemCategory.None )
             {
                 cItem item = new cItem( m_Data.ItemCategory, m_Data.ItemID, m_Data.Unit + m_Data.ExtraUnit );
                 m_ItemThumb = new cPrefabControllerCommonItemThumb( ParentScene );

@@ -126,7 +126,7 @@ namespace Samurai.App.Home
 			const int partsCountMax = 12;
 			for( int i=0; i<13; ++i ){
 				// 空っぽのパーツ見つけたら
-				if( data.EquipComp[i] == eSamuraiPartsLevel.none ){
+				if( data.EquipComp[i] == eEquipComp.None ){
 					return i-1;
 				}
 			}

@@ -561,7 +561,7 @@ namespace Samurai.App.Home
 
             GenericUI.ShowConnecting(false);
 
-            if ((int)server.ResponseCode == (int)eErrCode.NoError)
+            if ((int)server.ResponseCode == (int)eApiResponseCode.OK)
             {
                 var rewards = rs.Select((x) => new cItem(x)).ToArray();
                 if (rewards != null && rewards.Length > 0)

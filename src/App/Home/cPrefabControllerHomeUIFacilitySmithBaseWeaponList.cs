@@ -356,7 +356,7 @@ namespace Samurai.App.Home
 						break;
 					case eSmithIconMode.EvolBase:
 						// Evolve base: the weapon must have an evolution and must not be broken.
-						if (param.Weapon.Data.ProgressWeapon == eWeaponProgress.None || param.Weapon.Break)
+						if (param.Weapon.Data.ProgressWeapon == eWeapon.None || param.Weapon.Break)
 						{
 							flag = false;
 						}

@@ -121,7 +121,7 @@ namespace Samurai.App.Home
             {
                 // Any one material of Yellow rarity or above switches the dialog to the rare
                 // warning text.
-                if (this.m_MaterialList[a].Rare >= eItemRare.Yellow)
+                if (this.m_MaterialList[a].Rare >= eRare.Level3)
                 {
                     rare = true;
                 }

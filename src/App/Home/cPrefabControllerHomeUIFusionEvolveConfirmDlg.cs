@@ -86,7 +86,7 @@ namespace Samurai.App.Home
 				if(upmat != eSamurai.INVALID){
 					cSamuraiData dat = ParamManager.getSamuraiData( upmat );
 
-					if(dat.Rare >= eSamuraiRare.SR)	israre = true;
+					if(dat.Rare >= eRare.SR)	israre = true;
 					
 					// A temporary material instance for the icon only; it is not taken from the
 					// player's units.

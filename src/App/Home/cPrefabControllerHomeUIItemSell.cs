@@ -172,7 +172,7 @@ namespace Samurai.App.Home
                         {
                             bool press_yes = false;
                             // Items of Hen rarity or higher get the rare-item wording.
-                            string format = m_Item.Rare < eItemRare.Hen ? Text.Get("HomeInventryConfirmDlgMes") : Text.Get("HomeInventryConfirmDlgMesRare");
+                            string format = m_Item.Rare < eRare.Level3 ? Text.Get("HomeInventryConfirmDlgMes") : Text.Get("HomeInventryConfirmDlgMesRare");
                             string mes = string.Format(format, m_Item.Name, m_CountValue);
                             GenericUI.ShowYesNoDialog(
                                 Text.Get("HomeInventryConfirmDlgTitle"),

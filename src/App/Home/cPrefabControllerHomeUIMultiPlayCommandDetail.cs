@@ -100,8 +100,8 @@ namespace Samurai.App.Home
         {
             int fix_index = m_Samurai.getCommandActionMultiIndex();
             int cst_index = m_Samurai.getCommandActionMultiCustomIndex();
-            int spcial4_index = (int)eSamuraiCommandOrder.Special4;
-            int spcial5_index = (int)eSamuraiCommandOrder.Special5;
+            int spcial4_index = cSamurai.Special4;
+            int spcial5_index = cSamurai.Special5;
             bool isEnableSpecialCommand = m_Samurai.checkSpecialCommand();
             for(int i=0;i<ListMax;i++){
                 if(m_CommandList[i]==null){

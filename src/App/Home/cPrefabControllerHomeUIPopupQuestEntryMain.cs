@@ -230,7 +230,7 @@ namespace Samurai.App.Home
 			SafeShow();
 
 			cGameServer server=cGameManager.GetInstance().ParamManager.GameServer;
-			ManagementData data =GameManager.ParamManager.ManagementData;
+			cManagementData data =GameManager.ParamManager.ManagementData;
 			
 			if(data.CheckUpdateCampaignInfomation(true))
 			{

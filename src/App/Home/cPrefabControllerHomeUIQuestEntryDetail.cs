@@ -406,7 +406,7 @@ namespace Samurai.App.Home
 			{
 				cQuestData quest_data = m_FieldData.QuestData;
 				// A mission slot with no term shows "None" whatever its reward data.
-				if( quest_data.getMissionParam( (int)m_Difficulty, i ).Term == eQuestMissionTerm.NONE )
+				if( quest_data.getMissionParam( (int)m_Difficulty, i ).Term == eMissionTerm.None )
 				{
 					// ミッションタームが設定されていない.
 					CSTransform.SetSafeActive( m_Mission[i].None, true );

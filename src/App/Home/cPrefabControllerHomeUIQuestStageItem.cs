@@ -329,7 +329,7 @@ namespace Samurai.App.Home
                     }
 
                     eQuestDifficulty diff = m_FieldData.Difficulty;
-                    cQuestMission msn = m_FieldData.QuestData.getMissionParam((int)diff, msn_no);
+                    cQuestData.sMissionParam msn = m_FieldData.QuestData.getMissionParam((int)diff, msn_no);
                     // Missions with no term hide their icon entirely.
                     if (msn.Term == eMissionTerm.None)
                     {

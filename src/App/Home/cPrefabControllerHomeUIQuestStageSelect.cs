@@ -584,7 +584,7 @@ namespace Samurai.App.Home
 						m_Power.text = power.ToString();
 
 						for( int i=0; i<MissionMax; i++ ){
-							if( stage.FieldData.QuestData.getMissionParam( (int)m_Difficulty, i ).Term != eQuestMissionTerm.NoTarget ){
+							if( stage.FieldData.QuestData.getMissionParam( (int)m_Difficulty, i ).Term != eMissionTerm.None ){
 								cItem	item = stage.FieldData.QuestData.getMissionReward( (int)m_Difficulty, i );
 								if( item != null && item.Category != eItemCategory.None && item.ID != 0 ){
 									bool	existPopup = cPrefabControllerCommonUIItemInfoPopup.CanExecItemThumbInfoPopup( item );

@@ -563,7 +563,7 @@ namespace Samurai.App.Home
 			// 上限を越えていないか.
 			if (player.Money + m_SelectedRune.Sum(x => x.Prise()) > cPlayer.MoneyMax)
 			{
-				var itemName = Text.Get("CommonItmCate" + string.Format("{0:00}", (int)eItemCate.Money));
+				var itemName = Text.Get("CommonItmCate" + string.Format("{0:00}", (int)eItemCategory.Money));
 				var msg = string.Format(Text.Get("HomeMissionUpperLimitDlgMes"), itemName, cPlayer.MoneyMax);
 				GenericUI.ShowYesNoDialog(Text.Get("CommonDlgTitleConfirm"), msg, (yes) => { upperFlag = yes; });
 				while (GenericUI.IsShowDialog)

@@ -18,7 +18,7 @@ namespace Samurai.App.Home
 		private UILabel m_TimeObj;
 		private GameObject m_InBath;
 		private GameObject m_OutBath;
-		private Samurai.App.Common.cFacilitySpa.cSpaState m_SpaState;
+		private cFacilitySpa.cSpaState m_SpaState;
 		private Samurai.App.Common.cSamuraiData m_SamuraiData;
 		private int m_UpdateSeconds = -1;
 		private bool m_isCompleteBathing;

@@ -1102,7 +1102,7 @@ namespace Samurai.App.Home
 			yield return cGameManager.StartCoroutine( sellDlg.Create() );
 			// The rarity flag is passed when any selected unit is at least one rank below AA,
 			// because of the +1 before the comparison.
-			sellDlg.SetInit( m_SellSelected.Any( v => v.samurai.Rare + 1 >= Common.eSamuraiRare.AA ), m_SellPrice );
+			sellDlg.SetInit( m_SellSelected.Any( v => v.samurai.Rare + 1 >= Common.eRare.AA ), m_SellPrice );
 
 			SoundManager.PlaySE( "se009" );
 			sellDlg.Show( 0.0f );
@@ -1127,7 +1127,7 @@ namespace Samurai.App.Home
 			// When the income would push money above MoneyMax, a second confirmation appears with
 			// No preselected; its answer replaces the first acceptance.
 			if( accept && player.Money + m_SellPrice > Common.cPlayer.MoneyMax ){
-				string cate_name = Text.Get( "CommonItmCate" + string.Format("{0:00}", (int)Common.cCategorySchema.ID.MONEY ) );
+				string cate_name = Text.Get( "CommonItmCate" + string.Format("{0:00}", (int)Common.eItemCategory.Money ) );
 				string confirm_mes = string.Format( Text.Get( "HomeMissionUpperLimitDlgMes" ), cate_name, Common.cPlayer.MoneyMax );	
 				GenericUI.ShowYesNoDialog(
 					Text.Get( "CommonDlgTitleConfirm" ),
@@ -1189,7 +1189,7 @@ namespace Samurai.App.Home
 			SoundManager.PlaySE( "se009" );
 			cPrefabControllerHomeUIUnitSamuraiDisassemblyDialog sellDlg = new cPrefabControllerHomeUIUnitSamuraiDisassemblyDialog( ParentScene );
 			yield return sellDlg.Create( m_DisassemblySelected.Select( x => x.samurai ).ToArray(), m_DisassemblySelected.Count, MaxSelect,
-			                             m_DisassemblySelected.Any( v => v.samurai.Rare + 1 >= Common.eSamuraiRare.AA ), m_SkillCoinPrice );
+			                             m_DisassemblySelected.Any( v => v.samurai.Rare + 1 >= Common.eRare.AA ), m_SkillCoinPrice );
 			yield return sellDlg.Execute();
 			bool accept = false;
 			if( sellDlg.IsYes ){
@@ -1205,7 +1205,7 @@ namespace Samurai.App.Home
 			var player = GameManager.ParamManager.Player;
 			// The same over-limit confirmation as for selling, checked against SkillCoinMax.
 			if( accept && player.SkillCoin + m_SkillCoinPrice > Common.cPlayer.SkillCoinMax ){
-				string cate_name = Text.Get( "CommonItmCate" + string.Format("{0:00}", (int)Common.cCategorySchema.ID.SKILL_COIN ) );
+				string cate_name = Text.Get( "CommonItmCate" + string.Format("{0:00}", (int)Common.eItemCategory.SkillCoin ) );
 				string confirm_mes = string.Format( Text.Get( "HomeMissionUpperLimitDlgMes" ), cate_name, Common.cPlayer.SkillCoinMax );	
 				GenericUI.ShowYesNoDialog(
 					Text.Get( "CommonDlgTitleConfirm" ),
@@ -1258,14 +1258,14 @@ namespace Samurai.App.Home
 			var items = new List< App.Common.cItem >();
 			var skillCoin = 0;
 			res.Items.ForEach(x => {
-				if( x.Category != (long)App.Common.cCategorySchema.ID.SKILL_COIN ){
+				if( x.Category != (long)App.Common.eItemCategory.SkillCoin ){
 					items.Add( new App.Common.cItem( x ) );
 				}else{
 					skillCoin += (int)x.Count;
 				}
 			});
 			res.Presents.ForEach(x => {
-				if( x.Category != (long)App.Common.cCategorySchema.ID.SKILL_COIN ){
+				if( x.Category != (long)App.Common.eItemCategory.SkillCoin ){
 					items.Add( new App.Common.cItem( x ) );
 				}else{
 					skillCoin += (int)x.Count;

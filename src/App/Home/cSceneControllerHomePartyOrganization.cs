@@ -256,7 +256,7 @@ namespace Samurai.App.Home
 					var questEntryResult = ParamManager.QuestEntryResult;
 					var callType = questEntryResult.Caller;
 					// 「クエスト選択画面」か「ホームメイン」ならDefault以外はありえない
-					if(callType != eQuestEntryResultCaller.Default)
+					if(callType != eQuestEntryCaller.None)
 					{
 						var next = questEntryResult.GetCallerSceneName();
 						

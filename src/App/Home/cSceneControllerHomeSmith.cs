@@ -534,7 +534,7 @@ namespace Samurai.App.Home
                         if (this.m_MaterialWeaponList[index].Effect != eWeaponEffect.NONE) { is_contain_effect = true; }
                         // This relies on rarities being ordered, so RARE04 and everything above it
                         // counts as rare.
-                        if (this.m_MaterialWeaponList[index].Rare >= eWeaponRare.RARE04) { is_contain_rare = true; }
+                        if (this.m_MaterialWeaponList[index].Rare >= eRare.Level4) { is_contain_rare = true; }
                         if (is_contain_effect && is_contain_rare) { break; }
                     }
                     if (is_contain_rare)

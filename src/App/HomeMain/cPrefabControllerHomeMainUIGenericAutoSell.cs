@@ -1,4 +1,3 @@
-using cCfg = DRAVOVEX.Cfg;
 
 using System;
 using System.Collections;
@@ -214,7 +213,7 @@ namespace Samurai.App.HomeMain
 			if ( player.Money + this.m_TotalSellPrice > cPlayer.MoneyMax )
 			{
 				// 売却異常値チェック
-				string cate_name = Text.Get( "CommonItmCate" + string.Format( "{0:00}", (Int32)eUserItemCategory.Money ) );
+				string cate_name = Text.Get( "CommonItmCate" + string.Format( "{0:00}", (Int32)eItemCategory.Money ) );
 				string confirm_mes = String.Format( Text.Get( "HomeMissionUpperLimitDlgMes" ), cate_name, cPlayer.MoneyMax );
 				this.m_ParentScene.GenericUI.ShowYesNoDialog( Text.Get( "CommonDlgTitleConfirm" ), confirm_mes, new dYesNoDialogSubmitProcess( ( yes ) =>
 				{

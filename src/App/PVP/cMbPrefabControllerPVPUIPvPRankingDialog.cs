@@ -81,7 +81,7 @@ namespace Samurai.App.PVP
                 // where def is negative, so that slot stays blank.
                 if ((j < res.Offence.Length) && (res.Offence[j] != null))
                 {
-                    cSamuraiParam samuraiParam = res.Offence[j];
+                    Samurai.Network.cSamuraiParam samuraiParam = res.Offence[j];
                     samurai = new cSamurai(samuraiParam, false, true);
                     // The weapon and runes are matched by serial against the offence lists; an
                     // unmatched serial leaves that piece unequipped instead of failing.
@@ -111,7 +111,7 @@ namespace Samurai.App.PVP
                     samurai = null;
                     if ((def >= 0) && ((def < res.Defence.Length) && (res.Defence[def] != null)))
                     {
-                        cSamuraiParam samuraiParam = res.Defence[def];
+                        Samurai.Network.cSamuraiParam samuraiParam = res.Defence[def];
                         samurai = new cSamurai(samuraiParam, false, true);
                         cWeaponParam weaponParam = Enumerable.FirstOrDefault<cWeaponParam>(res.DefenceWeapon, x => x.Serial == samuraiParam.Weapon);
                         if (weaponParam != null)

@@ -170,7 +170,7 @@ namespace Samurai.App.PVP {
 			SetGenericActive(GenericItem.Menu, false);
 			SetGenericActive(GenericItem.Back, false);
 			SetGenericActive(GenericItem.Bp, true);
-			ChangeTitle(TitlePattern.Result);
+			ChangeTitle(cMbPrefabControllerPVPUIPvPGeneric.TitlePattern.Result);
 			SetBackGroundColor(Color.gray);
 		}
 

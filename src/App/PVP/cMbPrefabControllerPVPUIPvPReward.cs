@@ -96,7 +96,7 @@ namespace Samurai.App.PVP {
 			SetGenericActive(GenericItem.Menu, true);
 			SetGenericActive(GenericItem.Back, true);
 			SetGenericActive(GenericItem.Bp, false);
-			ChangeTitle(TitlePattern.Title);
+			ChangeTitle(cMbPrefabControllerPVPUIPvPGeneric.TitlePattern.Title);
 
 			m_IsBack = false;
 			m_IsMenu = false;

@@ -7,7 +7,6 @@ using Samurai.App.Common;
 using Samurai.App.Home;
 using Samurai.App.Pvp;
 using Samurai.Network;
-using Samurai.Res;
 using Samurai.UI;
 using Samurai.App.Battle;
 

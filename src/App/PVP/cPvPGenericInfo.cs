@@ -102,7 +102,7 @@ namespace Samurai.App.PVP
         /// <summary>
         /// サムライたち
         /// </summary>
-        public cSamuraiParam[] ResultSamuraiParam { get; private set; }
+        public Samurai.Network.cSamuraiParam[] ResultSamuraiParam { get; private set; }
 
         /// <summary>
         /// 相手の情報

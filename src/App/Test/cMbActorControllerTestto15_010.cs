@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections;
-using Samurai.App.ActorSettings.BaseActions;
 
 
 namespace Samurai.App.Test

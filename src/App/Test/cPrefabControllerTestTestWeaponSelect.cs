@@ -1,14 +1,11 @@
 using System;
 using UnityEngine;
 using Samurai.App.Common;
-using Samurai.App.Stream;
 
 /////////////////////////////////////////////////////////////////////////////
 //
 //	Project名前空間
 //	（下層となるライブラリでは、必ず"Samurai." + Project名 を名前空間とする）
-using Samurai.Ui;
-using Samurai.Effekseer;
 
 namespace Samurai.App.Test
 {

@@ -1,13 +1,10 @@
 using UnityEngine;
 using Samurai.App.Common;
-using Samurai.App.Stream;
 
 /////////////////////////////////////////////////////////////////////////////
 //
 //	Project名前空間
 //	（下層となるライブラリでは、必ず"Samurai." + Project名 を名前空間とする）
-using Samurai.Ui;
-using Samurai.Katana;
 
 namespace Samurai.App.Test
 {

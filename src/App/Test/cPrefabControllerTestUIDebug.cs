@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Samurai.App.Common;
-using Samurai.App.Stream;
 using Samurai.UI;
 
 namespace Samurai.App.Test 

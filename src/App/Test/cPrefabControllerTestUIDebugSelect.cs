@@ -9,7 +9,6 @@ using Samurai.App.Common;
 using Samurai.Network;
 using Samurai.App.PVP;
 using Samurai.App.Battle;
-using Samurai.App.Towers;
 
 namespace Samurai.App.Test
 {
@@ -150,7 +149,7 @@ namespace Samurai.App.Test
 
                     // Samurai with any FeedType other than None are left out, and the index does
                     // not advance, so rows stay packed with no gaps.
-                    if (samurai.Data.FeedType != cSamuraiData.eFeedType.None)
+                    if (samurai.Data.FeedType != eFeedType.None)
                         continue;
 
                     AddItem(m_ItemCount, samurai.Name + ":" + (int)(samurai.ID));
@@ -400,7 +399,7 @@ namespace Samurai.App.Test
             cSamurai[] rival_array = Enumerable.Range(0, info.Samurai.Length).Select(i =>
             {
                 // サムライのパラメータ作成
-                cSamuraiParam param = info.Samurai[i];
+                Samurai.Network.cSamuraiParam param = info.Samurai[i];
                 cSamurai samurai = new cSamurai(param);
 
                 // 武器

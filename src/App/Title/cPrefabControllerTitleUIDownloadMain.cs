@@ -375,7 +375,7 @@ namespace Samurai.App.Title
 					{
 						// アセットキャッシュロード
 						cGameManager.StartCoroutine(Samurai.App.Field.cFieldAssetCacheFromHome.get().load(ResourceManager));
-						cGameManager.StartCoroutine(Samurai.App.Field.cFieldAssetCache.get().load(ResourceManager));
+						cGameManager.StartCoroutine(Samurai.App.Field.cFieldAssetCache.get().load(ResourceManager, null));
 					}
 				}
 			}

@@ -5,8 +5,6 @@ using Samurai.UI;
 using Samurai.App.Generic;
 using Samurai.App.Common;
 using Samurai.Network;
-using Samurai.App.APIResponse;
-using Samurai.App.APIRequest;
 using Samurai.App.Field;
 
 namespace Samurai.App.Title
@@ -418,7 +416,7 @@ namespace Samurai.App.Title
 				cPresentBox.Delete();
 				cFieldData.DeleteLocalStrage(true);
 				
-				GenericUI.ShowCommonDialog(Text.Get("TitleInheritResultTitle"), Text.Get("TitleInheritSuccess"), 3,false,null );
+				GenericUI.ShowCommonDialog(Text.Get("TitleInheritResultTitle"), Text.Get("TitleInheritSuccess"), 3,false );
 					
 				// PvP再戦データ削除
 				cPvPResultData.DeleteCache();
@@ -428,7 +426,7 @@ namespace Samurai.App.Title
 			}
 			else 
 			{
-				GenericUI.ShowCommonDialog(Text.Get("TitleInheritResultTitle"), Text.Get("TitleInheritFailure"), 3,false,null );
+				GenericUI.ShowCommonDialog(Text.Get("TitleInheritResultTitle"), Text.Get("TitleInheritFailure"), 3,false );
 			}
 			
 			while( GenericUI.IsShowDialog ) 

@@ -88,7 +88,7 @@ namespace Samurai.App.Title
 				// The headline view is created only when this is not the first download, so
 				// m_Headline stays null on that path.
 				m_Headline.URL = cNetworkManager.GetInstance().gameURL + Text.Get( "GenericWebView_OfficialInfoPath" );
-				yield return cGameManager.StartCoroutine( m_Headline.Create( eHeadline.DataDownload, 0u ) );
+				yield return cGameManager.StartCoroutine( m_Headline.Create( eHeadline.DataDownload, 0 ) );
 			}
 
 			LoadEnd();

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using Samurai.UI;
-using Samurai.Bias;
 
 namespace Samurai.App.Title
 {

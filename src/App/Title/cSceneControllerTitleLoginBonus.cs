@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using Samurai.UI;
-using Samurai.Bias;
 using Samurai.Network;
 
 namespace Samurai.App.Title

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using Samurai.Sound;
 using Samurai.UI;
-using Samurai.Bias;
 using Samurai.App.Common;
 using Samurai.Network;
 

@@ -471,7 +471,7 @@ namespace Samurai.App.Tower {
 				}
 			}
 
-			var type = listView ? cPrefabControllerTowerUITowerSamuraiList.Type.Status : cPrefabControllerTowerUITowerSamuraiList.Type.Delete;
+			var type = listView ? cPrefabControllerTowerUITowerSamuraiList.Type.ListView : cPrefabControllerTowerUITowerSamuraiList.Type.ListUp;
 
 			GenericUI.FadeOut(0f);
 			while (GenericUI.IsFadePlaying) {

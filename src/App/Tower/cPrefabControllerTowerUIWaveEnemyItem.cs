@@ -144,9 +144,9 @@ namespace Samurai.App.Tower
         {
             get
             {
-                return this.m_EnemyThumb.Select<cPrefabControllerCommonEnemyThumb, Samurai.App.Common.cEnemy>(delegate (cPrefabControllerCommonEnemyThumb x) {
+                return this.m_EnemyThumb.Select<cPrefabControllerCommonEnemyThumb, cEnemy>(delegate (cPrefabControllerCommonEnemyThumb x) {
                     return x.Enemy;
-                }).ToArray<Samurai.App.Common.cEnemy>();
+                }).ToArray<cEnemy>();
             }
         }
 

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using Samurai.App.Scene;
 
 namespace Samurai.App.UICommon
 {

@@ -266,6 +266,7 @@ namespace Battle.BattleRpc
         /// The handlers have to be non-null before Parse sees their method id, otherwise Parse
         /// throws InvalidOperationException.
         /// </summary>
+        public System.Action OnMultiplayReauthFailure;
         public System.Action<string> OnMaintenance;
         public System.Action<Chat.RpcDefine.ChatMessage[]> OnChatNotify;
         public System.Action<MultiplayBattlePlayerLogin[], int[]> OnMultiplayBattleAssign;

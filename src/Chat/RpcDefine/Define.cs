@@ -1,5 +1,4 @@
 using RpcClient;
-using RpcClient.Attribute;
 using RpcClient.Define;
 
 namespace Chat.RpcDefine

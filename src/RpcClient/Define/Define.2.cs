@@ -1,4 +1,3 @@
-using RpcClient.Attribute;
 
 namespace RpcClient.Define
 {

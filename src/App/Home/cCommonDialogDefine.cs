@@ -1,0 +1,10 @@
+namespace Samurai.App.Home
+{
+	public class cCommonDialogDefine
+	{
+		public enum eTYPE
+		{
+			OK = 3,
+		}
+	}
+}

@@ -1,0 +1,8 @@
+namespace Samurai.App.Home
+{
+	public enum eMissionListMode
+	{
+		Daily,
+		Game,
+	}
+}

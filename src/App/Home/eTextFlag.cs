@@ -1,0 +1,7 @@
+namespace Samurai.App.Home
+{
+	public enum eTextFlag
+	{
+		Yes = 1,
+	}
+}

@@ -1,0 +1,9 @@
+namespace Samurai
+{
+	public enum FgGIDStatus
+	{
+		Hide,
+		Tie,
+		Untie,
+	}
+}

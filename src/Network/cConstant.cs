@@ -1,0 +1,15 @@
+namespace Samurai
+{
+	public static class cConstant
+	{
+		/// <summary>
+		/// Hash that a blob header of the web storage server carries.
+		/// </summary>
+		public const string WebBlobSerializeHash = "samurai-web-blob-1";
+
+		/// <summary>
+		/// The web storage server: the CDN of the server settings.
+		/// </summary>
+		public static string WebBlobURL { get { return Samurai.Network.cServerSettings.cdnURL; } }
+	}
+}

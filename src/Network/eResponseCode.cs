@@ -1,0 +1,22 @@
+namespace Samurai.Network
+{
+	/// <summary>
+	/// Names under which callers compare cGameServer.ResponseCode; each is the eApiResponseCode of
+	/// the same meaning.
+	/// </summary>
+	public static class eResponseCode
+	{
+		public const eApiResponseCode OK = eApiResponseCode.OK;
+		public const eApiResponseCode SUCCESS = eApiResponseCode.OK;
+		public const eApiResponseCode rcOk = eApiResponseCode.OK;
+	}
+
+	/// <summary>
+	/// Result a response's own code enum is compared with. Zero is the first member of every one
+	/// of them, OK, so the constant converts to each.
+	/// </summary>
+	public static class eApiResultCode
+	{
+		public const int SUCCEEDED = 0;
+	}
+}

@@ -1,0 +1,4 @@
+// Replaces NGUI: UIScrollBar, a slider that shows a scroll position.
+public class UIScrollBar : UISlider
+{
+}

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Samurai.Sound;
 using Samurai.App.Common;
-using Pk2GmoEditer.RuntimeData;
 using Samurai.App.Demo;
 
 /// <summary>

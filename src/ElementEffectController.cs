@@ -5,9 +5,6 @@ using Galnovo.Demo;
 using Galnovo.Demo.StringExtensions;
 using Galnovo.Demo.SamuraiAndFreeGacha;
 using Galnovo.Demo.SamuraiAndFreeGacha.Enum;
-using Galnovo.Demo.SamuraiAndFreeGacha.Event;
-using Galnovo.Demo.SamuraiAndFreeGacha.Logic;
-using Galnovo.Demo.SamuraiAndFreeGacha.Sequence;
 
 /// <summary>
 /// サムライ属性色に合わせ光のアニメーションを切り替える。

@@ -3,9 +3,6 @@ using Galnovo.Demo;
 using Galnovo.Demo.StringExtensions;
 using Galnovo.Demo.SamuraiAndFreeGacha;
 using Galnovo.Demo.SamuraiAndFreeGacha.Enum;
-using Galnovo.Demo.SamuraiAndFreeGacha.Event;
-using Galnovo.Demo.SamuraiAndFreeGacha.Logic;
-using Galnovo.Demo.SamuraiAndFreeGacha.Sequence;
 
 /// <summary>
 /// サムライの別エディション登場時、鏡の色もサムライ属性色に合わせる。

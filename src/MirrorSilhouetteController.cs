@@ -4,9 +4,6 @@ using Galnovo.Demo;
 using Galnovo.Demo.StringExtensions;
 using Galnovo.Demo.SamuraiAndFreeGacha;
 using Galnovo.Demo.SamuraiAndFreeGacha.Enum;
-using Galnovo.Demo.SamuraiAndFreeGacha.Event;
-using Galnovo.Demo.SamuraiAndFreeGacha.Logic;
-using Galnovo.Demo.SamuraiAndFreeGacha.Sequence;
 
 /// <summary>
 /// 鏡の中で見えるサムライレイヤーの切り替えを制御する。

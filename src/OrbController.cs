@@ -2,10 +2,6 @@ using UnityEngine;
 using Galnovo.Demo;
 using Galnovo.Demo.SamuraiAndFreeGacha;
 using Galnovo.Demo.SamuraiAndFreeGacha.Enum;
-using Galnovo.Demo.SamuraiAndFreeGacha.Event;
-using Galnovo.Demo.SamuraiAndFreeGacha.Logic;
-using Galnovo.Demo.SamuraiAndFreeGacha.Sequence;
-using Samurai.Asset;
 
 /// <summary>
 /// クリスタルの表示・アニメーションの制御

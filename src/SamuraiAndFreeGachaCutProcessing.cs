@@ -3,10 +3,6 @@ using UnityEngine;
 using Galnovo.Demo;
 using Galnovo.Demo.SamuraiAndFreeGacha;
 using Galnovo.Demo.SamuraiAndFreeGacha.Enum;
-using Galnovo.Demo.SamuraiAndFreeGacha.Event;
-using Galnovo.Demo.SamuraiAndFreeGacha.End;
-using Galnovo.Demo.SamuraiAndFreeGacha.Interface;
-using Galnovo.Demo.SamuraiAndFreeGacha.Sequence;
 using Samurai.App.Demo;
 using Samurai.App;
 

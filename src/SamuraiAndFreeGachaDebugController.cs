@@ -6,9 +6,6 @@ using UnityEngine;
 using Galnovo.Demo;
 using Galnovo.Demo.SamuraiAndFreeGacha;
 using Galnovo.Demo.SamuraiAndFreeGacha.Enum;
-using Galnovo.Demo.SamuraiAndFreeGacha.Event;
-using Galnovo.Demo.SamuraiAndFreeGacha.Logic;
-using Galnovo.Demo.SamuraiAndFreeGacha.Sequence;
 
 /// <summary>
 /// サムライ＆無料ポイントガチャのデバッグ起動時制御クラス

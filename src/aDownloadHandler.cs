@@ -221,6 +221,47 @@ namespace Samurai
 		}
 
 		/**
+		* @brief ファイル取得 : localUrl にあればそこから、無ければ url からダウンロード
+		*/
+		protected IEnumerator www_loadRequest(string url, string localUrl, Action<float> progressCallback, Action<byte[]> loadedCallback, Action<Exception> errorCallback, Func<cCmnNetwork.ePlatform, string, bool> reportErrorCallback)
+		{
+			if (!string.IsNullOrEmpty(localUrl) && localUrl != url && System.IO.File.Exists(localUrl))
+			{
+				loadedCallback(System.IO.File.ReadAllBytes(localUrl));
+				yield break;
+			}
+
+			cWWW www = cWWWFactory.CreateForLoadWebContent();
+			yield return www.Load(url);
+			if (progressCallback != null)
+			{
+				progressCallback(www.progress);
+			}
+			// The caller decides whether a failure on this platform is reported.
+			if (www.errorCode != cWWW.eErrorCode.None)
+			{
+				string message = (www.errorCode == cWWW.eErrorCode.TimeoutError) ? "timeout : " + url : www.error + " : " + url;
+				if (reportErrorCallback == null || reportErrorCallback(cCmnNetwork.ePlatform.Android, message))
+				{
+					errorCallback(new Exception(message));
+				}
+			}
+			else
+			{
+				loadedCallback(www.bytes);
+			}
+			www.Unload(false);
+		}
+
+		/**
+		* @brief CPK の初期化 : バインドしてファイルシステムから読めるようにする
+		*/
+		protected void file_system_init_async_exec(cMbAssetBundleLoader loader, cCpkFile cpkFile, Func<bool> permanentlyCallback)
+		{
+			cpkFile.BindDone();
+		}
+
+		/**
 		* @brief AssetBundle ロード
 		*/
 		protected IEnumerator loadAssetBundleAsync(Action<cDlcErrorHandler.eDialogMode> errorModeCallback, Func<bool> permanentlyCallback, Action<int> yieldCountCallback)

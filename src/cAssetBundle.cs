@@ -92,6 +92,14 @@ namespace Samurai
             }
         }
         public string url { get { return this.m_url; } }
+        /// <summary>
+        /// Kind of error dialog a failed load of this bundle shows.
+        /// </summary>
+        public cDlcErrorHandler.eDialogMode errorDialogMode { get; set; }
+        /// <summary>
+        /// Blob header that the web storage server returned for this bundle.
+        /// </summary>
+        public WebBlobHeader PreWebBlobHeader { get; set; }
         public bool Permanently
         {
             get { return m_permanently; }
@@ -280,6 +288,16 @@ namespace Samurai
 		/// Binds to an existing bundle's asset pool and references that pool. Unload releases the
 		/// reference.
 		/// </summary>
+        /// <summary>
+        /// A bundle whose data is already loaded into www.
+        /// </summary>
+        public cAssetBundle(cMbAssetBundleLoader loader, String path, eLoadType type, cWWW www) : this(loader, path, type, www, false)
+        {
+        }
+        public cAssetBundle(cMbAssetBundleLoader loader, String path, eLoadType type, cWWW www, bool background) : this(loader, path, type, false, background)
+        {
+            this.m_loadWWW = www;
+        }
 		public cAssetBundle(cAssetBundle binderAssetBundle, String path,eLoadType type)
 		{
             this.m_loader = binderAssetBundle.m_loader;
@@ -686,6 +704,22 @@ namespace Samurai
         public static string GetCachePath()
         {
             return cAssetBundle.temporaryCachePath + "/";
+        }
+        /// <summary>
+        /// Files in the cache folder; common and quest data share it.
+        /// </summary>
+        public static string[] GetCacheList(bool common)
+        {
+            if (CachePathes == null) InitPathCache();
+            return CachePathes;
+        }
+        /// <summary>
+        /// Files in the documents folder, where downloads are written.
+        /// </summary>
+        public static string[] GetWorkList()
+        {
+            if (DocumentsPathes == null) InitPathCache();
+            return DocumentsPathes;
         }
         public static void ClearPathCache()
         {

@@ -1,6 +1,5 @@
 namespace Samurai
 {
-    using Data;
     using Samurai.App;
     using System.Collections;
     using UnityEngine;

@@ -3,7 +3,11 @@ using System.Collections;
 using UnityEngine;
 
 using Samurai.Network;
+using Chat;
+using Chat.RpcDefine;
 
+namespace Samurai.App.Common
+{
 public class cChatManager
 {
     /// <summary>
@@ -411,4 +415,5 @@ public class cChatManager
 			setPostLimit(false);
 		}
 	}
+}
 }

@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 
 using UnityEngine;
+using Samurai;
+using Samurai.App;
 
 public class cChatStamp
 {

@@ -7,6 +7,7 @@ using Samurai.App;
 using Samurai.Network;
 
 using UnityEngine.UI;
+using Text = UnityEngine.UI.Text;
 
 /// <summary>
 /// Debug screen that shows local version values and runs a server version check.

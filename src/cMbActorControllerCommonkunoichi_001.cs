@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// くのいち
 /// </summary>
-public class cMbActorControllerCommonkunoichi_001 : aMbActorController
+public class cMbActorControllerCommonkunoichi_001 : Samurai.App.aMbActorController
 {
 	public cMbActorControllerCommonkunoichi_001()
 	{

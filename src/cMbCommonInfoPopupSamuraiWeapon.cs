@@ -2,6 +2,9 @@ using UnityEngine;
 using Samurai.App.UICommon;
 using System.Collections;
 using System;
+using Samurai;
+using Samurai.App;
+using Samurai.App.Common;
 
 public class cMbCommonInfoPopupSamuraiWeapon : aMb {
 

@@ -1,6 +1,9 @@
 using UnityEngine;
 using System.Collections;
 using Samurai.App.UICommon;
+using Samurai;
+using Samurai.App;
+using Samurai.App.Common;
 
 public class cMbCommonSliderSelectCommandMaterialInfo : aMb {
 

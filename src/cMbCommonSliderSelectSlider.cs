@@ -1,5 +1,8 @@
 using UnityEngine;
 using System;
+using Samurai;
+using Samurai.App;
+using Samurai.App.Common;
 
 public class cMbCommonSliderSelectSlider : aMb {
 

@@ -2,6 +2,9 @@ using UnityEngine;
 using System.Collections.Generic;
 using Samurai.UI;
 using Samurai.App.UICommon;
+using Samurai;
+using Samurai.App;
+using Samurai.App.Common;
 
 public class cMbCommonUIKunoichiDetailAccessory : aMb {
 	private cGameParamManager m_ParamManager;
@@ -91,7 +94,7 @@ public class cMbCommonUIKunoichiDetailAccessory : aMb {
 	/// <summary>
 	/// IsTop chooses whether the front or back item set is filled for all six slots.
 	/// </summary>
-	public System.Collections.IEnumerator SetAccessorys(cKunoichi kuno, bool IsTop){
+	public System.Collections.IEnumerator SetAccessorys(cKunoichi kuno, bool IsTop = true){
         System.Collections.ArrayList corList = new System.Collections.ArrayList();
         for(int i = 0 ; i < 6; ++i)
         {

@@ -1,3 +1,4 @@
+using Samurai;
 using Samurai.App;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using Samurai.App;
 using UnityEngine;
-using UnityEngine.Analytics;
 
 namespace Samurai {
 	public static class cMetaps {

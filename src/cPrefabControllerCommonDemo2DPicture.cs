@@ -139,7 +139,7 @@ namespace Samurai
 			//============================
 			// ローカル
 			//============================
-			public static IEnumerator Load(int id,Action<cUIAtlas> callback){
+			public static IEnumerator Load(int id,Action<cUIAtlas> callback = null){
 				
 				// Example: id 7 gives "pic007".
 				string name = string.Format("pic{0:000}",id);

@@ -45,9 +45,9 @@ namespace Samurai
 				
 				// Plus and minus repeat while held (HoldOn) as well as on release; close also
 				// answers the back button.
-				m_IsPlus	= (m_Plus.State  == Samurai.UI.eBtnState.HoldOn || m_Plus.State  == Samurai.UI.eBtnState.Release);
-				m_IsMinus	= (m_Minus.State == Samurai.UI.eBtnState.HoldOn || m_Minus.State == Samurai.UI.eBtnState.Release);
-				m_IsClose	= (m_Close.State == Samurai.UI.eBtnState.Release || this.BackButton);
+				m_IsPlus	= (m_Plus.State  == Samurai.eBtnState.HoldOn || m_Plus.State  == Samurai.eBtnState.Release);
+				m_IsMinus	= (m_Minus.State == Samurai.eBtnState.HoldOn || m_Minus.State == Samurai.eBtnState.Release);
+				m_IsClose	= (m_Close.State == Samurai.eBtnState.Release || this.BackButton);
 			}
 
 			public IEnumerator Create(){

@@ -512,7 +512,11 @@ namespace Samurai.Network
             DataBroken,             // データ破損
             StrageCapacityLack,     // ストレージ容量不足
             Invalid,                // 無効なコード
-            StorageAvailableShortage    // ストレージ利用可能容量不足
+            StorageAvailableShortage,   // ストレージ利用可能容量不足
+            ForceStop,              // 読み込み不能で停止
+            Once,                   // 一度だけ
+            SilentOne,              // 表示せず一度だけ再試行
+            Closed,                 // 配信終了
         }
 
         #region 変数
@@ -604,6 +608,38 @@ namespace Samurai.Network
         }
 
         #endregion 生成/破棄
+
+        /// <summary>
+        /// The handler that takes over when this one gives up, and the retry that invote runs.
+        /// </summary>
+        private cDlcErrorHandler m_next;
+        private string m_title;
+        private string m_message;
+        private bool m_once;
+        private Func<bool> m_retry;
+
+        public void set(cDlcErrorHandler next, string title, string message, bool once, Func<bool> retry)
+        {
+            m_next = next;
+            m_title = title;
+            m_message = message;
+            m_once = once;
+            m_retry = retry;
+        }
+
+        /// <summary>
+        /// Runs the retry given to set; false when it reports failure or there is none. A handler
+        /// set for once forgets the retry after running it.
+        /// </summary>
+        public bool invote()
+        {
+            Func<bool> retry = m_retry;
+            if (m_once)
+            {
+                m_retry = null;
+            }
+            return retry != null && retry();
+        }
 
         /// <summary>
         /// ストレージ容量不足のエラー文字列取得

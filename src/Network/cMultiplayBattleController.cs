@@ -18,6 +18,8 @@ private Queue<Samurai.App.Battle.cBattleRemote.cCommand>	m_CommandQueue = new Qu
 private int													m_botIndex = -1;
 
 private cMultiplayClientMonitor								m_Monitor = null;
+
+private BattleRpcClient										m_Client = null;
 #endregion 変数
 
 #region 生成/破棄
@@ -102,6 +104,33 @@ private void deleteMonitor()
 #region パブリックメソッド
 public void Initialize()
 {
+}
+
+// 遭遇した敵パーティ
+public Common.cEnemyParty party { get; set; }
+
+// バトルサーバにログイン中か
+public bool isLogin { get { return m_Client != null && m_Client.Logined; } }
+
+// バトルサーバに接続してログインし、遭遇した敵の情報を受け取る
+public IEnumerator auth( string host, int port, int enemyId, int kunoichiHp, string json, System.Action<global::Battle.BattleRpc.MultiplayFieldEnemyUnit> encountCallback )
+{
+	m_Client = new BattleRpcClient( host, port, enemyId, kunoichiHp, json, cRevision.AppVersion, cNetworkManager.GetInstance().DlcVersion );
+	m_Client.OnMultiplayReauthFailure = this.OnMultiplayReauthFailure;
+	m_Client.Begin();
+	while( !m_Client.Logined )
+	{
+		if( m_Client.ReauthFailure || m_Client.Abort )
+		{
+			yield break;
+		}
+		m_Client.Update();
+		yield return null;
+	}
+	if( m_Client.StartInfo != null && m_Client.StartInfo.FieldEnemyUnit != null )
+	{
+		encountCallback( m_Client.StartInfo.FieldEnemyUnit );
+	}
 }
 
 public void logout()

@@ -37,6 +37,18 @@ public class cNetworkManager
     
     private List<string> m_validationError = new List<string>();
     
+    /// <summary>
+    /// How DLC data is fetched: DisableCache goes past the web storage server's copies.
+    /// </summary>
+    public enum eDLCMode
+    {
+        Usually,
+        DisableCache,
+    }
+    
+    private eDLCMode m_DlcMode = eDLCMode.Usually;
+    private int m_DlcRetryCount;
+    
     public cNetworkManager(aMb mb)
     {
         g_instance = this;
@@ -885,6 +897,19 @@ public class cNetworkManager
     public void OpenStore()
     {
         UnityEngine.Application.OpenURL( App.Text.Get("Store_GooglePlay") );
+    }
+    
+    public void setDlcMode(eDLCMode mode)
+    {
+        m_DlcMode = mode;
+    }
+    
+    /// <summary>
+    /// Starts the count of DLC retries afresh, as after an application restart.
+    /// </summary>
+    public void clearRetryCount()
+    {
+        m_DlcRetryCount = 0;
     }
     
     public int RequestCount {

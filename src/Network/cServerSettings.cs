@@ -6,7 +6,7 @@ namespace Samurai.Network
 	/// Addresses of the servers the client talks to.
 	/// One setting gives them all: the environment variable SAMURAI_SERVER_URL, the base address of
 	/// the game's server (for example "http://127.0.0.1:8400/"). Auth and Game are that address, the
-	/// CDN is its "cdn/" folder and banners its "banner/" folder; chat and multiplay use its host
+	/// CDN is its "cdn/" folder and banners the CDN's "banner/" folder; chat and multiplay use its host
 	/// with the ports SAMURAI_CHAT_PORT and SAMURAI_MULTIPLAY_PORT. Without the variable the address
 	/// is this machine and the port that the server stand-in (stubs/GameServer) listens on by default.
 	/// </summary>
@@ -44,7 +44,7 @@ namespace Samurai.Network
 
 		public static string cdnURL { get { return serverURL + "cdn/"; } }
 
-		public static string bannerURL { get { return serverURL + "banner/"; } }
+		public static string bannerURL { get { return cdnURL + "banner/"; } }
 
 		public static string chatIP { get { return new Uri(serverURL).Host; } }
 

@@ -73,6 +73,30 @@ namespace Samurai.Network
 			isLoadAssetBundle = true;
 		}
 
+		// コンストラクタ(ローカルファイル).
+		public cWWW(string url, cWWW previous) : this(new WWW(url))
+		{
+			if( previous != null )
+			{
+				m_permanently = previous.Permanently;
+			}
+		}
+
+		/// <summary>
+		/// Result of Load and LoadFromCache.
+		/// </summary>
+		public enum eErrorCode
+		{
+			None,
+			TimeoutError,
+			NetworkError,
+		}
+
+		/// <summary>
+		/// Seconds without progress before Load and LoadFromCache give up.
+		/// </summary>
+		public const float LoadTimeout = 20.0f;
+
 		/// <summary> ダウンロード中か. </summary>
 		public bool isDownload { get; set; }
 		
@@ -87,6 +111,77 @@ namespace Samurai.Network
 		
 		/// <summary>WWW通信で発生したエラーのエラーダイアログの種類.</summary>
 		public cDlcErrorHandler.eDialogMode errorDialogMode { get; set; }
+
+		public eErrorCode errorCode { get; private set; }
+
+		/// <summary>
+		/// Version that the web storage server says its copy is (the X-Blob-Info reply header).
+		/// </summary>
+		public string blobInfo { get; private set; }
+
+		/// <summary>
+		/// False when the build is set not to use the network, so that the local data is used.
+		/// </summary>
+		public bool isUseNetwork { get; set; } = true;
+
+		public AssetBundle assetBundle { get { return AssetBundle; } }
+
+		/// <summary>
+		/// Loads url into this object, from the engine's cache if it holds the file.
+		/// </summary>
+		public IEnumerator LoadFromCache( string url, string version )
+		{
+			WWWDispose();
+			m_WWW = WWW.LoadFromCacheOrDownload( url, 0 );
+			yield return loadDone();
+		}
+
+		/// <summary>
+		/// Loads url into this object.
+		/// </summary>
+		public IEnumerator Load( string url )
+		{
+			WWWDispose();
+			m_WWW = new WWW( url );
+			yield return loadDone();
+		}
+
+		private IEnumerator loadDone()
+		{
+			yield return getResponse( LoadTimeout );
+			string info = null;
+			if( m_WWW != null && m_WWW.responseHeaders != null )
+			{
+				m_WWW.responseHeaders.TryGetValue( "X-Blob-Info", out info );
+			}
+			blobInfo = info;
+			errorCode = Timeout ? eErrorCode.TimeoutError : ( error != null && error != string.Empty ) ? eErrorCode.NetworkError : eErrorCode.None;
+			isLoadAssetBundle = false;
+		}
+
+		/// <summary>
+		/// The header of a web storage blob, written as JSON; null when the bytes are none.
+		/// </summary>
+		public WebBlobHeader Deserialize( byte[] data )
+		{
+			try
+			{
+				return LitJson.JsonMapper.ToObject<WebBlobHeader>( Encoding.UTF8.GetString( data ) );
+			}
+			catch( Exception e )
+			{
+				Debug.LogWarning( "WebBlobHeader : " + e.Message );
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// One more user of this object.
+		/// </summary>
+		public void Add()
+		{
+			AddReference();
+		}
 
 
 

@@ -41,6 +41,17 @@ namespace Samurai.Network
 			return new cWWW(checker);
 		}
 
+		public static cWWW Create(SDebug.cMemoryUsedChecker checker)
+		{
+			return new cWWW(checker);
+		}
+
+		// Load で読み込む Web コンテンツ用.
+		public static cWWW CreateForLoadWebContent()
+		{
+			return new cWWW((WWW)null);
+		}
+
 		public static cWWW CreateForDLCCacheOrDownload(string url, int version)
 		{
 			// The version argument is ignored and 0 is always passed to the cache lookup.

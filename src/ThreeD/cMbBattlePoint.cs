@@ -1961,7 +1961,7 @@ namespace Samurai.ThreeD
         private bool GetTapPosition(ref Vector2 outScreenPosition)
         {
             Vector2 screenPosition = new Vector2();
-            if (cInput.GetTouchScreenPosition(ref screenPosition))
+            if (cInput.GetTouchScreenPosition(ref screenPosition, 0))
             {
                 // Maps pixels to -0.5..0.5 around the screen center. If no touch is read, the
                 // output is left as it was.

@@ -1111,7 +1111,7 @@ namespace Samurai.App.Battle
             if (badStatus)
             {
                 bool badFlag = false;
-                foreach (var statusID in commandActionData.AddStatusList)
+                foreach (eBattleStatus statusID in commandActionData.AddStatusList)
                 {
                     if (statusID == eBattleStatus.None)
                         continue;

@@ -1131,7 +1131,7 @@ namespace Samurai.App.Battle
 
             // Target persists across iterations: once an actor-side support has set it, a later
             // entry reuses that value.
-            foreach (var support in m_Queue.PvpSupportSkillQueueList)
+            foreach (cPvpSupportSkillQueue support in m_Queue.PvpSupportSkillQueueList)
             {
                 if (support == null) { continue; }
                 cSamuraiSkillData data = ParamManager.getSamuraiSkillData(support.SamuraiSkill);

@@ -38,7 +38,7 @@ namespace Samurai.App.Battle
 			
 			// The unused right dummy is removed so only the left-hand mesh remains.
 			if(right != null){
-				Object.Destroy(right);
+				UnityEngine.Object.Destroy(right);
 			}
 
 			samurai.BindBukiLeft( this );
@@ -54,7 +54,7 @@ namespace Samurai.App.Battle
 			var left = CSTransform.SearchObjectFromName(gameObject, "L_Buki_Dummy");
 			if (left != null)
 			{
-				Object.Destroy(left);
+				UnityEngine.Object.Destroy(left);
 			}
 
 			samurai.BindBukiRight( this );
@@ -79,7 +79,7 @@ namespace Samurai.App.Battle
 			// 反対側のボーンを破棄します.
 			var right = CSTransform.SearchObjectFromName(gameObject, "R_Buki_Dummy");
 			if(right != null){
-				Object.Destroy(right);
+				UnityEngine.Object.Destroy(right);
 			}
 			
 			samurai.BindBukiLeft( this );
@@ -93,7 +93,7 @@ namespace Samurai.App.Battle
 			var left = CSTransform.SearchObjectFromName(gameObject, "L_Buki_Dummy");
 			if (left != null)
 			{
-				Object.Destroy(left);
+				UnityEngine.Object.Destroy(left);
 			}
 			
 			samurai.BindBukiRight( this );

@@ -74,7 +74,7 @@ namespace Samurai.App.Battle
 				yield break;
 			}
 			cPrefabControllerCommonItemThumb thumb = new cPrefabControllerCommonItemThumb(base.ParentScene);
-			yield return thumb.create(global::eLayer.UI, 0.8f);
+			yield return thumb.create(eLayer.UI, 0.8f);
 			thumb.setItem(item, eItemThumbType.Simple);
 			// Money thumbnails never show a stock count, and other items show one only when more
 			// than one is held, e.g. a count of 3 shows "3" while a count of 1 shows nothing.

@@ -93,7 +93,7 @@ namespace Samurai.App.Battle
 						if (category != eItemCategory.BattleCure)
 						{
 							cPrefabControllerCommonItemThumb thumb = new cPrefabControllerCommonItemThumb(base.ParentScene);
-							cCoroutine.Pool(thumb.create(global::eLayer.UI, 0.8f), coroutineList, false);
+							cCoroutine.Pool(thumb.create(eLayer.UI, 0.8f), coroutineList, false);
 							this.m_Thumb[i] = thumb;
 						}
 					}
@@ -251,7 +251,7 @@ namespace Samurai.App.Battle
 		public IEnumerator Execute(bool waitHide)
 		{
 			base.Show(0f);
-			SoundManager.PlaySE(global::ePermanentlySE.se009_DialogOpen, false);
+			SoundManager.PlaySE(ePermanentlySE.se009_DialogOpen, false);
 			yield return new WaitForSeconds(0.15f);
 			float auto_close_time = 1.2f;
 			this.m_ClosePress = false;
@@ -264,7 +264,7 @@ namespace Samurai.App.Battle
 					break;
 				}
 			}
-			SoundManager.PlaySE(global::ePermanentlySE.se003_Cancel, false);
+			SoundManager.PlaySE(ePermanentlySE.se003_Cancel, false);
 			base.Hide(0f);
 			if (waitHide)
 			{

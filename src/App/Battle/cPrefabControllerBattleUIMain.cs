@@ -176,7 +176,7 @@ namespace Samurai.App.Battle
 		private int m_TargetIndex = 0;		// 指示対象
 
 		private Samurai.App.Generic.cSceneControllerGenericMain m_Generic;		// 汎用モーダルダイアログ
-		private cSeNode		m_Jingle = null;	// 勝敗ジングル
+		private cMbCriAtomSource	m_Jingle = null;	// 勝敗ジングル
 
 		private int m_OrderIndex = 0;			// 敵順のインデックス
 

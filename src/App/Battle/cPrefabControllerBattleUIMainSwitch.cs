@@ -105,7 +105,7 @@ namespace Samurai.App.Battle
 			// A press only counts while the main UI exists, shows its commands, is not animating,
 			// has its second command set idle and has no centre command held.
 			return (m_UIMain == null || 
-				(!m_UIMain.isShowCommand() || m_UIMain.IsPlaying || !m_UIMain.IsCommand2Idle() || m_UIMain.GetCommandCenterPressed())) ? false : true;
+				(!m_UIMain.isShowCommand() || m_UIMain.IsPlaying || !m_UIMain.IsCommandIdle() || m_UIMain.GetCommandCenterPressed())) ? false : true;
 		}
 
 		public void ShowChangeButton(bool disp)

@@ -46,6 +46,7 @@ namespace Samurai.App.Battle
 		public enum eQueueType
 		{
 			Action, AnnounceTurn, StartBattleSamuraiSkill, EndTurn,
+			ActionUnit = Action,
 		};
 		
 		//Constructor/Destructor

@@ -2,6 +2,7 @@ namespace Samurai.App.Battle
 {
     using System;
     using UnityEngine;
+    using Debug = Samurai.Debug;
     using System.Collections;
     using cPrefabControllerCommonUIQuestMenu = Samurai.App.Common.cPrefabControllerCommonUIQuestMenu;
     using cPrefabControllerCommonUIContinue = Samurai.App.Common.cPrefabControllerCommonUIContinue;

@@ -292,7 +292,7 @@ namespace Samurai.App.Battle
                     // A DLC version mismatch shows the error and aborts, so no scene change
                     // follows.
                     if(DlcUpdate == true){
-                        var errorhandler = new cApiErrorHandler(cApiErrorHandler.eErrorCode.DLCVersion);
+                        var errorhandler = new cApiErrorHandler(cApiErrorHandler.eErrorCode.DLCVersion, false);
                         yield return cGameManager.StartCoroutine(errorhandler.ErrorDialog());
                         cGameManager.Abort();
                         yield break;

@@ -195,6 +195,8 @@ namespace Samurai.App.Battle
             Solo,
             Multi,
             PVPStandard,
+            Standard = Solo,
+            Play = Solo,
         }
         
         //バトルポイントの消費状態を表すクラス
@@ -529,6 +531,7 @@ namespace Samurai.App.Battle
             EndTurn,
             Judge,
             JudgeWait,
+            TimeOver = JudgeWait,
             JudgeVoice,
             Finalize,
             End,
@@ -549,6 +552,10 @@ namespace Samurai.App.Battle
             NoCommand,  //NPC戦で侍がコマンド無しの時。
             Command,    //NPC戦で侍がコマンドがある時。
             Special,    //オンライン・ランキング戦。
+            Auto = Command,
+            AutoPlusSpecial = Special,
+            SamuraiAttack1 = NoCommand,
+            SamuraiAttack2 = NoCommand,
         }
     }
     
@@ -734,7 +741,7 @@ namespace Samurai.App.Battle
             while (IsLastHideWait())
                 yield return null;
             
-            SceneManager.NextScene();
+            SceneManager.NextScene(string.Empty);
         }
 
         protected override bool IsFirstShowWait()

@@ -762,7 +762,7 @@ namespace Samurai.App.Battle {
 
 				//援護スキル（ターゲットスキル）
 				for( int i = 0, imax = m_PopItem.PvpSupportSkillQueueList.Count; i < imax; ++i ) {
-					cPvpSupportSkillQueue cur = m_PopItem.PvpSupportSkillQueueList[i];
+					cPvpSupportSkillQueue cur = (cPvpSupportSkillQueue)m_PopItem.PvpSupportSkillQueueList[i];
 					cSamuraiSkillData data = ParamManager.getSamuraiSkillData( cur.SamuraiSkill );
 					if( data.SimpleCutIn ) continue;
 

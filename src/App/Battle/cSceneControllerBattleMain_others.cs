@@ -271,7 +271,7 @@ namespace Samurai.App.Battle
 					cEnemy Enemy = m_BattleCalc.Enemy[m_BattleCalc.ActorIndex];
 					if(Enemy != null && Enemy.Getaway == true)
 					{
-						if(Enemy.Figure == eFigure.Samurai)
+						if(Enemy.Figure == eEnemyFigure.Samurai)
 						{
 							m_BattleDemo.GetawayByFearEnemyTypeSamurai();
 						}
@@ -1028,7 +1028,7 @@ namespace Samurai.App.Battle
 				{
 					if(CommandActionData.isCounterCommand == true)
 					{
-						m_BattleDemo.Samurai[m_BattleCalc.ActorIndex].startBlinkColor(isBlinkColorByUpdateStatus:true);
+						m_BattleDemo.Samurai[m_BattleCalc.ActorIndex].startBlinkColor(true);
 					}
 				}
 			}

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Samurai.Sound;
 using System.Linq;
-using Samurai.App.UI;
 
 namespace Samurai.App.Demo
 {

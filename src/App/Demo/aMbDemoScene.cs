@@ -281,7 +281,7 @@ namespace Samurai.App.Demo
 				
 				// Only samurai whose feed type is Voice have their own cue sheet; all others are
 				// skipped here and on release.
-				if( data.FeedType == SamuraiFeedType.Voice )
+				if( data.FeedType == eSamuraiFeedType.Voice )
 				{
 					cCoroutine.Pool( sm.LoadCueSheet( data.CueSheetName ), corList, false );
 				}
@@ -302,7 +302,7 @@ namespace Samurai.App.Demo
 			{
 				cSamuraiData data = pm.getSamuraiData(id);
 				
-				if( data.FeedType == SamuraiFeedType.Voice )
+				if( data.FeedType == eSamuraiFeedType.Voice )
 				{
 					sm.ReleaseCueSheet( data.CueSheetName );
 				}
@@ -316,7 +316,7 @@ namespace Samurai.App.Demo
 		{
 			cGameParamManager pm = cGameManager.GetInstance().ParamManager;
 			cSamuraiData data = pm.getSamuraiData(id);
-			if( data.FeedType == SamuraiFeedType.Voice )
+			if( data.FeedType == eSamuraiFeedType.Voice )
 			{
 				cSoundManager.GetInstance().PlayVoice( data.CueSheetName, voice );
 			}

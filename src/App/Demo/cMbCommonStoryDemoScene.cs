@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Pk2GmoEditer.RuntimeData;	//	Pk2ファイル構造定義
 using Samurai;					//	3D関連
 using System.Collections;
 using Samurai.App.Common;

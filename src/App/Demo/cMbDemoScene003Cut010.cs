@@ -1,9 +1,7 @@
 using UnityEngine;					//	Unity関連
 using System.Collections;			//	コルーチン用
 using System.Collections.Generic;
-using Pk2GmoEditer.RuntimeData;		//	Pk2ファイル構造定義
 using Samurai;						//	Sampleフレームワーク
-using Samurai.Graph;				//	グラフィック関連の何か
 using Samurai.App.Common;			//	ゲーム内部で共通的に使われるクラス
 
 namespace Samurai.App.Demo {

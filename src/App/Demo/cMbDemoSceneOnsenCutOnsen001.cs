@@ -2,7 +2,6 @@ using System.Collections;
 using Samurai.App.Common;
 using Samurai.App.Demo;
 using Samurai.App.Home;
-using Samurai.App.Spa;
 using Samurai.Sound;
 using UnityEngine;
 namespace Samurai.App.Demo
@@ -86,7 +85,7 @@ namespace Samurai.App.Demo
 				Vector2 screenPosition;
 				cInput.eState state = cInput.GetStateAndScreenPosition( out screenPosition ); 
 				// Any input skips the scene, stopping voice and SE at once.
-				if ( state != cInput.eState.NULL )
+				if ( state != cInput.eState.None )
 				{
 					cMetaps.TrackEventDemo3DSkip("Spa");
 					sceneController.SoundManager.StopAllVoiceAndSE();

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using Samurai.UI;
-using Samurai.AR;
 using System.Collections.Generic;
 
 namespace Samurai.App.Demo

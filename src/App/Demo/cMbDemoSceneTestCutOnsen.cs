@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using System.Collections.Generic;
 using Samurai;
-using App.Network;
 using Galnovo.Demo.Common;
 
 namespace Samurai.App.Demo

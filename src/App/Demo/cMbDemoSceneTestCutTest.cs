@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using System.Collections.Generic;
 using Samurai;
-using App.Network;
 
 namespace Samurai.App.Demo
 {

@@ -108,7 +108,7 @@ namespace Samurai.App.Demo
 			//DEBUG専用
 			if(m_DemoSceneDebug != null && m_DemoSceneDebug.ModeSuccess != cDebug.eMode.None)
 			{
-				bool isGreat = m_DemoSceneDebug.ModeSuccess == cDebug.eMode.Great ? true : false;
+				bool isGreat = m_DemoSceneDebug.ModeSuccess == cDebug.eMode.GreatSuccess ? true : false;
 				GalnovoDemoDataPool.WeaponPowerup_GreatSuccess = isGreat;
 			}
 			

@@ -4,17 +4,12 @@ using System.Collections.Generic;
 using UnityEngine;
 using Samurai;
 using Samurai.App.Common;
-using Samurai.App.Gmaeal;
-using Samurai.App.Gmaeal.UI;
 using Samurai.App.Home;
-using Samurai.App.Monster.UI;
 using Samurai.Sound;
 using Galnovo.Demo;
 using Galnovo.Demo.Common;
 using Galnovo.Demo.Atlas;
-using Galnovo.Demo.SceneWeapon;
 using Galnovo.Demo.SceneWeaponDrill;
-using Galnovo.Demo.SendData.WeaponEvolution;
 using Samurai.App.Demo;
 
 namespace Samurai.App.Demo

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Samurai.App.Common;
-using Samurai.App.UI;
 using Galnovo.Demo.Common;
 using Galnovo.Demo.SceneWeaponEvolution;
 #endregion // DLL可

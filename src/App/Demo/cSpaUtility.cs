@@ -3,8 +3,6 @@ using Samurai;
 using Samurai.App;
 using Samurai.App.Common;
 using Samurai.App.Demo;
-using Samurai.App.Menu.PrizePool;
-using Samurai.App.Sound;
 using UnityEngine;
 
 namespace Samurai.App.Demo

@@ -438,7 +438,7 @@ namespace Samurai.App.Home
             // The result dialog opens only when the server answers OK; on any other response code
             // the flow ends quietly and Result is left as it was.
             yield return cGameManager.StartCoroutine( util.buy( data ) );
-			if( util.ResponseCode == cUtility.cConstant.Response.OK ){
+			if( util.ResponseCode == Samurai.Network.eApiResponseCode.OK ){
 				dlg = cPrefabControllerMyPageStoreResultDlg.NewDlg( parent, util );
 				parent.SoundManager.PlaySE( "se009" );
 				parent.SoundManager.PlaySE( "se018" );

@@ -305,7 +305,7 @@ namespace Samurai.App.Home
 
 	public class cPrefabControllerHomeUICatalogDetailProfile : aPrefabController
 	{
-		Samurai.App.Common.cEnemy m_Enemy;
+		cEnemy m_Enemy;
 		Samurai.App.Common.cWeapon m_Weapon;
 		private UILabel m_Name;
 
@@ -335,7 +335,7 @@ namespace Samurai.App.Home
 			SetWeapon( weap );
 		}
 		
-		public IEnumerator Create( Samurai.App.Common.cEnemy enemy )
+		public IEnumerator Create( cEnemy enemy )
 		{
 			cResourceManager rm = ParentScene.ResourceManager;
 			cAssetBundle ab = rm.Load( "UI/Home/UICatalogDetailEnemyProfile" );
@@ -350,7 +350,7 @@ namespace Samurai.App.Home
 			m_Info.text = weapon.Data.Flavor;//自己紹介文
 		}
 
-		public void SetEnemy( Samurai.App.Common.cEnemy enemy )
+		public void SetEnemy( cEnemy enemy )
 		{
 			int enemyID = ((int)enemy.ID);
 			m_Name.text = enemy.Name;//敵名前

@@ -12,6 +12,16 @@ namespace Samurai.App.Home {
     /// </summary>
     public class cCatalogList
     {
+        /// <summary>
+        /// Item list filters of cCatalogUtil.getItemList: materials, mobile, equip, parts, and
+        /// boost with weapon progress.
+        /// </summary>
+        public const int MarkMaterial = 0;
+        public const int MarkL = 1;
+        public const int MarkM = 2;
+        public const int MarkR = 3;
+        public const int MarkBook = 4;
+
         private eCatalogType		m_Type;         // Catalog type.
 
         /// <summary>

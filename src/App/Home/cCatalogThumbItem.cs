@@ -186,7 +186,7 @@ namespace Samurai.App.Home
             foreach (iPrefabControllerCommonThumb thumb in thumbs) {
                 // A thumb is detached from the grid only after its atlas release leaves the
                 // pending state.
-                while (thumb.checkState(eState.InReadyAtlasRelase)) {
+                while (thumb.checkState(cPrefabControllerCommonItemThumb.eState.InReadyAtlasRelase)) {
                     yield return null;
                 }
                 m_Grid.RemoveChild(thumb.Object.transform);

@@ -136,7 +136,7 @@ namespace Samurai.App.Home
 			yield return cGameManager.StartCoroutine( gameServer.takeInSpa( this, id, kunoichi, samurai ) );
 
 			// Local count and list are updated only on Ok; every other code becomes Error.
-			if( gameServer.ResponseCode == (int)Network.cApiSpaTakeInResponse.eCode.Ok )
+			if( gameServer.ResponseCode == (int)Network.cApiSpaTakeInResponse.eCode.OK )
 			{
 				this.m_List.Add( kunoichi );
 				m_Data[(int)id].Count++;
@@ -144,7 +144,7 @@ namespace Samurai.App.Home
 			
 			switch( (Network.cApiSpaTakeInResponse.eCode)gameServer.ResponseCode )
 			{
-			case Network.cApiSpaTakeInResponse.eCode.Ok:
+			case Network.cApiSpaTakeInResponse.eCode.OK:
 				m_EnterResponse = eSpaEnterResponse.Ok;
 				break;
 			default:

@@ -3,8 +3,6 @@ using Samurai.App.Common;
 using Samurai.Network;
 using Samurai.UI;
 
-using StateParam = Samurai.App.Common.cParamManager;
-using KeyType = System.String;
 using System;
 
 namespace Samurai.App.Home

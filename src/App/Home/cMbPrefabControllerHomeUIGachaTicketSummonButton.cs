@@ -4,8 +4,6 @@ using UnityEngine;
 using Samurai.Network;
 using Samurai.UI;
 
-using StateParam = Samurai.App.Common.cParamManager;
-using KeyType = System.String;
 
 namespace Samurai.App.Home
 {

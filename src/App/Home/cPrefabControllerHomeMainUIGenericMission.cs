@@ -239,6 +239,76 @@ namespace Samurai.App.Home
             this.m_Manager.add(this.m_ItemThumb, this.m_ScrollArea);
         }
 
+        /// <summary>
+        /// Runs the mission list until it is closed or a mission leads to another scene
+        /// (NextScene); rewards are claimed in place.
+        /// </summary>
+        public IEnumerator execute()
+        {
+            this.m_NextScene = string.Empty;
+            while (this.IsInitialize == false)
+            {
+                yield return null;
+            }
+            this.ShowMissionItems(this.m_Mode);
+            this.UpdateAcquisitionCount();
+            this.SetTabButton(false);
+            cGameManager.StartCoroutine(this.m_Manager.execute());
+            this.Show();
+            while (this.IsPlaying)
+            {
+                yield return null;
+            }
+
+            var mission = GameManager.ParamManager.Mission;
+            while (string.IsNullOrEmpty(this.m_NextScene))
+            {
+                yield return null;
+                if (this.m_ClosePress)
+                {
+                    break;
+                }
+                if (this.m_ChangePress)
+                {
+                    this.SetTabButton();
+                    yield return this.ReloadMissionList(this.m_Mode);
+                    continue;
+                }
+                foreach (var item in this.m_Items)
+                {
+                    if (item.PressAcceptance)
+                    {
+                        yield return this.CallAcceptance(item);
+                        break;
+                    }
+                    if (item.PressDetail)
+                    {
+                        var dialog = new cPrefabControllerHomeUIMissionDetail(this.ParentScene);
+                        yield return dialog.Create(item.ID, mission.GetAcquisition(item.ID));
+                        yield return dialog.Execute();
+                        dialog.Destroy(true);
+                        this.m_NextScene = dialog.NextScene ?? string.Empty;
+                        break;
+                    }
+                    if (item.PressChallenge)
+                    {
+                        yield return mission.getOnChallenge(item.ID)(item.ID);
+                        this.m_NextScene = mission.GetScene(item.ID);
+                        break;
+                    }
+                }
+            }
+            this.m_IsCompDaily = mission.GetCanChallangeCount(eMissionCategory.Daily) == 0;
+
+            this.Hide();
+            yield return this.m_Manager.finish();
+            while (this.IsPlaying)
+            {
+                yield return null;
+            }
+            yield return this.Release();
+        }
+
         private void ResetPosition(bool resetscroll)
         {
             if (resetscroll)

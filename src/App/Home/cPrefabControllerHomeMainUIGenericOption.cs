@@ -100,10 +100,10 @@ namespace Samurai.App.Home
 		{
 			int requestCount = GameManager.ParamManager.Player.FriendList.RequestedCount;
 
-			if(requestCount == 0){ Samurai.App.Common.CSTransform.SetSafeActive(m_FriendBadge.gameObject, false); }
+			if(requestCount == 0){ CSTransform.SetSafeActive(m_FriendBadge.gameObject, false); }
 			else
 			{
-				Samurai.App.Common.CSTransform.SetSafeActive(m_FriendBadge.gameObject, true);
+				CSTransform.SetSafeActive(m_FriendBadge.gameObject, true);
 				if(requestCount < 10)
 				{
 					m_FriendBadge.spriteName = "st_badge02";
@@ -319,9 +319,9 @@ namespace Samurai.App.Home
 
 			// Hides the FgGID button's parent, not just the button, whenever the FgGID status is
 			// Hide.
-			Samurai.App.Common.CSTransform.SetSafeActive(m_Buttons[(int)Button.FgGID].transform.parent.gameObject, fggid.Status() != FgGIDStatus.Hide);
+			CSTransform.SetSafeActive(m_Buttons[(int)Button.FgGID].transform.parent.gameObject, fggid.Status() != FgGIDStatus.Hide);
 
-			Samurai.App.Common.CSTransform.SetSafeActive(m_Buttons[(int)Button.Migration].transform.parent.gameObject, true);
+			CSTransform.SetSafeActive(m_Buttons[(int)Button.Migration].transform.parent.gameObject, true);
 
 			GameObject debugObject = m_Indexer.getGameObject( "DebugObject" );
 			if( debugObject != null ){ UnityEngine.Object.Destroy( debugObject ); }

@@ -1124,13 +1124,13 @@ namespace Samurai.App.Home
 								yield return executeWeaponDetail( weapons, m_ThumbIndex, list, true );
 
 							} else if( m_MenuMode == eCatalogMenuMode.Enemy ) {
-								System.Func<int, Samurai.App.Common.cEnemy> func = (i) => {
+								System.Func<int, cEnemy> func = (i) => {
 									if(! list.IsOpen(i)){
 										return null;
 									}
 									return ((Samurai.App.Common.cPrefabControllerCommonEnemyThumb)m_Thumbs[i]).Enemy;
 								};
-								Samurai.App.Common.cEnemy[] enemys = Enumerable.Range(0, list.CountMaxList).Select(func).ToArray();
+								cEnemy[] enemys = Enumerable.Range(0, list.CountMaxList).Select(func).ToArray();
 								yield return executeEnemyDetail( enemys, m_ThumbIndex, list );
 								
 							}
@@ -1338,8 +1338,8 @@ namespace Samurai.App.Home
 				}else{
 					Samurai.App.Common.cPrefabControllerCommonUIUnitStatusDetail detail = new Samurai.App.Common.cPrefabControllerCommonUIUnitStatusDetail(this.ParentScene, false);
 					Samurai.App.Common.Detail.eDetailMode mode = isKunoichiWeapon ? 
-						Samurai.App.Common.Detail.eDetailMode.KunoichiWeapon :
-						Samurai.App.Common.Detail.eDetailMode.Weapon;
+						Samurai.App.Common.Detail.eDetailMode.StatusCatalogKunoichiWeapon :
+						Samurai.App.Common.Detail.eDetailMode.StatusCatalogWeapon;
 					yield return detail.Create( weapons[ index ], mode, list.getVariationList( index ) );
 
 					while( detail.IsInitialize == false ) {
@@ -1401,7 +1401,7 @@ namespace Samurai.App.Home
 			}
 		}
 		
-		private IEnumerator executeEnemyDetail( Samurai.App.Common.cEnemy[] enemys, int index, Samurai.App.Home.Catalog.cCatalogList list )
+		private IEnumerator executeEnemyDetail( cEnemy[] enemys, int index, Samurai.App.Home.Catalog.cCatalogList list )
 		{
 			// Enemies use the shared status detail flow, which handles swiping itself.
 			return Samurai.App.Common.cPrefabControllerCommonUIUnitStatusDetail.ExecuteCatalogEnemyDetail(enemys, index, this, list);

@@ -44,6 +44,63 @@ namespace Samurai.App.Home
 		/* ================================================================ */
 		/* IEnumerator                                                      */
 		/* ================================================================ */
+		/** 構築：武将ごとの先頭クエストにサムネイルと達成ラベルを一つずつ */
+		public IEnumerator create()
+		{
+			m_UIStaminaGauge = new cPrefabControllerCommonUIStaminaGauge( ParentScene );
+			yield return cGameManager.StartCoroutine( m_UIStaminaGauge.Create( false, false, eLayer.UI_Over ) );
+
+			cQuestTable table = GameManager.ParamManager.QuestTable;
+			m_QuestList = table.listCharaAll();
+			m_QuestTopList = table.listChara().Cast<cQuestInfomation>().ToList();
+
+			cResourceManager rm = ParentScene.ResourceManager;
+			cAssetBundle ab = rm.Load( "UI/Home/UICharaQuestSelect" );
+			while( ab.IsLoading ){ yield return null; }
+			rm.InstantiatePrefabUI( ab.Object, this, eLayer.UI_Over );
+			ab.Unload();
+
+			ab = rm.Load( "UI/Home/UICharaQuestMenu" );
+			while( ab.IsLoading ){ yield return null; }
+			m_Menu = new cPrefabControllerHomeUICharaQuestMenu( ParentScene );
+			rm.InstantiatePrefabUI( ab.Object, m_Menu, eLayer.UI_Over );
+			AddChildPrefabController( m_Menu );
+			ab.Unload();
+			m_Menu.SetStaminaGaugeParent( m_UIStaminaGauge );
+
+			ab = rm.Load( "UI/Home/UIEventQuestExtra" );
+			while( ab.IsLoading ){ yield return null; }
+			m_Extra = new cPrefabControllerHomeUIEventQuestExtra( ParentScene, cPrefabControllerHomeUIEventQuestExtra.Type.Chara );
+			rm.InstantiatePrefabUI( ab.Object, m_Extra, eLayer.UI );
+			ab.Unload();
+
+			m_Thumb = new App.Common.cPrefabControllerCommonSamuraiThumb[ m_QuestTopList.Count ];
+			yield return cGameManager.StartCoroutine( App.Common.cPrefabControllerCommonSamuraiThumb.createArray( ParentScene, m_Thumb, eLayer.UI_Over ) );
+
+			ab = rm.Load( "UI/Home/UIQuestLabel" );
+			while( ab.IsLoading ){ yield return null; }
+			m_Label = new cPrefabControllerHomeUIQuestLabel[ m_QuestTopList.Count ];
+			for( int i = 0; i < m_QuestTopList.Count; i++ )
+			{
+				cQuestInfomation info = m_QuestTopList[ i ];
+				m_Thumb[ i ].setSamurai( new cSamurai( ParamManager.getSamuraiData( info.TermSamurai ) ) );
+				m_Thumb[ i ].addTo( m_ScrollView, m_Grid );
+
+				m_Label[ i ] = new cPrefabControllerHomeUIQuestLabel( ParentScene );
+				rm.InstantiatePrefabUI( ab.Object, m_Label[ i ], eLayer.UI_Over );
+				m_Label[ i ].setRootObject( m_Thumb[ i ].Object, true );
+				m_Thumb[ i ].AddChildPrefabController( m_Label[ i ] );
+				bool clear = m_QuestList.Where( x => x.TermSamurai == info.TermSamurai ).All( x => x.checkQuestClear() );
+				m_Label[ i ].set( clear ? cPrefabControllerHomeUIQuestLabel.eLabel.Clear : cPrefabControllerHomeUIQuestLabel.eLabel.None );
+			}
+			ab.Unload();
+
+			m_ThumbManager = new Samurai.App.Common.cThumbAtlasManager();
+			m_ThumbManager.add( m_Thumb, m_Collider );
+			m_Grid.Reposition();
+			m_ScrollView.ResetPosition();
+		}
+
 		/** クエスト選択 */
 		public IEnumerator execute()
 		{

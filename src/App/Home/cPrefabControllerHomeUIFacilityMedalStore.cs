@@ -222,7 +222,7 @@ namespace Samurai.App.Home
 			cGameManager.StartCoroutine(m_Grid.CoroutineMode());
 
 			m_ThumbManager = new cThumbAtlasManager();
-			m_ThumbManager.add( m_UIThumb );
+			m_ThumbManager.add( m_UIThumb, null );
 
 			// サムネローディングチェック
 			foreach ( cPrefabControllerCommonItemThumb itm in m_UIThumb )

@@ -102,7 +102,7 @@ namespace Samurai.App.Home
 					}
 				}) ;
 
-			uint lifeNum = m_QuestInfo.getAP( m_Difficulty ) ;
+			int lifeNum = m_QuestInfo.getAP( m_Difficulty ) ;
 			bool isPossible = m_QuestInfo.checkPlayable(
 				m_Difficulty
 				,true

@@ -140,7 +140,7 @@ namespace Samurai.App.Home
             yield return cGameManager.StartCoroutine(cPrefabControllerCommonItemThumb.createArray(ParentScene, m_ThumbList, eLayer.UI, THUMB_SCALE, 10, fadeInUsed));
             // とにかくサムネイルを一通り作ることができました.
             m_ThumbManager = new cThumbAtlasManager();
-            m_ThumbManager.add(m_ThumbList);
+            m_ThumbManager.add(m_ThumbList, null);
             for (int i = 0; i < m_ThumbList.Length; i++)
             {
                 cPrefabControllerCommonItemThumb thumb = m_ThumbList[i];

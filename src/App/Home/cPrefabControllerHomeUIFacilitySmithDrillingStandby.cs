@@ -193,7 +193,7 @@ namespace Samurai.App.Home
                 } );
 
                 m_ThumbManager = new cThumbAtlasManager();
-                m_ThumbManager.add( m_CompletedIcons );
+                m_ThumbManager.add( m_CompletedIcons, null );
             }
 
             // アニメーション用のアイコンの生成が終了したのでアトラスのロードを許可する
@@ -463,13 +463,13 @@ namespace Samurai.App.Home
                     // keeps a fixed slot count.
                     if( i >= dataList.Count )
                     {
-                        item.SetParameter( (ParameterItemData)null );
+                        item.SetParameter( (ParameterItemData)null, true );
                         continue;
                     }
     
                     var data = dataList[i];
                     item.Object.SetSafeActive( true );
-                    item.SetParameter( data );
+                    item.SetParameter( data, true );
                 }
                 paramGrid.Reposition();
             }

@@ -472,7 +472,7 @@ namespace Samurai.App.Home
 					items.Add (cItemParam);
 				}
 				yield return server.soulChange (items.ToArray ());
-				if (server.ResponseCode == cGameServer.eResponse.SUCCESS) {
+				if (server.ResponseCode == eApiResponseCode.OK) {
 					this.GenericUI.ShowOkDialog (Text.Get ("HomeInventrySoulChangeResultTitle"), string.Format (Text.Get ("HomeInventrySoulChangesResultMes"), server.SoulCoinIncome));
 					this.SoundManager.PlaySE("se395", false, string.Empty, string.Empty);
 					while (this.GenericUI.IsShowDialog) {

@@ -707,7 +707,7 @@ namespace Samurai.App.Home
 		{
 			m_NextScene = null;
 			m_ThumbManager = new cThumbAtlasManager();
-			m_ThumbManager.add( m_SamuraiList );
+			m_ThumbManager.add( m_SamuraiList, null );
 
 			cGameManager.StartCoroutine( m_ThumbManager.execute() );
 			
@@ -916,7 +916,7 @@ namespace Samurai.App.Home
 						{
 							isYes = yes;
 						}
-					, barDepth : 1 );
+					, 1 );
 				while( GenericUI.IsShowDialog )
 				{
 					yield return null;
@@ -956,7 +956,7 @@ namespace Samurai.App.Home
 						{
 							isYes = yes;
 						}
-					, barDepth : 1 );
+					, 1 );
 				while( GenericUI.IsShowDialog )
 				{
 					yield return null;
@@ -980,7 +980,7 @@ namespace Samurai.App.Home
 							{
 								isYes = yes;
 							}
-						, barDepth : 1 );
+						, 1 );
 					while( GenericUI.IsShowDialog )
 					{
 						yield return null;

@@ -457,7 +457,7 @@ namespace Samurai.App.Home
             // confirmation; the scan stops at the first match.
             for (int i = 0; i < fed.Count; i++)
             {
-                if (fed[i].Rare >= 2)
+                if ((int)fed[i].Rare >= 2)
                 {
                     is_contain_rare = true;
                     break;

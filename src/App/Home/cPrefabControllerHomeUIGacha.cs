@@ -1035,7 +1035,7 @@ namespace Samurai.App.Home
 			{
 				GalnovoDemoDataPool.Gacha_Category = (single 
 					? GalnovoDemoDataPool.eGachaCategory.SamuraiSingle 
-					: GalnovoDemoDataPool.eGachaCategory.SamuraiMulti);
+					: GalnovoDemoDataPool.eGachaCategory.SamuraiContinuity);
 				
 				GalnovoDemoDataPool.ItemGacha_Category = new Common.eItemCategory[count];
 				GalnovoDemoDataPool.ItemGacha_ItemId  = new int[count];
@@ -1156,7 +1156,7 @@ namespace Samurai.App.Home
 			//　親シーンに結果を配る
 			m_ParentScene.Result = new Network.cItemParam[1];
 			m_ParentScene.Result[0] = new Network.cItemParam();
-			m_ParentScene.Result[0].Category = (uint)Common.eItemCategory.Samurai;
+			m_ParentScene.Result[0].Category = (int)Common.eItemCategory.Samurai;
 			m_ParentScene.Result[0].ID = (uint)samurai.ID;
 			// In the tutorial, Count carries the tutorial samurai value itself.
 			m_ParentScene.Result[0].Count = firstTutorialSamurai;

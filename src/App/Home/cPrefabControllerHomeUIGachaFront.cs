@@ -235,7 +235,7 @@ namespace Samurai.App.Home
 			cPrefabControllerHomeUIGachaBannerItem.Total = this.m_Banners.Count;
 			foreach( cPrefabControllerHomeUIGachaBannerItem _banner in this.m_Banners )
 			{
-				_banner.setScrollView( this.m_Obj[(int)eObj.BannerView], this.m_Obj[(int)eObj.BannerGrid] );
+				_banner.setScrollView( this.m_Obj[(int)eObj.BannerView], this.m_Obj[(int)eObj.BannerGrid], null );
 			}
 
 			// 終了時間反映

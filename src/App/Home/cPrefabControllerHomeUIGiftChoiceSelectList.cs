@@ -227,7 +227,7 @@ namespace Samurai.App.Home
 
 			// サムネアトラス作成
 			this.m_ThumbManager = new cThumbAtlasManager();
-			this.m_ThumbManager.add(m_SamuraiThums);
+			this.m_ThumbManager.add(m_SamuraiThums, null);
 
 			// ソートダイアログ作成
 			if (this.m_SamuraiSortManager == null)
@@ -284,7 +284,7 @@ namespace Samurai.App.Home
 
 			// サムネアトラス作成
 			this.m_ThumbManager = new cThumbAtlasManager();
-			this.m_ThumbManager.add(m_ItemThums);
+			this.m_ThumbManager.add(m_ItemThums, null);
 
 			// ソートダイアログ作成
 			if (this.m_WeaponSortManager == null)
@@ -748,7 +748,7 @@ namespace Samurai.App.Home
 			if (m_SamuraiCatalog == null )
 			{
 				m_GrowthDetailBase = new cPrefabControllerHomeUIUnitGrowthDetailBase(ParentScene);
-				yield return this.cGameManager.StartCoroutine(m_GrowthDetailBase.Create());
+				yield return cGameManager.StartCoroutine(m_GrowthDetailBase.Create());
 				while (!m_GrowthDetailBase.IsInitialize)
 				{
 					yield return null;

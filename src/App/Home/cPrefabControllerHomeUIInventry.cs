@@ -189,7 +189,7 @@ namespace Samurai.App.Home {
 			if (thumbCreateNum > 0) {
 				yield return cGameManager.StartCoroutine(cPrefabControllerCommonItemThumb.createArray(this.ParentScene, m_Thumb, eLayer.UI, 0.9f, 0, true));
 				// マネージャーに追加する
-				this.m_ThumbManager.add(m_Thumb);
+				this.m_ThumbManager.add(m_Thumb, null);
 			}
 			// サムネをグリッドに登録
 			for (int i = 0; i < m_Thumb.Length; ++i) {

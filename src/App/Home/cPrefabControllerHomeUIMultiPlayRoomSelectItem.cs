@@ -133,7 +133,7 @@ namespace Samurai.App.Home
 		{
 			// Only a Release state counts as a tap. m_Press is never reset in this class, so it
 			// stays true after the first tap.
-			if (this.m_Button.State == Samurai.UI.eBtnState.Release)
+			if (this.m_Button.State == Samurai.eBtnState.Release)
 			{
 				this.m_Press = true;
 			}

@@ -303,7 +303,7 @@ namespace Samurai.App.Home
 
 			// The thumbs are created with input off by default; presses are read through Press and
 			// Hold.
-			yield return cGameManager.StartCoroutine(cPrefabControllerCommonSamuraiThumb.createArray(ParentScene, m_SamuraiThumb, eLayer.UI_Over, 1.0f, _isNoInputDefault:true));
+			yield return cGameManager.StartCoroutine(cPrefabControllerCommonSamuraiThumb.createArray(ParentScene, m_SamuraiThumb, eLayer.UI_Over, 1.0f));
 
 			{
 				m_BoostThumb = new cPrefabControllerCommonItemThumb(ParentScene);

@@ -92,7 +92,7 @@ namespace Samurai.App.Home
                     cCoroutine.Pool(this.m_Mission[i].Thumb.loadAtlas(), corList, false);
                     this.m_Mission[i].Thumb.setButtonMode(eBtnInputMode.NoInput);
                     this.m_Mission[i].Name.text = Utility.getItemNameWithCounterSuffix(mis_item.Category, mis_item.Name, mis_item.ID, mis_item.Count);
-                    this.m_Mission[i].Text.text = this.m_FieldData.QuestData.getMissionText((int) this.m_FieldData.Difficulty, i);
+                    this.m_Mission[i].Text.text = this.m_FieldData.QuestData.getMissionText((int) this.m_FieldData.Difficulty, i, info.checkMissionClear(this.m_FieldData.Difficulty, i));
                     this.m_Mission[i].Finish.spriteName = !info.checkMissionClear(this.m_FieldData.Difficulty, i) ? "st_mnp_notcomp" : "st_mnp_attain";
                     CSTransform.SetSafeActive(this.m_Mission[i].Base, true);
                 }

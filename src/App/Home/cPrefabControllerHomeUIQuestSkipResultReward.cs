@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Samurai.App.Common;
+using Samurai.App.Field;
 using Samurai.UI;
 
 namespace Samurai.App.Home

@@ -679,7 +679,7 @@ namespace Samurai.App.Home
 
                 // サムネイル管理を作成.
                 m_ThumbManager = new cThumbAtlasManager();
-                m_ThumbManager.add(m_ThumbItems);
+                m_ThumbManager.add(m_ThumbItems, null);
 
                 m_SortManager = new cRuneSortManager(Common.cRuneSortComparer.eSortScene.Default);
 

@@ -76,7 +76,7 @@ namespace Samurai.App.Home
 			}
 			// Recomputed every frame, so Press is true only on frames where the button reports
 			// Release.
-			m_ButtonPress = (m_Button.State == Samurai.UI.eBtnState.Release);
+			m_ButtonPress = (m_Button.State == Samurai.eBtnState.Release);
 
 			float top;
 			{

@@ -56,8 +56,8 @@ namespace Samurai.App.Home
 				return;
 			}
 			// Flags are recomputed each frame and stay false while the dialog animates.
-			m_pressBath = (m_BathButton.State == Samurai.UI.eBtnState.Release);
-			m_pressCancel = (m_CancelButton.State == Samurai.UI.eBtnState.Release);
+			m_pressBath = (m_BathButton.State == Samurai.eBtnState.Release);
+			m_pressCancel = (m_CancelButton.State == Samurai.eBtnState.Release);
 		}
 
 		public IEnumerator create()

@@ -51,9 +51,9 @@ namespace Samurai.App.Home
 			{
 				return;
 			}
-			m_pressYes = (m_YesButton.State == Samurai.UI.eBtnState.Release);
+			m_pressYes = (m_YesButton.State == Samurai.eBtnState.Release);
 			// The device back button counts as a No press.
-			m_pressNo = (m_NoButton.State == Samurai.UI.eBtnState.Release || this.BackButton);
+			m_pressNo = (m_NoButton.State == Samurai.eBtnState.Release || this.BackButton);
 		}
 
 		public IEnumerator create()

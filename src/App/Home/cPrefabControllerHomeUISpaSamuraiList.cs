@@ -221,7 +221,7 @@ namespace Samurai.App.Home
 			m_ThumbManager = new App.Common.cThumbAtlasManager();
 			// The manager is created after the thumbnails exist because it is handed the finished
 			// array.
-			m_ThumbManager.add( m_Thumb );
+			m_ThumbManager.add( m_Thumb, null );
 			m_VGrid.Clear();
 			m_VGrid.SetParam( m_ThumbParam );
 		}

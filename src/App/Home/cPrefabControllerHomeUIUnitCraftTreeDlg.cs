@@ -292,7 +292,7 @@ namespace Samurai.App.Home
             // A samurai takes priority when both are set. With neither set, None is returned.
             if (null != m_Samurai)
             {
-                return m_Samurai.getEquipItem(slot);
+                return m_Samurai.getEquipItem(slot, false);
             }
             else if (null != m_Kunoichi)
             {
@@ -779,7 +779,7 @@ namespace Samurai.App.Home
             // used.
             if (m_Samurai != null)
             {
-                eid = m_Samurai.getEquipItem(slot);
+                eid = m_Samurai.getEquipItem(slot, false);
             }
 
             if (m_Kunoichi != null)

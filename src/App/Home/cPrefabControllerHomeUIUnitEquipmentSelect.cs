@@ -227,7 +227,7 @@ namespace Samurai.App.Home{
 				yield return null;
 			}
 			
-			GameObject prefab = ab.Object;
+			GameObject prefab = (GameObject)ab.Object;
 			rm.InstantiatePrefabUI( prefab , this , eLayer.UI );
 			ab.Unload( false );
 
@@ -280,7 +280,7 @@ namespace Samurai.App.Home{
 				this.m_VGrid.AddItem( aItem );
 			}
 			this.m_ThumbManager = new cThumbAtlasManager();
-			this.m_ThumbManager.add( this.m_Thumb );
+			this.m_ThumbManager.add( this.m_Thumb, null );
 
 			// The "no item" notice depends on the filtered list, not on the player's whole weapon
 			// list.

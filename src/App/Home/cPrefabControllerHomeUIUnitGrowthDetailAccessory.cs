@@ -429,7 +429,7 @@ namespace Samurai.App.Home
 			// アクセサリ
 			for (int i = 0; i < AccMax; i++)
 			{
-				eEquipItem	id = m_Samurai.getEquipItem( i );
+				eEquipItem	id = m_Samurai.getEquipItem( i, false );
 				this.m_itm[i] = new cItem( eItemCategory.Equip, (uint)id );
 			}
 			// Everything pooled into corList loads in parallel, at most 50 steps per Run call, and
@@ -443,8 +443,8 @@ namespace Samurai.App.Home
 				cCoroutine.Pool( m_Weapon.Data.loadThumbAtlas() , corList );
 			}
 
-			cCoroutine.Pool( cPrefabControllerCommonUICommandSkillButton.createArray( this.ParentScene, m_SkillNormalIcon ), corList );
-			cCoroutine.Pool( cPrefabControllerCommonUICommandSkillButton.createArray( this.ParentScene, m_SkillCatalogIcon ), corList );
+			cCoroutine.Pool( cPrefabControllerCommonUICommandSkillButton.createArray( this.ParentScene, m_SkillNormalIcon, false ), corList );
+			cCoroutine.Pool( cPrefabControllerCommonUICommandSkillButton.createArray( this.ParentScene, m_SkillCatalogIcon, false ), corList );
 			cCoroutine.Pool( cPrefabControllerCommonUICommandSkillButton.createArray( this.ParentScene, m_CommandIcon, true ), corList );
 
 			var ab = rm.Load("UI/Home/UIUnitGrowthDetailAccessory", false);
@@ -697,7 +697,7 @@ namespace Samurai.App.Home
 			for (int i = 0; i < AccMax; i++)
 			{
 				m_itm[i] = null;
-				eEquipItem id = m_Samurai.getEquipItem( i );
+				eEquipItem id = m_Samurai.getEquipItem( i, false );
 				m_itm[i] = new cItem( eItemCategory.Equip, (uint)id );
 			}
 
@@ -739,7 +739,7 @@ namespace Samurai.App.Home
 			{
 				for( int i = 0; i < AccMax; i++ )
 				{
-					eEquipItem id = m_Samurai.getEquipItem(i);
+					eEquipItem id = m_Samurai.getEquipItem(i, false);
 
 					// アクセサリのアイテムの情報、座標の初期化
 					m_itm[i] = new cItem( eItemCategory.Equip, (uint)id );
@@ -965,7 +965,7 @@ namespace Samurai.App.Home
 				m_EquipAllSprite.spriteName = "btn_all_equip01";
 				int needzeny;
                 cItem[] needitems;
-				bool checkall = cSynthUtil.canEquipAll(slot => m_Samurai.getEquipItem(slot), slot => m_Samurai.getEquipItem(slot, true) != eEquipItem.None, out needzeny, out needitems);
+				bool checkall = cSynthUtil.canEquipAll(slot => m_Samurai.getEquipItem(slot, false), slot => m_Samurai.getEquipItem(slot, true) != eEquipItem.None, out needzeny, out needitems);
 				NeedZeny = needzeny;
                 NeedItems = needitems;
                 if (checkall)
@@ -1355,7 +1355,7 @@ namespace Samurai.App.Home
 			var samurai = m_Samurai;
 			// 表示中のキャラクターの特別クエスト開放条件をチェック
 			// ★3以下の場合は、★4の特別クエスト開放条件をチェック
-			if (samurai.Rare < 4)
+			if ((int)samurai.Rare < 4)
 			{
 				var rarmaxSam = cSamurai.GetRareMaxSamuraiData(samurai.Data);
 				if (rarmaxSam != null)

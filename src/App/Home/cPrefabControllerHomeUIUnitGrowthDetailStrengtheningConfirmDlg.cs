@@ -829,7 +829,7 @@ namespace Samurai.App.Home
 				cGameManager.StartCoroutine(m_VGrid.CoroutineMode());
 
 				m_ThumbManager = new cThumbAtlasManager();
-				m_ThumbManager.add(m_ThumbItems);
+				m_ThumbManager.add(m_ThumbItems, null);
 
 				m_SortManager = new cSamuraiSortManager(cSamuraiSortComparer.eSortScene.MaterialSamuraiList);
 

@@ -24,7 +24,7 @@ namespace Samurai.App.Home
 
 
 			// The effect starts hidden until shown by its caller.
-			SetActive( false );
+			SetSafeActive( false );
 		}
 
 		/// <summary>
@@ -57,7 +57,7 @@ namespace Samurai.App.Home
 				// Normalized time above one means the first state has played through once, so a
 				// one-shot effect hides itself.
 				if (m_Effect.GetCurrentAnimatorStateInfo (0).normalizedTime > 1.0f) {
-					SetActive( false );
+					SetSafeActive( false );
 				}
 			}
 		}

@@ -1161,7 +1161,7 @@ namespace Samurai.App.Home
 			yield return cGameManager.StartCoroutine( server.sellSamurai( arr, m_SellPrice ) );
 			// After a successful sale the lists are rebuilt from the player data, so the sold
 			// units disappear, and the selection is cleared before counts and labels are redrawn.
-			if( server.ResponseCode == cGameServer.Response.SUCCESS ){
+			if( server.ResponseCode == eApiResponseCode.OK ){
 				if( server.KunoichiSkill != null ){
 					yield return cGameManager.StartCoroutine( cPrefabControllerHomeUIKunoichiSkillCutIn.Execute( ParentScene,
 					                                                                                            server.KunoichiSkill,
@@ -1236,7 +1236,7 @@ namespace Samurai.App.Home
 				}
 			}
 			yield return server.disassemblySamurai( arr, DisassemblyResult );
-			if( server.ResponseCode == cGameServer.Response.SUCCESS ){
+			if( server.ResponseCode == eApiResponseCode.OK ){
 				m_VGrid.Clear();
 				UpdateSelectListItemParam();
 				clearDisassemblySelect();

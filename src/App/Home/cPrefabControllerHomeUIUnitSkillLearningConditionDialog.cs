@@ -65,7 +65,7 @@ namespace Samurai.App.Home
         /// </summary>
         public override void Awake()
         {
-            var indexer = GetComponent<cMbUIControlIndexer>();
+            var indexer = Object.GetComponent<cMbUIControlIndexer>();
             // 各種コンポーネントを取得
             m_Condition = indexer.getComponent<UILabel>("Condition");
             m_CmdName = indexer.getComponent<UILabel>("CommandName");
@@ -245,8 +245,8 @@ namespace Samurai.App.Home
             Vector3 trans = icon_trans.position;
             // Move to the icon's world position with z forced to 0, then read it back as a local
             // position so the offsets below are in the parent's space.
-            transform.position = new Vector3(trans.x, trans.y, 0f);
-            trans = transform.localPosition;
+            Object.transform.position = new Vector3(trans.x, trans.y, 0f);
+            trans = Object.transform.localPosition;
             Vector3 arrowTrans = m_Arrow.transform.localPosition;
             // An icon in the lower half puts the window above it, with the arrow at the window's
             // bottom and flipped. Otherwise the window goes below the icon and the arrow sits at
@@ -273,7 +273,7 @@ namespace Samurai.App.Home
             float tempPosX = trans.x;
             trans.x = Mathf.Clamp( trans.x, -max + half, max - half );
             arrowTrans.x = tempPosX - trans.x;
-            transform.localPosition = trans;
+            Object.transform.localPosition = trans;
             m_Arrow.transform.localPosition = arrowTrans;
 
             m_Info.text = flavor;

@@ -45,7 +45,7 @@ namespace Samurai.App.Home
 
         public override void Awake()
         {
-            m_Indexer = GetComponent<cMbUIControlIndexer>();
+            m_Indexer = Object.GetComponent<cMbUIControlIndexer>();
 
             m_Arrow = m_Indexer.getComponent<cMbUIControlButton>( "Arrow" );
 

@@ -118,7 +118,7 @@ namespace Samurai.App.Home
 
         public override void Awake()
         {
-            m_Indexer = GetComponent<cMbUIControlIndexer>();
+            m_Indexer = Object.GetComponent<cMbUIControlIndexer>();
 
             m_Favo = m_Indexer.getComponent<cMbUIControlButton>( "FavoBtn" );
             m_FavoIcon = m_Indexer.getGameObject( "Favo" );

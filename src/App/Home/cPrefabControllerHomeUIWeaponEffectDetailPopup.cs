@@ -34,7 +34,7 @@ namespace Samurai.App.Home
         }
         public override void Awake()
         {
-            cMbUIControlIndexer indexer = GetComponent<cMbUIControlIndexer>();
+            cMbUIControlIndexer indexer = Object.GetComponent<cMbUIControlIndexer>();
             // UIコンポーネントの取得
             m_SkillName = indexer.getComponent<UILabel>("SkillName");
             m_SkillInfo = indexer.getComponent<UILabel>("SkillInfo");

@@ -228,7 +228,7 @@ namespace Samurai.App.Home
 
             // サムネイルマネージャ作成
             m_ThumbManager = new Samurai.App.Common.cThumbAtlasManager();
-            m_ThumbManager.add(m_ThumbList);
+            m_ThumbManager.add(m_ThumbList, null);
 
             // The sort manager and dialog are created only once. Later rebuilds of the thumb list
             // keep the current sort choice.

@@ -966,7 +966,7 @@ namespace Samurai.App.Home
                 // 矢印タップ
                 else if (m_UIDrillingStandby.PressUpArrow())
                 {
-                    m_UIDrillingStandby.TapArrow();
+                    m_UIDrillingStandby.TapArrow(true);
                 }
                 else if (m_UIDrillingStandby.PressDownArrow())
                 {
@@ -1170,7 +1170,7 @@ namespace Samurai.App.Home
 
         public override IEnumerator Load()
         {
-            GenericUI.ShowLoading();
+            GenericUI.ShowLoading(true);
 
             while (!this.LoadWait) { yield return null; }
 
@@ -1418,7 +1418,7 @@ namespace Samurai.App.Home
                 // 鍛冶材料武器から飛んできた場合
                 if (m_tmpWeaponRecord != null)
                 {
-                    m_BaseWeapon = this.m_WeaponList.Find( x => x.Serial == this.m_CompoBaseWeaponRecord.Serial );
+                    m_BaseWeapon = this.m_WeaponList.Find( x => x.Serial == m_CompoBaseWeaponRecord.Serial );
                     this.m_RqUpdateBaseSelect     = true;
                     this.m_RqUpdateMaterialSelect = true;
                     m_Phase = eHomeSmithPhase.CompositeMaterialsSelect;
@@ -1433,7 +1433,7 @@ namespace Samurai.App.Home
                         m_BackToWeponList = true;
                     }
                     m_Phase = eHomeSmithPhase.CompositeMaterialsSelect;
-                    m_BaseWeapon = this.m_WeaponList.Find( x => x.Serial == this.m_CompoBaseWeaponRecord.Serial );
+                    m_BaseWeapon = this.m_WeaponList.Find( x => x.Serial == m_CompoBaseWeaponRecord.Serial );
                 }
             }
             // 進化の場合
@@ -1442,7 +1442,7 @@ namespace Samurai.App.Home
                 // 進化武器から飛んできた場合
                 if (m_tmpWeaponRecord != null)
                 {
-                    m_BaseWeapon = this.m_WeaponList.Find( x => x.Serial == this.m_EvolBaseWeaponRecord.Serial );
+                    m_BaseWeapon = this.m_WeaponList.Find( x => x.Serial == m_EvolBaseWeaponRecord.Serial );
                     // ウェポンリストから飛んできた場合
                     if (m_BackToWeponList)
                     {
@@ -1469,7 +1469,7 @@ namespace Samurai.App.Home
                         m_BackToWeponList = true;
                     }
                     m_Phase = eHomeSmithPhase.EvolutionStandBy;
-                    m_BaseWeapon = this.m_WeaponList.Find( x => x.Serial == this.m_EvolBaseWeaponRecord.Serial );
+                    m_BaseWeapon = this.m_WeaponList.Find( x => x.Serial == m_EvolBaseWeaponRecord.Serial );
                 }
             }
             // ここにくるのは他画面に行った場合のみ

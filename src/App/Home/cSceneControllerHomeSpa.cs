@@ -563,8 +563,8 @@ namespace Samurai.App.Home
             if (already_washed)
             {
               GenericUI.ShowCommonDialog(
-                Common.Text.Get("HomeSpaConfirmTitle"),
-                Common.Text.Get("SpaAlReadyWashedMes"),
+                Text.Get("HomeSpaConfirmTitle"),
+                Text.Get("SpaAlReadyWashedMes"),
                 3); // CommonDialogType.Submit
 
               while (GenericUI.IsShowDialog)
@@ -728,7 +728,7 @@ namespace Samurai.App.Home
         {
           is_pressYes = yes;
         },
-        (int)CommonDialogType.No);
+        1);
 
       // The dialog gives its answer only through the callback. is_pressYes keeps its default of
       // false if the dialog closes without one.

@@ -250,7 +250,7 @@ namespace Samurai.App.Home
 
             foreach (var thumb in thumbs)
             {
-                while (thumb.checkState(CommonThumbStatus.Exist))
+                while (thumb.checkState(iPrefabControllerCommonThumb.State_Exist))
                 {
                     yield return null;
                 }

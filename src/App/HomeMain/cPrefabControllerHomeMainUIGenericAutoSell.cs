@@ -166,7 +166,7 @@ namespace Samurai.App.HomeMain
 
 			int dispGetMoney = 0;	// 表示用売却所持金額
 			// 全自動売却実行
-			yield return this.m_ParentScene.ParamManager.GameServer.AutoSell(info, setDisplayGetSellMoney: new Action<int>((int getMoney) =>
+			yield return this.m_ParentScene.ParamManager.GameServer.AutoSell(info, okCallBack: new Action<int>((int getMoney) =>
 			{
 				dispGetMoney = getMoney;
 			}));

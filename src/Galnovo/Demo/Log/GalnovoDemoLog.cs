@@ -14,7 +14,7 @@ namespace Galnovo.Demo.Log
 		/// </summary>
 		/// <returns>The to log.</returns>
 		/// <param name="list">List.</param>
-		public static string MakeLogByList<T>( List<T> list )
+		public static string MakeLogByList<T>( this List<T> list )
 		{
 			string strValue = string.Empty;
 			

@@ -158,7 +158,7 @@ namespace Galnovo.Demo.SceneWeaponGacha
 			// Degrees for this frame so one full turn takes m_SpinSpeed seconds; e.g. deltaTime
 			// 0.02 and speed 2 give 3.6 degrees. The rotation is applied relative to the current
 			// one, not set absolutely.
-			this.m_Rot = (Time.deltaTime / this.m_SpinSpeed) * 360;
+			this.m_Rot = (UnityEngine.Time.deltaTime / this.m_SpinSpeed) * 360;
 
 			if (this.m_Rot > 360)
 				this.m_Rot -= 360;

@@ -2,7 +2,6 @@
 using UnityEngine;
 using Samurai;
 using Samurai.App.Common;
-using Samurai.App.UI;
 using Samurai.App.Home;
 using Samurai.App.Demo;
 #endregion // DLL可

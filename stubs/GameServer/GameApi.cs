@@ -1,0 +1,233 @@
+// Stand-in for the game's servers: the API paths that the client's request classes name, answered from a small player state in memory, and the CDN's files.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Text.Json;
+
+namespace GameServer
+{
+	/// <summary>
+	/// Answers one request. Each API reply carries "code":"OK" and the fields that the matching
+	/// response class of the client reads; a path without its own answer gets the plain OK. Paths
+	/// under api/ need the access token that auth/accesstoken gave ("Authorization: galnovo TOKEN").
+	/// </summary>
+	public class GameApi
+	{
+		public const string DlcVersion = "1";
+		public const long TokenLifetimeSeconds = 3600;
+
+		public struct Reply
+		{
+			public int status;
+			public string contentType;
+			public byte[] body;
+		}
+
+		class Player
+		{
+			public string deviceId;
+			public string secretKey;
+			public string udid;
+			public string name = string.Empty;
+			public bool signedUp;
+			public uint id;
+			public string lastSignedInAt = string.Empty;
+		}
+
+		static readonly JsonDocumentOptions g_jsonOptions = new JsonDocumentOptions { AllowTrailingCommas = true };
+
+		readonly string m_cdnFolder;
+		readonly Dictionary<string, Player> m_players = new Dictionary<string, Player>();
+		readonly Dictionary<string, Player> m_tokens = new Dictionary<string, Player>();
+		uint m_nextPlayerId = 100001;
+
+		public GameApi(string cdnFolder)
+		{
+			m_cdnFolder = cdnFolder;
+		}
+
+		public Reply Handle(string method, string path, string query, string host, string authorization, string body)
+		{
+			lock (this)
+			{
+				path = path.TrimStart('/');
+				string baseUrl = "http://" + (string.IsNullOrEmpty(host) ? "127.0.0.1:" + Program.DefaultPort : host) + "/";
+				if (path.StartsWith("cdn/"))
+					return File(path.Substring("cdn/".Length));
+
+				Dictionary<string, JsonElement> request = Parse(body);
+				switch (path)
+				{
+				case "rpc/common/host":
+					return Json(Ok(new Dictionary<string, object> { { "Game", baseUrl }, { "CDN", baseUrl + "cdn/" }, { "Banner", baseUrl + "cdn/banner/" } }));
+				case "auth/register":
+					return Register(request);
+				case "auth/accesstoken":
+					return AccessToken(request);
+				}
+				if (!path.StartsWith("api/"))
+					return Json(404, new Dictionary<string, object> { { "code", "NOT_FOUND" } });
+
+				Player player = null;
+				string token = authorization != null && authorization.StartsWith("galnovo ") ? authorization.Substring("galnovo ".Length) : null;
+				if (token == null || !m_tokens.TryGetValue(token, out player))
+					return Json(401, new Dictionary<string, object> { { "code", "UNAUTHORIZED" } });
+
+				switch (path)
+				{
+				case "api/v1/officialinfo/maintenance":
+					return Json(Ok(new Dictionary<string, object> {
+						{ "is_maintenance", false }, { "hardware_maintenance", false }, { "message_schedule", string.Empty }, { "message_body", string.Empty } }));
+				case "api/v1/common/status":
+					return Json(Ok(Status(player, baseUrl)));
+				case "api/v1/common/time":
+					return Json(Ok(new Dictionary<string, object> { { "param", Now() } }));
+				case "api/v1/player/signup":
+					return SignUp(player, request);
+				case "api/v1/player/signin":
+					player.lastSignedInAt = Now();
+					return Json(Ok(new Dictionary<string, object> { { "last_signed_in_at", player.lastSignedInAt }, { "bonuses", new object[0] } }));
+				case "api/v1/player/param":
+					return Json(Ok(new Dictionary<string, object> { { "param", PlayerParam(player) } }));
+				default:
+					return Json(Ok(new Dictionary<string, object>()));
+				}
+			}
+		}
+
+		Reply Register(Dictionary<string, JsonElement> request)
+		{
+			Player player = new Player { deviceId = Guid.NewGuid().ToString("N"), secretKey = Text(request, "secret_key"), udid = Text(request, "udid") };
+			m_players[player.deviceId] = player;
+			return Json(Ok(new Dictionary<string, object> { { "device_id", player.deviceId } }));
+		}
+
+		/// <summary>
+		/// A device this server does not know yet (the stand-in keeps no state across runs) is taken
+		/// in with its secret key; a known device must give its own.
+		/// </summary>
+		Reply AccessToken(Dictionary<string, JsonElement> request)
+		{
+			string deviceId = Text(request, "device_id");
+			string secretKey = Text(request, "secret_key");
+			if (string.IsNullOrEmpty(deviceId))
+				return Json(400, new Dictionary<string, object> { { "code", "BAD_REQUEST" } });
+			Player player;
+			if (!m_players.TryGetValue(deviceId, out player))
+			{
+				player = new Player { deviceId = deviceId, secretKey = secretKey };
+				m_players[deviceId] = player;
+			}
+			else if (player.secretKey != secretKey)
+				return Json(401, new Dictionary<string, object> { { "code", "UNAUTHORIZED" } });
+			string token = Guid.NewGuid().ToString("N");
+			m_tokens[token] = player;
+			return Json(Ok(new Dictionary<string, object> { { "access_token", token }, { "expires_in", TokenLifetimeSeconds } }));
+		}
+
+		Reply SignUp(Player player, Dictionary<string, JsonElement> request)
+		{
+			bool created = !player.signedUp;
+			if (created)
+			{
+				player.signedUp = true;
+				player.id = m_nextPlayerId++;
+				player.name = Text(request, "name");
+				player.udid = Text(request, "udid") ?? player.udid;
+			}
+			return Json(Ok(new Dictionary<string, object> { { "is_created", created } }));
+		}
+
+		Dictionary<string, object> Status(Player player, string baseUrl)
+		{
+			return new Dictionary<string, object> {
+				{ "AppVersion", string.Empty }, { "DlcVersion", DlcVersion }, { "Exist", player.signedUp },
+				{ "QuestId", 0 }, { "RoomId", 0 }, { "Host", "127.0.0.1" }, { "Port", 0 },
+				{ "Banned", false }, { "Closed", false }, { "CloseUntil", string.Empty },
+				{ "Game", baseUrl }, { "CDN", baseUrl + "cdn/" }, { "Banner", baseUrl + "cdn/banner/" }, { "Chat", string.Empty },
+				{ "FgGstatus", string.Empty }, { "FgGurl", string.Empty }, { "MultiplayStatus", string.Empty },
+				{ "ShortId", player.id }, { "Terms", true } };
+		}
+
+		/// <summary>
+		/// A new player: level 1, nothing owned yet.
+		/// </summary>
+		static Dictionary<string, object> PlayerParam(Player player)
+		{
+			Dictionary<string, object> param = new Dictionary<string, object> {
+				{ "ID", player.id }, { "InviteCode", player.id }, { "Name", player.name }, { "Comment", string.Empty },
+				{ "Level", 1 }, { "ApAt", Now() } };
+			foreach (string key in new[] { "Exp", "Money", "GemFree", "GemPaid", "MultiContinueItem", "AppealSamurai", "GachaPoint", "PresentCount",
+				"Kunoichi", "UsedCount", "Ap", "Medal", "Friends", "SoulCoin", "SkillCoin", "RuneMax", "SamuraiSlots", "WeaponSlots" })
+				param[key] = 0;
+			foreach (string key in new[] { "KunoichiList", "SamuraiList", "WeaponList", "ItemList", "FacilityList", "Deck", "PvPAttackDeck",
+				"PvPDefenceDeck", "MobileItemList", "EventItemList", "MissionList", "IntimateList", "TowerSamuraiList", "Spa", "Runes" })
+				param[key] = new object[0];
+			return param;
+		}
+
+		/// <summary>
+		/// A file of the CDN folder: the address below cdn/ is its path in the folder (banners are
+		/// in its banner/ folder).
+		/// </summary>
+		Reply File(string path)
+		{
+			string full = Path.GetFullPath(Path.Combine(m_cdnFolder, path));
+			if (!full.StartsWith(m_cdnFolder + Path.DirectorySeparatorChar) || !System.IO.File.Exists(full))
+				return new Reply { status = 404, contentType = "text/plain", body = Encoding.UTF8.GetBytes("not found") };
+			return new Reply { status = 200, contentType = "application/octet-stream", body = System.IO.File.ReadAllBytes(full) };
+		}
+
+		static Dictionary<string, object> Ok(Dictionary<string, object> fields)
+		{
+			fields["code"] = "OK";
+			fields["Notices"] = new object[0];
+			return fields;
+		}
+
+		static Reply Json(Dictionary<string, object> fields)
+		{
+			return Json(200, fields);
+		}
+
+		static Reply Json(int status, Dictionary<string, object> fields)
+		{
+			return new Reply { status = status, contentType = "application/json", body = JsonSerializer.SerializeToUtf8Bytes(fields) };
+		}
+
+		/// <summary>
+		/// The client writes its bodies with a comma after the last member, which is allowed here.
+		/// </summary>
+		static Dictionary<string, JsonElement> Parse(string body)
+		{
+			Dictionary<string, JsonElement> result = new Dictionary<string, JsonElement>();
+			if (string.IsNullOrWhiteSpace(body))
+				return result;
+			try
+			{
+				using (JsonDocument document = JsonDocument.Parse(body, g_jsonOptions))
+				{
+					if (document.RootElement.ValueKind == JsonValueKind.Object)
+						foreach (JsonProperty property in document.RootElement.EnumerateObject())
+							result[property.Name] = property.Value.Clone();
+				}
+			}
+			catch (JsonException)
+			{
+			}
+			return result;
+		}
+
+		static string Text(Dictionary<string, JsonElement> request, string key)
+		{
+			JsonElement value;
+			return request.TryGetValue(key, out value) && value.ValueKind == JsonValueKind.String ? value.GetString() : null;
+		}
+
+		static string Now()
+		{
+			return DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
+		}
+	}
+}

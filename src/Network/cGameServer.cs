@@ -2083,6 +2083,24 @@ namespace Samurai.Network
 		}
 
 		/**
+		 * ゲームミッションの達成を送る
+		 */
+		public IEnumerator sendGameMission(Common.eGameMission id)
+		{
+			if (checkServerDisabled()) { yield break; }
+			cApiSendMissionRequest api = new cApiSendMissionRequest();
+			api.id = new uint[] { (uint)id };
+
+			cNetworkRequest req = cNetworkManager.GetInstance().request(api);
+			while (!req.isDone)
+			{
+				yield return null;
+			}
+			cApiSendMissionResponse res = (cApiSendMissionResponse)req.getResponseData();
+			m_ResponseCode = (eApiResponseCode)res.code;
+		}
+
+		/**
 		 * フレンドの髪を洗うあずき
 		 */
 		public IEnumerator SpaWash(Home.cFacilitySpa spa, uint friendId, uint kunoichiId, int level)
@@ -2616,6 +2634,22 @@ namespace Samurai.Network
 			cApiItemUseResponse res=(cApiItemUseResponse)req.getResponseData();
 			m_ResponseCode=(eApiResponseCode)res.code;
 			if(m_ResponseCode==eApiResponseCode.OK)
+			{
+				if(item.Category!=Common.eItemCategory.Mobile)
+				{
+					item.consume();
+				}
+				cMetaps.TrackSpendItem(item.Category.ToString(),item.ID.ToString(),1);
+			}
+		}
+
+		/// <summary>
+		/// The multiplay server's answer to an item used in the field: on OK the item is spent as
+		/// useItem spends it.
+		/// </summary>
+		public void MultiplayUseItemProcess(RpcClient.Define.ItemUseStatusCode code, Common.cItem item)
+		{
+			if(code==RpcClient.Define.ItemUseStatusCode.OK)
 			{
 				if(item.Category!=Common.eItemCategory.Mobile)
 				{

@@ -8,12 +8,17 @@ namespace Samurai
 	/// </summary>
 	public static class CSTransform
 	{
-		public static void SetSafeActive(this GameObject obj, bool active)
+		public static bool SetSafeActive(this GameObject obj, bool active)
 		{
-			if (obj != null && obj.activeSelf != active)
+			if (obj == null)
+			{
+				return false;
+			}
+			if (obj.activeSelf != active)
 			{
 				obj.SetActive(active);
 			}
+			return true;
 		}
 
 		public static void SetSafeActive(this Component component, bool active)

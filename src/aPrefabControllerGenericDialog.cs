@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Samurai.UI;
-using Samurai.Debug;
 
 namespace Samurai
 {

@@ -816,7 +816,7 @@ namespace Samurai
         /// shared pool, unloads the bundle and its dependencies, releases the loader, and then
         /// unregisters.
         /// </summary>
-        public void Unload(bool unloadAllLoadedObjects)
+        public void Unload(bool unloadAllLoadedObjects = false)
         {
             var count = base.Release();
             if (count <= 0)

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Samurai.Network.Transporter;
 
 namespace Samurai
 {

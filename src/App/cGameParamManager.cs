@@ -2686,6 +2686,7 @@ namespace Samurai.App {
 
 		public cMultiplayFieldData MultiplayFieldData{
 			get{ return m_MultiplayFieldData; }
+			set{ m_MultiplayFieldData = value; }
 		}
 
 		/// <summary>

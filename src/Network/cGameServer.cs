@@ -2100,6 +2100,38 @@ namespace Samurai.Network
 			m_ResponseCode = (eApiResponseCode)res.code;
 		}
 
+		public IEnumerator sendDailyMission(Common.eDailyMission id, bool clear, int count)
+		{
+			if (checkServerDisabled()) { yield break; }
+			cApiSendDailyMissionRequest api = new cApiSendDailyMissionRequest();
+			api.id = (uint)id;
+			api.clear = clear;
+			api.count = count;
+
+			cNetworkRequest req = cNetworkManager.GetInstance().request(api);
+			while (!req.isDone)
+			{
+				yield return null;
+			}
+			cApiSendMissionResponse res = (cApiSendMissionResponse)req.getResponseData();
+			m_ResponseCode = (eApiResponseCode)res.code;
+		}
+
+		public IEnumerator sendEventMission(cMissionParam[] missions)
+		{
+			if (checkServerDisabled()) { yield break; }
+			cApiSendEventMissionRequest api = new cApiSendEventMissionRequest();
+			api.missions = missions;
+
+			cNetworkRequest req = cNetworkManager.GetInstance().request(api);
+			while (!req.isDone)
+			{
+				yield return null;
+			}
+			cApiSendMissionResponse res = (cApiSendMissionResponse)req.getResponseData();
+			m_ResponseCode = (eApiResponseCode)res.code;
+		}
+
 		/**
 		 * フレンドの髪を洗うあずき
 		 */

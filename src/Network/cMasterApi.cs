@@ -639,6 +639,12 @@ namespace Samurai.Network
     /// </summary>
     public class cCommonWebDetailParam : aParam
     {
+        public enum eType
+        {
+            TEXT,
+            IMAGE,
+        }
+
         private int m_Type;
         private string m_Value;
 

@@ -126,7 +126,7 @@ public class UIScrollView : MonoBehaviour
 	}
 
 	/// <summary>Moves the content back inside the view (at once, or by a spring) if it has left it; true if it had.</summary>
-	public bool RestrictWithinBounds(bool instant, bool horizontal, bool vertical)
+	public bool RestrictWithinBounds(bool instant, bool horizontal, bool vertical = true)
 	{
 		Bounds b = bounds;
 		Vector3 constraint = panel.CalculateConstrainOffset(b.min, b.max);

@@ -95,7 +95,7 @@ namespace Samurai.App.Common
 				if( m_Data[idx].Update ){
 					// Missions are sent one request at a time; a failed send keeps Update so the
 					// next send retries it.
-					yield return cGameManager.StartCoroutine( server.sendDailyMission( id, m_Data[idx].Clear, m_Data[idx].Count), null );
+					yield return cGameManager.StartCoroutine( server.sendDailyMission( id, m_Data[idx].Clear, m_Data[idx].Count) );
 					if( server.ResponseCode == eApiResponseCode.OK ){
 						m_Data[idx].Update = false;
 						if (m_Data[idx].Clear)

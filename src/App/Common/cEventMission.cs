@@ -176,7 +176,7 @@ namespace Samurai.App.Common
 
 			// All pending missions go in one request, so a success clears every Update flag at
 			// once and a failure keeps them all for a retry.
-			yield return cGameManager.StartCoroutine(server.sendEventMission(Param), null);
+			yield return cGameManager.StartCoroutine(server.sendEventMission(Param));
 
 			if( server.ResponseCode == eApiResponseCode.OK ){
 				for( int i=0; i<m_Count; ++i ){

@@ -38,6 +38,11 @@ namespace UnityEngine
 			Write(LogType.Warning, message);
 		}
 
+		public static void Assert(bool condition, object message)
+		{
+			if (!condition) Write(LogType.Error, message);
+		}
+
 		public static void LogError(object message)
 		{
 			Write(LogType.Error, message);

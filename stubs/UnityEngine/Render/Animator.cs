@@ -186,7 +186,12 @@ namespace UnityEngine
 
 		public void SetTrigger(string name)
 		{
-			m_Parameters[StringToHash(name)] = true;
+			SetTrigger(StringToHash(name));
+		}
+
+		public void SetTrigger(int id)
+		{
+			m_Parameters[id] = true;
 		}
 
 		public void SetBool(string name, bool value)
@@ -222,12 +227,22 @@ namespace UnityEngine
 
 		public void SetFloat(string name, float value)
 		{
-			m_Parameters[StringToHash(name)] = value;
+			SetFloat(StringToHash(name), value);
+		}
+
+		public void SetFloat(int id, float value)
+		{
+			m_Parameters[id] = value;
 		}
 
 		public void SetFloat(string name, float value, float dampTime, float deltaTime)
 		{
-			m_Parameters[StringToHash(name)] = value;
+			SetFloat(StringToHash(name), value);
+		}
+
+		public void SetFloat(int id, float value, float dampTime, float deltaTime)
+		{
+			m_Parameters[id] = value;
 		}
 
 		public void Rebind()

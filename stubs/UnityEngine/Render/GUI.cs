@@ -100,6 +100,10 @@ namespace UnityEngine
 			return new GUILayoutOption();
 		}
 
+		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options)
+		{
+		}
+
 		public static void Label(string text, params GUILayoutOption[] options)
 		{
 		}

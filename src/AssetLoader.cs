@@ -700,6 +700,20 @@ namespace Samurai
 	}
 
 	/// <summary>
+	/// 保存済みファイル.
+	/// </summary>
+	public class cAssetLoaderTypeCatch : aAssetLoader
+	{
+		public cAssetLoaderTypeCatch(cAssetBundle assetBundle, string path, eLoadType type)
+			: base(assetBundle, path, type)
+		{
+			m_assetbundle_path = path;
+			m_abname = Path.GetFileName(m_path);
+			m_dataType = eLoadDataType.None;
+		}
+	}
+
+	/// <summary>
 	/// 依存アセットバンドル読み込み.
 	/// </summary>
 	public class cAssetLoaderTypeDependencies : aAssetLoader

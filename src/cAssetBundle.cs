@@ -423,6 +423,9 @@ namespace Samurai
             (ab,path,type)=>new cAssetLoaderTypeDependencies(ab,path,type),
             (ab,path,type)=>new cAssetLoaderTypeCpk(ab,path,type),
             (ab,path,type)=>new cAssetLoaderTypeMovie(ab,path,type),
+            (ab,path,type)=>new cAssetLoaderTypeMultiTextAsset(ab,path,type),
+            (ab,path,type)=>new cAssetLoaderTypeCatch(ab,path,type),
+            (ab,path,type)=>new cAssetLoaderTypeCatch(ab,path,type),
         };
         #region ReleaseAssetBundle
         public static void ReleaseUIAtlases(cUIAtlas[] atlases)

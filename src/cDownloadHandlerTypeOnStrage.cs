@@ -266,7 +266,7 @@ namespace Samurai
 						cCpkManager cpk_mng = cScriptReferences.GetCpkManager();
 						if (cpk_mng != null)
 						{
-							cDlcManifest manifest = m_assetloader.DLCManifest ?? cScriptReferences.GetResourceManager().getDlcManifest(m_assetloader);
+							cDlcManifest manifest = m_assetloader.DLCManifest ?? cScriptReferences.GetResourceManager().getDlcManifest(m_assetloader.abname);
 							cCpkFile cpk_file = new cCpkFile(loader, manifest);
 							// 中身だけなので、ローカルファイルに保存はしない。解凍は非同期処理なので、テキスト配置の時に、開放しないようにする
 							cpk_file.state = cCpkFile.cState.Read;
@@ -516,16 +516,16 @@ namespace Samurai
 											{ // リトライ処理
 												cScriptReferences.GetNetworkManager().setDlcMode(cNetworkManager.eDLCMode.DisableCache);
 												cScriptReferences.GetNetworkManager().clearRetryCount();
-												cScriptReferences.GetResourceManager().reset();
+												cScriptReferences.GetResourceManager().ClearExistsFromPathCache();
 
-												cGameManager.ApplicationRestart();
+												cGameManager.Abort();
 												return true;
 											});
 
 										cGameManager gameMgr = cScriptReferences.GetGameManager(0);
 										gameMgr.GenericUI.ShowConnectingDLC(false);
 
-										cGameManager.GetGeneralError().ShowErrorWindow(cGeneralError.eErrorType.Retry, cDefine.GetMessageString(cMessage.eId.Connect_Error_003), () =>
+										cGameManager.GetGeneralError().ShowErrorWindow(cGeneralError.eErrorType.Retry, Text.Get(cMessage.eId.Connect_Error_003.ToString()), () =>
 										{
 											cGeneralError.eReturnCode ret = cGameManager.GetGeneralError().check(cMessage.eId.Connect_Restore_003);
 
@@ -537,9 +537,9 @@ namespace Samurai
 											}
 											else if (ret == cGeneralError.eReturnCode.Error)
 											{ // エラーを返したらエラーメッセージを表示して再試行 
-												cGameManager.GetGeneralError().ShowErrorWindow(cGeneralError.eErrorType.Retry, cDefine.GetMessageString(cMessage.eId.Connect_Restore_009), () =>
+												cGameManager.GetGeneralError().ShowErrorWindow(cGeneralError.eErrorType.Retry, Text.Get(cMessage.eId.Connect_Restore_009.ToString()), () =>
 												{ // リトライ処理:ここは多重ポップが出ないように(ハックではない)
-													if (!cScriptReferences.GetGameManager(0).GenericUI.IsConnectingDLC)
+													if (!cScriptReferences.GetGameManager(0).GenericUI.IsConnectingShow())
 													{
 														Debug.LogWarning("■■■■■■■■■■ ERROR BOMB ■■■■■■■■■■");
 														eh_catch.invote();
@@ -571,8 +571,8 @@ namespace Samurai
 						}
 					}
 
-					// This calls m_www, not the local www, so it depends on the handler's field
-					// already being set.
+					m_www = www;
+					www = null;
 					m_www.Add();
 
 					m_isDone = true;

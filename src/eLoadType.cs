@@ -18,5 +18,8 @@ namespace Samurai
         Dependencies,
         Cpk,
         Movie,
+        Archive,
+        Catch,
+        WebBlob,
     }
 }

@@ -17,6 +17,7 @@ namespace Samurai.App
 		private		static	System.Exception				g_abortLastException					= null;
 		private		static	bool							g_abortReserve							= false;
 		private		static	int								g_ExceptionCount						= 0;
+		private		static	cGeneralError					g_generalError							= new cGeneralError();
         private static  bool                                g_AbortEnough                           = false;
 
         public static void completedAbort(){g_AbortEnough = false;}
@@ -620,6 +621,11 @@ namespace Samurai.App
 		public static cGameManager GetInstance()
 		{
 			return g_gameManager;
+		}
+
+		public static cGeneralError GetGeneralError()
+		{
+			return g_generalError;
 		}
 
         public static   long            coroutineGenerateCount{ get{ return g_coroutineGenerateCount; } }

@@ -317,7 +317,7 @@ namespace Samurai.ThreeD
 
                 var mat = Matrix4x4.TRS( Vector3.zero, rotate, Vector3.one );
 
-                pos = ( mat * pos );
+                pos = mat.MultiplyVector( pos ); // Unity: mat * (Vector4)pos with w = 0
                 m_cam.transform.position = pos + m_targetPosition;
                 // The camera is turned toward the pivot so it stays aimed at it during the orbit.
                 m_cam.transform.LookAt(m_targetPosition);

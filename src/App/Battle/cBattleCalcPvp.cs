@@ -258,8 +258,8 @@ namespace Samurai.App.Battle
 				cBattleCalcPvpSamuraiSkill.Calc(m_Player, m_Rival, q, eSkillTiming.StartAction, m_Turn, m_SkillInfo);
 				cBattleCalcPvpSamuraiSkill.Feedback(m_Player, m_Rival, q, eSkillTiming.StartAction, m_SkillInfo);
 
-				// コスト
-				ConsumeCommandCost(actor, action);
+				// コスト（再生と同じ払い方）
+				cBattlePvpMain.ConsumeCommandCost(actor, action.ID);
 
 				if (action.isCounterCommand)
 				{
@@ -322,19 +322,6 @@ namespace Samurai.App.Battle
 			{
 				if (q.TargetIndex < 0) return null;
 				return q.targetIsPlayer() ? q.PlayerCondition[q.TargetIndex] : q.RivalCondition[q.TargetIndex];
-			}
-
-			private static void ConsumeCommandCost(cSamurai samurai, cCommandActionData data)
-			{
-				int commandIndex = samurai.getCommandActionIndex(data.ID);
-				if (commandIndex < 0) return;
-				int cost = samurai.getCommandMp(commandIndex);
-				if (cost > 0)
-				{
-					if (data.FlagHP) samurai.HP -= cost;
-					else samurai.MP -= cost;
-				}
-				samurai.countUseSamuraiCommand(commandIndex);
 			}
 
 			//-------------------------------------------------------------------------------------

@@ -1356,7 +1356,7 @@ namespace Samurai.App.Battle
         {
             deck.addMp(BC.GetPvpAverageChakra);
         }
-        private static void ConsumeCommandCost(cSamurai samurai, eCommandAction action)
+        internal static void ConsumeCommandCost(cSamurai samurai, eCommandAction action)
         {
             if (samurai == null) { return; }
             int commandActionIndex = samurai.getCommandActionIndex(action);

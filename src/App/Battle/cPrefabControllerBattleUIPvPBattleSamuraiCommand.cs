@@ -39,14 +39,6 @@ namespace Samurai.App.Battle
 
 		public override void Update()
 		{
-			if( !IsInitialize )
-			{
-				return;
-			}
-			if( IsPlaying )
-			{
-				return;
-			}
 		}
 
 		/// <summary>

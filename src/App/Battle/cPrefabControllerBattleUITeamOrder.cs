@@ -44,14 +44,6 @@ namespace Samurai.App.Battle
 
 		public override void Update()
 		{
-			if( !IsInitialize )
-			{
-				return;
-			}
-			if( IsPlaying )
-			{
-				return;
-			}
 		}
 
 		public GameObject Root

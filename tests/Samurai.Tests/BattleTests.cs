@@ -1,0 +1,593 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using Samurai.App;
+using Samurai.App.Battle;
+using Samurai.App.Common;
+using UnityEngine;
+using Xunit;
+
+namespace Samurai.Tests
+{
+	[CollectionDefinition(nameof(BattleTests), DisableParallelization = true)]
+	public class BattleTestsCollection
+	{
+	}
+
+	/// <summary>
+	/// One samurai action computed by cBattleCalc against an enemy, and a versus battle computed
+	/// by cBattleCalcPvp. The master data (the attack command, the samurai, the enemy, the
+	/// resistances, the parameter table and the battle constants) is written as the game's data
+	/// files and read by the game's own loaders; the rolls come out as each test sets them.
+	/// </summary>
+	[Collection(nameof(BattleTests))]
+	public class BattleTests
+	{
+		const eCommandAction Attack = (eCommandAction)1;
+
+		/// <summary>
+		/// Damage is attack minus defence, scaled by the target's resistance to the element and
+		/// doubled by a critical (P#0).
+		/// </summary>
+		const string DamageFormula = "(ACT#Atk_-TGT#Def_)*TGT#AElementDamageRate*(1+P#0)";
+
+		/// <summary>The same without the resistance, for the element that is absorbed.</summary>
+		const string PlainFormula = "(ACT#Atk_-TGT#Def_)*(1+P#0)";
+
+		//-----------------------------------------------------------------------------------------
+		// The game's data files
+		//-----------------------------------------------------------------------------------------
+
+		/// <summary>Writes a record with the field types the game's loaders read.</summary>
+		sealed class Record
+		{
+			readonly MemoryStream m_Stream = new MemoryStream();
+			readonly BinaryWriter m_Writer;
+			public Record() { m_Writer = new BinaryWriter(m_Stream); }
+			public Record U8(int v) { m_Writer.Write((byte)v); return this; }
+			public Record U16(int v) { m_Writer.Write((ushort)v); return this; }
+			public Record S16(int v) { m_Writer.Write((short)v); return this; }
+			public Record S32(int v) { m_Writer.Write(v); return this; }
+			public Record U32(uint v) { m_Writer.Write(v); return this; }
+			public Record Str(string s) { m_Writer.Write(Encoding.Unicode.GetBytes(s + "\0")); return this; }
+			public Record Zeros(int count) { m_Writer.Write(new byte[count]); return this; }
+			public Record Repeat(int count, Func<int, int> value, Func<Record, int, Record> write)
+			{
+				for (int i = 0; i < count; i++) write(this, value(i));
+				return this;
+			}
+			public byte[] Bytes { get { m_Writer.Flush(); return m_Stream.ToArray(); } }
+		}
+
+		/// <summary>
+		/// The game's binary reader over files held in memory; a file that is not given reads as
+		/// empty, so its table loads with no rows.
+		/// </summary>
+		sealed class FileReader : cBinaryReader
+		{
+			static readonly FieldInfo s_Reader = typeof(cBinaryReader).GetField("m_BinaryReader", BindingFlags.NonPublic | BindingFlags.Instance);
+			static readonly FieldInfo s_Stream = typeof(cBinaryReader).GetField("m_Stream", BindingFlags.NonPublic | BindingFlags.Instance);
+			static readonly FieldInfo s_Open = typeof(cBinaryReader).GetField("m_IsOpen", BindingFlags.NonPublic | BindingFlags.Instance);
+			readonly Dictionary<string, byte[]> m_Files;
+			public FileReader(Dictionary<string, byte[]> files) { m_Files = files; }
+			public override bool open(string name)
+			{
+				close();
+				byte[] bytes;
+				MemoryStream stream = new MemoryStream(m_Files.TryGetValue(name, out bytes) ? bytes : new byte[0]);
+				s_Stream.SetValue(this, stream);
+				s_Reader.SetValue(this, new BinaryReader(stream));
+				s_Open.SetValue(this, true);
+				return true;
+			}
+		}
+
+		static byte[] Table(params byte[][] rows)
+		{
+			Record r = new Record().S32(rows.Length);
+			MemoryStream s = new MemoryStream();
+			s.Write(r.Bytes, 0, 4);
+			foreach (byte[] row in rows) s.Write(row, 0, row.Length);
+			return s.ToArray();
+		}
+
+		/// <summary>A physical single-target attack of the given element, with no cost.</summary>
+		static byte[] CommandRecord(eElement element, string formula)
+		{
+			return new Record()
+				.U16((int)eAttackRange.EnemySingle).U16((int)eAttackType.Physical).U16((int)eCommandActionIcon.Physical)
+				.U16((int)element).U16(0).U8((int)eCommandCostType.None)
+				.Str(formula).Str("").Str("").Str("")
+				.Bytes;
+		}
+
+		/// <summary>A fixed-length string field: the text padded with NULs.</summary>
+		static string FixedString(string text, int length) { return text + new string('\0', length - text.Length - 1); }
+
+		/// <summary>A command record of zeros (the unused command 0), as long as the loader reads.</summary>
+		static byte[] EmptyCommandRecord()
+		{
+			FileReader reader = new FileReader(new Dictionary<string, byte[]> { { "Zeros", new byte[1 << 16] } });
+			reader.open("Zeros");
+			new cCommandActionData().load((eCommandAction)0, reader);
+			return new byte[reader.BaseStream.Position];
+		}
+
+		/// <summary>A sword samurai with the given HP, attack and luck (agility 10, the rest 0).</summary>
+		static byte[] SamuraiRecord(int hp, int atk, int luck, int spAtk = 0)
+		{
+			Record r = new Record()
+				.U8((int)eWeaponType.Sword).U16(0).U16(0).U16(0)      // weapon type, resistances
+				.U16(0).U16(0).U16(0)                                 // base exp, parts, next id
+				.Zeros(2 * cSamuraiData.RarityUpFeedMax)
+				.Zeros(2 * cSamuraiData.EquipCompMax)
+				.S16(hp).S16(0).S16(atk).S16(0).S16(0).S16(0).S16(10).S16(luck).S16(0).S16(0)
+				.S16(spAtk).S16(0).S16(0).S16(0);
+			for (int i = 0; i < cSamuraiData.CommandActionMax; i++)
+				r.U16(i == cSamurai.NormalAttack ? (int)Attack : 0);
+			return r.Bytes;
+		}
+
+		/// <summary>
+		/// An enemy with the given HP, defence and luck; <paramref name="resistance"/> is its row
+		/// of the damage resistance table (<see cref="Resistances"/>), and its own element table
+		/// says the same (weak to fire, absorbs water).
+		/// </summary>
+		static byte[] EnemyRecord(int hp, int def, int luck, int resistance = NeutralRow)
+		{
+			return new Record()
+				.U8((int)eWeaponType.Sword).U16(resistance).U16(0).U16(0)
+				.U8(1).U8(0).U8((int)eElement.None).U8(0).U8(0).S16(100).U16(0)
+				.S32(hp).S32(0).S32(0).S32(def).S32(0).S32(0).S32(10).S32(luck).S32(0).S32(0)
+				.S32(0).S32(0).S32(0).S32(0).S32(0)
+				.Zeros(2 * cEnemyData.EnemyActionMax).Zeros(2 * cEnemyData.TurnMax * 3)
+				.U16(1).S16((int)eWeaponType.Sword).U16(0).U16(0)
+				.Zeros(2 * cEnemyData.EnemySkillMax)
+				.Repeat(cEnemyData.WeakElementMax, e => e == (int)eElement.Fire && resistance == WeakToFireRow ? 1 : 0, (r, v) => r.U8(v))
+				.Repeat(cEnemyData.WeakElementMax, e => 100, (r, v) => r.U8(v))
+				.Repeat(cEnemyData.WeakElementMax, e => e == (int)eElement.Water && resistance == AbsorbsWaterRow ? 100 : 0, (r, v) => r.U8(v))
+				.Bytes;
+		}
+
+		const int NeutralRow = 0, WeakToFireRow = 1, AbsorbsWaterRow = 2;
+
+		/// <summary>
+		/// The damage resistance table: per element and weapon the percentage of damage taken
+		/// (100 neutral, above 100 weak, negative absorbed).
+		/// </summary>
+		static byte[] Resistances()
+		{
+			Record r = new Record().S32(3);
+			foreach (int row in new[] { NeutralRow, WeakToFireRow, AbsorbsWaterRow })
+			{
+				for (int type = 0; type < (int)cResistanceDamageData.eType.Max; type++)
+				{
+					int value = 100;
+					if (row == WeakToFireRow && type == (int)cResistanceDamageData.eType.ElementFire) value = 150;
+					if (row == AbsorbsWaterRow && type == (int)cResistanceDamageData.eType.ElementWater) value = -100;
+					r.S16(value);
+				}
+			}
+			return r.Bytes;
+		}
+
+		/// <summary>
+		/// The parameter table of the battle actors: every parameter the actor works out
+		/// (_Atk from Atk_, _HPMax from HPMax_, _RPlsDmg_Fire from RPlsDmg_Fire_...) is its own
+		/// value plus the buffs of its statuses.
+		/// </summary>
+		static byte[] BattleStatusTargets()
+		{
+			const int size = 301;
+			Record r = new Record().S32(size);
+			for (int i = 0; i < size; i++)
+			{
+				string name = Enum.IsDefined(typeof(eBattleStatusTarget), i) ? ((eBattleStatusTarget)i).ToString().TrimStart('_') : null;
+				eBattleFormulaUnitWork work = eBattleFormulaUnitWork.None;
+				if (name != null && !Enum.TryParse(name + "_", out work)) Enum.TryParse(name, out work);
+				if (work == eBattleFormulaUnitWork.None)
+				{
+					r.U16(0).S16(0).Str("").S32(0).S32(0).Str("").S32(0).S32(0);
+					continue;
+				}
+				r.U16((int)work).S16(0).Str("P#0+P#1").S32(-1000000).S32(1000000).Str("P#0+P#1").S32(-1000000).S32(1000000);
+			}
+			return r.Bytes;
+		}
+
+		static byte[] BattleConstants(Dictionary<eBattleConstantsData, uint> values)
+		{
+			Record r = new Record();
+			foreach (eBattleConstantsData e in Enum.GetValues(typeof(eBattleConstantsData)))
+			{
+				uint v;
+				r.U32(values.TryGetValue(e, out v) ? v : 0u);
+			}
+			return r.Bytes;
+		}
+
+		//-----------------------------------------------------------------------------------------
+		// Game start and master data
+		//-----------------------------------------------------------------------------------------
+
+		static void Boot()
+		{
+			if (cGameManager.GetInstance() != null)
+				return;
+			UnityEngine.Player.dataFolder = Path.Combine(Path.GetTempPath(), "SamuraiBattleTests");
+			new GameObject("Supervisor").AddComponent<cMbSupervisor>();
+			UnityEngine.Player.Step();
+			UnityEngine.Time.timeScale = 1f;
+		}
+
+		/// <summary>
+		/// Rolls that come out as given: every integer roll returns the low end plus
+		/// <see cref="Roll"/> (capped to the range), every float roll <see cref="Unit"/>.
+		/// </summary>
+		sealed class FixedRandom : System.Random
+		{
+			public int Roll;
+			public double Unit = 0.5;
+			public override int Next(int minValue, int maxValue) { return Math.Min(minValue + Roll, Math.Max(minValue, maxValue - 1)); }
+			public override int Next(int maxValue) { return Next(0, maxValue); }
+			public override int Next() { return Roll; }
+			public override double NextDouble() { return Unit; }
+			protected override double Sample() { return Unit; }
+		}
+
+		/// <summary>
+		/// The battle: master data loaded by the game's loaders, the samurai in the player's deck
+		/// and the enemy in slot 0. Restores the parameter manager's tables when disposed.
+		/// </summary>
+		sealed class Battle : IDisposable
+		{
+			static readonly string[] s_Loads = {
+				"loadSamuraiData", "loadCommandActionData", "loadEnemyData", "loadEquipCompData", "loadBattleFormulaData",
+				"loadBattleStatusTargetData", "loadRuneData", "loadResistanceDamageData", "loadResistanceConditionData",
+				"loadResistanceDownData",
+			};
+			static readonly Dictionary<string, Type> s_EmptySlots = new Dictionary<string, Type> {
+				{ "m_EquipItemData", typeof(cEquipItemData) },
+			};
+			static readonly FieldInfo[] s_Fields = typeof(cGameParamManager).GetFields(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+			readonly Dictionary<FieldInfo, object> m_Saved = new Dictionary<FieldInfo, object>();
+			readonly cGameParamManager m_Params;
+			readonly cSamurai m_OldSamurai;
+
+			public readonly FixedRandom Random = new FixedRandom();
+			public readonly cSamurai Samurai;
+			public readonly cEnemy Enemy;
+			public readonly cBattleCalc Calc;
+
+			public Battle(byte[] samurai, byte[] enemy, eElement commandElement = eElement.None, Dictionary<eBattleConstantsData, uint> constants = null, string formula = DamageFormula)
+			{
+				Boot();
+				m_Params = cGameManager.GetInstance().ParamManager;
+				foreach (FieldInfo field in s_Fields) m_Saved[field] = field.GetValue(m_Params);
+
+				// Hit chance: 100 % times the luck ratio, at most 95 %; no critical unless a test
+				// gives CRITICALITY_MAX.
+				Dictionary<eBattleConstantsData, uint> c = new Dictionary<eBattleConstantsData, uint> {
+					{ eBattleConstantsData.HITTRATE_NUMBER, 100 }, { eBattleConstantsData.HITTRATE_NUMBER2, 100 },
+					{ eBattleConstantsData.HITRATE_MAX, 95 },
+				};
+				if (constants != null) foreach (var kv in constants) c[kv.Key] = kv.Value;
+
+				Dictionary<string, byte[]> files = new Dictionary<string, byte[]> {
+					{ "CommandAction", Table(EmptyCommandRecord(), CommandRecord(commandElement, formula)) },
+					{ "Samurai", Table(samurai) },
+					{ "Enemy", Table(enemy) },
+					{ "BattleFormula", new byte[] { 0, 0, 0, 0 } },
+					{ "EquipComp", new Record().S32(1).Bytes },
+					{ "BattleStatusTarget", BattleStatusTargets() },
+					{ "ResistanceDamage", Resistances() },
+					{ "ResistanceCondition", new Record().S32(1).Bytes },
+					{ "ResistanceDown", new Record().S32(1).Bytes },
+				};
+				FileReader reader = new FileReader(files);
+				// Stats are the base values of the data: the growth expression is the base
+				// parameter alone and every type multiplier is 1.
+				files["ConstantsSamurai"] = new Record().S32(0).S32(0).S32(0).S32(0).Str(FixedString("SS_Param", 1024)).Bytes;
+				Record typeMag = new Record();
+				for (int type = 0; type < 7; type++) typeMag.S32(type).Repeat(14, i => 1000, (r, v) => r.S32(v));
+				files["ConstantsSamuraiTypeMag"] = typeMag.Bytes;
+				cConstantsSamuraiData samuraiConstants = new cConstantsSamuraiData();
+				reader.open("ConstantsSamurai");
+				samuraiConstants.load(reader);
+				Field("m_ConstantsSamuraiData").SetValue(m_Params, samuraiConstants);
+				cConstantsSamuraiTypeMag typeMags = new cConstantsSamuraiTypeMag();
+				reader.open("ConstantsSamuraiTypeMag");
+				typeMags.load(reader);
+				Field("m_ConstantsSamuraiTypeMag").SetValue(m_Params, typeMags);
+				// Levels 0 and 1 without growth, command level 1, brush-up level 0 at 100 %.
+				Record expFile = new Record().S32(2);
+				for (int level = 0; level < 2; level++) expFile.S16(level).S16(0).S32(0).Zeros(2 * cSamuraiExpData.RareLevelMax * 5);
+				expFile.S32(1).S32(1).S32(0);
+				expFile.S32(1).S16(0).S16(0).S32(0).S16(100).S16(100).S16(100).S16(0).S16(0).S16(0);
+				files["Exp"] = expFile.Bytes;
+				cExpTable exp = new cExpTable();
+				exp.loadExpData(reader);
+				Field("m_ExpTable").SetValue(m_Params, exp);
+
+				Field("m_Reader").SetValue(m_Params, reader);
+				foreach (string load in s_Loads)
+					typeof(cGameParamManager).GetMethod(load, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(m_Params, null);
+				Field("m_Reader").SetValue(m_Params, null);
+				// Tables the samurai looks its empty slots up in.
+				foreach (var table in s_EmptySlots)
+					Field(table.Key).SetValue(m_Params, Array.CreateInstance(table.Value, 1));
+
+				cBattleConstantsData bc = new cBattleConstantsData();
+				files["BC"] = BattleConstants(c);
+				reader.open("BC");
+				bc.load(reader);
+				Field("m_BattleConstantsData").SetValue(m_Params, bc);
+				Field("m_Random").SetValue(m_Params, Random);
+
+				Samurai = new cSamurai(m_Params.getSamuraiData((eSamurai)0), 1);
+				m_OldSamurai = m_Params.Player.Deck.getSamurai(0);
+				m_Params.Player.Deck.setSamurai(0, Samurai);
+
+				Enemy = new cEnemy(m_Params.getEnemyData((eEnemy)0), 1);
+				Calc = new cBattleCalc(new cSceneControllerBattleMain());
+				Calc.Enemy[0] = Enemy;
+			}
+
+			FieldInfo Field(string name)
+			{
+				return typeof(cGameParamManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+			}
+
+			/// <summary>The samurai in slot 0 uses its normal attack on the enemy in slot 0.</summary>
+			public void Attack()
+			{
+				Calc.ActorSide = eActorSide.Player;
+				Calc.ActorIndex = 0;
+				Calc.TargetIndex = 0;
+				Calc.CommandActionData = m_Params.getCommandActionData(BattleTests.Attack);
+				Calc.calcAction();
+			}
+
+			public void Dispose()
+			{
+				m_Params.Player.Deck.setSamurai(0, m_OldSamurai);
+				foreach (var kv in m_Saved) kv.Key.SetValue(m_Params, kv.Value);
+			}
+		}
+
+		static Dictionary<eBattleConstantsData, uint> CriticalAtMost(uint percent)
+		{
+			return new Dictionary<eBattleConstantsData, uint> { { eBattleConstantsData.CRITICALITY_MAX, percent } };
+		}
+
+		/// <summary>
+		/// A samurai (attack 120) hits an enemy (defence 20) with its normal attack: 100 damage,
+		/// which leaves an enemy of 300 HP standing and finishes one of 100 HP.
+		/// </summary>
+		[Theory]
+		[InlineData(300, false)]
+		[InlineData(100, true)]
+		public void NormalAttackDealsAttackMinusDefence(int enemyHP, bool finishes)
+		{
+			using (Battle b = new Battle(SamuraiRecord(500, 120, 10), EnemyRecord(enemyHP, 20, 10)))
+			{
+				b.Random.Roll = 50;
+				b.Attack();
+
+				Assert.True(b.Calc.Hit[0]);
+				Assert.False(b.Calc.Critical[0]);
+				Assert.Equal(eDamageType.Normal, b.Calc.DamageType[0]);
+				Assert.Equal(100, b.Calc.Damage[0]);
+				Assert.Equal(enemyHP, b.Enemy.HP);
+				Assert.Equal(finishes, b.Calc.checkAttackFinish());
+			}
+		}
+
+		//-----------------------------------------------------------------------------------------
+		// Hit
+		//-----------------------------------------------------------------------------------------
+
+		/// <summary>A roll above the hit chance (95 %) misses: no damage.</summary>
+		[Fact]
+		public void RollAboveTheHitChanceMisses()
+		{
+			using (Battle b = new Battle(SamuraiRecord(500, 120, 10), EnemyRecord(300, 20, 10)))
+			{
+				b.Random.Roll = 99;
+				b.Attack();
+
+				Assert.False(b.Calc.Hit[0]);
+				Assert.Equal(0, b.Calc.Damage[0]);
+				Assert.Equal(eDamageType.Miss, b.Calc.DamageType[0]);
+				Assert.False(b.Calc.checkAttackFinish());
+			}
+		}
+
+		/// <summary>
+		/// The hit chance follows the luck ratio: luck 10 against 40 hits at most 25 %, so a roll
+		/// of 30 misses that enemy but hits one of equal luck.
+		/// </summary>
+		[Theory]
+		[InlineData(40, false)]
+		[InlineData(10, true)]
+		public void HitChanceFollowsTheLuckRatio(int enemyLuck, bool hits)
+		{
+			using (Battle b = new Battle(SamuraiRecord(500, 120, 10), EnemyRecord(300, 20, enemyLuck)))
+			{
+				b.Random.Roll = 30;
+				b.Attack();
+
+				Assert.Equal(hits, b.Calc.Hit[0]);
+			}
+		}
+
+		//-----------------------------------------------------------------------------------------
+		// Critical
+		//-----------------------------------------------------------------------------------------
+
+		/// <summary>
+		/// With a critical chance of 30 % a roll of 0 is a critical: the formula's critical term
+		/// doubles the damage and it shows as a critical.
+		/// </summary>
+		[Fact]
+		public void CriticalDoublesTheDamage()
+		{
+			using (Battle b = new Battle(SamuraiRecord(500, 120, 10), EnemyRecord(300, 20, 10), constants: CriticalAtMost(30)))
+			{
+				b.Random.Roll = 0;
+				b.Attack();
+
+				Assert.True(b.Calc.Critical[0]);
+				Assert.Equal(eDamageType.Critical, b.Calc.DamageType[0]);
+				Assert.Equal(200, b.Calc.Damage[0]);
+			}
+		}
+
+		/// <summary>A roll above the critical chance is an ordinary hit.</summary>
+		[Fact]
+		public void RollAboveTheCriticalChanceIsAnOrdinaryHit()
+		{
+			using (Battle b = new Battle(SamuraiRecord(500, 120, 10), EnemyRecord(300, 20, 10), constants: CriticalAtMost(30)))
+			{
+				b.Random.Roll = 40;
+				b.Attack();
+
+				Assert.True(b.Calc.Hit[0]);
+				Assert.False(b.Calc.Critical[0]);
+				Assert.Equal(100, b.Calc.Damage[0]);
+			}
+		}
+
+		//-----------------------------------------------------------------------------------------
+		// Element
+		//-----------------------------------------------------------------------------------------
+
+		/// <summary>
+		/// A fire attack on an enemy that takes 150 % from fire deals 150 and is an element
+		/// critical (weak), which can knock it down.
+		/// </summary>
+		[Fact]
+		public void ElementTheEnemyIsWeakToDealsMoreAndIsAnElementCritical()
+		{
+			using (Battle b = new Battle(SamuraiRecord(500, 120, 10), EnemyRecord(300, 20, 10, WeakToFireRow), eElement.Fire))
+			{
+				b.Random.Roll = 50;
+				b.Attack();
+
+				Assert.True(b.Calc.Hit[0]);
+				Assert.True(b.Calc.ElementCritical[0]);
+				Assert.Equal(eDamageType.Weak, b.Calc.DamageType[0]);
+				Assert.Equal(150, b.Calc.Damage[0]);
+			}
+		}
+
+		/// <summary>The same fire attack on an enemy without that weakness is no element critical.</summary>
+		[Fact]
+		public void ElementWithoutWeaknessIsNoElementCritical()
+		{
+			using (Battle b = new Battle(SamuraiRecord(500, 120, 10), EnemyRecord(300, 20, 10), eElement.Fire))
+			{
+				b.Random.Roll = 50;
+				b.Attack();
+
+				Assert.False(b.Calc.ElementCritical[0]);
+				Assert.Equal(100, b.Calc.Damage[0]);
+			}
+		}
+
+		/// <summary>
+		/// A water attack on an enemy that absorbs water always lands but deals nothing: the
+		/// enemy absorbs the damage (100) instead, even on a roll that would miss.
+		/// </summary>
+		[Fact]
+		public void AbsorbedElementHealsInsteadOfDamaging()
+		{
+			using (Battle b = new Battle(SamuraiRecord(500, 120, 10), EnemyRecord(300, 20, 10, AbsorbsWaterRow), eElement.Water, formula: PlainFormula))
+			{
+				b.Random.Roll = 99;
+				b.Attack();
+
+				Assert.False(b.Calc.Hit[0]);
+				Assert.Equal(0, b.Calc.Damage[0]);
+				Assert.Equal(100, b.Calc.Absorption[0]);
+				Assert.Equal(eDamageType.Absorption, b.Calc.DamageType[0]);
+			}
+		}
+
+		//-----------------------------------------------------------------------------------------
+		// Finishing blow
+		//-----------------------------------------------------------------------------------------
+
+		/// <summary>
+		/// An enemy with the last-stand skill survives the blow that would finish it with 1 HP.
+		/// </summary>
+		[Fact]
+		public void LastStandKeepsTheEnemyAtOneHP()
+		{
+			using (Battle b = new Battle(SamuraiRecord(500, 120, 10), EnemyRecord(60, 20, 10)))
+			{
+				b.Random.Roll = 50;
+				b.Attack();
+				Assert.True(b.Calc.checkAttackFinish());
+
+				b.Calc.lastmanStandingEnemyDamageOverride(b.Enemy);
+
+				Assert.Equal(59, b.Calc.Damage[0]);
+				Assert.False(b.Calc.checkAttackFinish());
+			}
+		}
+
+		//-----------------------------------------------------------------------------------------
+		// Versus battle
+		//-----------------------------------------------------------------------------------------
+
+		/// <summary>
+		/// Two lone samurai of the same data fight it out (normal attacks, 120 damage a hit
+		/// against 300 HP, PvP damage at 100 %): the record the scene replays shows every hit
+		/// taking its damage off the HP the target had, the player's samurai (first on equal
+		/// speed) wins on its third hit, and the samurai handed in are left in the battle's start
+		/// state, where the replay begins.
+		/// </summary>
+		[Fact]
+		public void VersusBattleRecordsEveryHitUntilOneSideFalls()
+		{
+			Dictionary<eBattleConstantsData, uint> pvp = new Dictionary<eBattleConstantsData, uint> {
+				{ eBattleConstantsData.PVP_TURN_MAX, 10 }, { eBattleConstantsData.PVP_DAMAGE_RATE, 100 },
+				{ eBattleConstantsData.HITRATE_MAX, 100 }, { eBattleConstantsData.PVP_PHYSICALATTACK_RATE, 100 },
+			};
+			using (Battle b = new Battle(SamuraiRecord(300, 120, 10), EnemyRecord(300, 20, 10), constants: pvp))
+			{
+				b.Random.Roll = 50;
+				cSamurai player = b.Samurai;
+				cSamurai rival = new cSamurai(player.Data, 2);
+				player.HP = 1;
+				cPvPData data = new cPvPData();
+				data.SrcInfo.setSamurai(0, player);
+				data.SrcInfo.setRival(0, rival);
+
+				cBattleCalcPvp.CalcInit();
+				cBattleCalcPvp.Calc(data);
+
+				int playerHits = 0, rivalHits = 0;
+				foreach (Samurai.App.Battle.cPvpActionQueue q in data.DstInfo.QueueList)
+				{
+					if (q.QueueType != Samurai.App.Battle.cPvpActionQueue.eQueueType.Action) continue;
+					cSamuraiActionCondition hit = q.targetIsPlayer() ? q.PlayerCondition[q.TargetIndex] : q.RivalCondition[q.TargetIndex];
+					Assert.True(hit.Hit);
+					Assert.Equal(120, hit.Damage);
+					Assert.Equal(Math.Max(0, hit.BeforeHP - hit.Damage), hit.AfterHP);
+					if (q.actorIsPlayer()) playerHits++; else rivalHits++;
+				}
+				Assert.Equal(3, playerHits);
+				Assert.Equal(2, rivalHits);
+				Assert.True(data.DstInfo.Victory);
+				Assert.True(data.DstInfo.PlayerSurvival[0]);
+				Assert.False(data.DstInfo.RivalSurvival[0]);
+				Assert.Equal(player.HPMax, player.HP);
+				Assert.Equal(rival.HPMax, rival.HP);
+			}
+		}
+	}
+}

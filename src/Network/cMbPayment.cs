@@ -409,7 +409,7 @@ namespace Samurai.Network
 			m_PaymentResult = ePaymentResult.PaymentError;
 			m_AddedGemInfo.reset();
 
-			cManagementData data = gm.ParamManager.ManagementData;
+			cManagementData data = cGameManager.GetInstance().ParamManager.ManagementData;
 			cShopItemData itemdata = data.getPurchaseShopItemData(item);
 			// Closed or unknown items return without hiding the connecting indicator.
 			if (itemdata==null || itemdata.isOpened==false) {

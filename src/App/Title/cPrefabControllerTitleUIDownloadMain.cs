@@ -97,7 +97,7 @@ namespace Samurai.App.Title
 				yield return null;
 			}
 			ResourceManager.InstantiatePrefabUI(ab.Object, this, eLayer.UI);
-			ab.Unload(false);
+			ab.Unload();
 		}
 		
 		/// <summary>

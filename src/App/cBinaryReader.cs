@@ -73,9 +73,7 @@ namespace Samurai.App
                     return true;
                 }
 
-                // PeekChar returns -1 both at the end of the stream and when the next bytes cannot
-                // be decoded as a character, so either case latches the end flag.
-                if (m_BinaryReader != null && m_BinaryReader.PeekChar() == -1)
+                if (m_BinaryReader != null && m_BinaryReader.BaseStream.Position >= m_BinaryReader.BaseStream.Length)
                 {
                     // Latched: once set it stays true until open() or close() clears it, even if
                     // the position moves back.

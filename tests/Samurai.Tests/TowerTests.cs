@@ -1,0 +1,329 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using Samurai.App;
+using Samurai.App.Common;
+using Samurai.Network;
+using UnityEngine;
+using Xunit;
+
+namespace Samurai.Tests
+{
+	/// <summary>
+	/// The tower challenge kept by cTower: the tower list and the floors written as the game's data
+	/// files and read by its loaders, the server's tower parameters handed to Init as getTowerParam
+	/// does, and the local save that a battle writes and the title reads back to resume.
+	/// </summary>
+	public class TowerTests
+	{
+		/// <summary>
+		/// Every data file gets a name of its own: the reader keeps a loaded file for good.
+		/// </summary>
+		static int s_File = 9000;
+
+		sealed class Record
+		{
+			readonly MemoryStream m_Stream = new MemoryStream();
+			readonly BinaryWriter m_Writer;
+			public Record() { m_Writer = new BinaryWriter(m_Stream); }
+			public Record U8(int v) { m_Writer.Write((byte)v); return this; }
+			public Record U16(int v) { m_Writer.Write((ushort)v); return this; }
+			public Record S16(int v) { m_Writer.Write((short)v); return this; }
+			public Record S32(int v) { m_Writer.Write(v); return this; }
+			public Record Add(byte[] bytes) { m_Writer.Write(bytes); return this; }
+			public byte[] Bytes { get { m_Writer.Flush(); return m_Stream.ToArray(); } }
+		}
+
+		/// <summary>A tower of the list, open from start to end, cured over intervalHours for gems.</summary>
+		static byte[] Tower(int no, int reference, DateTime start, DateTime end, bool enable = true, int intervalHours = 24, int gems = 10)
+		{
+			return new Record()
+				.U16(no).U16(start.Year).U16(end.Year).U16(reference)
+				.U8(start.Month).U8(start.Day).U8(start.Hour).U8(start.Minute)
+				.U8(end.Month).U8(end.Day).U8(end.Hour).U8(end.Minute)
+				.U8(enable ? 1 : 0).S32(intervalHours).S32(gems)
+				.Bytes;
+		}
+
+		/// <summary>A floor of the given number of waves, one enemy each.</summary>
+		static byte[] Floor(int no, int waves)
+		{
+			Record r = new Record().U16(no).U16(0).S16(100).U16(0).S16(0).S32(0).S32(0).S32(0).S16(0).S32(0).U16(waves);
+			for (int w = 0; w < waves; w++)
+			{
+				r.U16(0);
+				for (int e = 0; e < cTowerData.ENEMY_MAX; e++)
+					r.U16(e == 0 ? 1 : 0).U16(1);
+			}
+			return r.Bytes;
+		}
+
+		static string WriteFile(string path, params byte[][] records)
+		{
+			string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".bytes");
+			Directory.CreateDirectory(Path.GetDirectoryName(file));
+			using (FileStream s = File.Create(file))
+				foreach (byte[] r in records) s.Write(r, 0, r.Length);
+			return path;
+		}
+
+		static void Run(IEnumerator routine)
+		{
+			bool done = false;
+			cGameManager.StartCoroutine(Finish(routine, () => done = true));
+			StepUntil(() => done);
+		}
+
+		static IEnumerator Finish(IEnumerator routine, Action end)
+		{
+			yield return routine;
+			end();
+		}
+
+		/// <summary>Files and saves are read and written on worker threads: the wait is in real time.</summary>
+		static void StepUntil(Func<bool> done)
+		{
+			System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+			while (!done() && watch.Elapsed.TotalSeconds < 10)
+			{
+				UnityEngine.Player.Step();
+				System.Threading.Thread.Sleep(1);
+			}
+			Assert.True(done());
+		}
+
+		/// <summary>
+		/// The started game with a tower list of its own, a fresh tower state, no local save and a
+		/// heroine (whose MP the save keeps); the parameter manager's state is put back when disposed.
+		/// </summary>
+		sealed class Game : IDisposable
+		{
+			static readonly string[] s_Fields = { "m_TowerListData", "m_TowerData", "m_Tower" };
+			readonly object[] m_Saved = new object[s_Fields.Length];
+			static readonly string[] s_DeviceKeys = { "PLAYERPREFS_DEVICE_ID", "PLAYERPREFS_SECRET_KEY" };
+			readonly string[] m_OldDeviceKeys = new string[s_DeviceKeys.Length];
+			readonly cKunoichi m_OldKunoichi;
+			public readonly cGameParamManager Params;
+
+			public Game(params byte[][] towers)
+			{
+				if (cGameManager.GetInstance() == null)
+				{
+					UnityEngine.Player.dataFolder = Path.Combine(Path.GetTempPath(), "SamuraiTowerTests");
+					new GameObject("Supervisor").AddComponent<cMbSupervisor>();
+					UnityEngine.Player.Step();
+				}
+				UnityEngine.Time.timeScale = 1f;
+				Params = cGameManager.GetInstance().ParamManager;
+				for (int i = 0; i < s_Fields.Length; i++) m_Saved[i] = Field(s_Fields[i]).GetValue(Params);
+
+				cBinaryReader reader = new cBinaryReader();
+				reader.loadAndOpen(WriteFile("TowerTests/TowerList" + (++s_File), towers));
+				StepUntil(() => !reader.IsLoading);
+				cTowerListData list = new cTowerListData();
+				list.load(reader);
+				reader.unload();
+				Field("m_TowerListData").SetValue(Params, list);
+				Field("m_TowerData").SetValue(Params, null);
+				Field("m_Tower").SetValue(Params, new cTower());
+				// The local save is sealed with the keys that registering the device stores.
+				for (int i = 0; i < s_DeviceKeys.Length; i++)
+				{
+					m_OldDeviceKeys[i] = PlayerPrefs.HasKey(s_DeviceKeys[i]) ? PlayerPrefs.GetString(s_DeviceKeys[i]) : null;
+					PlayerPrefs.SetString(s_DeviceKeys[i], s_DeviceKeys[i] + "-of-this-device");
+				}
+				cTower.DeleteLocalStrageStatic();
+
+				m_OldKunoichi = Params.Player.Kunoichi;
+				Params.Player.Kunoichi = new cKunoichi(new cKunoichiData());
+			}
+
+			public cTower Tower { get { return Params.Tower; } }
+
+			/// <summary>The floors of the tower of that reference, as loadOpenedTowerData reads them.</summary>
+			public static void WriteFloors(int reference, params byte[][] floors)
+			{
+				WriteFile(string.Format("Tower/Tower{0:0000}", reference), floors);
+			}
+
+			/// <summary>Saves as a battle does and waits until the save is stored.</summary>
+			public void Save(cTower tower)
+			{
+				string before = PlayerPrefs.GetString(cTower.PlayerPrefsKey_TowerData, string.Empty);
+				tower.SaveLocalStrage(true, true);
+				StepUntil(() => PlayerPrefs.GetString(cTower.PlayerPrefsKey_TowerData, string.Empty) != before);
+			}
+
+			static FieldInfo Field(string name)
+			{
+				return typeof(cGameParamManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+			}
+
+			public void Dispose()
+			{
+				cTower.DeleteLocalStrageStatic();
+				for (int i = 0; i < s_DeviceKeys.Length; i++)
+				{
+					if (m_OldDeviceKeys[i] == null) PlayerPrefs.DeleteKey(s_DeviceKeys[i]);
+					else PlayerPrefs.SetString(s_DeviceKeys[i], m_OldDeviceKeys[i]);
+				}
+				Params.Player.Kunoichi = m_OldKunoichi;
+				for (int i = 0; i < s_Fields.Length; i++) Field(s_Fields[i]).SetValue(Params, m_Saved[i]);
+			}
+		}
+
+		static DateTime Now { get { return DateTime.Now; } }
+
+		/// <summary>The server's parameters of a tower challenge, as getTowerParam receives them.</summary>
+		static cTowerParam Param(int towerId, int floor, int count = 0, int[] enemyDamage = null)
+		{
+			return new cTowerParam {
+				TowerId = (uint)towerId, Floor = (uint)floor, Count = (uint)count,
+				CureAt = Now.AddHours(-1).ToString("yyyy-MM-dd'T'HH:mm:ss"),
+				EnemyDamageList = enemyDamage ?? new int[0], Editable = true,
+			};
+		}
+
+		/// <summary>
+		/// Tower 3 is open with floor 2 cleared; its floor 3 has two waves. The first wave is won
+		/// and the game saved, as the battle does; the title of the next run reads the save back
+		/// and resumes on wave 2, whose win ends the floor.
+		/// </summary>
+		[Fact]
+		public void ChallengeIsSavedAfterEachWaveAndResumedFromTheSave()
+		{
+			int floors = ++s_File;
+			Game.WriteFloors(floors, Floor(1, 1), Floor(2, 1), Floor(3, 2));
+			using (Game game = new Game(Tower(3, floors, Now.AddDays(-1), Now.AddDays(1))))
+			{
+				cTower tower = game.Tower;
+				tower.Init(new[] { Param(3, 2, 5, new[] { 40, 0, 0, 0, 0 }) });
+				Run(game.Params.loadOpenedTowerData());
+
+				Assert.True(tower.IsOpened);
+				Assert.Equal(3, tower.EnterableFloor);
+				Assert.False(tower.IsAllClear);
+				Assert.Equal(40, tower.EnemyDamage[0]);
+				Assert.InRange(tower.RemainingTime.TotalHours, 22.9, 23.01);
+
+				tower.StartBattle(77);
+				game.Save(tower);
+				tower.ClearEnemyDamage();
+				Assert.True(tower.NextWave());
+				game.Save(tower);
+
+				cTower resumed = new cTower();
+				cTowerLocalSaveData save = resumed.LoadLocalStrage();
+				Assert.True(save.m_Enable);
+				Assert.True(resumed.IsOpened);
+				Assert.Equal(3, resumed.ID);
+				Assert.Equal(2, resumed.CleardFloor);
+				Assert.Equal(6, resumed.Count);
+				Assert.Equal(1, resumed.Wave);
+				Assert.Equal(77u, resumed.UID);
+				Assert.True(cTower.CheckAndClearStatus(save.m_ID));
+
+				tower.Init(new[] { Param(3, 2, 6) });
+				save.writePlayerParam();
+				Assert.Equal(1, tower.Wave);
+				Assert.False(tower.NextWave());
+				Assert.Equal(0, tower.Wave);
+			}
+		}
+
+		/// <summary>
+		/// A challenge ends when its tower is no longer the open one: tower 3 closed a minute ago,
+		/// tower 4 is switched off, tower 5 is open. Ending clears the tower state.
+		/// </summary>
+		[Fact]
+		public void ChallengeEndsWhenItsTowerIsNoLongerTheOpenOne()
+		{
+			int r = ++s_File;
+			using (Game game = new Game(
+				Tower(3, r, Now.AddDays(-2), Now.AddMinutes(-1)),
+				Tower(4, r, Now.AddDays(-1), Now.AddDays(1), enable: false),
+				Tower(5, r, Now.AddDays(-1), Now.AddDays(1))))
+			{
+				game.Tower.Init(new[] { Param(3, 2) });
+				Assert.True(game.Tower.IsOpened);
+
+				Assert.False(cTower.CheckAndClearStatus(3));
+				Assert.False(game.Tower.IsOpened);
+				Assert.Equal(0, game.Tower.ID);
+				Assert.True(cTower.CheckAndClearStatus(5));
+			}
+		}
+
+		/// <summary>
+		/// Of the challenges the server reports, the one of the open tower that started first is
+		/// taken; one of a tower that is not in the list is not.
+		/// </summary>
+		[Fact]
+		public void ChallengeOfTheTowerThatStartedFirstIsTaken()
+		{
+			int r = ++s_File;
+			using (Game game = new Game(
+				Tower(5, r, Now.AddDays(-1), Now.AddDays(1)),
+				Tower(6, r, Now.AddDays(-3), Now.AddDays(1)),
+				Tower(8, r, Now.AddHours(-12), Now.AddDays(1))))
+			{
+				game.Tower.Init(new[] { Param(5, 1), Param(6, 4), Param(7, 9), Param(8, 2) });
+
+				Assert.Equal(6, game.Tower.ID);
+				Assert.Equal(4, game.Tower.CleardFloor);
+			}
+		}
+
+		/// <summary>The tower is cleared once its last floor is.</summary>
+		[Fact]
+		public void TowerIsAllClearOnceItsLastFloorIsCleared()
+		{
+			int r = ++s_File;
+			Game.WriteFloors(r, Floor(1, 1), Floor(2, 1), Floor(3, 2));
+			using (Game game = new Game(Tower(3, r, Now.AddDays(-1), Now.AddDays(1))))
+			{
+				game.Tower.Init(new[] { Param(3, 3) });
+				Run(game.Params.loadOpenedTowerData());
+
+				Assert.True(game.Tower.IsAllClear);
+			}
+		}
+
+		/// <summary>
+		/// Curing costs the tower's gems in proportion to the time left of its interval, rounded
+		/// up: 10 gems for 2 hours, so a quarter hour left costs 2 (1.25) and the whole interval 10.
+		/// </summary>
+		[Fact]
+		public void CureCostsGemsForTheTimeLeftRoundedUp()
+		{
+			using (Game game = new Game(Tower(3, ++s_File, Now.AddDays(-1), Now.AddDays(1), intervalHours: 2, gems: 10)))
+			{
+				game.Tower.Init(new[] { Param(3, 1) });
+
+				Assert.Equal(2, game.Params.TowerListData.getCureGemCount(900));
+				Assert.Equal(10, game.Params.TowerListData.getCureGemCount(7200));
+			}
+		}
+
+		/// <summary>
+		/// A save that can no longer be opened (its key was lost) gives no challenge to resume and
+		/// is deleted, so it is not offered again.
+		/// </summary>
+		[Fact]
+		public void SaveThatCannotBeOpenedIsDeleted()
+		{
+			using (Game game = new Game(Tower(3, ++s_File, Now.AddDays(-1), Now.AddDays(1))))
+			{
+				game.Tower.Init(new[] { Param(3, 2) });
+				game.Save(game.Tower);
+				new cDataCache(cTower.UniqueSecretKeyName, string.Empty).Delete();
+
+				cTower resumed = new cTower();
+				Assert.Null(resumed.LoadLocalStrage());
+				Assert.False(resumed.IsOpened);
+				Assert.False(PlayerPrefs.HasKey(cTower.PlayerPrefsKey_TowerData));
+			}
+		}
+	}
+}

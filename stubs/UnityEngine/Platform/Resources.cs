@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine: Resources, reading text assets from the folder "Resources" beside the program (AppContext.BaseDirectory/Resources/<path>.<ext>, ext one of Unity's text-asset extensions); no art ships, so any other asset loads as a blank placeholder of the asked type, and a missing text asset as null.
+// Stand-in for Unity's engine: Resources, reading text assets from the folder "Resources" beside the program (AppContext.BaseDirectory/Resources/<path>.<ext>, ext one of Unity's text-asset extensions); anything else loads as null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,17 +21,19 @@ namespace UnityEngine
 
 		public static T Load<T>(string path) where T : Object
 		{
+			if (!typeof(T).IsAssignableFrom(typeof(TextAsset)))
+				return null;
 			string file = Path.Combine(Folder, path);
+			string dir = Path.GetDirectoryName(file);
+			if (!Directory.Exists(dir))
+				return null;
 			string name = Path.GetFileName(file);
-			if (typeof(T).IsAssignableFrom(typeof(TextAsset)) && Directory.Exists(Path.GetDirectoryName(file)))
+			foreach (string ext in s_textExtensions)
 			{
-				foreach (string ext in s_textExtensions)
-				{
-					if (File.Exists(file + ext))
-						return (T)(Object)new TextAsset(name, File.ReadAllBytes(file + ext));
-				}
+				if (File.Exists(file + ext))
+					return (T)(Object)new TextAsset(name, File.ReadAllBytes(file + ext));
 			}
-			return (T)Placeholder(typeof(T), name);
+			return null;
 		}
 
 		public static T[] LoadAll<T>(string path) where T : Object
@@ -48,52 +50,6 @@ namespace UnityEngine
 					list.Add((T)(Object)new TextAsset(Path.GetFileNameWithoutExtension(file), File.ReadAllBytes(file)));
 			}
 			return list.ToArray();
-		}
-
-		/// <summary>
-		/// The blank asset that stands for art that does not ship: a GameObject with only its
-		/// Transform (kept out of every scene, as a prefab asset is), or an empty texture or
-		/// material. A text asset is data, not art: none is made up.
-		/// </summary>
-		internal static Object Placeholder(Type type, string name)
-		{
-			Object asset;
-			if (type.IsAssignableFrom(typeof(GameObject)))
-			{
-				GameObject go = new GameObject(name);
-				go.transform.SetParent(AssetHolder.transform, false);
-				return go;
-			}
-			if (type.IsAssignableFrom(typeof(Texture2D)))
-				asset = new Texture2D(0, 0);
-			else if (type == typeof(Material))
-				asset = new Material((Shader)null);
-			else
-				return null;
-			asset.name = name;
-			return asset;
-		}
-
-		static GameObject s_assetHolder;
-
-		/// <summary>
-		/// Placeholder prefabs hang under this inactive object, which belongs to no scene: scene
-		/// loads leave them, GameObject.Find and FindObjectOfType do not see them, and a clone of
-		/// one is active as its own activeSelf says.
-		/// </summary>
-		static GameObject AssetHolder
-		{
-			get
-			{
-				if ((object)s_assetHolder == null)
-				{
-					s_assetHolder = new GameObject("Assets");
-					s_assetHolder.SetActive(false);
-					Player.RootTransforms().Remove(s_assetHolder.transform);
-					s_assetHolder.m_scene = 0;
-				}
-				return s_assetHolder;
-			}
 		}
 
 		public static T[] FindObjectsOfTypeAll<T>() where T : Object

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using Samurai.App;
@@ -144,13 +145,15 @@ namespace Samurai.Tests
 		/// <summary>
 		/// The game's managers started once, the management table and an empty mission table
 		/// loaded, and a network manager of the test's own, with its request queue running,
-		/// pointed at the listener. Disposing it also clears the store and account answers and
-		/// ends the payment object.
+		/// pointed at the listener. Disposing it also clears the store and account answers, ends
+		/// the payment object and gives the game back the network manager it had.
 		/// </summary>
 		sealed class Session : IDisposable
 		{
+			static readonly FieldInfo s_Instance = typeof(cNetworkManager).GetField("g_instance", BindingFlags.NonPublic | BindingFlags.Static);
 			public readonly LocalServer Server;
 			readonly Host m_host;
+			readonly cNetworkManager m_previous;
 
 			public Session(Dictionary<string, string> replies)
 			{
@@ -161,6 +164,7 @@ namespace Samurai.Tests
 					UnityEngine.Player.Step();
 				}
 				UnityEngine.Time.timeScale = 1f;
+				m_previous = cNetworkManager.GetInstance();
 				Params.ManagementData.load(new BytesReader(ManagementFile()));
 				Params.Mission.Load(new BytesReader(new byte[4]));
 				Server = new LocalServer(replies);
@@ -180,6 +184,7 @@ namespace Samurai.Tests
 				Environment.SetEnvironmentVariable(cServerSettings.SERVER_URL_VARIABLE, null);
 				UnityEngine.Object.Destroy(m_host.gameObject);
 				UnityEngine.Player.Step();
+				s_Instance.SetValue(null, m_previous);
 				Server.Dispose();
 			}
 		}
@@ -302,7 +307,7 @@ namespace Samurai.Tests
 		/// </summary>
 		static cMbPayment OpenGemShop()
 		{
-			Run(Params.GameServer.syncPurchaseShopItem(new Samurai.App.Common.cPrefabControllerCommonUIGemShop.PurchaseCampaign()));
+			Run(Params.GameServer.syncPurchaseShopItem(new cPrefabControllerCommonUIGemShop.PurchaseCampaign()));
 			Run(cMbPayment.CreateInstance());
 			gu3.Payment.PaymentKit.EventListener.OnSetupSucceeded("store ready");
 			return cMbPayment.getInstance();

@@ -200,7 +200,7 @@ namespace Samurai.Tests
 			while (!done() && watch.Elapsed.TotalSeconds < 5)
 			{
 				UnityEngine.Player.Step();
-				Thread.Sleep(1);
+				Thread.Sleep((int)(UnityEngine.Player.frameTime * 1000));
 			}
 			Assert.True(done());
 		}

@@ -63,9 +63,16 @@ namespace Samurai.Tests
 						reply = m_replies.Count > 1 ? m_replies.Dequeue() : m_replies.Peek();
 					}
 					byte[] body = Encoding.UTF8.GetBytes(reply.Value);
-					context.Response.StatusCode = reply.Key;
-					context.Response.OutputStream.Write(body, 0, body.Length);
-					context.Response.Close();
+					try
+					{
+						context.Response.StatusCode = reply.Key;
+						context.Response.OutputStream.Write(body, 0, body.Length);
+						context.Response.Close();
+					}
+					catch (Exception)
+					{
+						// the game gave up on this request (a timeout): nothing to answer
+					}
 				}
 			}
 
@@ -114,7 +121,7 @@ namespace Samurai.Tests
 			for (int i = 0; i < 3000 && !done(); i++)
 			{
 				UnityEngine.Player.Step();
-				Thread.Sleep(5);
+				Thread.Sleep((int)(UnityEngine.Player.frameTime * 1000));
 			}
 			Assert.True(done());
 		}

@@ -70,9 +70,16 @@ namespace Samurai.Tests
 							reply = null;
 					}
 					byte[] body = Encoding.UTF8.GetBytes(reply ?? "{}");
-					context.Response.StatusCode = reply == null ? 404 : 200;
-					context.Response.OutputStream.Write(body, 0, body.Length);
-					context.Response.Close();
+					try
+					{
+						context.Response.StatusCode = reply == null ? 404 : 200;
+						context.Response.OutputStream.Write(body, 0, body.Length);
+						context.Response.Close();
+					}
+					catch (Exception)
+					{
+						// the game gave up on this request (a timeout): nothing to answer
+					}
 				}
 			}
 
@@ -208,7 +215,7 @@ namespace Samurai.Tests
 			while (!done() && watch.Elapsed.TotalSeconds < 5)
 			{
 				UnityEngine.Player.Step();
-				Thread.Sleep(1);
+				Thread.Sleep((int)(UnityEngine.Player.frameTime * 1000));
 			}
 			Assert.True(done());
 		}

@@ -24,7 +24,13 @@ namespace Samurai.Start
 					new GameObject("Supervisor").AddComponent<cMbSupervisor>();
 			};
 			SceneManager.LoadScene(cSceneFactory.BOOT_SCENE_NAME);
-			Player.Run(frames);
+			// Frames run at the pace of real time, as on a device, so replies from the servers arrive
+			// within the game's own timeouts.
+			for (int i = 0; i < frames; i++)
+			{
+				Player.Step();
+				System.Threading.Thread.Sleep((int)(Player.frameTime * 1000));
+			}
 			return 0;
 		}
 	}

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine: Resources, reading text assets from the folder "Resources" beside the program (AppContext.BaseDirectory/Resources/<path>.<ext>, ext one of Unity's text-asset extensions); anything else loads as null.
+// Stand-in for Unity's engine: Resources, reading text assets, prefabs (.prefab) and ScriptableObjects (.asset, both in ViewFile's form) from the folder "Resources" beside the program (AppContext.BaseDirectory/Resources/<path>.<ext>); anything else loads as null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,11 +21,18 @@ namespace UnityEngine
 
 		public static T Load<T>(string path) where T : Object
 		{
-			if (!typeof(T).IsAssignableFrom(typeof(TextAsset)))
-				return null;
 			string file = Path.Combine(Folder, path);
 			string dir = Path.GetDirectoryName(file);
 			if (!Directory.Exists(dir))
+				return null;
+			if (typeof(T).IsAssignableFrom(typeof(GameObject)) && File.Exists(file + ".prefab"))
+				return (T)(Object)ViewFile.LoadPrefab(file + ".prefab");
+			if (typeof(ScriptableObject).IsAssignableFrom(typeof(T)) || typeof(T).IsAssignableFrom(typeof(ScriptableObject)))
+			{
+				if (File.Exists(file + ".asset"))
+					return (T)(Object)ViewFile.LoadAsset(file + ".asset", typeof(T));
+			}
+			if (!typeof(T).IsAssignableFrom(typeof(TextAsset)))
 				return null;
 			string name = Path.GetFileName(file);
 			foreach (string ext in s_textExtensions)

@@ -1,0 +1,166 @@
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using Samurai.App;
+using Samurai.App.Common;
+using Samurai.App.Home;
+using UnityEngine;
+using Xunit;
+
+namespace Samurai.Tests
+{
+	/// <summary>
+	/// The home menus' list logic through the game's own classes: the rune list sorted by the key
+	/// the player picks, with the pick kept in the options.
+	/// </summary>
+	public class HomeTests
+	{
+		static readonly FieldInfo s_RuneData = typeof(cGameParamManager).GetField("m_RuneData", BindingFlags.NonPublic | BindingFlags.Instance);
+
+		sealed class BytesReader : cBinaryReader
+		{
+			public BytesReader(byte[] bytes)
+			{
+				m_Stream = new MemoryStream(bytes);
+				m_BinaryReader = new BinaryReader(m_Stream);
+				m_IsOpen = true;
+			}
+		}
+
+		static cGameParamManager Params
+		{
+			get { return cGameManager.GetInstance().ParamManager; }
+		}
+
+		/// <summary>Rune master rows as the Rune table stores them: ID, rarity and main effect type.</summary>
+		static cRuneData[] RuneTable(params (int id, int rare, int effect)[] rows)
+		{
+			MemoryStream stream = new MemoryStream();
+			BinaryWriter w = new BinaryWriter(stream);
+			foreach (var row in rows)
+			{
+				w.Write((ushort)row.id);
+				w.Write((byte)row.rare);
+				w.Write((ushort)row.effect);
+				w.Write((ushort)10);
+				w.Write((byte)0);
+				w.Write((byte)0);
+				w.Write((ushort)100);
+			}
+			BytesReader reader = new BytesReader(stream.ToArray());
+			cRuneData[] table = new cRuneData[rows.Length];
+			for (int i = 0; i < table.Length; i++)
+			{
+				table[i] = new cRuneData();
+				table[i].load(reader);
+			}
+			return table;
+		}
+
+		static uint[] Serials(ArrayList list)
+		{
+			uint[] serials = new uint[list.Count];
+			for (int i = 0; i < list.Count; i++) serials[i] = ((cRuneThumbGridItemParam)list[i]).Rune.Serial;
+			return serials;
+		}
+
+		static void Boot()
+		{
+			if (cGameManager.GetInstance() == null)
+			{
+				UnityEngine.Player.dataFolder = Path.Combine(Path.GetTempPath(), "SamuraiHomeTests");
+				new GameObject("Supervisor").AddComponent<cMbSupervisor>();
+				UnityEngine.Player.Step();
+			}
+		}
+
+		[Fact]
+		public void RuneListSortsByThePickedKeyAndKeepsThePick()
+		{
+			Boot();
+			object oldTable = s_RuneData.GetValue(Params);
+			int oldSort = Params.Option.SortRune;
+			try
+			{
+				s_RuneData.SetValue(Params, RuneTable((1, 1, 2), (2, 1, 1), (3, 3, 2)));
+				Params.Option.SortRune = 0;
+
+				// A player who never picked a sort gets the order runes were obtained in.
+				cRuneSortManager sort = new cRuneSortManager(cRuneSortComparer.eSortScene.Default);
+				Assert.Equal(eRuneSort.Serial, sort.SortType);
+				Assert.Equal((int)eRuneSort.Serial, PlayerPrefs.GetInt("OPTION_SORT_RUNE", 0));
+
+				ArrayList list = new ArrayList {
+					new cRuneThumbGridItemParam(new cRune(1, 1, 0)),
+					new cRuneThumbGridItemParam(new cRune(2, 2, 0)),
+					new cRuneThumbGridItemParam(new cRune(3, 3, 0)),
+					new cRuneThumbGridItemParam(new cRune(1, 4, 0) { Equip = true }),
+				};
+				list.Sort(new cRuneThumbGridItemParam.cComparer(sort));
+				Assert.Equal(new uint[] { 4, 1, 2, 3 }, Serials(list));
+
+				// The sort button steps to effect type: equipped first, then the lower effect
+				// type, then the rarer rune.
+				sort.ChangeSort(1);
+				Assert.Equal(eRuneSort.EffectType, sort.SortType);
+				list.Sort(new cRuneThumbGridItemParam.cComparer(sort));
+				Assert.Equal(new uint[] { 4, 2, 3, 1 }, Serials(list));
+				Assert.Equal((int)eRuneSort.EffectType, PlayerPrefs.GetInt("OPTION_SORT_RUNE", 0));
+
+				// Stepping back past the first key wraps to the last one, and the list opened
+				// again starts on it and steps forward from it to the first.
+				sort.ChangeSort(-1);
+				sort.ChangeSort(-1);
+				Assert.Equal(eRuneSort.Favorite, sort.SortType);
+				cRuneSortManager reopened = new cRuneSortManager(cRuneSortComparer.eSortScene.Default);
+				Assert.Equal(eRuneSort.Favorite, reopened.SortType);
+				reopened.ChangeSort(1);
+				Assert.Equal(eRuneSort.Serial, reopened.SortType);
+			}
+			finally
+			{
+				s_RuneData.SetValue(Params, oldTable);
+				Params.Option.SortRune = oldSort;
+				Params.Option.Save();
+			}
+		}
+	
+		/// <summary>
+		/// The unit list and the material list each start on their own default and keep their own
+		/// pick: stepping the sort in one leaves the other's as it was.
+		/// </summary>
+		[Fact]
+		public void UnitAndMaterialListsKeepTheirOwnSort()
+		{
+			Boot();
+			int oldUnits = Params.Option.SortSamurai;
+			int oldMaterials = Params.Option.SortSamuraiMaterialList;
+			try
+			{
+				Params.Option.SortSamurai = 0;
+				Params.Option.SortSamuraiMaterialList = 0;
+
+				cSamuraiSortManager units = new cSamuraiSortManager(cSamuraiSortComparer.eSortScene.SamuraiList);
+				cSamuraiSortManager materials = new cSamuraiSortManager(cSamuraiSortComparer.eSortScene.MaterialSamuraiList);
+				Assert.Equal(eSamuraiSort.Serial, units.SortType);
+				Assert.Equal(eSamuraiSort.Type, materials.SortType);
+
+				materials.ChangeSort(1);
+				Assert.Equal(eSamuraiSort.Count, materials.SortType);
+				units.ChangeSort(-1);
+				Assert.Equal(eSamuraiSort.Favorite, units.SortType);
+
+				Assert.Equal((int)eSamuraiSort.Favorite, PlayerPrefs.GetInt("OPTION_SORT_SAMURAI", 0));
+				Assert.Equal((int)eSamuraiSort.Count, PlayerPrefs.GetInt("OPTION_SORT_SAMURAI_MATERIAL_LIST", 0));
+				Assert.Equal(eSamuraiSort.Favorite, new cSamuraiSortManager(cSamuraiSortComparer.eSortScene.SamuraiList).SortType);
+				Assert.Equal(eSamuraiSort.Count, new cSamuraiSortManager(cSamuraiSortComparer.eSortScene.MaterialSamuraiList).SortType);
+			}
+			finally
+			{
+				Params.Option.SortSamurai = oldUnits;
+				Params.Option.SortSamuraiMaterialList = oldMaterials;
+				Params.Option.Save();
+			}
+		}
+	}
+}

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using System.Text.Json;
 
@@ -9,11 +10,26 @@ namespace GameServer
 {
 	/// <summary>
 	/// Answers one request. Each API reply carries "code":"OK" and the fields that the matching
-	/// response class of the client reads; a path without its own answer gets the plain OK. Paths
+	/// response class of the client reads; a path without its own answer gets an error. Paths
 	/// under api/ need the access token that auth/accesstoken gave ("Authorization: galnovo TOKEN").
+	/// The answers of each area stand in a partial file of their own (GameApi.Area.cs), each a
+	/// method marked with the path it answers.
 	/// </summary>
-	public class GameApi
+	public partial class GameApi
 	{
+		[AttributeUsage(AttributeTargets.Method)]
+		sealed class ApiAttribute : Attribute
+		{
+			public readonly string path;
+
+			public ApiAttribute(string path)
+			{
+				this.path = path;
+			}
+		}
+
+		delegate Reply Handler(Player player, Dictionary<string, JsonElement> request);
+
 		public const string DlcVersion = "1";
 		public const long TokenLifetimeSeconds = 3600;
 
@@ -24,7 +40,11 @@ namespace GameServer
 			public byte[] body;
 		}
 
-		class Player
+		/// <summary>
+		/// A player's state. What player/param answers is kept as it is answered, in param; the
+		/// areas keep the rest of their state in fields of their own partial files.
+		/// </summary>
+		partial class Player
 		{
 			public string deviceId;
 			public string secretKey;
@@ -33,6 +53,26 @@ namespace GameServer
 			public bool signedUp;
 			public uint id;
 			public string lastSignedInAt = string.Empty;
+			public Dictionary<string, object> param;
+
+			public long Number(string key)
+			{
+				return Convert.ToInt64(param[key]);
+			}
+
+			public List<object> List(string key)
+			{
+				return (List<object>)param[key];
+			}
+
+			/// <summary>Takes amount from a number of the param, or refuses when the player has less.</summary>
+			public bool Spend(string key, long amount)
+			{
+				if (Number(key) < amount)
+					return false;
+				param[key] = Number(key) - amount;
+				return true;
+			}
 		}
 
 		static readonly JsonDocumentOptions g_jsonOptions = new JsonDocumentOptions { AllowTrailingCommas = true };
@@ -40,11 +80,19 @@ namespace GameServer
 		readonly string m_cdnFolder;
 		readonly Dictionary<string, Player> m_players = new Dictionary<string, Player>();
 		readonly Dictionary<string, Player> m_tokens = new Dictionary<string, Player>();
+		readonly Dictionary<string, Handler> m_handlers = new Dictionary<string, Handler>();
 		uint m_nextPlayerId = 100001;
+		string m_baseUrl;
 
 		public GameApi(string cdnFolder)
 		{
 			m_cdnFolder = cdnFolder;
+			foreach (MethodInfo method in GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+			{
+				ApiAttribute api = method.GetCustomAttribute<ApiAttribute>();
+				if (api != null)
+					m_handlers.Add(api.path, (Handler)Delegate.CreateDelegate(typeof(Handler), this, method));
+			}
 		}
 
 		public Reply Handle(string method, string path, string query, string host, string authorization, string body)
@@ -52,7 +100,7 @@ namespace GameServer
 			lock (this)
 			{
 				path = path.TrimStart('/');
-				string baseUrl = "http://" + (string.IsNullOrEmpty(host) ? "127.0.0.1:" + Program.DefaultPort : host) + "/";
+				string baseUrl = m_baseUrl = "http://" + (string.IsNullOrEmpty(host) ? "127.0.0.1:" + Program.DefaultPort : host) + "/";
 				if (path.StartsWith("cdn/"))
 					return File(path.Substring("cdn/".Length));
 
@@ -74,26 +122,43 @@ namespace GameServer
 				if (token == null || !m_tokens.TryGetValue(token, out player))
 					return Json(401, new Dictionary<string, object> { { "code", "UNAUTHORIZED" } });
 
-				switch (path)
-				{
-				case "api/v1/officialinfo/maintenance":
-					return Json(Ok(new Dictionary<string, object> {
-						{ "is_maintenance", false }, { "hardware_maintenance", false }, { "message_schedule", string.Empty }, { "message_body", string.Empty } }));
-				case "api/v1/common/status":
-					return Json(Ok(Status(player, baseUrl)));
-				case "api/v1/common/time":
-					return Json(Ok(new Dictionary<string, object> { { "param", Now() } }));
-				case "api/v1/player/signup":
-					return SignUp(player, request);
-				case "api/v1/player/signin":
-					player.lastSignedInAt = Now();
-					return Json(Ok(new Dictionary<string, object> { { "last_signed_in_at", player.lastSignedInAt }, { "bonuses", new object[0] } }));
-				case "api/v1/player/param":
-					return Json(Ok(new Dictionary<string, object> { { "param", PlayerParam(player) } }));
-				default:
-					return Json(Ok(new Dictionary<string, object>()));
-				}
+				Handler handler;
+				if (!m_handlers.TryGetValue(path, out handler))
+					return Json(404, new Dictionary<string, object> { { "code", "NOT_FOUND" } });
+				return handler(player, request);
 			}
+		}
+
+		[Api("api/v1/officialinfo/maintenance")]
+		Reply Maintenance(Player player, Dictionary<string, JsonElement> request)
+		{
+			return Json(Ok(new Dictionary<string, object> {
+				{ "is_maintenance", false }, { "hardware_maintenance", false }, { "message_schedule", string.Empty }, { "message_body", string.Empty } }));
+		}
+
+		[Api("api/v1/common/status")]
+		Reply Status(Player player, Dictionary<string, JsonElement> request)
+		{
+			return Json(Ok(Status(player, m_baseUrl)));
+		}
+
+		[Api("api/v1/common/time")]
+		Reply Time(Player player, Dictionary<string, JsonElement> request)
+		{
+			return Json(Ok(new Dictionary<string, object> { { "param", Now() } }));
+		}
+
+		[Api("api/v1/player/signin")]
+		Reply SignIn(Player player, Dictionary<string, JsonElement> request)
+		{
+			player.lastSignedInAt = Now();
+			return Json(Ok(new Dictionary<string, object> { { "last_signed_in_at", player.lastSignedInAt }, { "bonuses", new object[0] } }));
+		}
+
+		[Api("api/v1/player/param")]
+		Reply PlayerParam(Player player, Dictionary<string, JsonElement> request)
+		{
+			return Json(Ok(new Dictionary<string, object> { { "param", player.param ?? NewPlayerParam(player) } }));
 		}
 
 		Reply Register(Dictionary<string, JsonElement> request)
@@ -126,6 +191,7 @@ namespace GameServer
 			return Json(Ok(new Dictionary<string, object> { { "access_token", token }, { "expires_in", TokenLifetimeSeconds } }));
 		}
 
+		[Api("api/v1/player/signup")]
 		Reply SignUp(Player player, Dictionary<string, JsonElement> request)
 		{
 			bool created = !player.signedUp;
@@ -135,6 +201,7 @@ namespace GameServer
 				player.id = m_nextPlayerId++;
 				player.name = Text(request, "name");
 				player.udid = Text(request, "udid") ?? player.udid;
+				player.param = NewPlayerParam(player);
 			}
 			return Json(Ok(new Dictionary<string, object> { { "is_created", created } }));
 		}
@@ -153,7 +220,7 @@ namespace GameServer
 		/// <summary>
 		/// A new player: level 1, nothing owned yet.
 		/// </summary>
-		static Dictionary<string, object> PlayerParam(Player player)
+		static Dictionary<string, object> NewPlayerParam(Player player)
 		{
 			Dictionary<string, object> param = new Dictionary<string, object> {
 				{ "ID", player.id }, { "InviteCode", player.id }, { "Name", player.name }, { "Comment", string.Empty },
@@ -163,7 +230,7 @@ namespace GameServer
 				param[key] = 0;
 			foreach (string key in new[] { "KunoichiList", "SamuraiList", "WeaponList", "ItemList", "FacilityList", "Deck", "PvPAttackDeck",
 				"PvPDefenceDeck", "MobileItemList", "EventItemList", "MissionList", "IntimateList", "TowerSamuraiList", "Spa", "Runes" })
-				param[key] = new object[0];
+				param[key] = new List<object>();
 			return param;
 		}
 
@@ -217,6 +284,21 @@ namespace GameServer
 			{
 			}
 			return result;
+		}
+
+		/// <summary>A refusal: the code that the response class's own code enum names.</summary>
+		static Reply Refuse(string code)
+		{
+			return Json(new Dictionary<string, object> { { "code", code }, { "Notices", new object[0] } });
+		}
+
+		static long Number(Dictionary<string, JsonElement> request, string key)
+		{
+			JsonElement value;
+			if (!request.TryGetValue(key, out value))
+				return 0;
+			long number;
+			return value.ValueKind == JsonValueKind.Number ? value.GetInt64() : long.TryParse(value.ValueKind == JsonValueKind.String ? value.GetString() : null, out number) ? number : 0;
 		}
 
 		static string Text(Dictionary<string, JsonElement> request, string key)

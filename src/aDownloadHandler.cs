@@ -26,6 +26,7 @@ namespace Samurai
 		protected cWWW m_www = null;
 		protected bool m_abort = false;
 		protected bool m_isDone = false;
+		protected byte[] m_resultBytes;
 
 		abstract public bool Initialize();
 		abstract public IEnumerator LoadAsync(cMbAssetBundleLoader loader, Func<bool> permanentlyCallback);
@@ -302,7 +303,7 @@ namespace Samurai
 				cMemoryUsedChecker checker = new cMemoryUsedChecker();
 				try
 				{
-					m_www = cWWWFactory.CreateForLoadAssetBundle(checker);
+					m_www = cWWWFactory.CreateForLoadAssetBundle(checker, m_resultBytes);
 
 					m_www.Permanently = permanentlyCallback();
 					checker.check("asset bundle:" + m_assetloader.filename, true);

@@ -11,7 +11,6 @@ namespace Samurai
 	{
 		protected bool m_new_load;
 		protected string m_localUrl;
-		private byte[] m_resultBytes;
 
 		public cDownloadHandlerTypeOnMemory(aAssetLoader assetloader) : base(assetloader)
 		{

@@ -54,7 +54,7 @@ namespace Samurai.Network
 		}
 
 		// コンストラクタ.
-		public cWWW(cMemoryUsedChecker checker)
+		public cWWW(cMemoryUsedChecker checker, byte[] bytes = null)
 		{
 			m_memChecker = checker;
 			// Every checker reference taken here is paired with the checker Release in Unload once
@@ -63,7 +63,7 @@ namespace Samurai.Network
 
 			// フィールドの初期化.
 			m_AssetBundle = null;
-			m_bytes = null;
+			m_bytes = bytes;
 			m_WWW = null;
 
 			// リストに登録.

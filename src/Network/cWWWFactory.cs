@@ -36,9 +36,9 @@ namespace Samurai.Network
 			return new cWWW(bytes);
 		}
 
-		public static cWWW CreateForLoadAssetBundle(SDebug.cMemoryUsedChecker checker)
+		public static cWWW CreateForLoadAssetBundle(SDebug.cMemoryUsedChecker checker, byte[] bytes = null)
 		{	//www→AssetbundleがするのでここではByteのみ代入。
-			return new cWWW(checker);
+			return new cWWW(checker, bytes);
 		}
 
 		public static cWWW Create(SDebug.cMemoryUsedChecker checker)

@@ -9,7 +9,7 @@ namespace GameServer
 	/// <summary>
 	/// Settings: the port is the first argument, else SAMURAI_SERVER_PORT, else 8400 (the port the
 	/// client's cServerSettings uses when SAMURAI_SERVER_URL is not set). The CDN files are served
-	/// from the folder given as second argument, else SAMURAI_CDN_DIR, else "cdn" in the current folder.
+	/// from the folder given as second argument, else SAMURAI_CDN_DIR, else the "cdn" folder that ships beside the program.
 	/// </summary>
 	public static class Program
 	{
@@ -26,7 +26,7 @@ namespace GameServer
 			}
 			string cdnFolder = args.Length > 1 ? args[1] : Environment.GetEnvironmentVariable("SAMURAI_CDN_DIR");
 			if (string.IsNullOrEmpty(cdnFolder))
-				cdnFolder = "cdn";
+				cdnFolder = Path.Combine(AppContext.BaseDirectory, "cdn");
 
 			GameApi api = new GameApi(Path.GetFullPath(cdnFolder));
 			HttpListener listener = new HttpListener();

@@ -47,7 +47,7 @@ namespace GameServer
 			}
 		}
 
-		static void Serve(GameApi api, HttpListenerContext context)
+		public static void Serve(GameApi api, HttpListenerContext context)
 		{
 			HttpListenerRequest request = context.Request;
 			string body;

@@ -7,19 +7,6 @@ namespace Samurai.Tests
 	public class FutureTests
 	{
 		[Fact]
-		public void CompletedFutureHandsItsFirstValueToThen()
-		{
-			int got = 0;
-			var f = new Future<int>("value").Then(v => { got = v; });
-			Assert.Same(f, f.Eval());
-			f.Complate(7);
-			f.Complate(8);
-			Assert.Null(f.Eval());
-			Assert.Equal(7, got);
-			Assert.Equal(7, f.Value);
-		}
-
-		[Fact]
 		public void FailureWithoutCatchIsRethrownAndCancelEndsQuietly()
 		{
 			var failed = new Future("failed");

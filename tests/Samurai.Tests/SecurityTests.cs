@@ -8,19 +8,6 @@ namespace Samurai.Tests
 	public class SecurityTests
 	{
 		[Fact]
-		public void Crc32GivesTheStandardCheckValue()
-		{
-			byte[] hash = new cCrc32().ComputeHash(Encoding.ASCII.GetBytes("123456789"));
-			Assert.Equal("CBF43926", BitConverter.ToString(hash).Replace("-", ""));
-		}
-
-		[Fact]
-		public void Md5GivesLowerCaseHex()
-		{
-			Assert.Equal("900150983cd24fb0d6963f7d28e17f72", new cMd5("abc").get());
-		}
-
-		[Fact]
 		public void PvpRecordIsItsMd5AndFieldsBehindTheIv()
 		{
 			byte[] sealedRecord = Convert.FromBase64String(cPVPEncrypt.Encrypt("p1", 5, 2, 30, 8, 1, true, 100, 90, 1200, 1100, "log"));

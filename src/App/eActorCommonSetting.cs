@@ -14,9 +14,6 @@ namespace Samurai.App
 
         Max,
 
-        /// <summary>
-        /// The data checker's names for the battle and field settings.
-        /// </summary>
         OnlyCommon = Battle,
         OnlyWeapon = Field,
     }

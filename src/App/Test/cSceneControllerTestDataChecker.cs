@@ -69,8 +69,9 @@ namespace Samurai.App.Test
 			}
 
 			m_ActorController[index] = ResourceManager.InstantiatePrefabActor(ab.Object, actorScene, null, controller_name, this, eLayer.Action3D);
-			// eActorScene and eActorCommonSetting list Battle, Field and Home in the same order.
-			m_ActorController[index].LoadRelatedResource((eActorCommonSetting)actorScene);
+			// Battle actors load only the common related resources, and every other scene loads
+			// only the weapon resources.
+			m_ActorController[index].LoadRelatedResource(actorScene == cResourceManager.eActorScene.Battle ? eActorCommonSetting.OnlyCommon : eActorCommonSetting.OnlyWeapon);
 			while (m_ActorController[index].IsLoading)
 			{
 				yield return null;

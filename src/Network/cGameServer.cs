@@ -20,18 +20,8 @@ namespace Samurai.Network
 		/// </summary>
 		public const int RemoveWeaponEequipSerial = 0;
 
-		/// <summary>
-		/// Names under which callers compare ResponseCode.
-		/// </summary>
-		public static class eResponseCode
-		{
-			public const eApiResponseCode OK = eApiResponseCode.OK;
-		}
-
-		public static class eResCode
-		{
-			public const eApiResponseCode OK = eApiResponseCode.OK;
-		}
+		public class eResponseCode : Samurai.Network.eResponseCode {}
+		public class eResCode : Samurai.Network.eResponseCode {}
 
 		Samurai.App.cGameParamManager   m_GameParamManager;
 		Common.cTime  m_ServerTime;

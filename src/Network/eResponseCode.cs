@@ -1,10 +1,6 @@
 namespace Samurai.Network
 {
-	/// <summary>
-	/// Names under which callers compare cGameServer.ResponseCode; each is the eApiResponseCode of
-	/// the same meaning.
-	/// </summary>
-	public static class eResponseCode
+	public class eResponseCode
 	{
 		public const eApiResponseCode OK = eApiResponseCode.OK;
 		public const eApiResponseCode SUCCESS = eApiResponseCode.OK;

@@ -537,7 +537,7 @@ namespace Samurai.App.Common
 			yield return cGameManager.StartCoroutine( server.getGachaParam() );
 
 			// Any failed server response leaves the list as it is and calls no callbacks.
-			if( server.ResponseCode != Network.eApiResponseCode.OK ) yield break;
+			if( server.ResponseCode != cGameServer.eResponseCode.OK ) yield break;
 
 			cGachaParam[] paramlist = server.GachaParam;
 			if( m_GachaList == null )

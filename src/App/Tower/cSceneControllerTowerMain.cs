@@ -232,7 +232,7 @@ namespace Samurai.App.Tower
                         // A failed tower start sends the player home instead, but field asset
                         // caching still begins.
                         yield return server.startTower();
-                        if (server.ResponseCode != eApiResponseCode.OK)
+                        if (server.ResponseCode != cGameServer.eResponseCode.OK)
                         {
                             nextSceneName = "HomeMain";
                         }

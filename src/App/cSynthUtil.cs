@@ -101,7 +101,7 @@ namespace Samurai.App
 
 				// スキル経験値
 				// 特殊スキルを除外
-				for(int i=(int)App.Common.eSamuraiCommand.Normal; i<(int)App.Common.eSamuraiCommand.Max; ++i){
+				for(int i=(int)App.Common.cSamurai.eSamuraiCommand.NormalAttack; i<(int)App.Common.cSamurai.SAMURAI_COMMAND_MAX; ++i){
 					// Skills absent from the data or not currently held get no experience. The
 					// special skill is always excluded.
 					App.Common.cCommandActionData commandActionData = m_manager.getCommandActionData(mySamuraiData.getCommandAction(i));
@@ -112,7 +112,7 @@ namespace Samurai.App
 					{
 						continue;
 					}
-					if(i == (int)App.Common.eSamuraiCommand.Special){
+					if(i == (int)App.Common.cSamurai.eSamuraiCommand.Wish2){
 						// 特殊スキルは除外
 						continue;
 					}
@@ -123,10 +123,10 @@ namespace Samurai.App
 
 					// When the feed is a feed-only type, only skills up to Command0 are compared.
 					// Otherwise all skill slots are compared.
-					int count = (int)App.Common.eSamuraiCommand.Max;
+					int count = (int)App.Common.cSamurai.SAMURAI_COMMAND_MAX;
 					if(feedSamurai.Data.FeedType != App.Common.eFeedType.None){
 						// 片方でも養分用の侍か？
-						count = (int)App.Common.eSamuraiCommand.Command0 + 1;
+						count = (int)App.Common.cSamurai.eSamuraiCommand.Wish + 1;
 					}
 
 					switch(feedSamuraiData.FeedType){
@@ -141,7 +141,7 @@ namespace Samurai.App
 
 						// スキルとスキルを判定////////////
 						// スキルのＩＤ、属性、攻撃種別の一致の判定
-						for(int k=(int)App.Common.eSamuraiCommand.Normal; k<count; ++k){
+						for(int k=(int)App.Common.cSamurai.eSamuraiCommand.NormalAttack; k<count; ++k){
 							App.Common.cCommandActionData feedCommandActionData = m_manager.getCommandActionData(feedSamurai.Data.getCommandAction(k));
 							if(feedCommandActionData.ID == App.Common.eCommandAction.None){
 								continue;
@@ -150,7 +150,7 @@ namespace Samurai.App
 							{
 								continue;
 							}
-							if(k == (int)App.Common.eSamuraiCommand.Special){
+							if(k == (int)App.Common.cSamurai.eSamuraiCommand.Wish2){
 								// 特殊スキルは除外
 								continue;
 							}
@@ -331,7 +331,7 @@ namespace Samurai.App
 		public App.Common.cSamurai getSynthSamurai()
 		{
 			Network.cGameServer server = m_manager.GameServer;
-			if(server.ResponseCode == Network.eApiResponseCode.OK){ //おまじない
+			if(server.ResponseCode == Network.cGameServer.eResCode.OK){ //おまじない
 				return server.getLastSamuraiComposited();
 			}else{
 				return null;
@@ -361,7 +361,7 @@ namespace Samurai.App
 			afterData = new App.Common.cSamurai(mySamurai, false, false);
 
 			int add_exp = 0;
-			int[] add_command_exp = new int[(int)App.Common.eSamuraiCommand.Max];
+			int[] add_command_exp = new int[(int)App.Common.cSamurai.SAMURAI_COMMAND_MAX];
 			App.Common.cSamuraiAdditiveParam add_additiveparam = new App.Common.cSamuraiAdditiveParam(workSam.Data);
 
 			// 素材毎に追加された経験値を計算
@@ -371,8 +371,8 @@ namespace Samurai.App
 			afterData.Exp = afterData.Exp + add_exp;
 
 			// 獲得経験値による、各スキルの経験値を元にレベル再計算
-			for(i=(short)App.Common.eSamuraiCommand.Normal; i<(short)App.Common.eSamuraiCommand.Max; ++i){
-				if(i == (short)App.Common.eSamuraiCommand.Special){
+			for(i=(short)App.Common.cSamurai.eSamuraiCommand.NormalAttack; i<(short)App.Common.cSamurai.SAMURAI_COMMAND_MAX; ++i){
+				if(i == (short)App.Common.cSamurai.eSamuraiCommand.Wish2){
 					continue;
 				}
 				App.Common.cSamuraiCommand cmd = afterData.Command[i];
@@ -831,7 +831,7 @@ namespace Samurai.App
 
 			Network.cGameServer server = cGameManager.GetInstance().ParamManager.GameServer;
 			yield return cGameManager.StartCoroutine(server.createEquipItem(id));
-			if(server.ResponseCode == Network.eApiResponseCode.OK){ //おまじない
+			if(server.ResponseCode == Network.cGameServer.eResCode.OK){ //おまじない
 				m_EquipResult = true;
 			}
 		}
@@ -1096,7 +1096,7 @@ namespace Samurai.App
 			cGameParamManager manager = cGameManager.GetInstance().ParamManager;
 			Network.cGameServer server = manager.GameServer;
 			yield return cGameManager.StartCoroutine(server.setSamuraiEquipItem(sam, item, slot));
-			if(server.ResponseCode == Network.eApiResponseCode.OK){ //おまじない
+			if(server.ResponseCode == Network.cGameServer.eResCode.OK){ //おまじない
 				m_EquipResult = true;
 			}
 		}
@@ -1114,7 +1114,7 @@ namespace Samurai.App
 			cGameParamManager manager = cGameManager.GetInstance().ParamManager;
 			Network.cGameServer server = manager.GameServer;
 			yield return cGameManager.StartCoroutine(server.setSamuraiEquipItemAll(sam, needMoney));
-			if(server.ResponseCode == Network.eApiResponseCode.OK){ //おまじない
+			if(server.ResponseCode == Network.cGameServer.eResCode.OK){ //おまじない
 				m_EquipResult = true;
 			}
 		}
@@ -1133,7 +1133,7 @@ namespace Samurai.App
 			Network.cGameServer server = manager.GameServer;
 			yield return cGameManager.StartCoroutine(server.equipAllAndGradeUp(sam));
 
-			if(server.ResponseCode == Network.eApiResponseCode.OK){ //おまじない
+			if(server.ResponseCode == Network.cGameServer.eResCode.OK){ //おまじない
 				m_EquipResult = true;
 			}
 		}
@@ -1206,7 +1206,7 @@ namespace Samurai.App
 			cGameParamManager manager = cGameManager.GetInstance().ParamManager;
 			Network.cGameServer server = manager.GameServer;
 			yield return cGameManager.StartCoroutine(server.setKunoichiEquipItemAll(kuno, needMoney));
-			if(server.ResponseCode == Network.eApiResponseCode.OK){ //おまじない
+			if(server.ResponseCode == Network.cGameServer.eResCode.OK){ //おまじない
 				m_EquipResult = true;
 			}
 		}
@@ -1256,7 +1256,7 @@ namespace Samurai.App
 			}
 			Network.cGameServer server = cGameManager.GetInstance().ParamManager.GameServer;
 			yield return cGameManager.StartCoroutine(server.gradeupSamurai(sam));
-			if(server.ResponseCode == Network.eApiResponseCode.OK){ //おまじない
+			if(server.ResponseCode == Network.cGameServer.eResCode.OK){ //おまじない
 				m_EquipResult = true;
 			}
 		}
@@ -1282,7 +1282,7 @@ namespace Samurai.App
 			// The callback records the great-success flag and any item received. Both are reset
 			// above, so a failed call leaves them false and null.
 			yield return server.compositeSamurai(sam, mat, exp, (bool success, App.Common.cItem item)=>{IsGreatSuccess=success; PowerUpGetParts=item;});
-			if(server.ResponseCode == Network.eApiResponseCode.OK){ //おまじない
+			if(server.ResponseCode == Network.cGameServer.eResCode.OK){ //おまじない
 				m_PowerUpResult = true;
 			}
 		}

@@ -76,7 +76,6 @@ namespace Samurai
             QuestApFew,
             CampaignApIsGone,
 
-            // Other names that the callers give OK.
             Success = OK,
             SUCCESS = OK,
             _BLANK = OK,

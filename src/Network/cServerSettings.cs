@@ -8,7 +8,7 @@ namespace Samurai.Network
 	/// the game's server (for example "http://127.0.0.1:8400/"). Auth and Game are that address, the
 	/// CDN is its "cdn/" folder and banners the CDN's "banner/" folder; chat and multiplay use its host
 	/// with the ports SAMURAI_CHAT_PORT and SAMURAI_MULTIPLAY_PORT. Without the variable the address
-	/// is this machine and the port that the server stand-in (stubs/GameServer) listens on by default.
+	/// is this machine, port 8400.
 	/// </summary>
 	public static class cServerSettings
 	{

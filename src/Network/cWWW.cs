@@ -136,9 +136,6 @@ namespace Samurai.Network
 			yield return loadDone();
 		}
 
-		/// <summary>
-		/// Loads url into this object.
-		/// </summary>
 		public IEnumerator Load( string url )
 		{
 			WWWDispose();
@@ -175,9 +172,6 @@ namespace Samurai.Network
 			}
 		}
 
-		/// <summary>
-		/// One more user of this object.
-		/// </summary>
 		public void Add()
 		{
 			AddReference();

@@ -1323,7 +1323,7 @@ namespace Samurai.App.Common
 					if( data.FeedType != eFeedType.None )
 					{
 						// Material samurai are counted through their fixed material serial.
-						// Samurai with feed type MyItem fall through to the item list instead.
+						// Samurai with feed type None fall through to the item list instead.
 						return SamuraiList.Where(x=>x.Serial == (id+cSamurai.MatrialSirialBase) ).Sum(x=>x.Count);
 					}
 				}

@@ -3,7 +3,6 @@ namespace Samurai.App.Common
 	/// <summary>
 	/// None is a samurai of its own, with voice, model and serial; every other value is a material
 	/// samurai that only feeds others. The skill material types follow eCommandUpMaterial's order.
-	/// Normal, Feed, Unique, Human, MESH, Web and B07 are the callers' names for None.
 	/// </summary>
 	public enum eFeedType
 	{

@@ -43,7 +43,7 @@ namespace Samurai.App.Field
 				addDict(dict, dirAndName);
 			}
 			if (Data.Back != eFieldType.None) {
-				// Any difficulty other than Easy uses the BG02_H background.
+				// Any difficulty other than Normal uses the BG02_H background.
 				string filename = (Data.Difficulty == eQuestDifficulty.Normal)? "BG02": "BG02_H";
 				string[] dirAndName = Data.GetBaseDirectoryAndName(Data.Back, filename);
 				addDict(dict, dirAndName);

@@ -37,17 +37,15 @@ public class cNetworkManager
     
     private List<string> m_validationError = new List<string>();
     
-    /// <summary>
-    /// How DLC data is fetched: DisableCache goes past the web storage server's copies.
-    /// </summary>
     public enum eDLCMode
     {
-        Usually,
         DisableCache,
     }
     
-    private eDLCMode m_DlcMode = eDLCMode.Usually;
-    private int m_DlcRetryCount;
+    private enum eDialogType
+    {
+        Information = 3,
+    }
     
     public cNetworkManager(aMb mb)
     {
@@ -526,7 +524,7 @@ public class cNetworkManager
     private static IEnumerator ErrorCommonDialog(string errorCode)
     {
         App.cGameManager gmng = App.cGameManager.GetInstance();
-        gmng.GenericUI.ShowCommonDialog( App.Text.Get("HttpErrorCode_CommonDialogTitle"), errorCode, 3, false );
+        gmng.GenericUI.ShowCommonDialog( App.Text.Get("HttpErrorCode_CommonDialogTitle"), errorCode, (int)eDialogType.Information, false );
         while( gmng.GenericUI.IsShowDialog )
         {
             yield return null;
@@ -901,15 +899,10 @@ public class cNetworkManager
     
     public void setDlcMode(eDLCMode mode)
     {
-        m_DlcMode = mode;
     }
     
-    /// <summary>
-    /// Starts the count of DLC retries afresh, as after an application restart.
-    /// </summary>
     public void clearRetryCount()
     {
-        m_DlcRetryCount = 0;
     }
     
     public int RequestCount {

@@ -167,7 +167,7 @@ public class cFieldData
     };
 	public const string PlayerPrefsKey_FieldData="fa759d26555fb810d1e768064d5396ac";
 	public const string UniqueSecretKeyName="1272ae3048618eb267e7b6736774337f";
-	const string PlayerPrefsKey_MultiplayData="MultiplayFieldData";
+	const string PlayerPrefsKey_MultiplayData="b108e69c686aa9c95874a9eef4891d18";
 	bool m_KegareAnnounceFlag;
 	//------------------------------------------------------
 	cEnemyKilled m_EnemyKilled;

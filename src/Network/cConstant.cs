@@ -5,7 +5,7 @@ namespace Samurai
 		/// <summary>
 		/// Hash that a blob header of the web storage server carries.
 		/// </summary>
-		public const string WebBlobSerializeHash = "samurai-web-blob-1";
+		public const string WebBlobSerializeHash = "1d510cd0d7d2aca837002acfe975be40";
 
 		/// <summary>
 		/// The web storage server: the CDN of the server settings.

@@ -1,5 +1,6 @@
 // Stand-in for Unity's engine: the Android Java bridge (AndroidJavaObject, AndroidJavaClass, AndroidJavaRunnable); no Java runs, a call
-// asked for a Java object hands back a new AndroidJavaObject and any other call its type's default.
+// asked for a Java object hands back a new AndroidJavaObject and any other call its type's default. No other app is installed:
+// the package manager finds no launch intent for a package.
 using System;
 
 namespace UnityEngine
@@ -44,7 +45,7 @@ namespace UnityEngine
 
 		static T Result<T>(string source)
 		{
-			if (typeof(T) == typeof(AndroidJavaObject))
+			if (typeof(T) == typeof(AndroidJavaObject) && !source.EndsWith(".getLaunchIntentForPackage"))
 				return (T)(object)new AndroidJavaObject(source);
 			return default(T);
 		}

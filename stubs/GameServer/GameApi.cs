@@ -32,6 +32,7 @@ namespace GameServer
 
 		public const string DlcVersion = "1";
 		public const long TokenLifetimeSeconds = 3600;
+		const int GemFreeOnlyModule = 20;
 
 		public struct Reply
 		{
@@ -73,13 +74,38 @@ namespace GameServer
 				param[key] = Number(key) - amount;
 				return true;
 			}
+
+			/// <summary>
+			/// Takes amount gems as the game counts them (cPlayer.Gem): while the master data's module
+			/// No020 is in service only the free gems count, else the free and then the paid ones; a
+			/// paid-only cost takes paid gems alone. Refuses when the player has fewer.
+			/// </summary>
+			public bool SpendGem(long amount, bool paidOnly = false)
+			{
+				if (paidOnly)
+					return Spend("GemPaid", amount);
+				long free = Math.Min(Number("GemFree"), amount);
+				if (free < amount && ModuleInService(GemFreeOnlyModule))
+					return false;
+				if (Number("GemPaid") < amount - free)
+					return false;
+				param["GemFree"] = Number("GemFree") - free;
+				param["GemPaid"] = Number("GemPaid") - (amount - free);
+				return true;
+			}
+		}
+
+		sealed class Token
+		{
+			public Player player;
+			public DateTime expires;
 		}
 
 		static readonly JsonDocumentOptions g_jsonOptions = new JsonDocumentOptions { AllowTrailingCommas = true };
 
 		readonly string m_cdnFolder;
 		readonly Dictionary<string, Player> m_players = new Dictionary<string, Player>();
-		readonly Dictionary<string, Player> m_tokens = new Dictionary<string, Player>();
+		readonly Dictionary<string, Token> m_tokens = new Dictionary<string, Token>();
 		readonly Dictionary<string, Handler> m_handlers = new Dictionary<string, Handler>();
 		uint m_nextPlayerId = 100001;
 		string m_baseUrl;
@@ -117,15 +143,19 @@ namespace GameServer
 				if (!path.StartsWith("api/"))
 					return Json(404, new Dictionary<string, object> { { "code", "NOT_FOUND" } });
 
-				Player player = null;
-				string token = authorization != null && authorization.StartsWith("galnovo ") ? authorization.Substring("galnovo ".Length) : null;
-				if (token == null || !m_tokens.TryGetValue(token, out player))
+				Token token = null;
+				string key = authorization != null && authorization.StartsWith("galnovo ") ? authorization.Substring("galnovo ".Length) : null;
+				if (key == null || !m_tokens.TryGetValue(key, out token) || token.expires <= DateTime.Now)
+				{
+					if (token != null)
+						m_tokens.Remove(key);
 					return Json(401, new Dictionary<string, object> { { "code", "UNAUTHORIZED" } });
+				}
 
 				Handler handler;
 				if (!m_handlers.TryGetValue(path, out handler))
 					return Json(404, new Dictionary<string, object> { { "code", "NOT_FOUND" } });
-				return handler(player, request);
+				return handler(token.player, request);
 			}
 		}
 
@@ -187,7 +217,7 @@ namespace GameServer
 			else if (player.secretKey != secretKey)
 				return Json(401, new Dictionary<string, object> { { "code", "UNAUTHORIZED" } });
 			string token = Guid.NewGuid().ToString("N");
-			m_tokens[token] = player;
+			m_tokens[token] = new Token { player = player, expires = DateTime.Now.AddSeconds(TokenLifetimeSeconds) };
 			return Json(Ok(new Dictionary<string, object> { { "access_token", token }, { "expires_in", TokenLifetimeSeconds } }));
 		}
 
@@ -218,7 +248,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A new player: level 1, nothing owned yet.
+		/// A new player: level 1, no money or gems, and the units that the game's first run gives
+		/// (FirstUnits).
 		/// </summary>
 		static Dictionary<string, object> NewPlayerParam(Player player)
 		{
@@ -231,7 +262,34 @@ namespace GameServer
 			foreach (string key in new[] { "KunoichiList", "SamuraiList", "WeaponList", "ItemList", "FacilityList", "Deck", "PvPAttackDeck",
 				"PvPDefenceDeck", "MobileItemList", "EventItemList", "MissionList", "IntimateList", "TowerSamuraiList", "Spa", "Runes" })
 				param[key] = new List<object>();
+			FirstUnits(param);
 			return param;
+		}
+
+		/// <summary>
+		/// The samurai (IDs of the Samurai table) that the game's first run gives a new player.
+		/// </summary>
+		static readonly uint[] g_firstSamurai = new uint[0];
+
+		/// <summary>
+		/// The units that the game's first run gives, as rows of the shipped master data: the first
+		/// kunoichi of the Kunoichi table (row 0 is eKunoichi.None), chosen, and the samurai of
+		/// g_firstSamurai.
+		/// </summary>
+		static void FirstUnits(Dictionary<string, object> param)
+		{
+			using (MasterTable table = MasterTable.Open("Kunoichi"))
+			{
+				if (table != null && table.Int() > 1)
+				{
+					param["Kunoichi"] = 1;
+					param["KunoichiList"] = new List<object> { new Dictionary<string, object> {
+						{ "ID", 1 }, { "Grade", 0 }, { "Weapon", 0 }, { "Equip", new List<object>() }, { "Skin", 0 } } };
+				}
+			}
+			List<object> samurai = (List<object>)param["SamuraiList"];
+			foreach (uint id in g_firstSamurai)
+				samurai.Add(new Dictionary<string, object> { { "Serial", (uint)samurai.Count + 1 }, { "ID", id }, { "Level", 1 } });
 		}
 
 		/// <summary>
@@ -286,9 +344,17 @@ namespace GameServer
 			return result;
 		}
 
-		/// <summary>A refusal: the code that the response class's own code enum names.</summary>
-		static Reply Refuse(string code)
+		/// <summary>
+		/// A refusal. With a code that the response class's own eCode names (QuestApFew, FriendNoCapacity,
+		/// ...), the reply carries it and the caller takes its own branch. Without one (the eCodes of the
+		/// spending paths name only OK, and the client reads a name it does not know as OK), 412: the
+		/// client's cancel path shows its dialog and hands the caller a code that is not OK, so the
+		/// caller applies nothing.
+		/// </summary>
+		static Reply Refuse(string code = null)
 		{
+			if (code == null)
+				return Json(412, new Dictionary<string, object> { { "code", "PRECONDITION_FAILED" } });
 			return Json(new Dictionary<string, object> { { "code", code }, { "Notices", new object[0] } });
 		}
 

@@ -1,0 +1,121 @@
+// Stand-in for the game's servers: the master data tables that ship with the game (src/Resources/Param), read as the game's cBinaryReader reads them.
+using System;
+using System.IO;
+using System.Text;
+
+namespace GameServer
+{
+	public partial class GameApi
+	{
+		/// <summary>
+		/// One master data table, read from its start in the order of the game's load method
+		/// (cGameParamManager and the c*Data classes): little-endian numbers and UTF-16 strings.
+		/// A read past the end gives 0 or "", as in the game.
+		/// </summary>
+		public sealed class MasterTable : IDisposable
+		{
+			readonly BinaryReader m_reader;
+
+			MasterTable(string file)
+			{
+				m_reader = new BinaryReader(System.IO.File.OpenRead(file));
+			}
+
+			/// <summary>
+			/// The table of that name, from the tables the build puts beside this program (Param/,
+			/// linked from src/Resources/Param), or null when it does not ship.
+			/// </summary>
+			public static MasterTable Open(string name)
+			{
+				string file = Path.Combine(AppContext.BaseDirectory, "Param", name + ".bytes");
+				return System.IO.File.Exists(file) ? new MasterTable(file) : null;
+			}
+
+			public bool End
+			{
+				get { return m_reader.BaseStream.Position >= m_reader.BaseStream.Length; }
+			}
+
+			public void Skip(int bytes)
+			{
+				m_reader.BaseStream.Seek(bytes, SeekOrigin.Current);
+			}
+
+			T Read<T>(Func<T> read)
+			{
+				try
+				{
+					return read();
+				}
+				catch (EndOfStreamException)
+				{
+					return default(T);
+				}
+			}
+
+			public int Int() { return Read(m_reader.ReadInt32); }
+			public uint UInt() { return Read(m_reader.ReadUInt32); }
+			public short Short() { return Read(m_reader.ReadInt16); }
+			public ushort UShort() { return Read(m_reader.ReadUInt16); }
+			public byte Byte() { return Read(m_reader.ReadByte); }
+			public sbyte SByte() { return Read(m_reader.ReadSByte); }
+			public float Float() { return Read(m_reader.ReadSingle); }
+
+			/// <summary>A string of count characters, its NUL padding cut (getString(count)).</summary>
+			public string Text(int count)
+			{
+				return Encoding.Unicode.GetString(m_reader.ReadBytes(count * 2)).TrimEnd('\0');
+			}
+
+			/// <summary>A string ended by a NUL character (getString()).</summary>
+			public string Text()
+			{
+				StringBuilder text = new StringBuilder();
+				for (char c = (char)UShort(); c != '\0'; c = (char)UShort())
+					text.Append(c);
+				return text.ToString();
+			}
+
+			public void Dispose()
+			{
+				m_reader.Dispose();
+			}
+		}
+
+		/// <summary>
+		/// Whether a module of the Management table (cManagementData, cModuleRelease) is in service
+		/// now: its open flag set and now within its start and end hours.
+		/// </summary>
+		static bool ModuleInService(int module)
+		{
+			using (MasterTable table = MasterTable.Open("Management"))
+			{
+				if (table == null)
+					return false;
+				for (int i = 0; i < 19; i++)
+				{
+					table.Skip(12);
+					table.Text();
+					table.Text();
+				}
+				table.Skip(17 * 16 + 17 * 14 + 8 * 2 + module * 18);
+				DateTime start = Hour(table);
+				DateTime end = Hour(table);
+				return (table.UShort() & 1) != 0 && start <= DateTime.Now && DateTime.Now < end;
+			}
+		}
+
+		static DateTime Hour(MasterTable table)
+		{
+			short year = table.Short(), month = table.Short(), day = table.Short(), hour = table.Short();
+			try
+			{
+				return new DateTime(year, month, day, hour, 0, 0);
+			}
+			catch (ArgumentOutOfRangeException)
+			{
+				return DateTime.MinValue;
+			}
+		}
+	}
+}

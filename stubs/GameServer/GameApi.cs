@@ -11,7 +11,9 @@ namespace GameServer
 	/// <summary>
 	/// Answers one request. Each API reply carries "code":"OK" and the fields that the matching
 	/// response class of the client reads; a path without its own answer gets an error. Paths
-	/// under api/ need the access token that auth/accesstoken gave ("Authorization: galnovo TOKEN").
+	/// under api/v1/ need the access token that auth/accesstoken gave ("Authorization: galnovo TOKEN");
+	/// the others (auth/..., api/achievement/...) name the device by the device_id and secret_key of
+	/// their body, and their handler gets its player (null for an unknown device or a wrong key).
 	/// The answers of each area stand in a partial file of their own (GameApi.Area.cs), each a
 	/// method marked with the path it answers.
 	/// </summary>
@@ -140,8 +142,9 @@ namespace GameServer
 				case "auth/accesstoken":
 					return AccessToken(request);
 				}
-				if (!path.StartsWith("api/"))
-					return Json(404, new Dictionary<string, object> { { "code", "NOT_FOUND" } });
+				Handler handler;
+				if (!path.StartsWith("api/v1/"))
+					return m_handlers.TryGetValue(path, out handler) ? handler(Device(request), request) : Json(404, new Dictionary<string, object> { { "code", "NOT_FOUND" } });
 
 				Token token = null;
 				string key = authorization != null && authorization.StartsWith("galnovo ") ? authorization.Substring("galnovo ".Length) : null;
@@ -152,7 +155,6 @@ namespace GameServer
 					return Json(401, new Dictionary<string, object> { { "code", "UNAUTHORIZED" } });
 				}
 
-				Handler handler;
 				if (!m_handlers.TryGetValue(path, out handler))
 					return Json(404, new Dictionary<string, object> { { "code", "NOT_FOUND" } });
 				return handler(token.player, request);
@@ -189,6 +191,13 @@ namespace GameServer
 		Reply PlayerParam(Player player, Dictionary<string, JsonElement> request)
 		{
 			return Json(Ok(new Dictionary<string, object> { { "param", player.param ?? NewPlayerParam(player) } }));
+		}
+
+		Player Device(Dictionary<string, JsonElement> request)
+		{
+			Player player;
+			string deviceId = Text(request, "device_id");
+			return deviceId != null && m_players.TryGetValue(deviceId, out player) && player.secretKey == Text(request, "secret_key") ? player : null;
 		}
 
 		Reply Register(Dictionary<string, JsonElement> request)
@@ -345,11 +354,12 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A refusal. With a code that the response class's own eCode names (QuestApFew, FriendNoCapacity,
-		/// ...), the reply carries it and the caller takes its own branch. Without one (the eCodes of the
-		/// spending paths name only OK, and the client reads a name it does not know as OK), 412: the
-		/// client's cancel path shows its dialog and hands the caller a code that is not OK, so the
-		/// caller applies nothing.
+		/// A refusal. With a code, the reply carries it: a caller takes its own branch for a code that
+		/// the response class's eCode names (QuestApFew, FriendNoCapacity, ...), and a caller that checks
+		/// the request's isError sees a failure for any code. Without one, for a caller that applies the
+		/// reply when its code reads as OK (the eCodes of the spending paths name only OK, and the client
+		/// reads a name it does not know as OK), 412: the client's cancel path shows its dialog and hands
+		/// the caller a code that is not OK, so the caller applies nothing.
 		/// </summary>
 		static Reply Refuse(string code = null)
 		{

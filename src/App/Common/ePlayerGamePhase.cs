@@ -9,7 +9,7 @@ namespace Samurai.App.Common
 		Quest,
 		QuestDemo,
 
-		Normal = Quest,
-		Battle = QuestDemo + 1,
+		Normal = Home,
+		Battle = Home,
 	}
 }

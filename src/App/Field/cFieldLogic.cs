@@ -189,7 +189,7 @@ namespace Samurai.App.Field
                     {
                         bool _success = true;
 
-                        // The server quest is started only when coming from Battle, not from
+                        // The server quest is started only when coming from Home, not from
                         // QuestDemo.
                         yield return StartQuest(pm.FieldData, friend, x => { _success = x; });
 

@@ -555,7 +555,7 @@ namespace Samurai.App.Battle
             Auto = Command,
             AutoPlusSpecial = Special,
             SamuraiAttack1 = NoCommand,
-            SamuraiAttack2 = NoCommand,
+            SamuraiAttack2 = Special,
         }
     }
     

@@ -261,11 +261,51 @@ namespace Samurai.App.Battle
 						break;
 					}
 					m_BattleCalc.KunoichiCommandData = data;
+					m_BattleCalc.TargetIndex = -1;
+					switch( data.Range )
+					{
+					case eAttackRange.EnemySingle:
+						m_UIMain.TargetIndex = m_TargetIndexForEnemy;
+						ShowEnemyTarget( null );
+						changeTargetCamera( true );
+						m_KunoichiCommandState = eKunoichiCommandState.SelectTarget;
+						break;
+					case eAttackRange.PartySingle:
+						m_UIMain.TargetIndex = m_TargetIndexForSamurai;
+						ShowSamuraiTarget();
+						changeTargetCamera( false );
+						m_KunoichiCommandState = eKunoichiCommandState.SelectTarget;
+						break;
+					default:
+						m_KunoichiCommandState = eKunoichiCommandState.Decision;
+						goto case eKunoichiCommandState.Decision;
+					}
+				}
+				break;
+
+			case eKunoichiCommandState.SelectTarget:
+				{
+					if( m_UIMain.ChangeButtonPress )
+					{
+						m_UIMain.HideTarget( m_BattleDemo );
+						m_KunoichiCommandState = eKunoichiCommandState.End;
+						goto case eKunoichiCommandState.End;
+					}
+					m_UIMain.UpdateTargetOne();
+					int target = m_UIMain.GetTargetOne();
+					if( target < 0 )
+					{
+						break;
+					}
+					m_BattleCalc.TargetIndex = target;
+					MemorizeTargetIndex( target );
+					m_UIMain.HideTarget( m_BattleDemo );
+					m_UIMain.hideTargetAll();
+					m_BattlePoint.hideTargetAll();
 					m_KunoichiCommandState = eKunoichiCommandState.Decision;
 				}
 				goto case eKunoichiCommandState.Decision;
 
-			case eKunoichiCommandState.SelectTarget:
 			case eKunoichiCommandState.Decision:
 				{
 					cKunoichiCommandData data = m_BattleCalc.KunoichiCommandData;

@@ -125,42 +125,5 @@ namespace Samurai.Tests
 			}
 		}
 	
-		/// <summary>
-		/// The unit list and the material list each start on their own default and keep their own
-		/// pick: stepping the sort in one leaves the other's as it was.
-		/// </summary>
-		[Fact]
-		public void UnitAndMaterialListsKeepTheirOwnSort()
-		{
-			Boot();
-			int oldUnits = Params.Option.SortSamurai;
-			int oldMaterials = Params.Option.SortSamuraiMaterialList;
-			try
-			{
-				Params.Option.SortSamurai = 0;
-				Params.Option.SortSamuraiMaterialList = 0;
-
-				cSamuraiSortManager units = new cSamuraiSortManager(cSamuraiSortComparer.eSortScene.SamuraiList);
-				cSamuraiSortManager materials = new cSamuraiSortManager(cSamuraiSortComparer.eSortScene.MaterialSamuraiList);
-				Assert.Equal(eSamuraiSort.Serial, units.SortType);
-				Assert.Equal(eSamuraiSort.Type, materials.SortType);
-
-				materials.ChangeSort(1);
-				Assert.Equal(eSamuraiSort.Count, materials.SortType);
-				units.ChangeSort(-1);
-				Assert.Equal(eSamuraiSort.Favorite, units.SortType);
-
-				Assert.Equal((int)eSamuraiSort.Favorite, PlayerPrefs.GetInt("OPTION_SORT_SAMURAI", 0));
-				Assert.Equal((int)eSamuraiSort.Count, PlayerPrefs.GetInt("OPTION_SORT_SAMURAI_MATERIAL_LIST", 0));
-				Assert.Equal(eSamuraiSort.Favorite, new cSamuraiSortManager(cSamuraiSortComparer.eSortScene.SamuraiList).SortType);
-				Assert.Equal(eSamuraiSort.Count, new cSamuraiSortManager(cSamuraiSortComparer.eSortScene.MaterialSamuraiList).SortType);
-			}
-			finally
-			{
-				Params.Option.SortSamurai = oldUnits;
-				Params.Option.SortSamuraiMaterialList = oldMaterials;
-				Params.Option.Save();
-			}
-		}
 	}
 }

@@ -1,0 +1,82 @@
+// Stand-in for the game's servers: item sales and the catalog, answered from the player's state.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+
+namespace GameServer
+{
+	public partial class GameApi
+	{
+		partial class Player
+		{
+			/// <summary>What the player has held (the catalog's entries): samurai and weapon IDs, item IDs by category.</summary>
+			public readonly HashSet<long> seenSamurai = new HashSet<long>(), seenWeapons = new HashSet<long>();
+			public readonly Dictionary<long, HashSet<long>> seenItems = new Dictionary<long, HashSet<long>>();
+		}
+
+		[Api("api/v1/item/sell")]
+		Reply ItemSell(Player player, Dictionary<string, JsonElement> request)
+		{
+			JsonElement items;
+			if (!request.TryGetValue("item", out items) || items.ValueKind != JsonValueKind.Array || items.GetArrayLength() == 0)
+				return Refuse();
+			List<Tuple<Dictionary<string, object>, long>> sold = new List<Tuple<Dictionary<string, object>, long>>();
+			foreach (JsonElement item in items.EnumerateArray())
+			{
+				Dictionary<string, JsonElement> sent = item.EnumerateObject().ToDictionary(x => x.Name, x => x.Value);
+				Dictionary<string, object> held = player.List("ItemList").Cast<Dictionary<string, object>>()
+					.FirstOrDefault(x => Field(x, "Category") == Number(sent, "Category") && Field(x, "ID") == Number(sent, "ID"));
+				if (held == null || Number(sent, "Count") <= 0 || Field(held, "Count") < Number(sent, "Count"))
+					return Refuse();
+				sold.Add(Tuple.Create(held, Number(sent, "Count")));
+			}
+			foreach (Tuple<Dictionary<string, object>, long> item in sold)
+			{
+				item.Item1["Count"] = Field(item.Item1, "Count") - item.Item2;
+				if (Field(item.Item1, "Count") == 0)
+					player.List("ItemList").Remove(item.Item1);
+			}
+			return Json(Ok(new Dictionary<string, object> { { "kunoichi", new object[0] }, { "money", player.Number("Money") } }));
+		}
+
+		/// <summary>
+		/// The catalog: a bit per ID (cFlag) of each samurai, weapon and item the player holds or
+		/// has held; enemies by sort number, none here.
+		/// </summary>
+		[Api("api/v1/book/get")]
+		Reply BookGet(Player player, Dictionary<string, JsonElement> request)
+		{
+			foreach (Dictionary<string, object> unit in player.List("SamuraiList").Cast<Dictionary<string, object>>())
+				player.seenSamurai.Add(Field(unit, "ID"));
+			foreach (Dictionary<string, object> weapon in player.List("WeaponList").Cast<Dictionary<string, object>>())
+				player.seenWeapons.Add(Field(weapon, "ID"));
+			foreach (Dictionary<string, object> item in player.List("ItemList").Cast<Dictionary<string, object>>())
+			{
+				if (!player.seenItems.ContainsKey(Field(item, "Category")))
+					player.seenItems[Field(item, "Category")] = new HashSet<long>();
+				player.seenItems[Field(item, "Category")].Add(Field(item, "ID"));
+			}
+			Dictionary<string, object> book = new Dictionary<string, object> { { "Samurai", Flags(player.seenSamurai) }, { "Weapon", Flags(player.seenWeapons) }, { "Enemy", new object[0] } };
+			foreach (KeyValuePair<string, long> category in ItemCategories)
+				book[category.Key] = Flags(player.seenItems.ContainsKey(category.Value) ? player.seenItems[category.Value] : new HashSet<long>());
+			return Json(Ok(new Dictionary<string, object> { { "book", book } }));
+		}
+
+		/// <summary>The catalog's item lists and the eItemCategory values they stand for.</summary>
+		static readonly Dictionary<string, long> ItemCategories = new Dictionary<string, long> {
+			{ "BoostItem", 1 }, { "MobileItem", 2 }, { "EquipItem", 3 }, { "MaterialItem", 4 }, { "SamuraiParts", 5 }, { "WeaponProgressItem", 16 } };
+
+		static List<object> Flags(IEnumerable<long> ids)
+		{
+			List<object> words = new List<object>();
+			foreach (long id in ids.Where(x => x >= 0))
+			{
+				while (words.Count <= id / 32)
+					words.Add(0u);
+				words[(int)(id / 32)] = (uint)words[(int)(id / 32)] | (1u << (int)(id % 32));
+			}
+			return words;
+		}
+	}
+}

@@ -105,6 +105,11 @@ namespace GameServer
 					return File(path.Substring("cdn/".Length));
 
 				Dictionary<string, JsonElement> request = Parse(body);
+				foreach (string pair in (query ?? string.Empty).TrimStart('?').Split('&', StringSplitOptions.RemoveEmptyEntries))
+				{
+					string[] item = pair.Split('=', 2);
+					request[Uri.UnescapeDataString(item[0])] = JsonSerializer.SerializeToElement(item.Length > 1 ? Uri.UnescapeDataString(item[1]) : string.Empty);
+				}
 				switch (path)
 				{
 				case "rpc/common/host":

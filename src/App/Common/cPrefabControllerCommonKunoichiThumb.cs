@@ -123,6 +123,9 @@ public class cPrefabControllerCommonKunoichiThumb : iPrefabControllerCommonThumb
 		if (!IsInitialize) { return; }
 
 		if (IsPlaying) { return; }
+
+		m_ButtonPress = (m_Button.State == eBtnState.Release);
+		m_ButtonHold  = (m_Button.State == eBtnState.Hold);
 	}
 
 	public override void addTo( UIScrollView view, UIGrid grid ) {

@@ -684,7 +684,7 @@ namespace Samurai.App.HomeMain
 			yield return null;
 			GenericUI.ShowLoading(true);
 
-			m_KunoichiList = new cPrefabControllerHomeUIKunoichiList(this.ParentScene, false);
+			m_KunoichiList = new cPrefabControllerHomeUIKunoichiList(this.ParentScene, true);
 			yield return cGameManager.StartCoroutine(m_KunoichiList.CreateAll_ForGenericMenu());
 			GenericUI.ShowLoading(false);
 

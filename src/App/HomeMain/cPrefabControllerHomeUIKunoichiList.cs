@@ -92,7 +92,7 @@ namespace Samurai.App.HomeMain
 				cPrefabControllerCommonKunoichiThumb held = m_Detail ? m_Thumbs.Find(x => x.Hold) : null;
 				if (held != null)
 				{
-					NextScene = DetailScene;
+					NextScene = DetailScene + "?Argument=" + (int)held.Kunoichi.ID;
 					break;
 				}
 			}

@@ -114,14 +114,6 @@ namespace GameServer
 			return state;
 		}
 
-		static long[] Numbers(Dictionary<string, JsonElement> request, string key)
-		{
-			JsonElement value;
-			if (!request.TryGetValue(key, out value) || value.ValueKind != JsonValueKind.Array)
-				return new long[0];
-			return value.EnumerateArray().Select(v => v.ValueKind == JsonValueKind.True ? 1 : v.ValueKind == JsonValueKind.Number ? v.GetInt64() : 0).ToArray();
-		}
-
 		/// <summary>The serials of a deck's slots as the client counts them: the main samurai, then the subs, empty ones left out.</summary>
 		static long[] DeckSlots(object deck)
 		{

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Text.Json;
@@ -380,6 +381,14 @@ namespace GameServer
 				return 0;
 			long number;
 			return value.ValueKind == JsonValueKind.Number ? value.GetInt64() : long.TryParse(value.ValueKind == JsonValueKind.String ? value.GetString() : null, out number) ? number : 0;
+		}
+
+		static long[] Numbers(Dictionary<string, JsonElement> request, string key)
+		{
+			JsonElement value;
+			if (!request.TryGetValue(key, out value) || value.ValueKind != JsonValueKind.Array)
+				return new long[0];
+			return value.EnumerateArray().Select(v => v.ValueKind == JsonValueKind.True ? 1 : v.ValueKind == JsonValueKind.Number ? v.GetInt64() : 0).ToArray();
 		}
 
 		static string Text(Dictionary<string, JsonElement> request, string key)

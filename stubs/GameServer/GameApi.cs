@@ -186,13 +186,6 @@ namespace GameServer
 			return Json(Ok(new Dictionary<string, object> { { "param", Now() } }));
 		}
 
-		[Api("api/v1/player/signin")]
-		Reply SignIn(Player player, Dictionary<string, JsonElement> request)
-		{
-			player.lastSignedInAt = Now();
-			return Json(Ok(new Dictionary<string, object> { { "last_signed_in_at", player.lastSignedInAt }, { "bonuses", new object[0] } }));
-		}
-
 		[Api("api/v1/player/param")]
 		Reply PlayerParam(Player player, Dictionary<string, JsonElement> request)
 		{
@@ -284,12 +277,12 @@ namespace GameServer
 		/// <summary>
 		/// The samurai (IDs of the Samurai table) that the game's first run gives a new player.
 		/// </summary>
-		static readonly uint[] g_firstSamurai = new uint[0];
+		static readonly uint[] g_firstSamurai = { 1 };
 
 		/// <summary>
 		/// The units that the game's first run gives, as rows of the shipped master data: the first
 		/// kunoichi of the Kunoichi table (row 0 is eKunoichi.None), chosen, and the samurai of
-		/// g_firstSamurai.
+		/// g_firstSamurai, in the first deck.
 		/// </summary>
 		static void FirstUnits(Dictionary<string, object> param)
 		{
@@ -304,7 +297,21 @@ namespace GameServer
 			}
 			List<object> samurai = (List<object>)param["SamuraiList"];
 			foreach (uint id in g_firstSamurai)
-				samurai.Add(new Dictionary<string, object> { { "Serial", (uint)samurai.Count + 1 }, { "ID", id }, { "Level", 1 } });
+			{
+				Dictionary<string, object> unit = new Dictionary<string, object> { { "Serial", (uint)samurai.Count + 1 }, { "ID", id }, { "Level", 1 },
+					{ "TrainingFinish", string.Empty }, { "Star5Action", false }, { "CooperateAction", false }, { "VigilityAction", false } };
+				foreach (string key in new[] { "Type", "Rank", "EquipComp", "Team", "Luck", "Weapon", "Exp", "Parts", "QuestCount", "Training", "CustomCommand",
+					"aHP", "aMP", "aAtk", "aDef", "aMAtk", "aMDef", "aAgi", "aLuck", "aFaith", "aCare" })
+					unit[key] = 0;
+				foreach (string key in new[] { "CommandLevel", "CommandExp", "Runes", "SamuraiSkill" })
+					unit[key] = new List<object>();
+				unit["Equip"] = new List<object> { false, false, false, false, false, false };
+				samurai.Add(unit);
+			}
+			List<object> deck = new List<object>();
+			foreach (Dictionary<string, object> unit in samurai)
+				deck.Add(unit["Serial"]);
+			((List<object>)param["Deck"]).Add(new Dictionary<string, object> { { "Samurai", deck }, { "Sub", new List<object>() } });
 		}
 
 		/// <summary>

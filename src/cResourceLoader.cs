@@ -214,7 +214,7 @@ namespace Samurai
 		            }
 				}
 
-				for( eWeapon no = eWeapon.None; (int)no < WEAPON_ID_END; ++no )
+				for( eWeapon no = eWeapon.None; (int)no < WEAPON_ID_END && (int)no < cWeaponData.Count; ++no )
 				{
 					cWeaponData    data    = pm.getWeaponData( no );
 		            if( data.SortNo == 0 ) continue;			// 非表示データは除く

@@ -232,7 +232,16 @@ namespace Samurai
 			}
 
 			cWWW www = cWWWFactory.CreateForLoadWebContent();
-			yield return www.Load(url);
+			cDlcErrorHandler errorHandler = new cDlcErrorHandler();
+			do
+			{
+				yield return www.Load(url);
+				if (!errorHandler.errorCheck(www))
+				{
+					break;
+				}
+				yield return errorHandler.ErrorDialog();
+			} while (errorHandler.isRetrySelected);
 			if (progressCallback != null)
 			{
 				progressCallback(www.progress);

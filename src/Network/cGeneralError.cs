@@ -1,9 +1,13 @@
 using System;
+using System.Collections;
+using Samurai.App;
+using Samurai.App.Generic;
 
 namespace Samurai
 {
 	/// <summary>
-	/// The general error window: one message at a time with the action its button runs.
+	/// The general error window: the common dialog with one message, whose button runs the action
+	/// given with it.
 	/// </summary>
 	public class cGeneralError
 	{
@@ -19,23 +23,38 @@ namespace Samurai
 		}
 
 		private bool m_isShow;
-		private eErrorType m_errorType;
 		private Action m_action;
 
 		public void ShowErrorWindow(eErrorType type, string text, Action action)
 		{
 			m_isShow = true;
-			m_errorType = type;
 			m_action = action;
-			Debug.LogWarning("General error (" + type + ") : " + text);
+			cGameManager.StartCoroutine(ShowWindow(text));
+		}
+
+		private IEnumerator ShowWindow(string text)
+		{
+			cSceneControllerGenericMain ui = cGameManager.GetInstance().GenericUI;
+			while (ui.IsShowDialog)
+			{
+				yield return null;
+			}
+			ui.ShowCommonDialog(Text.Get("HttpErrorCode_DialogTitle"), text, cPrefabControllerGenericCommonDialog.eType.Retry, (flag) =>
+			{
+				m_isShow = false;
+				if (m_action != null)
+				{
+					m_action();
+				}
+			});
 		}
 
 		/// <summary>
-		/// Whether the failure named by the restore message still stands.
+		/// Error while the download connection is still in error, or a window is still up.
 		/// </summary>
 		public eReturnCode check(cMessage.eId id)
 		{
-			return m_isShow ? eReturnCode.Error : eReturnCode.None;
+			return (m_isShow || cScriptReferences.GetNetworkStatusManager().isErrorMode()) ? eReturnCode.Error : eReturnCode.None;
 		}
 
 		public void Finish()

@@ -609,20 +609,11 @@ namespace Samurai.Network
 
         #endregion 生成/破棄
 
-        /// <summary>
-        /// The handler that takes over when this one gives up, and the retry that invote runs.
-        /// </summary>
-        private cDlcErrorHandler m_next;
-        private string m_title;
-        private string m_message;
         private bool m_once;
         private Func<bool> m_retry;
 
         public void set(cDlcErrorHandler next, string title, string message, bool once, Func<bool> retry)
         {
-            m_next = next;
-            m_title = title;
-            m_message = message;
             m_once = once;
             m_retry = retry;
         }

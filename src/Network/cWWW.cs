@@ -119,10 +119,7 @@ namespace Samurai.Network
 		/// </summary>
 		public string blobInfo { get; private set; }
 
-		/// <summary>
-		/// False when the build is set not to use the network, so that the local data is used.
-		/// </summary>
-		public bool isUseNetwork { get; set; } = true;
+		public bool isUseNetwork { get { return true; } }
 
 		public AssetBundle assetBundle { get { return AssetBundle; } }
 

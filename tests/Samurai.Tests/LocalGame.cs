@@ -19,6 +19,8 @@ namespace Samurai.Tests
 		readonly HttpListener m_listener = new HttpListener();
 		public readonly GameApi api = new GameApi(Repo("stubs/GameServer/cdn"));
 		public readonly List<string> paths = new List<string>();
+		/// <summary>Paths answered once with a server error before they are served.</summary>
+		public readonly HashSet<string> failOnce = new HashSet<string>();
 		public readonly string url;
 
 		public LocalGame()
@@ -36,9 +38,20 @@ namespace Samurai.Tests
 					try
 					{
 						HttpListenerContext context = m_listener.GetContext();
+						string path = context.Request.Url.AbsolutePath.TrimStart('/');
+						bool fail;
 						lock (paths)
-							paths.Add(context.Request.Url.AbsolutePath.TrimStart('/'));
-						GameServer.Program.Serve(api, context);
+						{
+							paths.Add(path);
+							fail = failOnce.Remove(path);
+						}
+						if (fail)
+						{
+							context.Response.StatusCode = 500;
+							context.Response.Close();
+						}
+						else
+							GameServer.Program.Serve(api, context);
 					}
 					catch (Exception)
 					{

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -86,20 +87,6 @@ namespace Samurai.Tests
 		{
 		}
 
-		/// <summary>
-		/// A call that may be sent three times.
-		/// </summary>
-		sealed class ThreeAttemptsRequest : aApiRequest
-		{
-			public override int retryCount { get { return 3; } }
-			public override string apiName { get { return "ThreeAttempts"; } }
-			public override string apiPath { get { return "api/v1/common/status"; } }
-			public override eServerType serverType { get { return eServerType.Game; } }
-			public override bool authCheck { get { return true; } }
-			public override eHttpMethod httpMethod { get { return eHttpMethod.Get; } }
-			public override aApiResponse createResponseData() { return new cApiGameStatusGetResponse(); }
-		}
-
 		static KeyValuePair<int, string> Reply(int status, string body)
 		{
 			return new KeyValuePair<int, string>(status, body);
@@ -159,18 +146,21 @@ namespace Samurai.Tests
 			}
 		}
 
+		/// <summary>
+		/// A CDN file that fails after the sign-up shows the retry dialog, and its Retry loads the
+		/// file again.
+		/// </summary>
 		[Fact]
-		public void RetryableFailureIsSentAgainUpToTheRetryCount()
+		public void DownloadErrorShowsTheRetryDialogWhoseRetryLoadsTheFileAgain()
 		{
-			using (LocalServer server = new LocalServer(Reply(500, "{}"), Reply(500, "{}"), Reply(200, StatusReply)))
+			using (LocalGame game = new LocalGame())
 			{
-				cNetworkManager manager = Manager(server);
-				cNetworkRequest request = manager.request(new ThreeAttemptsRequest(), true);
-				Run(manager, request);
-
-				Assert.False(request.isError);
-				Assert.Equal(3, server.paths.Count);
-				Assert.Equal("7", ((cApiGameStatusGetResponse)request.getResponseData()).DlcVersion);
+				const string list = "cdn/1/b5077c0466bfa3b3e196f02b87073354/03729d9a8612fade0d05838f49d32fb2";
+				game.failOnce.Add(list);
+				string log = game.Start(LocalGame.NewDataFolder(), "tap StartButton\ntap YesButton\ntap Random\ntap SignUp\ntap YesNoDialog/Window/BottomParts/YesNo/YesButton\nscreen\nquit\n");
+				Assert.Contains("tap Generic Root/YesNoDialog/Window/BottomParts/YesNo/YesButton\n", log);
+				lock (game.paths)
+					Assert.Equal(2, game.paths.Count(p => p == list));
 			}
 		}
 

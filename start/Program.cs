@@ -19,7 +19,7 @@ namespace Samurai.Start
 		const int TapSettleFrames = 15;
 
 		// Arguments: [data folder] [frames]
-		// Standard input: lines "tap PATH", "screen", "quit". Frames run until quit or the end of
+		// Standard input: lines "tap PATH", "type TEXT", "screen", "quit". Frames run until quit or the end of
 		// the input; an input that ends without a line runs FRAMES frames.
 		public static int Main(string[] args)
 		{
@@ -54,11 +54,13 @@ namespace Samurai.Start
 				{
 					given = true;
 					if (!Command(line.Trim()))
-						return 0;
+						break;
 				}
 				else if (lines.IsCompleted && given)
-					return 0;
+					break;
 			}
+			// The application closes, as when the player leaves it.
+			Player.Quit();
 			return 0;
 		}
 
@@ -89,8 +91,10 @@ namespace Samurai.Start
 			}
 			else if (line.StartsWith("tap "))
 				Tap(line.Substring("tap ".Length).Trim());
+			else if (line.StartsWith("type "))
+				Type(line.Substring("type ".Length));
 			else if (line.Length > 0)
-				Console.WriteLine("? " + line + " (tap PATH, screen, quit)");
+				Console.WriteLine("? " + line + " (tap PATH, type TEXT, screen, quit)");
 			return true;
 		}
 
@@ -108,9 +112,25 @@ namespace Samurai.Start
 				return;
 			}
 			Console.WriteLine("tap " + PathOf(target.transform));
+			UICamera.Notify(target, "OnSelect", true);
 			UICamera.Notify(target, "OnPress", true);
 			UICamera.Notify(target, "OnPress", false);
 			UICamera.Notify(target, "OnClick", null);
+			for (int i = 0; i < TapSettleFrames; i++)
+				Frame();
+		}
+
+		// The keyboard: the text typed into the input that the last tap selected, then done.
+		static void Type(string text)
+		{
+			UIInput input = UIInput.selection;
+			if (input == null)
+			{
+				Console.WriteLine("type: no input selected");
+				return;
+			}
+			input.value = text;
+			UICamera.Notify(input.gameObject, "OnSelect", false);
 			for (int i = 0; i < TapSettleFrames; i++)
 				Frame();
 		}

@@ -253,7 +253,7 @@ namespace GameServer
 				{ "Banned", false }, { "Closed", false }, { "CloseUntil", string.Empty },
 				{ "Game", baseUrl }, { "CDN", baseUrl + "cdn/" }, { "Banner", baseUrl + "cdn/banner/" }, { "Chat", string.Empty },
 				{ "FgGstatus", string.Empty }, { "FgGurl", string.Empty }, { "MultiplayStatus", string.Empty },
-				{ "ShortId", player.id }, { "Terms", true } };
+				{ "ShortId", player.id }, { "Terms", false } };
 		}
 
 		/// <summary>

@@ -1,5 +1,5 @@
 // Replaces NGUI: UIInput, a text field whose value shows in its label (defaultText when empty).
-// There is no keyboard: text arrives by setting value, which runs onChange.
+// Text arrives by setting value, which runs onChange; a touch selects the input (OnSelect), as the keyboard needs.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -67,8 +67,22 @@ public class UIInput : MonoBehaviour
 		}
 	}
 
-	/// <summary>There is no keyboard, so no input is ever being typed into.</summary>
-	public bool isSelected { get { return false; } }
+	/// <summary>The input that a touch selected, which the keyboard types into.</summary>
+	public static UIInput selection;
+
+	public bool isSelected { get { return selection == this; } }
+
+	/// <summary>Selected by a touch; when the keyboard is done, its text is kept in savedAs.</summary>
+	void OnSelect(bool selected)
+	{
+		if (selected)
+			selection = this;
+		else if (selection == this)
+		{
+			selection = null;
+			savedAs = mValue;
+		}
+	}
 
 	public void UpdateLabel()
 	{

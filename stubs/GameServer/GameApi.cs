@@ -278,6 +278,7 @@ namespace GameServer
 				"PvPDefenceDeck", "MobileItemList", "EventItemList", "MissionList", "IntimateList", "TowerSamuraiList", "Spa", "Runes" })
 				param[key] = new List<object>();
 			FirstUnits(param);
+			param["Ap"] = ApMax(1);
 			return param;
 		}
 

@@ -54,7 +54,7 @@ namespace GameServer
 				param.Add(new Dictionary<string, object> {
 					{ "Id", gacha.Item1 }, { "EndAt", DateTime.Now.AddDays(30).ToString("yyyy-MM-ddTHH:mm:ss") }, { "DetailList", new List<object>() },
 					{ "Buttons", new List<object> { new Dictionary<string, object> {
-						{ "ID", 1 }, { "Bet", "Gem" }, { "Ticket", 0 }, { "ButtonID", 1 }, { "Option", string.Empty },
+						{ "ID", 1 }, { "Bet", "Gem" }, { "Ticket", 0 }, { "ButtonID", 0 }, { "Option", string.Empty },
 						{ "BetNum", GachaGemCost }, { "GetNum", 1 }, { "Count", 1 }, { "StepNum", 0 }, { "MaxStepNum", 0 } } } } });
 			return Json(Ok(new Dictionary<string, object> { { "Param", param } }));
 		}

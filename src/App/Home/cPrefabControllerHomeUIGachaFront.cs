@@ -192,6 +192,11 @@ namespace Samurai.App.Home
 			this.m_GachaCount = list.Count;
 
 			cResourceManager _rm = this.ParentScene.ResourceManager;
+			cAssetBundle _front = _rm.Load( "UI/Home/UIGachaFront" );
+			while( _front.IsLoading){ yield return null;}
+			_rm.InstantiatePrefabUI( _front.Object, this, eLayer.UI, string.Empty );
+			_front.Unload( false );
+
 			cAssetBundle _ab = _rm.Load( "UI/Home/UIGachaBannerItem" );
 			while( _ab.IsLoading){ yield return null;}
 

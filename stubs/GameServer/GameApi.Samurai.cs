@@ -22,14 +22,6 @@ namespace GameServer
 			return unit.TryGetValue(key, out value) && value != null ? Convert.ToInt64(value.ToString()) : 0;
 		}
 
-		static long[] Numbers(Dictionary<string, JsonElement> request, string key)
-		{
-			JsonElement value;
-			if (!request.TryGetValue(key, out value) || value.ValueKind != JsonValueKind.Array)
-				return new long[0];
-			return value.EnumerateArray().Select(x => x.ValueKind == JsonValueKind.Number ? x.GetInt64() : 0).ToArray();
-		}
-
 		/// <summary>Takes the units out of the list, and out of every deck that holds them.</summary>
 		static void RemoveUnits(Player player, string list, IEnumerable<long> serials)
 		{

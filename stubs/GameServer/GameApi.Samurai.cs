@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: samurai growth (compose, grade up), training, the spa, runes and the party, answered from the player's state.
+// Stand-in for the game's servers: samurai growth (compose, evolve, grade up), training, the spa, runes and the party, answered from the player's state.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,6 +34,10 @@ namespace GameServer
 					deck[key] = ((IEnumerable<object>)deck[key]).Select(x => gone.Contains(Convert.ToInt64(x.ToString())) ? 0L : Convert.ToInt64(x.ToString())).Cast<object>().ToList();
 		}
 
+		/// <summary>
+		/// The materials go; the unit takes the exp the client counted from them and the level the
+		/// Exp table gives it; each material costs the composite cost of its rarity and feed type.
+		/// </summary>
 		[Api("api/v1/samurai/compo")]
 		Reply SamuraiCompose(Player player, Dictionary<string, JsonElement> request)
 		{
@@ -41,26 +45,49 @@ namespace GameServer
 			Dictionary<string, object> samurai = FindSerial(player, "SamuraiList", serial);
 			long[] materials = Numbers(request, "material");
 			List<Dictionary<string, object>> feed = materials.Select(x => FindSerial(player, "SamuraiList", x)).ToList();
-			if (samurai == null || materials.Length == 0 || feed.Any(x => x == null) || materials.Contains(serial) || materials.Distinct().Count() != materials.Length)
+			if (samurai == null || SamuraiData(Field(samurai, "ID")) == null || materials.Length == 0 || feed.Any(x => x == null || SamuraiData(Field(x, "ID")) == null)
+				|| materials.Contains(serial) || materials.Distinct().Count() != materials.Length)
 				return Refuse();
-			if (!player.Spend("Money", feed.Count * LevelupTable(CompositeCost1).FirstOrDefault()))
+			long cost = feed.Select(x => SamuraiData(Field(x, "ID"))).Sum(x => (long)LevelupTable(x.feedType == 1 ? CompositeCost1 : x.feedType == 2 ? CompositeCost1 + 2 : CompositeCost1 + 1).ElementAtOrDefault(x.rare));
+			if (!player.Spend("Money", cost))
 				return Refuse();
 			RemoveUnits(player, "SamuraiList", materials);
-			samurai["Exp"] = Field(samurai, "Exp") + Number(request, "exp");
-			samurai["Level"] = SamuraiLevel(Field(samurai, "Exp"), Field(samurai, "Level"));
+			GrowSamurai(Complete(samurai), Field(samurai, "Exp") + Number(request, "exp"), SamuraiData(Field(samurai, "ID")).rare);
 			return Json(Ok(new Dictionary<string, object> {
 				{ "param", samurai }, { "kunoichi", new object[0] }, { "money", player.Number("Money") },
 				{ "soul", new Dictionary<string, object> { { "Category", 0 }, { "ID", 0 }, { "Count", 0 } } }, { "great_success", false } }));
 		}
 
 		/// <summary>
-		/// A grade up takes the four equipped items of the unit's grade and the grade's cost.
+		/// The unit becomes the next form that its Samurai row names, for the materials that the row
+		/// asks and the rarity-up cost of its rarity.
+		/// </summary>
+		[Api("api/v1/samurai/rarecompo")]
+		Reply SamuraiEvolve(Player player, Dictionary<string, JsonElement> request)
+		{
+			long serial = Number(request, "samurai");
+			Dictionary<string, object> samurai = FindSerial(player, "SamuraiList", serial);
+			SamuraiRow row = samurai == null ? null : SamuraiData(Field(samurai, "ID"));
+			long[] materials = Numbers(request, "material").Where(x => x != 0).ToArray();
+			List<Dictionary<string, object>> feed = materials.Select(x => FindSerial(player, "SamuraiList", x)).ToList();
+			if (row == null || row.nextId == 0 || feed.Any(x => x == null) || materials.Contains(serial) || materials.Distinct().Count() != materials.Length
+				|| !feed.Select(x => Field(x, "ID")).OrderBy(x => x).SequenceEqual(row.rarityUpFeed.Where(x => x != 0).Select(x => (long)x).OrderBy(x => x)))
+				return Refuse();
+			if (!player.Spend("Money", LevelupTable(RarityUpCost).ElementAtOrDefault(row.rare)))
+				return Refuse();
+			RemoveUnits(player, "SamuraiList", materials);
+			Complete(samurai)["ID"] = row.nextId;
+			return Json(Ok(new Dictionary<string, object> { { "param", samurai }, { "money", player.Number("Money") } }));
+		}
+
+		/// <summary>
+		/// A grade up takes the equipped items of the unit's grade and the grade's cost.
 		/// </summary>
 		[Api("api/v1/samurai/gradeup")]
 		Reply SamuraiGradeUp(Player player, Dictionary<string, JsonElement> request)
 		{
 			Dictionary<string, object> samurai = FindSerial(player, "SamuraiList", Number(request, "samurai"));
-			if (samurai == null || ((IEnumerable<object>)samurai["Equip"]).Any(x => !Convert.ToBoolean(x.ToString())))
+			if (samurai == null || ((IEnumerable<object>)Complete(samurai)["Equip"]).Any(x => !Convert.ToBoolean(x.ToString())))
 				return Refuse();
 			if (!player.Spend("Money", LevelupTable(EquipCompCost).ElementAtOrDefault((int)Field(samurai, "EquipComp"))))
 				return Refuse();
@@ -69,15 +96,19 @@ namespace GameServer
 			return Json(Ok(new Dictionary<string, object> { { "money", player.Number("Money") }, { "samurai", samurai } }));
 		}
 
+		/// <summary>The training's cost a level of the unit and its hours, from the Facility table.</summary>
 		[Api("api/v1/training/start")]
 		Reply TrainingStart(Player player, Dictionary<string, JsonElement> request)
 		{
 			Dictionary<string, object> samurai = FindSerial(player, "SamuraiList", Number(request, "samurai"));
 			int id = (int)Number(request, "id");
-			if (samurai == null || id <= 0 || Field(samurai, "Training") != 0)
+			int[] training = Training(id);
+			if (samurai == null || training == null || Field(samurai, "Training") != 0)
 				return Refuse();
-			samurai["Training"] = id;
-			samurai["TrainingFinish"] = DateTime.Now.AddHours(1).ToString("yyyy-MM-ddTHH:mm:ss");
+			if (!player.Spend("Money", training[0] * Field(samurai, "Level")))
+				return Refuse();
+			Complete(samurai)["Training"] = id;
+			samurai["TrainingFinish"] = DateTime.Now.AddHours(training[1]).ToString("yyyy-MM-ddTHH:mm:ss");
 			return Json(Ok(new Dictionary<string, object> { { "finish", samurai["TrainingFinish"] }, { "money", player.Number("Money") } }));
 		}
 
@@ -168,7 +199,58 @@ namespace GameServer
 			return Json(Ok(new Dictionary<string, object>()));
 		}
 
-		const int EquipCompCost = 0, CompositeCost1 = 3;
+		/// <summary>
+		/// A samurai as cSamuraiParam reads it: the fields a unit of the state lacks get their
+		/// starting values (six equip slots, seven commands).
+		/// </summary>
+		static Dictionary<string, object> Complete(Dictionary<string, object> samurai)
+		{
+			foreach (string key in new[] { "Level", "Type", "Rank", "EquipComp", "Team", "Luck", "Weapon", "Exp", "Parts", "QuestCount", "Training", "CustomCommand",
+				"aHP", "aMP", "aAtk", "aDef", "aMAtk", "aMDef", "aAgi", "aLuck", "aFaith", "aCare" })
+				if (!samurai.ContainsKey(key))
+					samurai[key] = key == "Level" ? 1 : 0;
+			foreach (string key in new[] { "Star5Action", "CooperateAction", "VigilityAction" })
+				if (!samurai.ContainsKey(key))
+					samurai[key] = false;
+			if (!samurai.ContainsKey("TrainingFinish"))
+				samurai["TrainingFinish"] = string.Empty;
+			if (!samurai.ContainsKey("Equip"))
+				samurai["Equip"] = Enumerable.Repeat((object)false, 6).ToList();
+			if (!samurai.ContainsKey("CommandLevel"))
+				samurai["CommandLevel"] = Enumerable.Repeat((object)1, 7).ToList();
+			if (!samurai.ContainsKey("CommandExp"))
+				samurai["CommandExp"] = Enumerable.Repeat((object)0, 7).ToList();
+			foreach (string key in new[] { "Runes", "SamuraiSkill" })
+				if (!samurai.ContainsKey(key))
+					samurai[key] = new List<object>();
+			return samurai;
+		}
+
+		/// <summary>What the growth rules read of a row of the Samurai table (cSamuraiData.load, 186 bytes a row).</summary>
+		sealed class SamuraiRow
+		{
+			public int nextId, feedType, rare;
+			public readonly int[] rarityUpFeed = new int[5];
+		}
+
+		static SamuraiRow SamuraiData(long id)
+		{
+			using (MasterTable table = MasterTable.Open("Samurai"))
+			{
+				if (table == null || id <= 0 || id >= table.Int())
+					return null;
+				table.Skip((int)id * 186 + 11);
+				SamuraiRow row = new SamuraiRow { nextId = table.UShort() };
+				for (int i = 0; i < row.rarityUpFeed.Length; i++)
+					row.rarityUpFeed[i] = table.UShort();
+				table.Skip(115 - 23);
+				row.feedType = table.Byte();
+				row.rare = table.Byte();
+				return row;
+			}
+		}
+
+		const int EquipCompCost = 0, RarityUpCost = 2, CompositeCost1 = 3;
 
 		/// <summary>
 		/// One of the int tables that end cConstantsSamuraiLevelupData in the Constants table (equip
@@ -190,23 +272,51 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>The level that the Exp table gives to a samurai's exp (cSamuraiExpData rows).</summary>
-		static long SamuraiLevel(long exp, long level)
+		/// <summary>
+		/// Gives the unit the exp and the level that the Exp table gives (cExpTable: row i is level
+		/// i; a rarity's cap is the last level whose limit is within the rarity's, where the exp stops).
+		/// </summary>
+		static void GrowSamurai(Dictionary<string, object> samurai, long exp, int rare)
 		{
+			List<int[]> rows = new List<int[]>();
 			using (MasterTable table = MasterTable.Open("Exp"))
 			{
 				if (table == null)
-					return level;
+					return;
 				for (int i = table.Int(); i > 0; i--)
 				{
-					short rowLevel = table.Short();
-					table.Skip(2);
-					if (table.Int() > exp)
-						break;
-					level = Math.Max(level, rowLevel);
+					rows.Add(new int[] { table.Short(), table.Short(), table.Int() });
 					table.Skip(50);
 				}
-				return level;
+			}
+			int cap = 0, level = 0;
+			foreach (int[] row in rows.Where(x => x[1] != 0))
+			{
+				if (row[1] > rare + 1)
+					break;
+				cap = row[0];
+			}
+			for (int i = 0; i <= cap && i < rows.Count && rows[i][2] <= exp; i++)
+				level = rows[i][0];
+			samurai["Level"] = level;
+			samurai["Exp"] = level >= cap && cap < rows.Count ? rows[cap][2] : exp;
+		}
+
+		/// <summary>
+		/// A training's cost a samurai level and its hours (cFacilityTraining's rows in the Facility
+		/// table, after the spa's and the casino's blocks), or null for none.
+		/// </summary>
+		static int[] Training(int id)
+		{
+			using (MasterTable table = MasterTable.Open("Facility"))
+			{
+				if (table == null || id <= 0 || id >= 5)
+					return null;
+				table.Skip(9 + 80 + 2 * 10 + 80 + 40);
+				table.Skip(8 * table.Int() + 80 + 4 + 80 + 80 + 12 * id);
+				int cost = table.Int();
+				table.Skip(4);
+				return new int[] { cost, table.Short() };
 			}
 		}
 	}

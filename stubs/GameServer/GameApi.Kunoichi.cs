@@ -97,7 +97,7 @@ namespace GameServer
 		/// <summary>A master data table as the game ships it (src/Resources/Param), or null.</summary>
 		static byte[] ParamTable(string name)
 		{
-			string path = System.IO.Path.Combine(System.AppContext.BaseDirectory, "Param", name);
+			string path = System.IO.Path.Combine(System.AppContext.BaseDirectory, "Param", name + ".bytes");
 			return System.IO.File.Exists(path) ? System.IO.File.ReadAllBytes(path) : null;
 		}
 

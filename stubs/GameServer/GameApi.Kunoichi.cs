@@ -94,28 +94,26 @@ namespace GameServer
 			return Json(Ok(new Dictionary<string, object> { { "money", player.Number("Money") } }));
 		}
 
-		/// <summary>A master data table as the game ships it (src/Resources/Param), or null.</summary>
-		static byte[] ParamTable(string name)
-		{
-			string path = System.IO.Path.Combine(System.AppContext.BaseDirectory, "Param", name + ".bytes");
-			return System.IO.File.Exists(path) ? System.IO.File.ReadAllBytes(path) : null;
-		}
-
 		/// <summary>
-		/// The money of a KunoichiGrade row (one per kunoichi and grade: the grade and kunoichi as
-		/// bytes, then sixteen shorts, the last the cost), or null where the table has none.
+		/// The money of her KunoichiGrade row (one per kunoichi and grade: the grade and kunoichi
+		/// as bytes, then fifteen shorts and the cost), or null where the table has none.
 		/// </summary>
 		static long? KunoichiGradeCost(long kunoichi, long grade)
 		{
-			byte[] table = ParamTable("KunoichiGrade");
-			if (table == null)
+			using (MasterTable table = MasterTable.Open("KunoichiGrade"))
+			{
+				if (table == null)
+					return null;
+				for (int count = table.Int(), row = 0; row < count; row++)
+				{
+					byte rowGrade = table.Byte(), rowKunoichi = table.Byte();
+					table.Skip(15 * 2);
+					short cost = table.Short();
+					if (rowGrade == grade && rowKunoichi == kunoichi)
+						return cost;
+				}
 				return null;
-			const int rowSize = 2 + 16 * 2;
-			int count = System.BitConverter.ToInt32(table, 0);
-			for (int row = 0, at = 4; row < count; row++, at += rowSize)
-				if (table[at] == grade && table[at + 1] == kunoichi)
-					return System.BitConverter.ToInt16(table, at + rowSize - 2);
-			return null;
+			}
 		}
 
 		[Api("api/v1/kunoichi/skin")]

@@ -2,23 +2,34 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+[System.Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
 
 	Callback mCallback;
 
+	[SerializeField] MonoBehaviour mTarget;
+	[SerializeField] string mMethodName;
+
 	public bool oneShot = false;
+
+	EventDelegate()
+	{
+	}
 
 	public EventDelegate(Callback call)
 	{
 		mCallback = call;
 	}
 
-	public bool isValid { get { return mCallback != null; } }
+	public bool isValid { get { return mCallback != null || mTarget != null; } }
 
+	/// <summary>A delegate that a view sets holds its target and the name of the target's method.</summary>
 	public bool Execute()
 	{
+		if (mCallback == null && mTarget != null)
+			mCallback = (Callback)System.Delegate.CreateDelegate(typeof(Callback), mTarget, mMethodName);
 		if (mCallback == null) return false;
 		mCallback();
 		return true;

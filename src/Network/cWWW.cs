@@ -54,7 +54,7 @@ namespace Samurai.Network
 		}
 
 		// コンストラクタ.
-		public cWWW(cMemoryUsedChecker checker)
+		public cWWW(cMemoryUsedChecker checker, byte[] bytes = null)
 		{
 			m_memChecker = checker;
 			// Every checker reference taken here is paired with the checker Release in Unload once
@@ -63,7 +63,7 @@ namespace Samurai.Network
 
 			// フィールドの初期化.
 			m_AssetBundle = null;
-			m_bytes = null;
+			m_bytes = bytes;
 			m_WWW = null;
 
 			// リストに登録.
@@ -136,9 +136,6 @@ namespace Samurai.Network
 			yield return loadDone();
 		}
 
-		/// <summary>
-		/// Loads url into this object.
-		/// </summary>
 		public IEnumerator Load( string url )
 		{
 			WWWDispose();
@@ -175,9 +172,6 @@ namespace Samurai.Network
 			}
 		}
 
-		/// <summary>
-		/// One more user of this object.
-		/// </summary>
 		public void Add()
 		{
 			AddReference();

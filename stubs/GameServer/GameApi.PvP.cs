@@ -1,7 +1,6 @@
 // Stand-in for the game's servers: PvP's answers (pvp/*, deck/pvpdeck), from the players' PvP state and the shipped defence decks.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
@@ -75,23 +74,17 @@ namespace GameServer
 		static List<object> PvPMasterOpponents()
 		{
 			List<object> opponents = new List<object>();
-			byte[] table = TowerTable("Param/PvPDefenceDeck");
-			if (table == null)
-				return opponents;
-			using (BinaryReader r = new BinaryReader(new MemoryStream(table), Encoding.Unicode))
+			using (MasterTable table = MasterTable.Open("PvPDefenceDeck"))
 			{
-				int count = r.ReadInt32();
+				int count = table == null ? 0 : table.Int();
 				for (int i = 0; i < count; i++)
 				{
-					StringBuilder name = new StringBuilder();
-					for (char c = r.ReadChar(); c != '\0'; c = r.ReadChar())
-						name.Append(c);
 					Dictionary<string, object> opponent = new Dictionary<string, object> {
-						{ "ID", "npc" + (i + 1) }, { "Name", name.ToString() }, { "Level", r.ReadByte() }, { "Rank", r.ReadUInt32() }, { "Weapon", new object[0] }, { "Runes", new object[0] } };
+						{ "ID", "npc" + (i + 1) }, { "Name", table.Text() }, { "Level", table.Byte() }, { "Rank", table.UInt() }, { "Weapon", new object[0] }, { "Runes", new object[0] } };
 					List<object> samurai = new List<object>();
-					for (int n = r.ReadByte(), s = 0; s < n; s++)
+					for (int n = table.Byte(), s = 0; s < n; s++)
 						samurai.Add(new Dictionary<string, object> {
-							{ "Serial", s + 1 }, { "ID", r.ReadUInt32() }, { "Level", r.ReadByte() }, { "Type", 0 }, { "Rank", 0 }, { "EquipComp", 0 }, { "Team", 0 }, { "Luck", 0 },
+							{ "Serial", s + 1 }, { "ID", table.UInt() }, { "Level", table.Byte() }, { "Type", 0 }, { "Rank", 0 }, { "EquipComp", 0 }, { "Team", 0 }, { "Luck", 0 },
 							{ "Weapon", 0 }, { "Exp", 0 }, { "Parts", 0 }, { "Equip", new object[0] }, { "CommandLevel", new object[0] }, { "CommandExp", new object[0] },
 							{ "QuestCount", 0 }, { "Training", 0 }, { "TrainingFinish", Now() }, { "Star5Action", false }, { "CustomCommand", 0 },
 							{ "aHP", 0 }, { "aMP", 0 }, { "aAtk", 0 }, { "aDef", 0 }, { "aMAtk", 0 }, { "aMDef", 0 }, { "aAgi", 0 }, { "aLuck", 0 }, { "aFaith", 0 }, { "aCare", 0 },
@@ -134,7 +127,7 @@ namespace GameServer
 			JsonElement deck;
 			long index = Number(request, "index");
 			if (!request.TryGetValue("deck", out deck) || deck.ValueKind != JsonValueKind.Object || index < 0 || index > 9)
-				return Json(400, new Dictionary<string, object> { { "code", "BAD_REQUEST" } });
+				return Refuse();
 			List<object> decks = player.List(Number(request, "type") == 0 ? "PvPAttackDeck" : "PvPDefenceDeck");
 			while (decks.Count <= index)
 				decks.Add(new Dictionary<string, object> { { "Samurai", new List<object>() }, { "Sub", new List<object>() } });
@@ -184,13 +177,13 @@ namespace GameServer
 		{
 			string[] record = PvPOpen(Text(request, "EncryptedData") ?? string.Empty);
 			if (record == null || record.Length < 13)
-				return Json(400, new Dictionary<string, object> { { "code", "BAD_REQUEST" } });
+				return Refuse();
 			PvPRanking(player);
 			Dictionary<string, object> opponent = player.pvpOpponents.Cast<Dictionary<string, object>>().FirstOrDefault(o => (string)o["ID"] == record[2]);
 			if (opponent == null)
 				return Refuse("PvPOpponentNoBattle");
 			if (player.pvpBp <= 0)
-				return Json(400, new Dictionary<string, object> { { "code", "BAD_REQUEST" } });
+				return Refuse();
 			player.pvpBp--;
 			bool win = record[8] == "1";
 			player.pvpAttackDeckIndex = long.Parse(record[9]);
@@ -229,8 +222,8 @@ namespace GameServer
 		[Api("api/v1/pvp/bprecovery")]
 		Reply PvPBpRecovery(Player player, Dictionary<string, JsonElement> request)
 		{
-			if (!PayGems(player, PvPBpRecoveryGems))
-				return Json(400, new Dictionary<string, object> { { "code", "GEM_SHORTAGE" } });
+			if (!player.SpendGem(PvPBpRecoveryGems))
+				return Refuse();
 			player.pvpBp = PvPBpMax;
 			return Json(Ok(new Dictionary<string, object> { { "Bp", player.pvpBp }, { "GemFree", player.Number("GemFree") }, { "GemPaid", player.Number("GemPaid") } }));
 		}

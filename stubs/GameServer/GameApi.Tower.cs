@@ -34,31 +34,21 @@ namespace GameServer
 			public int rewardCategory, rewardId, rewardNum, playerExp, samuraiExp, waves;
 		}
 
-		/// <summary>A shipped table, beside the program as the game's Resources hold it.</summary>
-		static byte[] TowerTable(string path)
-		{
-			string file = Path.Combine(AppContext.BaseDirectory, path + ".bytes");
-			return System.IO.File.Exists(file) ? System.IO.File.ReadAllBytes(file) : null;
-		}
-
 		static List<TowerRow> TowerRows()
 		{
 			List<TowerRow> rows = new List<TowerRow>();
-			byte[] table = TowerTable("Param/TowerList");
-			if (table == null)
-				return rows;
-			using (BinaryReader r = new BinaryReader(new MemoryStream(table)))
-				while (r.BaseStream.Position < r.BaseStream.Length)
+			using (MasterTable table = MasterTable.Open("TowerList"))
+				while (table != null && !table.End)
 				{
-					TowerRow row = new TowerRow { no = r.ReadUInt16() };
-					int startYear = r.ReadUInt16(), endYear = r.ReadUInt16();
-					row.reference = r.ReadUInt16();
-					byte[] d = r.ReadBytes(8);
+					TowerRow row = new TowerRow { no = table.UShort() };
+					int startYear = table.UShort(), endYear = table.UShort();
+					row.reference = table.UShort();
+					byte[] d = Enumerable.Range(0, 8).Select(i => table.Byte()).ToArray();
 					row.start = new DateTime(startYear, d[0], d[1], d[2], d[3], 0);
 					row.end = new DateTime(endYear, d[4], d[5], d[6], d[7], 0);
-					row.enable = (r.ReadByte() & 1) != 0;
-					row.interval = r.ReadInt32();
-					row.gems = r.ReadInt32();
+					row.enable = (table.Byte() & 1) != 0;
+					row.interval = table.Int();
+					row.gems = table.Int();
 					rows.Add(row);
 				}
 			return rows;
@@ -70,14 +60,14 @@ namespace GameServer
 			return TowerRows().FirstOrDefault(row => row.no == id && row.enable && row.start <= now && now < row.end);
 		}
 
-		/// <summary>The floors of a tower, from 1.</summary>
+		/// <summary>The floors of a tower, from 1: the table the game loads from Resources/Tower (beside this program as Tower/).</summary>
 		static List<TowerFloor> TowerFloors(TowerRow tower)
 		{
 			List<TowerFloor> floors = new List<TowerFloor> { null };
-			byte[] table = TowerTable(string.Format("Tower/Tower{0:0000}", tower.reference));
-			if (table == null)
+			string file = Path.Combine(AppContext.BaseDirectory, "Tower", string.Format("Tower{0:0000}.bytes", tower.reference));
+			if (!System.IO.File.Exists(file))
 				return floors;
-			using (BinaryReader r = new BinaryReader(new MemoryStream(table)))
+			using (BinaryReader r = new BinaryReader(System.IO.File.OpenRead(file)))
 				while (r.BaseStream.Position < r.BaseStream.Length)
 				{
 					r.ReadBytes(6);
@@ -88,15 +78,6 @@ namespace GameServer
 					floors.Add(floor);
 				}
 			return floors;
-		}
-
-		/// <summary>Takes gems, the free ones first; false, and nothing taken, when the player has fewer.</summary>
-		static bool PayGems(Player player, long amount)
-		{
-			long free = Math.Min(amount, player.Number("GemFree"));
-			if (!player.Spend("GemPaid", amount - free))
-				return false;
-			return player.Spend("GemFree", free);
 		}
 
 		/// <summary>The challenge of an open tower; a tower not played yet starts at floor 0, cured.</summary>
@@ -142,7 +123,7 @@ namespace GameServer
 		{
 			JsonElement decks;
 			if (!request.TryGetValue("Deck", out decks) || decks.ValueKind != JsonValueKind.Array)
-				return Json(400, new Dictionary<string, object> { { "code", "BAD_REQUEST" } });
+				return Refuse();
 			player.towerDecks = decks.EnumerateArray().Select(deck => (object)new Dictionary<string, object> {
 				{ "Samurai", deck.GetProperty("Samurai").EnumerateArray().Select(s => s.GetInt64()).ToArray() },
 				{ "Sub", deck.GetProperty("Sub").EnumerateArray().Select(s => s.GetInt64()).ToArray() } }).ToList();
@@ -156,7 +137,7 @@ namespace GameServer
 			long[] members = Numbers(request, "Samurai");
 			HashSet<long> owned = new HashSet<long>(player.List("SamuraiList").Select(s => Convert.ToInt64(((Dictionary<string, object>)s)["Serial"])));
 			if (members.Any(serial => !owned.Contains(serial)))
-				return Json(400, new Dictionary<string, object> { { "code", "BAD_REQUEST" } });
+				return Refuse();
 			player.param["TowerSamuraiList"] = members.Select(serial => (object)serial).ToList();
 			string cureAt = Now();
 			foreach (Dictionary<string, object> state in player.towers.Values)
@@ -176,10 +157,10 @@ namespace GameServer
 		{
 			long id = Number(request, "TowerId");
 			if (OpenTower(id) == null)
-				return Json(400, new Dictionary<string, object> { { "code", "BAD_REQUEST" } });
+				return Refuse();
 			Dictionary<string, object> state = TowerState(player, id);
 			if (Number(request, "Floor") != Convert.ToInt64(state["Floor"]) + 1)
-				return Json(400, new Dictionary<string, object> { { "code", "BAD_REQUEST" } });
+				return Refuse();
 			state["Count"] = Convert.ToInt64(state["Count"]) + 1;
 			player.towerUid++;
 			player.towerDeckNo = Number(request, "DeckNo");
@@ -198,7 +179,7 @@ namespace GameServer
 			long id = Number(request, "TowerId");
 			TowerRow tower = OpenTower(id);
 			if (tower == null || Number(request, "Uid") != player.towerUid || player.towerUid == 0)
-				return Json(400, new Dictionary<string, object> { { "code", "BAD_REQUEST" } });
+				return Refuse();
 			player.towerUid = 0;
 			Dictionary<string, object> state = TowerState(player, id);
 			long[] members = (long[])state["SamuraiSerialList"];
@@ -253,7 +234,7 @@ namespace GameServer
 		Reply TowerRetire(Player player, Dictionary<string, JsonElement> request)
 		{
 			if (OpenTower(Number(request, "TowerId")) == null)
-				return Json(400, new Dictionary<string, object> { { "code", "BAD_REQUEST" } });
+				return Refuse();
 			player.towerUid = 0;
 			return Json(Ok(new Dictionary<string, object>()));
 		}
@@ -268,12 +249,12 @@ namespace GameServer
 			long id = Number(request, "TowerId");
 			TowerRow tower = OpenTower(id);
 			if (tower == null)
-				return Json(400, new Dictionary<string, object> { { "code", "BAD_REQUEST" } });
+				return Refuse();
 			Dictionary<string, object> state = TowerState(player, id);
 			double left = tower.interval * 3600.0 - (DateTime.Now - DateTime.Parse((string)state["CureAt"])).TotalSeconds;
 			long cost = left > 0 ? (long)Math.Ceiling((float)tower.gems * (float)(int)left / (tower.interval * 3600)) : 0;
-			if (!PayGems(player, cost))
-				return Json(400, new Dictionary<string, object> { { "code", "GEM_SHORTAGE" } });
+			if (!player.SpendGem(cost))
+				return Refuse();
 			state["SamuraiDamageList"] = new long[((long[])state["SamuraiSerialList"]).Length];
 			state["Editable"] = true;
 			state["CureAt"] = Now();

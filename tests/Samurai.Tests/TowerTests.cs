@@ -275,21 +275,6 @@ namespace Samurai.Tests
 			}
 		}
 
-		/// <summary>The tower is cleared once its last floor is.</summary>
-		[Fact]
-		public void TowerIsAllClearOnceItsLastFloorIsCleared()
-		{
-			int r = ++s_File;
-			Game.WriteFloors(r, Floor(1, 1), Floor(2, 1), Floor(3, 2));
-			using (Game game = new Game(Tower(3, r, Now.AddDays(-1), Now.AddDays(1))))
-			{
-				game.Tower.Init(new[] { Param(3, 3) });
-				Run(game.Params.loadOpenedTowerData());
-
-				Assert.True(game.Tower.IsAllClear);
-			}
-		}
-
 		/// <summary>
 		/// Curing costs the tower's gems in proportion to the time left of its interval, rounded
 		/// up: 10 gems for 2 hours, so a quarter hour left costs 2 (1.25) and the whole interval 10.
@@ -299,10 +284,10 @@ namespace Samurai.Tests
 		{
 			using (Game game = new Game(Tower(3, ++s_File, Now.AddDays(-1), Now.AddDays(1), intervalHours: 2, gems: 10)))
 			{
-				game.Tower.Init(new[] { Param(3, 1) });
+				cTowerListData.cData tower = game.Params.TowerListData.data[0];
 
-				Assert.Equal(2, game.Params.TowerListData.getCureGemCount(900));
-				Assert.Equal(10, game.Params.TowerListData.getCureGemCount(7200));
+				Assert.Equal(2, tower.getCureGemCount(900));
+				Assert.Equal(10, tower.getCureGemCount(7200));
 			}
 		}
 

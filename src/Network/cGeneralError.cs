@@ -64,7 +64,7 @@ namespace Samurai
 		}
 
 		/// <summary>
-		/// Closes the window but leaves its retry for the message given.
+		/// Closes the window but keeps its action.
 		/// </summary>
 		public void FinishToRetryOnly(cMessage.eId id)
 		{

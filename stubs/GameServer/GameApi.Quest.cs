@@ -298,7 +298,7 @@ namespace GameServer
 		{
 			if (player.quest == null || player.quest.uid != Number(request, "uid"))
 				return Refuse();
-			if (!PayGems(player, GemCost("ContinueQuest")))
+			if (!player.SpendGem(GemCost("ContinueQuest")))
 				return Refuse();
 			return Json(Ok(new Dictionary<string, object> { { "GemFree", player.Number("GemFree") }, { "GemPaid", player.Number("GemPaid") } }));
 		}
@@ -368,8 +368,7 @@ namespace GameServer
 					samuraiExp.Add(samurai == null ? 0 : run.samuraiExp);
 					if (samurai != null)
 					{
-						samurai["Exp"] = Field(samurai, "Exp") + run.samuraiExp;
-						samurai["Level"] = SamuraiLevel(Field(samurai, "Exp"), Field(samurai, "Level"));
+						GrowSamurai(samurai, Field(samurai, "Exp") + run.samuraiExp, SamuraiData(Field(samurai, "ID")).rare);
 					}
 				}
 				foreach (Dictionary<string, object> drop in run.drops)

@@ -15,8 +15,6 @@ namespace GameServer
 			/// <summary>The login bonus days taken, and the date of the last one (yyyy-MM-dd).</summary>
 			public int bonusDays;
 			public string bonusDate;
-			/// <summary>The clear flags of the quests the player has played, by quest ID.</summary>
-			public Dictionary<int, uint> questFlags = new Dictionary<int, uint>();
 		}
 
 		/// <summary>
@@ -79,9 +77,8 @@ namespace GameServer
 				if (table != null)
 					questMax = table.Int();
 			List<object> flags = new List<object>();
-			uint flag;
 			for (long id = Number(request, "start_id"); id <= Number(request, "end_id") && id < questMax; id++)
-				flags.Add(player.questFlags.TryGetValue((int)id, out flag) ? flag : 0u);
+				flags.Add(player.QuestFlag((int)id));
 			return Json(Ok(new Dictionary<string, object> { { "flag", flags } }));
 		}
 

@@ -9,7 +9,7 @@ using System.Text.Json;
 namespace UnityEngine
 {
 	/// <summary>
-	/// A prefab file: { "name", "layer" (default 0), "components": [ { "type", "fields": { name: value } } ], "children": [ same ] }.
+	/// A prefab file: { "name", "layer" (default 0), "active" (default true), "components": [ { "type", "fields": { name: value } } ], "children": [ same ] }.
 	/// An asset file: { "type", "fields" }. A field of an Object type holds the path of an object of the prefab,
 	/// relative to its root ("" for the root itself), and takes that object or its component of the field's type.
 	/// </summary>
@@ -22,12 +22,12 @@ namespace UnityEngine
 			using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
 			{
 				List<KeyValuePair<Component, JsonElement>> fields = new List<KeyValuePair<Component, JsonElement>>();
-				List<GameObject> built = new List<GameObject>();
+				List<KeyValuePair<GameObject, bool>> built = new List<KeyValuePair<GameObject, bool>>();
 				GameObject root = Build(doc.RootElement, null, fields, built);
 				foreach (KeyValuePair<Component, JsonElement> pair in fields)
 					SetFields(pair.Key, pair.Value, root.transform, file);
-				foreach (GameObject go in built)
-					go.m_activeSelf = true;
+				foreach (KeyValuePair<GameObject, bool> go in built)
+					go.Key.m_activeSelf = go.Value;
 				return root;
 			}
 		}
@@ -49,12 +49,12 @@ namespace UnityEngine
 			}
 		}
 
-		static GameObject Build(JsonElement e, Transform parent, List<KeyValuePair<Component, JsonElement>> fields, List<GameObject> built)
+		static GameObject Build(JsonElement e, Transform parent, List<KeyValuePair<Component, JsonElement>> fields, List<KeyValuePair<GameObject, bool>> built)
 		{
 			GameObject go = new GameObject(e.GetProperty("name").GetString());
 			go.m_activeSelf = false;
-			built.Add(go);
 			JsonElement value;
+			built.Add(new KeyValuePair<GameObject, bool>(go, !e.TryGetProperty("active", out value) || value.GetBoolean()));
 			if (e.TryGetProperty("layer", out value))
 				go.layer = value.GetInt32();
 			Player.ForgetAsset(go);

@@ -86,14 +86,7 @@ namespace GameServer
 		/// <summary>A new samurai of the master data's ID at level 1, as samurai params answer it.</summary>
 		static Dictionary<string, object> NewSamurai(Player player, uint id)
 		{
-			Dictionary<string, object> samurai = new Dictionary<string, object> {
-				{ "Serial", NextSerial(player.List("SamuraiList")) }, { "ID", id }, { "Level", 1 }, { "TrainingFinish", string.Empty },
-				{ "Equip", new List<object>() }, { "CommandLevel", new List<object>() }, { "CommandExp", new List<object>() },
-				{ "Runes", new List<object>() }, { "SamuraiSkill", new List<object>() } };
-			foreach (string key in new[] { "Type", "Rank", "EquipComp", "Team", "Luck", "Weapon", "Exp", "Parts", "QuestCount", "Training", "CustomCommand",
-				"aHP", "aMP", "aAtk", "aDef", "aMAtk", "aMDef", "aAgi", "aLuck", "aFaith", "aCare" })
-				samurai[key] = 0;
-			samurai["CooperateAction"] = samurai["VigilityAction"] = false;
+			Dictionary<string, object> samurai = Complete(new Dictionary<string, object> { { "Serial", NextSerial(player.List("SamuraiList")) }, { "ID", id } });
 			player.List("SamuraiList").Add(samurai);
 			return samurai;
 		}

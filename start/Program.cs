@@ -17,10 +17,12 @@ namespace Samurai.Start
 		const int TapWaitFrames = 30 * 60;
 		// Frames run before a tap (a screen coming in) and after it (its answer).
 		const int TapSettleFrames = 15;
+		// How long a hold lasts (frames): past the game's long press.
+		const int HoldFrames = 30;
 
 		// Arguments: [data folder] [frames]
-		// Standard input: lines "tap PATH", "screen", "quit". Frames run until quit or the end of
-		// the input; an input that ends without a line runs FRAMES frames.
+		// Standard input: lines "tap PATH", "hold PATH", "type PATH TEXT", "screen", "quit". Frames run
+		// until quit or the end of the input; an input that ends without a line runs FRAMES frames.
 		public static int Main(string[] args)
 		{
 			Player.dataFolder = args.Length > 0 ? Path.GetFullPath(args[0]) : Path.Combine(Path.GetTempPath(), "SamuraiStart");
@@ -88,14 +90,22 @@ namespace Samurai.Start
 				Console.Write("screen: " + SceneManager.GetActiveScene().name + "\n" + shown + Labels());
 			}
 			else if (line.StartsWith("tap "))
-				Tap(line.Substring("tap ".Length).Trim());
+				Tap(line.Substring("tap ".Length).Trim(), 0, null);
+			else if (line.StartsWith("hold "))
+				Tap(line.Substring("hold ".Length).Trim(), HoldFrames, null);
+			else if (line.StartsWith("type "))
+			{
+				string[] words = line.Substring("type ".Length).Trim().Split(' ', 2);
+				Tap(words[0], 0, words.Length > 1 ? words[1] : string.Empty);
+			}
 			else if (line.Length > 0)
-				Console.WriteLine("? " + line + " (tap PATH, screen, quit)");
+				Console.WriteLine("? " + line + " (tap PATH, hold PATH, type PATH TEXT, screen, quit)");
 			return true;
 		}
 
-		// What a touch raises on the object under it: press, release, click.
-		static void Tap(string path)
+		// What a touch raises on the object under it: press, release (after holdFrames), click;
+		// with text, the keyboard's part: the field is selected, takes the text and is left.
+		static void Tap(string path, int holdFrames, string text)
 		{
 			GameObject target = null;
 			for (int i = 0; i < TapWaitFrames && (target = Find(path)) == null; i++)
@@ -109,8 +119,17 @@ namespace Samurai.Start
 			}
 			Console.WriteLine("tap " + PathOf(target.transform));
 			UICamera.Notify(target, "OnPress", true);
+			for (int i = 0; i < holdFrames; i++)
+				Frame();
 			UICamera.Notify(target, "OnPress", false);
 			UICamera.Notify(target, "OnClick", null);
+			if (text != null && target.GetComponent<UIInput>() != null)
+			{
+				UICamera.Notify(target, "OnSelect", true);
+				Frame();
+				target.GetComponent<UIInput>().value = text;
+				UICamera.Notify(target, "OnSelect", false);
+			}
 			for (int i = 0; i < TapSettleFrames; i++)
 				Frame();
 		}

@@ -1,5 +1,6 @@
 // Replaces NGUI: UIInput, a text field whose value shows in its label (defaultText when empty).
-// There is no keyboard: text arrives by setting value, which runs onChange.
+// There is no keyboard: text arrives by setting value (between the OnSelect messages that select
+// and leave the field), which runs onChange.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -67,8 +68,15 @@ public class UIInput : MonoBehaviour
 		}
 	}
 
-	/// <summary>There is no keyboard, so no input is ever being typed into.</summary>
-	public bool isSelected { get { return false; } }
+	bool mSelected;
+
+	/// <summary>Being typed into: from the OnSelect that selects the field to the one that leaves it.</summary>
+	public bool isSelected { get { return mSelected; } }
+
+	void OnSelect(bool selected)
+	{
+		mSelected = selected;
+	}
 
 	public void UpdateLabel()
 	{

@@ -197,7 +197,7 @@ namespace GameServer
 				other.pvpRanking = before;
 			}
 			player.pvpMaxRanking = Math.Min(player.pvpMaxRanking, player.pvpRanking);
-			List<object> samurai = ((List<object>)opponent["Samurai"]);
+			IEnumerable<object> samurai = (IEnumerable<object>)opponent["Samurai"];
 			player.pvpRecord.Insert(0, new Dictionary<string, object> {
 				{ "ID", opponent["ID"] }, { "IsAttack", true }, { "IsWin", win }, { "RankUpValue", before - player.pvpRanking },
 				{ "Samurai", samurai.FirstOrDefault() }, { "Name", opponent["Name"] }, { "Level", opponent["Level"] }, { "DateTime", Now() } });
@@ -214,7 +214,7 @@ namespace GameServer
 			answer["Samurais"] = deck;
 			answer["FriendParam"] = new Dictionary<string, object> {
 				{ "ID", other != null ? other.id : 0 }, { "Level", opponent["Level"] }, { "Name", opponent["Name"] }, { "Comment", string.Empty },
-				{ "Samurai", samurai.FirstOrDefault() }, { "Weapon", ((List<object>)opponent["Weapon"]).FirstOrDefault() }, { "Runes", new object[0] }, { "Time", Now() }, { "FriendType", 4 } };
+				{ "Samurai", samurai.FirstOrDefault() }, { "Weapon", ((IEnumerable<object>)opponent["Weapon"]).FirstOrDefault() }, { "Runes", new object[0] }, { "Time", Now() }, { "FriendType", 4 } };
 			return Json(Ok(answer));
 		}
 

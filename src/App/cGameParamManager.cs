@@ -1186,6 +1186,7 @@ namespace Samurai.App {
 					this.loadEquipCompData();
 					this.loadFacilityData();
 					this.loadQuestTableData();
+					this.loadMultiplayQuestData();
 					this.loadMissionData();
 					this.loadTutorialTableData();
 					this.loadUITableData();
@@ -1919,6 +1920,19 @@ namespace Samurai.App {
 			m_Reader.open("QuestEnvironment");
 			m_QuestEnvironmentTable.load(m_Reader);
 			m_Reader.close();	
+		}
+
+		/// <summary>
+		/// [マルチプレイクエストを読み込む]
+		/// </summary>
+		void loadMultiplayQuestData(){
+			m_Reader.open("MultiplayQuest");
+			m_MultiplayQuestData = new cMultiplayQuestData[m_Reader.getInt()];
+			for(int i = 0; i < m_MultiplayQuestData.Length; i++){
+				m_MultiplayQuestData[i] = new cMultiplayQuestData();
+				m_MultiplayQuestData[i].load(m_Reader);
+			}
+			m_Reader.close();
 		}
 
 		/// <summary>

@@ -868,6 +868,7 @@ namespace Samurai.App.Home
 			cPrefabControllerHomeUIMultiPlayRoomSelect.Menu = m_Menu;
 			yield return cGameManager.StartCoroutine(cPrefabControllerHomeUIMultiPlayRoomSelect.ExecRoomSelect(parent, parent.RoomList));
 			cPrefabControllerHomeUIMultiPlayRoomSelect.Menu = null;
+			m_RoomSelected = parent.SelectedRoom != null;
 		}
 
 		override public void Awake()

@@ -1,0 +1,122 @@
+// Stand-in for the game's servers: the multiplayer rooms (multi/*), from the shipped MultiplayQuest table and who is in which room.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+
+namespace GameServer
+{
+	public partial class GameApi
+	{
+		/// <summary>A row of the MultiplayQuest table, as cMultiplayQuestData reads it.</summary>
+		public sealed class MultiQuestRow
+		{
+			public int id, questId, members, rooms;
+			public bool open;
+		}
+
+		/// <summary>A room of a multiplayer quest: the players who began in it and have not left.</summary>
+		public sealed class MultiRoom
+		{
+			public int questId, room;
+			public readonly Dictionary<string, uint> players = new Dictionary<string, uint>();
+		}
+
+		partial class Player
+		{
+			public string multiToken;
+		}
+
+		/// <summary>The multiplayer servers' address, as the client's settings give it (SAMURAI_MULTIPLAY_PORT).</summary>
+		public int multiplayPort = 8402;
+		public readonly Dictionary<string, MultiRoom> multiRooms = new Dictionary<string, MultiRoom>();
+		/// <summary>What multi/begin gave each player's field login (its token): the player's param as cMultiPlayerParam.</summary>
+		public readonly Dictionary<string, Dictionary<string, object>> multiPlayers = new Dictionary<string, Dictionary<string, object>>();
+
+		public static List<MultiQuestRow> MultiQuestRows()
+		{
+			List<MultiQuestRow> rows = new List<MultiQuestRow>();
+			using (MasterTable table = MasterTable.Open("MultiplayQuest"))
+			{
+				int count = table == null ? 0 : table.Int();
+				for (int i = 0; i < count; i++)
+				{
+					MultiQuestRow row = new MultiQuestRow { id = (int)table.UInt(), open = table.Byte() == 1 };
+					table.Skip(2);
+					row.members = table.Byte();
+					row.rooms = table.Byte();
+					table.Skip(2);
+					row.questId = (int)table.UInt();
+					table.Skip(4 * 4 + 2 + 3 * 4 + 4);
+					rows.Add(row);
+				}
+			}
+			return rows.Where(x => x.open).ToList();
+		}
+
+		public MultiRoom Room(int questId, int room)
+		{
+			string key = questId + "/" + room;
+			MultiRoom found;
+			if (!multiRooms.TryGetValue(key, out found))
+				multiRooms[key] = found = new MultiRoom { questId = questId, room = room };
+			return found;
+		}
+
+		[Api("api/v1/multi/room")]
+		Reply MultiRoomList(Player player, Dictionary<string, JsonElement> request)
+		{
+			List<object> rooms = new List<object>();
+			foreach (MultiQuestRow row in MultiQuestRows())
+				for (int i = 0; i < row.rooms; i++)
+				{
+					MultiRoom room = Room(row.id, i);
+					rooms.Add(new Dictionary<string, object> { { "quest_id", row.id }, { "room_id", i }, { "players", room.players.Count },
+						{ "capacity", row.members }, { "friend", false } });
+				}
+			return Json(Ok(new Dictionary<string, object> { { "Rooms", rooms } }));
+		}
+
+		/// <summary>
+		/// A place in a room that is not full: the player's token for the field login, and the field servers' gateway.
+		/// </summary>
+		[Api("api/v1/multi/begin")]
+		Reply MultiBegin(Player player, Dictionary<string, JsonElement> request)
+		{
+			int id = (int)Number(request, "id");
+			int roomId = (int)Number(request, "room");
+			MultiQuestRow row = MultiQuestRows().FirstOrDefault(x => x.id == id);
+			if (row == null || roomId < 0 || roomId >= row.rooms)
+				return Refuse();
+			MultiRoom room = Room(id, roomId);
+			if (player.multiToken != null)
+			{
+				foreach (MultiRoom other in multiRooms.Values)
+					other.players.Remove(player.multiToken);
+				multiPlayers.Remove(player.multiToken);
+			}
+			if (room.players.Count >= row.members)
+				return Refuse();
+			string token = Guid.NewGuid().ToString("N");
+			player.multiToken = token;
+			room.players[token] = player.id;
+
+			Dictionary<string, object> param = player.param;
+			long kunoichiId = param.ContainsKey("Kunoichi") ? Convert.ToInt64(param["Kunoichi"]) : 0;
+			object kunoichi = player.List("KunoichiList").Cast<Dictionary<string, object>>().FirstOrDefault(k => Convert.ToInt64(k["ID"]) == kunoichiId);
+			List<object> decks = player.List("Deck");
+			int deckNo = (int)Number(request, "deck");
+			List<object> serials = deckNo >= 0 && deckNo < decks.Count ? (List<object>)((Dictionary<string, object>)decks[deckNo])["Samurai"] : new List<object>();
+			List<object> samurai = player.List("SamuraiList").Cast<Dictionary<string, object>>()
+				.Where(s => serials.Any(x => Convert.ToInt64(x) == Convert.ToInt64(s["Serial"]))).Cast<object>().ToList();
+			Dictionary<string, object> multiPlayer = new Dictionary<string, object> {
+				{ "Id", player.id }, { "Name", player.name ?? string.Empty }, { "Level", player.Number("Level") }, { "Kunoichi", kunoichi },
+				{ "Samurai", samurai }, { "Weapon", new List<object>() }, { "ContinueItem", player.Number("MultiContinueItem") },
+				{ "MobileItem", player.List("MobileItemList") }, { "PlayerId", token } };
+			multiPlayers[token] = multiPlayer;
+			return Json(Ok(new Dictionary<string, object> {
+				{ "uid", player.id }, { "itemlist", new int[0] }, { "moneylist", new int[0] }, { "host", "127.0.0.1" }, { "port", multiplayPort },
+				{ "token", token }, { "param", multiPlayer }, { "start_at", Now() }, { "hmac", string.Empty } }));
+		}
+	}
+}

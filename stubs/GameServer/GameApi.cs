@@ -303,7 +303,7 @@ namespace GameServer
 			}
 			List<object> samurai = (List<object>)param["SamuraiList"];
 			foreach (uint id in g_firstSamurai)
-				samurai.Add(new Dictionary<string, object> { { "Serial", (uint)samurai.Count + 1 }, { "ID", id }, { "Level", 1 } });
+				samurai.Add(Complete(new Dictionary<string, object> { { "Serial", (uint)samurai.Count + 1 }, { "ID", id }, { "Level", 1 } }));
 		}
 
 		/// <summary>

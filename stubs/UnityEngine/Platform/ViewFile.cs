@@ -152,7 +152,9 @@ namespace UnityEngine
 					list.Add(Convert(item, type.GetGenericArguments()[0], root, where));
 				return list;
 			}
-			object value = Activator.CreateInstance(type, true);
+			// As Unity's serializer, a class without a constructor of no arguments is made without one.
+			object value = type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
 			SetFields(value, e, root, where);
 			return value;
 		}

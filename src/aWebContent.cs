@@ -187,7 +187,7 @@ namespace Samurai
 					{
 						// If creation threw, www may still be null here, or hold the previous
 						// loop's value.
-						yield return www.Load(url);
+						yield return www.Load(url + filename);
 					}
 					finally
 					{
@@ -247,13 +247,13 @@ namespace Samurai
 				yield break;
 			}
 
+			// コンテンツ読み込み
+			LoadContent(www);
+
 			// 終了メソッド呼び出し
 			if (LoadContentFinish(filename))
 			{
 				// 通常はこちらを通る
-				// コンテンツ読み込み
-				LoadContent(www);
-
 				// 読み込み終了
 				m_Success = LoadContentFromLocal(filename);
 				www = null;

@@ -326,6 +326,18 @@ public class cChatManager
 	// メッセージログの受信コールバック
 	private void addMessageOnUI(ChatMessage message)
 	{
+		bool stamp = message.Message.StartsWith(stampMagic);
+		string text = stamp ? message.Message.Substring(stampMagic.Length) : message.Message;
+		bool mylog = message.PlayerId == m_ParentScene.ParamManager.MultiplayFieldData.PlayerId;
+		m_UIChatLog.AddText(stamp, text, message.DateTime, message.DisplayName, mylog, (eKunoichi)message.KunoichiId);
+		if (stamp)
+		{
+			m_UIChat3Buttons.AddStamp(message.DisplayName);
+		}
+		else
+		{
+			m_UIChat3Buttons.AddText(text, message.DisplayName);
+		}
 	}
 
 	//================================================

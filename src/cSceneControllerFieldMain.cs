@@ -276,7 +276,7 @@ namespace Samurai
 					GenericUI.SetDownloadTargetRateDirectRise(0.89f);
 
 					// バトルロード
-					SceneManager.NextScene("BattleMain", eSceneMode.Preload, new string[] { "Mode=SOLO" });
+					SceneManager.NextScene("BattleMain", eSceneMode.Preload, new string[] { m_Main.IsMultiplay ? "Mode=MULTI" : "Mode=SOLO" });
 
 					while (SceneManager.Preload) {
 						yield return null;
@@ -476,7 +476,7 @@ namespace Samurai
 					
 					// フィールドからバトル画面へ
 					if (m_CurrentPhase == ePhase.Battle) {
-						SceneManager.NextScene("BattleMain", eSceneMode.Additive, new string[] { "Mode=SOLO" });
+						SceneManager.NextScene("BattleMain", eSceneMode.Additive, new string[] { m_Main.IsMultiplay ? "Mode=MULTI" : "Mode=SOLO" });
 						yield break;
 					}
 					

@@ -154,32 +154,50 @@ public void Update()
 // 味方サムライのコマンド実行
 public void RequestMultiplayBattleExecSamuraiCommandSimpleForAlly( ushort command, int target, ushort samurai, ushort weapon, ushort skill )
 {
+	m_Client.Rpc.MultiplayBattleExecSamuraiCommandSimpleForAlly( command, target, actionInfo( samurai, weapon, skill ) );
 }
 public void RequestMultiplayBattleExecSamuraiCommandOverallForAlly( ushort command, ushort samurai, ushort weapon, ushort skill )
 {
+	m_Client.Rpc.MultiplayBattleExecSamuraiCommandOverallForAlly( command, actionInfo( samurai, weapon, skill ) );
 }
 
 // 敵に対してのサムライコマンド実行
 public void RequestMultiplayBattleExecSamuraiCommandSimpleForEnemy( ushort command, byte target, ushort samurai, ushort weapon, ushort skill )
 {
+	m_Client.Rpc.MultiplayBattleExecSamuraiCommandSimpleForEnemy( command, target, actionInfo( samurai, weapon, skill ) );
 }
 public void RequestMultiplayBattleExecSamuraiCommandOverallForEnemy( ushort command, ushort samurai, ushort weapon, ushort skill )
 {
+	m_Client.Rpc.MultiplayBattleExecSamuraiCommandOverallForEnemy( command, actionInfo( samurai, weapon, skill ) );
 }
 public void RequestMultiplayBattleEscape()
 {
+	m_Client.Escape();
 }
 
 public void RequestMultiplayBattleContinue( bool is_continue )
 {
+	m_Client.Rpc.MultiplayContinue( is_continue );
 }
 public void RequestMultiplayBattleAssignTarget( byte target )
 {
+	m_Client.Rpc.MultiplayBattleAssignTarget( target );
 }
 
 // バトル開始時にアイテムアイテムを使用したことをサーバーに通知する
 public void RequestBattleItemUse( int itemCategory, uint itemId )
 {
+	m_Client.Rpc.MultiplayBattleItemUse( itemCategory, itemId );
+}
+
+public Chat.ChatClientLogic ChatLogic()
+{
+	return m_Client != null ? m_Client.Chat : null;
+}
+
+private static global::Battle.BattleRpc.MultiplayBattleActionInfo actionInfo( ushort samurai, ushort weapon, ushort skill )
+{
+	return new global::Battle.BattleRpc.MultiplayBattleActionInfo { samurai = samurai, weapon = weapon, skill = skill };
 }
 #endregion パブリックメソッド
 

@@ -25,6 +25,7 @@ namespace Samurai.App.Battle
 		
 		public void GenerateChat(Common.cChatManager chatManager)
 		{
+			chatManager.SetupChat(Samurai.Network.cMultiplayBattleController.GetInstance().ChatLogic());
 		}
 		
 		public override void OnDestroy()

@@ -340,7 +340,9 @@ namespace Samurai.App.Field
                 }
 
                 // コントローラーを生成する
-                this.m_FieldController = new cFieldControllerSingleplay(this.ParentScene, this.m_FieldData);
+                this.m_FieldController = (this.m_resumptionHandler is cMultiplayQuestResumptionHandler)
+                    ? (aFieldController)new cFieldControllerMultiplay(this.ParentScene, this.m_FieldData, this)
+                    : new cFieldControllerSingleplay(this.ParentScene, this.m_FieldData);
 
                 this.m_KunoichiSkill.SkillOff = false;
 

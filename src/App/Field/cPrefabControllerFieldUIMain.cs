@@ -118,7 +118,7 @@ namespace Samurai.App.Field {
     public cChatManager chatManager { get; private set; }
     /// <summary>
     /// Battle markers over the enemies of a multiplayer field, and name tags over the other
-    /// players; like DeckMulti and UnitMulti, this single player UI builds none of them.
+    /// players.
     /// </summary>
     public cPrefabControllerFieldUIMultiBattle[] MultiEnemyBattle { get; private set; } = new cPrefabControllerFieldUIMultiBattle[ 0 ];
     private cPrefabControllerFieldUIMultiName[] m_multiName = new cPrefabControllerFieldUIMultiName[ 0 ];
@@ -133,13 +133,17 @@ namespace Samurai.App.Field {
     /// </summary>
     public cPrefabControllerFieldUIMain( aSceneController parentScene, cFieldLogic.eViewer viewer ) : base( parentScene ) {
       try {
-        m_resumptionHandler = new cQuestResumptionHandler();
+        m_resumptionHandler = ( parentScene.SceneManager.GetValue( "Mode" ) == "MULTI" ) ? new cMultiplayQuestResumptionHandler() : new cQuestResumptionHandler();
         FieldLogic = new cFieldLogic( this, m_resumptionHandler, parentScene, viewer );
         m_Player = parentScene.ParamManager.Player;
       }
       catch ( Exception e ) {
         Debug.LogException( e );
       }
+    }
+
+    public bool IsMultiplay {
+      get { return m_resumptionHandler is cMultiplayQuestResumptionHandler; }
     }
 
     /// <summary>
@@ -317,6 +321,9 @@ namespace Samurai.App.Field {
         || m_resumptionHandler.IsOngoing == false ) {
         yield return cGameManager.StartCoroutine( createUIByModeForSingleplay() );
       }
+      if ( m_resumptionHandler is cMultiplayQuestResumptionHandler ) {
+        yield return cGameManager.StartCoroutine( createUIMultiplay() );
+      }
       stepCallback( 7 );
 
       bool success = false;
@@ -459,6 +466,53 @@ namespace Samurai.App.Field {
 
       status.UIMessage = Message;
 
+    }
+
+    /// <summary>
+    /// The multiplayer field's own UI: the other players' name tags, a battle marker per enemy,
+    /// the kunoichi's gauge and the chat.
+    /// </summary>
+    private IEnumerator createUIMultiplay() {
+      cResourceManager rm = ParentScene.ResourceManager;
+      cAssetBundle ab = rm.Load( "UI/Field/UIMultiName", false );
+      while ( ab.IsLoading ) {
+        yield return null;
+      }
+      m_multiName = new cPrefabControllerFieldUIMultiName[ MultiKunoichiNameMax ];
+      for ( int i = 0; i < m_multiName.Length; i++ ) {
+        m_multiName[ i ] = new cPrefabControllerFieldUIMultiName( ParentScene );
+        rm.InstantiatePrefabUI( ab.Object, m_multiName[ i ], eLayer.UI, string.Empty );
+        AddChildPrefabController( m_multiName[ i ] );
+      }
+      ab.Unload( false );
+
+      ab = rm.Load( "UI/Field/UIMultiBattle", false );
+      while ( ab.IsLoading ) {
+        yield return null;
+      }
+      MultiEnemyBattle = new cPrefabControllerFieldUIMultiBattle[ ParentScene.ParamManager.FieldData.EnemyCount ];
+      for ( int i = 0; i < MultiEnemyBattle.Length; i++ ) {
+        MultiEnemyBattle[ i ] = new cPrefabControllerFieldUIMultiBattle( ParentScene );
+        rm.InstantiatePrefabUI( ab.Object, MultiEnemyBattle[ i ], eLayer.UI, string.Empty );
+        AddChildPrefabController( MultiEnemyBattle[ i ] );
+      }
+      ab.Unload( false );
+
+      ab = rm.LoadDirectory( "UI/Battle", false );
+      while ( ab.IsLoading ) {
+        yield return null;
+      }
+      ab.LoadAssetAsync( new[] { "UIOrderItem" } );
+      while ( ab.IsLoadingAssets ) {
+        yield return null;
+      }
+      UnitMulti = new cPrefabControllerBattleUIOrderItem( ParentScene, true, false );
+      rm.InstantiatePrefabUI( ab.GetObjectFromName( "UIOrderItem" ), UnitMulti, eLayer.UI, string.Empty );
+      ab.Unload( false );
+
+      chatManager = new cChatManager();
+      yield return cGameManager.StartCoroutine( chatManager.SetUp( ParentScene ) );
+      cGameManager.StartCoroutine( chatManager.Execute() );
     }
 
     /// <summary>
@@ -620,6 +674,7 @@ namespace Samurai.App.Field {
     public void pushMultiPlayerName( cMbFieldActorMultiplay player, string name, bool friend ) {
       cPrefabControllerFieldUIMultiName tag = Array.Find( m_multiName, x => x.player == null );
       if ( tag != null ) {
+        tag.SetCamera( cUtility.GetRootCamera( eLayer.Action3D, true ) );
         tag.Set( player, name, friend );
       }
     }

@@ -11,7 +11,7 @@ namespace GameServer
 		/// <summary>A row of the MultiplayQuest table, as cMultiplayQuestData reads it.</summary>
 		public sealed class MultiQuestRow
 		{
-			public int id, questId, members, rooms;
+			public int id, questId, members, rooms, startX, startY;
 			public bool open;
 		}
 
@@ -45,9 +45,10 @@ namespace GameServer
 					table.Skip(2);
 					row.members = table.Byte();
 					row.rooms = table.Byte();
-					table.Skip(2);
+					row.startX = table.Byte();
+					row.startY = table.Byte();
 					row.questId = (int)table.UInt();
-					table.Skip(4 * 4 + 2 + 3 * 4 + 4);
+					table.Skip(3 * 4 + 2 + 3 * 4 + 4);
 					rows.Add(row);
 				}
 			}

@@ -29,6 +29,10 @@ namespace GameServer
 				cdnFolder = Path.Combine(AppContext.BaseDirectory, "cdn");
 
 			GameApi api = new GameApi(Path.GetFullPath(cdnFolder));
+			int multiplayPort;
+			if (!int.TryParse(Environment.GetEnvironmentVariable("SAMURAI_MULTIPLAY_PORT"), out multiplayPort))
+				multiplayPort = 8402;
+			new MultiplayServer(api, multiplayPort);
 			HttpListener listener = new HttpListener();
 			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 			listener.Start();

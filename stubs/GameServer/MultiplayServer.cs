@@ -1,0 +1,286 @@
+// Stand-in for the game's multiplayer servers: the gateway (an LTSV list of field and battle servers, over HTTP), one field
+// server and one battle server per room, framed and dispatched by the game's own server-side RPC classes, relaying the
+// players' moves and chat between the players of a room.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json;
+using System.Threading;
+using Chat.RpcDefine;
+using Field.FieldRpc;
+using Online.RPC;
+using BattleRpc = Battle.BattleRpc;
+
+namespace GameServer
+{
+	public sealed class MultiplayServer : IDisposable
+	{
+		/// <summary>Enemies of a field the gateway names battle servers for (the client asks by the enemy's index).</summary>
+		const int EnemyMax = 64;
+
+		/// <summary>A player logged in to a room's field.</summary>
+		sealed class Member
+		{
+			public FieldServerToFieldClient rpc;
+			public MultiplayFieldPlayerLogin login;
+			public MultiplayFieldPlayerUnit unit;
+			public string token;
+		}
+
+		/// <summary>A room's field: its players, its chat, and the ports of its field and battle servers.</summary>
+		sealed class Room
+		{
+			public GameApi.MultiQuestRow quest;
+			public int index, fieldPort, battlePort;
+			public readonly List<Member> members = new List<Member>();
+			public readonly List<ChatMessage> chat = new List<ChatMessage>();
+		}
+
+		readonly GameApi m_api;
+		readonly List<TcpListener> m_listeners = new List<TcpListener>();
+		readonly List<Room> m_rooms = new List<Room>();
+		readonly DateTime m_start = DateTime.UtcNow;
+		long m_chatId;
+		public readonly int Port;
+
+		public MultiplayServer(GameApi api, int port)
+		{
+			m_api = api;
+			api.multiplayPort = Port = Listen(port, Gateway);
+			foreach (GameApi.MultiQuestRow quest in GameApi.MultiQuestRows())
+				for (int i = 0; i < quest.rooms; i++)
+				{
+					Room room = new Room { quest = quest, index = i };
+					room.fieldPort = Listen(0, stream => Field(room, stream));
+					room.battlePort = Listen(0, stream => Battle(room, stream));
+					m_rooms.Add(room);
+				}
+		}
+
+		int Listen(int port, Action<NetworkStream> serve)
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, port);
+			listener.Start();
+			m_listeners.Add(listener);
+			new Thread(() =>
+			{
+				while (true)
+				{
+					TcpClient tcp;
+					try
+					{
+						tcp = listener.AcceptTcpClient();
+					}
+					catch (Exception)
+					{
+						return;
+					}
+					new Thread(() =>
+					{
+						using (tcp)
+						{
+							try
+							{
+								serve(tcp.GetStream());
+							}
+							catch (Exception e)
+							{
+								Console.Error.WriteLine("multiplay: " + e.Message);
+							}
+						}
+					}) { IsBackground = true }.Start();
+				}
+			}) { IsBackground = true }.Start();
+			return ((IPEndPoint)listener.LocalEndpoint).Port;
+		}
+
+		/// <summary>GET /app/gateway: a field server per room of each quest, in room order, and a battle server per enemy.</summary>
+		void Gateway(NetworkStream stream)
+		{
+			StreamReader reader = new StreamReader(stream);
+			string line;
+			while (!string.IsNullOrEmpty(line = reader.ReadLine()))
+			{
+			}
+			List<string> records = new List<string>();
+			foreach (Room room in m_rooms)
+			{
+				records.Add("type:field\tfieldId:" + room.quest.questId + "\thost:127.0.0.1\tport:" + room.fieldPort);
+				for (int enemy = 0; enemy < EnemyMax; enemy++)
+					records.Add("type:enemy\tfieldId:" + room.quest.questId + "\tenemyId:" + enemy + "\thost:127.0.0.1\tport:" + room.battlePort);
+			}
+			byte[] reply = Encoding.UTF8.GetBytes("HTTP/1.0 200 OK\r\nContent-Type: application/x-ltsv\r\n\r\n" + string.Join("\n", records));
+			stream.Write(reply, 0, reply.Length);
+			Console.WriteLine("GET /app/gateway (multiplay) -> 200");
+		}
+
+		/// <summary>Reads the client's frames (a length, then the packet) and hands each to dispatch.</summary>
+		static void Frames(Stream stream, Action<Stream> dispatch)
+		{
+			byte[] length = new byte[PacketHeader.HeaderLength];
+			while (Fill(stream, length))
+			{
+				byte[] body = new byte[IPAddress.NetworkToHostOrder(BitConverter.ToInt32(length, 0))];
+				if (body.Length == 0 || !Fill(stream, body))
+					break;
+				dispatch(new MemoryStream(body));
+			}
+		}
+
+		static bool Fill(Stream stream, byte[] buffer)
+		{
+			for (int read = 0; read < buffer.Length; )
+			{
+				int n = stream.Read(buffer, read, buffer.Length - read);
+				if (n == 0)
+					return false;
+				read += n;
+			}
+			return true;
+		}
+
+		/// <summary>The player that multi/begin gave this token (the PlayerId of the login's JSON).</summary>
+		Dictionary<string, object> Begun(string json, out string token)
+		{
+			token = null;
+			try
+			{
+				using (JsonDocument document = JsonDocument.Parse(json, new JsonDocumentOptions { AllowTrailingCommas = true }))
+					token = document.RootElement.GetProperty("PlayerId").GetString();
+			}
+			catch (Exception)
+			{
+				return null;
+			}
+			Dictionary<string, object> player;
+			lock (m_api)
+				return token != null && m_api.multiPlayers.TryGetValue(token, out player) ? player : null;
+		}
+
+		MultiplayField FieldOf(Room room, string[] logouts)
+		{
+			return new MultiplayField { Players = room.members.Select(x => x.unit).ToArray(), Enemys = new MultiplayFieldEnemyUnit[0], logouts = logouts };
+		}
+
+		void Field(Room room, NetworkStream stream)
+		{
+			Peer peer = new Peer("field server");
+			peer.Open(stream);
+			FieldServerToFieldClient rpc = new FieldServerToFieldClient(peer.Write);
+			Member self = null;
+			rpc.OnMultiplayAuth = request =>
+			{
+				string token;
+				Dictionary<string, object> player = Begun(request.json, out token);
+				if (player == null)
+				{
+					peer.Close("unknown player");
+					return;
+				}
+				lock (room)
+				{
+					Dictionary<string, object> kunoichi = player["Kunoichi"] as Dictionary<string, object>;
+					self = new Member { rpc = rpc, token = token,
+						login = new MultiplayFieldPlayerLogin { Id = token, Name = (string)player["Name"], ResourceId = (byte)(kunoichi == null ? 1 : Convert.ToInt32(kunoichi["ID"])), playerId = Convert.ToUInt32(player["Id"]) },
+						unit = new MultiplayFieldPlayerUnit { Id = token, X = (byte)room.quest.startX, Y = (byte)room.quest.startY } };
+					room.members.RemoveAll(x => x.token == token);
+					room.members.Add(self);
+					rpc.MultiplayAuthResult(new MultiplayAuthResult { logins = room.members.Select(x => x.login).ToArray(),
+						startTime = m_start, nowTime = DateTime.UtcNow, field = FieldOf(room, new string[0]) });
+					foreach (Member other in room.members.Where(x => x != self))
+						other.rpc.MultiplayFieldPlayerLoginRutine(new[] { self.login });
+				}
+				Console.WriteLine("multiplay: " + self.login.Name + " in room " + room.index + " of quest " + room.quest.id);
+			};
+			rpc.OnMultiplayFieldPlayerMove = move =>
+			{
+				lock (room)
+				{
+					if (self == null)
+						return;
+					self.unit.X = move.newX;
+					self.unit.Y = move.newY;
+					self.unit.Direction = move.newDirection;
+					self.unit.warp = move.warp;
+					MultiplayField field = FieldOf(room, new string[0]);
+					foreach (Member member in room.members)
+						member.rpc.MultiplayFieldRutine(field);
+				}
+			};
+			rpc.OnChatList = id =>
+			{
+				lock (room)
+					rpc.ChatNotify(room.chat.Where(x => x.Id > id).ToArray());
+			};
+			rpc.OnChatSend = text =>
+			{
+				lock (room)
+				{
+					if (self == null)
+						return;
+					ChatMessage message = new ChatMessage { Id = ++m_chatId, KunoichiId = self.login.ResourceId, Message = text,
+						DisplayName = self.login.Name, PlayerId = self.token, DateTime = DateTime.UtcNow };
+					room.chat.Add(message);
+					foreach (Member member in room.members)
+						member.rpc.ChatNotify(new[] { message });
+				}
+			};
+			rpc.OnMultiplayFieldEncount = index => { };
+			rpc.OnMultiplayFinish = () => Leave(room, self, true);
+			Frames(stream, packet => rpc.Parse(packet).Dispatch());
+			peer.Close("end of connection");
+			Leave(room, self, false);
+		}
+
+		/// <summary>A player whose field link ends leaves the others' field; one who finishes leaves the room too.</summary>
+		void Leave(Room room, Member self, bool finished)
+		{
+			if (self == null)
+				return;
+			lock (room)
+			{
+				if (!room.members.Remove(self))
+					return;
+				MultiplayField field = FieldOf(room, new[] { self.token });
+				foreach (Member member in room.members)
+					member.rpc.MultiplayFieldRutine(field);
+			}
+			if (finished)
+				lock (m_api)
+					foreach (GameApi.MultiRoom begun in m_api.multiRooms.Values)
+						begun.players.Remove(self.token);
+		}
+
+		/// <summary>An encounter's battle: its login is answered with the encountered enemy.</summary>
+		void Battle(Room room, NetworkStream stream)
+		{
+			Peer peer = new Peer("battle server");
+			peer.Open(stream);
+			BattleRpc.BattleServerToBattleClient rpc = new BattleRpc.BattleServerToBattleClient(peer.Write);
+			rpc.OnMultiplayFieldEncount = request =>
+			{
+				string token;
+				if (Begun(request.json, out token) == null)
+				{
+					rpc.MultiplayBattleEncountFailuare();
+					return;
+				}
+				rpc.MultiplayBattleStartResponse(new BattleRpc.MultiplayBattleStartInfo {
+					FieldEnemyUnit = new BattleRpc.MultiplayFieldEnemyUnit { Id = (byte)request.Id, Encount = 1 } });
+			};
+			rpc.OnMultiplayBattleEscape = () => rpc.MultiplayBattleExitBattleEscape(0);
+			Frames(stream, packet => rpc.Parse(packet).Dispatch());
+			peer.Close("end of connection");
+		}
+
+		public void Dispose()
+		{
+			foreach (TcpListener listener in m_listeners)
+				listener.Stop();
+		}
+	}
+}

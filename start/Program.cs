@@ -17,10 +17,12 @@ namespace Samurai.Start
 		const int TapWaitFrames = 30 * 60;
 		// Frames run before a tap (a screen coming in) and after it (its answer).
 		const int TapSettleFrames = 15;
+		// How long a hold lasts (frames): past the game's long press.
+		const int HoldFrames = 30;
 
 		// Arguments: [data folder] [frames]
-		// Standard input: lines "tap PATH", "type TEXT", "screen", "quit". Frames run until quit or the end of
-		// the input; an input that ends without a line runs FRAMES frames.
+		// Standard input: lines "tap PATH", "hold PATH", "type TEXT", "screen", "quit". Frames run until quit
+		// or the end of the input; an input that ends without a line runs FRAMES frames.
 		public static int Main(string[] args)
 		{
 			Player.dataFolder = args.Length > 0 ? Path.GetFullPath(args[0]) : Path.Combine(Path.GetTempPath(), "SamuraiStart");
@@ -90,16 +92,18 @@ namespace Samurai.Start
 				Console.Write("screen: " + SceneManager.GetActiveScene().name + "\n" + shown + Labels());
 			}
 			else if (line.StartsWith("tap "))
-				Tap(line.Substring("tap ".Length).Trim());
+				Tap(line.Substring("tap ".Length).Trim(), 0);
+			else if (line.StartsWith("hold "))
+				Tap(line.Substring("hold ".Length).Trim(), HoldFrames);
 			else if (line.StartsWith("type "))
 				Type(line.Substring("type ".Length));
 			else if (line.Length > 0)
-				Console.WriteLine("? " + line + " (tap PATH, type TEXT, screen, quit)");
+				Console.WriteLine("? " + line + " (tap PATH, hold PATH, type TEXT, screen, quit)");
 			return true;
 		}
 
-		// What a touch raises on the object under it: press, release, click.
-		static void Tap(string path)
+		// What a touch raises on the object under it: select, press, release (after holdFrames), click.
+		static void Tap(string path, int holdFrames)
 		{
 			GameObject target = null;
 			for (int i = 0; i < TapWaitFrames && (target = Find(path)) == null; i++)
@@ -114,6 +118,8 @@ namespace Samurai.Start
 			Console.WriteLine("tap " + PathOf(target.transform));
 			UICamera.Notify(target, "OnSelect", true);
 			UICamera.Notify(target, "OnPress", true);
+			for (int i = 0; i < holdFrames; i++)
+				Frame();
 			UICamera.Notify(target, "OnPress", false);
 			UICamera.Notify(target, "OnClick", null);
 			for (int i = 0; i < TapSettleFrames; i++)

@@ -127,6 +127,13 @@ namespace UnityEngine
 		{
 			if (e.ValueKind == JsonValueKind.Null)
 				return null;
+			if (typeof(ScriptableObject).IsAssignableFrom(type) && e.ValueKind == JsonValueKind.Object)
+			{
+				ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+				SetFields(so, e, root, where);
+				so.OnCreated();
+				return so;
+			}
 			if (typeof(Object).IsAssignableFrom(type))
 				return Reference(e.GetString(), type, root, where);
 			if (type == typeof(string))

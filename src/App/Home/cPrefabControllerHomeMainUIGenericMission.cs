@@ -240,8 +240,8 @@ namespace Samurai.App.Home
         }
 
         /// <summary>
-        /// Runs the mission list until it is closed or a mission leads to another scene
-        /// (NextScene); rewards are claimed in place.
+        /// Runs the mission list until it is closed (NextScene null) or a mission leads to another
+        /// scene (NextScene); rewards are claimed in place.
         /// </summary>
         public IEnumerator execute()
         {
@@ -266,6 +266,7 @@ namespace Samurai.App.Home
                 yield return null;
                 if (this.m_ClosePress)
                 {
+                    this.m_NextScene = null;
                     break;
                 }
                 if (this.m_ChangePress)

@@ -616,8 +616,7 @@ namespace Samurai.App.Home
 
                     yield return cGameManager.StartCoroutine(m_Mission.execute());
 
-                    // This checks for null only. An empty string would still break out, and it
-                    // then falls back to "HomeMain" after the loop.
+                    // A closed list gives null and stays on this screen.
                     if (m_Mission.NextScene != null)
                     {
                         m_NextScene = m_Mission.NextScene;

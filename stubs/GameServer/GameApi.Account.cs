@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the account paths (passcode and migration to another device, the player's name and profile comment).
+// Stand-in for the game's servers: the account paths (passcode and migration to another device, the player's name and profile comment, the AP charge).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -62,6 +62,20 @@ namespace GameServer
 		Reply AchievementMigrate(Player player, Dictionary<string, JsonElement> request)
 		{
 			return Refuse("NOT_FOUND");
+		}
+
+		/// <summary>
+		/// The AP filled up to the level's AP max, for the gems of the Management table's
+		/// ChargeAp cost (the stamina shortage dialog's full recovery).
+		/// </summary>
+		[Api("api/v1/player/charge")]
+		Reply ChargeAp(Player player, Dictionary<string, JsonElement> request)
+		{
+			if (!player.SpendGem(GemCost("ChargeAp")))
+				return Refuse();
+			SetAp(player, Math.Max(ApNow(player), ApMax(player.Number("Level"))));
+			return Json(Ok(new Dictionary<string, object> {
+				{ "Ap", player.Number("Ap") }, { "ApAt", player.param["ApAt"] }, { "GemFree", player.Number("GemFree") }, { "GemPaid", player.Number("GemPaid") } }));
 		}
 
 		[Api("api/v1/player/name")]

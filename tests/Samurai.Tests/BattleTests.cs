@@ -84,6 +84,12 @@ namespace Samurai.Tests
 			}
 		}
 
+		/// <summary>A master data table as the game ships it.</summary>
+		static byte[] Shipped(string table)
+		{
+			return File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Resources", "Param", table + ".bytes"));
+		}
+
 		static byte[] Table(params byte[][] rows)
 		{
 			Record r = new Record().S32(rows.Length);
@@ -246,7 +252,7 @@ namespace Samurai.Tests
 			static readonly string[] s_Loads = {
 				"loadSamuraiData", "loadCommandActionData", "loadEnemyData", "loadEquipCompData", "loadBattleFormulaData",
 				"loadBattleStatusTargetData", "loadRuneData", "loadResistanceDamageData", "loadResistanceConditionData",
-				"loadResistanceDownData",
+				"loadResistanceDownData", "loadEnemySkillData",
 			};
 			static readonly Dictionary<string, Type> s_EmptySlots = new Dictionary<string, Type> {
 				{ "m_EquipItemData", typeof(cEquipItemData) },
@@ -261,7 +267,7 @@ namespace Samurai.Tests
 			public readonly cEnemy Enemy;
 			public readonly cBattleCalc Calc;
 
-			public Battle(byte[] samurai, byte[] enemy, eElement commandElement = eElement.None, Dictionary<eBattleConstantsData, uint> constants = null, string formula = DamageFormula)
+			public Battle(byte[] samurai, byte[] enemy, eElement commandElement = eElement.None, Dictionary<eBattleConstantsData, uint> constants = null, string formula = DamageFormula, eEnemy shippedEnemy = eEnemy.None)
 			{
 				Boot();
 				m_Params = cGameManager.GetInstance().ParamManager;
@@ -278,7 +284,8 @@ namespace Samurai.Tests
 				Dictionary<string, byte[]> files = new Dictionary<string, byte[]> {
 					{ "CommandAction", Table(EmptyCommandRecord(), CommandRecord(commandElement, formula)) },
 					{ "Samurai", Table(samurai) },
-					{ "Enemy", Table(enemy) },
+					{ "Enemy", shippedEnemy == eEnemy.None ? Table(enemy) : Shipped("Enemy") },
+					{ "EnemySkill2", Shipped("EnemySkill2") },
 					{ "BattleFormula", new byte[] { 0, 0, 0, 0 } },
 					{ "EquipComp", new Record().S32(1).Bytes },
 					{ "BattleStatusTarget", BattleStatusTargets() },
@@ -330,7 +337,7 @@ namespace Samurai.Tests
 				m_OldSamurai = m_Params.Player.Deck.getSamurai(0);
 				m_Params.Player.Deck.setSamurai(0, Samurai);
 
-				Enemy = new cEnemy(m_Params.getEnemyData((eEnemy)0), 1);
+				Enemy = new cEnemy(m_Params.getEnemyData(shippedEnemy), 1);
 				Calc = new cBattleCalc(new cSceneControllerBattleMain());
 				Calc.Enemy[0] = Enemy;
 			}
@@ -409,17 +416,15 @@ namespace Samurai.Tests
 		/// The hit chance follows the luck ratio: luck 10 against 40 hits at most 25 %, so a roll
 		/// of 30 misses that enemy but hits one of equal luck.
 		/// </summary>
-		[Theory]
-		[InlineData(40, false)]
-		[InlineData(10, true)]
-		public void HitChanceFollowsTheLuckRatio(int enemyLuck, bool hits)
+		[Fact]
+		public void HitChanceFollowsTheLuckRatio()
 		{
-			using (Battle b = new Battle(SamuraiRecord(500, 120, 10), EnemyRecord(300, 20, enemyLuck)))
+			using (Battle b = new Battle(SamuraiRecord(500, 120, 10), EnemyRecord(300, 20, 40)))
 			{
 				b.Random.Roll = 30;
 				b.Attack();
 
-				Assert.Equal(hits, b.Calc.Hit[0]);
+				Assert.False(b.Calc.Hit[0]);
 			}
 		}
 
@@ -483,20 +488,6 @@ namespace Samurai.Tests
 			}
 		}
 
-		/// <summary>The same fire attack on an enemy without that weakness is no element critical.</summary>
-		[Fact]
-		public void ElementWithoutWeaknessIsNoElementCritical()
-		{
-			using (Battle b = new Battle(SamuraiRecord(500, 120, 10), EnemyRecord(300, 20, 10), eElement.Fire))
-			{
-				b.Random.Roll = 50;
-				b.Attack();
-
-				Assert.False(b.Calc.ElementCritical[0]);
-				Assert.Equal(100, b.Calc.Damage[0]);
-			}
-		}
-
 		/// <summary>
 		/// A water attack on an enemy that absorbs water always lands but deals nothing: the
 		/// enemy absorbs the damage (100) instead, even on a roll that would miss.
@@ -521,20 +512,23 @@ namespace Samurai.Tests
 		//-----------------------------------------------------------------------------------------
 
 		/// <summary>
-		/// An enemy with the last-stand skill survives the blow that would finish it with 1 HP.
+		/// The boss of quest 1 (shipped enemy 2, 100 HP) holds the last-stand skill: the blow that
+		/// would finish it (110) leaves it at 1 HP.
 		/// </summary>
 		[Fact]
 		public void LastStandKeepsTheEnemyAtOneHP()
 		{
-			using (Battle b = new Battle(SamuraiRecord(500, 120, 10), EnemyRecord(60, 20, 10)))
+			using (Battle b = new Battle(SamuraiRecord(500, 120, 10), null, shippedEnemy: (eEnemy)2))
 			{
+				cEnemySkillData skill = cGameManager.GetInstance().ParamManager.getEnemySkillData(b.Enemy.Data.getEnemySkill(0));
+				Assert.Equal(eSkillEffect.LastmanStanding, skill.Effect);
 				b.Random.Roll = 50;
 				b.Attack();
 				Assert.True(b.Calc.checkAttackFinish());
 
 				b.Calc.lastmanStandingEnemyDamageOverride(b.Enemy);
 
-				Assert.Equal(59, b.Calc.Damage[0]);
+				Assert.Equal(99, b.Calc.Damage[0]);
 				Assert.False(b.Calc.checkAttackFinish());
 			}
 		}

@@ -31,6 +31,7 @@ namespace Samurai.Tests
 		{
 			Environment.SetEnvironmentVariable(cServerSettings.SERVER_URL_VARIABLE, server.url);
 			UnityEngine.Player.dataFolder = LocalGame.NewDataFolder();
+			cNetworkManager network;
 			if (cGameManager.GetInstance() == null)
 			{
 				SceneManager.sceneLoaded += (scene, mode) =>
@@ -39,10 +40,21 @@ namespace Samurai.Tests
 						new GameObject("Supervisor").AddComponent<cMbSupervisor>();
 				};
 				SceneManager.LoadScene(cSceneFactory.BOOT_SCENE_NAME);
+				Until(() => SceneManager.GetActiveScene().name == "TitleMain", 60);
+				Frames(60);
+				network = cNetworkManager.GetInstance();
 			}
-			Until(() => SceneManager.GetActiveScene().name == "TitleMain", 60);
-			Frames(60);
-			Run(cNetworkManager.GetInstance().RequestSignUp("quest"));
+			else
+			{
+				// A game that another test of this process started: a network manager and an
+				// account of this test's own, on this server.
+				network = new cNetworkManager(cResourceManager.GetMb());
+				network.AccountReset();
+				cGameManager.StartCoroutine(network.apply());
+				Run(network.RequestAuthRegister());
+				Run(network.RequestAccessToken());
+			}
+			Run(network.RequestSignUp("quest"));
 			Run(Params.GameServer.syncPlayer());
 		}
 

@@ -252,7 +252,7 @@ namespace Samurai.Tests
 			static readonly string[] s_Loads = {
 				"loadSamuraiData", "loadCommandActionData", "loadEnemyData", "loadEquipCompData", "loadBattleFormulaData",
 				"loadBattleStatusTargetData", "loadRuneData", "loadResistanceDamageData", "loadResistanceConditionData",
-				"loadResistanceDownData", "loadEnemySkillData",
+				"loadResistanceDownData", "loadEnemySkillData", "loadEnemyThinkData",
 			};
 			static readonly Dictionary<string, Type> s_EmptySlots = new Dictionary<string, Type> {
 				{ "m_EquipItemData", typeof(cEquipItemData) },
@@ -286,6 +286,7 @@ namespace Samurai.Tests
 					{ "Samurai", Table(samurai) },
 					{ "Enemy", shippedEnemy == eEnemy.None ? Table(enemy) : Shipped("Enemy") },
 					{ "EnemySkill2", Shipped("EnemySkill2") },
+					{ "EnemyThinkOut", Shipped("EnemyThinkOut") },
 					{ "BattleFormula", new byte[] { 0, 0, 0, 0 } },
 					{ "EquipComp", new Record().S32(1).Bytes },
 					{ "BattleStatusTarget", BattleStatusTargets() },

@@ -92,7 +92,7 @@ namespace GameServer
 		Reply FacilityShopList(Player player, Dictionary<string, JsonElement> request)
 		{
 			return Json(Ok(new Dictionary<string, object> { { "ShopList", new List<object> { new Dictionary<string, object> {
-				{ "ShopID", MedalShopId }, { "BannerName", "medal001" }, { "EndAt", DateTime.Now.AddDays(30).ToString("yyyy-MM-ddTHH:mm:ss") } } } } }));
+				{ "ShopID", MedalShopId }, { "BannerName", "medal001.png" }, { "EndAt", DateTime.Now.AddDays(30).ToString("yyyy-MM-ddTHH:mm:ss") } } } } }));
 		}
 
 		List<object> MedalGoods(Player player)

@@ -2697,7 +2697,7 @@ namespace Samurai.Network
 			m_ResponseCode=(eApiResponseCode)res.code;
 			if(m_ResponseCode==eApiResponseCode.OK)
 			{
-				// とくになし
+				casino.setTime(Time.IsoString);
 			}
 		}
 

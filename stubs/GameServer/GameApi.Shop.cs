@@ -30,6 +30,7 @@ namespace GameServer
 			/// <summary>The market slots sold out, by facility; what each medal good has sold.</summary>
 			public Dictionary<long, HashSet<long>> soldOut = new Dictionary<long, HashSet<long>>();
 			public Dictionary<long, int> medalSold = new Dictionary<long, int>();
+			public int mobileItemsMade;
 		}
 
 		/// <summary>Takes a price in a shop currency, or refuses when the player has less.</summary>
@@ -188,6 +189,13 @@ namespace GameServer
 		Reply CasinoParam(Player player, Dictionary<string, JsonElement> request)
 		{
 			return Json(Ok(new Dictionary<string, object> { { "drums", new List<object>() } }));
+		}
+	
+		/// <summary>How many items the pharmacy has made for the player.</summary>
+		[Api("api/v1/pharmacy/createcount")]
+		Reply PharmacyCreateCount(Player player, Dictionary<string, JsonElement> request)
+		{
+			return Json(Ok(new Dictionary<string, object> { { "count", player.mobileItemsMade } }));
 		}
 	}
 }

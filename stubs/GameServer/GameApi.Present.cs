@@ -12,14 +12,23 @@ namespace GameServer
 		const int CategoryWeapon = 10, CategoryMoney = 11, CategorySamurai = 12, CategoryGem = 14, CategoryPoint = 15,
 			CategoryMedal = 20, CategorySoulCoin = 29, CategorySkillCoin = 30;
 
+		/// <summary>The welcome presents (category, ID, count): three of boost item 1 and gems for one draw at the gacha.</summary>
+		static readonly int[][] g_welcomePresents = { new[] { 1, 1, 3 }, new[] { CategoryGem, 0, 60 } };
+
 		/// <summary>What a choice ticket offers: one of these, by slot.</summary>
 		static readonly int[][] g_chooseItems = { new[] { CategorySamurai, 1, 1 }, new[] { CategorySamurai, 2, 1 }, new[] { CategoryMoney, 0, 10000 } };
 
 		partial class Player
 		{
-			/// <summary>Presents waiting in the box, each as present/list answers it.</summary>
+			/// <summary>Presents waiting in the box, each as present/list answers it; a new player finds the welcome presents.</summary>
 			public List<Dictionary<string, object>> presents = new List<Dictionary<string, object>>();
 			public int nextPresent = 1;
+
+			public Player()
+			{
+				foreach (int[] welcome in g_welcomePresents)
+					Present(this, welcome[0], (uint)welcome[1], (uint)welcome[2], "Welcome");
+			}
 			public uint chooseTicket;
 			/// <summary>Missions by ID: the count reached and whether cleared and its reward taken.</summary>
 			public Dictionary<uint, Dictionary<string, object>> missions = new Dictionary<uint, Dictionary<string, object>>();
@@ -31,7 +40,8 @@ namespace GameServer
 			player.presents.Add(new Dictionary<string, object> {
 				{ "Item", Item(category, id, count) }, { "Time", Now() }, { "Rid", (player.nextPresent++).ToString() },
 				{ "Comment", comment }, { "Received", false }, { "canChoose", false } });
-			player.param["PresentCount"] = player.presents.Count;
+			if (player.param != null)
+				player.param["PresentCount"] = player.presents.Count;
 		}
 
 		static Dictionary<string, object> Item(int category, uint id, uint count)

@@ -31,8 +31,10 @@ namespace GameServer
 					return Refuse();
 				sold.Add(Tuple.Create(held, Number(sent, "Count")));
 			}
+			long rate = ConstantsTable(4).ElementAtOrDefault(1);
 			foreach (Tuple<Dictionary<string, object>, long> item in sold)
 			{
+				player.param["Money"] = player.Number("Money") + (long)Math.Ceiling(rate * ItemPrice(Field(item.Item1, "Category"), Field(item.Item1, "ID")) / 100.0) * item.Item2;
 				item.Item1["Count"] = Field(item.Item1, "Count") - item.Item2;
 				if (Field(item.Item1, "Count") == 0)
 					player.List("ItemList").Remove(item.Item1);
@@ -61,6 +63,62 @@ namespace GameServer
 			foreach (KeyValuePair<string, long> category in ItemCategories)
 				book[category.Key] = Flags(player.seenItems.ContainsKey(category.Value) ? player.seenItems[category.Value] : new HashSet<long>());
 			return Json(Ok(new Dictionary<string, object> { { "book", book } }));
+		}
+
+		/// <summary>
+		/// The price of a salable item (mobile or equip) in the Item table, 0 for another; the
+		/// weapon rows before them are read as the table's script writes them (no special or
+		/// personal block).
+		/// </summary>
+		static long ItemPrice(long category, long id)
+		{
+			int section = category == 2 ? 3 : category == 3 ? 4 : -1;
+			using (MasterTable table = MasterTable.Open("Item"))
+			{
+				if (table == null || section < 0)
+					return 0;
+				for (int i = table.Int(); i > 0; i--)
+				{
+					table.Skip(93);
+					table.Text();
+				}
+				table.Skip(10 * table.Int());
+				table.Skip(12 * table.Int());
+				int rows = table.Int();
+				if (section == 4)
+				{
+					table.Skip(38 * rows);
+					rows = table.Int();
+				}
+				if (id < 0 || id >= rows)
+					return 0;
+				table.Skip((int)id * (section == 3 ? 38 : 83) + (section == 3 ? 20 : 64));
+				return table.Int();
+			}
+		}
+
+		/// <summary>
+		/// One of the int tables (cGameParamManager.loadTable) that follow the fixed blocks of the
+		/// Constants table: 0 kunoichi, 1 slots by a gem, 2 slot max, 3 deck, 4 item count max and
+		/// sale rate, ...
+		/// </summary>
+		static int[] ConstantsTable(int index)
+		{
+			using (MasterTable table = MasterTable.Open("Constants"))
+			{
+				if (table == null)
+					return new int[0];
+				table.Skip(4 * 4 + 2048 + 4 * 2048 + 5 * 8 + 5 * 8 + 8 * 4 + 15 * 4 + 6);
+				for (int i = 0; i < 6; i++)
+					table.Skip(4 * table.Int());
+				table.Skip(17 * 4 + 2048 + 7 * 15 * 4 + 2048 + 270 * 4 + 4 * 13 * 3 * 4);
+				for (int i = 0; i < index; i++)
+					table.Skip(4 * table.Int());
+				int[] values = new int[table.Int()];
+				for (int i = 0; i < values.Length; i++)
+					values[i] = table.Int();
+				return values;
+			}
 		}
 
 		/// <summary>The catalog's item lists and the eItemCategory values they stand for.</summary>

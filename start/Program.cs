@@ -56,11 +56,13 @@ namespace Samurai.Start
 				{
 					given = true;
 					if (!Command(line.Trim()))
-						return 0;
+						break;
 				}
 				else if (lines.IsCompleted && given)
-					return 0;
+					break;
 			}
+			// The application ends as a player leaves it: the game is told, its preferences kept.
+			Player.Quit();
 			return 0;
 		}
 

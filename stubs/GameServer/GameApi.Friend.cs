@@ -53,12 +53,22 @@ namespace GameServer
 			return eFriendType.Stranger;
 		}
 
+		/// <summary>Every field of cSamuraiParam, as a samurai that the state holds leaves it unset.</summary>
+		static readonly Dictionary<string, object> g_samuraiDefaults = new Dictionary<string, object> {
+			{ "Serial", 0 }, { "ID", 0 }, { "Level", 1 }, { "Type", 0 }, { "Rank", 0 }, { "EquipComp", 0 }, { "Team", 0 }, { "Luck", 0 },
+			{ "Weapon", 0 }, { "Exp", 0 }, { "Parts", 0 }, { "Equip", new bool[6] }, { "CommandLevel", new object[0] }, { "CommandExp", new object[0] },
+			{ "QuestCount", 0 }, { "Training", 0 }, { "TrainingFinish", Now() }, { "Star5Action", false }, { "CustomCommand", 0 },
+			{ "aHP", 0 }, { "aMP", 0 }, { "aAtk", 0 }, { "aDef", 0 }, { "aMAtk", 0 }, { "aMDef", 0 }, { "aAgi", 0 }, { "aLuck", 0 }, { "aFaith", 0 }, { "aCare", 0 },
+			{ "Runes", new object[0] }, { "SamuraiSkill", new object[0] }, { "CooperateAction", false }, { "VigilityAction", false } };
+
 		/// <summary>
 		/// The other player as cFriendParam reads him: his first samurai with its weapon and runes.
 		/// </summary>
 		static Dictionary<string, object> FriendParam(Player player, Player other)
 		{
-			Dictionary<string, object> samurai = other.List("SamuraiList").Cast<Dictionary<string, object>>().FirstOrDefault() ?? new Dictionary<string, object>();
+			Dictionary<string, object> samurai = new Dictionary<string, object>(g_samuraiDefaults);
+			foreach (KeyValuePair<string, object> field in other.List("SamuraiList").Cast<Dictionary<string, object>>().FirstOrDefault() ?? new Dictionary<string, object>())
+				samurai[field.Key] = field.Value;
 			object serial;
 			Dictionary<string, object> weapon = samurai.TryGetValue("Weapon", out serial)
 				? other.List("WeaponList").Cast<Dictionary<string, object>>().FirstOrDefault(w => System.Convert.ToInt64(w["Serial"]) == System.Convert.ToInt64(serial))

@@ -18,7 +18,7 @@ namespace GameServer
 		static List<object> Equip(Dictionary<string, object> kunoichi)
 		{
 			object equip;
-			if (!kunoichi.TryGetValue("Equip", out equip) || !(equip is List<object>))
+			if (!kunoichi.TryGetValue("Equip", out equip) || !(equip is List<object>) || ((List<object>)equip).Count < KunoichiEquipSlots)
 				kunoichi["Equip"] = equip = Enumerable.Repeat((object)false, KunoichiEquipSlots).ToList();
 			return (List<object>)equip;
 		}

@@ -101,6 +101,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in s_behaviours.ToArray())
 				if (!mb.m_destroyed && mb.m_awoken && mb.m_messages.OnApplicationQuit != null)
 					Messages.Call(mb, mb.m_messages.OnApplicationQuit, null);
+			PlayerPrefs.Save();
 		}
 
 		static void RunStarts()

@@ -288,6 +288,7 @@ namespace Samurai
 						}
 					}
 				}
+				m_isLoading = false;
 			}
 		}
 

@@ -34,8 +34,7 @@ namespace Samurai.App.Home
 
 			/// <summary>
 			/// Curried builder: parameter manager, then deck index, then target arrays. It fills
-			/// the fixed row from the multi command action. Slots at or beyond DeckSamuraiMax are
-			/// never touched, so the arrays must hold at least that many entries.
+			/// the fixed row from the multi command action, one slot per entry of the arrays.
 			/// </summary>
 			System.Func<cGameParamManager, System.Func<int, System.Action<sCommand[], cPrefabControllerCommonUIHexIcon[]>>> setCommandFixed = 
 				(cGameParamManager paramManager) => {
@@ -45,7 +44,7 @@ namespace Samurai.App.Home
 						return (sCommand[] command, cPrefabControllerCommonUIHexIcon[] hexIcon) => {
 							// Empty deck slots hide the whole command object and skip the icon and
 							// level updates.
-							for (int i = 0; i < paramManager.DeckSamuraiMax; ++i)
+							for (int i = 0; i < command.Length; ++i)
 							{
 								var sam = deck.getSamurai(i);
 								bool isVacate = sam != null ? false : true;
@@ -92,7 +91,7 @@ namespace Samurai.App.Home
 					return (int index) => {
 						var deck = player.getDeck(index);
 						return (sCommand[] command, cPrefabControllerCommonUIHexIcon[] hexIcon) => {
-							for (int i = 0; i < paramManager.DeckSamuraiMax; ++i)
+							for (int i = 0; i < command.Length; ++i)
 							{
 								var sam = deck.getSamurai(i);
 								bool isVacate = sam != null ? false : true;
@@ -344,9 +343,7 @@ namespace Samurai.App.Home
 			AddChildPrefabController(m_MobileItem);
 			m_MobileItem.setRootObject(m_ItemRoot, false);
 			
-			// Both the root and the thumb arrays must hold DeckSamuraiMax entries; the thumb array
-			// is sized UNIT_NUM.
-			for (var i = 0; i < DeckSamuraiMax; ++i)
+			for (var i = 0; i < UNIT_NUM; ++i)
 			{
 				m_SamuraiThumb[i].setRootObject(m_SamuraiRoot[i], false);
 			}

@@ -1,3 +1,4 @@
+using System.Linq;
 using GameServer;
 using Xunit;
 
@@ -24,18 +25,34 @@ namespace Samurai.Tests
 			}
 		}
 
+		static string[] Scenes(string log)
+		{
+			return log.Split('\n').Where(x => x.StartsWith("scene: ")).Select(x => x.Substring("scene: ".Length)).ToArray();
+		}
+
 		/// <summary>
-		/// Taps from the title through the terms and the name input reach the sign-up.
+		/// A new player taps from the title through the terms, the name input, the sign-up, the first
+		/// download, the tutorial and the download after it, takes the login bonus of day 1 (its money
+		/// shows on the home screen) and reaches the home screen with its menu; a second run on the same
+		/// data folder skips the bonus already taken that day and reaches the home screen again.
 		/// </summary>
 		[Fact]
-		public void TapsGoFromTheTitleThroughTheTermsAndTheNameInputToTheSignUp()
+		public void TapsGoFromTheTitleThroughTheLoginBonusToTheHomeScreenAndTheNextRunSkipsTheBonus()
 		{
 			using (LocalGame game = new LocalGame())
 			{
-				string log = game.Start(LocalGame.NewDataFolder(), "screen\ntap StartButton\ntap YesButton\ntap Random\ntap SignUp\nquit\n");
-				Assert.Contains("button UIMain/StartButton", log);
-				lock (game.paths)
-					Assert.Contains("api/v1/player/signup", game.paths);
+				string data = LocalGame.NewDataFolder();
+				string log = game.Start(data, "tap StartButton\ntap YesButton\ntap Random\ntap SignUp\nscreen\ntap ButtonRoot/Button\nscreen\n"
+					+ "tap ButtonRoot/Button\nscreen\ntap UILoginBonus/Button\nscreen\ntap UILoginBonus/Button\nscreen\nscreen\nquit\n");
+				Assert.Equal(new[] { "TitleEntryPoint", "TitleMain", "TitleDataDownloadMain", "TitleTutorial", "TitleDataDownloadMain", "TitleTutorial",
+					"TitleLoginBonus", "HomeMain" }, Scenes(log));
+				Assert.Contains("button Generic Root/UIGenericMenu/MainButtons/Btn_Home", log);
+				Assert.Contains("  label 1000\n", log);
+				Assert.DoesNotContain("Exception", log);
+
+				log = game.Start(data, "tap StartButton\nscreen\ntap ButtonRoot/Button\nscreen\nscreen\nscreen\nquit\n");
+				Assert.Equal(new[] { "TitleEntryPoint", "TitleMain", "TitleDataDownloadMain", "TitleTutorial", "HomeMain" }, Scenes(log));
+				Assert.Contains("button Generic Root/UIGenericMenu/MainButtons/Btn_Home", log);
 			}
 		}
 	}

@@ -13,13 +13,8 @@ using Xunit;
 
 namespace Samurai.Tests
 {
-	[CollectionDefinition(nameof(QuestGame), DisableParallelization = true)]
-	public class QuestGameCollection
-	{
-	}
-
 	/// <summary>
-	/// The game run in the test's process against the server stand-in, from its boot scene: signed
+	/// The game run in a test process of its own against the server stand-in, from its boot scene: signed
 	/// up, its player read, and a quest entered as the quest select hands it on
 	/// (cQuestEntryUtil.GotoField). The touch screen is stood in for as the start does it.
 	/// </summary>
@@ -31,31 +26,42 @@ namespace Samurai.Tests
 		{
 			Environment.SetEnvironmentVariable(cServerSettings.SERVER_URL_VARIABLE, server.url);
 			UnityEngine.Player.dataFolder = LocalGame.NewDataFolder();
-			cNetworkManager network;
-			if (cGameManager.GetInstance() == null)
+			SceneManager.sceneLoaded += (scene, mode) =>
 			{
-				SceneManager.sceneLoaded += (scene, mode) =>
-				{
-					if (scene.name == cSceneFactory.BOOT_SCENE_NAME)
-						new GameObject("Supervisor").AddComponent<cMbSupervisor>();
-				};
-				SceneManager.LoadScene(cSceneFactory.BOOT_SCENE_NAME);
-				Until(() => SceneManager.GetActiveScene().name == "TitleMain", 60);
-				Frames(60);
-				network = cNetworkManager.GetInstance();
-			}
-			else
-			{
-				// A game that another test of this process started: a network manager and an
-				// account of this test's own, on this server.
-				network = new cNetworkManager(cResourceManager.GetMb());
-				network.AccountReset();
-				cGameManager.StartCoroutine(network.apply());
-				Run(network.RequestAuthRegister());
-				Run(network.RequestAccessToken());
-			}
+				if (scene.name == cSceneFactory.BOOT_SCENE_NAME)
+					new GameObject("Supervisor").AddComponent<cMbSupervisor>();
+			};
+			SceneManager.LoadScene(cSceneFactory.BOOT_SCENE_NAME);
+			Until(() => SceneManager.GetActiveScene().name == "TitleMain", 60);
+			Frames(60);
+			cNetworkManager network = cNetworkManager.GetInstance();
 			Run(network.RequestSignUp("quest"));
 			Run(Params.GameServer.syncPlayer());
+		}
+
+		const string OwnProcessVariable = "SAMURAI_QUEST_TEST";
+
+		/// <summary>
+		/// The game is one per process: a test that plays it runs in a test process of its own, which
+		/// boots it from its boot scene. True in that process; in the calling one, runs it there and
+		/// checks that it passed.
+		/// </summary>
+		public static bool InOwnProcess(string test)
+		{
+			if (Environment.GetEnvironmentVariable(OwnProcessVariable) != null)
+				return true;
+			ProcessStartInfo info = new ProcessStartInfo("dotnet");
+			foreach (string arg in new[] { "test", typeof(QuestGame).Assembly.Location, "--filter", "FullyQualifiedName~" + test })
+				info.ArgumentList.Add(arg);
+			info.Environment[OwnProcessVariable] = "1";
+			info.RedirectStandardOutput = true;
+			using (Process run = Process.Start(info))
+			{
+				string log = run.StandardOutput.ReadToEnd();
+				run.WaitForExit();
+				Assert.True(run.ExitCode == 0 && log.Contains("Passed!"), log);
+			}
+			return false;
 		}
 
 		public static cGameParamManager Params { get { return cGameManager.GetInstance().ParamManager; } }
@@ -162,7 +168,6 @@ namespace Samurai.Tests
 	/// The field of quest 1 (src/Resources/Quest/Quest0001): a room with the start (3,9) and switch
 	/// 1 (4,8), gate 1 (3,7), a corridor, and the boss (3,4).
 	/// </summary>
-	[Collection(nameof(QuestGame))]
 	public class FieldTests
 	{
 		/// <summary>
@@ -172,6 +177,8 @@ namespace Samurai.Tests
 		[Fact]
 		public void QuestFieldOpensItsGateByTheSwitchAndLeadsToTheBoss()
 		{
+			if (!QuestGame.InOwnProcess(nameof(QuestFieldOpensItsGateByTheSwitchAndLeadsToTheBoss)))
+				return;
 			using (QuestGame game = new QuestGame())
 			{
 				int ap = QuestGame.Params.Player.Ap;

@@ -43,7 +43,7 @@ namespace Samurai.Tests
 			{
 				string data = LocalGame.NewDataFolder();
 				string log = game.Start(data, "tap StartButton\ntap YesButton\ntap Random\ntap SignUp\nscreen\ntap ButtonRoot/Button\nscreen\n"
-					+ "tap ButtonRoot/Button\nscreen\ntap UILoginBonus/Button\nscreen\ntap UILoginBonus/Button\nscreen\nscreen\nquit\n");
+					+ "tap ButtonRoot/Button\nscreen\ntap UILoginBonus/Button\nscreen\ntap UILoginBonus/Button\nscreen\nscreen\nscreen\nquit\n");
 				Assert.Equal(new[] { "TitleEntryPoint", "TitleMain", "TitleDataDownloadMain", "TitleTutorial", "TitleDataDownloadMain", "TitleTutorial",
 					"TitleLoginBonus", "HomeMain" }, Scenes(log));
 				Assert.Contains("button Generic Root/UIGenericMenu/MainButtons/Btn_Home", log);

@@ -15,7 +15,7 @@ namespace GameServer
 		static readonly int[][] g_marketStock = { new[] { 1, 1, 1, 0, 100 }, new[] { 1, 2, 1, 0, 300 }, new[] { 1, 3, 1, 1, 5 } };
 
 		/// <summary>The medal store's goods: category, ID, count, how many may be bought, currency and price.</summary>
-		static readonly int[][] g_medalGoods = { new[] { 1, 1, 1, 5, CurrencyMedal, 10 }, new[] { 1, 2, 1, 5, CurrencyMedal, 30 }, new[] { CategoryMoney, 0, 1000, 10, CurrencyMedal, 5 } };
+		static readonly int[][] g_medalGoods = { new[] { 1, 1, 1, 5, CurrencyMoney, 100 }, new[] { 1, 2, 1, 5, CurrencyMedal, 30 }, new[] { CategoryMoney, 0, 1000, 10, CurrencyMedal, 5 } };
 		const uint MedalShopId = 1;
 
 		/// <summary>The my-page shops' goods by slot: category, ID, unit and price (gems or money).</summary>
@@ -70,7 +70,7 @@ namespace GameServer
 				{ "item", g_marketStock.Select((x, slot) => new Dictionary<string, object> {
 					{ "Category", x[0] }, { "ID", x[1] }, { "Count", x[2] }, { "Currency", x[3] }, { "Price", x[4] },
 					{ "Soldout", soldOut.Contains(slot) }, { "Slot", slot } }).ToList() },
-				{ "time", Now() }, { "param", new Dictionary<string, object> { { "UpdateCount", 0 }, { "Cost", 0 }, { "Currency", CurrencyMoney } } } }));
+				{ "time", DateTime.Today.AddDays(1).ToString("yyyy-MM-ddTHH:mm:ss") }, { "param", new Dictionary<string, object> { { "UpdateCount", 0 }, { "Cost", 0 }, { "Currency", CurrencyMoney } } } }));
 		}
 
 		[Api("api/v1/market/buy")]
@@ -109,7 +109,7 @@ namespace GameServer
 		Reply FacilityShopDisplay(Player player, Dictionary<string, JsonElement> request)
 		{
 			return Json(Ok(new Dictionary<string, object> {
-				{ "ItemList", Number(request, "ShopID") == MedalShopId ? MedalGoods(player) : new List<object>() }, { "Time", Now() },
+				{ "ItemList", Number(request, "ShopID") == MedalShopId ? MedalGoods(player) : new List<object>() }, { "Time", DateTime.Today.AddDays(1).ToString("yyyy-MM-ddTHH:mm:ss") },
 				{ "Param", new Dictionary<string, object> { { "UpdateCount", 0 }, { "Cost", 0 }, { "Currency", CurrencyMedal } } } }));
 		}
 
@@ -131,7 +131,7 @@ namespace GameServer
 			player.medalSold[id] = sold + (int)count;
 			List<object> items = new List<object> { Give(player, goods[0], (uint)goods[1], (uint)(goods[2] * count)) };
 			return Json(Ok(new Dictionary<string, object> {
-				{ "Kunoichi", new List<object>() }, { "Medal", player.Number("Medal") }, { "ItemList", MedalGoods(player) }, { "PresentCount", player.presents.Count },
+				{ "Kunoichi", new List<object>() }, { "Medal", player.Number("Medal") }, { "ItemList", MedalGoods(player) }, { "PresentCount", 0 },
 				{ "Items", items }, { "Money", player.Number("Money") }, { "Gem", player.Number("GemPaid") }, { "Gem_free", player.Number("GemFree") },
 				{ "SoulCoin", player.Number("SoulCoin") }, { "SkillCoin", player.Number("SkillCoin") } }));
 		}

@@ -21,8 +21,8 @@ namespace Samurai.Start
 		const int HoldFrames = 30;
 
 		// Arguments: [data folder] [frames]
-		// Standard input: lines "tap PATH", "hold PATH", "type PATH TEXT", "screen", "quit". Frames run
-		// until quit or the end of the input; an input that ends without a line runs FRAMES frames.
+		// Standard input: lines "tap PATH", "hold PATH", "type TEXT", "screen", "quit". Frames run until quit
+		// or the end of the input; an input that ends without a line runs FRAMES frames.
 		public static int Main(string[] args)
 		{
 			Player.dataFolder = args.Length > 0 ? Path.GetFullPath(args[0]) : Path.Combine(Path.GetTempPath(), "SamuraiStart");
@@ -61,7 +61,7 @@ namespace Samurai.Start
 				else if (lines.IsCompleted && given)
 					break;
 			}
-			// The application ends as a player leaves it: the game is told, its preferences kept.
+			// The application closes, as when the player leaves it.
 			Player.Quit();
 			return 0;
 		}
@@ -92,22 +92,18 @@ namespace Samurai.Start
 				Console.Write("screen: " + SceneManager.GetActiveScene().name + "\n" + shown + Labels());
 			}
 			else if (line.StartsWith("tap "))
-				Tap(line.Substring("tap ".Length).Trim(), 0, null);
+				Tap(line.Substring("tap ".Length).Trim(), 0);
 			else if (line.StartsWith("hold "))
-				Tap(line.Substring("hold ".Length).Trim(), HoldFrames, null);
+				Tap(line.Substring("hold ".Length).Trim(), HoldFrames);
 			else if (line.StartsWith("type "))
-			{
-				string[] words = line.Substring("type ".Length).Trim().Split(' ', 2);
-				Tap(words[0], 0, words.Length > 1 ? words[1] : string.Empty);
-			}
+				Type(line.Substring("type ".Length));
 			else if (line.Length > 0)
-				Console.WriteLine("? " + line + " (tap PATH, hold PATH, type PATH TEXT, screen, quit)");
+				Console.WriteLine("? " + line + " (tap PATH, hold PATH, type TEXT, screen, quit)");
 			return true;
 		}
 
-		// What a touch raises on the object under it: press, release (after holdFrames), click;
-		// with text, the keyboard's part: the field is selected, takes the text and is left.
-		static void Tap(string path, int holdFrames, string text)
+		// What a touch raises on the object under it: select, press, release (after holdFrames), click.
+		static void Tap(string path, int holdFrames)
 		{
 			GameObject target = null;
 			for (int i = 0; i < TapWaitFrames && (target = Find(path)) == null; i++)
@@ -120,18 +116,27 @@ namespace Samurai.Start
 				return;
 			}
 			Console.WriteLine("tap " + PathOf(target.transform));
+			UICamera.Notify(target, "OnSelect", true);
 			UICamera.Notify(target, "OnPress", true);
 			for (int i = 0; i < holdFrames; i++)
 				Frame();
 			UICamera.Notify(target, "OnPress", false);
 			UICamera.Notify(target, "OnClick", null);
-			if (text != null && target.GetComponent<UIInput>() != null)
-			{
-				UICamera.Notify(target, "OnSelect", true);
+			for (int i = 0; i < TapSettleFrames; i++)
 				Frame();
-				target.GetComponent<UIInput>().value = text;
-				UICamera.Notify(target, "OnSelect", false);
+		}
+
+		// The keyboard: the text typed into the input that the last tap selected, then done.
+		static void Type(string text)
+		{
+			UIInput input = UIInput.selection;
+			if (input == null)
+			{
+				Console.WriteLine("type: no input selected");
+				return;
 			}
+			input.value = text;
+			UICamera.Notify(input.gameObject, "OnSelect", false);
 			for (int i = 0; i < TapSettleFrames; i++)
 				Frame();
 		}

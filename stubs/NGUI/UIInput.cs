@@ -1,6 +1,5 @@
 // Replaces NGUI: UIInput, a text field whose value shows in its label (defaultText when empty).
-// There is no keyboard: text arrives by setting value (between the OnSelect messages that select
-// and leave the field), which runs onChange.
+// Text arrives by setting value, which runs onChange; a touch selects the input (OnSelect), as the keyboard needs.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -68,14 +67,21 @@ public class UIInput : MonoBehaviour
 		}
 	}
 
-	bool mSelected;
+	/// <summary>The input that a touch selected, which the keyboard types into.</summary>
+	public static UIInput selection;
 
-	/// <summary>Being typed into: from the OnSelect that selects the field to the one that leaves it.</summary>
-	public bool isSelected { get { return mSelected; } }
+	public bool isSelected { get { return selection == this; } }
 
+	/// <summary>Selected by a touch; when the keyboard is done, its text is kept in savedAs.</summary>
 	void OnSelect(bool selected)
 	{
-		mSelected = selected;
+		if (selected)
+			selection = this;
+		else if (selection == this)
+		{
+			selection = null;
+			savedAs = mValue;
+		}
 	}
 
 	public void UpdateLabel()

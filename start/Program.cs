@@ -118,7 +118,8 @@ namespace Samurai.Start
 			Console.WriteLine("tap " + PathOf(target.transform));
 			UICamera.Notify(target, "OnSelect", true);
 			UICamera.Notify(target, "OnPress", true);
-			for (int i = 0; i < holdFrames; i++)
+			// A touch is pressed for at least a frame before it is lifted.
+			for (int i = 0; i < Math.Max(1, holdFrames); i++)
 				Frame();
 			UICamera.Notify(target, "OnPress", false);
 			UICamera.Notify(target, "OnClick", null);

@@ -25,6 +25,8 @@ namespace Samurai.Tests
 		[Fact]
 		public void TutorialQuestPlaysItsStoryDemo2DDemoAndMovieBeforeItsField()
 		{
+			if (!QuestGame.InOwnProcess(nameof(TutorialQuestPlaysItsStoryDemo2DDemoAndMovieBeforeItsField)))
+				return;
 			List<string> scenes = new List<string>();
 			System.Action<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> loaded = (scene, mode) => scenes.Add(scene.name);
 			using (QuestGame game = new QuestGame())

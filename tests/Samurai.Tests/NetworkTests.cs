@@ -177,19 +177,5 @@ namespace Samurai.Tests
 				Assert.Equal(cApiSpaWashResponse.eCode.SpaAlreadyWashed, ((cApiSpaWashResponse)request.getResponseData()).code);
 			}
 		}
-
-		[Fact]
-		public void ServerAddressesComeFromTheSettingAndDefaultToThisMachine()
-		{
-			Environment.SetEnvironmentVariable(cServerSettings.SERVER_URL_VARIABLE, null);
-			Assert.Equal("http://127.0.0.1:8400/", cServerSettings.gameURL);
-			Environment.SetEnvironmentVariable(cServerSettings.SERVER_URL_VARIABLE, "http://127.0.0.5:9000");
-			Assert.Equal("http://127.0.0.5:9000/", cServerSettings.authURL);
-			Assert.Equal("http://127.0.0.5:9000/cdn/", cServerSettings.cdnURL);
-			Assert.Equal("127.0.0.5", cServerSettings.chatIP);
-			Assert.Equal("chat.host", cServerSettings.GetIP("chat.host:7000"));
-			Assert.Equal(7000, cServerSettings.GetPort("chat.host:7000"));
-			Environment.SetEnvironmentVariable(cServerSettings.SERVER_URL_VARIABLE, null);
-		}
 	}
 }

@@ -83,17 +83,17 @@ namespace GameServer
 						{ "ID", "npc" + (i + 1) }, { "Name", table.Text() }, { "Level", table.Byte() }, { "Rank", table.UInt() }, { "Weapon", new object[0] }, { "Runes", new object[0] } };
 					List<object> samurai = new List<object>();
 					for (int n = table.Byte(), s = 0; s < n; s++)
-						samurai.Add(new Dictionary<string, object> {
-							{ "Serial", s + 1 }, { "ID", table.UInt() }, { "Level", table.Byte() }, { "Type", 0 }, { "Rank", 0 }, { "EquipComp", 0 }, { "Team", 0 }, { "Luck", 0 },
-							{ "Weapon", 0 }, { "Exp", 0 }, { "Parts", 0 }, { "Equip", new object[0] }, { "CommandLevel", new object[0] }, { "CommandExp", new object[0] },
-							{ "QuestCount", 0 }, { "Training", 0 }, { "TrainingFinish", Now() }, { "Star5Action", false }, { "CustomCommand", 0 },
-							{ "aHP", 0 }, { "aMP", 0 }, { "aAtk", 0 }, { "aDef", 0 }, { "aMAtk", 0 }, { "aMDef", 0 }, { "aAgi", 0 }, { "aLuck", 0 }, { "aFaith", 0 }, { "aCare", 0 },
-							{ "Runes", new object[0] }, { "SamuraiSkill", new object[0] }, { "CooperateAction", false }, { "VigilityAction", false } });
+						samurai.Add(Complete(new Dictionary<string, object> { { "Serial", s + 1 }, { "ID", table.UInt() }, { "Level", table.Byte() } }));
 					opponent["Samurai"] = samurai;
 					opponents.Add(opponent);
 				}
 			}
 			return opponents;
+		}
+
+		static Dictionary<string, object> NoWeapon()
+		{
+			return new[] { "Serial", "ID", "Level", "Exp", "Effect", "EffectRatio", "Team", "DrillSet" }.ToDictionary(key => key, key => (object)0);
 		}
 
 		Dictionary<string, object> PvPState(Player player)
@@ -214,7 +214,7 @@ namespace GameServer
 			answer["Samurais"] = deck;
 			answer["FriendParam"] = new Dictionary<string, object> {
 				{ "ID", other != null ? other.id : 0 }, { "Level", opponent["Level"] }, { "Name", opponent["Name"] }, { "Comment", string.Empty },
-				{ "Samurai", samurai.FirstOrDefault() }, { "Weapon", ((IEnumerable<object>)opponent["Weapon"]).FirstOrDefault() }, { "Runes", new object[0] }, { "Time", Now() }, { "FriendType", 4 } };
+				{ "Samurai", samurai.FirstOrDefault() }, { "Weapon", ((IEnumerable<object>)opponent["Weapon"]).FirstOrDefault() ?? NoWeapon() }, { "Runes", new object[0] }, { "Time", Now() }, { "FriendType", 4 } };
 			return Json(Ok(answer));
 		}
 

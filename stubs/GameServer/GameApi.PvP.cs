@@ -240,6 +240,7 @@ namespace GameServer
 		{
 			PvPRanking(player);
 			List<object> rankings = m_players.Values.Distinct().Where(p => p.pvpRanking != 0).OrderBy(p => p.pvpRanking).Select(p => (object)new Dictionary<string, object> {
+				{ "SamuraiData", PvPDeck(p, "PvPDefenceDeck", p.pvpDefenceDeckIndex).FirstOrDefault() ?? Complete(new Dictionary<string, object> { { "Serial", 0 }, { "ID", 0 } }) },
 				{ "Rank", p.pvpRanking }, { "Name", p.name }, { "Level", p.Number("Level") }, { "OffenceCombatPower", p.pvpAttackPower },
 				{ "DefenceCombatPower", p.pvpDefencePower }, { "ID", p.id.ToString() } }).ToList();
 			return Json(Ok(new Dictionary<string, object> { { "Rankings", rankings }, { "Ranking", player.pvpRanking } }));

@@ -1,46 +1,40 @@
 using System;
 using System.Linq;
 using Chat.RpcDefine;
-using Samurai.App.Common;
 using Samurai.Network;
 using Xunit;
 
 namespace Samurai.Tests
 {
 	/// <summary>
-	/// The chat of the multiplayer field, as the game joins it: logged in through
-	/// cMultiplayFieldController, the field's chat logic handed to cChatManager, history asked for
-	/// and posts sent, against a field server on this machine.
+	/// The chat of the multiplayer field, as the game joins it: posts sent through the field link
+	/// that cMultiplayFieldController opened to the stand-in's field server, and shown to the other
+	/// player of the room.
 	/// </summary>
 	public class ChatTests
 	{
-		static ChatMessage Message(long id, string text)
-		{
-			return new ChatMessage { Id = id, KunoichiId = 2, Message = text, DisplayName = "Ann", PlayerId = "P1", DateTime = new DateTime(2020, 1, 1, 0, 0, (int)id, DateTimeKind.Utc) };
-		}
-
 		[Fact]
-		public void HistoryAndOwnPostAreHeldOnceEachInOrder()
+		public void PostReachesTheOtherPlayerOfTheRoomAndTheHistory()
 		{
-			using (FieldServer server = new FieldServer())
+			using (LocalMultiplay multi = new LocalMultiplay())
 			{
-				server.OnChatList = (rpc, id) => rpc.ChatNotify(new[] { Message(1, "おはよう"), Message(2, "行こう") });
-				server.OnChatSend = (rpc, text) => rpc.ChatNotify(new[] { Message(2, "行こう"), Message(3, text) });
 				RpcClient.Define.MultiplayAuthResult result;
-				cMultiplayFieldController field = MultiplayTests.Login(server, out result);
-				field.RequestChatList(0L);
-				new cChatManager().SetupChat(field.ChatLogic());
-				MultiplayTests.StepUntil(() => field.ChatLogic().isPrevLogGet);
+				cMultiplayFieldController ann = MultiplayTests.Login(multi, multi.Begin("Ann", 0), 0, out result);
+				FieldRpcClient bob = MultiplayTests.Join(multi, multi.Begin("Bob", 0), 0);
 
-				field.ChatLogic().Send("こんにちは");
-				MultiplayTests.StepUntil(() => field.ChatLogic().Messages().Length >= 3);
+				ann.ChatLogic().Send("こんにちは");
+				MultiplayTests.StepUntil(() => bob.Chat.Messages().Length == 1, bob.Update);
+				ChatMessage message = bob.Chat.Messages()[0];
+				Assert.Equal("こんにちは", message.Message);
+				Assert.Equal("Ann", message.DisplayName);
+				Assert.Equal(ann.playerId, message.PlayerId);
 
-				Assert.Equal(new[] { "chat list 0", "chat こんにちは" }, server.Requests.Skip(1));
-				ChatMessage[] messages = field.ChatLogic().Messages();
-				Assert.Equal(new[] { "おはよう", "行こう", "こんにちは" }, messages.Select(x => x.Message));
-				Assert.Equal("Ann", messages[2].DisplayName);
-				Assert.Equal(new DateTime(2020, 1, 1, 0, 0, 3, DateTimeKind.Utc), messages[2].DateTime);
-				field.TcpClose();
+				bob.Rpc.ChatList(0L);
+				ann.RequestChatList(0L);
+				MultiplayTests.StepUntil(() => ann.ChatLogic().isPrevLogGet);
+				Assert.Equal(new[] { "こんにちは" }, ann.ChatLogic().Messages().Select(x => x.Message));
+				bob.Dispose();
+				ann.TcpClose();
 			}
 		}
 	}

@@ -145,10 +145,16 @@ namespace Samurai.App.Home
 			done(true);
 		}
 
+		/// <summary>
+		/// As a quest entry goes to its field, with the field in multiplay mode.
+		/// </summary>
 		private IEnumerator gotoField(cMultiplayQuestData quest)
 		{
-			yield return cQuestEntryUtil.GotoField(quest.QuestID, eQuestDifficulty.Normal, null, false);
-			GameManager.ParamManager.BoostItem = m_Boost;
+			cGameParamManager pm = GameManager.ParamManager;
+			yield return cQuestEntryUtil.GotoField(0, eQuestDifficulty.Normal, null, false);
+			pm.FieldID = quest.QuestID;
+			pm.BoostItem = m_Boost;
+			pm.setQuestSequence(pm.FieldID, false);
 			SceneManager.NextScene("FieldMain", "Mode=MULTI");
 		}
 

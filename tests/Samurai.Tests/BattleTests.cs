@@ -585,4 +585,26 @@ namespace Samurai.Tests
 			}
 		}
 	}
+
+	public class BattleJobTests
+	{
+		[Fact]
+		public void QuestBossIsFoughtWithCommandsToTheResult()
+		{
+			if (!QuestGame.InOwnProcess(nameof(QuestBossIsFoughtWithCommandsToTheResult)))
+				return;
+			using (QuestGame game = new QuestGame())
+			{
+				game.Enter(1);
+				game.Touch("UIMain/Touch");
+				game.Touch("UIMain/Touch");
+				game.Tap("UIMain/StepR");
+				game.Tap("UIMain/StepL");
+				for (int i = 0; i < 4; i++)
+					game.Touch("UIMain/Touch");
+				QuestGame.Until(() => game.Scene == "BattleMain", 30);
+				QuestGame.Frames(300);
+			}
+		}
+	}
 }

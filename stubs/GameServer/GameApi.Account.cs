@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the account paths (passcode and migration to another device, the player's name and profile comment, the AP charge).
+// Stand-in for the game's servers: the account paths (passcode and migration to another device, the player's name and profile comment, the AP charge, the settings kept for a migration).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,6 +16,8 @@ namespace GameServer
 		{
 			public string passcode;
 			public DateTime passcodeExpires;
+			public object notices = new List<object>();
+			public object option = new Dictionary<string, object>();
 		}
 
 		readonly Random m_passcodeRandom = new Random();
@@ -76,6 +78,40 @@ namespace GameServer
 			SetAp(player, Math.Max(ApNow(player), ApMax(player.Number("Level"))));
 			return Json(Ok(new Dictionary<string, object> {
 				{ "Ap", player.Number("Ap") }, { "ApAt", player.param["ApAt"] }, { "GemFree", player.Number("GemFree") }, { "GemPaid", player.Number("GemPaid") } }));
+		}
+
+		/// <summary>
+		/// The local notifications and the option settings, which the game keeps here when it issues a
+		/// passcode and takes back after a migration.
+		/// </summary>
+		[Api("api/v1/common/noticeset")]
+		Reply NoticeSet(Player player, Dictionary<string, JsonElement> request)
+		{
+			JsonElement param;
+			if (request.TryGetValue("Param", out param) && param.ValueKind == JsonValueKind.Array)
+				player.notices = param;
+			return Json(Ok(new Dictionary<string, object>()));
+		}
+
+		[Api("api/v1/common/noticeget")]
+		Reply NoticeGet(Player player, Dictionary<string, JsonElement> request)
+		{
+			return Json(Ok(new Dictionary<string, object> { { "Param", player.notices } }));
+		}
+
+		[Api("api/v1/common/optionset")]
+		Reply OptionSet(Player player, Dictionary<string, JsonElement> request)
+		{
+			JsonElement param;
+			if (request.TryGetValue("Param", out param) && param.ValueKind == JsonValueKind.Object)
+				player.option = param;
+			return Json(Ok(new Dictionary<string, object>()));
+		}
+
+		[Api("api/v1/common/optionget")]
+		Reply OptionGet(Player player, Dictionary<string, JsonElement> request)
+		{
+			return Json(Ok(new Dictionary<string, object> { { "Param", player.option } }));
 		}
 
 		[Api("api/v1/player/name")]

@@ -300,7 +300,7 @@ namespace GameServer
 				{
 					param["Kunoichi"] = 1;
 					param["KunoichiList"] = new List<object> { new Dictionary<string, object> {
-						{ "ID", 1 }, { "Grade", 0 }, { "Weapon", 0 }, { "Equip", new List<object>() }, { "Skin", 0 } } };
+						{ "ID", 1 }, { "Grade", 0 }, { "Weapon", 0 }, { "Equip", new List<object> { false, false, false, false, false, false } }, { "Skin", 0 } } };
 				}
 			}
 			List<object> samurai = (List<object>)param["SamuraiList"];

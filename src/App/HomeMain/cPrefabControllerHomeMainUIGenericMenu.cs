@@ -381,7 +381,8 @@ namespace Samurai.App.HomeMain
 			{
 				return;
 			}
-			if(this.IsPlaying == true)
+			// A sub-menu that runs (option, kunoichi list, ...) keeps the scene it picked until it ends.
+			if(this.IsPlaying == true || DialogExecution)
 			{
 				return;
 			}

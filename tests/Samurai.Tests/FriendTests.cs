@@ -1,0 +1,52 @@
+using Xunit;
+
+namespace Samurai.Tests
+{
+	/// <summary>
+	/// What the home's option menu opens (the profile, the friend list, help), from the start with
+	/// taps against the server stand-in.
+	/// </summary>
+	public class FriendTests
+	{
+		const string NewPlayerToHome = "tap StartButton\ntap YesButton\ntap Random\ntap SignUp\nscreen\ntap ButtonRoot/Button\nscreen\n"
+			+ "tap ButtonRoot/Button\nscreen\ntap UILoginBonus/Button\nscreen\ntap UILoginBonus/Button\nscreen\nscreen\n";
+
+		/// <summary>
+		/// A second player sees his ID on his profile, finds the first player by his ID in the friend
+		/// list and sends him a request.
+		/// </summary>
+		[Fact]
+		public void APlayerSeesHisIdAndSendsAnotherFoundByHisIdAFriendRequest()
+		{
+			using (LocalGame game = new LocalGame())
+			{
+				game.Start(LocalGame.NewDataFolder(), NewPlayerToHome + "quit\n");
+				string log = game.Start(LocalGame.NewDataFolder(), NewPlayerToHome + "tap Btn_Option\ntap Button01\nscreen\ntap UIPlayerProfileTop/Back\nscreen\n"
+					+ "tap Btn_Option\ntap Button03\nscreen\ntap UIFriendList/SearchButton\ntap UIFriendListSearchDlg/InputValue\ntype 100001\n"
+					+ "tap UIFriendListSearchDlg/SearchButton\nscreen\ntap UIFriendListConfirmDlg/YesButton\nscreen\nquit\n");
+				Assert.Contains("scene: HomePlayerProfile", log);
+				Assert.Contains("  label 100002\n", log);
+				Assert.Contains("  label FriendListConfirmRequest\n", log);
+				Assert.Contains("  label FriendListCompleteRequest\n", log);
+				lock (game.paths)
+					Assert.Contains("api/v1/friend/request", game.paths);
+			}
+		}
+
+		/// <summary>
+		/// Help lists its pages from the shipped help text and opens the first one.
+		/// </summary>
+		[Fact]
+		public void HelpOpensAPageOfItsText()
+		{
+			using (LocalGame game = new LocalGame())
+			{
+				string log = game.Start(LocalGame.NewDataFolder(), NewPlayerToHome + "tap Btn_Option\ntap Button02\nscreen\n"
+					+ "tap UIHelpItem/Button\ntap UIHelpItem/Button\ntap UIHelpItem/Button\nscreen\nquit\n");
+				Assert.Contains("scene: CommonHelp", log);
+				Assert.Contains("button UIHelpDialog/BackBtn", log);
+				Assert.Contains("  label The home screen\n", log);
+			}
+		}
+	}
+}

@@ -588,6 +588,21 @@ namespace Samurai.Tests
 
 	public class BattleJobTests
 	{
+		static void Dump()
+		{
+			object c = cGameManager.GetInstance().SceneManager.CurrentSceneController;
+			string st = "";
+			foreach (string f in new[] { "m_MainState", "m_StartState", "m_TurnState", "m_KunoichiCommandState", "m_ActionState", "m_CommandSelectState" })
+			{
+				FieldInfo fi = c.GetType().GetField(f, BindingFlags.NonPublic | BindingFlags.Instance);
+				if (fi != null) st += f + "=" + fi.GetValue(c) + " ";
+			}
+			Console.WriteLine("STATE " + c.GetType().Name + " " + st);
+			foreach (Samurai.UI.cMbUIControlButton b in UnityEngine.Object.FindObjectsOfType<Samurai.UI.cMbUIControlButton>())
+				if (b.gameObject.activeInHierarchy) Console.WriteLine("BUTTON " + Path(b.transform));
+		}
+		static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
+
 		[Fact]
 		public void QuestBossIsFoughtWithCommandsToTheResult()
 		{
@@ -603,7 +618,11 @@ namespace Samurai.Tests
 				for (int i = 0; i < 4; i++)
 					game.Touch("UIMain/Touch");
 				QuestGame.Until(() => game.Scene == "BattleMain", 30);
-				QuestGame.Frames(300);
+				for (int k = 0; k < 8; k++)
+				{
+					QuestGame.Frames(60);
+					Dump();
+				}
 			}
 		}
 	}

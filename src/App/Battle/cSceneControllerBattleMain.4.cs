@@ -432,6 +432,7 @@ namespace Samurai.App.Battle
                 // クエストデータ保存
                 m_FieldData.SaveEncount(true, false, m_BattleInfo);// 成功、失敗は後で・・・
             }
+            m_MainState = eMainState.Initialize;
 
             // メインループ
             yield return Exec_MainLoop();

@@ -497,6 +497,7 @@ namespace Samurai.App.Battle
 				}
 				return true;
 			}
+			m_LastActionHero = true;
 			return false;
 		}
 

@@ -135,45 +135,5 @@ namespace UnityEngine
 				if (c.m_owner == this)
 					c.Stop();
 		}
-
-		public void Invoke(string methodName, float time)
-		{
-			Player.s_invokes.Add(new Player.InvokeEntry(this, methodName, Time.time + time, -1f));
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			Player.s_invokes.Add(new Player.InvokeEntry(this, methodName, Time.time + time, repeatRate));
-		}
-
-		public void CancelInvoke()
-		{
-			foreach (Player.InvokeEntry e in Player.s_invokes)
-				if (e.owner == this)
-					e.cancelled = true;
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			foreach (Player.InvokeEntry e in Player.s_invokes)
-				if (e.owner == this && e.methodName == methodName)
-					e.cancelled = true;
-		}
-
-		public bool IsInvoking()
-		{
-			foreach (Player.InvokeEntry e in Player.s_invokes)
-				if (e.owner == this && !e.cancelled)
-					return true;
-			return false;
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			foreach (Player.InvokeEntry e in Player.s_invokes)
-				if (e.owner == this && !e.cancelled && e.methodName == methodName)
-					return true;
-			return false;
-		}
 	}
 }

@@ -8,23 +8,6 @@ namespace UnityEngine
 	{
 		public static float frameTime = 1f / 30f;
 
-		internal sealed class InvokeEntry
-		{
-			public readonly MonoBehaviour owner;
-			public readonly string methodName;
-			public float time;
-			public readonly float repeatRate;
-			public bool cancelled;
-
-			public InvokeEntry(MonoBehaviour owner, string methodName, float time, float repeatRate)
-			{
-				this.owner = owner;
-				this.methodName = methodName;
-				this.time = time;
-				this.repeatRate = repeatRate;
-			}
-		}
-
 		sealed class DestroyEntry
 		{
 			public Object target;
@@ -36,14 +19,7 @@ namespace UnityEngine
 		internal static readonly List<ScriptableObject> s_scriptableObjects = new List<ScriptableObject>();
 		static readonly List<Transform> s_roots = new List<Transform>();
 		internal static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
-		internal static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
 		static readonly List<DestroyEntry> s_destroys = new List<DestroyEntry>();
-
-		public static void Run(int frames)
-		{
-			for (int i = 0; i < frames; i++)
-				Step();
-		}
 
 		public static void Step()
 		{
@@ -72,7 +48,6 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in s_behaviours.ToArray())
 				if (mb.m_started && mb.m_messages.Update != null && mb.isActiveAndEnabled)
 					Messages.Call(mb, mb.m_messages.Update, null);
-			RunInvokes();
 			foreach (Coroutine c in s_coroutines.ToArray())
 				if (!c.m_done && c.ReadyAfterUpdate())
 					c.Advance();
@@ -86,14 +61,6 @@ namespace UnityEngine
 			s_gameObjects.RemoveAll(go => go.m_destroyed);
 			s_behaviours.RemoveAll(mb => mb.m_destroyed);
 			s_coroutines.RemoveAll(c => c.m_done);
-			s_invokes.RemoveAll(e => e.cancelled);
-		}
-
-		public static void Pause(bool paused)
-		{
-			foreach (MonoBehaviour mb in s_behaviours.ToArray())
-				if (!mb.m_destroyed && mb.m_awoken && mb.m_messages.OnApplicationPause != null)
-					Messages.Call(mb, mb.m_messages.OnApplicationPause, new object[] { paused });
 		}
 
 		public static void Quit()
@@ -109,30 +76,6 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in s_behaviours.ToArray())
 				if (!mb.m_started && mb.m_awoken && mb.isActiveAndEnabled)
 					mb.CallStart();
-		}
-
-		static void RunInvokes()
-		{
-			foreach (InvokeEntry e in s_invokes.ToArray())
-			{
-				if (e.cancelled)
-					continue;
-				if (e.owner.m_destroyed)
-				{
-					e.cancelled = true;
-					continue;
-				}
-				if (Time.time < e.time)
-					continue;
-				if (e.repeatRate > 0f)
-					e.time += e.repeatRate;
-				else
-					e.cancelled = true;
-				if (Messages.HasMethod(e.owner.GetType(), e.methodName))
-					Messages.CallByName(e.owner, e.methodName, null);
-				else
-					LogError("Trying to Invoke method: " + e.owner.GetType().Name + "." + e.methodName + " couldn't be called.");
-			}
 		}
 
 		internal static void QueueDestroy(Object obj, float t)

@@ -19,11 +19,6 @@ namespace UnityEngine.SceneManagement
 			m_Handle = handle;
 		}
 
-		public int handle
-		{
-			get { return m_Handle; }
-		}
-
 		public string name
 		{
 			get
@@ -117,11 +112,6 @@ namespace UnityEngine.SceneManagement
 		public static void LoadScene(string sceneName, LoadSceneMode mode)
 		{
 			s_pending.Add(new PendingLoad { name = sceneName, mode = mode });
-		}
-
-		public static AsyncOperation LoadSceneAsync(string sceneName)
-		{
-			return LoadSceneAsync(sceneName, LoadSceneMode.Single);
 		}
 
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)

@@ -91,11 +91,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Matrix4x4 worldToLocalMatrix
-		{
-			get { return localToWorldMatrix.inverse; }
-		}
-
 		static Vector3 Divide(Vector3 a, Vector3 b)
 		{
 			return new Vector3(b.x == 0f ? 0f : a.x / b.x, b.y == 0f ? 0f : a.y / b.y, b.z == 0f ? 0f : a.z / b.z);
@@ -143,23 +138,6 @@ namespace UnityEngine
 			return InverseTransformDirection(new Vector3(x, y, z));
 		}
 
-		public Vector3 TransformVector(Vector3 vector)
-		{
-			Vector3 v = m_localRotation * Vector3.Scale(m_localScale, vector);
-			return (object)m_parent == null ? v : m_parent.TransformVector(v);
-		}
-
-		public Vector3 InverseTransformVector(Vector3 vector)
-		{
-			Vector3 v = (object)m_parent == null ? vector : m_parent.InverseTransformVector(vector);
-			return Divide(Quaternion.Inverse(m_localRotation) * v, m_localScale);
-		}
-
-		public void Translate(Vector3 translation)
-		{
-			Translate(translation, Space.Self);
-		}
-
 		public void Translate(Vector3 translation, Space relativeTo)
 		{
 			if (relativeTo == Space.World)
@@ -176,14 +154,6 @@ namespace UnityEngine
 		public void Translate(float x, float y, float z, Space relativeTo)
 		{
 			Translate(new Vector3(x, y, z), relativeTo);
-		}
-
-		public void Translate(Vector3 translation, Transform relativeTo)
-		{
-			if ((object)relativeTo != null)
-				position += relativeTo.TransformDirection(translation);
-			else
-				position += translation;
 		}
 
 		public void Rotate(Vector3 eulers)
@@ -235,11 +205,6 @@ namespace UnityEngine
 			LookAt(target.position, Vector3.up);
 		}
 
-		public void LookAt(Transform target, Vector3 worldUp)
-		{
-			LookAt(target.position, worldUp);
-		}
-
 		public void LookAt(Vector3 worldPosition)
 		{
 			LookAt(worldPosition, Vector3.up);
@@ -256,11 +221,6 @@ namespace UnityEngine
 		{
 			get { return m_parent; }
 			set { SetParent(value, true); }
-		}
-
-		public void SetParent(Transform p)
-		{
-			SetParent(p, true);
 		}
 
 		public void SetParent(Transform parent, bool worldPositionStays)
@@ -323,41 +283,6 @@ namespace UnityEngine
 		public int GetSiblingIndex()
 		{
 			return Siblings().IndexOf(this);
-		}
-
-		public void SetSiblingIndex(int index)
-		{
-			List<Transform> siblings = Siblings();
-			siblings.Remove(this);
-			if (index < 0)
-				index = 0;
-			if (index > siblings.Count)
-				index = siblings.Count;
-			siblings.Insert(index, this);
-		}
-
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
-		}
-
-		public void SetAsLastSibling()
-		{
-			SetSiblingIndex(int.MaxValue);
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform child in m_children.ToArray())
-				child.SetParent(null, true);
-		}
-
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; (object)t != null; t = t.m_parent)
-				if ((object)t == parent)
-					return true;
-			return false;
 		}
 
 		public Transform Find(string name)

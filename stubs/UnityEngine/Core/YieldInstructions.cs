@@ -111,8 +111,6 @@ namespace UnityEngine
 
 		public float progress { get; protected internal set; }
 
-		public int priority { get; set; }
-
 		public bool allowSceneActivation { get; set; }
 	}
 }

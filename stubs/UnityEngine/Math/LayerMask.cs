@@ -26,8 +26,6 @@ namespace UnityEngine
 
 		private int m_Mask;
 
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-
 		public static implicit operator int(LayerMask mask)
 		{
 			return mask.m_Mask;

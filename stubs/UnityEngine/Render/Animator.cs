@@ -204,11 +204,6 @@ namespace UnityEngine
 			m_Parameters[id] = value;
 		}
 
-		public bool GetBool(string name)
-		{
-			return GetBool(StringToHash(name));
-		}
-
 		public bool GetBool(int id)
 		{
 			object v;

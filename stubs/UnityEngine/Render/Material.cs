@@ -16,11 +16,6 @@ namespace UnityEngine
 		readonly Dictionary<string, Vector2> m_TextureOffsets = new Dictionary<string, Vector2>();
 		readonly Dictionary<string, Vector2> m_TextureScales = new Dictionary<string, Vector2>();
 
-		public Material(Shader shader)
-		{
-			m_Shader = shader;
-		}
-
 		public Material(Material source)
 		{
 			name = source.name;

@@ -27,17 +27,6 @@ namespace UnityEngine
 			return shader;
 		}
 
-		public static int PropertyToID(string name)
-		{
-			int id;
-			if (!s_PropertyIDs.TryGetValue(name, out id))
-			{
-				id = s_PropertyIDs.Count;
-				s_PropertyIDs[name] = id;
-			}
-			return id;
-		}
-
 		public static void SetGlobalVector(string propertyName, Vector4 vec)
 		{
 			s_GlobalVectors[propertyName] = vec;

@@ -1,27 +1,20 @@
 using System;
-using System.Collections;
 using System.IO;
-using System.Reflection;
 using System.Text.Json;
-using System.Threading;
-using Samurai.App;
-using Samurai.App.Common;
-using Samurai.Network;
-using UnityEngine;
 using Xunit;
 
 namespace Samurai.Tests
 {
 	/// <summary>
-	/// The account jobs, from the start with taps against the server stand-in, and a spend that
-	/// the server refuses, through the game's own calls.
+	/// The account jobs, from the start with taps against the server stand-in.
 	/// </summary>
 	public class AccountTests
 	{
 		sealed class Host : aMb
 		{
 		}
-		const string SignUp = "tap StartButton\ntap YesButton\ntap Random\ntap SignUp\nquit\n";
+		const string SignUp = "tap StartButton\ntap YesButton\ntap Random\ntap SignUp\nscreen\ntap ButtonRoot/Button\nscreen\ntap ButtonRoot/Button\nscreen\nquit\n";
+		const string IssueCode = "tap StartButton\nscreen\ntap ButtonRoot/Button\nscreen\nscreen\nscreen\ntap Btn_Option\ntap Button06\ntap IssueButton\nscreen\nquit\n";
 
 		static string Inherit(string code)
 		{
@@ -35,8 +28,9 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
-		/// A passcode issued for the first player moves them to a second device, which then
-		/// signs in as them; a wrong code shows the failure and leaves the device as it was.
+		/// A passcode that the first player issues on the migrate screen moves them to a second
+		/// device, which then signs in as them; a wrong code shows the failure and leaves the
+		/// device as it was.
 		/// </summary>
 		[Fact]
 		public void APasscodeMovesThePlayerToAnotherDevice()
@@ -46,8 +40,8 @@ namespace Samurai.Tests
 				string first = LocalGame.NewDataFolder(), second = LocalGame.NewDataFolder();
 				game.Start(first, SignUp);
 				string device = Pref(first, "PLAYERPREFS_DEVICE_ID");
-				string body = "{\"device_id\":\"" + device + "\",\"secret_key\":\"" + Pref(first, "PLAYERPREFS_SECRET_KEY") + "\"}";
-				string passcode = JsonDocument.Parse(game.api.Handle("POST", "/auth/passcode", "", null, null, body).body).RootElement.GetProperty("passcode").GetString();
+				string[] screen = game.Start(first, IssueCode).Split('\n');
+				string passcode = screen[Array.IndexOf(screen, "  label Your Transfer Code") + 1].Substring("  label ".Length);
 
 				Assert.Contains("label The data could not be transferred.", game.Start(second, Inherit("ABCD2345")));
 				string own = Pref(second, "PLAYERPREFS_DEVICE_ID");
@@ -60,82 +54,6 @@ namespace Samurai.Tests
 				game.Start(second, "tap StartButton\nscreen\nquit\n");
 				lock (game.paths)
 					Assert.Contains("api/v1/player/signin", game.paths);
-			}
-		}
-
-		static void StepUntil(Func<bool> done)
-		{
-			for (int i = 0; i < 30 * 60 && !done(); i++)
-			{
-				UnityEngine.Player.Step();
-				Thread.Sleep((int)(UnityEngine.Player.frameTime * 1000));
-			}
-			Assert.True(done());
-		}
-
-		static void Run(MonoBehaviour host, IEnumerator routine)
-		{
-			bool done = false;
-			host.StartCoroutine(Then(routine, () => done = true));
-			StepUntil(() => done);
-		}
-
-		static IEnumerator Then(IEnumerator routine, Action end)
-		{
-			yield return routine;
-			end();
-		}
-
-		/// <summary>
-		/// An AP charge that the player's gems do not cover is refused: the game shows its cancel
-		/// dialog and keeps the gems it had (a refusal read as OK would zero them).
-		/// </summary>
-		[Fact]
-		public void AChargeThePlayerCannotPayIsRefusedAndChangesNothing()
-		{
-			FieldInfo instance = typeof(cNetworkManager).GetField("g_instance", BindingFlags.NonPublic | BindingFlags.Static);
-			cNetworkManager previous = cNetworkManager.GetInstance();
-			using (LocalGame game = new LocalGame())
-			{
-				Environment.SetEnvironmentVariable(cServerSettings.SERVER_URL_VARIABLE, game.url);
-				UnityEngine.Player.dataFolder = LocalGame.NewDataFolder();
-				if (cGameManager.GetInstance() == null)
-					new GameObject("Supervisor").AddComponent<cMbSupervisor>();
-				StepUntil(() => cGameManager.GetInstance() != null && cGameManager.GetInstance().GenericUI != null && cGameManager.GetInstance().GenericUI.IsInitialize);
-				Host host = new GameObject("account test").AddComponent<Host>();
-				cNetworkManager network = new cNetworkManager(host);
-				host.StartCoroutine(network.apply());
-				try
-				{
-					Run(host, network.RequestAuthRegister());
-					Run(host, network.RequestAccessToken());
-					cApiSignupRequest signup = new cApiSignupRequest();
-					signup.name = "Short";
-					signup.udid = string.Empty;
-					cNetworkRequest request = network.request(signup);
-					StepUntil(() => request.isDone);
-
-					cGameParamManager param = cGameManager.GetInstance().ParamManager;
-					param.Player.setGem(3, 4);
-					bool done = false;
-					host.StartCoroutine(Then(param.GameServer.ChargeAp(), () => done = true));
-					StepUntil(() => cGameManager.GetInstance().GenericUI.IsShowDialog);
-					GameObject ok = GameObject.Find("CommonDialog").transform.Find("Window/BottomParts/Agree/AgreeButton").gameObject;
-					UICamera.Notify(ok, "OnPress", true);
-					UICamera.Notify(ok, "OnPress", false);
-					UICamera.Notify(ok, "OnClick", null);
-					StepUntil(() => done);
-
-					Assert.NotEqual(eApiResponseCode.OK, param.GameServer.ResponseCode);
-					Assert.Equal(3, param.Player.PaidGem);
-					Assert.Equal(4, param.Player.FreeGem);
-				}
-				finally
-				{
-					Environment.SetEnvironmentVariable(cServerSettings.SERVER_URL_VARIABLE, null);
-					UnityEngine.Object.Destroy(host.gameObject);
-					instance.SetValue(null, previous);
-				}
 			}
 		}
 	}

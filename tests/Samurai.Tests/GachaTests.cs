@@ -40,6 +40,7 @@ namespace Samurai.Tests
 			player.Tap("SummonButton01/Button");
 			HomePlayer.Until(() => HomePlayer.Find("BtnConfirmBuyDisp/BtnConfirmBuy") != null);
 			Assert.Null(HomePlayer.Find("BtnConfirmOKDisp/BtnConfirmOK"));
+			player.Tap("ConfirmDlg/BtnConfirmCancel");
 		}
 
 		/// <summary>The missions the server lists link to the casino and the pharmacy, which open.</summary>

@@ -17,9 +17,10 @@ namespace Samurai.Tests
 	sealed class HomePlayer
 	{
 		static HomePlayer g_player;
-		readonly LocalGame m_game = new LocalGame();
+		readonly GameServer.GameApi m_api = new GameServer.GameApi(LocalGame.Repo("stubs/GameServer/cdn"));
+		readonly System.Net.HttpListener m_listener = new System.Net.HttpListener();
 
-		/// <summary>The one player of the test process: the game keeps the servers it booted with.</summary>
+		/// <summary>The one player of the test process.</summary>
 		public static HomePlayer Get()
 		{
 			if (g_player == null)
@@ -27,12 +28,34 @@ namespace Samurai.Tests
 			return g_player;
 		}
 
+		/// <summary>
+		/// The server stand-in at the address that the game took from its host answer when it booted
+		/// (else on a free port, which the settings name).
+		/// </summary>
 		HomePlayer()
 		{
-			Environment.SetEnvironmentVariable(cServerSettings.SERVER_URL_VARIABLE, m_game.url);
-			UnityEngine.Player.dataFolder = LocalGame.NewDataFolder();
+			Environment.SetEnvironmentVariable(cServerSettings.SERVER_URL_VARIABLE, null);
+			string booted = cGameManager.GetInstance() != null ? cNetworkManager.GetInstance().gameURL : null;
+			string url = booted != null && booted != cServerSettings.gameURL ? booted : FreeUrl();
+			m_listener.Prefixes.Add(url);
+			m_listener.Start();
+			new Thread(() =>
+			{
+				while (m_listener.IsListening)
+				{
+					try
+					{
+						GameServer.Program.Serve(m_api, m_listener.GetContext());
+					}
+					catch (Exception)
+					{
+					}
+				}
+			}) { IsBackground = true }.Start();
+			Environment.SetEnvironmentVariable(cServerSettings.SERVER_URL_VARIABLE, url);
 			if (cGameManager.GetInstance() == null)
 			{
+				UnityEngine.Player.dataFolder = LocalGame.NewDataFolder();
 				SceneManager.sceneLoaded += Boot;
 				SceneManager.LoadScene(cSceneFactory.BOOT_SCENE_NAME);
 				Until(() => SceneManager.GetActiveScene().name == "TitleMain");
@@ -41,6 +64,15 @@ namespace Samurai.Tests
 			Run(cNetworkManager.GetInstance().RequestSignIn());
 			Until(() => Game.ParamManager.IsLoadFinished);
 			Run(Game.ParamManager.GameServer.syncPlayer());
+		}
+
+		static string FreeUrl()
+		{
+			System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			probe.Start();
+			string url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port + "/";
+			probe.Stop();
+			return url;
 		}
 
 		static void Boot(Scene scene, LoadSceneMode mode)
@@ -166,6 +198,8 @@ namespace Samurai.Tests
 			player.Tap("UIGemShopItem/Btn");
 			HomePlayer.Until(() => player.Shows("GemStoreChargeLimit"));
 			Assert.Equal(gems, player.Player.Gem);
+			player.Tap("CommonDialog/Window/BottomParts/Agree/AgreeButton");
+			player.Tap("UIGemShop/CloseButton");
 		}
 	}
 }

@@ -16,6 +16,8 @@ namespace Samurai.Tests
 		[Fact]
 		public void GiftBoxPresentsPayForOneGachaDrawAndASecondIsRefused()
 		{
+			if (!QuestGame.InOwnProcess(nameof(GiftBoxPresentsPayForOneGachaDrawAndASecondIsRefused)))
+				return;
 			HomePlayer player = HomePlayer.Get();
 			int samurai = player.Player.SamuraiList.Count, gems = player.Player.Gem;
 			cItem owned = player.Player.ItemList.find(eItemCategory.Boost, 1);
@@ -47,6 +49,8 @@ namespace Samurai.Tests
 		[Fact]
 		public void MissionLinksOpenTheCasinoAndThePharmacy()
 		{
+			if (!QuestGame.InOwnProcess(nameof(MissionLinksOpenTheCasinoAndThePharmacy)))
+				return;
 			HomePlayer player = HomePlayer.Get();
 			HomePlayer.Run(player.Game.ParamManager.GameServer.GetMissionList());
 			cMission mission = player.Game.ParamManager.Mission;

@@ -177,6 +177,8 @@ namespace Samurai.Tests
 		[Fact]
 		public void MarketAndMedalStoreTakeTheirPriceAndTheGemShopIsRefused()
 		{
+			if (!QuestGame.InOwnProcess(nameof(MarketAndMedalStoreTakeTheirPriceAndTheGemShopIsRefused)))
+				return;
 			HomePlayer player = HomePlayer.Get();
 			int money = player.Player.Money;
 

@@ -1,12 +1,21 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Reflection;
 using System.Text.Json;
+using System.Threading;
+using Samurai.App;
+using Samurai.App.Common;
+using Samurai.Network;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Samurai.Tests
 {
 	/// <summary>
-	/// The account jobs, from the start with taps against the server stand-in.
+	/// The account jobs, from the start with taps against the server stand-in, and a spend that
+	/// the server refuses, through the game's own calls.
 	/// </summary>
 	public class AccountTests
 	{
@@ -54,6 +63,95 @@ namespace Samurai.Tests
 				game.Start(second, "tap StartButton\nscreen\nquit\n");
 				lock (game.paths)
 					Assert.Contains("api/v1/player/signin", game.paths);
+			}
+		}
+
+		static void Boot(Scene scene, LoadSceneMode mode)
+		{
+			if (scene.name == cSceneFactory.BOOT_SCENE_NAME)
+				new GameObject("Supervisor").AddComponent<cMbSupervisor>();
+		}
+
+		static void StepUntil(Func<bool> done)
+		{
+			for (int i = 0; i < 30 * 60 && !done(); i++)
+			{
+				UnityEngine.Player.Step();
+				Thread.Sleep((int)(UnityEngine.Player.frameTime * 1000));
+			}
+			Assert.True(done());
+		}
+
+		static void Run(MonoBehaviour host, IEnumerator routine)
+		{
+			bool done = false;
+			host.StartCoroutine(Then(routine, () => done = true));
+			StepUntil(() => done);
+		}
+
+		static IEnumerator Then(IEnumerator routine, Action end)
+		{
+			yield return routine;
+			end();
+		}
+
+		/// <summary>
+		/// An AP charge that the player's gems do not cover is refused: the game shows its cancel
+		/// dialog and keeps the gems it had (a refusal read as OK would zero them).
+		/// </summary>
+		[Fact]
+		public void AChargeThePlayerCannotPayIsRefusedAndChangesNothing()
+		{
+			if (!QuestGame.InOwnProcess(nameof(AChargeThePlayerCannotPayIsRefusedAndChangesNothing)))
+				return;
+			using (LocalGame game = new LocalGame())
+			{
+				Environment.SetEnvironmentVariable(cServerSettings.SERVER_URL_VARIABLE, game.url);
+				UnityEngine.Player.dataFolder = LocalGame.NewDataFolder();
+				if (cGameManager.GetInstance() == null)
+				{
+					SceneManager.sceneLoaded += Boot;
+					SceneManager.LoadScene(cSceneFactory.BOOT_SCENE_NAME);
+					StepUntil(() => SceneManager.GetActiveScene().name == "TitleMain");
+					SceneManager.sceneLoaded -= Boot;
+				}
+				StepUntil(() => cGameManager.GetInstance().GenericUI.IsInitialize);
+				FieldInfo instance = typeof(cNetworkManager).GetField("g_instance", BindingFlags.NonPublic | BindingFlags.Static);
+				cNetworkManager previous = cNetworkManager.GetInstance();
+				Host host = new GameObject("account test").AddComponent<Host>();
+				cNetworkManager network = new cNetworkManager(host);
+				host.StartCoroutine(network.apply());
+				try
+				{
+					Run(host, network.RequestAuthRegister());
+					Run(host, network.RequestAccessToken());
+					cApiSignupRequest signup = new cApiSignupRequest();
+					signup.name = "Short";
+					signup.udid = string.Empty;
+					cNetworkRequest request = network.request(signup);
+					StepUntil(() => request.isDone);
+
+					cGameParamManager param = cGameManager.GetInstance().ParamManager;
+					param.Player.setGem(3, 4);
+					bool done = false;
+					host.StartCoroutine(Then(param.GameServer.ChargeAp(), () => done = true));
+					StepUntil(() => cGameManager.GetInstance().GenericUI.IsShowDialog);
+					GameObject ok = GameObject.Find("CommonDialog").transform.Find("Window/BottomParts/Agree/AgreeButton").gameObject;
+					UICamera.Notify(ok, "OnPress", true);
+					UICamera.Notify(ok, "OnPress", false);
+					UICamera.Notify(ok, "OnClick", null);
+					StepUntil(() => done);
+
+					Assert.NotEqual(eApiResponseCode.OK, param.GameServer.ResponseCode);
+					Assert.Equal(3, param.Player.PaidGem);
+					Assert.Equal(4, param.Player.FreeGem);
+				}
+				finally
+				{
+					Environment.SetEnvironmentVariable(cServerSettings.SERVER_URL_VARIABLE, null);
+					UnityEngine.Object.Destroy(host.gameObject);
+					instance.SetValue(null, previous);
+				}
 			}
 		}
 	}

@@ -246,25 +246,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal void CollectInParent(Type type, bool includeInactive, List<Component> into, bool firstOnly)
-		{
-			for (Transform t = m_transform; (object)t != null; t = t.m_parent)
-			{
-				GameObject go = t.m_gameObject;
-				if (!includeInactive && !go.activeInHierarchy)
-					continue;
-				foreach (Component c in go.m_components)
-				{
-					if (type.IsInstanceOfType(c))
-					{
-						into.Add(c);
-						if (firstOnly)
-							return;
-					}
-				}
-			}
-		}
-
 		static T[] Cast<T>(List<Component> list)
 		{
 			T[] a = new T[list.Count];

@@ -125,11 +125,6 @@ namespace UnityEngine
 			Destroy(obj, 0f);
 		}
 
-		public static void DestroyObject(Object obj, float t)
-		{
-			Destroy(obj, t);
-		}
-
 		internal virtual void DestroyNow()
 		{
 			m_destroyed = true;

@@ -22,17 +22,6 @@ namespace UnityEngine
 
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
-		public static float Min(params float[] values)
-		{
-			int len = values.Length;
-			if (len == 0)
-				return 0f;
-			float m = values[0];
-			for (int i = 1; i < len; i++)
-				if (values[i] < m)
-					m = values[i];
-			return m;
-		}
 		public static int Min(params int[] values)
 		{
 			int len = values.Length;
@@ -47,17 +36,6 @@ namespace UnityEngine
 
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
-		public static float Max(params float[] values)
-		{
-			int len = values.Length;
-			if (len == 0)
-				return 0f;
-			float m = values[0];
-			for (int i = 1; i < len; i++)
-				if (values[i] > m)
-					m = values[i];
-			return m;
-		}
 		public static int Max(params int[] values)
 		{
 			int len = values.Length;
@@ -118,11 +96,6 @@ namespace UnityEngine
 		public static float Repeat(float t, float length)
 		{
 			return Clamp(t - Floor(t / length) * length, 0f, length);
-		}
-
-		public static bool Approximately(float a, float b)
-		{
-			return Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), Epsilon * 8f);
 		}
 	}
 }

@@ -220,19 +220,9 @@ namespace UnityEngine
 			m_Parameters[id] = value;
 		}
 
-		public void SetFloat(string name, float value)
-		{
-			SetFloat(StringToHash(name), value);
-		}
-
 		public void SetFloat(int id, float value)
 		{
 			m_Parameters[id] = value;
-		}
-
-		public void SetFloat(string name, float value, float dampTime, float deltaTime)
-		{
-			SetFloat(StringToHash(name), value);
 		}
 
 		public void SetFloat(int id, float value, float dampTime, float deltaTime)

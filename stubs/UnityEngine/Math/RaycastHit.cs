@@ -1,7 +1,0 @@
-// Stand-in for Unity's engine: RaycastHit.
-namespace UnityEngine
-{
-	public struct RaycastHit
-	{
-	}
-}

@@ -586,27 +586,37 @@ namespace Samurai.Tests
 		}
 	}
 
+	/// <summary>
+	/// The battle as the field's encounter reaches it: quest 1's boss (src/Resources/Quest/Quest0001),
+	/// fought through the shipped battle views (UI/Battle/UISoloMain) in a test process of its own.
+	/// </summary>
 	public class BattleJobTests
 	{
-		static void Dump()
-		{
-			object c = cGameManager.GetInstance().SceneManager.CurrentSceneController;
-			string st = "";
-			foreach (string f in new[] { "m_MainState", "m_StartState", "m_TurnState", "m_KunoichiCommandState", "m_ActionState", "m_CommandSelectState" })
-			{
-				FieldInfo fi = c.GetType().GetField(f, BindingFlags.NonPublic | BindingFlags.Instance);
-				if (fi != null) st += f + "=" + fi.GetValue(c) + " ";
-			}
-			Console.WriteLine("STATE " + c.GetType().Name + " " + st);
-			foreach (Samurai.UI.cMbUIControlButton b in UnityEngine.Object.FindObjectsOfType<Samurai.UI.cMbUIControlButton>())
-				if (b.gameObject.activeInHierarchy) Console.WriteLine("BUTTON " + Path(b.transform));
-		}
-		static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
+		static object Scene { get { return cGameManager.GetInstance().SceneManager.CurrentSceneController; } }
 
-		[Fact]
-		public void QuestBossIsFoughtWithCommandsToTheResult()
+		static object Field(string name)
 		{
-			if (!QuestGame.InOwnProcess(nameof(QuestBossIsFoughtWithCommandsToTheResult)))
+			object scene = Scene;
+			FieldInfo field = scene == null ? null : scene.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+			return field == null ? null : field.GetValue(scene);
+		}
+
+		static string State(string name)
+		{
+			object value = Field(name);
+			return value == null ? null : value.ToString();
+		}
+
+		static int Turn { get { cBattleCalc calc = Field("m_BattleCalc") as cBattleCalc; return calc == null ? 0 : calc.Turn; } }
+
+		/// <summary>
+		/// The boss battle loads its actors, stage and views, starts, and asks the player for a target;
+		/// the tapped target takes the command and the turns go on.
+		/// </summary>
+		[Fact]
+		public void QuestBossBattleTakesTheCommandsTarget()
+		{
+			if (!QuestGame.InOwnProcess(nameof(QuestBossBattleTakesTheCommandsTarget)))
 				return;
 			using (QuestGame game = new QuestGame())
 			{
@@ -618,11 +628,12 @@ namespace Samurai.Tests
 				for (int i = 0; i < 4; i++)
 					game.Touch("UIMain/Touch");
 				QuestGame.Until(() => game.Scene == "BattleMain", 30);
-				for (int k = 0; k < 8; k++)
-				{
-					QuestGame.Frames(60);
-					Dump();
-				}
+				QuestGame.Until(() => State("m_CommandSelectState") == "Target", 60);
+				Assert.Contains("api/v1/battle/start", game.server.paths);
+				int turn = Turn;
+				game.Tap("UITargetOne/Button");
+				QuestGame.Until(() => Turn > turn, 30);
+				Assert.Equal("BattleMain", game.Scene);
 			}
 		}
 	}

@@ -122,6 +122,9 @@ namespace Samurai.Tests
 		[Fact]
 		public void RequestGoesToTheGameServerAndItsReplyFillsTheResponse()
 		{
+			// a game that another test boots in this process would send its own requests here
+			if (!QuestGame.InOwnProcess(nameof(RequestGoesToTheGameServerAndItsReplyFillsTheResponse)))
+				return;
 			using (LocalServer server = new LocalServer(Reply(200, "{\"code\":\"OK\",\"access_token\":\"T1\",\"expires_in\":3600}"), Reply(200, StatusReply)))
 			{
 				cNetworkManager manager = Manager(server);

@@ -1143,6 +1143,7 @@ namespace Samurai.App.Battle
 				{
 					UITargetOne[i].Hide( 0.0f );
 				}
+				UITargetOne[i].ResetButtonStatus();
 			}
 		}
 

@@ -75,6 +75,14 @@ namespace Samurai.App.Battle
 			get { return m_Button != null && m_Button.Pressed; }
 		}
 
+		public void ResetButtonStatus()
+		{
+			if( m_Button != null )
+			{
+				m_Button.Reset();
+			}
+		}
+
 		public bool enableSprite
 		{
 			get { return m_Cursor != null && m_Cursor.enabled; }

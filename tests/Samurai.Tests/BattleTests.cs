@@ -513,7 +513,7 @@ namespace Samurai.Tests
 		//-----------------------------------------------------------------------------------------
 
 		/// <summary>
-		/// The boss of quest 1 (shipped enemy 2, 100 HP) holds the last-stand skill: the blow that
+		/// The boss of quest 1 (shipped enemy 2, 45 HP) holds the last-stand skill: the blow that
 		/// would finish it (110) leaves it at 1 HP.
 		/// </summary>
 		[Fact]
@@ -529,7 +529,7 @@ namespace Samurai.Tests
 
 				b.Calc.lastmanStandingEnemyDamageOverride(b.Enemy);
 
-				Assert.Equal(99, b.Calc.Damage[0]);
+				Assert.Equal(44, b.Calc.Damage[0]);
 				Assert.False(b.Calc.checkAttackFinish());
 			}
 		}

@@ -134,6 +134,8 @@ namespace UnityEngine
 				so.OnCreated();
 				return so;
 			}
+			if (type == typeof(RuntimeAnimatorController) && e.ValueKind == JsonValueKind.Object)
+				return new RuntimeAnimatorController();
 			if (typeof(Object).IsAssignableFrom(type))
 				return Reference(e.GetString(), type, root, where);
 			if (type == typeof(string))

@@ -189,6 +189,9 @@ namespace Samurai.App.Battle
 			if (cUtility.GetRoot(eLayer.UI_Over) == null){
 				cCoroutine.Pool(cUtility.CreateRoot(eLayer.UI_Over), corList);
 			}
+			if (cUtility.GetRoot(eLayer.UIEffect3D) == null){
+				cCoroutine.Pool(cUtility.CreateRoot(eLayer.UIEffect3D), corList);
+			}
 
 			//■各種リソースの読み込み(アセットバンドル)
 			// Cacheがあるならそれを使う

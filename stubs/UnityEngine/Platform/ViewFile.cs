@@ -11,7 +11,8 @@ namespace UnityEngine
 	/// <summary>
 	/// A prefab file: { "name", "layer" (default 0), "active" (default true), "components": [ { "type", "fields": { name: value } } ], "children": [ same ] }.
 	/// An asset file: { "type", "fields" }. A field of an Object type holds the path of an object of the prefab,
-	/// relative to its root ("" for the root itself), and takes that object or its component of the field's type.
+	/// relative to its root ("" for the root itself), and takes that object or its component of the field's type;
+	/// a GameObject field may instead hold a prefab of its own (an object), as an asset refers to a prefab.
 	/// </summary>
 	internal static class ViewFile
 	{
@@ -20,16 +21,19 @@ namespace UnityEngine
 		public static GameObject LoadPrefab(string file)
 		{
 			using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
-			{
-				List<KeyValuePair<Component, JsonElement>> fields = new List<KeyValuePair<Component, JsonElement>>();
-				List<KeyValuePair<GameObject, bool>> built = new List<KeyValuePair<GameObject, bool>>();
-				GameObject root = Build(doc.RootElement, null, fields, built);
-				foreach (KeyValuePair<Component, JsonElement> pair in fields)
-					SetFields(pair.Key, pair.Value, root.transform, file);
-				foreach (KeyValuePair<GameObject, bool> go in built)
-					go.Key.m_activeSelf = go.Value;
-				return root;
-			}
+				return Prefab(doc.RootElement, file);
+		}
+
+		static GameObject Prefab(JsonElement e, string where)
+		{
+			List<KeyValuePair<Component, JsonElement>> fields = new List<KeyValuePair<Component, JsonElement>>();
+			List<KeyValuePair<GameObject, bool>> built = new List<KeyValuePair<GameObject, bool>>();
+			GameObject root = Build(e, null, fields, built);
+			foreach (KeyValuePair<Component, JsonElement> pair in fields)
+				SetFields(pair.Key, pair.Value, root.transform, where);
+			foreach (KeyValuePair<GameObject, bool> go in built)
+				go.Key.m_activeSelf = go.Value;
+			return root;
 		}
 
 		public static ScriptableObject LoadAsset(string file, Type wanted)
@@ -136,6 +140,8 @@ namespace UnityEngine
 			}
 			if (type == typeof(RuntimeAnimatorController) && e.ValueKind == JsonValueKind.Object)
 				return new RuntimeAnimatorController();
+			if (type == typeof(GameObject) && e.ValueKind == JsonValueKind.Object)
+				return Prefab(e, where);
 			if (typeof(Object).IsAssignableFrom(type))
 				return Reference(e.GetString(), type, root, where);
 			if (type == typeof(string))

@@ -288,6 +288,12 @@ namespace GameServer
 		static readonly uint[] g_firstSamurai = { 1 };
 
 		/// <summary>
+		/// The samurai that the first tutorial's gacha shows the player holding, outside the deck
+		/// (cTutorialTable.getFirstTutorialSamurai; without it the tutorial ends before its quest).
+		/// </summary>
+		static readonly uint[] g_tutorialSamurai = { 1 };
+
+		/// <summary>
 		/// The units that the game's first run gives, as rows of the shipped master data: the first
 		/// kunoichi of the Kunoichi table (row 0 is eKunoichi.None), chosen, and the samurai of
 		/// g_firstSamurai, in the first deck.
@@ -304,7 +310,7 @@ namespace GameServer
 				}
 			}
 			List<object> samurai = (List<object>)param["SamuraiList"];
-			foreach (uint id in g_firstSamurai)
+			foreach (uint id in g_firstSamurai.Concat(g_tutorialSamurai))
 			{
 				Dictionary<string, object> unit = new Dictionary<string, object> { { "Serial", (uint)samurai.Count + 1 }, { "ID", id }, { "Level", 1 },
 					{ "TrainingFinish", string.Empty }, { "Star5Action", false }, { "CooperateAction", false }, { "VigilityAction", false } };
@@ -317,7 +323,7 @@ namespace GameServer
 				samurai.Add(unit);
 			}
 			List<object> deck = new List<object>();
-			foreach (Dictionary<string, object> unit in samurai)
+			foreach (Dictionary<string, object> unit in samurai.Take(g_firstSamurai.Length))
 				deck.Add(unit["Serial"]);
 			((List<object>)param["Deck"]).Add(new Dictionary<string, object> { { "Samurai", deck }, { "Sub", new List<object>() } });
 		}

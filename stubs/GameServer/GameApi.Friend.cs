@@ -61,6 +61,10 @@ namespace GameServer
 			{ "aHP", 0 }, { "aMP", 0 }, { "aAtk", 0 }, { "aDef", 0 }, { "aMAtk", 0 }, { "aMDef", 0 }, { "aAgi", 0 }, { "aLuck", 0 }, { "aFaith", 0 }, { "aCare", 0 },
 			{ "Runes", new object[0] }, { "SamuraiSkill", new object[0] }, { "CooperateAction", false }, { "VigilityAction", false } };
 
+		/// <summary>Every field of cWeaponParam, for a samurai that holds no weapon.</summary>
+		static readonly Dictionary<string, object> g_noWeapon = new Dictionary<string, object> {
+			{ "Serial", 0 }, { "ID", 0 }, { "Level", 0 }, { "Exp", 0 }, { "Effect", 0 }, { "EffectRatio", 0 }, { "Team", 0 }, { "DrillSet", 0 } };
+
 		/// <summary>
 		/// The other player as cFriendParam reads him: his first samurai with its weapon and runes.
 		/// </summary>
@@ -75,7 +79,7 @@ namespace GameServer
 				: null;
 			return new Dictionary<string, object> {
 				{ "ID", other.id }, { "Level", other.Number("Level") }, { "Name", other.name }, { "Comment", other.param["Comment"] },
-				{ "Samurai", samurai }, { "Weapon", weapon ?? new Dictionary<string, object> { { "ID", 0 } } }, { "Runes", new List<object>() },
+				{ "Samurai", samurai }, { "Weapon", weapon ?? g_noWeapon }, { "Runes", new List<object>() },
 				{ "Time", string.IsNullOrEmpty(other.lastSignedInAt) ? Now() : other.lastSignedInAt }, { "FriendType", (int)Relation(player, other) } };
 		}
 

@@ -183,6 +183,9 @@ namespace Samurai.App.Home
 				m_CellItem.Add(cell_item);
 			}
 			while (cCoroutine.Run(corList, 50)) yield return null;
+			// A frame for the cells' first Update, which hides them until ShowItems, before
+			// their thumbnails are attached.
+			yield return null;
 
 			// One thumbnail per friend, so m_ThumbList.Length matches m_CellItem.Count. ShowItems
 			// and SetUp index both arrays with one counter.

@@ -11,25 +11,32 @@ namespace Samurai.Tests
 		const string NewPlayerToHome = "tap StartButton\ntap YesButton\ntap Random\ntap SignUp\nscreen\ntap ButtonRoot/Button\nscreen\n"
 			+ "tap ButtonRoot/Button\nscreen\ntap UILoginBonus/Button\nscreen\ntap UILoginBonus/Button\nscreen\nscreen\n";
 
+		const string SignInToHome = "tap StartButton\nscreen\ntap ButtonRoot/Button\nscreen\nscreen\n";
+
 		/// <summary>
 		/// A second player sees his ID on his profile, finds the first player by his ID in the friend
-		/// list and sends him a request.
+		/// list and sends him a request; the first player accepts it, and both lists show the other.
 		/// </summary>
 		[Fact]
-		public void APlayerSeesHisIdAndSendsAnotherFoundByHisIdAFriendRequest()
+		public void APlayerFoundByHisIdAcceptsARequestAndBothListsShowIt()
 		{
 			using (LocalGame game = new LocalGame())
 			{
-				game.Start(LocalGame.NewDataFolder(), NewPlayerToHome + "quit\n");
-				string log = game.Start(LocalGame.NewDataFolder(), NewPlayerToHome + "tap Btn_Option\ntap Button01\nscreen\ntap UIPlayerProfileTop/Back\nscreen\n"
+				string first = LocalGame.NewDataFolder(), second = LocalGame.NewDataFolder();
+				game.Start(first, NewPlayerToHome + "quit\n");
+				string log = game.Start(second, NewPlayerToHome + "tap Btn_Option\ntap Button01\nscreen\ntap UIPlayerProfileTop/Back\nscreen\n"
 					+ "tap Btn_Option\ntap Button03\nscreen\ntap UIFriendList/SearchButton\ntap UIFriendListSearchDlg/InputValue\ntype 100001\n"
 					+ "tap UIFriendListSearchDlg/SearchButton\nscreen\ntap UIFriendListConfirmDlg/YesButton\nscreen\nquit\n");
 				Assert.Contains("scene: HomePlayerProfile", log);
 				Assert.Contains("  label 100002\n", log);
 				Assert.Contains("  label FriendListConfirmRequest\n", log);
 				Assert.Contains("  label FriendListCompleteRequest\n", log);
-				lock (game.paths)
-					Assert.Contains("api/v1/friend/request", game.paths);
+				log = game.Start(first, SignInToHome + "tap Btn_Option\ntap Button03\ntap UIFriendList/RequestedButton\ntap Request/AgreeButton\nscreen\n"
+					+ "tap UIFriendListConfirmDlg/YesButton\ntap UIFriendListResultDlg/OKButton\ntap UIFriendList/FriendListButton\nscreen\nquit\n");
+				Assert.Contains("  label FriendListAgreeFriendMes\n", log);
+				Assert.Contains("button UIFriendList/ScrollView/Grid/UIFriendListItem/Friend/RemoveButton", log);
+				log = game.Start(second, SignInToHome + "tap Btn_Option\ntap Button03\nscreen\nquit\n");
+				Assert.Contains("button UIFriendList/ScrollView/Grid/UIFriendListItem/Friend/RemoveButton", log);
 			}
 		}
 

@@ -58,6 +58,13 @@ namespace Samurai.App.Common
         public cMbPrefabControllerCommonUIKunoichiEquip(aSceneController parentScene)
         {
         }
+
+        /// <summary>
+        /// The engine makes the component of the view with this one.
+        /// </summary>
+        public cMbPrefabControllerCommonUIKunoichiEquip()
+        {
+        }
         #endregion Constructor
 
         #region Method
@@ -124,7 +131,8 @@ namespace Samurai.App.Common
 
         public void Setting(eLayer layer)
         {
-            Transform parent = cUtility.GetRoot(layer, true).transform;
+            GameObject root = cUtility.GetRoot(layer, true);
+            Transform parent = root == null ? null : root.transform;
             Transform self = this.transform;
             self.parent        = parent;
             self.localPosition = Vector3.zero;

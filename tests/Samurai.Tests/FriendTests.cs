@@ -41,6 +41,46 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
+		/// The kunoichi list opens her detail on a hold, the detail her intimacy screen and back; a
+		/// new player's kunoichi has no fitted slots, so the game's own check shows no grade-up.
+		/// </summary>
+		[Fact]
+		public void TheKunoichiListOpensHerDetailAndHerIntimacy()
+		{
+			using (LocalGame game = new LocalGame())
+			{
+				string log = game.Start(LocalGame.NewDataFolder(), NewPlayerToHome + "tap Btn_Kunoichi\nhold Grid/KunoichiThumb\nscreen\n"
+					+ "tap UIKunoichiDetail/IntimacyButton\nscreen\ntap UIKunoichiIntimacy/BackButton\nscreen\nquit\n");
+				Assert.Contains("scene: CommonKunoichiDetail", log);
+				Assert.Contains("scene: CommonUIKunoichiIntimacy", log);
+				Assert.Contains("button UIKunoichiIntimacy/BackButton", log);
+				Assert.Contains("button UIKunoichiDetail/Accessory/AllEquipButton", log);
+				Assert.DoesNotContain("Accessory/GradeUP", log);
+				Assert.DoesNotContain("Exception:", log);
+			}
+		}
+
+		/// <summary>
+		/// The story quests open on their parts, the scenario select lists the story and opens it,
+		/// and its first part lists the quests that the master data holds.
+		/// </summary>
+		[Fact]
+		public void TheScenarioAndQuestSelectListTheMasterDataQuests()
+		{
+			using (LocalGame game = new LocalGame())
+			{
+				string log = game.Start(LocalGame.NewDataFolder(), NewPlayerToHome + "tap Btn_QuestMenu\ntap Btn_Story\nscreen\n"
+					+ "tap UIScenarioPartMenu/Story\nscreen\ntap UIScenarioSelectItem/Button\nscreen\ntap UIScenarioPartSelect/Part1\nscreen\nquit\n");
+				Assert.Contains("scene: HomeScenarioSelect", log);
+				Assert.Contains("  label QuestTheStory\n", log);
+				Assert.Contains("  label The Gate\n", log);
+				Assert.Contains("  label The Serpent\n", log);
+				lock (game.paths)
+					Assert.Contains("api/v1/quest/flagpart", game.paths);
+			}
+		}
+
+		/// <summary>
 		/// Help lists its pages from the shipped help text and opens the first one.
 		/// </summary>
 		[Fact]

@@ -49,7 +49,10 @@ namespace GameServer
 			return Json(Ok(new Dictionary<string, object> { { "param", list } }));
 		}
 
-		/// <summary>Fits the item of one slot; the client takes the item from its own list.</summary>
+		/// <summary>
+		/// Fits one slot with the equip item that her grade asks for it (KunoichiGrade's complist, an
+		/// EquipComp row), taken from the items the player holds; refused when he holds none.
+		/// </summary>
 		[Api("api/v1/kunoichi/item")]
 		Reply KunoichiItem(Player player, Dictionary<string, JsonElement> request)
 		{
@@ -57,10 +60,20 @@ namespace GameServer
 			long slot = Number(request, "slot");
 			if (kunoichi == null || slot < 0 || slot >= KunoichiEquipSlots)
 				return Json(404, new Dictionary<string, object> { { "code", "NOT_FOUND" } });
+			KunoichiGrade grade = FindKunoichiGrade(System.Convert.ToInt64(kunoichi["ID"]), System.Convert.ToInt64(kunoichi["Grade"]));
+			long asked = grade == null ? 0 : EquipCompItem(grade.complist, (int)slot);
+			Dictionary<string, object> held = player.List("ItemList").Cast<Dictionary<string, object>>()
+				.FirstOrDefault(x => Field(x, "Category") == EquipCategory && Field(x, "ID") == asked && Field(x, "Count") > 0);
+			if (asked == 0 || held == null || (bool)Equip(kunoichi)[(int)slot])
+				return Refuse();
+			held["Count"] = Field(held, "Count") - 1;
+			if (Field(held, "Count") == 0)
+				player.List("ItemList").Remove(held);
 			Equip(kunoichi)[(int)slot] = true;
 			return Json(Ok(new Dictionary<string, object> { { "param", kunoichi } }));
 		}
 
+		/// <summary>Fits every empty slot with the item it asks, all taken from the items the player holds.</summary>
 		[Api("api/v1/kunoichi/itemall")]
 		Reply KunoichiItemAll(Player player, Dictionary<string, JsonElement> request)
 		{
@@ -68,14 +81,34 @@ namespace GameServer
 			if (kunoichi == null)
 				return Json(404, new Dictionary<string, object> { { "code", "NOT_FOUND" } });
 			List<object> equip = Equip(kunoichi);
+			KunoichiGrade grade = FindKunoichiGrade(System.Convert.ToInt64(kunoichi["ID"]), System.Convert.ToInt64(kunoichi["Grade"]));
+			List<Dictionary<string, object>> taken = new List<Dictionary<string, object>>();
+			for (int i = 0; i < KunoichiEquipSlots; i++)
+			{
+				if ((bool)equip[i])
+					continue;
+				long asked = grade == null ? 0 : EquipCompItem(grade.complist, i);
+				Dictionary<string, object> held = player.List("ItemList").Cast<Dictionary<string, object>>()
+					.FirstOrDefault(x => Field(x, "Category") == EquipCategory && Field(x, "ID") == asked && Field(x, "Count") > taken.Count(t => t == x));
+				if (asked == 0 || held == null)
+					return Refuse();
+				taken.Add(held);
+			}
+			foreach (Dictionary<string, object> held in taken)
+			{
+				held["Count"] = Field(held, "Count") - 1;
+				if (Field(held, "Count") == 0)
+					player.List("ItemList").Remove(held);
+			}
 			for (int i = 0; i < KunoichiEquipSlots; i++)
 				equip[i] = true;
-			return Json(Ok(new Dictionary<string, object> { { "result_items", new List<object>() } }));
+			return Json(Ok(new Dictionary<string, object> { { "result_items", taken.Distinct().Cast<object>().ToList() } }));
 		}
 
 		/// <summary>
 		/// Raises her grade once every slot is fitted, for the money that her present grade's row
-		/// of the KunoichiGrade table asks; the slots are emptied for the next grade.
+		/// of the KunoichiGrade table asks, while the table holds a next grade; the slots are
+		/// emptied for the next grade.
 		/// </summary>
 		[Api("api/v1/kunoichi/gradeup")]
 		Reply KunoichiGradeUp(Player player, Dictionary<string, JsonElement> request)
@@ -83,22 +116,31 @@ namespace GameServer
 			Dictionary<string, object> kunoichi = FindKunoichi(player, Number(request, "kunoichi"));
 			if (kunoichi == null)
 				return Json(404, new Dictionary<string, object> { { "code", "NOT_FOUND" } });
-			long grade = System.Convert.ToInt64(kunoichi["Grade"]);
+			long id = System.Convert.ToInt64(kunoichi["ID"]), grade = System.Convert.ToInt64(kunoichi["Grade"]);
 			List<object> equip = Equip(kunoichi);
-			long? cost = KunoichiGradeCost(System.Convert.ToInt64(kunoichi["ID"]), grade);
-			if (cost == null || equip.Any(e => !(bool)e) || !player.Spend("Money", cost.Value))
-				return Json(400, new Dictionary<string, object> { { "code", "BAD_REQUEST" } });
+			KunoichiGrade row = FindKunoichiGrade(id, grade);
+			if (row == null || FindKunoichiGrade(id, grade + 1) == null || equip.Any(e => !(bool)e) || !player.Spend("Money", row.cost))
+				return Refuse();
 			kunoichi["Grade"] = grade + 1;
 			for (int i = 0; i < KunoichiEquipSlots; i++)
 				equip[i] = false;
 			return Json(Ok(new Dictionary<string, object> { { "money", player.Number("Money") } }));
 		}
 
+		/// <summary>Equip items as the client's eItemCategory numbers them.</summary>
+		const int EquipCategory = 3;
+
+		/// <summary>What her grade's KunoichiGrade row holds for the server: the items it asks and its cost.</summary>
+		sealed class KunoichiGrade
+		{
+			public short complist, cost;
+		}
+
 		/// <summary>
-		/// The money of her KunoichiGrade row (one per kunoichi and grade: the grade and kunoichi
-		/// as bytes, then fifteen shorts and the cost), or null where the table has none.
+		/// Her KunoichiGrade row (one per kunoichi and grade: the grade and kunoichi as bytes, the
+		/// complist, fourteen stats and the cost as shorts), or null where the table has none.
 		/// </summary>
-		static long? KunoichiGradeCost(long kunoichi, long grade)
+		static KunoichiGrade FindKunoichiGrade(long kunoichi, long grade)
 		{
 			using (MasterTable table = MasterTable.Open("KunoichiGrade"))
 			{
@@ -107,12 +149,25 @@ namespace GameServer
 				for (int count = table.Int(), row = 0; row < count; row++)
 				{
 					byte rowGrade = table.Byte(), rowKunoichi = table.Byte();
-					table.Skip(15 * 2);
+					short complist = table.Short();
+					table.Skip(14 * 2);
 					short cost = table.Short();
 					if (rowGrade == grade && rowKunoichi == kunoichi)
-						return cost;
+						return new KunoichiGrade { complist = complist, cost = cost };
 				}
 				return null;
+			}
+		}
+
+		/// <summary>The equip item that a slot of an EquipComp row asks (six ushorts a row), 0 where there is none.</summary>
+		static long EquipCompItem(int complist, int slot)
+		{
+			using (MasterTable table = MasterTable.Open("EquipComp"))
+			{
+				if (table == null || complist < 0 || complist >= table.Int())
+					return 0;
+				table.Skip(complist * KunoichiEquipSlots * 2 + slot * 2);
+				return table.UShort();
 			}
 		}
 

@@ -61,16 +61,21 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
-		/// The story quests open on their parts, the scenario select lists the story and opens it,
-		/// and its first part lists the quests that the master data holds.
+		/// The event and character quest menus open and go back; the story quests open on their
+		/// parts, the scenario select lists the story and opens it, and its first part lists the
+		/// quests that the master data holds.
 		/// </summary>
 		[Fact]
 		public void TheScenarioAndQuestSelectListTheMasterDataQuests()
 		{
 			using (LocalGame game = new LocalGame())
 			{
-				string log = game.Start(LocalGame.NewDataFolder(), NewPlayerToHome + "tap Btn_QuestMenu\ntap Btn_Story\nscreen\n"
+				string log = game.Start(LocalGame.NewDataFolder(), NewPlayerToHome + "tap Btn_QuestMenu\ntap Btn_Event\nscreen\ntap UIEventQuestMenu/Back\nscreen\n"
+					+ "tap Btn_QuestMenu\ntap Btn_Chara\nscreen\ntap UICharaQuestMenu/Back\nscreen\ntap Btn_QuestMenu\ntap Btn_Story\nscreen\n"
 					+ "tap UIScenarioPartMenu/Story\nscreen\ntap UIScenarioSelectItem/Button\nscreen\ntap UIScenarioPartSelect/Part1\nscreen\nquit\n");
+				Assert.Contains("tap UI_Over Root/UIEventQuestMenu/Back\n", log);
+				Assert.Contains("tap UI_Over Root/UICharaQuestMenu/Back\n", log);
+				Assert.DoesNotContain("Exception:", log);
 				Assert.Contains("scene: HomeScenarioSelect", log);
 				Assert.Contains("  label QuestTheStory\n", log);
 				Assert.Contains("  label The Gate\n", log);

@@ -178,6 +178,10 @@ namespace Samurai.App.Home
 
 		public IEnumerator Execute()
 		{
+			while (!IsInitialize)
+			{
+				yield return null;
+			}
 			//	SE出力
 			SoundManager.PlaySE(ePermanentlySE.se009_DialogOpen);
 			this.Show();

@@ -329,7 +329,7 @@ namespace Samurai.App.UICommon
         {
             // The cue sheet name comes from the player's kunoichi ID padded to three digits, e.g.
             // ID 7 gives VO_KUNOICHI_007.
-            m_VoiceCueSheetName = String.Format("VO_KUNOICHI_{0:D3}", cGameManager.GetInstance().ParamManager.Player.Kunoichi.ID);
+            m_VoiceCueSheetName = String.Format("VO_KUNOICHI_{0:D3}", (int)cGameManager.GetInstance().ParamManager.Player.Kunoichi.ID);
 
             yield return cSoundManager.GetInstance().LoadCueSheet(m_VoiceCueSheetName, false);
         }

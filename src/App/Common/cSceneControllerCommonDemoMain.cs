@@ -135,11 +135,11 @@ public class cSceneControllerCommonDemoMain : aSceneController
 		eSceneMode sceneMode; 
 		string loadModeStr = SceneManager.GetValue("NextSceneLoadMode");
 			
-		// Any value other than exactly "Single", including a missing one, gives mode None.
+		// A scene kept under the demo (loaded Additive) is taken up again.
 		if(loadModeStr == "Single"){
 			sceneMode = eSceneMode.Single;
 		} else {
-			sceneMode = eSceneMode.None;
+			sceneMode = eSceneMode.Recycle;
 		}
 		
 		if(SceneManager.HasKey("NextSceneArgument")){

@@ -273,8 +273,9 @@ namespace Samurai.App.Home
 
 			// 品揃えを表示
 			yield return null;
-			// The extra frame before this gives the items made by CreateItem time to exist before
-			// the goods are assigned.
+			yield return null;
+			// The extra frames before this give the items made by CreateItem, and then their
+			// thumbnails, time to start before the goods are assigned and shown.
 			yield return cGameManager.StartCoroutine(this.m_UIMarket.SetGoods( m_Item ));
 			m_isFirst = false;
 

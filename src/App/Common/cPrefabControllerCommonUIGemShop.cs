@@ -92,6 +92,7 @@ namespace Samurai.App.Common
 				{
 					if (item.Pressed)
 					{
+						item.Object.GetComponentInChildren<cMbUIControlButton>().Reset();
 						yield return cGameManager.StartCoroutine(buy(item.Item));
 						break;
 					}

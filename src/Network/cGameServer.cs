@@ -2710,7 +2710,8 @@ namespace Samurai.Network
 		}
 		
 		/// <summary>
-		/// Money is reduced by the casino's local cost. An item ID of 0 means no prize.
+		/// Money is reduced by the casino's local cost; the prize goes to the items and to the
+		/// casino's result. An item ID of 0 means no prize.
 		/// </summary>
 		public IEnumerator playCasinoSlot(Home.cFacilityCasino casino)
 		{
@@ -2732,6 +2733,7 @@ namespace Samurai.Network
 					prize=new Common.cItem(res.item);
 					addItem(prize);
 				}
+				casino.setResult(new int[0],prize);
 			}
 		}
 

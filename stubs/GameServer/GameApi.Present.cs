@@ -9,7 +9,7 @@ namespace GameServer
 	public partial class GameApi
 	{
 		/// <summary>Item categories as the client's eItemCategory numbers them.</summary>
-		const int CategoryWeapon = 10, CategoryMoney = 11, CategorySamurai = 12, CategoryGem = 14, CategoryPoint = 15,
+		const int CategoryMobile = 2, CategoryWeapon = 10, CategoryMoney = 11, CategorySamurai = 12, CategoryGem = 14, CategoryPoint = 15,
 			CategoryMedal = 20, CategorySoulCoin = 29, CategorySkillCoin = 30;
 
 		/// <summary>The welcome presents (category, ID, count): three of boost item 1 and gems for one draw at the gacha.</summary>

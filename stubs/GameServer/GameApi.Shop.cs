@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the market and store, the medal store, the my-page gem and money shops, the gem purchase list and the casino, answered from the player's state.
+// Stand-in for the game's servers: the market and store, the medal store, the my-page gem and money shops, the gem purchase list, the casino and the pharmacy, answered from the player's state.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,9 +18,18 @@ namespace GameServer
 		static readonly int[][] g_medalGoods = { new[] { 1, 1, 1, 5, CurrencyMoney, 100 }, new[] { 1, 2, 1, 5, CurrencyMedal, 30 }, new[] { CategoryMoney, 0, 1000, 10, CurrencyMedal, 5 } };
 		const uint MedalShopId = 1;
 
-		/// <summary>The my-page shops' goods by slot: category, ID, unit and price (gems or money).</summary>
-		static readonly int[][] g_gemGoods = { new[] { CategoryMoney, 0, 10000, 10 } };
-		static readonly int[][] g_moneyGoods = { new[] { 1, 1, 1, 200 } };
+		/// <summary>The pharmacy as the client's eFacility numbers it.</summary>
+		const int FacilityPharmacy = 4;
+
+		/// <summary>
+		/// The my-page shops' goods: ID (the gem shop's as eGemShopItem numbers them: 1 money for free
+		/// gems, 3 and 4 samurai and weapon slots), category, item ID, unit and price (gems or money).
+		/// </summary>
+		static readonly int[][] g_gemGoods = { new[] { 1, CategoryMoney, 0, 10000, 10 }, new[] { 3, CategorySamurai, 0, 5, 10 }, new[] { 4, CategoryWeapon, 0, 5, 10 } };
+		static readonly int[][] g_moneyGoods = { new[] { 0, 1, 1, 1, 200 } };
+
+		/// <summary>What a market's restock costs (in money), and a play at the casino and what it wins (a mobile item).</summary>
+		const int MarketUpdateCost = 100, CasinoPlayCost = 0, CasinoPrize = 1;
 
 		/// <summary>The gem purchases (ID as the Management table's purchase rows): gems, bonus gems and price in yen.</summary>
 		static readonly int[][] g_purchases = { new[] { 0, 10, 0, 120 }, new[] { 1, 50, 10, 480 } };
@@ -31,6 +40,7 @@ namespace GameServer
 			public Dictionary<long, HashSet<long>> soldOut = new Dictionary<long, HashSet<long>>();
 			public Dictionary<long, int> medalSold = new Dictionary<long, int>();
 			public int mobileItemsMade;
+			public int marketUpdates;
 		}
 
 		/// <summary>Takes a price in a shop currency, or refuses when the player has less.</summary>
@@ -62,15 +72,35 @@ namespace GameServer
 			return slots;
 		}
 
-		[Api("api/v1/market/display")]
-		Reply MarketDisplay(Player player, Dictionary<string, JsonElement> request)
+		Dictionary<string, object> MarketStock(Player player, long facility)
 		{
-			HashSet<long> soldOut = SoldOut(player, Number(request, "id"));
-			return Json(Ok(new Dictionary<string, object> {
+			HashSet<long> soldOut = SoldOut(player, facility);
+			return Ok(new Dictionary<string, object> {
 				{ "item", g_marketStock.Select((x, slot) => new Dictionary<string, object> {
 					{ "Category", x[0] }, { "ID", x[1] }, { "Count", x[2] }, { "Currency", x[3] }, { "Price", x[4] },
 					{ "Soldout", soldOut.Contains(slot) }, { "Slot", slot } }).ToList() },
-				{ "time", DateTime.Today.AddDays(1).ToString("yyyy-MM-ddTHH:mm:ss") }, { "param", new Dictionary<string, object> { { "UpdateCount", 0 }, { "Cost", 0 }, { "Currency", CurrencyMoney } } } }));
+				{ "time", DateTime.Today.AddDays(1).ToString("yyyy-MM-ddTHH:mm:ss") },
+				{ "param", new Dictionary<string, object> { { "UpdateCount", player.marketUpdates }, { "Cost", MarketUpdateCost }, { "Currency", CurrencyMoney } } } });
+		}
+
+		[Api("api/v1/market/display")]
+		Reply MarketDisplay(Player player, Dictionary<string, JsonElement> request)
+		{
+			return Json(MarketStock(player, Number(request, "id")));
+		}
+
+		/// <summary>Restocks a market (every slot on sale again) for its update cost.</summary>
+		[Api("api/v1/market/update")]
+		Reply MarketUpdate(Player player, Dictionary<string, JsonElement> request)
+		{
+			if (!player.Spend("Money", MarketUpdateCost))
+				return Refuse();
+			player.marketUpdates++;
+			SoldOut(player, Number(request, "id")).Clear();
+			Dictionary<string, object> stock = MarketStock(player, Number(request, "id"));
+			stock["gem"] = player.Number("GemPaid");
+			stock["gem_free"] = player.Number("GemFree");
+			return Json(stock);
 		}
 
 		[Api("api/v1/market/buy")]
@@ -105,12 +135,29 @@ namespace GameServer
 				{ "Currency", x[4] }, { "HasSprite", false } }).ToList();
 		}
 
+		static Dictionary<string, object> MedalUpdateParam()
+		{
+			return new Dictionary<string, object> { { "UpdateCount", 0 }, { "Cost", 0 }, { "Currency", CurrencyMedal } };
+		}
+
 		[Api("api/v1/facilityshop/display")]
 		Reply FacilityShopDisplay(Player player, Dictionary<string, JsonElement> request)
 		{
 			return Json(Ok(new Dictionary<string, object> {
 				{ "ItemList", Number(request, "ShopID") == MedalShopId ? MedalGoods(player) : new List<object>() }, { "Time", DateTime.Today.AddDays(1).ToString("yyyy-MM-ddTHH:mm:ss") },
-				{ "Param", new Dictionary<string, object> { { "UpdateCount", 0 }, { "Cost", 0 }, { "Currency", CurrencyMedal } } } }));
+				{ "Param", MedalUpdateParam() } }));
+		}
+
+		/// <summary>Restocks the medal store (every good may be bought again in full); its update costs nothing.</summary>
+		[Api("api/v1/facilityshop/update")]
+		Reply FacilityShopUpdate(Player player, Dictionary<string, JsonElement> request)
+		{
+			if (Number(request, "ShopID") != MedalShopId)
+				return Refuse();
+			player.medalSold.Clear();
+			return Json(Ok(new Dictionary<string, object> {
+				{ "Items", MedalGoods(player) }, { "Time", DateTime.Today.AddDays(1).ToString("yyyy-MM-ddTHH:mm:ss") }, { "Param", MedalUpdateParam() },
+				{ "SoulCoin", player.Number("SoulCoin") }, { "SkillCoin", player.Number("SkillCoin") } }));
 		}
 
 		/// <summary>Buys count of one medal store good, as far as it is left, paying its price each time.</summary>
@@ -138,8 +185,8 @@ namespace GameServer
 
 		static List<object> ShopGoods(int[][] goods)
 		{
-			return goods.Select((x, id) => (object)new Dictionary<string, object> {
-				{ "ID", id }, { "ItemCategory", x[0] }, { "ItemID", x[1] }, { "Unit", x[2] }, { "Count", 0 }, { "Price", x[3] } }).ToList();
+			return goods.Select(x => (object)new Dictionary<string, object> {
+				{ "ID", x[0] }, { "ItemCategory", x[1] }, { "ItemID", x[2] }, { "Unit", x[3] }, { "Count", 0 }, { "Price", x[4] } }).ToList();
 		}
 
 		[Api("api/v1/shop/gemparam")]
@@ -157,21 +204,45 @@ namespace GameServer
 		[Api("api/v1/shop/gembuy")]
 		Reply ShopGemBuy(Player player, Dictionary<string, JsonElement> request)
 		{
-			long id = Number(request, "ID");
-			if (id < 0 || id >= g_gemGoods.Length || !player.SpendGem(g_gemGoods[id][3]))
+			int[] goods = g_gemGoods.FirstOrDefault(x => x[0] == Number(request, "ID"));
+			if (goods == null || !player.SpendGem(goods[4]))
 				return Refuse();
-			Give(player, g_gemGoods[id][0], (uint)g_gemGoods[id][1], (uint)g_gemGoods[id][2]);
+			Give(player, goods[1], (uint)goods[2], (uint)goods[3]);
 			return Json(Ok(new Dictionary<string, object> { { "GemFree", player.Number("GemFree") }, { "GemPaid", player.Number("GemPaid") }, { "money", player.Number("Money") } }));
 		}
 
 		[Api("api/v1/shop/moneybuy")]
 		Reply ShopMoneyBuy(Player player, Dictionary<string, JsonElement> request)
 		{
-			long id = Number(request, "ID");
-			if (id < 0 || id >= g_moneyGoods.Length || !player.Spend("Money", g_moneyGoods[id][3]))
+			int[] goods = g_moneyGoods.FirstOrDefault(x => x[0] == Number(request, "ID"));
+			if (goods == null || !player.Spend("Money", goods[4]))
 				return Refuse();
-			Give(player, g_moneyGoods[id][0], (uint)g_moneyGoods[id][1], (uint)g_moneyGoods[id][2]);
+			Give(player, goods[1], (uint)goods[2], (uint)goods[3]);
 			return Json(Ok(new Dictionary<string, object> { { "kunoichi", new List<object>() }, { "money", player.Number("Money") } }));
+		}
+
+		/// <summary>The gem shop's money for free gems: its price in free gems alone.</summary>
+		[Api("api/v1/shop/exchange")]
+		Reply ShopExchange(Player player, Dictionary<string, JsonElement> request)
+		{
+			int[] goods = g_gemGoods.First(x => x[1] == CategoryMoney);
+			if (!player.Spend("GemFree", goods[4]))
+				return Refuse();
+			Give(player, CategoryMoney, 0, (uint)goods[3]);
+			return Json(Ok(new Dictionary<string, object> { { "GemFree", player.Number("GemFree") }, { "GemPaid", player.Number("GemPaid") }, { "money", player.Number("Money") } }));
+		}
+
+		/// <summary>More room for samurai or weapons (the request's category) for the gems of the gem shop's slot goods.</summary>
+		[Api("api/v1/shop/extend")]
+		Reply ShopExtend(Player player, Dictionary<string, JsonElement> request)
+		{
+			long category = Number(request, "Category");
+			int[] goods = g_gemGoods.FirstOrDefault(x => x[1] == category && (category == CategorySamurai || category == CategoryWeapon));
+			if (goods == null || !player.SpendGem(goods[4]))
+				return Refuse();
+			string slots = category == CategorySamurai ? "SamuraiSlots" : "WeaponSlots";
+			player.param[slots] = player.Number(slots) + goods[3];
+			return Json(Ok(new Dictionary<string, object> { { "GemFree", player.Number("GemFree") }, { "GemPaid", player.Number("GemPaid") }, { "Slots", player.Number(slots) } }));
 		}
 
 		/// <summary>What the gem shop offers; buying goes through the store, which answers unpaid.</summary>
@@ -190,12 +261,56 @@ namespace GameServer
 		{
 			return Json(Ok(new Dictionary<string, object> { { "drums", new List<object>() } }));
 		}
+
+		/// <summary>A play at the casino's slot: its cost taken, its prize (a mobile item) given.</summary>
+		[Api("api/v1/casino/play")]
+		Reply CasinoPlay(Player player, Dictionary<string, JsonElement> request)
+		{
+			if (!player.Spend("Money", CasinoPlayCost))
+				return Refuse();
+			return Json(Ok(new Dictionary<string, object> {
+				{ "item", Give(player, CategoryMobile, CasinoPrize, 1) }, { "kunoichi", new List<object>() }, { "money", player.Number("Money") } }));
+		}
 	
-		/// <summary>How many items the pharmacy has made for the player.</summary>
+		/// <summary>The pharmacy's level of the player (FacilityList, else 1) and how many items it makes at that level (Facility table).</summary>
+		int PharmacyLevel(Player player)
+		{
+			Dictionary<string, object> facility = player.List("FacilityList").Cast<Dictionary<string, object>>().FirstOrDefault(x => Convert.ToInt32(x["ID"]) == FacilityPharmacy);
+			return facility == null ? 1 : Math.Max(1, Convert.ToInt32(facility["Level"]));
+		}
+
+		static int PharmacyMakeMax(int level)
+		{
+			using (MasterTable table = MasterTable.Open("Facility"))
+			{
+				if (table == null)
+					return 0;
+				table.Skip(9 + 80 + 20);
+				table.Skip(80 + 40);
+				table.Skip(8 * table.Int() + 80 + 4);
+				table.Skip(80 + 80 + 5 * 12 + 80 + level - 1);
+				return table.Byte();
+			}
+		}
+
+		/// <summary>How many items the pharmacy may still make for the player.</summary>
 		[Api("api/v1/pharmacy/createcount")]
 		Reply PharmacyCreateCount(Player player, Dictionary<string, JsonElement> request)
 		{
-			return Json(Ok(new Dictionary<string, object> { { "count", player.mobileItemsMade } }));
+			return Json(Ok(new Dictionary<string, object> { { "count", Math.Max(0, PharmacyMakeMax(PharmacyLevel(player)) - player.mobileItemsMade) } }));
+		}
+
+		/// <summary>Makes one mobile item of the request's ID for its price (Item table) times 10 over the pharmacy's level.</summary>
+		[Api("api/v1/pharmacy/create")]
+		Reply PharmacyCreate(Player player, Dictionary<string, JsonElement> request)
+		{
+			long id = Number(request, "id");
+			int level = PharmacyLevel(player);
+			if (player.mobileItemsMade >= PharmacyMakeMax(level) || ItemPrice(CategoryMobile, id) <= 0 || !player.Spend("Money", ItemPrice(CategoryMobile, id) * 10 / level))
+				return Refuse();
+			player.mobileItemsMade++;
+			Give(player, CategoryMobile, (uint)id, 1);
+			return Json(Ok(new Dictionary<string, object> { { "count", PharmacyMakeMax(level) - player.mobileItemsMade }, { "money", player.Number("Money") } }));
 		}
 	}
 }

@@ -138,8 +138,7 @@ namespace Samurai.App.Home
 		/// <returns></returns>
 		public System.Collections.IEnumerator ExecGame()
 		{
-			// The prize dialog is run from this phase. The loop in Exec has no handler for
-			// GameResult, so m_Phase stays GameResult and Exec keeps looping on it.
+			// The prize dialog follows in the GameResult phase.
 			m_Phase	= eHomeCasinoPhase.GameResult;
 			yield return null;
 
@@ -492,8 +491,7 @@ namespace Samurai.App.Home
 					yield return cGameManager.StartCoroutine(ExecGame());
 					break;
 				case eHomeCasinoPhase.GameResult:
-					// Left empty on purpose. Because ExecGame switches the phase to GameResult,
-					// the loop keeps cycling here.
+					yield return cGameManager.StartCoroutine(ExecGameResult());
 					break;
 				case eHomeCasinoPhase.Invest:
 					yield return cGameManager.StartCoroutine(ExecInvest());

@@ -34,6 +34,47 @@ namespace GameServer
 					deck[key] = ((IEnumerable<object>)deck[key]).Select(x => gone.Contains(Convert.ToInt64(x.ToString())) ? 0L : Convert.ToInt64(x.ToString())).Cast<object>().ToList();
 		}
 
+		/// <summary>Serials of material samurai are this base plus their ID (cSamurai.MatrialSirialBase).</summary>
+		const long MaterialSerialBase = 10000000;
+
+		/// <summary>
+		/// The Samurai rows of the materials, one a serial: a unit of the list, or one of a material
+		/// stack of the item list (category samurai) while the stack holds as many; null when one
+		/// is not the player's.
+		/// </summary>
+		static List<SamuraiRow> Feed(Player player, long[] serials)
+		{
+			if (serials.Where(x => x < MaterialSerialBase).Distinct().Count() != serials.Count(x => x < MaterialSerialBase))
+				return null;
+			List<SamuraiRow> rows = new List<SamuraiRow>();
+			foreach (long serial in serials)
+			{
+				Dictionary<string, object> unit = serial < MaterialSerialBase ? FindSerial(player, "SamuraiList", serial) : MaterialStack(player, serial - MaterialSerialBase);
+				if (unit == null || (serial >= MaterialSerialBase && Field(unit, "Count") < serials.Count(x => x == serial)))
+					return null;
+				rows.Add(SamuraiData(serial < MaterialSerialBase ? Field(unit, "ID") : serial - MaterialSerialBase));
+			}
+			return rows.Contains(null) ? null : rows;
+		}
+
+		static Dictionary<string, object> MaterialStack(Player player, long id)
+		{
+			return player.List("ItemList").Cast<Dictionary<string, object>>().FirstOrDefault(x => Field(x, "Category") == CategorySamurai && Field(x, "ID") == id);
+		}
+
+		/// <summary>The materials go: units out of the list and decks, one of a stack a serial.</summary>
+		static void UseFeed(Player player, long[] serials)
+		{
+			RemoveUnits(player, "SamuraiList", serials.Where(x => x < MaterialSerialBase));
+			foreach (long serial in serials.Where(x => x >= MaterialSerialBase))
+			{
+				Dictionary<string, object> stack = MaterialStack(player, serial - MaterialSerialBase);
+				stack["Count"] = Field(stack, "Count") - 1;
+				if (Field(stack, "Count") <= 0)
+					player.List("ItemList").Remove(stack);
+			}
+		}
+
 		/// <summary>
 		/// The materials go; the unit takes the exp the client counted from them and the level the
 		/// Exp table gives it; each material costs the composite cost of its rarity and feed type.
@@ -44,14 +85,13 @@ namespace GameServer
 			long serial = Number(request, "samurai");
 			Dictionary<string, object> samurai = FindSerial(player, "SamuraiList", serial);
 			long[] materials = Numbers(request, "material");
-			List<Dictionary<string, object>> feed = materials.Select(x => FindSerial(player, "SamuraiList", x)).ToList();
-			if (samurai == null || SamuraiData(Field(samurai, "ID")) == null || materials.Length == 0 || feed.Any(x => x == null || SamuraiData(Field(x, "ID")) == null)
-				|| materials.Contains(serial) || materials.Distinct().Count() != materials.Length)
+			List<SamuraiRow> feed = Feed(player, materials);
+			if (samurai == null || SamuraiData(Field(samurai, "ID")) == null || materials.Length == 0 || feed == null || materials.Contains(serial))
 				return Refuse();
-			long cost = feed.Select(x => SamuraiData(Field(x, "ID"))).Sum(x => (long)LevelupTable(x.feedType == 1 ? CompositeCost1 : x.feedType == 2 ? CompositeCost1 + 2 : CompositeCost1 + 1).ElementAtOrDefault(x.rare));
+			long cost = feed.Sum(x => (long)LevelupTable(x.feedType == 1 ? CompositeCost1 : x.feedType == 2 ? CompositeCost1 + 2 : CompositeCost1 + 1).ElementAtOrDefault(x.rare));
 			if (!player.Spend("Money", cost))
 				return Refuse();
-			RemoveUnits(player, "SamuraiList", materials);
+			UseFeed(player, materials);
 			GrowSamurai(Complete(samurai), Field(samurai, "Exp") + Number(request, "exp"), SamuraiData(Field(samurai, "ID")).rare);
 			return Json(Ok(new Dictionary<string, object> {
 				{ "param", samurai }, { "kunoichi", new object[0] }, { "money", player.Number("Money") },
@@ -69,13 +109,13 @@ namespace GameServer
 			Dictionary<string, object> samurai = FindSerial(player, "SamuraiList", serial);
 			SamuraiRow row = samurai == null ? null : SamuraiData(Field(samurai, "ID"));
 			long[] materials = Numbers(request, "material").Where(x => x != 0).ToArray();
-			List<Dictionary<string, object>> feed = materials.Select(x => FindSerial(player, "SamuraiList", x)).ToList();
-			if (row == null || row.nextId == 0 || feed.Any(x => x == null) || materials.Contains(serial) || materials.Distinct().Count() != materials.Length
-				|| !feed.Select(x => Field(x, "ID")).OrderBy(x => x).SequenceEqual(row.rarityUpFeed.Where(x => x != 0).Select(x => (long)x).OrderBy(x => x)))
+			if (row == null || row.nextId == 0 || Feed(player, materials) == null || materials.Contains(serial)
+				|| !materials.Select(x => x >= MaterialSerialBase ? x - MaterialSerialBase : Field(FindSerial(player, "SamuraiList", x), "ID")).OrderBy(x => x)
+					.SequenceEqual(row.rarityUpFeed.Where(x => x != 0).Select(x => (long)x).OrderBy(x => x)))
 				return Refuse();
 			if (!player.Spend("Money", LevelupTable(RarityUpCost).ElementAtOrDefault(row.rare)))
 				return Refuse();
-			RemoveUnits(player, "SamuraiList", materials);
+			UseFeed(player, materials);
 			Complete(samurai)["ID"] = row.nextId;
 			return Json(Ok(new Dictionary<string, object> { { "param", samurai }, { "money", player.Number("Money") } }));
 		}

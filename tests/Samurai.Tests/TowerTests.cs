@@ -173,6 +173,38 @@ namespace Samurai.Tests
 			}
 		}
 
+		const string NewPlayerToHome = "tap StartButton\ntap YesButton\ntap Random\ntap SignUp\nscreen\ntap ButtonRoot/Button\nscreen\n"
+			+ "tap ButtonRoot/Button\nscreen\ntap UILoginBonus/Button\nscreen\ntap UILoginBonus/Button\nscreen\nscreen\n";
+
+		/// <summary>
+		/// A new player opens PvP from the home menu, puts his samurai in the attack deck and, after
+		/// switching decks, in the defence deck, picks the first opponent of the list and fights him
+		/// with the battle skipped: the result shows, and the record lists the opponent.
+		/// </summary>
+		[Fact]
+		public void PvPFromTheHomeMenuSetsItsDecksFightsAnOpponentAndKeepsTheRecord()
+		{
+			using (LocalGame game = new LocalGame())
+			{
+				string log = game.Start(LocalGame.NewDataFolder(), NewPlayerToHome + "tap Btn_BattleMenu\ntap Btn_PVP\nscreen\n"
+					+ "tap UIPvPTop/Left/Organization\ntap VGrid/SamuraiThumb(Clone)\ntap UIPartyOrganizationDialog/Btn_Ok\n"
+					+ "tap UIPvPTop/Left/AttackDeck\ntap UIPvPTop/Left/Organization\ntap VGrid/SamuraiThumb(Clone)\ntap UIPartyOrganizationDialog/Btn_Ok\n"
+					+ "tap UIPvPTop/Right/VS\nscreen\ntap UIPvPVS/Center/Skip\ntap UIPvPVS/Center/BattleStart\nscreen\n"
+					+ "tap UIPvPResultSamuraiDialog(Clone)/Close\ntap UIPvPResult/Skip\nscreen\ntap UIPvPTop/Right/Record\nscreen\nquit\n");
+				Assert.Contains("scene: PVPMain", log);
+				Assert.Contains("button UIPvPVS/Right/ScrollView/Grid/OpponentBase(Clone)", log);
+				Assert.Contains("button UIPvPResult/Skip", log);
+				string record = log.Substring(log.LastIndexOf("UIPvPTop/Right/Record"));
+				Assert.Contains("button UI_Over Root/UIPvPRecord(Clone)/Close", record);
+				Assert.Contains("  label Dojo\n", record);
+				lock (game.paths)
+				{
+					Assert.Equal(2, game.paths.FindAll(p => p == "api/v1/deck/pvpdeck").Count);
+					Assert.Contains("api/v1/pvp/battle", game.paths);
+				}
+			}
+		}
+
 		static DateTime Now { get { return DateTime.Now; } }
 
 		/// <summary>The server's parameters of a tower challenge, as getTowerParam receives them.</summary>

@@ -205,6 +205,39 @@ namespace Samurai.Tests
 			}
 		}
 
+		/// <summary>
+		/// A new player opens the tower from the home menu, lists his samurai as its members, puts
+		/// him in the entry's deck and starts the first floor, whose battle opens. Left in battle,
+		/// the run is offered again at the next start; declining retires it.
+		/// </summary>
+		[Fact]
+		public void TowerFromTheHomeMenuStartsAFloorsBattleAndARunLeftInBattleIsRetired()
+		{
+			using (LocalGame game = new LocalGame())
+			{
+				string data = LocalGame.NewDataFolder();
+				string log = game.Start(data, NewPlayerToHome + "tap Btn_BattleMenu\ntap Btn_Yomotu\nscreen\n"
+					+ "tap UITowerTop/ListUpRoot/ListUp\ntap VGrid/SamuraiThumb(Clone)\ntap UITowerSamuraiList/OkRoot/Ok\ntap UITowerSamuraiListCheckDialog/YesRoot/Yes\nscreen\n"
+					+ "tap UITowerTop/ChallengeButtonRoot/ChallengeButton\ntap UITowerEntry/Edit\ntap VGrid/SamuraiThumb(Clone)\ntap UIPartyOrganizationDialog/Btn_Ok\n"
+					+ "tap UITowerEntry/Entry\nscreen\nscreen\nscreen\nquit\n");
+				Assert.Contains("scene: TowerMain", log);
+				Assert.Contains("button UI_Over Root/UITowerTop/ChallengeButtonRoot/ChallengeButton", log);
+				Assert.Contains("scene: BattleMain", log);
+				lock (game.paths)
+				{
+					Assert.Contains("api/v1/tower/memberset", game.paths);
+					Assert.Contains("api/v1/tower/deckset", game.paths);
+					Assert.Contains("api/v1/tower/start", game.paths);
+				}
+
+				log = game.Start(data, "tap StartButton\nscreen\ntap ButtonRoot/Button\nscreen\ntap YesNo/NoButton\nscreen\nquit\n");
+				Assert.Contains("  label TowerResumptionDlgTitle\n", log);
+				Assert.Contains("scene: HomeMain", log);
+				lock (game.paths)
+					Assert.Contains("api/v1/tower/retire", game.paths);
+			}
+		}
+
 		static DateTime Now { get { return DateTime.Now; } }
 
 		/// <summary>The server's parameters of a tower challenge, as getTowerParam receives them.</summary>

@@ -258,6 +258,8 @@ namespace Samurai.Tests
 		[Fact]
 		public void ChallengeIsSavedAfterEachWaveAndResumedFromTheSave()
 		{
+			if (!QuestGame.InOwnProcess(nameof(ChallengeIsSavedAfterEachWaveAndResumedFromTheSave)))
+				return;
 			int floors = ++s_File;
 			Game.WriteFloors(floors, Floor(1, 1), Floor(2, 1), Floor(3, 2));
 			using (Game game = new Game(Tower(3, floors, Now.AddDays(-1), Now.AddDays(1))))
@@ -304,6 +306,8 @@ namespace Samurai.Tests
 		[Fact]
 		public void ChallengeEndsWhenItsTowerIsNoLongerTheOpenOne()
 		{
+			if (!QuestGame.InOwnProcess(nameof(ChallengeEndsWhenItsTowerIsNoLongerTheOpenOne)))
+				return;
 			int r = ++s_File;
 			using (Game game = new Game(
 				Tower(3, r, Now.AddDays(-2), Now.AddMinutes(-1)),
@@ -327,6 +331,8 @@ namespace Samurai.Tests
 		[Fact]
 		public void ChallengeOfTheTowerThatStartedFirstIsTaken()
 		{
+			if (!QuestGame.InOwnProcess(nameof(ChallengeOfTheTowerThatStartedFirstIsTaken)))
+				return;
 			int r = ++s_File;
 			using (Game game = new Game(
 				Tower(5, r, Now.AddDays(-1), Now.AddDays(1)),
@@ -347,6 +353,8 @@ namespace Samurai.Tests
 		[Fact]
 		public void CureCostsGemsForTheTimeLeftRoundedUp()
 		{
+			if (!QuestGame.InOwnProcess(nameof(CureCostsGemsForTheTimeLeftRoundedUp)))
+				return;
 			using (Game game = new Game(Tower(3, ++s_File, Now.AddDays(-1), Now.AddDays(1), intervalHours: 2, gems: 10)))
 			{
 				cTowerListData.cData tower = game.Params.TowerListData.data[0];
@@ -363,6 +371,8 @@ namespace Samurai.Tests
 		[Fact]
 		public void SaveThatCannotBeOpenedIsDeleted()
 		{
+			if (!QuestGame.InOwnProcess(nameof(SaveThatCannotBeOpenedIsDeleted)))
+				return;
 			using (Game game = new Game(Tower(3, ++s_File, Now.AddDays(-1), Now.AddDays(1))))
 			{
 				game.Tower.Init(new[] { Param(3, 2) });

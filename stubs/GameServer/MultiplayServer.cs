@@ -245,6 +245,7 @@ namespace GameServer
 			{
 				if (!room.members.Remove(self))
 					return;
+				Console.WriteLine("multiplay: " + self.login.Name + " left room " + room.index + " of quest " + room.quest.id + (finished ? " (finished)" : ""));
 				MultiplayField field = FieldOf(room, new[] { self.token });
 				foreach (Member member in room.members)
 					member.rpc.MultiplayFieldRutine(field);

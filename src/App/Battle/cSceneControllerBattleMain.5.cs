@@ -319,6 +319,7 @@ namespace Samurai.App.Battle
 			while( cCoroutine.Run( corList, 50 ) )
 				yield return null;
 
+			m_loadedThumbnail = true;
 			m_lc.TimeLog("Load_Multi");
 			yield break;
 		}

@@ -674,7 +674,7 @@ namespace Samurai.App.Field {
     public void pushMultiPlayerName( cMbFieldActorMultiplay player, string name, bool friend ) {
       cPrefabControllerFieldUIMultiName tag = Array.Find( m_multiName, x => x.player == null );
       if ( tag != null ) {
-        tag.SetCamera( cUtility.GetRootCamera( eLayer.Action3D, true ) );
+        tag.SetCamera( cFieldResourceController.Instance.Camera );
         tag.Set( player, name, friend );
       }
     }

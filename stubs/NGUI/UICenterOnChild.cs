@@ -22,7 +22,11 @@ public class UICenterOnChild : MonoBehaviour
 
 	bool FindScrollView()
 	{
-		if (mScrollView == null) mScrollView = NGUITools.FindInParents<UIScrollView>(gameObject);
+		if (mScrollView == null)
+		{
+			mScrollView = NGUITools.FindInParents<UIScrollView>(gameObject);
+			if (mScrollView != null) mScrollView.centerOnChild = this;
+		}
 		return mScrollView != null && mScrollView.panel != null;
 	}
 

@@ -1,8 +1,13 @@
 // Replaces NGUI: UIDragScrollView, which lets dragging this object drag a scroll view (there is
-// no input, so it only names the scroll view).
+// no dragging input, so it only hands its presses on to the scroll view).
 using UnityEngine;
 
 public class UIDragScrollView : MonoBehaviour
 {
 	public UIScrollView scrollView;
+
+	void OnPress(bool pressed)
+	{
+		if (scrollView != null && enabled && gameObject.activeInHierarchy) scrollView.Press(pressed);
+	}
 }

@@ -32,6 +32,7 @@ public class UIScrollView : MonoBehaviour
 	public Vector2 customMovement = new Vector2(1f, 0f);
 	public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
 	public OnDragNotification onDragStarted;
+	public UICenterOnChild centerOnChild;
 
 	UIPanel mPanel;
 	Bounds mBounds;
@@ -158,6 +159,12 @@ public class UIScrollView : MonoBehaviour
 	}
 
 	/// <summary>Shows the content from the corner that contentPivot names (top-left by default).</summary>
+	/// <summary>A press on the content (through a UIDragScrollView); its release recentres a centring child.</summary>
+	public void Press(bool pressed)
+	{
+		if (!pressed && centerOnChild != null && centerOnChild.enabled) centerOnChild.Recenter();
+	}
+
 	public void ResetPosition()
 	{
 		if (!NGUITools.GetActive(gameObject)) return;

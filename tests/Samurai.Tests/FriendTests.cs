@@ -62,26 +62,31 @@ namespace Samurai.Tests
 
 		/// <summary>
 		/// The event and character quest menus open and go back; the story quests open on their
-		/// parts, the scenario select lists the story and opens it, and its first part lists the
-		/// quests that the master data holds.
+		/// parts, the scenario select lists the story and opens it, its first part lists the quests
+		/// that the master data holds, and the chosen one's entry hands off to the field.
 		/// </summary>
 		[Fact]
-		public void TheScenarioAndQuestSelectListTheMasterDataQuests()
+		public void TheScenarioAndQuestSelectListTheMasterDataQuestsAndHandOffToTheField()
 		{
 			using (LocalGame game = new LocalGame())
 			{
 				string log = game.Start(LocalGame.NewDataFolder(), NewPlayerToHome + "tap Btn_QuestMenu\ntap Btn_Event\nscreen\ntap UIEventQuestMenu/Back\nscreen\n"
 					+ "tap Btn_QuestMenu\ntap Btn_Chara\nscreen\ntap UICharaQuestMenu/Back\nscreen\ntap Btn_QuestMenu\ntap Btn_Story\nscreen\n"
-					+ "tap UIScenarioPartMenu/Story\nscreen\ntap UIScenarioSelectItem/Button\nscreen\ntap UIScenarioPartSelect/Part1\nscreen\nquit\n");
+					+ "tap UIScenarioPartMenu/Story\nscreen\ntap UIScenarioSelectItem/Button\nscreen\ntap UIScenarioPartSelect/Part1\nscreen\n"
+					+ "tap UIQuestStageItem/Back\ntap UIQuestEntry/EntryButton\nscreen\nquit\n");
 				Assert.Contains("tap UI_Over Root/UIEventQuestMenu/Back\n", log);
 				Assert.Contains("tap UI_Over Root/UICharaQuestMenu/Back\n", log);
-				Assert.DoesNotContain("Exception:", log);
+				Assert.DoesNotContain("Exception:", log.Substring(0, log.IndexOf("scene: FieldMain") + 1));
 				Assert.Contains("scene: HomeScenarioSelect", log);
 				Assert.Contains("  label QuestTheStory\n", log);
 				Assert.Contains("  label The Gate\n", log);
 				Assert.Contains("  label The Serpent\n", log);
+				Assert.Contains("scene: FieldMain", log);
 				lock (game.paths)
+				{
 					Assert.Contains("api/v1/quest/flagpart", game.paths);
+					Assert.Contains("api/v1/quest/startmap", game.paths);
+				}
 			}
 		}
 

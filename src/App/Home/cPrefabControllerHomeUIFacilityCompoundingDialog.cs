@@ -711,7 +711,7 @@ namespace Samurai.App.Home
 		}
 		
 		/// <summary>
-		/// One-shot: reading clears the flag, unlike PressExec and PressClose, which stay latched.
+		/// One-shot, as PressExec and PressClose: reading clears the flag.
 		/// </summary>
 		public bool PressBack()
 		{
@@ -721,12 +721,16 @@ namespace Samurai.App.Home
 		} 
 		public bool PressExec()
 		{
-			return (m_pressExec);
+			bool result = m_pressExec;
+			m_pressExec = false;
+			return result;
 		}
 		
 		public bool PressClose()
 		{
-			return m_pressClose;
+			bool result = m_pressClose;
+			m_pressClose = false;
+			return result;
 		} 
 		
 		/// <summary>

@@ -11,7 +11,8 @@ namespace UnityEngine
 	/// <summary>
 	/// A prefab file: { "name", "layer" (default 0), "active" (default true), "components": [ { "type", "fields": { name: value } } ], "children": [ same ] }.
 	/// An asset file: { "type", "fields" }. A field of an Object type holds the path of an object of the prefab,
-	/// relative to its root ("" for the root itself), and takes that object or its component of the field's type.
+	/// relative to its root ("" for the root itself), and takes that object or its component of the field's type;
+	/// in an asset file, a game object field holds the Resources path of a prefab.
 	/// </summary>
 	internal static class ViewFile
 	{
@@ -168,6 +169,8 @@ namespace UnityEngine
 
 		static Object Reference(string path, Type type, Transform root, string where)
 		{
+			if ((object)root == null && type.IsAssignableFrom(typeof(GameObject)))
+				return Resources.Load<GameObject>(path);
 			Transform t = (object)root == null ? null : path.Length == 0 ? root : root.Find(path);
 			if ((object)t == null)
 				throw new InvalidDataException("No object at \"" + path + "\" (in " + where + ")");

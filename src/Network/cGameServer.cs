@@ -1735,7 +1735,7 @@ namespace Samurai.Network
 				{
                     // GetUpdateCost is read from the market after the request, before setStock
                     // replaces its parameters.
-                    int submoney = m_GameParamManager.Player.Money - mkt.GetUpdateCost();
+                    int submoney = mkt.GetUpdateCost();
 					subMoney(submoney);
 				}
 				// ジェムを減らす
@@ -1750,7 +1750,7 @@ namespace Samurai.Network
 				// メダルを減らす
 				else if(res.param.Currency == (int)Common.eItemShopCurrency.Medal)
 				{
-                    int medal = m_GameParamManager.Player.Medal - mkt.GetUpdateCost();
+                    int medal = mkt.GetUpdateCost();
 					subMedal(medal);
 				}
 

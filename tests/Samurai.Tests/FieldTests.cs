@@ -113,7 +113,7 @@ namespace Samurai.Tests
 			Frames(45);
 		}
 
-		static GameObject Find(string path)
+		public static GameObject Find(string path)
 		{
 			foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
 				if (t.gameObject.activeInHierarchy && (PathOf(t) == path || PathOf(t).EndsWith("/" + path)))

@@ -1,4 +1,5 @@
 using Samurai.App.Common;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Samurai.Tests
@@ -11,12 +12,13 @@ namespace Samurai.Tests
 	{
 		/// <summary>
 		/// The gift box's presents go to the inventory and the gems; they pay for one draw at the
-		/// gacha, whose unit joins the player's, and a second draw is refused for want of gems.
+		/// gacha, whose demo plays (its skip button ends it) and whose unit joins the player's, and
+		/// a second draw is refused for want of gems.
 		/// </summary>
 		[Fact]
-		public void GiftBoxPresentsPayForOneGachaDrawAndASecondIsRefused()
+		public void GiftBoxPresentsPayForOneGachaDrawWhoseDemoPlaysAndASecondIsRefused()
 		{
-			if (!QuestGame.InOwnProcess(nameof(GiftBoxPresentsPayForOneGachaDrawAndASecondIsRefused)))
+			if (!QuestGame.InOwnProcess(nameof(GiftBoxPresentsPayForOneGachaDrawWhoseDemoPlaysAndASecondIsRefused)))
 				return;
 			HomePlayer player = HomePlayer.Get();
 			int samurai = player.Player.SamuraiList.Count, gems = player.Player.Gem;
@@ -33,7 +35,10 @@ namespace Samurai.Tests
 			player.Scene("HomeGacha");
 			player.Tap("SummonButton01/Button");
 			player.Tap("BtnConfirmOKDisp/BtnConfirmOK");
+			HomePlayer.Until(() => SceneManager.GetActiveScene().name == "CommonDemoMain");
+			player.Tap("DemoSceneSamuraiAndFreeGachaCutMain/UI/SkipButton");
 			HomePlayer.Until(() => HomePlayer.Find("ResultDlg/BtnResultOK") != null);
+			Assert.Equal("HomeGacha", SceneManager.GetActiveScene().name);
 			HomePlayer.Frames(150);
 			player.Tap("ResultDlg/BtnResultOK");
 			Assert.Equal(gems + 10, player.Player.Gem);
@@ -45,20 +50,38 @@ namespace Samurai.Tests
 			player.Tap("ConfirmDlg/BtnConfirmCancel");
 		}
 
-		/// <summary>The missions the server lists link to the casino and the pharmacy, which open.</summary>
-		[Fact]
-		public void MissionLinksOpenTheCasinoAndThePharmacy()
+		static int Mobile(HomePlayer player)
 		{
-			if (!QuestGame.InOwnProcess(nameof(MissionLinksOpenTheCasinoAndThePharmacy)))
+			cItem item = player.Player.ItemList.find(eItemCategory.Mobile, 1);
+			return item == null ? 0 : item.Count;
+		}
+
+		/// <summary>
+		/// The missions the server lists link to the casino, whose play wins a mobile item, and
+		/// the pharmacy, which makes one for its price.
+		/// </summary>
+		[Fact]
+		public void MissionLinksOpenTheCasinoWhosePlayWinsAndThePharmacyWhichMakesAnItem()
+		{
+			if (!QuestGame.InOwnProcess(nameof(MissionLinksOpenTheCasinoWhosePlayWinsAndThePharmacyWhichMakesAnItem)))
 				return;
 			HomePlayer player = HomePlayer.Get();
 			HomePlayer.Run(player.Game.ParamManager.GameServer.GetMissionList());
 			cMission mission = player.Game.ParamManager.Mission;
+			int money = player.Player.Money;
 
 			player.Scene(mission.GetScene(101));
-			Assert.NotNull(HomePlayer.Find("UIFacilityCasinoTop/GameButton"));
+			player.Tap("UIFacilityCasinoTop/GameButton");
+			player.Tap("UIFacilityCasinoPrizeDlg/CloseButton");
+			Assert.Equal(1, Mobile(player));
+
 			player.Scene(mission.GetScene(102));
-			Assert.NotNull(HomePlayer.Find("UIFacilityPharmacy/ScrollView/GoodsList/Grid/UIFacilityPharmacyGoods/Button"));
+			player.Tap("UIFacilityPharmacyGoods/Button");
+			player.Tap("UIFacilityCompoundingDialog/ExecButton");
+			HomePlayer.Until(() => Mobile(player) == 2);
+			Assert.Equal(money - 1000, player.Player.Money);
+			player.Tap("UIFacilityCompoundingDialog/CloseButton");
+			Assert.NotNull(HomePlayer.Find("UIFacilityPharmacyGoods/Button"));
 		}
 	}
 }

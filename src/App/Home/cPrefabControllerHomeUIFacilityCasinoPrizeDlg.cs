@@ -58,7 +58,9 @@ namespace Samurai.App.Home
 		//! Closeを押したか
 		public bool PressClose()
 		{
-			return m_pressClose;
+			bool result = m_pressClose;
+			m_pressClose = false;
+			return result;
 		}
 
 	//#############################################################
@@ -88,7 +90,7 @@ namespace Samurai.App.Home
 				return;
 			}
 
-			// The close flag latches true on Release until a later Press clears it.
+			// The close flag is set on Release; reading it clears it.
 			if ( m_CloseButton.State == eBtnState.Release ) { m_pressClose = true; }
 			else if ( m_CloseButton.State == eBtnState.Press ) { m_pressClose = false; }
 		}

@@ -101,7 +101,9 @@ namespace Samurai.App.Home
 		//! ゲームボタンを押したか
 		public bool PressGame()
 		{
-			return m_pressGame;
+			bool result = m_pressGame;
+			m_pressGame = false;
+			return result;
 		}
 
 		//! ブーストボタンを押したか

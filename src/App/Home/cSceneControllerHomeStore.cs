@@ -734,6 +734,8 @@ namespace Samurai.App.Home {
 
 			yield return cGameManager.StartCoroutine(m_UIStore.CreateItem());
 
+			// The goods made by CreateItem, and then their thumbnails, start before they are shown.
+			yield return null;
 			yield return null;
 
 

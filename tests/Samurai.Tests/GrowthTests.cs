@@ -1,0 +1,58 @@
+using System.Linq;
+using Samurai.App.Common;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Samurai.Tests
+{
+	/// <summary>
+	/// The samurai's growth through the unit list's shipped views, against the server stand-in's
+	/// answers from the player's state.
+	/// </summary>
+	public class GrowthTests
+	{
+		static string Label(string path)
+		{
+			return HomePlayer.Find(path).GetComponent<UILabel>().text;
+		}
+
+		/// <summary>
+		/// A samurai drawn at the gacha is the material of the first one's upgrade: it is gone, the
+		/// first one gains the level its exp gives and the money goes down by the cost that the dialog showed.
+		/// </summary>
+		[Fact]
+		public void UpgradeFromTheUnitListUsesUpTheMaterialAndItsCost()
+		{
+			if (!QuestGame.InOwnProcess(nameof(UpgradeFromTheUnitListUsesUpTheMaterialAndItsCost)))
+				return;
+			HomePlayer player = HomePlayer.Get();
+			player.Scene("HomeGiftBox");
+			player.Tap("UIGiftBox/Open");
+			player.Tap("UIGiftCategoryGet/Receive");
+			HomePlayer.Until(() => player.Player.PresentCount == 0);
+			int count = player.Player.SamuraiList.Count;
+			player.Scene("HomeGacha");
+			player.Tap("SummonButton01/Button");
+			player.Tap("BtnConfirmOKDisp/BtnConfirmOK");
+			HomePlayer.Until(() => HomePlayer.Find("ResultDlg/BtnResultOK") != null);
+			HomePlayer.Frames(150);
+			player.Tap("ResultDlg/BtnResultOK");
+			Assert.Equal(count + 1, player.Player.SamuraiList.Count);
+
+			int money = player.Player.Money;
+			player.Game.SceneManager.NextScene("HomeUnitGrowthDetail?FromGlobalMenu=1");
+			HomePlayer.Until(() => SceneManager.GetActiveScene().name == "HomeUnitGrowthDetail");
+			player.Tap("UIUnitList/List/Scroll View/Grid/Item(Clone)");
+			player.Tap("UIUnitGrowthDetailAccessory/BtnPowerUp");
+			player.Tap("UIStrengtheningConfirmDlg/ButtonSamurai");
+			player.Tap("UIStrengtheningConfirmDlg/List/Scroll View/Grid/SamuraiThumb(Clone)");
+			int cost = int.Parse(Label("UIStrengtheningConfirmDlg/LabelUseMoney"));
+			Assert.True(cost > 0);
+			player.Tap("UIStrengtheningConfirmDlg/ButtonOk");
+			HomePlayer.Until(() => player.Player.SamuraiList.Count == count);
+			Assert.Equal(money - cost, player.Player.Money);
+			// The drawn No0001's 100 exp are the Exp table's level 2.
+			Assert.Equal(2, player.Player.SamuraiList.Cast<cSamurai>().Single().Level);
+		}
+	}
+}

@@ -173,6 +173,71 @@ namespace Samurai.Tests
 			}
 		}
 
+		const string NewPlayerToHome = "tap StartButton\ntap YesButton\ntap Random\ntap SignUp\nscreen\ntap ButtonRoot/Button\nscreen\n"
+			+ "tap ButtonRoot/Button\nscreen\ntap UILoginBonus/Button\nscreen\ntap UILoginBonus/Button\nscreen\nscreen\n";
+
+		/// <summary>
+		/// A new player opens PvP from the home menu, puts his samurai in the attack deck and, after
+		/// switching decks, in the defence deck, picks the first opponent of the list and fights him
+		/// with the battle skipped: the result shows, and the record lists the opponent.
+		/// </summary>
+		[Fact]
+		public void PvPFromTheHomeMenuSetsItsDecksFightsAnOpponentAndKeepsTheRecord()
+		{
+			using (LocalGame game = new LocalGame())
+			{
+				string log = game.Start(LocalGame.NewDataFolder(), NewPlayerToHome + "tap Btn_BattleMenu\ntap Btn_PVP\nscreen\n"
+					+ "tap UIPvPTop/Left/Organization\ntap VGrid/SamuraiThumb(Clone)\ntap UIPartyOrganizationDialog/Btn_Ok\n"
+					+ "tap UIPvPTop/Left/AttackDeck\ntap UIPvPTop/Left/Organization\ntap VGrid/SamuraiThumb(Clone)\ntap UIPartyOrganizationDialog/Btn_Ok\n"
+					+ "tap UIPvPTop/Right/VS\nscreen\ntap UIPvPVS/Center/Skip\ntap UIPvPVS/Center/BattleStart\nscreen\n"
+					+ "tap UIPvPResultSamuraiDialog(Clone)/Close\ntap UIPvPResult/Skip\nscreen\ntap UIPvPTop/Right/Record\nscreen\nquit\n");
+				Assert.Contains("scene: PVPMain", log);
+				Assert.Contains("button UIPvPVS/Right/ScrollView/Grid/OpponentBase(Clone)", log);
+				Assert.Contains("button UIPvPResult/Skip", log);
+				string record = log.Substring(log.LastIndexOf("UIPvPTop/Right/Record"));
+				Assert.Contains("button UI_Over Root/UIPvPRecord(Clone)/Close", record);
+				Assert.Contains("  label Dojo\n", record);
+				lock (game.paths)
+				{
+					Assert.Equal(2, game.paths.FindAll(p => p == "api/v1/deck/pvpdeck").Count);
+					Assert.Contains("api/v1/pvp/battle", game.paths);
+				}
+			}
+		}
+
+		/// <summary>
+		/// A new player opens the tower from the home menu, lists his samurai as its members, puts
+		/// him in the entry's deck and starts the first floor, whose battle opens. Left in battle,
+		/// the run is offered again at the next start; declining retires it.
+		/// </summary>
+		[Fact]
+		public void TowerFromTheHomeMenuStartsAFloorsBattleAndARunLeftInBattleIsRetired()
+		{
+			using (LocalGame game = new LocalGame())
+			{
+				string data = LocalGame.NewDataFolder();
+				string log = game.Start(data, NewPlayerToHome + "tap Btn_BattleMenu\ntap Btn_Yomotu\nscreen\n"
+					+ "tap UITowerTop/ListUpRoot/ListUp\ntap VGrid/SamuraiThumb(Clone)\ntap UITowerSamuraiList/OkRoot/Ok\ntap UITowerSamuraiListCheckDialog/YesRoot/Yes\nscreen\n"
+					+ "tap UITowerTop/ChallengeButtonRoot/ChallengeButton\ntap UITowerEntry/Edit\ntap VGrid/SamuraiThumb(Clone)\ntap UIPartyOrganizationDialog/Btn_Ok\n"
+					+ "tap UITowerEntry/Entry\nscreen\nscreen\nscreen\nquit\n");
+				Assert.Contains("scene: TowerMain", log);
+				Assert.Contains("button UI_Over Root/UITowerTop/ChallengeButtonRoot/ChallengeButton", log);
+				Assert.Contains("scene: BattleMain", log);
+				lock (game.paths)
+				{
+					Assert.Contains("api/v1/tower/memberset", game.paths);
+					Assert.Contains("api/v1/tower/deckset", game.paths);
+					Assert.Contains("api/v1/tower/start", game.paths);
+				}
+
+				log = game.Start(data, "tap StartButton\nscreen\ntap ButtonRoot/Button\nscreen\ntap YesNo/NoButton\nscreen\nquit\n");
+				Assert.Contains("  label TowerResumptionDlgTitle\n", log);
+				Assert.Contains("scene: HomeMain", log);
+				lock (game.paths)
+					Assert.Contains("api/v1/tower/retire", game.paths);
+			}
+		}
+
 		static DateTime Now { get { return DateTime.Now; } }
 
 		/// <summary>The server's parameters of a tower challenge, as getTowerParam receives them.</summary>
@@ -193,6 +258,8 @@ namespace Samurai.Tests
 		[Fact]
 		public void ChallengeIsSavedAfterEachWaveAndResumedFromTheSave()
 		{
+			if (!QuestGame.InOwnProcess(nameof(ChallengeIsSavedAfterEachWaveAndResumedFromTheSave)))
+				return;
 			int floors = ++s_File;
 			Game.WriteFloors(floors, Floor(1, 1), Floor(2, 1), Floor(3, 2));
 			using (Game game = new Game(Tower(3, floors, Now.AddDays(-1), Now.AddDays(1))))
@@ -239,6 +306,8 @@ namespace Samurai.Tests
 		[Fact]
 		public void ChallengeEndsWhenItsTowerIsNoLongerTheOpenOne()
 		{
+			if (!QuestGame.InOwnProcess(nameof(ChallengeEndsWhenItsTowerIsNoLongerTheOpenOne)))
+				return;
 			int r = ++s_File;
 			using (Game game = new Game(
 				Tower(3, r, Now.AddDays(-2), Now.AddMinutes(-1)),
@@ -262,6 +331,8 @@ namespace Samurai.Tests
 		[Fact]
 		public void ChallengeOfTheTowerThatStartedFirstIsTaken()
 		{
+			if (!QuestGame.InOwnProcess(nameof(ChallengeOfTheTowerThatStartedFirstIsTaken)))
+				return;
 			int r = ++s_File;
 			using (Game game = new Game(
 				Tower(5, r, Now.AddDays(-1), Now.AddDays(1)),
@@ -282,6 +353,8 @@ namespace Samurai.Tests
 		[Fact]
 		public void CureCostsGemsForTheTimeLeftRoundedUp()
 		{
+			if (!QuestGame.InOwnProcess(nameof(CureCostsGemsForTheTimeLeftRoundedUp)))
+				return;
 			using (Game game = new Game(Tower(3, ++s_File, Now.AddDays(-1), Now.AddDays(1), intervalHours: 2, gems: 10)))
 			{
 				cTowerListData.cData tower = game.Params.TowerListData.data[0];
@@ -298,6 +371,8 @@ namespace Samurai.Tests
 		[Fact]
 		public void SaveThatCannotBeOpenedIsDeleted()
 		{
+			if (!QuestGame.InOwnProcess(nameof(SaveThatCannotBeOpenedIsDeleted)))
+				return;
 			using (Game game = new Game(Tower(3, ++s_File, Now.AddDays(-1), Now.AddDays(1))))
 			{
 				game.Tower.Init(new[] { Param(3, 2) });

@@ -54,5 +54,27 @@ namespace Samurai.Tests
 			// The drawn No0001's 100 exp are the Exp table's level 2.
 			Assert.Equal(2, player.Player.SamuraiList.Cast<cSamurai>().Single().Level);
 		}
+
+		/// <summary>
+		/// The samurai put into the second party from the party organization is in that party
+		/// again when the game reads the player's param anew, as it does after a restart.
+		/// </summary>
+		[Fact]
+		public void PartyOrganizationIsKeptForTheNextSignIn()
+		{
+			if (!QuestGame.InOwnProcess(nameof(PartyOrganizationIsKeptForTheNextSignIn)))
+				return;
+			HomePlayer player = HomePlayer.Get();
+			cSamurai samurai = player.Player.SamuraiList.First();
+			Assert.Null(player.Player.getDeck(1).Samurai[0]);
+			player.Scene("HomePartyOrganization");
+			player.Tap("UIPartyOrganization/Btn_PartyNext");
+			player.Tap("mbMemberBack01/Button");
+			player.Tap("VGrid/SamuraiThumb(Clone)");
+			player.Tap("UIPartyOrganization/Btn_return");
+			HomePlayer.Until(() => SceneManager.GetActiveScene().name == "HomeMain");
+			HomePlayer.Run(player.Game.ParamManager.GameServer.syncPlayer());
+			Assert.Equal(samurai.Serial, player.Player.getDeck(1).Samurai[0].Serial);
+		}
 	}
 }

@@ -1566,10 +1566,8 @@ namespace Samurai.App.Home
 
                     // 掘削デモ
                     case eHomeSmithPhase.DrillingDemo:
-                        // Unlike the other demos there is no yield break, so the loop runs again
-                        // with the same phase and NextDemoScene is called every frame.
                         SceneManager.NextDemoScene("weapon_drill", "main", "HomeSmith", true);
-                        break;
+                        yield break;
 
                     // 鍛冶終了
                     case eHomeSmithPhase.Return:

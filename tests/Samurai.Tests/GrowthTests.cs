@@ -76,5 +76,31 @@ namespace Samurai.Tests
 			HomePlayer.Run(player.Game.ParamManager.GameServer.syncPlayer());
 			Assert.Equal(samurai.Serial, player.Player.getDeck(1).Samurai[0].Serial);
 		}
+
+		/// <summary>
+		/// A mobile item made at the pharmacy (reached by its mission link) is sold from the
+		/// inventory: it is gone and the money rises by its sale price.
+		/// </summary>
+		[Fact]
+		public void ItemMadeAtThePharmacySellsFromTheInventory()
+		{
+			if (!QuestGame.InOwnProcess(nameof(ItemMadeAtThePharmacySellsFromTheInventory)))
+				return;
+			HomePlayer player = HomePlayer.Get();
+			HomePlayer.Run(player.Game.ParamManager.GameServer.GetMissionList());
+			player.Scene(player.Game.ParamManager.Mission.GetScene(102));
+			player.Tap("UIFacilityPharmacy/ScrollView/GoodsList/Grid/UIFacilityPharmacyGoods/Button");
+			player.Tap("UIFacilityCompoundingDialog/ExecButton");
+			HomePlayer.Until(() => player.Player.ItemList.find(eItemCategory.Mobile, 1) != null);
+			int price = player.Player.ItemList.find(eItemCategory.Mobile, 1).SellPrice, money = player.Player.Money;
+			Assert.True(price > 0);
+			player.Scene("HomeInventry");
+			player.Tap("UIInventry/Filter2");
+			player.Tap("UIInventry/Grid/ItemThumb(Clone)");
+			player.Tap("SliderSelect/OkButton");
+			player.Tap("YesNo/YesButton");
+			HomePlayer.Until(() => player.Player.Money == money + price);
+			Assert.Null(player.Player.ItemList.find(eItemCategory.Mobile, 1));
+		}
 	}
 }

@@ -102,5 +102,29 @@ namespace Samurai.Tests
 			HomePlayer.Until(() => player.Player.Money == money + price);
 			Assert.Null(player.Player.ItemList.find(eItemCategory.Mobile, 1));
 		}
+
+		/// <summary>
+		/// The catalog's samurai list shows the samurai that the player holds (the new player's
+		/// No0001) and keeps the others of the master data unknown.
+		/// </summary>
+		[Fact]
+		public void CatalogShowsTheSamuraiThePlayerHas()
+		{
+			if (!QuestGame.InOwnProcess(nameof(CatalogShowsTheSamuraiThePlayerHas)))
+				return;
+			HomePlayer player = HomePlayer.Get();
+			player.Scene("HomeCatalog");
+			UIButton[] menu = UnityEngine.Object.FindObjectsOfType<UIButton>().Where(x => x.gameObject.activeInHierarchy && x.transform.parent.name == "UICatalogListitemMenu").ToArray();
+			// The menu's second entry is the samurai's.
+			UICamera.Notify(menu[1].gameObject, "OnPress", true);
+			UICamera.Notify(menu[1].gameObject, "OnPress", false);
+			UICamera.Notify(menu[1].gameObject, "OnClick", null);
+			HomePlayer.Until(() => HomePlayer.Find("ThumbGrid/SamuraiThumb(Clone)") != null);
+			HomePlayer.Frames(60);
+			string[] known = UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>()
+				.Where(x => x.name == "SamuraiThumb(Clone)" && x.parent.name == "ThumbGrid" && x.gameObject.activeInHierarchy && !x.Find("Unknown").gameObject.activeSelf)
+				.Select(x => x.Find("No/Num").GetComponent<UILabel>().text).ToArray();
+			Assert.Equal(new[] { "001" }, known);
+		}
 	}
 }

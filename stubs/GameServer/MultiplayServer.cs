@@ -265,11 +265,13 @@ namespace GameServer
 			rpc.OnMultiplayFieldEncount = request =>
 			{
 				string token;
-				if (Begun(request.json, out token) == null)
+				Dictionary<string, object> player = Begun(request.json, out token);
+				if (player == null)
 				{
 					rpc.MultiplayBattleEncountFailuare();
 					return;
 				}
+				Console.WriteLine("multiplay: " + player["Name"] + " meets enemy " + request.Id + " in room " + room.index + " of quest " + room.quest.id);
 				rpc.MultiplayBattleStartResponse(new BattleRpc.MultiplayBattleStartInfo {
 					FieldEnemyUnit = new BattleRpc.MultiplayFieldEnemyUnit { Id = (byte)request.Id, Encount = 1 } });
 			};

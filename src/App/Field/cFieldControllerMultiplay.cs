@@ -513,10 +513,10 @@ public class cFieldControllerMultiplay : aFieldController, iMultiplayFieldContro
         if(m_Multiplay == null) {
             return;
         }
+        this.m_Player.update();
         if(this.m_Multiplay.isLogout) {
             return;
         }
-        this.m_Player.update();
         this.m_resourceController.SetCameraLookAt();
         // A failed encounter blocks new checks for EncountFailedFixedTimeMax (3) seconds; after
         // that the status returns to None so encounter checks can run again.

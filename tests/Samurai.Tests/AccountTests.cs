@@ -22,7 +22,7 @@ namespace Samurai.Tests
 		sealed class Host : aMb
 		{
 		}
-		const string SignUp = "tap StartButton\ntap YesButton\ntap Random\ntap SignUp\nscreen\ntap ButtonRoot/Button\nscreen\ntap ButtonRoot/Button\nscreen\nquit\n";
+		const string SignUp = "tap StartButton\ntap YesButton\ntap Random\ntap SignUp\nscreen\ntap ButtonRoot/Button\nscreen\n" + LocalGame.TutorialQuest + "tap ButtonRoot/Button\nscreen\nquit\n";
 		const string IssueCode = "tap StartButton\nscreen\ntap ButtonRoot/Button\nscreen\nscreen\nscreen\ntap Btn_Option\ntap Button06\ntap IssueButton\nscreen\nquit\n";
 
 		static string Inherit(string code)

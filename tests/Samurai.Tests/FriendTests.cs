@@ -8,7 +8,7 @@ namespace Samurai.Tests
 	/// </summary>
 	public class FriendTests
 	{
-		const string NewPlayerToHome = "tap StartButton\ntap YesButton\ntap Random\ntap SignUp\nscreen\ntap ButtonRoot/Button\nscreen\n"
+		const string NewPlayerToHome = "tap StartButton\ntap YesButton\ntap Random\ntap SignUp\nscreen\ntap ButtonRoot/Button\nscreen\n" + LocalGame.TutorialQuest
 			+ "tap ButtonRoot/Button\nscreen\ntap UILoginBonus/Button\nscreen\ntap UILoginBonus/Button\nscreen\nscreen\n";
 
 		const string SignInToHome = "tap StartButton\nscreen\ntap ButtonRoot/Button\nscreen\nscreen\n";

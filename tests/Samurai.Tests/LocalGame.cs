@@ -90,6 +90,12 @@ namespace Samurai.Tests
 			}
 		}
 
+		/// <summary>
+		/// The taps of a new player's tutorial quest, after the first download: its story demo skipped, its 2D
+		/// demo read, its battle won with the attack on the tapped target, its result and reward.
+		/// </summary>
+		public const string TutorialQuest = "tap SkipButtonDemo3d\nscreen\ntap Demo2DWindow/Back\ntap Demo2DWindow/Back\nscreen\nscreen\ntap UITargetOne/Button\nscreen\ntap UITargetOne/Button\ntap UIFinish/Tap\nscreen\nscreen\ntap TapScreenButton\nscreen\ntap TapScreenButton\nscreen\ntap TapScreenButton\nscreen\n";
+
 		public static string NewDataFolder()
 		{
 			return Path.Combine(Path.GetTempPath(), "SamuraiTests-" + Guid.NewGuid().ToString("N"));

@@ -25,7 +25,7 @@ namespace Samurai.Tests
 
 		static string ToRoom(string name)
 		{
-			return "tap StartButton\ntap YesButton\ntap UINameInput/Input\ntype " + name + "\ntap SignUp\nscreen\ntap ButtonRoot/Button\nscreen\n"
+			return "tap StartButton\ntap YesButton\ntap UINameInput/Input\ntype " + name + "\ntap SignUp\nscreen\ntap ButtonRoot/Button\nscreen\n" + LocalGame.TutorialQuest
 				+ "tap ButtonRoot/Button\nscreen\ntap UILoginBonus/Button\nscreen\ntap UILoginBonus/Button\nscreen\n"
 				+ "tap Btn_Multi\ntap UIMultiPlayBannerItem/Button\ntap UIMultiPlayStageItem/Back\ntap UIMultiPlayStageEntry/Entry\n"
 				+ "tap UIMultiPlayRoomSelectItem/Button\n";

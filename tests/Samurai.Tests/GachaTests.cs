@@ -33,7 +33,7 @@ namespace Samurai.Tests
 			Assert.Equal(gems + 60, player.Player.Gem);
 
 			player.Scene("HomeGacha");
-			player.Tap("SummonButton01/Button");
+			player.TapUntil("SummonButton01/Button", "BtnConfirmOKDisp/BtnConfirmOK");
 			player.Tap("BtnConfirmOKDisp/BtnConfirmOK");
 			HomePlayer.Until(() => SceneManager.GetActiveScene().name == "CommonDemoMain");
 			player.Tap("DemoSceneSamuraiAndFreeGachaCutMain/UI/SkipButton");
@@ -44,8 +44,7 @@ namespace Samurai.Tests
 			Assert.Equal(gems + 10, player.Player.Gem);
 			Assert.Equal(samurai + 1, player.Player.SamuraiList.Count);
 
-			player.Tap("SummonButton01/Button");
-			HomePlayer.Until(() => HomePlayer.Find("BtnConfirmBuyDisp/BtnConfirmBuy") != null);
+			player.TapUntil("SummonButton01/Button", "BtnConfirmBuyDisp/BtnConfirmBuy");
 			Assert.Null(HomePlayer.Find("BtnConfirmOKDisp/BtnConfirmOK"));
 			player.Tap("ConfirmDlg/BtnConfirmCancel");
 		}

@@ -32,8 +32,9 @@ namespace Samurai.Tests
 			HomePlayer.Until(() => player.Player.PresentCount == 0);
 			int count = player.Player.SamuraiList.Count;
 			player.Scene("HomeGacha");
-			player.Tap("SummonButton01/Button");
+			player.TapUntil("SummonButton01/Button", "BtnConfirmOKDisp/BtnConfirmOK");
 			player.Tap("BtnConfirmOKDisp/BtnConfirmOK");
+			player.Tap("DemoSceneSamuraiAndFreeGachaCutMain/UI/SkipButton");
 			HomePlayer.Until(() => HomePlayer.Find("ResultDlg/BtnResultOK") != null);
 			HomePlayer.Frames(150);
 			player.Tap("ResultDlg/BtnResultOK");

@@ -31,6 +31,8 @@ namespace Samurai.Tests
 			Run(cNetworkManager.GetInstance().RequestSignIn());
 			Until(() => Game.ParamManager.IsLoadFinished);
 			Run(Game.ParamManager.GameServer.syncPlayer());
+			// Past the first tutorial (which the start plays through), so the home screens act as for such a player.
+			Game.ParamManager.TutorialTable.FirstProcess = cTutorialTable.eFirstProcess.ForceEnd;
 		}
 
 		public cGameManager Game
@@ -76,6 +78,17 @@ namespace Samurai.Tests
 			Until(() => Find(path) != null);
 			Frames(10);
 			m_game.Tap(path);
+		}
+
+		/// <summary>Taps again while what the tap opens has not come (a tap the screen is not ready for is lost).</summary>
+		public void TapUntil(string path, string shown)
+		{
+			Until(() =>
+			{
+				if (Find(shown) == null)
+					Tap(path);
+				return Find(shown) != null;
+			});
 		}
 
 		public bool Shows(string text)

@@ -16,6 +16,37 @@ namespace Samurai.Tests
 			return HomePlayer.Find(path).GetComponent<UILabel>().text;
 		}
 
+		/// <summary>The gift box's gems pay for a draw at the gacha; the count of samurai before it.</summary>
+		static int DrawASamurai(HomePlayer player)
+		{
+			player.Scene("HomeGiftBox");
+			player.Tap("UIGiftBox/Open");
+			player.Tap("UIGiftCategoryGet/Receive");
+			HomePlayer.Until(() => player.Player.PresentCount == 0);
+			int count = player.Player.SamuraiList.Count;
+			player.Scene("HomeGacha");
+			player.Tap("SummonButton01/Button");
+			player.Tap("BtnConfirmOKDisp/BtnConfirmOK");
+			// The draw's story demo waits for its skip.
+			player.Tap("UI/SkipButton");
+			HomePlayer.Until(() => HomePlayer.Find("ResultDlg/BtnResultOK") != null);
+			HomePlayer.Frames(150);
+			player.Tap("ResultDlg/BtnResultOK");
+			Assert.Equal(count + 1, player.Player.SamuraiList.Count);
+			return count;
+		}
+
+		/// <summary>From the unit list, the first samurai's upgrade with the other one as its material.</summary>
+		static void UpgradeWithTheDrawnSamurai(HomePlayer player)
+		{
+			player.Game.SceneManager.NextScene("HomeUnitGrowthDetail?FromGlobalMenu=1");
+			HomePlayer.Until(() => SceneManager.GetActiveScene().name == "HomeUnitGrowthDetail");
+			player.Tap("UIUnitList/List/Scroll View/Grid/Item(Clone)");
+			player.Tap("UIUnitGrowthDetailAccessory/BtnPowerUp");
+			player.Tap("UIStrengtheningConfirmDlg/ButtonSamurai");
+			player.Tap("UIStrengtheningConfirmDlg/List/Scroll View/Grid/SamuraiThumb(Clone)");
+		}
+
 		/// <summary>
 		/// A samurai drawn at the gacha is the material of the first one's upgrade: it is gone, the
 		/// first one gains the level its exp gives and the money goes down by the cost that the dialog showed.
@@ -26,26 +57,9 @@ namespace Samurai.Tests
 			if (!QuestGame.InOwnProcess(nameof(UpgradeFromTheUnitListUsesUpTheMaterialAndItsCost)))
 				return;
 			HomePlayer player = HomePlayer.Get();
-			player.Scene("HomeGiftBox");
-			player.Tap("UIGiftBox/Open");
-			player.Tap("UIGiftCategoryGet/Receive");
-			HomePlayer.Until(() => player.Player.PresentCount == 0);
-			int count = player.Player.SamuraiList.Count;
-			player.Scene("HomeGacha");
-			player.Tap("SummonButton01/Button");
-			player.Tap("BtnConfirmOKDisp/BtnConfirmOK");
-			HomePlayer.Until(() => HomePlayer.Find("ResultDlg/BtnResultOK") != null);
-			HomePlayer.Frames(150);
-			player.Tap("ResultDlg/BtnResultOK");
-			Assert.Equal(count + 1, player.Player.SamuraiList.Count);
-
+			int count = DrawASamurai(player);
 			int money = player.Player.Money;
-			player.Game.SceneManager.NextScene("HomeUnitGrowthDetail?FromGlobalMenu=1");
-			HomePlayer.Until(() => SceneManager.GetActiveScene().name == "HomeUnitGrowthDetail");
-			player.Tap("UIUnitList/List/Scroll View/Grid/Item(Clone)");
-			player.Tap("UIUnitGrowthDetailAccessory/BtnPowerUp");
-			player.Tap("UIStrengtheningConfirmDlg/ButtonSamurai");
-			player.Tap("UIStrengtheningConfirmDlg/List/Scroll View/Grid/SamuraiThumb(Clone)");
+			UpgradeWithTheDrawnSamurai(player);
 			int cost = int.Parse(Label("UIStrengtheningConfirmDlg/LabelUseMoney"));
 			Assert.True(cost > 0);
 			player.Tap("UIStrengtheningConfirmDlg/ButtonOk");
@@ -125,6 +139,32 @@ namespace Samurai.Tests
 				.Where(x => x.name == "SamuraiThumb(Clone)" && x.parent.name == "ThumbGrid" && x.gameObject.activeInHierarchy && !x.Find("Unknown").gameObject.activeSelf)
 				.Select(x => x.Find("No/Num").GetComponent<UILabel>().text).ToArray();
 			Assert.Equal(new[] { "001" }, known);
+		}
+
+		/// <summary>
+		/// With the money spent at the pharmacy, the upgrade's cost is more than the player has:
+		/// the game's own check shows its shortage dialog and the material stays.
+		/// </summary>
+		[Fact]
+		public void UpgradeThePlayerCannotPayIsRefused()
+		{
+			if (!QuestGame.InOwnProcess(nameof(UpgradeThePlayerCannotPayIsRefused)))
+				return;
+			HomePlayer player = HomePlayer.Get();
+			int count = DrawASamurai(player);
+			HomePlayer.Run(player.Game.ParamManager.GameServer.GetMissionList());
+			player.Scene(player.Game.ParamManager.Mission.GetScene(102));
+			player.Tap("UIFacilityPharmacy/ScrollView/GoodsList/Grid/UIFacilityPharmacyGoods/Button");
+			player.Tap("UIFacilityCompoundingDialog/ExecButton");
+			HomePlayer.Until(() => player.Player.ItemList.find(eItemCategory.Mobile, 1) != null);
+			int money = player.Player.Money;
+			UpgradeWithTheDrawnSamurai(player);
+			Assert.True(int.Parse(Label("UIStrengtheningConfirmDlg/LabelUseMoney")) > money);
+			player.Tap("UIStrengtheningConfirmDlg/ButtonOk");
+			HomePlayer.Until(() => player.Shows("HomeFusionShortageMoney"));
+			HomePlayer.Frames(60);
+			Assert.Equal(count + 1, player.Player.SamuraiList.Count);
+			Assert.Equal(money, player.Player.Money);
 		}
 	}
 }

@@ -238,6 +238,39 @@ namespace Samurai.Tests
 			}
 		}
 
+		/// <summary>
+		/// A new player's samurai wins the first floor's battle; back at the tower his cure is
+		/// refused for want of gems. At the next start the tower shows the second floor to climb,
+		/// and the gift box's gems pay for the cure.
+		/// </summary>
+		[Fact]
+		public void TowerFloorWonIsKeptAtTheNextStartAndItsCureIsPaidInGems()
+		{
+			using (LocalGame game = new LocalGame())
+			{
+				string data = LocalGame.NewDataFolder();
+				string log = game.Start(data, NewPlayerToHome + "tap Btn_BattleMenu\ntap Btn_Yomotu\nscreen\n"
+					+ "tap UITowerTop/ListUpRoot/ListUp\ntap VGrid/SamuraiThumb(Clone)\ntap UITowerSamuraiList/OkRoot/Ok\ntap UITowerSamuraiListCheckDialog/YesRoot/Yes\n"
+					+ "tap UITowerTop/ChallengeButtonRoot/ChallengeButton\ntap UITowerEntry/Edit\ntap VGrid/SamuraiThumb(Clone)\ntap UIPartyOrganizationDialog/Btn_Ok\n"
+					+ "tap UITowerEntry/Entry\ntap UIMain/UIControlPanel/AutoButton\ntap UIFinish/Tap\ntap UIResult/CloseBtn\nscreen\n"
+					+ "tap UITowerTop/RecoveryRoot/Recovery\nscreen\nquit\n");
+				Assert.Contains("scene: FieldResult", log);
+				string refused = log.Substring(log.LastIndexOf("UITowerTop/RecoveryRoot/Recovery"));
+				Assert.Contains("button UI_Over Root/UITowerRecoveryDialog/BuyRoot/Buy", refused);
+				Assert.DoesNotContain("UITowerRecoveryDialog/OkRoot/Ok", refused);
+
+				log = game.Start(data, "tap StartButton\nscreen\ntap ButtonRoot/Button\nscreen\nscreen\n"
+					+ "tap UIMain/Present\nscreen\ntap UIGiftBox/Open\ntap UIGiftCategoryGet/Receive\ntap UIGiftBox/Back\nscreen\n"
+					+ "tap Btn_BattleMenu\ntap Btn_Yomotu\nscreen\ntap UITowerTop/RecoveryRoot/Recovery\ntap UITowerRecoveryDialog/OkRoot/Ok\ntap YesNo/NoButton\nscreen\nquit\n");
+				Assert.Contains("  label TowerHierarchy_001_002\n", log);
+				lock (game.paths)
+				{
+					Assert.Contains("api/v1/tower/end", game.paths);
+					Assert.Contains("api/v1/tower/cure", game.paths);
+				}
+			}
+		}
+
 		static DateTime Now { get { return DateTime.Now; } }
 
 		/// <summary>The server's parameters of a tower challenge, as getTowerParam receives them.</summary>

@@ -1,0 +1,130 @@
+using System.Linq;
+using Samurai.App.Common;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Samurai.Tests
+{
+	/// <summary>
+	/// The samurai's growth through the unit list's shipped views, against the server stand-in's
+	/// answers from the player's state.
+	/// </summary>
+	public class GrowthTests
+	{
+		static string Label(string path)
+		{
+			return HomePlayer.Find(path).GetComponent<UILabel>().text;
+		}
+
+		/// <summary>
+		/// A samurai drawn at the gacha is the material of the first one's upgrade: it is gone, the
+		/// first one gains the level its exp gives and the money goes down by the cost that the dialog showed.
+		/// </summary>
+		[Fact]
+		public void UpgradeFromTheUnitListUsesUpTheMaterialAndItsCost()
+		{
+			if (!QuestGame.InOwnProcess(nameof(UpgradeFromTheUnitListUsesUpTheMaterialAndItsCost)))
+				return;
+			HomePlayer player = HomePlayer.Get();
+			player.Scene("HomeGiftBox");
+			player.Tap("UIGiftBox/Open");
+			player.Tap("UIGiftCategoryGet/Receive");
+			HomePlayer.Until(() => player.Player.PresentCount == 0);
+			int count = player.Player.SamuraiList.Count;
+			player.Scene("HomeGacha");
+			player.Tap("SummonButton01/Button");
+			player.Tap("BtnConfirmOKDisp/BtnConfirmOK");
+			HomePlayer.Until(() => HomePlayer.Find("ResultDlg/BtnResultOK") != null);
+			HomePlayer.Frames(150);
+			player.Tap("ResultDlg/BtnResultOK");
+			Assert.Equal(count + 1, player.Player.SamuraiList.Count);
+
+			int money = player.Player.Money;
+			player.Game.SceneManager.NextScene("HomeUnitGrowthDetail?FromGlobalMenu=1");
+			HomePlayer.Until(() => SceneManager.GetActiveScene().name == "HomeUnitGrowthDetail");
+			player.Tap("UIUnitList/List/Scroll View/Grid/Item(Clone)");
+			player.Tap("UIUnitGrowthDetailAccessory/BtnPowerUp");
+			player.Tap("UIStrengtheningConfirmDlg/ButtonSamurai");
+			player.Tap("UIStrengtheningConfirmDlg/List/Scroll View/Grid/SamuraiThumb(Clone)");
+			int cost = int.Parse(Label("UIStrengtheningConfirmDlg/LabelUseMoney"));
+			Assert.True(cost > 0);
+			player.Tap("UIStrengtheningConfirmDlg/ButtonOk");
+			HomePlayer.Until(() => player.Player.SamuraiList.Count == count);
+			Assert.Equal(money - cost, player.Player.Money);
+			// The drawn No0001's 100 exp are the Exp table's level 2.
+			Assert.Equal(2, player.Player.SamuraiList.Cast<cSamurai>().Single().Level);
+		}
+
+		/// <summary>
+		/// The samurai put into the second party from the party organization is in that party
+		/// again when the game reads the player's param anew, as it does after a restart.
+		/// </summary>
+		[Fact]
+		public void PartyOrganizationIsKeptForTheNextSignIn()
+		{
+			if (!QuestGame.InOwnProcess(nameof(PartyOrganizationIsKeptForTheNextSignIn)))
+				return;
+			HomePlayer player = HomePlayer.Get();
+			cSamurai samurai = player.Player.SamuraiList.First();
+			Assert.Null(player.Player.getDeck(1).Samurai[0]);
+			player.Scene("HomePartyOrganization");
+			player.Tap("UIPartyOrganization/Btn_PartyNext");
+			player.Tap("mbMemberBack01/Button");
+			player.Tap("VGrid/SamuraiThumb(Clone)");
+			player.Tap("UIPartyOrganization/Btn_return");
+			HomePlayer.Until(() => SceneManager.GetActiveScene().name == "HomeMain");
+			HomePlayer.Run(player.Game.ParamManager.GameServer.syncPlayer());
+			Assert.Equal(samurai.Serial, player.Player.getDeck(1).Samurai[0].Serial);
+		}
+
+		/// <summary>
+		/// A mobile item made at the pharmacy (reached by its mission link) is sold from the
+		/// inventory: it is gone and the money rises by its sale price.
+		/// </summary>
+		[Fact]
+		public void ItemMadeAtThePharmacySellsFromTheInventory()
+		{
+			if (!QuestGame.InOwnProcess(nameof(ItemMadeAtThePharmacySellsFromTheInventory)))
+				return;
+			HomePlayer player = HomePlayer.Get();
+			HomePlayer.Run(player.Game.ParamManager.GameServer.GetMissionList());
+			player.Scene(player.Game.ParamManager.Mission.GetScene(102));
+			player.Tap("UIFacilityPharmacy/ScrollView/GoodsList/Grid/UIFacilityPharmacyGoods/Button");
+			player.Tap("UIFacilityCompoundingDialog/ExecButton");
+			HomePlayer.Until(() => player.Player.ItemList.find(eItemCategory.Mobile, 1) != null);
+			int price = player.Player.ItemList.find(eItemCategory.Mobile, 1).SellPrice, money = player.Player.Money;
+			Assert.True(price > 0);
+			player.Scene("HomeInventry");
+			player.Tap("UIInventry/Filter2");
+			player.Tap("UIInventry/Grid/ItemThumb(Clone)");
+			player.Tap("SliderSelect/OkButton");
+			player.Tap("YesNo/YesButton");
+			HomePlayer.Until(() => player.Player.Money == money + price);
+			Assert.Null(player.Player.ItemList.find(eItemCategory.Mobile, 1));
+		}
+
+		/// <summary>
+		/// The catalog's samurai list shows the samurai that the player holds (the new player's
+		/// No0001) and keeps the others of the master data unknown.
+		/// </summary>
+		[Fact]
+		public void CatalogShowsTheSamuraiThePlayerHas()
+		{
+			if (!QuestGame.InOwnProcess(nameof(CatalogShowsTheSamuraiThePlayerHas)))
+				return;
+			HomePlayer player = HomePlayer.Get();
+			player.Scene("HomeCatalog");
+			UIButton[] menu = UnityEngine.Object.FindObjectsOfType<UIButton>().Where(x => x.gameObject.activeInHierarchy && x.transform.parent.name == "UICatalogListitemMenu").ToArray();
+			// The menu's second entry is the samurai's.
+			UICamera.Notify(menu[1].gameObject, "OnPress", true);
+			UICamera.Notify(menu[1].gameObject, "OnPress", false);
+			UICamera.Notify(menu[1].gameObject, "OnClick", null);
+			HomePlayer.Until(() => HomePlayer.Find("ThumbGrid/SamuraiThumb(Clone)") != null);
+			HomePlayer.Frames(60);
+			string[] known = UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>()
+				.Where(x => x.name == "SamuraiThumb(Clone)" && x.parent.name == "ThumbGrid" && x.gameObject.activeInHierarchy && !x.Find("Unknown").gameObject.activeSelf)
+				.Select(x => x.Find("No/Num").GetComponent<UILabel>().text).ToArray();
+			Assert.Equal(new[] { "001" }, known);
+		}
+	}
+}

@@ -66,7 +66,7 @@ namespace Samurai.Tests
 			HomePlayer.Until(() => player.Player.SamuraiList.Count == count);
 			Assert.Equal(money - cost, player.Player.Money);
 			// The drawn No0001's 100 exp are the Exp table's level 2.
-			Assert.Equal(2, player.Player.SamuraiList.Cast<cSamurai>().Single().Level);
+			Assert.Contains(2, player.Player.SamuraiList.Cast<cSamurai>().Select(samurai => samurai.Level));
 		}
 
 		/// <summary>

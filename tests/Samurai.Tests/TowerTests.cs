@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Samurai.App;
 using Samurai.App.Common;
@@ -219,7 +220,7 @@ namespace Samurai.Tests
 				string log = game.Start(data, NewPlayerToHome + "tap Btn_BattleMenu\ntap Btn_Yomotu\nscreen\n"
 					+ "tap UITowerTop/ListUpRoot/ListUp\ntap VGrid/SamuraiThumb(Clone)\ntap UITowerSamuraiList/OkRoot/Ok\ntap UITowerSamuraiListCheckDialog/YesRoot/Yes\nscreen\n"
 					+ "tap UITowerTop/ChallengeButtonRoot/ChallengeButton\ntap UITowerEntry/Edit\ntap VGrid/SamuraiThumb(Clone)\ntap UIPartyOrganizationDialog/Btn_Ok\n"
-					+ "tap UITowerEntry/Entry\nscreen\nscreen\nscreen\nquit\n");
+					+ "tap UITowerEntry/Entry\n" + string.Concat(Enumerable.Repeat("screen\n", 10)) + "quit\n");
 				Assert.Contains("scene: TowerMain", log);
 				Assert.Contains("button UI_Over Root/UITowerTop/ChallengeButtonRoot/ChallengeButton", log);
 				Assert.Contains("scene: BattleMain", log);

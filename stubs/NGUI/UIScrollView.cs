@@ -158,13 +158,13 @@ public class UIScrollView : MonoBehaviour
 		foreach (System.Action<UIScrollView> action in mActions.ToArray()) action(this);
 	}
 
-	/// <summary>Shows the content from the corner that contentPivot names (top-left by default).</summary>
 	/// <summary>A press on the content (through a UIDragScrollView); its release recentres a centring child.</summary>
 	public void Press(bool pressed)
 	{
 		if (!pressed && centerOnChild != null && centerOnChild.enabled) centerOnChild.Recenter();
 	}
 
+	/// <summary>Shows the content from the corner that contentPivot names (top-left by default).</summary>
 	public void ResetPosition()
 	{
 		if (!NGUITools.GetActive(gameObject)) return;

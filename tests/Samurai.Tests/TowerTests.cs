@@ -253,9 +253,10 @@ namespace Samurai.Tests
 				string log = game.Start(data, NewPlayerToHome + "tap Btn_BattleMenu\ntap Btn_Yomotu\nscreen\n"
 					+ "tap UITowerTop/ListUpRoot/ListUp\ntap VGrid/SamuraiThumb(Clone)\ntap UITowerSamuraiList/OkRoot/Ok\ntap UITowerSamuraiListCheckDialog/YesRoot/Yes\n"
 					+ "tap UITowerTop/ChallengeButtonRoot/ChallengeButton\ntap UITowerEntry/Edit\ntap VGrid/SamuraiThumb(Clone)\ntap UIPartyOrganizationDialog/Btn_Ok\n"
-					+ "tap UITowerEntry/Entry\ntap UIMain/UIControlPanel/AutoButton\ntap UIFinish/Tap\ntap UIResult/CloseBtn\nscreen\n"
+					+ "tap UITowerEntry/Entry\n" + string.Concat(Enumerable.Repeat("screen\n", 6))
+					+ "tap UIMain/UIControlPanel/AutoButton\ntap UIFinish/Tap\ntap UIResult/CloseBtn\nscreen\n"
 					+ "tap UITowerTop/RecoveryRoot/Recovery\nscreen\nquit\n");
-				Assert.Contains("scene: FieldResult", log);
+				Assert.Contains("scene: FieldResult", log.Substring(log.IndexOf("UITowerEntry/Entry")));
 				string refused = log.Substring(log.LastIndexOf("UITowerTop/RecoveryRoot/Recovery"));
 				Assert.Contains("button UI_Over Root/UITowerRecoveryDialog/BuyRoot/Buy", refused);
 				Assert.DoesNotContain("UITowerRecoveryDialog/OkRoot/Ok", refused);

@@ -179,8 +179,9 @@ namespace Samurai.Tests
 
 		/// <summary>
 		/// A new player opens PvP from the home menu, puts his samurai in the attack deck and, after
-		/// switching decks, in the defence deck, picks the first opponent of the list and fights him
-		/// with the battle skipped: the result shows, and the record lists the opponent.
+		/// switching decks, in the defence deck, picks the first opponent of the list and fights him:
+		/// the versus battle plays turn by turn, fast forwarded, to its result, and the record lists
+		/// the opponent and the ranking the player.
 		/// </summary>
 		[Fact]
 		public void PvPFromTheHomeMenuSetsItsDecksFightsAnOpponentAndKeepsTheRecord()
@@ -190,14 +191,19 @@ namespace Samurai.Tests
 				string log = game.Start(LocalGame.NewDataFolder(), NewPlayerToHome + "tap Btn_BattleMenu\ntap Btn_PVP\nscreen\n"
 					+ "tap UIPvPTop/Left/Organization\ntap VGrid/SamuraiThumb(Clone)\ntap UIPartyOrganizationDialog/Btn_Ok\n"
 					+ "tap UIPvPTop/Left/AttackDeck\ntap UIPvPTop/Left/Organization\ntap VGrid/SamuraiThumb(Clone)\ntap UIPartyOrganizationDialog/Btn_Ok\n"
-					+ "tap UIPvPTop/Right/VS\nscreen\ntap UIPvPVS/Center/Skip\ntap UIPvPVS/Center/BattleStart\nscreen\n"
-					+ "tap UIPvPResultSamuraiDialog(Clone)/Close\ntap UIPvPResult/Skip\nscreen\ntap UIPvPTop/Right/Record\nscreen\nquit\n");
-				Assert.Contains("scene: PVPMain", log);
+					+ "tap UIPvPTop/Right/VS\nscreen\ntap UIPvPVS/Center/BattleStart\nscreen\nscreen\nscreen\ntap UIMain/UIPvpMain/FFButton\n"
+					+ string.Concat(Enumerable.Repeat("screen\n", 20)) + "tap UIPvPResultSamuraiDialog(Clone)/Close\n"
+					+ string.Concat(Enumerable.Repeat("screen\n", 10)) + "tap UIPvPResult/Skip\nscreen\n"
+					+ "tap UIPvPTop/Right/Record\nscreen\ntap UIPvPRecord(Clone)/Close\ntap UIPvPTop/Right/Ranking\nscreen\nquit\n");
 				Assert.Contains("button UIPvPVS/Right/ScrollView/Grid/OpponentBase(Clone)", log);
-				Assert.Contains("button UIPvPResult/Skip", log);
+				string battle = log.Substring(log.IndexOf("scene: BattleMain", log.IndexOf("scene: PVPMain")));
+				Assert.Contains("  label /30\n", battle);
+				Assert.Contains("scene: PVPMain", battle);
+				Assert.Contains("button UIPvPResult/Skip", battle);
 				string record = log.Substring(log.LastIndexOf("UIPvPTop/Right/Record"));
 				Assert.Contains("button UI_Over Root/UIPvPRecord(Clone)/Close", record);
 				Assert.Contains("  label Dojo\n", record);
+				Assert.Contains("button UIPvPRanking/MyRank/", record);
 				lock (game.paths)
 				{
 					Assert.Equal(2, game.paths.FindAll(p => p == "api/v1/deck/pvpdeck").Count);

@@ -61,6 +61,28 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
+		/// The six equip items that the tutorial's foe drops fit every slot of her grade at once;
+		/// the game's own check then offers her grade-up, which the server grants.
+		/// </summary>
+		[Fact]
+		public void TheKunoichiGradesUpOnceEverySlotIsFitted()
+		{
+			using (LocalGame game = new LocalGame())
+			{
+				string log = game.Start(LocalGame.NewDataFolder(), NewPlayerToHome + "tap Btn_Kunoichi\nhold Grid/KunoichiThumb\nscreen\n"
+					+ "tap Accessory/AllEquipButton\nscreen\ntap UIUnitEquipAllConfirmDialog/OkButton\nscreen\ntap Accessory/GradeUP\nscreen\n"
+					+ "tap UIUnitGradeUpConfirmDlg/GradeUpEnable/BtnYes\nscreen\nquit\n");
+				Assert.Contains("button UIKunoichiDetail/Accessory/GradeUP", log);
+				Assert.DoesNotContain("button UIKunoichiDetail/Accessory/GradeUP", log.Substring(log.LastIndexOf("tap UI_Over Root/UIUnitGradeUpConfirmDlg")));
+				lock (game.paths)
+				{
+					Assert.Contains("api/v1/kunoichi/itemall", game.paths);
+					Assert.Contains("api/v1/kunoichi/gradeup", game.paths);
+				}
+			}
+		}
+
+		/// <summary>
 		/// The event and character quest menus open and go back; the story quests open on their
 		/// parts, the scenario select lists the story and opens it, its first part lists the quests
 		/// that the master data holds, and the chosen one's entry hands off to the field.

@@ -950,9 +950,6 @@ namespace Samurai.App.Common
                 {
                     m_IsOpenDialog = true;
                     cGameManager.StartCoroutine(ExecuteAllEquip(m_Kunoichi));
-                    // Runs right after the coroutine starts. The dialog may already exist from an
-                    // earlier run, or still be null on the first one.
-                    m_EquipAllDialog.Destroy(true);
                 }
                 else if (m_MoneyRecord != m_Player.Money)
                 {

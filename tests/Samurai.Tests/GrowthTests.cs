@@ -70,6 +70,29 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
+		/// From the training reached by its mission link, a samurai goes into the first course's empty
+		/// place: it is in training and the money goes down by the course's cost for its level.
+		/// </summary>
+		[Fact]
+		public void TrainingReachedByItsMissionTakesASamuraiForItsCost()
+		{
+			if (!QuestGame.InOwnProcess(nameof(TrainingReachedByItsMissionTakesASamuraiForItsCost)))
+				return;
+			HomePlayer player = HomePlayer.Get();
+			HomePlayer.Run(player.Game.ParamManager.GameServer.GetMissionList());
+			player.Scene(player.Game.ParamManager.Mission.GetScene(103));
+			int money = player.Player.Money;
+			player.Tap("UIFacilityTrainingTop/Center/BeginnerButton");
+			player.Tap("UIFacilityTrainingStatusItem/Base");
+			player.Tap("UIFacilityTrainingCharaSelectItem/Base");
+			player.Tap("UIFacilityTrainingCharaSelect/Center/DecideButton");
+			player.Tap("UIFacilityTrainingConfirmDlg/Center/YesButton");
+			HomePlayer.Until(() => player.Player.SamuraiList.Any(x => x.Training == eTraining.Beginner));
+			cSamurai samurai = player.Player.SamuraiList.First(x => x.Training == eTraining.Beginner);
+			Assert.Equal(money - player.Game.ParamManager.Training.getCost(eTraining.Beginner, samurai), player.Player.Money);
+		}
+
+		/// <summary>
 		/// The samurai put into the second party from the party organization is in that party
 		/// again when the game reads the player's param anew, as it does after a restart.
 		/// </summary>

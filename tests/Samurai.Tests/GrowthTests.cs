@@ -11,6 +11,9 @@ namespace Samurai.Tests
 	/// </summary>
 	public class GrowthTests
 	{
+		/// <summary>No0001's evolved form and the material samurai of the master data.</summary>
+		static readonly eSamurai Evolved = (eSamurai)2, Material = (eSamurai)3;
+
 		static string Label(string path)
 		{
 			return HomePlayer.Find(path).GetComponent<UILabel>().text;
@@ -67,6 +70,49 @@ namespace Samurai.Tests
 			Assert.Equal(money - cost, player.Player.Money);
 			// The drawn No0001's 100 exp are the Exp table's level 2.
 			Assert.Contains(2, player.Player.SamuraiList.Cast<cSamurai>().Select(samurai => samurai.Level));
+		}
+
+		/// <summary>
+		/// The gift box's two material samurai: before the first samurai is at its level cap, the
+		/// evolution dialog's own check keeps it from evolving; one material brings it to the cap, and
+		/// the other is the material of its evolution into the next form, for the rarity-up cost.
+		/// </summary>
+		[Fact]
+		public void SamuraiAtItsLevelCapEvolvesWithTheGiftBoxMaterial()
+		{
+			if (!QuestGame.InOwnProcess(nameof(SamuraiAtItsLevelCapEvolvesWithTheGiftBoxMaterial)))
+				return;
+			HomePlayer player = HomePlayer.Get();
+			player.Scene("HomeGiftBox");
+			player.Tap("UIGiftBox/Open");
+			player.Tap("UIGiftCategoryGet/Receive");
+			HomePlayer.Until(() => player.Player.getSamuraiCount(Material) == 2);
+			player.Game.SceneManager.NextScene("HomeUnitGrowthDetail?FromGlobalMenu=1");
+			player.Tap("UIUnitList/List/Scroll View/Grid/Item(Clone)");
+			player.Tap("UIUnitGrowthDetailStatus/Evo/EvoButton");
+			player.Tap("UIEvolutionConfirmDlg/YesButton");
+			HomePlayer.Frames(60);
+			player.Tap("UIEvolutionConfirmDlg/CancelButton");
+			HomePlayer.Until(() => HomePlayer.Find("UIEvolutionConfirmDlg/CancelButton") == null);
+			Assert.Equal(2, player.Player.getSamuraiCount(Material));
+			player.Tap("UIUnitGrowthDetailAccessory/BtnPowerUp");
+			player.Tap("UIStrengtheningConfirmDlg/ButtonMaterial");
+			player.Tap("UIStrengtheningConfirmDlg/List/Scroll View/Grid/SamuraiThumb(Clone)");
+			// The count slider opens at the one that reaches the level cap.
+			player.Tap("SliderSelect/OkButton");
+			player.Tap("UIStrengtheningConfirmDlg/ButtonOk");
+			HomePlayer.Until(() => player.Player.getSamuraiCount(Material) == 1);
+			// The upgrade dialog stays for more upgrades until it is closed.
+			player.Tap("UIStrengtheningConfirmDlg/ButtonClose");
+			int money = player.Player.Money;
+			player.Tap("UIUnitGrowthDetailStatus/Evo/EvoButton");
+			HomePlayer.Until(() => HomePlayer.Find("UIEvolutionConfirmDlg/UseMoney") != null);
+			HomePlayer.Frames(30);
+			int cost = int.Parse(Label("UIEvolutionConfirmDlg/UseMoney"));
+			player.Tap("UIEvolutionConfirmDlg/YesButton");
+			HomePlayer.Until(() => player.Player.getSamuraiCount(Evolved) == 1);
+			Assert.Equal(0, player.Player.getSamuraiCount(Material));
+			Assert.Equal(money - cost, player.Player.Money);
 		}
 
 		/// <summary>

@@ -12,8 +12,8 @@ namespace GameServer
 		const int CategoryMobile = 2, CategoryWeapon = 10, CategoryMoney = 11, CategorySamurai = 12, CategoryGem = 14, CategoryPoint = 15,
 			CategoryMedal = 20, CategorySoulCoin = 29, CategorySkillCoin = 30;
 
-		/// <summary>The welcome presents (category, ID, count): three of boost item 1, gems for one draw at the gacha and two material samurai No0003.</summary>
-		static readonly int[][] g_welcomePresents = { new[] { 1, 1, 3 }, new[] { CategoryGem, 0, 60 }, new[] { CategorySamurai, 3, 2 } };
+		/// <summary>The welcome presents (category, ID, count): three of boost item 1, gems for one draw at the gacha, two material samurai No0003 and rune 1.</summary>
+		static readonly int[][] g_welcomePresents = { new[] { 1, 1, 3 }, new[] { CategoryGem, 0, 60 }, new[] { CategorySamurai, 3, 2 }, new[] { CategoryRune, 1, 1 } };
 
 		/// <summary>What a choice ticket offers: one of these, by slot.</summary>
 		static readonly int[][] g_chooseItems = { new[] { CategorySamurai, 1, 1 }, new[] { CategorySamurai, 2, 1 }, new[] { CategoryMoney, 0, 10000 } };
@@ -51,7 +51,7 @@ namespace GameServer
 
 		/// <summary>
 		/// Adds an item to what the player owns and answers it as the client reads it: a samurai
-		/// or weapon becomes a new unit, whose serial the answer's Count carries (a material samurai joins its stack).
+		/// weapon or rune becomes a new unit, whose serial the answer's Count carries (a material samurai joins its stack).
 		/// </summary>
 		static Dictionary<string, object> Give(Player player, int category, uint id, uint count)
 		{
@@ -75,6 +75,8 @@ namespace GameServer
 				return Item(category, id, Convert.ToUInt32(NewSamurai(player, id)["Serial"]));
 			case CategoryWeapon:
 				return Item(category, id, Convert.ToUInt32(NewWeapon(player, id)["Serial"]));
+			case CategoryRune:
+				return Item(category, id, Convert.ToUInt32(NewRune(player, id)["Serial"]));
 			}
 			Dictionary<string, object> owned = player.List("ItemList").Cast<Dictionary<string, object>>()
 				.FirstOrDefault(x => Convert.ToInt32(x["Category"]) == category && Convert.ToUInt32(x["ID"]) == id);

@@ -216,7 +216,7 @@ namespace GameServer
 				if (unit.ContainsKey("Runes"))
 					((List<object>)unit["Runes"]).RemoveAll(x => serials.Contains(Field((Dictionary<string, object>)x, "Serial")));
 			RemoveUnits(player, "Runes", serials);
-			player.param["Money"] = player.Number("Money") + runes.Sum(x => 0);
+			player.param["Money"] = player.Number("Money") + runes.Sum(RunePrice);
 			return Json(Ok(new Dictionary<string, object> { { "Money", player.Number("Money") } }));
 		}
 

@@ -256,14 +256,14 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Room for samurai and for weapons that a new player has; the master data gives only what
+		/// Room for samurai, weapons and runes that a new player has; the master data gives only what
 		/// gems add to it and its most (Constants).
 		/// </summary>
 		const int FirstSlots = 50;
 
 		/// <summary>
-		/// A new player: level 1 with its AP max, no money or gems, room for FirstSlots samurai and
-		/// weapons, and the units that the game's first run gives (FirstUnits).
+		/// A new player: level 1 with its AP max, no money or gems, room for FirstSlots samurai,
+		/// weapons and runes, and the units that the game's first run gives (FirstUnits).
 		/// </summary>
 		static Dictionary<string, object> NewPlayerParam(Player player)
 		{
@@ -276,7 +276,7 @@ namespace GameServer
 			foreach (string key in new[] { "KunoichiList", "SamuraiList", "WeaponList", "ItemList", "FacilityList", "Deck", "PvPAttackDeck",
 				"PvPDefenceDeck", "MobileItemList", "EventItemList", "MissionList", "IntimateList", "TowerSamuraiList", "Spa", "Runes" })
 				param[key] = new List<object>();
-			param["SamuraiSlots"] = param["WeaponSlots"] = FirstSlots;
+			param["SamuraiSlots"] = param["WeaponSlots"] = param["RuneMax"] = FirstSlots;
 			FirstUnits(param);
 			param["Ap"] = ApMax(1);
 			return param;

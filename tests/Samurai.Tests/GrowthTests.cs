@@ -46,8 +46,18 @@ namespace Samurai.Tests
 			HomePlayer.Until(() => SceneManager.GetActiveScene().name == "HomeUnitGrowthDetail");
 			player.Tap("UIUnitList/List/Scroll View/Grid/Item(Clone)");
 			player.Tap("UIUnitGrowthDetailAccessory/BtnPowerUp");
-			player.Tap("UIStrengtheningConfirmDlg/ButtonSamurai");
-			player.Tap("UIStrengtheningConfirmDlg/List/Scroll View/Grid/SamuraiThumb(Clone)");
+			// The samurai tab (with its count) in place of the material tab's stacks.
+			player.TapUntil("UIStrengtheningConfirmDlg/ButtonSamurai", "UIStrengtheningConfirmDlg/SamuraiCountRoot");
+			HomePlayer.Frames(60);
+			// The drawn one among the samurai that may be a material (the others of the list add no cost).
+			foreach (UnityEngine.Transform thumb in HomePlayer.Find("UIStrengtheningConfirmDlg/List/Scroll View/Grid").transform.Cast<UnityEngine.Transform>().Where(x => x.gameObject.activeInHierarchy).ToList())
+				if (Label("UIStrengtheningConfirmDlg/LabelUseMoney") == "0")
+				{
+					UICamera.Notify(thumb.gameObject, "OnPress", true);
+					UICamera.Notify(thumb.gameObject, "OnPress", false);
+					UICamera.Notify(thumb.gameObject, "OnClick", null);
+					HomePlayer.Frames(60);
+				}
 		}
 
 		/// <summary>
@@ -136,6 +146,31 @@ namespace Samurai.Tests
 			HomePlayer.Until(() => player.Player.SamuraiList.Any(x => x.Training == eTraining.Beginner));
 			cSamurai samurai = player.Player.SamuraiList.First(x => x.Training == eTraining.Beginner);
 			Assert.Equal(money - player.Game.ParamManager.Training.getCost(eTraining.Beginner, samurai), player.Player.Money);
+		}
+
+		/// <summary>
+		/// The gift box's rune sells from the rune list: it is gone and the money rises by its price
+		/// and its effect's from the Rune tables.
+		/// </summary>
+		[Fact]
+		public void GiftBoxRuneSellsFromTheRuneListForItsPrice()
+		{
+			if (!QuestGame.InOwnProcess(nameof(GiftBoxRuneSellsFromTheRuneListForItsPrice)))
+				return;
+			HomePlayer player = HomePlayer.Get();
+			player.Scene("HomeGiftBox");
+			player.Tap("UIGiftBox/Open");
+			player.Tap("UIGiftCategoryGet/Receive");
+			HomePlayer.Until(() => player.Player.getRuneList().Count == 1);
+			int money = player.Player.Money, price = player.Player.getRuneList()[0].Prise();
+			Assert.Equal(500, price);
+			player.Scene("HomeRuneList");
+			player.Tap("UIRuneList/SellButton");
+			player.Tap("UIRuneList/List/ScrollView/Grid/ItemThumb(Clone)");
+			player.Tap("UIRuneList/SellOKButton");
+			player.Tap("UIRuneListSellDialog/YesButton");
+			HomePlayer.Until(() => player.Player.getRuneList().Count == 0);
+			Assert.Equal(money + price, player.Player.Money);
 		}
 
 		/// <summary>

@@ -21,7 +21,7 @@ namespace Samurai.Tests
 			if (!QuestGame.InOwnProcess(nameof(GiftBoxPresentsPayForOneGachaDrawWhoseDemoPlaysAndASecondIsRefused)))
 				return;
 			HomePlayer player = HomePlayer.Get();
-			int samurai = player.Player.SamuraiList.Count, gems = player.Player.Gem;
+			int gems = player.Player.Gem;
 			cItem owned = player.Player.ItemList.find(eItemCategory.Boost, 1);
 			int boosts = owned == null ? 0 : owned.Count;
 
@@ -31,6 +31,8 @@ namespace Samurai.Tests
 			HomePlayer.Until(() => player.Player.PresentCount == 0);
 			Assert.Equal(boosts + 3, player.Player.ItemList.find(eItemCategory.Boost, 1).Count);
 			Assert.Equal(gems + 60, player.Player.Gem);
+			// The gift box's material samurai are a stack of the list.
+			int samurai = player.Player.SamuraiList.Count;
 
 			player.Scene("HomeGacha");
 			player.TapUntil("SummonButton01/Button", "BtnConfirmOKDisp/BtnConfirmOK");

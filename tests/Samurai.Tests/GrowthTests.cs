@@ -11,6 +11,9 @@ namespace Samurai.Tests
 	/// </summary>
 	public class GrowthTests
 	{
+		/// <summary>No0001's evolved form and the material samurai of the master data.</summary>
+		static readonly eSamurai Evolved = (eSamurai)2, Material = (eSamurai)3;
+
 		static string Label(string path)
 		{
 			return HomePlayer.Find(path).GetComponent<UILabel>().text;
@@ -43,8 +46,18 @@ namespace Samurai.Tests
 			HomePlayer.Until(() => SceneManager.GetActiveScene().name == "HomeUnitGrowthDetail");
 			player.Tap("UIUnitList/List/Scroll View/Grid/Item(Clone)");
 			player.Tap("UIUnitGrowthDetailAccessory/BtnPowerUp");
-			player.Tap("UIStrengtheningConfirmDlg/ButtonSamurai");
-			player.Tap("UIStrengtheningConfirmDlg/List/Scroll View/Grid/SamuraiThumb(Clone)");
+			// The samurai tab (with its count) in place of the material tab's stacks.
+			player.TapUntil("UIStrengtheningConfirmDlg/ButtonSamurai", "UIStrengtheningConfirmDlg/SamuraiCountRoot");
+			HomePlayer.Frames(60);
+			// The drawn one among the samurai that may be a material (the others of the list add no cost).
+			foreach (UnityEngine.Transform thumb in HomePlayer.Find("UIStrengtheningConfirmDlg/List/Scroll View/Grid").transform.Cast<UnityEngine.Transform>().Where(x => x.gameObject.activeInHierarchy).ToList())
+				if (Label("UIStrengtheningConfirmDlg/LabelUseMoney") == "0")
+				{
+					UICamera.Notify(thumb.gameObject, "OnPress", true);
+					UICamera.Notify(thumb.gameObject, "OnPress", false);
+					UICamera.Notify(thumb.gameObject, "OnClick", null);
+					HomePlayer.Frames(60);
+				}
 		}
 
 		/// <summary>
@@ -67,6 +80,97 @@ namespace Samurai.Tests
 			Assert.Equal(money - cost, player.Player.Money);
 			// The drawn No0001's 100 exp are the Exp table's level 2.
 			Assert.Contains(2, player.Player.SamuraiList.Cast<cSamurai>().Select(samurai => samurai.Level));
+		}
+
+		/// <summary>
+		/// The gift box's two material samurai: before the first samurai is at its level cap, the
+		/// evolution dialog's own check keeps it from evolving; one material brings it to the cap, and
+		/// the other is the material of its evolution into the next form, for the rarity-up cost.
+		/// </summary>
+		[Fact]
+		public void SamuraiAtItsLevelCapEvolvesWithTheGiftBoxMaterial()
+		{
+			if (!QuestGame.InOwnProcess(nameof(SamuraiAtItsLevelCapEvolvesWithTheGiftBoxMaterial)))
+				return;
+			HomePlayer player = HomePlayer.Get();
+			player.Scene("HomeGiftBox");
+			player.Tap("UIGiftBox/Open");
+			player.Tap("UIGiftCategoryGet/Receive");
+			HomePlayer.Until(() => player.Player.getSamuraiCount(Material) == 2);
+			player.Game.SceneManager.NextScene("HomeUnitGrowthDetail?FromGlobalMenu=1");
+			player.Tap("UIUnitList/List/Scroll View/Grid/Item(Clone)");
+			player.Tap("UIUnitGrowthDetailStatus/Evo/EvoButton");
+			player.Tap("UIEvolutionConfirmDlg/YesButton");
+			HomePlayer.Frames(60);
+			player.Tap("UIEvolutionConfirmDlg/CancelButton");
+			HomePlayer.Until(() => HomePlayer.Find("UIEvolutionConfirmDlg/CancelButton") == null);
+			Assert.Equal(2, player.Player.getSamuraiCount(Material));
+			player.Tap("UIUnitGrowthDetailAccessory/BtnPowerUp");
+			player.Tap("UIStrengtheningConfirmDlg/ButtonMaterial");
+			player.Tap("UIStrengtheningConfirmDlg/List/Scroll View/Grid/SamuraiThumb(Clone)");
+			// The count slider opens at the one that reaches the level cap.
+			player.Tap("SliderSelect/OkButton");
+			player.Tap("UIStrengtheningConfirmDlg/ButtonOk");
+			HomePlayer.Until(() => player.Player.getSamuraiCount(Material) == 1);
+			// The upgrade dialog stays for more upgrades until it is closed.
+			player.Tap("UIStrengtheningConfirmDlg/ButtonClose");
+			int money = player.Player.Money;
+			player.Tap("UIUnitGrowthDetailStatus/Evo/EvoButton");
+			HomePlayer.Until(() => HomePlayer.Find("UIEvolutionConfirmDlg/UseMoney") != null);
+			HomePlayer.Frames(30);
+			int cost = int.Parse(Label("UIEvolutionConfirmDlg/UseMoney"));
+			player.Tap("UIEvolutionConfirmDlg/YesButton");
+			HomePlayer.Until(() => player.Player.getSamuraiCount(Evolved) == 1);
+			Assert.Equal(0, player.Player.getSamuraiCount(Material));
+			Assert.Equal(money - cost, player.Player.Money);
+		}
+
+		/// <summary>
+		/// From the training reached by its mission link, a samurai goes into the first course's empty
+		/// place: it is in training and the money goes down by the course's cost for its level.
+		/// </summary>
+		[Fact]
+		public void TrainingReachedByItsMissionTakesASamuraiForItsCost()
+		{
+			if (!QuestGame.InOwnProcess(nameof(TrainingReachedByItsMissionTakesASamuraiForItsCost)))
+				return;
+			HomePlayer player = HomePlayer.Get();
+			HomePlayer.Run(player.Game.ParamManager.GameServer.GetMissionList());
+			player.Scene(player.Game.ParamManager.Mission.GetScene(103));
+			int money = player.Player.Money;
+			player.Tap("UIFacilityTrainingTop/Center/BeginnerButton");
+			player.Tap("UIFacilityTrainingStatusItem/Base");
+			player.Tap("UIFacilityTrainingCharaSelectItem/Base");
+			player.Tap("UIFacilityTrainingCharaSelect/Center/DecideButton");
+			player.Tap("UIFacilityTrainingConfirmDlg/Center/YesButton");
+			HomePlayer.Until(() => player.Player.SamuraiList.Any(x => x.Training == eTraining.Beginner));
+			cSamurai samurai = player.Player.SamuraiList.First(x => x.Training == eTraining.Beginner);
+			Assert.Equal(money - player.Game.ParamManager.Training.getCost(eTraining.Beginner, samurai), player.Player.Money);
+		}
+
+		/// <summary>
+		/// The gift box's rune sells from the rune list: it is gone and the money rises by its price
+		/// and its effect's from the Rune tables.
+		/// </summary>
+		[Fact]
+		public void GiftBoxRuneSellsFromTheRuneListForItsPrice()
+		{
+			if (!QuestGame.InOwnProcess(nameof(GiftBoxRuneSellsFromTheRuneListForItsPrice)))
+				return;
+			HomePlayer player = HomePlayer.Get();
+			player.Scene("HomeGiftBox");
+			player.Tap("UIGiftBox/Open");
+			player.Tap("UIGiftCategoryGet/Receive");
+			HomePlayer.Until(() => player.Player.getRuneList().Count == 1);
+			int money = player.Player.Money, price = player.Player.getRuneList()[0].Prise();
+			Assert.Equal(500, price);
+			player.Scene("HomeRuneList");
+			player.Tap("UIRuneList/SellButton");
+			player.Tap("UIRuneList/List/ScrollView/Grid/ItemThumb(Clone)");
+			player.Tap("UIRuneList/SellOKButton");
+			player.Tap("UIRuneListSellDialog/YesButton");
+			HomePlayer.Until(() => player.Player.getRuneList().Count == 0);
+			Assert.Equal(money + price, player.Player.Money);
 		}
 
 		/// <summary>

@@ -248,7 +248,9 @@ namespace Samurai.App.Battle
 		public bool isMenuButtonPressed()
 		{
 			if( m_MenuButton.enabled == false )	return false;
-			return m_MenuButton.Pressed;
+			bool pressed = m_MenuButton.Pressed;
+			m_MenuButton.Reset();
+			return pressed;
 		}
 		
 		//============================================================

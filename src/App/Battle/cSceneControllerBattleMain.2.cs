@@ -1093,6 +1093,11 @@ namespace Samurai.App.Battle
             yield return cGameManager.StartCoroutine(ui.Execute());
 
             m_Retire = ui.Retire;
+            if (m_Retire)
+            {
+                m_ResultStatus = Samurai.App.Field.eBattleResult.Lose;
+                m_TurnState = eTurnState.Lose;
+            }
 
             ui.Destroy(true);
             ui = null;

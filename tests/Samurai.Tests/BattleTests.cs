@@ -637,6 +637,41 @@ namespace Samurai.Tests
 			}
 		}
 
+		/// <summary>
+		/// Quest 2's boss beats a player past the first tutorial: the continue dialog offers him, who
+		/// has no gems, only to buy some; declined and given up, the battle and the quest end lost.
+		/// </summary>
+		[Fact]
+		public void LostBattleOffersTheContinueForGemsAndGivesUp()
+		{
+			if (!QuestGame.InOwnProcess(nameof(LostBattleOffersTheContinueForGemsAndGivesUp)))
+				return;
+			using (QuestGame game = new QuestGame())
+			{
+				QuestGame.Params.TutorialTable.FirstProcess = cTutorialTable.eFirstProcess.End;
+				game.Enter(2);
+				game.Touch("UIMain/Touch");
+				game.Touch("UIMain/Touch");
+				QuestGame.Until(() => game.Scene == "BattleMain", 30);
+				QuestGame.Until(() =>
+				{
+					if (State("m_CommandSelectState") == "Target")
+						game.Tap("UITargetOne/Button");
+					return QuestGame.Find("UIContinue/NoButton") != null;
+				}, 120);
+				QuestGame.Frames(60);
+				Assert.NotNull(QuestGame.Find("UIContinue/BuyGemButtonObj/BuyButton"));
+				Assert.Null(QuestGame.Find("UIContinue/ContinueButtonObj/YesButton"));
+				game.Tap("UIContinue/NoButton");
+				QuestGame.Until(() => QuestGame.Find("UIContinue/ContinueButtonObj/YesButton") != null, 30);
+				QuestGame.Frames(30);
+				game.Tap("UIContinue/ContinueButtonObj/YesButton");
+				QuestGame.Until(() => game.Scene != "BattleMain", 60);
+				Assert.Contains("api/v1/quest/endmap", game.server.paths);
+				Assert.DoesNotContain("api/v1/quest/retry", game.server.paths);
+			}
+		}
+
 		const string NewPlayerToHome = "tap StartButton\ntap YesButton\ntap Random\ntap SignUp\nscreen\ntap ButtonRoot/Button\nscreen\n" + LocalGame.TutorialQuest
 			+ "tap ButtonRoot/Button\nscreen\ntap UILoginBonus/Button\nscreen\ntap UILoginBonus/Button\nscreen\nscreen\n";
 

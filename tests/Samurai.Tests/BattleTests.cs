@@ -636,5 +636,72 @@ namespace Samurai.Tests
 				Assert.Equal("BattleMain", game.Scene);
 			}
 		}
+
+		/// <summary>
+		/// Quest 2's boss beats a player past the first tutorial: the continue dialog offers him, who
+		/// has no gems, only to buy some; declined and given up, the battle and the quest end lost.
+		/// </summary>
+		[Fact]
+		public void LostBattleOffersTheContinueForGemsAndGivesUp()
+		{
+			if (!QuestGame.InOwnProcess(nameof(LostBattleOffersTheContinueForGemsAndGivesUp)))
+				return;
+			using (QuestGame game = new QuestGame())
+			{
+				QuestGame.Params.TutorialTable.FirstProcess = cTutorialTable.eFirstProcess.End;
+				game.Enter(2);
+				game.Touch("UIMain/Touch");
+				game.Touch("UIMain/Touch");
+				QuestGame.Until(() => game.Scene == "BattleMain", 30);
+				QuestGame.Until(() =>
+				{
+					if (State("m_CommandSelectState") == "Target")
+						game.Tap("UITargetOne/Button");
+					return QuestGame.Find("UIContinue/NoButton") != null;
+				}, 120);
+				QuestGame.Frames(60);
+				Assert.NotNull(QuestGame.Find("UIContinue/BuyGemButtonObj/BuyButton"));
+				Assert.Null(QuestGame.Find("UIContinue/ContinueButtonObj/YesButton"));
+				game.Tap("UIContinue/NoButton");
+				QuestGame.Until(() => QuestGame.Find("UIContinue/ContinueButtonObj/YesButton") != null, 30);
+				QuestGame.Frames(30);
+				game.Tap("UIContinue/ContinueButtonObj/YesButton");
+				QuestGame.Until(() => game.Scene != "BattleMain", 60);
+				Assert.Contains("api/v1/quest/endmap", game.server.paths);
+				Assert.DoesNotContain("api/v1/quest/retry", game.server.paths);
+			}
+		}
+
+		const string NewPlayerToHome = "tap StartButton\ntap YesButton\ntap Random\ntap SignUp\nscreen\ntap ButtonRoot/Button\nscreen\n" + LocalGame.TutorialQuest
+			+ "tap ButtonRoot/Button\nscreen\ntap UILoginBonus/Button\nscreen\ntap UILoginBonus/Button\nscreen\nscreen\n";
+
+		/// <summary>
+		/// From the home menu a new player starts quest 1, walks to its boss and, in the battle, gives
+		/// up through the battle menu's retire: the retire is confirmed, the game-over view shows, the
+		/// quest ends lost and the player is back at home.
+		/// </summary>
+		[Fact]
+		public void BattleRetiredFromItsMenuEndsTheQuestAtTheQuestSelect()
+		{
+			using (LocalGame game = new LocalGame())
+			{
+				string walk = "tap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/StepR\nscreen\ntap UIMain/StepL\nscreen\n"
+					+ string.Concat(System.Linq.Enumerable.Repeat("tap UIMain/Touch\nscreen\n", 4));
+				string log = game.Start(LocalGame.NewDataFolder(), NewPlayerToHome + "tap Btn_QuestMenu\ntap Btn_Story\nscreen\ntap UIScenarioPartMenu/Story\nscreen\n"
+					+ "tap UIScenarioSelectItem/Button\nscreen\ntap UIScenarioPartSelect/Part1\nscreen\ntap UIQuestStageItem/Back\ntap UIQuestEntry/EntryButton\n"
+					+ string.Concat(System.Linq.Enumerable.Repeat("screen\n", 10)) + walk + "screen\nscreen\ntap UIControlPanel/MenuButton\nscreen\n"
+					+ "tap UIQuestMenu/button_retire\nscreen\ntap UIRetreat/YesButton\n" + string.Concat(System.Linq.Enumerable.Repeat("screen\n", 8)) + "quit\n");
+				string battle = log.Substring(log.LastIndexOf("scene: BattleMain"));
+				Assert.Contains("button UIQuestMenu/button_retire", battle);
+				Assert.Contains("button UIQuestMenu/UIRetreat/YesButton", battle);
+				Assert.Contains("UIQuestFailure\n", battle);
+				Assert.Contains("scene: HomeQuestSelect", battle);
+				lock (game.paths)
+				{
+					Assert.Contains("api/v1/battle/end", game.paths);
+					Assert.Contains("api/v1/quest/endmap", game.paths);
+				}
+			}
+		}
 	}
 }

@@ -12,8 +12,11 @@ namespace GameServer
 		const int CategoryMobile = 2, CategoryWeapon = 10, CategoryMoney = 11, CategorySamurai = 12, CategoryGem = 14, CategoryPoint = 15,
 			CategoryMedal = 20, CategorySoulCoin = 29, CategorySkillCoin = 30;
 
-		/// <summary>The welcome presents (category, ID, count): three of boost item 1 and gems for one draw at the gacha.</summary>
-		static readonly int[][] g_welcomePresents = { new[] { 1, 1, 3 }, new[] { CategoryGem, 0, 60 } };
+		/// <summary>
+		/// The welcome presents (category, ID, count): three of boost item 1, gems for one draw at the gacha
+		/// and two swords (one to compose at the smith with the other).
+		/// </summary>
+		static readonly int[][] g_welcomePresents = { new[] { 1, 1, 3 }, new[] { CategoryGem, 0, 60 }, new[] { CategoryWeapon, 1002, 1 }, new[] { CategoryWeapon, 1002, 1 } };
 
 		/// <summary>What a choice ticket offers: one of these, by slot.</summary>
 		static readonly int[][] g_chooseItems = { new[] { CategorySamurai, 1, 1 }, new[] { CategorySamurai, 2, 1 }, new[] { CategoryMoney, 0, 10000 } };

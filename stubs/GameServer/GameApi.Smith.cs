@@ -8,6 +8,70 @@ namespace GameServer
 {
 	public partial class GameApi
 	{
+		/// <summary>Money a point of composite exp costs (the Constants' composite price, AddExp*10).</summary>
+		const long CompositePricePerExp = 10;
+
+		/// <summary>
+		/// The weapon rows of the Item table (cWeaponData.load): the mix value and the price of each
+		/// weapon ID, which its rows give in ID order.
+		/// </summary>
+		static List<int[]> WeaponTable()
+		{
+			List<int[]> rows = new List<int[]>();
+			using (MasterTable table = MasterTable.Open("Item"))
+			{
+				if (table == null)
+					return rows;
+				int count = table.Int();
+				for (int i = 0; i < count; i++)
+				{
+					table.Skip(7);
+					byte flags = table.Byte();
+					table.UShort();
+					int mix = table.Int();
+					table.Skip(14 * 4);
+					int price = table.Int();
+					table.Skip(2 + 6 * 2 + 2 + 1);
+					if (flags != 0)
+						break;
+					table.UShort();
+					table.Text();
+					rows.Add(new[] { mix, price });
+				}
+			}
+			return rows;
+		}
+
+		/// <summary>The level a weapon's exp reaches in the Exp table's weapon rows (short level, short limit, int exp).</summary>
+		static int WeaponLevel(long exp)
+		{
+			int level = 1;
+			using (MasterTable table = MasterTable.Open("Exp"))
+			{
+				if (table == null)
+					return level;
+				table.Skip(table.Int() * (8 + 25 * 2));
+				table.Skip(table.Int() * 8);
+				table.Skip(table.Int() * 20);
+				table.Skip(table.Int() * 8);
+				table.Skip(table.Int() * 16);
+				table.Skip(table.Int() * 8);
+				int count = table.Int();
+				for (int i = 0; i < count; i++)
+				{
+					short row = table.Short();
+					table.Short();
+					if (row > 0 && table.Int() <= exp)
+						level = row;
+				}
+			}
+			return level;
+		}
+
+		/// <summary>
+		/// Feeds the material weapons to the base: each adds its mix value to the base's exp for that
+		/// exp times CompositePricePerExp, refused when the player is short.
+		/// </summary>
 		[Api("api/v1/smith/composite")]
 		Reply SmithComposite(Player player, Dictionary<string, JsonElement> request)
 		{
@@ -17,8 +81,13 @@ namespace GameServer
 			List<Dictionary<string, object>> feed = materials.Select(x => FindSerial(player, "WeaponList", x)).ToList();
 			if (weapon == null || materials.Length == 0 || feed.Any(x => x == null) || materials.Contains(serial) || materials.Distinct().Count() != materials.Length)
 				return Refuse();
+			List<int[]> weapons = WeaponTable();
+			long exp = feed.Sum(x => Field(x, "ID") < weapons.Count ? weapons[(int)Field(x, "ID")][0] : 0);
+			if (!player.Spend("Money", exp * CompositePricePerExp))
+				return Refuse();
 			RemoveUnits(player, "WeaponList", materials);
-			weapon["Exp"] = Field(weapon, "Exp") + feed.Sum(x => Field(x, "Exp") + 1);
+			weapon["Exp"] = Field(weapon, "Exp") + exp;
+			weapon["Level"] = WeaponLevel(Field(weapon, "Exp"));
 			return Json(Ok(new Dictionary<string, object> { { "param", weapon }, { "kunoichi", new object[0] }, { "money", player.Number("Money") } }));
 		}
 
@@ -44,6 +113,15 @@ namespace GameServer
 		Reply SmithDrillList(Player player, Dictionary<string, JsonElement> request)
 		{
 			return Json(Ok(new Dictionary<string, object> { { "drillWeapons", new object[0] } }));
+		}
+
+		/// <summary>The player's weapons of the serials asked (a comma-separated list).</summary>
+		[Api("api/v1/weapon/params")]
+		Reply WeaponParams(Player player, Dictionary<string, JsonElement> request)
+		{
+			List<object> weapons = (Text(request, "serial") ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries)
+				.Select(x => (object)FindSerial(player, "WeaponList", long.Parse(x))).Where(x => x != null).ToList();
+			return Json(Ok(new Dictionary<string, object> { { "param", weapons } }));
 		}
 
 		[Api("api/v1/weapon/sell")]

@@ -9,9 +9,9 @@ namespace Samurai.Tests
 	public class SmithTests
 	{
 		/// <summary>
-		/// The gift box's two swords: at the smith one is composed with the other, which is gone; the
-		/// composite's demo plays and hands back to the smith, the sword gains the level its exp gives
-		/// and the money goes down by the composite's cost.
+		/// The gift box's two swords: at the smith one is composed with the other, which is gone, the
+		/// sword gains the level its exp gives and the money goes down by the composite's cost; the
+		/// composite's demo plays its cuts to the level up and hands back to the smith at a tap.
 		/// </summary>
 		[Fact]
 		public void SmithComposesASwordWithAnotherAndItsDemoPlays()
@@ -34,6 +34,11 @@ namespace Samurai.Tests
 			HomePlayer.Until(() => player.Player.WeaponList.Count == 1);
 			Assert.Equal(money - 1000, player.Player.Money);
 			Assert.Equal(2, player.Player.WeaponList[0].Level);
+			// The demo's cuts have played through to the level up's, which waits for a tap.
+			HomePlayer.Until(() => HomePlayer.Find("DemoSceneweaponCutweapon_strength/Cuts/Cut3LevelUp") != null);
+			Assert.Null(HomePlayer.Find("DemoSceneweaponCutweapon_strength/Cuts/Cut1"));
+			player.Tap("DemoSceneweaponCutweapon_strength/Input");
+			HomePlayer.Until(() => HomePlayer.Find("DemoSceneweaponCutweapon_strength") == null && HomePlayer.Find("UIFacilitySmithMaterialWeaponList/DecideButton") != null);
 		}
 	}
 }

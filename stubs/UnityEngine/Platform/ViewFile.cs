@@ -138,8 +138,12 @@ namespace UnityEngine
 				so.OnCreated();
 				return so;
 			}
-			if (type == typeof(RuntimeAnimatorController) && e.ValueKind == JsonValueKind.Object)
-				return new RuntimeAnimatorController();
+			if ((type == typeof(RuntimeAnimatorController) || type == typeof(AnimationClip)) && e.ValueKind == JsonValueKind.Object)
+			{
+				Object inline = (Object)Activator.CreateInstance(type, true);
+				SetFields(inline, e, root, where);
+				return inline;
+			}
 			if (type == typeof(GameObject) && e.ValueKind == JsonValueKind.Object)
 				return Prefab(e, where);
 			if (typeof(Object).IsAssignableFrom(type))

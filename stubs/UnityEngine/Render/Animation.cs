@@ -1,13 +1,27 @@
-// Stand-in for Unity's engine: legacy Animation and AnimationClip (clips kept; nothing plays).
+// Stand-in for Unity's engine: legacy Animation, AnimationClip and its events (clips kept; nothing plays).
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
+	public sealed class AnimationEvent
+	{
+		public string functionName;
+		public string stringParameter;
+	}
+
 	public sealed class AnimationClip : Object
 	{
+		AnimationEvent[] m_Events = new AnimationEvent[0];
+
 		public float length
 		{
 			get { return 0f; }
+		}
+
+		public AnimationEvent[] events
+		{
+			get { return m_Events; }
+			set { m_Events = value; }
 		}
 	}
 

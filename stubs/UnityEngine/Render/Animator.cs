@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine: Animator and its state info (states and parameters kept; every state reports it has played through).
+// Stand-in for Unity's engine: Animator and its state info (states and parameters kept; every state reports it has played through, a trigger's clip at once with its events).
 using System.Collections.Generic;
 using System.Text;
 
@@ -39,9 +39,11 @@ namespace UnityEngine
 
 	public class RuntimeAnimatorController : Object
 	{
+		AnimationClip[] m_AnimationClips = new AnimationClip[0];
+
 		public AnimationClip[] animationClips
 		{
-			get { return new AnimationClip[0]; }
+			get { return m_AnimationClips; }
 		}
 	}
 
@@ -189,9 +191,14 @@ namespace UnityEngine
 			SetTrigger(StringToHash(name));
 		}
 
+		/// <summary>The controller's clip of the trigger's name plays through at once: its events reach the Animator's object.</summary>
 		public void SetTrigger(int id)
 		{
 			m_Parameters[id] = true;
+			foreach (AnimationClip clip in m_Controller == null ? new AnimationClip[0] : m_Controller.animationClips)
+				if (StringToHash(clip.name) == id)
+					foreach (AnimationEvent e in clip.events)
+						gameObject.SendMessage(e.functionName, e.stringParameter, SendMessageOptions.DontRequireReceiver);
 		}
 
 		public void SetBool(string name, bool value)

@@ -9,7 +9,7 @@ namespace Samurai.Tests
 	public class SmithTests
 	{
 		/// <summary>
-		/// The gift box's two swords: at the smith one is composed with the other, which is gone, the
+		/// The gift box's two swords show in the weapon list; at the smith one is composed with the other, which is gone, the
 		/// sword gains the level its exp gives and the money goes down by the composite's cost; the
 		/// composite's demo plays its cuts to the level up and hands back to the smith at a tap.
 		/// </summary>
@@ -25,6 +25,10 @@ namespace Samurai.Tests
 			HomePlayer.Until(() => player.Player.PresentCount == 0);
 			Assert.Equal(2, player.Player.WeaponList.Count);
 			int money = player.Player.Money;
+
+			player.Scene("HomeWeaponList");
+			HomePlayer.Until(() => HomePlayer.Find("UIWeaponList/List/Grid/ItemThumb(Clone)") != null);
+			Assert.Equal("2", HomePlayer.Find("UIWeaponList/CountBase/Count").GetComponent<UILabel>().text);
 
 			player.Scene("HomeSmith");
 			player.Tap("CompositeButton");

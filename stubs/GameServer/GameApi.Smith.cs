@@ -100,13 +100,18 @@ namespace GameServer
 			return Json(Ok(new Dictionary<string, object> { { "param", weapon }, { "money", player.Number("Money") } }));
 		}
 
+		/// <summary>Repairs the weapons for their prices (the Constants' repair price), refused when the player is short.</summary>
 		[Api("api/v1/smith/repair")]
 		Reply SmithRepair(Player player, Dictionary<string, JsonElement> request)
 		{
 			long[] serials = Numbers(request, "weapon");
-			if (serials.Length == 0 || serials.Any(x => FindSerial(player, "WeaponList", x) == null))
+			List<Dictionary<string, object>> repaired = serials.Select(x => FindSerial(player, "WeaponList", x)).ToList();
+			if (serials.Length == 0 || repaired.Any(x => x == null))
 				return Refuse();
-			return Json(Ok(new Dictionary<string, object> { { "money", player.Number("Money") } }));
+			List<int[]> weapons = WeaponTable();
+			if (!player.Spend("Money", repaired.Sum(x => Field(x, "ID") < weapons.Count ? weapons[(int)Field(x, "ID")][1] : 0)))
+				return Refuse();
+			return Json(Ok(new Dictionary<string, object>()));
 		}
 
 		[Api("api/v1/smith/drill/weapon/list")]

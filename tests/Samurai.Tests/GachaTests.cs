@@ -49,6 +49,44 @@ namespace Samurai.Tests
 			player.Tap("ConfirmDlg/BtnConfirmCancel");
 		}
 
+		/// <summary>
+		/// The gift box's gems pay for a draw at the weapon gacha: its cut demo plays and the drawn
+		/// sword joins the player's weapons.
+		/// </summary>
+		[Fact]
+		public void WeaponGachaDrawPlaysItsCutAndTheSwordJoins()
+		{
+			if (!QuestGame.InOwnProcess(nameof(WeaponGachaDrawPlaysItsCutAndTheSwordJoins)))
+				return;
+			HomePlayer player = HomePlayer.Get();
+			player.Scene("HomeGiftBox");
+			player.Tap("UIGiftBox/Open");
+			player.Tap("UIGiftCategoryGet/Receive");
+			HomePlayer.Until(() => player.Player.PresentCount == 0);
+			int weapons = player.Player.WeaponList.Count, gems = player.Player.Gem;
+
+			player.Scene("HomeGacha");
+			player.Tap("UIGacha/TopRoot/TabBtn02");
+			HomePlayer.Frames(60);
+			player.TapUntil("SummonButton01/Button", "BtnConfirmOKDisp/BtnConfirmOK");
+			HomePlayer.Frames(10);
+			// Tapped here, not through HomePlayer.Tap, whose frames after the tap would pass the whole demo.
+			UnityEngine.GameObject ok = HomePlayer.Find("BtnConfirmOKDisp/BtnConfirmOK");
+			UICamera.Notify(ok, "OnPress", true);
+			UICamera.Notify(ok, "OnPress", false);
+			UICamera.Notify(ok, "OnClick", null);
+			// The cut demo's cuts play through by their animations' events, in turn, to the last
+			// (which stays shown while the others are hidden), and hand on to the result.
+			HomePlayer.Until(() => HomePlayer.Find("DemoSceneWeaponGachaCutMain/Cuts/Cut3") != null);
+			Assert.Null(HomePlayer.Find("DemoSceneWeaponGachaCutMain/Cuts/Cut1"));
+			HomePlayer.Until(() => HomePlayer.Find("ResultDlg/BtnResultOK") != null);
+			Assert.Equal("HomeGacha", SceneManager.GetActiveScene().name);
+			Assert.Equal(weapons + 1, player.Player.WeaponList.Count);
+			Assert.Equal(gems - 50, player.Player.Gem);
+			HomePlayer.Frames(150);
+			player.Tap("ResultDlg/BtnResultOK");
+		}
+
 		static int Mobile(HomePlayer player)
 		{
 			cItem item = player.Player.ItemList.find(eItemCategory.Mobile, 1);

@@ -17,29 +17,100 @@ namespace GameServer
 		/// </summary>
 		static List<int[]> WeaponTable()
 		{
+			using (MasterTable table = MasterTable.Open("Item"))
+				return table == null ? new List<int[]>() : WeaponRows(table);
+		}
+
+		static List<int[]> WeaponRows(MasterTable table)
+		{
+			List<int[]> rows = new List<int[]>();
+			int count = table.Int();
+			for (int i = 0; i < count; i++)
+			{
+				table.Skip(7);
+				byte flags = table.Byte();
+				table.UShort();
+				int mix = table.Int();
+				table.Skip(14 * 4);
+				int price = table.Int();
+				table.Skip(2 + 6 * 2 + 2 + 1);
+				if (flags != 0)
+					break;
+				table.UShort();
+				table.Text();
+				rows.Add(new[] { mix, price });
+			}
+			return rows;
+		}
+
+		/// <summary>
+		/// The equip rows of the Item table (cEquipItemData.load), after the weapon, weapon progress,
+		/// boost and mobile rows: the price, then the four material IDs and their four counts.
+		/// </summary>
+		static List<int[]> EquipTable()
+		{
 			List<int[]> rows = new List<int[]>();
 			using (MasterTable table = MasterTable.Open("Item"))
 			{
 				if (table == null)
 					return rows;
+				WeaponRows(table);
+				table.Skip(table.Int() * 10);
+				table.Skip(table.Int() * 12);
+				table.Skip(table.Int() * 38);
 				int count = table.Int();
 				for (int i = 0; i < count; i++)
 				{
-					table.Skip(7);
-					byte flags = table.Byte();
-					table.UShort();
-					int mix = table.Int();
-					table.Skip(14 * 4);
-					int price = table.Int();
-					table.Skip(2 + 6 * 2 + 2 + 1);
-					if (flags != 0)
-						break;
-					table.UShort();
-					table.Text();
-					rows.Add(new[] { mix, price });
+					table.Skip(1 + 1 + 2 + 4 + 14 * 4);
+					int[] row = new int[9];
+					row[0] = table.Int();
+					for (int m = 1; m < 5; m++)
+						row[m] = table.UShort();
+					for (int m = 5; m < 9; m++)
+						row[m] = table.Byte();
+					table.Skip(2 + 1);
+					rows.Add(row);
 				}
 			}
 			return rows;
+		}
+
+		const int CategoryEquip = 3, CategoryMaterial = 4;
+
+		static Dictionary<string, object> OwnedItem(Player player, int category, long id)
+		{
+			return player.List("ItemList").Cast<Dictionary<string, object>>()
+				.FirstOrDefault(x => Convert.ToInt32(x["Category"]) == category && Convert.ToInt64(x["ID"]) == id);
+		}
+
+		/// <summary>
+		/// Makes an equip item of its materials for its price (the Constants' create cost, EI_cost),
+		/// refused when the player is short of either.
+		/// </summary>
+		[Api("api/v1/smith/create")]
+		Reply SmithCreate(Player player, Dictionary<string, JsonElement> request)
+		{
+			long id = Number(request, "id");
+			List<int[]> equips = EquipTable();
+			if (id <= 0 || id >= equips.Count)
+				return Refuse();
+			int[] equip = equips[(int)id];
+			for (int m = 1; m < 5; m++)
+			{
+				Dictionary<string, object> owned = equip[m] == 0 ? null : OwnedItem(player, CategoryMaterial, equip[m]);
+				if (equip[m] != 0 && (owned == null || Convert.ToInt64(owned["Count"]) < equip[m + 4]))
+					return Refuse();
+			}
+			if (!player.Spend("Money", equip[0]))
+				return Refuse();
+			for (int m = 1; m < 5; m++)
+				if (equip[m] != 0)
+				{
+					Dictionary<string, object> owned = OwnedItem(player, CategoryMaterial, equip[m]);
+					owned["Count"] = Convert.ToInt64(owned["Count"]) - equip[m + 4];
+				}
+			Give(player, CategoryEquip, (uint)id, 1);
+			return Json(Ok(new Dictionary<string, object> { { "money", player.Number("Money") } }));
 		}
 
 		/// <summary>The level a weapon's exp reaches in the Exp table's weapon rows (short level, short limit, int exp).</summary>

@@ -14,9 +14,9 @@ namespace GameServer
 
 		/// <summary>
 		/// The welcome presents (category, ID, count): three of boost item 1, gems for one draw at the gacha
-		/// and two swords (one to compose at the smith with the other).
+		/// and three swords (one to compose at the smith with the others).
 		/// </summary>
-		static readonly int[][] g_welcomePresents = { new[] { 1, 1, 3 }, new[] { CategoryGem, 0, 60 }, new[] { CategoryWeapon, 1002, 1 }, new[] { CategoryWeapon, 1002, 1 } };
+		static readonly int[][] g_welcomePresents = { new[] { 1, 1, 3 }, new[] { CategoryGem, 0, 60 }, new[] { CategoryWeapon, 1002, 1 }, new[] { CategoryWeapon, 1002, 1 }, new[] { CategoryWeapon, 1002, 1 } };
 
 		/// <summary>What a choice ticket offers: one of these, by slot.</summary>
 		static readonly int[][] g_chooseItems = { new[] { CategorySamurai, 1, 1 }, new[] { CategorySamurai, 2, 1 }, new[] { CategoryMoney, 0, 10000 } };

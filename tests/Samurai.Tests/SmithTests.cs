@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -8,10 +9,27 @@ namespace Samurai.Tests
 	/// </summary>
 	public class SmithTests
 	{
+		/// <summary>A tap on the second object of the screen at that path.</summary>
+		static void TapSecond(HomePlayer player, string path)
+		{
+			player.Tap(path);
+			UnityEngine.GameObject first = HomePlayer.Find(path);
+			foreach (UnityEngine.Transform t in first.transform.parent)
+				if (t.gameObject != first && t.gameObject.activeInHierarchy && t.name == first.name)
+				{
+					UICamera.Notify(t.gameObject, "OnPress", true);
+					UICamera.Notify(t.gameObject, "OnPress", false);
+					UICamera.Notify(t.gameObject, "OnClick", null);
+					HomePlayer.Frames(45);
+					return;
+				}
+		}
+
 		/// <summary>
-		/// The gift box's two swords show in the weapon list; at the smith one is composed with the other, which is gone, the
-		/// sword gains the level its exp gives and the money goes down by the composite's cost; the
-		/// composite's demo plays its cuts to the level up and hands back to the smith at a tap.
+		/// The gift box's three swords show in the weapon list; at the smith a composite with two
+		/// materials costs more than the player has and is refused by the game's check; with one, the
+		/// material is gone, the sword gains the level its exp gives and the money goes down by the
+		/// composite's cost; its demo plays its cuts to the level up and hands back at a tap.
 		/// </summary>
 		[Fact]
 		public void SmithComposesASwordWithAnotherAndItsDemoPlays()
@@ -23,21 +41,27 @@ namespace Samurai.Tests
 			player.Tap("UIGiftBox/Open");
 			player.Tap("UIGiftCategoryGet/Receive");
 			HomePlayer.Until(() => player.Player.PresentCount == 0);
-			Assert.Equal(2, player.Player.WeaponList.Count);
+			Assert.Equal(3, player.Player.WeaponList.Count);
 			int money = player.Player.Money;
 
 			player.Scene("HomeWeaponList");
 			HomePlayer.Until(() => HomePlayer.Find("UIWeaponList/List/Grid/ItemThumb(Clone)") != null);
-			Assert.Equal("2", HomePlayer.Find("UIWeaponList/CountBase/Count").GetComponent<UILabel>().text);
+			Assert.Equal("3", HomePlayer.Find("UIWeaponList/CountBase/Count").GetComponent<UILabel>().text);
 
 			player.Scene("HomeSmith");
 			player.Tap("CompositeButton");
 			player.Tap("UIFacilitySmithBaseWeaponList/Grid/ItemThumb(Clone)");
+			TapSecond(player, "UIFacilitySmithMaterialWeaponList/Grid/ItemThumb(Clone)");
+			player.Tap("UIFacilitySmithMaterialWeaponList/DecideButton");
+			HomePlayer.Until(() => player.Shows("HomeSmithCaution_ShortageMoney"));
+			Assert.Equal(money, player.Player.Money);
+			player.Tap("CommonDialog/Window/BottomParts/Agree/AgreeButton");
+			player.Tap("UIFacilitySmithMaterialWeaponList/ClearButton");
 			player.Tap("UIFacilitySmithMaterialWeaponList/Grid/ItemThumb(Clone)");
 			player.Tap("UIFacilitySmithMaterialWeaponList/DecideButton");
-			HomePlayer.Until(() => player.Player.WeaponList.Count == 1);
+			HomePlayer.Until(() => player.Player.WeaponList.Count == 2);
 			Assert.Equal(money - 1000, player.Player.Money);
-			Assert.Equal(2, player.Player.WeaponList[0].Level);
+			Assert.Contains(2, player.Player.WeaponList.Select(weapon => weapon.Level));
 			// The demo's cuts have played through to the level up's, which waits for a tap.
 			HomePlayer.Until(() => HomePlayer.Find("DemoSceneweaponCutweapon_strength/Cuts/Cut3LevelUp") != null);
 			Assert.Null(HomePlayer.Find("DemoSceneweaponCutweapon_strength/Cuts/Cut1"));

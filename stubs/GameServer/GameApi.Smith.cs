@@ -200,6 +200,7 @@ namespace GameServer
 			return Json(Ok(new Dictionary<string, object> { { "param", weapons } }));
 		}
 
+		/// <summary>Sells weapons that no samurai holds for their prices (the Constants' sell price).</summary>
 		[Api("api/v1/weapon/sell")]
 		Reply WeaponSell(Player player, Dictionary<string, JsonElement> request)
 		{
@@ -207,6 +208,9 @@ namespace GameServer
 			if (serials.Length == 0 || serials.Any(x => FindSerial(player, "WeaponList", x) == null)
 				|| player.List("SamuraiList").Cast<Dictionary<string, object>>().Any(x => serials.Contains(Field(x, "Weapon"))))
 				return Refuse();
+			List<int[]> weapons = WeaponTable();
+			player.param["Money"] = player.Number("Money") + serials.Select(x => Field(FindSerial(player, "WeaponList", x), "ID"))
+				.Sum(id => id < weapons.Count ? weapons[(int)id][1] : 0);
 			RemoveUnits(player, "WeaponList", serials);
 			return Json(Ok(new Dictionary<string, object> { { "kunoichi", new object[0] }, { "money", player.Number("Money") } }));
 		}

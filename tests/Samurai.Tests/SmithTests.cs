@@ -26,7 +26,8 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
-		/// The gift box's three swords show in the weapon list; at the smith a composite with two
+		/// The gift box's three swords show in the weapon list; from a sword's detail there its upgrade at
+		/// the smith: a composite with two
 		/// materials costs more than the player has and is refused by the game's check; with one, the
 		/// material is gone, the sword gains the level its exp gives and the money goes down by the
 		/// composite's cost; its demo plays its cuts to the level up and hands back at a tap.
@@ -48,9 +49,10 @@ namespace Samurai.Tests
 			HomePlayer.Until(() => HomePlayer.Find("UIWeaponList/List/Grid/ItemThumb(Clone)") != null);
 			Assert.Equal("3", HomePlayer.Find("UIWeaponList/CountBase/Count").GetComponent<UILabel>().text);
 
-			player.Scene("HomeSmith");
-			player.Tap("CompositeButton");
-			player.Tap("UIFacilitySmithBaseWeaponList/Grid/ItemThumb(Clone)");
+			// The first sword's detail, and from it its upgrade at the smith.
+			player.Tap("UIWeaponList/List/Grid/ItemThumb(Clone)");
+			player.Tap("Upgread/UpgreadButton");
+			HomePlayer.Until(() => SceneManager.GetActiveScene().name == "HomeSmith");
 			TapSecond(player, "UIFacilitySmithMaterialWeaponList/Grid/ItemThumb(Clone)");
 			player.Tap("UIFacilitySmithMaterialWeaponList/DecideButton");
 			HomePlayer.Until(() => player.Shows("HomeSmithCaution_ShortageMoney"));

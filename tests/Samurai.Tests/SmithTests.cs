@@ -9,7 +9,7 @@ namespace Samurai.Tests
 	/// </summary>
 	public class SmithTests
 	{
-		/// <summary>A tap on the second object of the screen at that path.</summary>
+		/// <summary>A tap on the object at that path, then on the next one of its name beside it.</summary>
 		static void TapSecond(HomePlayer player, string path)
 		{
 			player.Tap(path);
@@ -26,11 +26,11 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
-		/// The gift box's three swords show in the weapon list; from a sword's detail there its upgrade at
-		/// the smith: a composite with two
-		/// materials costs more than the player has and is refused by the game's check; with one, the
-		/// material is gone, the sword gains the level its exp gives and the money goes down by the
-		/// composite's cost; its demo plays its cuts to the level up and hands back at a tap.
+		/// The gift box's three swords show in the weapon list; from a sword's detail there, its upgrade
+		/// at the smith: a composite with two materials costs more than the player has and is refused by
+		/// the game's check; with one, the material is gone, the sword gains the level its exp gives and
+		/// the money goes down by the composite's cost; its demo plays its cuts to the level up and hands
+		/// back at a tap.
 		/// </summary>
 		[Fact]
 		public void SmithComposesASwordWithAnotherAndItsDemoPlays()

@@ -21,7 +21,6 @@ namespace UnityEngine
 		public AnimationEvent[] events
 		{
 			get { return m_Events; }
-			set { m_Events = value; }
 		}
 	}
 

@@ -44,6 +44,11 @@ namespace Samurai.Network
         private bool abort = false;
 
         public System.Action<Real.MultiplayBattleStartInfo> OnLogin = _ => {};
+        public System.Action<Real.MultiplayBattlePlayerLogin[], int[]> OnAssign = (x, y) => {};
+        public System.Action<Real.MultiplayBattleRewardList> OnExitBattle = _ => {};
+        public System.Action<int> OnExitBattleEscape = _ => {};
+        public System.Action<int> OnExitBattleLose = _ => {};
+        public System.Action<Real.MultiplayBattleQueue[]> OnQueue = _ => {};
         
         private int battleId;
 
@@ -183,26 +188,11 @@ namespace Samurai.Network
         {
             this.peer = peer;
             this.rpc = new Real.BattleClientToBattleServer(peer.Write);
-            this.rpc.OnMultiplayBattleAssign = (x, y) =>
-            {
-                peer.Close("no implements");
-            };
-            this.rpc.OnMultiplayBattleExitBattle = (x) =>
-            {
-                peer.Close("no implements");
-            };
-            this.rpc.OnMultiplayBattleExitBattleEscape = (x) =>
-            {
-                peer.Close("no implements");
-            };
-            this.rpc.OnMultiplayBattleExitBattleLose = (x) =>
-            {
-                peer.Close("no implements");
-            };
-            this.rpc.OnMultiplayBattleQueue = (x) =>
-            {
-                peer.Close("no implements");
-            };
+            this.rpc.OnMultiplayBattleAssign = (x, y) => this.OnAssign(x, y);
+            this.rpc.OnMultiplayBattleExitBattle = (x) => this.OnExitBattle(x);
+            this.rpc.OnMultiplayBattleExitBattleEscape = (x) => this.OnExitBattleEscape(x);
+            this.rpc.OnMultiplayBattleExitBattleLose = (x) => this.OnExitBattleLose(x);
+            this.rpc.OnMultiplayBattleQueue = (x) => this.OnQueue(x);
             this.rpc.OnMultiplayReauthFailure = this.onMultiplayReauthFailure;
             this.rpc.OnMaintenance = this.onMaintenance;
             this.rpc.OnChatNotify = this.Chat.OnChatNotify;

@@ -117,6 +117,12 @@ public IEnumerator auth( string host, int port, int enemyId, int kunoichiHp, str
 {
 	m_Client = new BattleRpcClient( host, port, enemyId, kunoichiHp, json, cRevision.AppVersion, cNetworkManager.GetInstance().DlcVersion );
 	m_Client.OnMultiplayReauthFailure = this.OnMultiplayReauthFailure;
+	m_Client.OnLogin = this.OnMultiplayBattleStartResponse;
+	m_Client.OnAssign = this.OnMultiplayBattleAssign;
+	m_Client.OnQueue = x => this.OnMultiplayBattleQueue( System.Array.ConvertAll( x, battleQueue ) );
+	m_Client.OnExitBattle = this.OnMultiplayBattleExitBattle;
+	m_Client.OnExitBattleEscape = this.OnMultiplayBattleExitBattleEscape;
+	m_Client.OnExitBattleLose = this.OnMultiplayBattleExitBattleLose;
 	m_Client.Begin();
 	while( !m_Client.Logined )
 	{
@@ -135,6 +141,10 @@ public IEnumerator auth( string host, int port, int enemyId, int kunoichiHp, str
 
 public void logout()
 {
+	if( m_Client != null )
+	{
+		m_Client.Close( "logout" );
+	}
 }
 
 public void Destroy()
@@ -149,6 +159,10 @@ public void Destroy()
 }
 public void Update()
 {
+	if( m_Client != null && m_Client.Running )
+	{
+		m_Client.Update();
+	}
 }
 
 // 味方サムライのコマンド実行
@@ -202,6 +216,72 @@ private static global::Battle.BattleRpc.MultiplayBattleActionInfo actionInfo( us
 #endregion パブリックメソッド
 
 #region コマンド処理
+private static ArrayList battleStatus( global::Battle.BattleRpc.MultiplayBattleStatus[] statuses )
+{
+	ArrayList list = new ArrayList();
+	foreach( global::Battle.BattleRpc.MultiplayBattleStatus status in statuses )
+	{
+		list.Add( new Common.cBattleStatus( (Common.eBattleStatus)status.id, status.param, 999, string.Empty, false, Common.eElement.None, Common.eSex.None, Common.eDispSamuraiType.None, false, false, false, Common.eTimingSkillEffectEnd.None, null, Common.eAttackType.None, Common.eElement.None, null, 0, 0 ) );
+	}
+	return list;
+}
+
+private static cBattleRemote.cCommand.cPlayerInfo playerInfo( global::Battle.BattleRpc.MultiplayBattlePlayerLogin login )
+{
+	return new cBattleRemote.cCommand.cPlayerInfo( (Common.eKunoichi)login.Kunoichi, login.PlayerIntId, login.Name, login.Hp, login.HpMax, login.TotalPower, battleStatus( login.BattleStatus ) );
+}
+
+private static MultiplayBattleStatus[] battleStatusOf( global::Battle.BattleRpc.MultiplayBattleStatus[] statuses )
+{
+	return System.Array.ConvertAll( statuses, x => new MultiplayBattleStatus { id = x.id, param = x.param } );
+}
+
+private static MultiplayBattleQueue battleQueue( global::Battle.BattleRpc.MultiplayBattleQueue queue )
+{
+	return new MultiplayBattleQueue {
+		isPlayer = queue.isPlayer, isCounter = queue.isCounter, actionId = queue.actionId, samuraiIndex = queue.samuraiIndex,
+		weaponIndex = queue.weaponIndex, skillIndex = queue.skillIndex, actorIndexInt = queue.actorIndexInt, waitTime = queue.waitTime,
+		Condition = System.Array.ConvertAll( queue.Condition, x => new MultiplayBattleActionCondition {
+			targetIndex = x.targetIndex, AfterHP = x.AfterHP, SkillSamurai = x.SkillSamurai, SkillID = x.SkillID, Hit = x.Hit,
+			SupportHit = x.SupportHit, Critical = x.Critical, ElementCritical = x.ElementCritical, BattleStatus = battleStatusOf( x.BattleStatus ) } ),
+		ConditionExecutor = new MultiplayBattleExecutorCondition { Poison = queue.ConditionExecutor.Poison, AfterHP = queue.ConditionExecutor.AfterHP,
+			BattleStatus = battleStatusOf( queue.ConditionExecutor.BattleStatus ) } };
+}
+
+// バトル開始情報から戦闘準備のコマンドを作る
+private void OnMultiplayBattleStartResponse( global::Battle.BattleRpc.MultiplayBattleStartInfo info )
+{
+	cBattleRemote.cCommand.cSetupInfo setup = new cBattleRemote.cCommand.cSetupInfo();
+	setup.m_Players = System.Array.ConvertAll( info.logins, playerInfo );
+	setup.m_Enemys = new cBattleRemote.cCommand.cEnemyInfo[ info.EnemyCondition.Length ];
+	for( int i = 0 ; i < info.EnemyCondition.Length ; i++ )
+	{
+		global::Battle.BattleRpc.MultiplayBattleStartCondition enemy = info.EnemyCondition[ i ];
+		setup.m_Enemys[ i ] = new cBattleRemote.cCommand.cEnemyInfo( enemy.point, enemy.HP, enemy.isDown, battleStatus( enemy.BattleStatus ) );
+		setup.m_ExistEnemy |= 1u << enemy.point;
+	}
+	this.CommandQueue.Enqueue( cBattleRemote.cCommand.createSetupBattle( setup ) );
+}
+
+// 参加と離脱
+private void OnMultiplayBattleAssign( global::Battle.BattleRpc.MultiplayBattlePlayerLogin[] logins, int[] logouts )
+{
+	foreach( global::Battle.BattleRpc.MultiplayBattlePlayerLogin login in logins )
+	{
+		this.CommandQueue.Enqueue( cBattleRemote.cCommand.createAddKunoichi( playerInfo( login ) ) );
+	}
+	foreach( int logout in logouts )
+	{
+		this.CommandQueue.Enqueue( cBattleRemote.cCommand.createDeleteKunoichi( logout ) );
+	}
+}
+
+private void OnMultiplayBattleExitBattle( global::Battle.BattleRpc.MultiplayBattleRewardList reward )
+{
+	cGameManager.GetInstance().ParamManager.MultiplayFieldData.AddBattleResult( reward );
+	this.CommandQueue.Enqueue( cBattleRemote.cCommand.createExitBattle( Samurai.App.Field.eBattleResult.Win, new Samurai.App.Field.cRewardList( 0 ) ) );
+}
+
 public void OnMultiplayBattleExitBattleEscape( int val )
 {
 	Samurai.App.Field.cRewardList itemlist = new Samurai.App.Field.cRewardList( 0 );

@@ -55,6 +55,71 @@ namespace GameServer
 			return rows.Where(x => x.open).ToList();
 		}
 
+		/// <summary>An enemy of an encounter's party: its ID and, from the Enemy table (cEnemyData.load), its HP, defence and exp.</summary>
+		public sealed class MultiEnemy
+		{
+			public int id, hp, def, exp;
+		}
+
+		/// <summary>Where the floor of a field file begins (32 x 32 cells of 4 bytes, the object second), and its boss and enemy marks.</summary>
+		const int FieldFloorAt = FieldPartiesAt + 3 * FieldParties * FieldPartySize + 10, FieldSize = 32, FieldEnemy01 = 22, FieldEnemy09 = 30;
+
+		/// <summary>
+		/// The enemies of the party that an enemy of a quest's field leads (the field's enemies counted in the floor's order,
+		/// as cFieldData.loadProc counts them), as the field file and the Enemy table give them.
+		/// </summary>
+		public static List<MultiEnemy> MultiParty(int quest, int symbol)
+		{
+			byte[] field = QuestField(quest);
+			int party = -1;
+			for (int cell = 0; field != null && cell < FieldSize * FieldSize && symbol >= 0; cell++)
+			{
+				byte obj = field[FieldFloorAt + 4 * cell + 1];
+				if (obj >= FieldEnemy01 && obj <= FieldEnemy09 && symbol-- == 0)
+					party = obj - FieldEnemy01;
+			}
+			List<int> ids = new List<int>();
+			Party(field, 0, party, ids, new List<Dictionary<string, object>>());
+			List<MultiEnemy> enemies = ids.Select(x => new MultiEnemy { id = x }).ToList();
+			using (MasterTable table = MasterTable.Open("Enemy"))
+			{
+				int count = table == null ? 0 : table.Int();
+				for (int i = 0; i < count; i++)
+				{
+					table.Skip(7);
+					bool enabled = table.Byte() == 1;
+					table.Skip(8);
+					if (!enabled)
+						continue;
+					int hp = table.Int();
+					table.Skip(8);
+					int def = table.Int();
+					table.Skip(40);
+					int exp = table.Int();
+					foreach (MultiEnemy enemy in enemies.Where(x => x.id == i))
+					{
+						enemy.hp = hp;
+						enemy.def = def;
+						enemy.exp = exp;
+					}
+					table.Skip(237 - 76);
+				}
+			}
+			return enemies;
+		}
+
+		/// <summary>A samurai's attack in the Samurai table (cSamuraiData.load, 186 bytes a row).</summary>
+		public static int SamuraiAttack(int id)
+		{
+			using (MasterTable table = MasterTable.Open("Samurai"))
+			{
+				if (table == null || id <= 0 || id >= table.Int())
+					return 0;
+				table.Skip(id * 186 + 53);
+				return table.Short();
+			}
+		}
+
 		public MultiRoom Room(int questId, int room)
 		{
 			string key = questId + "/" + room;

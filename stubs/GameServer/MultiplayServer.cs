@@ -31,6 +31,21 @@ namespace GameServer
 			public string token;
 		}
 
+		/// <summary>A player in an encounter's battle.</summary>
+		sealed class Fighter
+		{
+			public BattleRpc.BattleServerToBattleClient rpc;
+			public BattleRpc.MultiplayBattlePlayerLogin login;
+		}
+
+		/// <summary>An encounter's battle in a room: the party's enemies (their HP as the battle goes) and its players.</summary>
+		sealed class Fight
+		{
+			public int id, party;
+			public List<GameApi.MultiEnemy> enemies;
+			public readonly List<Fighter> fighters = new List<Fighter>();
+		}
+
 		/// <summary>A room's field: its players, its chat, and the ports of its field and battle servers.</summary>
 		sealed class Room
 		{
@@ -38,6 +53,7 @@ namespace GameServer
 			public int index, fieldPort, battlePort;
 			public readonly List<Member> members = new List<Member>();
 			public readonly List<ChatMessage> chat = new List<ChatMessage>();
+			public readonly Dictionary<int, Fight> fights = new Dictionary<int, Fight>();
 		}
 
 		readonly GameApi m_api;
@@ -45,6 +61,7 @@ namespace GameServer
 		readonly List<Room> m_rooms = new List<Room>();
 		readonly DateTime m_start = DateTime.UtcNow;
 		long m_chatId;
+		int m_battleId;
 		public readonly int Port;
 
 		public MultiplayServer(GameApi api, int port)
@@ -256,12 +273,18 @@ namespace GameServer
 						begun.players.Remove(self.token);
 		}
 
-		/// <summary>An encounter's battle: its login is answered with the encountered enemy.</summary>
+		/// <summary>
+		/// An encounter's battle: a player who meets an enemy party joins its battle (the others are told), each blow is
+		/// worked out from the samurai's attack and the enemy's defence and relayed to all, and the party's fall ends it
+		/// for all with the enemies' exp.
+		/// </summary>
 		void Battle(Room room, NetworkStream stream)
 		{
 			Peer peer = new Peer("battle server");
 			peer.Open(stream);
 			BattleRpc.BattleServerToBattleClient rpc = new BattleRpc.BattleServerToBattleClient(peer.Write);
+			Fighter self = null;
+			Fight fight = null;
 			rpc.OnMultiplayFieldEncount = request =>
 			{
 				string token;
@@ -272,12 +295,58 @@ namespace GameServer
 					return;
 				}
 				Console.WriteLine("multiplay: " + player["Name"] + " meets enemy " + request.Id + " in room " + room.index + " of quest " + room.quest.id);
-				rpc.MultiplayBattleStartResponse(new BattleRpc.MultiplayBattleStartInfo {
-					FieldEnemyUnit = new BattleRpc.MultiplayFieldEnemyUnit { Id = (byte)request.Id, Encount = 1 } });
+				Dictionary<string, object> kunoichi = player["Kunoichi"] as Dictionary<string, object>;
+				lock (room)
+				{
+					if (!room.fights.TryGetValue(request.Id, out fight))
+						room.fights[request.Id] = fight = new Fight { id = ++m_battleId, party = request.Id, enemies = GameApi.MultiParty(room.quest.questId, request.Id) };
+					self = new Fighter { rpc = rpc, login = new BattleRpc.MultiplayBattlePlayerLogin { questToken = token, Id = token,
+						Kunoichi = (short)(kunoichi == null ? 1 : Convert.ToInt32(kunoichi["ID"])), PlayerIntId = Convert.ToInt32(player["Id"]),
+						Hp = request.hp, HpMax = request.hp, Name = (string)player["Name"], BattleStatus = new BattleRpc.MultiplayBattleStatus[0] } };
+					List<Fighter> others = fight.fighters.ToList();
+					fight.fighters.Add(self);
+					rpc.MultiplayBattleStartResponse(new BattleRpc.MultiplayBattleStartInfo { Id = request.Id, PlayerIntId = self.login.PlayerIntId,
+						nowTicks = DateTime.UtcNow.Ticks, BattleID = fight.id,
+						logins = new[] { self }.Concat(others).Select(x => x.login).ToArray(),
+						PlayerCondition = new[] { self }.Concat(others).Select((x, i) => new BattleRpc.MultiplayBattleStartCondition { point = (byte)i, HP = x.login.Hp, BattleStatus = new BattleRpc.MultiplayBattleStatus[0] }).ToArray(),
+						EnemyCondition = fight.enemies.Select((x, i) => new BattleRpc.MultiplayBattleStartCondition { point = (byte)i, HP = x.hp, isDown = x.hp == 0, BattleStatus = new BattleRpc.MultiplayBattleStatus[0] }).ToArray(),
+						FieldEnemyUnit = new BattleRpc.MultiplayFieldEnemyUnit { Id = (byte)request.Id, Encount = (byte)fight.fighters.Count } });
+					foreach (Fighter other in others)
+						other.rpc.MultiplayBattleAssign(new[] { self.login }, new int[0]);
+				}
+			};
+			rpc.OnMultiplayBattleExecSamuraiCommandSimpleForEnemy = (command, target, info) =>
+			{
+				lock (room)
+				{
+					if (self == null || !fight.fighters.Contains(self) || target >= fight.enemies.Count || fight.enemies[target].hp == 0)
+						return;
+					GameApi.MultiEnemy enemy = fight.enemies[target];
+					enemy.hp = Math.Max(0, enemy.hp - Math.Max(1, GameApi.SamuraiAttack(info.samurai) - enemy.def));
+					Console.WriteLine("multiplay: " + self.login.Name + " strikes enemy " + target + " of battle " + fight.id + ", " + enemy.hp + " HP left");
+					BattleRpc.MultiplayBattleQueue[] queue = { new BattleRpc.MultiplayBattleQueue { isPlayer = true, actionId = (short)command,
+						samuraiIndex = (short)info.samurai, weaponIndex = (short)info.weapon, skillIndex = (short)info.skill, actorIndexInt = self.login.PlayerIntId,
+						Condition = new[] { new BattleRpc.MultiplayBattleActionCondition { targetIndex = target, AfterHP = enemy.hp, Hit = true, BattleStatus = new BattleRpc.MultiplayBattleStatus[0] } },
+						ConditionExecutor = new BattleRpc.MultiplayBattleExecutorCondition { AfterHP = self.login.Hp, BattleStatus = new BattleRpc.MultiplayBattleStatus[0] } } };
+					foreach (Fighter fighter in fight.fighters)
+						fighter.rpc.MultiplayBattleQueue(queue);
+					if (fight.enemies.Any(x => x.hp > 0))
+						return;
+					Console.WriteLine("multiplay: battle " + fight.id + " won by " + string.Join(", ", fight.fighters.Select(x => x.login.Name)));
+					foreach (Fighter fighter in fight.fighters)
+						fighter.rpc.MultiplayBattleExitBattle(new BattleRpc.MultiplayBattleRewardList { reward = new byte[0],
+							addSamuraiExp = fight.enemies.Sum(x => x.exp), hp = fighter.login.Hp, json = string.Empty, sign = string.Empty });
+					room.fights.Remove(fight.party);
+					fight.fighters.Clear();
+				}
 			};
 			rpc.OnMultiplayBattleEscape = () => rpc.MultiplayBattleExitBattleEscape(0);
 			Frames(stream, packet => rpc.Parse(packet).Dispatch());
 			peer.Close("end of connection");
+			lock (room)
+				if (fight != null && fight.fighters.Remove(self))
+					foreach (Fighter other in fight.fighters)
+						other.rpc.MultiplayBattleAssign(new BattleRpc.MultiplayBattlePlayerLogin[0], new[] { self.login.PlayerIntId });
 		}
 
 		public void Dispose()

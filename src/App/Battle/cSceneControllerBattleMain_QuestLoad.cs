@@ -109,8 +109,8 @@ namespace Samurai.App.Battle
 			m_lc = new Samurai.SDebug.cLoadCheck(eTTY.Battle);
 			m_lc.TimeLog("start Reload");
 
-							// Reload reuses the loaded scene. Multi and PVP have no mode-specific
-							// reload step.
+							// Reload reuses the loaded scene. PVP has no mode-specific reload step;
+							// Multi reads the encountered party again.
 							m_UIMain.InitTurn();
 							
 							InitializeBattleFlags();
@@ -129,6 +129,7 @@ namespace Samurai.App.Battle
 									}
 								case eMode.Multi:
 									{
+										yield return cGameManager.StartCoroutine(LoadFieldData());
 										break;
 									}
 								case eMode.PVPStandard:

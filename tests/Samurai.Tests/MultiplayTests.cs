@@ -66,5 +66,22 @@ namespace Samurai.Tests
 				Assert.Contains("  label Akane\n", logs[1].Substring(logs[1].IndexOf("scene: FieldMain")));
 			}
 		}
+
+		/// <summary>
+		/// The first walks the co-op field's path to its boss (FieldTests: the switch opens the gate) and meets it:
+		/// the battle server's start sets the battle up with the party and the player's kunoichi under her name.
+		/// </summary>
+		[Fact]
+		public void PlayerWhoMeetsTheBossEntersTheBattleTheBattleServerSetsUp()
+		{
+			const string walk = "screen\nscreen\ntap UIQuestStart\nscreen\nhold UIMain/Touch\nscreen\nhold UIMain/Touch\nscreen\ntap UIMain/StepR\nscreen\n"
+				+ "tap UIMain/StepL\nscreen\nhold UIMain/Touch\nscreen\nhold UIMain/Touch\nscreen\nhold UIMain/Touch\nscreen\nhold UIMain/Touch\n";
+			using (TwoPlayers players = new TwoPlayers())
+			{
+				string[] logs = players.Play("Akane", walk + TwoPlayers.Screens(12), "Botan", TwoPlayers.Screens(10));
+				string battle = logs[0].Substring(logs[0].LastIndexOf("tap UIMain/StepL"));
+				Assert.Contains("  label Akane\n", battle.Substring(battle.IndexOf("screen: BattleMain")));
+			}
+		}
 	}
 }

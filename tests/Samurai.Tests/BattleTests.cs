@@ -672,9 +672,6 @@ namespace Samurai.Tests
 			}
 		}
 
-		const string NewPlayerToHome = "tap StartButton\ntap YesButton\ntap Random\ntap SignUp\nscreen\ntap ButtonRoot/Button\nscreen\n" + LocalGame.TutorialQuest
-			+ "tap ButtonRoot/Button\nscreen\ntap UILoginBonus/Button\nscreen\ntap UILoginBonus/Button\nscreen\nscreen\n";
-
 		/// <summary>
 		/// From the home menu a new player starts quest 1, walks to its boss and, in the battle, gives
 		/// up through the battle menu's retire: the retire is confirmed, the game-over view shows, the
@@ -687,7 +684,7 @@ namespace Samurai.Tests
 			{
 				string walk = "tap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/StepR\nscreen\ntap UIMain/StepL\nscreen\n"
 					+ string.Concat(System.Linq.Enumerable.Repeat("tap UIMain/Touch\nscreen\n", 4));
-				string log = game.Start(LocalGame.NewDataFolder(), NewPlayerToHome + "tap Btn_QuestMenu\ntap Btn_Story\nscreen\ntap UIScenarioPartMenu/Story\nscreen\n"
+				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_QuestMenu\ntap Btn_Story\nscreen\ntap UIScenarioPartMenu/Story\nscreen\n"
 					+ "tap UIScenarioSelectItem/Button\nscreen\ntap UIScenarioPartSelect/Part1\nscreen\ntap UIQuestStageItem/Back\ntap UIQuestEntry/EntryButton\n"
 					+ string.Concat(System.Linq.Enumerable.Repeat("screen\n", 10)) + walk + "screen\nscreen\ntap UIControlPanel/MenuButton\nscreen\n"
 					+ "tap UIQuestMenu/button_retire\nscreen\ntap UIRetreat/YesButton\n" + string.Concat(System.Linq.Enumerable.Repeat("screen\n", 8)) + "quit\n");

@@ -8,9 +8,6 @@ namespace Samurai.Tests
 	/// </summary>
 	public class FriendTests
 	{
-		const string NewPlayerToHome = "tap StartButton\ntap YesButton\ntap Random\ntap SignUp\nscreen\ntap ButtonRoot/Button\nscreen\n" + LocalGame.TutorialQuest
-			+ "tap ButtonRoot/Button\nscreen\ntap UILoginBonus/Button\nscreen\ntap UILoginBonus/Button\nscreen\nscreen\n";
-
 		const string SignInToHome = "tap StartButton\nscreen\ntap ButtonRoot/Button\nscreen\nscreen\n";
 
 		/// <summary>
@@ -23,8 +20,8 @@ namespace Samurai.Tests
 			using (LocalGame game = new LocalGame())
 			{
 				string first = LocalGame.NewDataFolder(), second = LocalGame.NewDataFolder();
-				game.Start(first, NewPlayerToHome + "quit\n");
-				string log = game.Start(second, NewPlayerToHome + "tap Btn_Option\ntap Button01\nscreen\ntap UIPlayerProfileTop/Back\nscreen\n"
+				game.Start(first, LocalGame.NewPlayerToHome + "quit\n");
+				string log = game.Start(second, LocalGame.NewPlayerToHome + "tap Btn_Option\ntap Button01\nscreen\ntap UIPlayerProfileTop/Back\nscreen\n"
 					+ "tap Btn_Option\ntap Button03\nscreen\ntap UIFriendList/SearchButton\ntap UIFriendListSearchDlg/InputValue\ntype 100001\n"
 					+ "tap UIFriendListSearchDlg/SearchButton\nscreen\ntap UIFriendListConfirmDlg/YesButton\nscreen\nquit\n");
 				Assert.Contains("scene: HomePlayerProfile", log);
@@ -49,7 +46,7 @@ namespace Samurai.Tests
 		{
 			using (LocalGame game = new LocalGame())
 			{
-				string log = game.Start(LocalGame.NewDataFolder(), NewPlayerToHome + "tap Btn_Kunoichi\nhold Grid/KunoichiThumb\nscreen\n"
+				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_Kunoichi\nhold Grid/KunoichiThumb\nscreen\n"
 					+ "tap UIKunoichiDetail/IntimacyButton\nscreen\ntap UIKunoichiIntimacy/BackButton\nscreen\nquit\n");
 				Assert.Contains("scene: CommonKunoichiDetail", log);
 				Assert.Contains("scene: CommonUIKunoichiIntimacy", log);
@@ -69,7 +66,7 @@ namespace Samurai.Tests
 		{
 			using (LocalGame game = new LocalGame())
 			{
-				string log = game.Start(LocalGame.NewDataFolder(), NewPlayerToHome + "tap Btn_Kunoichi\nhold Grid/KunoichiThumb\nscreen\n"
+				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_Kunoichi\nhold Grid/KunoichiThumb\nscreen\n"
 					+ "tap Accessory/AllEquipButton\nscreen\ntap UIUnitEquipAllConfirmDialog/OkButton\nscreen\ntap Accessory/GradeUP\nscreen\n"
 					+ "tap UIUnitGradeUpConfirmDlg/GradeUpEnable/BtnYes\nscreen\nquit\n");
 				Assert.Contains("button UIKunoichiDetail/Accessory/GradeUP", log);
@@ -92,7 +89,7 @@ namespace Samurai.Tests
 		{
 			using (LocalGame game = new LocalGame())
 			{
-				string log = game.Start(LocalGame.NewDataFolder(), NewPlayerToHome + "tap Btn_QuestMenu\ntap Btn_Event\nscreen\ntap UIEventQuestMenu/Back\nscreen\n"
+				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_QuestMenu\ntap Btn_Event\nscreen\ntap UIEventQuestMenu/Back\nscreen\n"
 					+ "tap Btn_QuestMenu\ntap Btn_Chara\nscreen\ntap UICharaQuestMenu/Back\nscreen\ntap Btn_QuestMenu\ntap Btn_Story\nscreen\n"
 					+ "tap UIScenarioPartMenu/Story\nscreen\ntap UIScenarioSelectItem/Button\nscreen\ntap UIScenarioPartSelect/Part1\nscreen\n"
 					+ "tap UIQuestStageItem/Back\ntap UIQuestEntry/EntryButton\nscreen\nquit\n");
@@ -120,7 +117,7 @@ namespace Samurai.Tests
 		{
 			using (LocalGame game = new LocalGame())
 			{
-				string log = game.Start(LocalGame.NewDataFolder(), NewPlayerToHome + "tap Btn_Option\ntap Button02\nscreen\n"
+				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_Option\ntap Button02\nscreen\n"
 					+ "tap UIHelpItem/Button\ntap UIHelpItem/Button\ntap UIHelpItem/Button\nscreen\nquit\n");
 				Assert.Contains("scene: CommonHelp", log);
 				Assert.Contains("button UIHelpDialog/BackBtn", log);

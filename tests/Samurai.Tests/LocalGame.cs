@@ -96,6 +96,10 @@ namespace Samurai.Tests
 		/// </summary>
 		public const string TutorialQuest = "tap SkipButtonDemo3d\nscreen\ntap Demo2DWindow/Back\ntap Demo2DWindow/Back\nscreen\nscreen\ntap UITargetOne/Button\nscreen\ntap UITargetOne/Button\ntap UIFinish/Tap\nscreen\nscreen\ntap TapScreenButton\nscreen\ntap TapScreenButton\nscreen\ntap TapScreenButton\nscreen\n";
 
+		/// <summary>A new player's walk from the title to the home screen: the sign-up, the tutorial quest and the login bonus.</summary>
+		public const string NewPlayerToHome = "tap StartButton\ntap YesButton\ntap Random\ntap SignUp\nscreen\ntap ButtonRoot/Button\nscreen\n" + TutorialQuest
+			+ "tap ButtonRoot/Button\nscreen\ntap UILoginBonus/Button\nscreen\ntap UILoginBonus/Button\nscreen\nscreen\n";
+
 		public static string NewDataFolder()
 		{
 			return Path.Combine(Path.GetTempPath(), "SamuraiTests-" + Guid.NewGuid().ToString("N"));

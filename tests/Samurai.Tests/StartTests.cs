@@ -42,8 +42,7 @@ namespace Samurai.Tests
 			using (LocalGame game = new LocalGame())
 			{
 				string data = LocalGame.NewDataFolder();
-				string log = game.Start(data, "tap StartButton\ntap YesButton\ntap Random\ntap SignUp\nscreen\ntap ButtonRoot/Button\nscreen\n" + LocalGame.TutorialQuest
-					+ "tap ButtonRoot/Button\nscreen\ntap UILoginBonus/Button\nscreen\ntap UILoginBonus/Button\nscreen\nscreen\nscreen\nquit\n");
+				string log = game.Start(data, LocalGame.NewPlayerToHome + "screen\nquit\n");
 				Assert.Equal(new[] { "TitleEntryPoint", "TitleMain", "TitleDataDownloadMain", "TitleTutorial", "CommonDemoMain", "CommonDemo2DMain",
 					"CommonMovieMain", "FieldWaveMain", "BattleMain", "FieldWaveMain", "FieldResult", "TitleTutorial", "TitleDataDownloadMain", "TitleTutorial",
 					"TitleLoginBonus", "HomeMain" }, Scenes(log));

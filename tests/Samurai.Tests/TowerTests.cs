@@ -174,9 +174,6 @@ namespace Samurai.Tests
 			}
 		}
 
-		const string NewPlayerToHome = "tap StartButton\ntap YesButton\ntap Random\ntap SignUp\nscreen\ntap ButtonRoot/Button\nscreen\n" + LocalGame.TutorialQuest
-			+ "tap ButtonRoot/Button\nscreen\ntap UILoginBonus/Button\nscreen\ntap UILoginBonus/Button\nscreen\nscreen\n";
-
 		/// <summary>
 		/// A new player opens PvP from the home menu, puts his samurai in the attack deck and, after
 		/// switching decks, in the defence deck, picks the first opponent of the list and fights him:
@@ -188,7 +185,7 @@ namespace Samurai.Tests
 		{
 			using (LocalGame game = new LocalGame())
 			{
-				string log = game.Start(LocalGame.NewDataFolder(), NewPlayerToHome + "tap Btn_BattleMenu\ntap Btn_PVP\nscreen\n"
+				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_BattleMenu\ntap Btn_PVP\nscreen\n"
 					+ "tap UIPvPTop/Left/Organization\ntap VGrid/SamuraiThumb(Clone)\ntap UIPartyOrganizationDialog/Btn_Ok\n"
 					+ "tap UIPvPTop/Left/AttackDeck\ntap UIPvPTop/Left/Organization\ntap VGrid/SamuraiThumb(Clone)\ntap UIPartyOrganizationDialog/Btn_Ok\n"
 					+ "tap UIPvPTop/Right/VS\nscreen\ntap UIPvPVS/Center/BattleStart\nscreen\nscreen\nscreen\ntap UIMain/UIPvpMain/FFButton\n"
@@ -213,6 +210,15 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
+		/// A new player's taps from home to the tower's first floor: his samurai listed as the tower's member,
+		/// put in the entry's deck, and the floor entered.
+		/// </summary>
+		const string ToTheFirstFloor = LocalGame.NewPlayerToHome + "tap Btn_BattleMenu\ntap Btn_Yomotu\nscreen\n"
+			+ "tap UITowerTop/ListUpRoot/ListUp\ntap VGrid/SamuraiThumb(Clone)\ntap UITowerSamuraiList/OkRoot/Ok\ntap UITowerSamuraiListCheckDialog/YesRoot/Yes\nscreen\n"
+			+ "tap UITowerTop/ChallengeButtonRoot/ChallengeButton\ntap UITowerEntry/Edit\ntap VGrid/SamuraiThumb(Clone)\ntap UIPartyOrganizationDialog/Btn_Ok\n"
+			+ "tap UITowerEntry/Entry\n";
+
+		/// <summary>
 		/// A new player opens the tower from the home menu, lists his samurai as its members, puts
 		/// him in the entry's deck and starts the first floor, whose battle opens. Left in battle,
 		/// the run is offered again at the next start; declining retires it.
@@ -223,10 +229,7 @@ namespace Samurai.Tests
 			using (LocalGame game = new LocalGame())
 			{
 				string data = LocalGame.NewDataFolder();
-				string log = game.Start(data, NewPlayerToHome + "tap Btn_BattleMenu\ntap Btn_Yomotu\nscreen\n"
-					+ "tap UITowerTop/ListUpRoot/ListUp\ntap VGrid/SamuraiThumb(Clone)\ntap UITowerSamuraiList/OkRoot/Ok\ntap UITowerSamuraiListCheckDialog/YesRoot/Yes\nscreen\n"
-					+ "tap UITowerTop/ChallengeButtonRoot/ChallengeButton\ntap UITowerEntry/Edit\ntap VGrid/SamuraiThumb(Clone)\ntap UIPartyOrganizationDialog/Btn_Ok\n"
-					+ "tap UITowerEntry/Entry\n" + string.Concat(Enumerable.Repeat("screen\n", 10)) + "quit\n");
+				string log = game.Start(data, ToTheFirstFloor + string.Concat(Enumerable.Repeat("screen\n", 10)) + "quit\n");
 				Assert.Contains("scene: TowerMain", log);
 				Assert.Contains("button UI_Over Root/UITowerTop/ChallengeButtonRoot/ChallengeButton", log);
 				Assert.Contains("scene: BattleMain", log);
@@ -256,10 +259,7 @@ namespace Samurai.Tests
 			using (LocalGame game = new LocalGame())
 			{
 				string data = LocalGame.NewDataFolder();
-				string log = game.Start(data, NewPlayerToHome + "tap Btn_BattleMenu\ntap Btn_Yomotu\nscreen\n"
-					+ "tap UITowerTop/ListUpRoot/ListUp\ntap VGrid/SamuraiThumb(Clone)\ntap UITowerSamuraiList/OkRoot/Ok\ntap UITowerSamuraiListCheckDialog/YesRoot/Yes\n"
-					+ "tap UITowerTop/ChallengeButtonRoot/ChallengeButton\ntap UITowerEntry/Edit\ntap VGrid/SamuraiThumb(Clone)\ntap UIPartyOrganizationDialog/Btn_Ok\n"
-					+ "tap UITowerEntry/Entry\n" + string.Concat(Enumerable.Repeat("screen\n", 6))
+				string log = game.Start(data, ToTheFirstFloor + string.Concat(Enumerable.Repeat("screen\n", 6))
 					+ "tap UIMain/UIControlPanel/AutoButton\ntap UIFinish/Tap\ntap UIResult/CloseBtn\nscreen\n"
 					+ "tap UITowerTop/RecoveryRoot/Recovery\nscreen\nquit\n");
 				Assert.Contains("scene: FieldResult", log.Substring(log.IndexOf("UITowerEntry/Entry")));

@@ -39,7 +39,7 @@ namespace Samurai.UI
 		}
 
 		/// <summary>
-		/// Set by a tap and kept until Reset.
+		/// Set by a tap and seen, as Release is, through the Updates of the frame after it; Reset drops it sooner.
 		/// </summary>
 		public bool Pressed
 		{
@@ -304,6 +304,7 @@ namespace Samurai.UI
 			case eBtnState.Release:
 			case eBtnState.HoldRelease:
 				m_State = eBtnState.None;
+				m_Pressed = false;
 				break;
 			}
 		}

@@ -248,9 +248,7 @@ namespace Samurai.App.Battle
 		public bool isMenuButtonPressed()
 		{
 			if( m_MenuButton.enabled == false )	return false;
-			bool pressed = m_MenuButton.Pressed;
-			m_MenuButton.Reset();
-			return pressed;
+			return m_MenuButton.Pressed;
 		}
 		
 		//============================================================

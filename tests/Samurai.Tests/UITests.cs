@@ -57,7 +57,7 @@ namespace Samurai.Tests
 
 		/// <summary>
 		/// A tap shows as Press in the next frame, as Release (a tap) in the frame after it is let
-		/// go, and as nothing after that; the button stays marked as pressed.
+		/// go, and as nothing after that, nor as pressed.
 		/// </summary>
 		[Fact]
 		public void TapIsSeenOnceByTheScreenInTheFrameAfterItIsLetGo()
@@ -72,7 +72,7 @@ namespace Samurai.Tests
 
 			Assert.Equal(new[] { eBtnState.Press, eBtnState.Release, eBtnState.None }, screen.States);
 			Assert.Equal(new[] { false, true, false }, screen.Taps);
-			Assert.True(screen.Button.Pressed);
+			Assert.False(screen.Button.Pressed);
 			screen.Destroy();
 		}
 

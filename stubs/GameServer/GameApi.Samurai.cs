@@ -152,10 +152,32 @@ namespace GameServer
 			return Json(Ok(new Dictionary<string, object> { { "finish", samurai["TrainingFinish"] }, { "money", player.Number("Money") } }));
 		}
 
+		/// <summary>A training whose time is over ends: the unit takes the course's exp and the level the Exp table gives it.</summary>
+		[Api("api/v1/training/end")]
+		Reply TrainingEnd(Player player, Dictionary<string, JsonElement> request)
+		{
+			Dictionary<string, object> samurai = FindSerial(player, "SamuraiList", Number(request, "samurai"));
+			int[] training = samurai == null ? null : Training((int)Field(samurai, "Training"));
+			DateTime finish;
+			if (training == null || !DateTime.TryParse(samurai["TrainingFinish"].ToString(), out finish) || finish > DateTime.Now)
+				return Refuse();
+			GrowSamurai(samurai, Field(samurai, "Exp") + training[2], SamuraiData(Field(samurai, "ID")).rare);
+			samurai["Training"] = 0;
+			samurai["TrainingFinish"] = string.Empty;
+			return Json(Ok(new Dictionary<string, object> { { "param", samurai },
+				{ "item", new Dictionary<string, object> { { "Category", 0 }, { "ID", 0 }, { "Count", 0 } } } }));
+		}
+
+		/// <summary>The kunoichi of the player's friends who are in the spa now.</summary>
 		[Api("api/v1/spa/friends")]
 		Reply SpaFriends(Player player, Dictionary<string, JsonElement> request)
 		{
-			return Json(Ok(new Dictionary<string, object> { { "FriendKunoichi", new object[0] } }));
+			List<object> bathing = new List<object>();
+			foreach (Player friend in player.friends.Select(FindPlayer).Where(x => x != null))
+				foreach (Dictionary<string, object> visit in friend.List("Spa").Cast<Dictionary<string, object>>())
+					bathing.Add(new Dictionary<string, object> { { "FriendId", friend.id }, { "FriendName", friend.name }, { "KunoichiId", visit["KunoichiId"] },
+						{ "KunoichiLevel", Field(FindKunoichi(friend, Field(visit, "KunoichiId")), "Grade") }, { "KunoichiLife", 0 } });
+			return Json(Ok(new Dictionary<string, object> { { "FriendKunoichi", bathing } }));
 		}
 
 		/// <summary>A kunoichi takes one samurai of her own into the spa; one visit at a time.</summary>
@@ -163,7 +185,7 @@ namespace GameServer
 		Reply SpaTakeIn(Player player, Dictionary<string, JsonElement> request)
 		{
 			long kunoichi = Number(request, "KunoichiId");
-			if (player.List("Spa").Count > 0 || !player.List("KunoichiList").Cast<Dictionary<string, object>>().Any(x => Field(x, "ID") == kunoichi)
+			if (player.List("Spa").Count > 0 || FindKunoichi(player, kunoichi) == null
 				|| !player.List("SamuraiList").Cast<Dictionary<string, object>>().Any(x => Field(x, "ID") == Number(request, "UniqueId")))
 				return Refuse();
 			string at = Now();
@@ -171,6 +193,10 @@ namespace GameServer
 			return Json(Ok(new Dictionary<string, object> { { "SpaAt", at } }));
 		}
 
+		/// <summary>
+		/// The kunoichi leaves the spa; a visit of the spa's full time raises her intimacy with the
+		/// samurai by the spa's (Facility table). Answers the intimacy she has now.
+		/// </summary>
 		[Api("api/v1/spa/takeout")]
 		Reply SpaTakeOut(Player player, Dictionary<string, JsonElement> request)
 		{
@@ -178,7 +204,36 @@ namespace GameServer
 			if (visit == null)
 				return Refuse();
 			player.List("Spa").Remove(visit);
-			return Json(Ok(new Dictionary<string, object> { { "UniqueId", visit["UniqueId"] }, { "IntimateExp", 0 } }));
+			int[] spa = SpaData();
+			long kunoichi = Field(visit, "KunoichiId"), samurai = Field(visit, "UniqueId");
+			Dictionary<string, object> intimacy = player.List("IntimateList").Cast<Dictionary<string, object>>().FirstOrDefault(x => Field(x, "KunoichiID") == kunoichi);
+			if (intimacy == null)
+				player.List("IntimateList").Add(intimacy = new Dictionary<string, object> { { "KunoichiID", kunoichi },
+					{ "SamuraiUniqueID", new List<object>() }, { "Intimate", new List<object>() }, { "Limit", new List<object>() } });
+			List<object> samuraiIds = (List<object>)intimacy["SamuraiUniqueID"], values = (List<object>)intimacy["Intimate"];
+			int index = samuraiIds.FindIndex(x => Convert.ToInt64(x) == samurai);
+			if (index < 0)
+			{
+				samuraiIds.Add(samurai);
+				values.Add(0L);
+				((List<object>)intimacy["Limit"]).Add(false);
+				index = values.Count - 1;
+			}
+			if (DateTime.Parse(visit["StartAt"].ToString()).AddMinutes(spa[0]) <= DateTime.Now)
+				values[index] = Convert.ToInt64(values[index]) + spa[1];
+			return Json(Ok(new Dictionary<string, object> { { "UniqueId", samurai }, { "IntimateExp", values[index] } }));
+		}
+
+		/// <summary>The spa's minutes and intimacy (cFacilitySpa's row of eSpa.No001 in the Facility table).</summary>
+		static int[] SpaData()
+		{
+			using (MasterTable table = MasterTable.Open("Facility"))
+			{
+				table.Skip(9 + 80 + 10 + 4);
+				int minute = table.UShort();
+				table.Skip(2);
+				return new int[] { minute, table.UShort() };
+			}
 		}
 
 		/// <summary>
@@ -343,8 +398,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A training's cost a samurai level and its hours (cFacilityTraining's rows in the Facility
-		/// table, after the spa's and the casino's blocks), or null for none.
+		/// A training's cost a samurai level, its hours and its exp (cFacilityTraining's rows in the
+		/// Facility table, after the spa's and the casino's blocks), or null for none.
 		/// </summary>
 		static int[] Training(int id)
 		{
@@ -354,9 +409,8 @@ namespace GameServer
 					return null;
 				table.Skip(9 + 80 + 2 * 10 + 80 + 40);
 				table.Skip(8 * table.Int() + 80 + 4 + 80 + 80 + 12 * id);
-				int cost = table.Int();
-				table.Skip(4);
-				return new int[] { cost, table.Short() };
+				int cost = table.Int(), exp = table.Int();
+				return new int[] { cost, table.Short(), exp };
 			}
 		}
 	}

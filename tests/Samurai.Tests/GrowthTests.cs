@@ -270,5 +270,30 @@ namespace Samurai.Tests
 			Assert.Equal(count + 1, player.Player.SamuraiList.Count);
 			Assert.Equal(money, player.Player.Money);
 		}
+
+		/// <summary>
+		/// At the spa, the kunoichi takes a samurai into the bath: her visit's demo plays and, back at
+		/// the spa, she is in the bath until the spa's time (a minute) is over; then its result shows
+		/// her intimacy with the samurai raised by the spa's.
+		/// </summary>
+		[Fact]
+		public void SpaVisitTakesASamuraiIntoTheBathForItsTime()
+		{
+			if (!QuestGame.InOwnProcess(nameof(SpaVisitTakesASamuraiIntoTheBathForItsTime)))
+				return;
+			HomePlayer player = HomePlayer.Get();
+			cSamurai samurai = player.Player.SamuraiList[0];
+			player.Scene("HomeSpa");
+			player.Tap("UISpaItemKunoichi/Button");
+			player.Tap("VGrid/SamuraiThumb(Clone)");
+			player.Tap("UISpaDialog/BathButton");
+			HomePlayer.Until(() => player.Game.SceneManager.PreviousSceneName == "CommonDemoMain" && SceneManager.GetActiveScene().name == "HomeSpa");
+			cKunoichi kunoichi = player.Player.SpaState.Kunoichi;
+			Assert.Equal(samurai.UniqueId, player.Player.SpaState.Samurai);
+			QuestGame.Until(() => HomePlayer.Find("UISpaResultDialog/CloseButton") != null, 90);
+			player.Tap("UISpaResultDialog/CloseButton");
+			Assert.False(player.Player.SpaState.isBathing);
+			Assert.Equal(10, kunoichi.GetIntimacy(samurai.UniqueId));
+		}
 	}
 }

@@ -276,9 +276,9 @@ namespace Samurai.App.Home
 				// just ended.
 				int old = sam.Exp;
 				eTraining oldid = sam.Training;
-				// Characters with no course assigned are skipped, so only characters in training
-				// are passed to leave().
-				if( sam.Training == eTraining.eNone ){ continue; }
+				// Characters with no course assigned, or whose course time is not over yet, are
+				// skipped, so only characters done with their training are passed to leave().
+				if( !ParamManager.Training.check( sam ) ){ continue; }
 				yield return cGameManager.StartCoroutine( ParamManager.Training.leave( sam ) );
 				// Only a successful leave counts as finished training; otherwise nothing is
 				// appended, which keeps the four lists the same length.

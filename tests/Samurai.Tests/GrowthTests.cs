@@ -127,7 +127,8 @@ namespace Samurai.Tests
 
 		/// <summary>
 		/// From the training reached by its mission link, a samurai goes into the first course's empty
-		/// place: it is in training and the money goes down by the course's cost for its level.
+		/// place: it is in training and the money goes down by the course's cost for its level; the
+		/// training reopened before its time is over keeps it.
 		/// </summary>
 		[Fact]
 		public void TrainingReachedByItsMissionTakesASamuraiForItsCost()
@@ -146,6 +147,12 @@ namespace Samurai.Tests
 			HomePlayer.Until(() => player.Player.SamuraiList.Any(x => x.Training == eTraining.Beginner));
 			cSamurai samurai = player.Player.SamuraiList.First(x => x.Training == eTraining.Beginner);
 			Assert.Equal(money - player.Game.ParamManager.Training.getCost(eTraining.Beginner, samurai), player.Player.Money);
+			// Reopened before the course's hour is over, the training keeps the samurai, with no error.
+			player.Scene("HomeMain");
+			player.Scene(player.Game.ParamManager.Mission.GetScene(103));
+			HomePlayer.Frames(60);
+			Assert.False(player.Game.GenericUI.IsShowDialog);
+			Assert.Equal(eTraining.Beginner, player.Player.SamuraiList.First(x => x.Serial == samurai.Serial).Training);
 		}
 
 		/// <summary>

@@ -224,6 +224,48 @@ namespace GameServer
 			return Json(Ok(new Dictionary<string, object> { { "UniqueId", samurai }, { "IntimateExp", values[index] } }));
 		}
 
+		/// <summary>
+		/// The player washes a friend's kunoichi in the spa, once a visit, and takes the spa exp of the
+		/// friend's level (Exp table), as the client adds it.
+		/// </summary>
+		[Api("api/v1/spa/wash")]
+		Reply SpaWash(Player player, Dictionary<string, JsonElement> request)
+		{
+			uint id = (uint)Number(request, "Friend");
+			Player friend = player.friends.Contains(id) ? FindPlayer(id) : null;
+			Dictionary<string, object> visit = friend == null ? null
+				: friend.List("Spa").Cast<Dictionary<string, object>>().FirstOrDefault(x => Field(x, "KunoichiId") == Number(request, "Kunoichi"));
+			if (visit == null)
+				return Refuse();
+			if (!visit.ContainsKey("Washed"))
+				visit["Washed"] = new List<object>();
+			if (((List<object>)visit["Washed"]).Contains(player.id))
+				return Refuse("SpaAlreadyWashed");
+			((List<object>)visit["Washed"]).Add(player.id);
+			player.param["Exp"] = player.Number("Exp") + SpaExp(friend.Number("Level"));
+			foreach (int[] level in PlayerLevels())
+				if (level[0] > player.Number("Level") && level[1] <= player.Number("Exp"))
+					player.param["Level"] = level[0];
+			return Json(Ok(new Dictionary<string, object>()));
+		}
+
+		/// <summary>The spa exp of a player level (cPlayerExpData in the Exp table), 0 for none.</summary>
+		static int SpaExp(long level)
+		{
+			using (MasterTable table = MasterTable.Open("Exp"))
+			{
+				table.Skip(58 * table.Int());
+				table.Skip(8 * table.Int());
+				table.Skip(20 * table.Int());
+				table.Skip(8 * table.Int());
+				int count = table.Int();
+				if (level < 0 || level >= count)
+					return 0;
+				table.Skip(16 * (int)level + 12);
+				return table.Short();
+			}
+		}
+
 		/// <summary>The spa's minutes and intimacy (cFacilitySpa's row of eSpa.No001 in the Facility table).</summary>
 		static int[] SpaData()
 		{

@@ -138,7 +138,7 @@ namespace UnityEngine
 				so.OnCreated();
 				return so;
 			}
-			if ((type == typeof(RuntimeAnimatorController) || type == typeof(AnimationClip)) && e.ValueKind == JsonValueKind.Object)
+			if ((type == typeof(RuntimeAnimatorController) || type == typeof(AnimationClip) || type == typeof(Material)) && e.ValueKind == JsonValueKind.Object)
 			{
 				Object inline = (Object)Activator.CreateInstance(type, true);
 				SetFields(inline, e, root, where);

@@ -16,6 +16,10 @@ namespace UnityEngine
 		readonly Dictionary<string, Vector2> m_TextureOffsets = new Dictionary<string, Vector2>();
 		readonly Dictionary<string, Vector2> m_TextureScales = new Dictionary<string, Vector2>();
 
+		Material()
+		{
+		}
+
 		public Material(Material source)
 		{
 			name = source.name;

@@ -121,19 +121,102 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A grade up takes the equipped items of the unit's grade and the grade's cost.
+		/// A grade up takes the equipped items of the unit's grade and the grade's cost, while its
+		/// Samurai row names a next grade.
 		/// </summary>
 		[Api("api/v1/samurai/gradeup")]
 		Reply SamuraiGradeUp(Player player, Dictionary<string, JsonElement> request)
 		{
 			Dictionary<string, object> samurai = FindSerial(player, "SamuraiList", Number(request, "samurai"));
-			if (samurai == null || ((IEnumerable<object>)Complete(samurai)["Equip"]).Any(x => !Convert.ToBoolean(x.ToString())))
+			if (samurai == null || !HasNextGrade(samurai) || ((IEnumerable<object>)Complete(samurai)["Equip"]).Any(x => !Convert.ToBoolean(x.ToString())))
 				return Refuse();
 			if (!player.Spend("Money", LevelupTable(EquipCompCost).ElementAtOrDefault((int)Field(samurai, "EquipComp"))))
 				return Refuse();
+			GradeUp(samurai);
+			return Json(Ok(new Dictionary<string, object> { { "money", player.Number("Money") }, { "samurai", samurai } }));
+		}
+
+		static bool HasNextGrade(Dictionary<string, object> samurai)
+		{
+			SamuraiRow row = SamuraiData(Field(samurai, "ID"));
+			long grade = Field(Complete(samurai), "EquipComp");
+			return row != null && grade + 1 < row.equipComp.Length && row.equipComp[grade + 1] != 0;
+		}
+
+		static void GradeUp(Dictionary<string, object> samurai)
+		{
 			samurai["EquipComp"] = Field(samurai, "EquipComp") + 1;
 			samurai["Equip"] = ((IEnumerable<object>)samurai["Equip"]).Select(x => (object)false).ToList();
-			return Json(Ok(new Dictionary<string, object> { { "money", player.Number("Money") }, { "samurai", samurai } }));
+		}
+
+		/// <summary>
+		/// Fits the unit's empty slots among those given with the equip items that its grade asks
+		/// (the EquipComp row that its Samurai row names for the grade), taken from the items the
+		/// player holds; the items taken with their counts left, or null (nothing taken) when one
+		/// is not held.
+		/// </summary>
+		static List<object> FitSamurai(Player player, Dictionary<string, object> samurai, IEnumerable<int> slots)
+		{
+			SamuraiRow row = SamuraiData(Field(samurai, "ID"));
+			long grade = Field(Complete(samurai), "EquipComp");
+			List<object> equip = (List<object>)samurai["Equip"];
+			List<Dictionary<string, object>> taken = new List<Dictionary<string, object>>();
+			List<int> fitted = slots.Where(x => x >= 0 && x < equip.Count && !Convert.ToBoolean(equip[x].ToString())).ToList();
+			foreach (int slot in fitted)
+			{
+				long asked = row == null || grade >= row.equipComp.Length || row.equipComp[grade] == 0 ? 0 : EquipCompItem(row.equipComp[grade], slot);
+				Dictionary<string, object> held = player.List("ItemList").Cast<Dictionary<string, object>>()
+					.FirstOrDefault(x => Field(x, "Category") == EquipCategory && Field(x, "ID") == asked && Field(x, "Count") > taken.Count(t => t == x));
+				if (asked == 0 || held == null)
+					return null;
+				taken.Add(held);
+			}
+			foreach (Dictionary<string, object> held in taken)
+			{
+				held["Count"] = Field(held, "Count") - 1;
+				if (Field(held, "Count") == 0)
+					player.List("ItemList").Remove(held);
+			}
+			foreach (int slot in fitted)
+				equip[slot] = true;
+			return taken.Distinct().Cast<object>().ToList();
+		}
+
+		[Api("api/v1/samurai/item")]
+		Reply SamuraiEquip(Player player, Dictionary<string, JsonElement> request)
+		{
+			Dictionary<string, object> samurai = FindSerial(player, "SamuraiList", Number(request, "samurai"));
+			int slot = (int)Number(request, "slot");
+			if (samurai == null || slot < 0 || slot >= 6 || Convert.ToBoolean(((List<object>)Complete(samurai)["Equip"])[slot].ToString())
+				|| FitSamurai(player, samurai, new[] { slot }) == null)
+				return Refuse();
+			return Json(Ok(new Dictionary<string, object> { { "param", samurai } }));
+		}
+
+		[Api("api/v1/samurai/itemall")]
+		Reply SamuraiEquipAll(Player player, Dictionary<string, JsonElement> request)
+		{
+			Dictionary<string, object> samurai = FindSerial(player, "SamuraiList", Number(request, "samurai"));
+			List<object> taken = samurai == null ? null : FitSamurai(player, samurai, Enumerable.Range(0, 6));
+			if (taken == null)
+				return Refuse();
+			return Json(Ok(new Dictionary<string, object> { { "result_items", taken } }));
+		}
+
+		/// <summary>Fits every empty slot and grades the unit up, for the grade's cost; nothing changes when one step is refused.</summary>
+		[Api("api/v1/samurai/equipgradeup")]
+		Reply SamuraiEquipAndGradeUp(Player player, Dictionary<string, JsonElement> request)
+		{
+			Dictionary<string, object> samurai = FindSerial(player, "SamuraiList", Number(request, "samurai"));
+			long cost = samurai == null ? 0 : LevelupTable(EquipCompCost).ElementAtOrDefault((int)Field(Complete(samurai), "EquipComp"));
+			if (samurai == null || !HasNextGrade(samurai) || player.Number("Money") < cost)
+				return Refuse();
+			List<object> taken = FitSamurai(player, samurai, Enumerable.Range(0, 6));
+			if (taken == null)
+				return Refuse();
+			player.Spend("Money", cost);
+			GradeUp(samurai);
+			return Json(Ok(new Dictionary<string, object> { { "money", player.Number("Money") }, { "result_items", taken }, { "samurai", samurai } }));
 		}
 
 		/// <summary>The training's cost a level of the unit and its hours, from the Facility table.</summary>
@@ -270,7 +353,7 @@ namespace GameServer
 		sealed class SamuraiRow
 		{
 			public int nextId, feedType, rare;
-			public readonly int[] rarityUpFeed = new int[5];
+			public readonly int[] rarityUpFeed = new int[5], equipComp = new int[13];
 		}
 
 		static SamuraiRow SamuraiData(long id)
@@ -283,7 +366,9 @@ namespace GameServer
 				SamuraiRow row = new SamuraiRow { nextId = table.UShort() };
 				for (int i = 0; i < row.rarityUpFeed.Length; i++)
 					row.rarityUpFeed[i] = table.UShort();
-				table.Skip(115 - 23);
+				for (int i = 0; i < row.equipComp.Length; i++)
+					row.equipComp[i] = table.UShort();
+				table.Skip(115 - 49);
 				row.feedType = table.Byte();
 				row.rare = table.Byte();
 				return row;

@@ -270,5 +270,29 @@ namespace Samurai.Tests
 			Assert.Equal(count + 1, player.Player.SamuraiList.Count);
 			Assert.Equal(money, player.Player.Money);
 		}
+
+		/// <summary>
+		/// The six equip items that the tutorial's foe drops are what No0001's first grade asks: one
+		/// fitted from its slot's craft tree, the others with the grade-up at the equip-all button,
+		/// which raises the grade shown over its max from 0 to 1.
+		/// </summary>
+		[Fact]
+		public void SamuraiGradesUpWithTheTutorialsEquipItems()
+		{
+			using (LocalGame game = new LocalGame())
+			{
+				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_SamuraiMenu\ntap Btn_UnitList\nscreen\ntap Item(Clone)\nscreen\nscreen\n"
+					+ "tap Slot0/0/Button\nscreen\ntap UIUnitCraftTreeDlg/BtnAdd\nscreen\nscreen\ntap UIUnitGrowthDetailAccessory/EquipAll\nscreen\n"
+					+ "tap UIUnitEquipAllConfirmDialog/OkButton\nscreen\nscreen\nscreen\nquit\n");
+				string after = log.Substring(log.IndexOf("tap UI_Over Root/UIUnitEquipAllConfirmDialog/OkButton"));
+				Assert.Contains("  label 0\n  label /1\n", log.Substring(0, log.Length - after.Length));
+				Assert.Contains("  label 1\n  label /1\n", after);
+				lock (game.paths)
+				{
+					Assert.Contains("api/v1/samurai/item", game.paths);
+					Assert.Contains("api/v1/samurai/equipgradeup", game.paths);
+				}
+			}
+		}
 	}
 }

@@ -152,34 +152,55 @@ namespace GameServer
 		/// <summary>
 		/// Fits the unit's empty slots among those given with the equip items that its grade asks
 		/// (the EquipComp row that its Samurai row names for the grade), taken from the items the
-		/// player holds; the items taken with their counts left, or null (nothing taken) when one
-		/// is not held.
+		/// player holds; one not held is made of its materials for its price (the Constants' create
+		/// cost, EI_cost), as the client's equip-all counts it. The money pays that and the extra
+		/// cost. The items and materials taken with their counts left, or null (nothing taken) when
+		/// the materials or the money are short.
 		/// </summary>
-		static List<object> FitSamurai(Player player, Dictionary<string, object> samurai, IEnumerable<int> slots)
+		static List<object> FitSamurai(Player player, Dictionary<string, object> samurai, IEnumerable<int> slots, long extraCost)
 		{
 			SamuraiRow row = SamuraiData(Field(samurai, "ID"));
-			long grade = Field(Complete(samurai), "EquipComp");
+			long grade = Field(Complete(samurai), "EquipComp"), cost = extraCost;
 			List<object> equip = (List<object>)samurai["Equip"];
-			List<Dictionary<string, object>> taken = new List<Dictionary<string, object>>();
+			Dictionary<Dictionary<string, object>, long> taken = new Dictionary<Dictionary<string, object>, long>();
+			Func<Dictionary<string, object>, long> left = x => x == null ? 0 : Field(x, "Count") - (taken.ContainsKey(x) ? taken[x] : 0);
+			List<int[]> equips = null;
 			List<int> fitted = slots.Where(x => x >= 0 && x < equip.Count && !Convert.ToBoolean(equip[x].ToString())).ToList();
 			foreach (int slot in fitted)
 			{
 				long asked = row == null || grade >= row.equipComp.Length || row.equipComp[grade] == 0 ? 0 : EquipCompItem(row.equipComp[grade], slot);
-				Dictionary<string, object> held = player.List("ItemList").Cast<Dictionary<string, object>>()
-					.FirstOrDefault(x => Field(x, "Category") == EquipCategory && Field(x, "ID") == asked && Field(x, "Count") > taken.Count(t => t == x));
-				if (asked == 0 || held == null)
+				Dictionary<string, object> held = OwnedItem(player, EquipCategory, asked);
+				equips = equips ?? EquipTable();
+				if (asked == 0 || (left(held) <= 0 && asked >= equips.Count))
 					return null;
-				taken.Add(held);
+				if (left(held) > 0)
+				{
+					taken[held] = taken.ContainsKey(held) ? taken[held] + 1 : 1;
+					continue;
+				}
+				int[] made = equips[(int)asked];
+				for (int m = 1; m < 5; m++)
+				{
+					Dictionary<string, object> material = made[m] == 0 || made[m + 4] == 0 ? null : OwnedItem(player, CategoryMaterial, made[m]);
+					if (made[m] == 0 || made[m + 4] == 0)
+						continue;
+					if (left(material) < made[m + 4])
+						return null;
+					taken[material] = (taken.ContainsKey(material) ? taken[material] : 0) + made[m + 4];
+				}
+				cost += made[0];
 			}
-			foreach (Dictionary<string, object> held in taken)
+			if (!player.Spend("Money", cost))
+				return null;
+			foreach (KeyValuePair<Dictionary<string, object>, long> item in taken)
 			{
-				held["Count"] = Field(held, "Count") - 1;
-				if (Field(held, "Count") == 0)
-					player.List("ItemList").Remove(held);
+				item.Key["Count"] = Field(item.Key, "Count") - item.Value;
+				if (Field(item.Key, "Count") <= 0)
+					player.List("ItemList").Remove(item.Key);
 			}
 			foreach (int slot in fitted)
 				equip[slot] = true;
-			return taken.Distinct().Cast<object>().ToList();
+			return taken.Keys.Cast<object>().ToList();
 		}
 
 		[Api("api/v1/samurai/item")]
@@ -188,7 +209,7 @@ namespace GameServer
 			Dictionary<string, object> samurai = FindSerial(player, "SamuraiList", Number(request, "samurai"));
 			int slot = (int)Number(request, "slot");
 			if (samurai == null || slot < 0 || slot >= 6 || Convert.ToBoolean(((List<object>)Complete(samurai)["Equip"])[slot].ToString())
-				|| FitSamurai(player, samurai, new[] { slot }) == null)
+				|| FitSamurai(player, samurai, new[] { slot }, 0) == null)
 				return Refuse();
 			return Json(Ok(new Dictionary<string, object> { { "param", samurai } }));
 		}
@@ -197,24 +218,22 @@ namespace GameServer
 		Reply SamuraiEquipAll(Player player, Dictionary<string, JsonElement> request)
 		{
 			Dictionary<string, object> samurai = FindSerial(player, "SamuraiList", Number(request, "samurai"));
-			List<object> taken = samurai == null ? null : FitSamurai(player, samurai, Enumerable.Range(0, 6));
+			List<object> taken = samurai == null ? null : FitSamurai(player, samurai, Enumerable.Range(0, 6), 0);
 			if (taken == null)
 				return Refuse();
 			return Json(Ok(new Dictionary<string, object> { { "result_items", taken } }));
 		}
 
-		/// <summary>Fits every empty slot and grades the unit up, for the grade's cost; nothing changes when one step is refused.</summary>
+		/// <summary>Fits every empty slot and grades the unit up for the grade's cost; nothing changes when one step is refused.</summary>
 		[Api("api/v1/samurai/equipgradeup")]
 		Reply SamuraiEquipAndGradeUp(Player player, Dictionary<string, JsonElement> request)
 		{
 			Dictionary<string, object> samurai = FindSerial(player, "SamuraiList", Number(request, "samurai"));
-			long cost = samurai == null ? 0 : LevelupTable(EquipCompCost).ElementAtOrDefault((int)Field(Complete(samurai), "EquipComp"));
-			if (samurai == null || !HasNextGrade(samurai) || player.Number("Money") < cost)
+			if (samurai == null || !HasNextGrade(samurai))
 				return Refuse();
-			List<object> taken = FitSamurai(player, samurai, Enumerable.Range(0, 6));
+			List<object> taken = FitSamurai(player, samurai, Enumerable.Range(0, 6), LevelupTable(EquipCompCost).ElementAtOrDefault((int)Field(samurai, "EquipComp")));
 			if (taken == null)
 				return Refuse();
-			player.Spend("Money", cost);
 			GradeUp(samurai);
 			return Json(Ok(new Dictionary<string, object> { { "money", player.Number("Money") }, { "result_items", taken }, { "samurai", samurai } }));
 		}

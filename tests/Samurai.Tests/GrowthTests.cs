@@ -274,7 +274,7 @@ namespace Samurai.Tests
 		/// <summary>
 		/// The six equip items that the tutorial's foe drops are what No0001's first grade asks: one
 		/// fitted from its slot's craft tree, the others with the grade-up at the equip-all button,
-		/// which raises the grade shown over its max from 0 to 1.
+		/// which raises the grade shown over its last from 0 to 1.
 		/// </summary>
 		[Fact]
 		public void SamuraiGradesUpWithTheTutorialsEquipItems()
@@ -285,13 +285,37 @@ namespace Samurai.Tests
 					+ "tap Slot0/0/Button\nscreen\ntap UIUnitCraftTreeDlg/BtnAdd\nscreen\nscreen\ntap UIUnitGrowthDetailAccessory/EquipAll\nscreen\n"
 					+ "tap UIUnitEquipAllConfirmDialog/OkButton\nscreen\nscreen\nscreen\nquit\n");
 				string after = log.Substring(log.IndexOf("tap UI_Over Root/UIUnitEquipAllConfirmDialog/OkButton"));
-				Assert.Contains("  label 0\n  label /1\n", log.Substring(0, log.Length - after.Length));
-				Assert.Contains("  label 1\n  label /1\n", after);
+				Assert.Contains("  label 0\n  label /11\n", log.Substring(0, log.Length - after.Length));
+				Assert.Contains("  label 1\n  label /11\n", after);
 				lock (game.paths)
 				{
 					Assert.Contains("api/v1/samurai/item", game.paths);
 					Assert.Contains("api/v1/samurai/equipgradeup", game.paths);
 				}
+			}
+		}
+
+		/// <summary>
+		/// No0001's eleven grade-ups at the equip-all button (the tutorial's items, then items made
+		/// there) reach its last grade, whose full equipment opens its first rune slot; the gift
+		/// box's rune goes into that slot from the rune set dialog.
+		/// </summary>
+		[Fact]
+		public void SamuraiAtItsLastGradeEquipsTheGiftBoxRune()
+		{
+			using (LocalGame game = new LocalGame())
+			{
+				string equipAll = "tap UIUnitGrowthDetailAccessory/EquipAll\nscreen\ntap UIUnitEquipAllConfirmDialog/OkButton\nscreen\n";
+				// The bonus dialogs of grades 3, 5, 7, 9 and 11, and the rune slot's.
+				string info = "tap CommonDialog/Window/BottomParts/Agree/AgreeButton\nscreen\n";
+				string grades = equipAll + string.Concat(Enumerable.Repeat(equipAll + equipAll + info, 5)) + equipAll + info;
+				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap UIMain/Present\ntap UIGiftBox/Open\ntap UIGiftCategoryGet/Receive\nscreen\n"
+					+ "tap UIGiftBox/Menu\ntap Btn_SamuraiMenu\ntap Btn_UnitList\nscreen\ntap Item(Clone)\nscreen\nscreen\n" + grades
+					+ "tap RuneItem1/Button\nscreen\ntap UIRuneSetDialog/Grid/ItemThumb(Clone)\nscreen\ntap UIRuneDetail/EquipButton\nscreen\nscreen\nquit\n");
+				Assert.Contains("  label 11\n  label /11\n", log);
+				Assert.Contains("  label PowerUpBonusGrade3Get\n", log);
+				lock (game.paths)
+					Assert.Contains("api/v1/samurai/rune/equip", game.paths);
 			}
 		}
 	}

@@ -122,7 +122,27 @@ namespace Samurai.App.Battle
 				goto case eTurnState.ForkAction;
 
 			case eTurnState.ForkAction:
+				// くノ一が指示を出せるターンなら、くノ一だけが動けるかを先に見る
+				if( !KunoichiCommandEnable || m_AutoBattle )
+				{
+					m_TurnState = eTurnState.WaitAction;
+					goto case eTurnState.WaitAction;
+				}
+				m_TurnState = eTurnState.CheckKunoichiStandAlone;
+				goto case eTurnState.CheckKunoichiStandAlone;
+
 			case eTurnState.CheckKunoichiStandAlone:
+				if( isSamuraiCommandable() )
+				{
+					m_TurnState = eTurnState.WaitAction;
+					goto case eTurnState.WaitAction;
+				}
+				// 指示を受けられる侍がいない：くノ一のコマンドだけを出す（スキップで侍の行動順へ）
+				m_ActionState = eActionState.Start;
+				switchKunoichiCommand();
+				m_UIMain.SetKunoichiCommandSkipMode( true );
+				break;
+
 			case eTurnState.WaitAction:
 				m_ActionState = eActionState.Start;
 				m_TurnState = eTurnState.Action;
@@ -245,8 +265,8 @@ namespace Samurai.App.Battle
 
 			case eKunoichiCommandState.SelectCommand:
 				{
-					// 侍のコマンドへ戻す
-					if( m_UIMain.ChangeButtonPress )
+					// 侍のコマンドへ戻す・スキップする
+					if( m_UIMain.ChangeButtonPress || m_UIMain.isKunoichiCommandSkipButtonPressed() )
 					{
 						m_KunoichiCommandState = eKunoichiCommandState.End;
 						goto case eKunoichiCommandState.End;
@@ -285,11 +305,18 @@ namespace Samurai.App.Battle
 
 			case eKunoichiCommandState.SelectTarget:
 				{
-					if( m_UIMain.ChangeButtonPress )
+					if( m_UIMain.ChangeButtonPress || m_UIMain.isKunoichiCommandSkipButtonPressed() )
 					{
 						m_UIMain.HideTarget( m_BattleDemo );
 						m_KunoichiCommandState = eKunoichiCommandState.End;
 						goto case eKunoichiCommandState.End;
+					}
+					// 選んだコマンドが変わったので選び直す
+					if( m_UIMain.GetKunoichiCommand() != m_BattleCalc.KunoichiCommandData )
+					{
+						m_UIMain.HideTarget( m_BattleDemo );
+						m_KunoichiCommandState = eKunoichiCommandState.SelectCommand;
+						break;
 					}
 					m_UIMain.UpdateTargetOne();
 					int target = m_UIMain.GetTargetOne();
@@ -322,21 +349,43 @@ namespace Samurai.App.Battle
 					{
 						m_BattleCalc.TargetIndex = m_BattleCalc.ActorIndex;
 					}
-					m_BattleCalc.FeedbackKunoichiCommand();
-					m_KunoichiCommandState = ( data.KunoichiCommandEffect == eKunoichiCommandEffect.Escape )
-						? eKunoichiCommandState.CheckEscape : eKunoichiCommandState.Report;
+					m_UIMain.ShowCommand( false, true );
+					m_KunoichiCommandState = eKunoichiCommandState.ShowCutIn;
 				}
-				break;
+				goto case eKunoichiCommandState.ShowCutIn;
 
 			case eKunoichiCommandState.ShowCutIn:
+				setKunoichiCutInParam();
+				m_BattleDemo.Kunoichi.setMotionKunoichiCutin();
+				m_KunoichiCommandState = eKunoichiCommandState.ShowDirection;
+				break;
+
 			case eKunoichiCommandState.ShowDirection:
+				if( m_BattleCamera.isGlobalCameraMoving() )
+				{
+					break;
+				}
+				m_BattleDemo.KunoichiCommandDemoDecision();
+				m_KunoichiCommandState = eKunoichiCommandState.ShowDirection2;
+				break;
+
 			case eKunoichiCommandState.ShowDirection2:
+				if( !m_BattleDemo.battleDemoIsEnd() )
+				{
+					break;
+				}
+				m_BattleCalc.FeedbackKunoichiCommand();
+				m_KunoichiCommandState = ( m_BattleCalc.KunoichiCommandData.KunoichiCommandEffect == eKunoichiCommandEffect.Escape )
+					? eKunoichiCommandState.CheckEscape : eKunoichiCommandState.Report;
+				break;
+
 			case eKunoichiCommandState.Report:
 				if( isPlayingSkillEffect() )
 				{
 					break;
 				}
 				m_UIMain.UpdateMPHP();
+				m_BattleDemo.KunoichiCommandDemoEnd();
 				m_KunoichiCommandState = eKunoichiCommandState.End;
 				goto case eKunoichiCommandState.End;
 
@@ -363,11 +412,39 @@ namespace Samurai.App.Battle
 				m_UIMain.SetKunoichiMode( false );
 				m_KunoichiCommandState = eKunoichiCommandState.None;
 				m_BattleCalc.KunoichiCommandData = null;
+				m_BattleCalc.BattleStatus.Clear();
 				m_CommandSelectState = eCommandSelectState.None;
+				// くノ一だけの指示からは侍の行動順へ、侍のコマンド選択からはその侍へ戻す
+				if( m_ActionState == eActionState.Start )
+				{
+					m_UIMain.SetKunoichiCommandSkipMode( false );
+					m_TurnState = eTurnState.WaitAction;
+					break;
+				}
 				m_TurnState = eTurnState.Action;
 				m_ActionState = eActionState.SelectCommand;
 				break;
 			}
+		}
+
+		/// <summary>
+		/// このターンにプレイヤーの指示を受けられる侍がいるか
+		/// </summary>
+		private bool isSamuraiCommandable()
+		{
+			for( int i = 0; i < Constants.DECK_MAX_MAIN; i++ )
+			{
+				cSamurai samurai = m_Player.Deck.getSamurai( i );
+				if( samurai == null || samurai.IsDead || samurai.Getaway || samurai.Stun )
+				{
+					continue;
+				}
+				if( !samurai.checkBattleStatusIncapacitate() && !samurai.checkBattleStatusConfuse() && !samurai.checkBattleStatusAngry() )
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 
 		#endregion

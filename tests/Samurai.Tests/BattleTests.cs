@@ -700,5 +700,33 @@ namespace Samurai.Tests
 				}
 			}
 		}
+
+		/// <summary>
+		/// In quest 1's boss battle the player switches to the kunoichi and picks her command No002 (attack up
+		/// on one samurai): it waits for its target; the tapped samurai takes it, its 10 chakra are spent, and
+		/// the menu goes back to the samurai, whose attack then goes on into the next turn.
+		/// </summary>
+		[Fact]
+		public void KunoichiCommandTakesTheTappedTarget()
+		{
+			using (LocalGame game = new LocalGame())
+			{
+				string walk = "tap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/StepR\nscreen\ntap UIMain/StepL\nscreen\n"
+					+ string.Concat(System.Linq.Enumerable.Repeat("tap UIMain/Touch\nscreen\n", 4));
+				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_QuestMenu\ntap Btn_Story\nscreen\ntap UIScenarioPartMenu/Story\nscreen\n"
+					+ "tap UIScenarioSelectItem/Button\nscreen\ntap UIScenarioPartSelect/Part1\nscreen\ntap UIQuestStageItem/Back\ntap UIQuestEntry/EntryButton\n"
+					+ string.Concat(System.Linq.Enumerable.Repeat("screen\n", 10)) + walk + "screen\nscreen\ntap SwButton\nscreen\ntap Icon2/Additional/Button\nscreen\nscreen\n"
+					+ "tap UITargetOne/Button\nscreen\nscreen\ntap UITargetOne/Button\n" + string.Concat(System.Linq.Enumerable.Repeat("screen\n", 6)) + "quit\n");
+				string battle = log.Substring(log.LastIndexOf("tap UIMain/UICommandMenu3/Icon2"));
+				string choosing = battle.Substring(0, battle.IndexOf("tap UIMain/UITargetOne"));
+				string after = battle.Substring(battle.IndexOf("tap UIMain/UITargetOne"));
+				Assert.Contains("label BattleMainAttackRangePartySingle\n", choosing);
+				Assert.Contains("label 50\n", choosing);
+				Assert.Contains("label BattleCommandMenuTitleKunoichi\n", choosing);
+				Assert.Contains("label 40\n", after);
+				Assert.Contains("label BattleCommandMenuTitleSamurai\n", after);
+				Assert.Contains("label 02\n", after);
+			}
+		}
 	}
 }

@@ -445,6 +445,7 @@ private void OnMultiplayBattleQueue( MultiplayBattleQueue[] queues )
 // 自殺攻撃、逃走判定のため、敗北している
 private void OnMultiplayBattleExitBattleLose( int code )
 {
+	this.CommandQueue.Enqueue( Samurai.App.Battle.cBattleRemote.cCommand.createExitBattle( Samurai.App.Field.eBattleResult.Lose, new Samurai.App.Field.cRewardList( 0 ) ) );
 }
 
 public void Retire()

@@ -1,5 +1,6 @@
 // Stand-in for the game's servers: the master data tables that ship with the game (src/Resources/Param), read as the game's cBinaryReader reads them.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
@@ -80,6 +81,40 @@ namespace GameServer
 			{
 				m_reader.Dispose();
 			}
+		}
+
+		/// <summary>A row of the Enemy table (cEnemyData.load): HP, attack, defence, exp and the first action.</summary>
+		public sealed class EnemyRow
+		{
+			public int hp, atk, def, exp, action;
+		}
+
+		/// <summary>The enabled rows of the Enemy table by their ID (eEnemy); a disabled row holds only the common part.</summary>
+		public static Dictionary<int, EnemyRow> EnemyRows()
+		{
+			Dictionary<int, EnemyRow> rows = new Dictionary<int, EnemyRow>();
+			using (MasterTable table = MasterTable.Open("Enemy"))
+			{
+				int count = table == null ? 0 : table.Int();
+				for (int i = 0; i < count; i++)
+				{
+					table.Skip(7);
+					bool enabled = table.Byte() == 1;
+					table.Skip(8);
+					if (!enabled)
+						continue;
+					EnemyRow row = new EnemyRow { hp = table.Int() };
+					table.Skip(4);
+					row.atk = table.Int();
+					row.def = table.Int();
+					table.Skip(40);
+					row.exp = table.Int();
+					row.action = table.UShort();
+					table.Skip(159);
+					rows[i] = row;
+				}
+			}
+			return rows;
 		}
 
 		/// <summary>

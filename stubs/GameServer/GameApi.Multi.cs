@@ -55,10 +55,11 @@ namespace GameServer
 			return rows.Where(x => x.open).ToList();
 		}
 
-		/// <summary>An enemy of an encounter's party: its ID and, from the Enemy table (cEnemyData.load), its HP, defence and exp.</summary>
+		/// <summary>An enemy of an encounter's party: its ID, its HP as the battle goes, and its row of the Enemy table.</summary>
 		public sealed class MultiEnemy
 		{
-			public int id, hp, def, exp;
+			public int id, hp;
+			public EnemyRow row;
 		}
 
 		/// <summary>Where the floor of a field file begins (32 x 32 cells of 4 bytes, the object second), and its boss and enemy marks.</summary>
@@ -80,43 +81,19 @@ namespace GameServer
 			}
 			List<int> ids = new List<int>();
 			Party(field, 0, party, ids, new List<Dictionary<string, object>>());
-			List<MultiEnemy> enemies = ids.Select(x => new MultiEnemy { id = x }).ToList();
-			using (MasterTable table = MasterTable.Open("Enemy"))
-			{
-				int count = table == null ? 0 : table.Int();
-				for (int i = 0; i < count; i++)
-				{
-					table.Skip(7);
-					bool enabled = table.Byte() == 1;
-					table.Skip(8);
-					if (!enabled)
-						continue;
-					int hp = table.Int();
-					table.Skip(8);
-					int def = table.Int();
-					table.Skip(40);
-					int exp = table.Int();
-					foreach (MultiEnemy enemy in enemies.Where(x => x.id == i))
-					{
-						enemy.hp = hp;
-						enemy.def = def;
-						enemy.exp = exp;
-					}
-					table.Skip(237 - 76);
-				}
-			}
-			return enemies;
+			Dictionary<int, EnemyRow> rows = EnemyRows();
+			return ids.Where(rows.ContainsKey).Select(x => new MultiEnemy { id = x, hp = rows[x].hp, row = rows[x] }).ToList();
 		}
 
-		/// <summary>A samurai's attack in the Samurai table (cSamuraiData.load, 186 bytes a row).</summary>
-		public static int SamuraiAttack(int id)
+		/// <summary>A samurai's attack and defence in the Samurai table (cSamuraiData.load, 186 bytes a row).</summary>
+		public static int[] SamuraiStats(int id)
 		{
 			using (MasterTable table = MasterTable.Open("Samurai"))
 			{
 				if (table == null || id <= 0 || id >= table.Int())
-					return 0;
+					return new int[2];
 				table.Skip(id * 186 + 53);
-				return table.Short();
+				return new[] { (int)table.Short(), (int)table.Short() };
 			}
 		}
 

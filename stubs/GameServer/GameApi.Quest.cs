@@ -95,26 +95,8 @@ namespace GameServer
 		/// <summary>The exp an enemy of the Enemy table gives (cEnemyData.load).</summary>
 		static int EnemyExp(int enemy)
 		{
-			using (MasterTable table = MasterTable.Open("Enemy"))
-			{
-				if (table == null)
-					return 0;
-				int count = table.Int();
-				for (int i = 0; i < count; i++)
-				{
-					table.Skip(7);
-					bool enabled = table.Byte() == 1;
-					table.Skip(8);
-					if (!enabled)
-						continue;
-					table.Skip(56);
-					int exp = table.Int();
-					if (i == enemy)
-						return exp;
-					table.Skip(237 - 76);
-				}
-				return 0;
-			}
+			EnemyRow row;
+			return EnemyRows().TryGetValue(enemy, out row) ? row.exp : 0;
 		}
 
 		/// <summary>The player level rows of the Exp table (cPlayerExpData: level, exp, AP max).</summary>

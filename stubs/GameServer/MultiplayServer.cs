@@ -21,6 +21,8 @@ namespace GameServer
 	{
 		/// <summary>Enemies of a field the gateway names battle servers for (the client asks by the enemy's index).</summary>
 		const int EnemyMax = 64;
+		/// <summary>The time between a battle's turns (ms), and the kunoichi's attack, which she makes when no samurai command is reserved.</summary>
+		const int TurnTime = 4000, KunoichiAttack = 666;
 
 		/// <summary>A player logged in to a room's field.</summary>
 		sealed class Member
@@ -31,19 +33,23 @@ namespace GameServer
 			public string token;
 		}
 
-		/// <summary>A player in an encounter's battle.</summary>
+		/// <summary>A player in an encounter's battle: his kunoichi's HP, his first samurai's attack and defence, the enemy he aims at and the samurai command he reserved.</summary>
 		sealed class Fighter
 		{
 			public BattleRpc.BattleServerToBattleClient rpc;
 			public BattleRpc.MultiplayBattlePlayerLogin login;
+			public int atk, def, target;
+			public ushort command;
+			public BattleRpc.MultiplayBattleActionInfo reserved;
 		}
 
-		/// <summary>An encounter's battle in a room: the party's enemies (their HP as the battle goes) and its players.</summary>
+		/// <summary>An encounter's battle in a room: the party's enemies (their HP as the battle goes), its players and its turns.</summary>
 		sealed class Fight
 		{
-			public int id, party;
+			public int id, party, turn;
 			public List<GameApi.MultiEnemy> enemies;
 			public readonly List<Fighter> fighters = new List<Fighter>();
+			public Timer timer;
 		}
 
 		/// <summary>A room's field: its players, its chat, and the ports of its field and battle servers.</summary>
@@ -274,9 +280,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// An encounter's battle: a player who meets an enemy party joins its battle (the others are told), each blow is
-		/// worked out from the samurai's attack and the enemy's defence and relayed to all, and the party's fall ends it
-		/// for all with the enemies' exp.
+		/// An encounter's battle: a player who meets an enemy party joins its battle (the others are told), and its turns go
+		/// on until one side has fallen.
 		/// </summary>
 		void Battle(Room room, NetworkStream stream)
 		{
@@ -296,11 +301,17 @@ namespace GameServer
 				}
 				Console.WriteLine("multiplay: " + player["Name"] + " meets enemy " + request.Id + " in room " + room.index + " of quest " + room.quest.id);
 				Dictionary<string, object> kunoichi = player["Kunoichi"] as Dictionary<string, object>;
+				Dictionary<string, object> samurai = ((List<object>)player["Samurai"]).Cast<Dictionary<string, object>>().FirstOrDefault();
+				int[] stats = GameApi.SamuraiStats(samurai == null ? 0 : Convert.ToInt32(samurai["ID"]));
 				lock (room)
 				{
 					if (!room.fights.TryGetValue(request.Id, out fight))
+					{
 						room.fights[request.Id] = fight = new Fight { id = ++m_battleId, party = request.Id, enemies = GameApi.MultiParty(room.quest.questId, request.Id) };
-					self = new Fighter { rpc = rpc, login = new BattleRpc.MultiplayBattlePlayerLogin { questToken = token, Id = token,
+						Fight started = fight;
+						fight.timer = new Timer(_ => Turn(room, started), null, TurnTime, TurnTime);
+					}
+					self = new Fighter { rpc = rpc, atk = stats[0], def = stats[1], login = new BattleRpc.MultiplayBattlePlayerLogin { questToken = token, Id = token,
 						Kunoichi = (short)(kunoichi == null ? 1 : Convert.ToInt32(kunoichi["ID"])), PlayerIntId = Convert.ToInt32(player["Id"]),
 						Hp = request.hp, HpMax = request.hp, Name = (string)player["Name"], BattleStatus = new BattleRpc.MultiplayBattleStatus[0] } };
 					List<Fighter> others = fight.fighters.ToList();
@@ -315,38 +326,98 @@ namespace GameServer
 						other.rpc.MultiplayBattleAssign(new[] { self.login }, new int[0]);
 				}
 			};
+			rpc.OnMultiplayBattleAssignTarget = target =>
+			{
+				lock (room)
+					if (self != null)
+						self.target = target;
+			};
 			rpc.OnMultiplayBattleExecSamuraiCommandSimpleForEnemy = (command, target, info) =>
 			{
 				lock (room)
-				{
-					if (self == null || !fight.fighters.Contains(self) || target >= fight.enemies.Count || fight.enemies[target].hp == 0)
-						return;
-					GameApi.MultiEnemy enemy = fight.enemies[target];
-					enemy.hp = Math.Max(0, enemy.hp - Math.Max(1, GameApi.SamuraiAttack(info.samurai) - enemy.def));
-					Console.WriteLine("multiplay: " + self.login.Name + " strikes enemy " + target + " of battle " + fight.id + ", " + enemy.hp + " HP left");
-					BattleRpc.MultiplayBattleQueue[] queue = { new BattleRpc.MultiplayBattleQueue { isPlayer = true, actionId = (short)command,
-						samuraiIndex = (short)info.samurai, weaponIndex = (short)info.weapon, skillIndex = (short)info.skill, actorIndexInt = self.login.PlayerIntId,
-						Condition = new[] { new BattleRpc.MultiplayBattleActionCondition { targetIndex = target, AfterHP = enemy.hp, Hit = true, BattleStatus = new BattleRpc.MultiplayBattleStatus[0] } },
-						ConditionExecutor = new BattleRpc.MultiplayBattleExecutorCondition { AfterHP = self.login.Hp, BattleStatus = new BattleRpc.MultiplayBattleStatus[0] } } };
-					foreach (Fighter fighter in fight.fighters)
-						fighter.rpc.MultiplayBattleQueue(queue);
-					if (fight.enemies.Any(x => x.hp > 0))
-						return;
-					Console.WriteLine("multiplay: battle " + fight.id + " won by " + string.Join(", ", fight.fighters.Select(x => x.login.Name)));
-					foreach (Fighter fighter in fight.fighters)
-						fighter.rpc.MultiplayBattleExitBattle(new BattleRpc.MultiplayBattleRewardList { reward = new byte[0],
-							addSamuraiExp = fight.enemies.Sum(x => x.exp), hp = fighter.login.Hp, json = string.Empty, sign = string.Empty });
-					room.fights.Remove(fight.party);
-					fight.fighters.Clear();
-				}
+					if (self != null)
+					{
+						self.target = target;
+						self.command = command;
+						self.reserved = info;
+					}
 			};
 			rpc.OnMultiplayBattleEscape = () => rpc.MultiplayBattleExitBattleEscape(0);
 			Frames(stream, packet => rpc.Parse(packet).Dispatch());
 			peer.Close("end of connection");
 			lock (room)
-				if (fight != null && fight.fighters.Remove(self))
-					foreach (Fighter other in fight.fighters)
-						other.rpc.MultiplayBattleAssign(new BattleRpc.MultiplayBattlePlayerLogin[0], new[] { self.login.PlayerIntId });
+				if (fight != null)
+					Drop(fight, self);
+		}
+
+		/// <summary>A player leaves a battle: the others are told.</summary>
+		static void Drop(Fight fight, Fighter self)
+		{
+			if (fight.fighters.Remove(self))
+				foreach (Fighter other in fight.fighters)
+					other.rpc.MultiplayBattleAssign(new BattleRpc.MultiplayBattlePlayerLogin[0], new[] { self.login.PlayerIntId });
+		}
+
+		static BattleRpc.MultiplayBattleQueue Blow(bool player, int action, int actor, int target, int afterHp, int actorHp, BattleRpc.MultiplayBattleActionInfo info)
+		{
+			return new BattleRpc.MultiplayBattleQueue { isPlayer = player, actionId = (short)action, actorIndexInt = actor,
+				samuraiIndex = (short)(info == null ? 0 : info.samurai), weaponIndex = (short)(info == null ? 0 : info.weapon), skillIndex = (short)(info == null ? 0 : info.skill),
+				Condition = new[] { new BattleRpc.MultiplayBattleActionCondition { targetIndex = target, AfterHP = afterHp, Hit = true, BattleStatus = new BattleRpc.MultiplayBattleStatus[0] } },
+				ConditionExecutor = new BattleRpc.MultiplayBattleExecutorCondition { AfterHP = actorHp, BattleStatus = new BattleRpc.MultiplayBattleStatus[0] } };
+		}
+
+		/// <summary>
+		/// A battle's turn: each player's kunoichi strikes the enemy he aims at (with the samurai command he reserved, by that
+		/// samurai's attack, else by his first samurai's), attack less defence; then each enemy left strikes a player in turn
+		/// (its attack less his first samurai's defence). A player who falls has lost; when the party falls, all win its exp.
+		/// </summary>
+		void Turn(Room room, Fight fight)
+		{
+			lock (room)
+			{
+				List<BattleRpc.MultiplayBattleQueue> queue = new List<BattleRpc.MultiplayBattleQueue>();
+				foreach (Fighter fighter in fight.fighters)
+				{
+					int target = fighter.target < fight.enemies.Count && fight.enemies[fighter.target].hp > 0 ? fighter.target : fight.enemies.FindIndex(x => x.hp > 0);
+					if (target < 0)
+						break;
+					GameApi.MultiEnemy enemy = fight.enemies[target];
+					int atk = fighter.reserved == null ? fighter.atk : GameApi.SamuraiStats(fighter.reserved.samurai)[0];
+					enemy.hp = Math.Max(0, enemy.hp - Math.Max(1, atk - enemy.row.def));
+					queue.Add(Blow(true, fighter.reserved == null ? KunoichiAttack : fighter.command, fighter.login.PlayerIntId, target, enemy.hp, fighter.login.Hp, fighter.reserved));
+					Console.WriteLine("multiplay: " + fighter.login.Name + (fighter.reserved == null ? " strikes" : " commands " + fighter.command + " at") + " enemy " + target + " of battle " + fight.id + ", " + enemy.hp + " HP left");
+					fighter.reserved = null;
+				}
+				for (int i = 0; i < fight.enemies.Count && fight.fighters.Count > 0; i++)
+				{
+					GameApi.MultiEnemy enemy = fight.enemies[i];
+					if (enemy.hp == 0)
+						continue;
+					Fighter fighter = fight.fighters[(fight.turn + i) % fight.fighters.Count];
+					fighter.login.Hp = Math.Max(0, fighter.login.Hp - Math.Max(1, enemy.row.atk - fighter.def));
+					queue.Add(Blow(false, enemy.row.action, i, fighter.login.PlayerIntId, fighter.login.Hp, enemy.hp, null));
+					Console.WriteLine("multiplay: enemy " + i + " of battle " + fight.id + " strikes " + fighter.login.Name + ", " + fighter.login.Hp + " HP left");
+				}
+				fight.turn++;
+				foreach (Fighter fighter in fight.fighters)
+					fighter.rpc.MultiplayBattleQueue(queue.ToArray());
+				foreach (Fighter fallen in fight.fighters.Where(x => x.login.Hp == 0).ToList())
+				{
+					Console.WriteLine("multiplay: " + fallen.login.Name + " lost battle " + fight.id);
+					fallen.rpc.MultiplayBattleExitBattleLose(0);
+					Drop(fight, fallen);
+				}
+				if (fight.enemies.Any(x => x.hp > 0) && fight.fighters.Count > 0)
+					return;
+				if (fight.fighters.Count > 0)
+					Console.WriteLine("multiplay: battle " + fight.id + " won by " + string.Join(", ", fight.fighters.Select(x => x.login.Name)));
+				foreach (Fighter fighter in fight.fighters)
+					fighter.rpc.MultiplayBattleExitBattle(new BattleRpc.MultiplayBattleRewardList { reward = new byte[0],
+						addSamuraiExp = fight.enemies.Sum(x => x.row.exp), hp = fighter.login.Hp, json = string.Empty, sign = string.Empty });
+				room.fights.Remove(fight.party);
+				fight.fighters.Clear();
+				fight.timer.Dispose();
+			}
 		}
 
 		public void Dispose()

@@ -230,7 +230,7 @@ namespace GameServer
 					self.unit.Direction = move.newDirection;
 					self.unit.warp = move.warp;
 					MultiplayField field = FieldOf(room, new string[0]);
-					foreach (Member member in room.members.Where(x => x != self))
+					foreach (Member member in room.members)
 						member.rpc.MultiplayFieldRutine(field);
 				}
 			};

@@ -68,20 +68,20 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
-		/// The first walks the co-op field's path to its boss (FieldTests: the switch opens the gate) and meets it:
-		/// the battle server's start sets the battle up with the party and the player's kunoichi under her name.
+		/// Both walk the co-op field's corridor to its boss, a few steps apart, and fight it together: each one's battle
+		/// shows the two of them, and the boss's fall ends it for both, who are back on the field.
 		/// </summary>
 		[Fact]
-		public void PlayerWhoMeetsTheBossEntersTheBattleTheBattleServerSetsUp()
+		public void PlayersOfARoomFightTheBossTogetherToTheEndOfTheBattle()
 		{
-			const string walk = "screen\nscreen\ntap UIQuestStart\nscreen\nhold UIMain/Touch\nscreen\nhold UIMain/Touch\nscreen\ntap UIMain/StepR\nscreen\n"
-				+ "tap UIMain/StepL\nscreen\nhold UIMain/Touch\nscreen\nhold UIMain/Touch\nscreen\nhold UIMain/Touch\nscreen\nhold UIMain/Touch\n";
+			string fight = "screen\nscreen\ntap UIQuestStart\nscreen\nhold UIMain/Touch\nscreen\nhold UIMain/Touch\n" + TwoPlayers.Screens(14) + "tap UIFinish/Tap\n" + TwoPlayers.Screens(4);
 			using (TwoPlayers players = new TwoPlayers())
-			{
-				string[] logs = players.Play("Akane", walk + TwoPlayers.Screens(12), "Botan", TwoPlayers.Screens(10));
-				string battle = logs[0].Substring(logs[0].LastIndexOf("tap UIMain/StepL"));
-				Assert.Contains("  label Akane\n", battle.Substring(battle.IndexOf("screen: BattleMain")));
-			}
+				foreach (string log in players.Play("Akane", fight, "Botan", fight))
+				{
+					string[] screens = log.Substring(log.LastIndexOf("tap UIMain/Touch")).Split("screen: ");
+					Assert.Contains(screens, x => x.StartsWith("BattleMain") && x.Contains("  label Akane\n") && x.Contains("  label Botan\n"));
+					Assert.StartsWith("FieldMain", screens[screens.Length - 1]);
+				}
 		}
 	}
 }

@@ -121,11 +121,6 @@ public class UIScrollView : MonoBehaviour
 		RestrictWithinBounds(true, horizontal, vertical);
 	}
 
-	public bool RestrictWithinBounds(bool instant)
-	{
-		return RestrictWithinBounds(instant, true, true);
-	}
-
 	/// <summary>Moves the content back inside the view (at once, or by a spring) if it has left it; true if it had.</summary>
 	public bool RestrictWithinBounds(bool instant, bool horizontal, bool vertical = true)
 	{

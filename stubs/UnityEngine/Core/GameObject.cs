@@ -294,14 +294,6 @@ namespace UnityEngine
 				Player.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		bool Broadcast(string methodName, object parameter)
-		{
-			bool received = Deliver(methodName, parameter);
-			foreach (Transform child in m_transform.m_children.ToArray())
-				received |= child.m_gameObject.Broadcast(methodName, parameter);
-			return received;
-		}
-
 		bool Deliver(string methodName, object value)
 		{
 			if (m_destroyed || !activeInHierarchy)

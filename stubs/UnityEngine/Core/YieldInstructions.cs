@@ -45,31 +45,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		float m_WaitUntilTime = -1f;
-
-		public WaitForSecondsRealtime(float time)
-		{
-			waitTime = time;
-		}
-
-		public float waitTime { get; set; }
-
-		public override bool keepWaiting
-		{
-			get
-			{
-				if (m_WaitUntilTime < 0f)
-					m_WaitUntilTime = Time.unscaledTime + waitTime;
-				bool wait = Time.unscaledTime < m_WaitUntilTime;
-				if (!wait)
-					m_WaitUntilTime = -1f;
-				return wait;
-			}
-		}
-	}
-
 	public sealed class WaitUntil : CustomYieldInstruction
 	{
 		readonly Func<bool> m_Predicate;

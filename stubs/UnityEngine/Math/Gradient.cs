@@ -33,13 +33,6 @@ namespace UnityEngine
 		private GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
 		private GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
 
-		private static T[] Sorted<T>(T[] keys, Func<T, float> time)
-		{
-			T[] copy = keys == null ? new T[0] : (T[])keys.Clone();
-			Array.Sort(copy, (a, b) => time(a).CompareTo(time(b)));
-			return copy;
-		}
-
 		public Color Evaluate(float time)
 		{
 			Color c = Color.white;

@@ -1,4 +1,4 @@
-// Stand-in for the gu3 gacct SDK (age registration, charge limits and purchase verification): no account service is reached, so every request is answered with an error; only a test may set another answer.
+// Stand-in for the gu3 gacct SDK (age registration, charge limits and purchase verification): no account service is reached, so every request is answered with an error.
 using gu3.Payment;
 
 namespace gu3.gacct
@@ -17,11 +17,6 @@ namespace gu3.gacct
 
 		public static IGacctListener Listener { get; set; }
 
-		// For tests only: what the service answers instead of an error.
-		public static AgeResponse AgeForTests { get; set; }
-		public static ChargeLimitResponse ChargeLimitForTests { get; set; }
-		public static VerifyResponse VerifyForTests { get; set; }
-
 		public static void SetUserAgent(string userAgent)
 		{
 		}
@@ -30,12 +25,8 @@ namespace gu3.gacct
 		{
 			if (Listener == null)
 				return;
-			AgeResponse response = AgeForTests;
-			if (response == null)
-			{
-				response = new AgeResponse();
-				response.Meta.error = Unavailable();
-			}
+			AgeResponse response = new AgeResponse();
+			response.Meta.error = Unavailable();
 			Listener.OnAgeResponse(response);
 		}
 
@@ -43,12 +34,8 @@ namespace gu3.gacct
 		{
 			if (Listener == null)
 				return;
-			ChargeLimitResponse response = ChargeLimitForTests;
-			if (response == null)
-			{
-				response = new ChargeLimitResponse();
-				response.Meta.error = Unavailable();
-			}
+			ChargeLimitResponse response = new ChargeLimitResponse();
+			response.Meta.error = Unavailable();
 			Listener.OnChargeLimitResponse(response);
 		}
 
@@ -56,12 +43,8 @@ namespace gu3.gacct
 		{
 			if (Listener == null)
 				return;
-			VerifyResponse response = VerifyForTests;
-			if (response == null)
-			{
-				response = new VerifyResponse();
-				response.Meta.error = Unavailable();
-			}
+			VerifyResponse response = new VerifyResponse();
+			response.Meta.error = Unavailable();
 			Listener.OnVerifyResponse(response);
 		}
 

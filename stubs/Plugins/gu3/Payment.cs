@@ -1,4 +1,4 @@
-// Stand-in for the gu3 Payment SDK (store billing): no store is connected, so no product is bought and every purchase fails; only a test may set another answer.
+// Stand-in for the gu3 Payment SDK (store billing): no store is connected, so no product is bought and every purchase fails.
 using UnityEngine;
 
 namespace gu3.Payment
@@ -6,7 +6,6 @@ namespace gu3.Payment
 	public interface IPaymentListener
 	{
 		void OnUpdateProductDetails(ProductContainer products);
-		void OnPurchaseSucceeded(PurchaseContainer purchases);
 		void OnPurchaseFailed(string message);
 		void OnPurchaseFinished(bool isSuccess);
 	}
@@ -15,10 +14,6 @@ namespace gu3.Payment
 	{
 		public static IPaymentListener EventListener { get; set; }
 
-		// For tests only: what the store answers instead of having no products and failing every purchase.
-		public static ProductContainer ProductsForTests { get; set; }
-		public static PurchaseContainer PurchaseForTests { get; set; }
-
 		public static void InitAndroid(string publicKey)
 		{
 		}
@@ -26,19 +21,13 @@ namespace gu3.Payment
 		public static void RequestProductDetails(string[] productIds)
 		{
 			if (EventListener != null)
-				EventListener.OnUpdateProductDetails(ProductsForTests ?? new ProductContainer());
+				EventListener.OnUpdateProductDetails(new ProductContainer());
 		}
 
 		public static void StartPayment(string productId)
 		{
 			if (EventListener == null)
 				return;
-			if (PurchaseForTests != null)
-			{
-				EventListener.OnPurchaseSucceeded(PurchaseForTests);
-				EventListener.OnPurchaseFinished(true);
-				return;
-			}
 			EventListener.OnPurchaseFailed("no store is connected");
 			EventListener.OnPurchaseFinished(false);
 		}

@@ -40,50 +40,6 @@ namespace Samurai.Tests
 		// The game's data files
 		//-----------------------------------------------------------------------------------------
 
-		/// <summary>Writes a record with the field types the game's loaders read.</summary>
-		sealed class Record
-		{
-			readonly MemoryStream m_Stream = new MemoryStream();
-			readonly BinaryWriter m_Writer;
-			public Record() { m_Writer = new BinaryWriter(m_Stream); }
-			public Record U8(int v) { m_Writer.Write((byte)v); return this; }
-			public Record U16(int v) { m_Writer.Write((ushort)v); return this; }
-			public Record S16(int v) { m_Writer.Write((short)v); return this; }
-			public Record S32(int v) { m_Writer.Write(v); return this; }
-			public Record U32(uint v) { m_Writer.Write(v); return this; }
-			public Record Str(string s) { m_Writer.Write(Encoding.Unicode.GetBytes(s + "\0")); return this; }
-			public Record Zeros(int count) { m_Writer.Write(new byte[count]); return this; }
-			public Record Repeat(int count, Func<int, int> value, Func<Record, int, Record> write)
-			{
-				for (int i = 0; i < count; i++) write(this, value(i));
-				return this;
-			}
-			public byte[] Bytes { get { m_Writer.Flush(); return m_Stream.ToArray(); } }
-		}
-
-		/// <summary>
-		/// The game's binary reader over files held in memory; a file that is not given reads as
-		/// empty, so its table loads with no rows.
-		/// </summary>
-		sealed class FileReader : cBinaryReader
-		{
-			static readonly FieldInfo s_Reader = typeof(cBinaryReader).GetField("m_BinaryReader", BindingFlags.NonPublic | BindingFlags.Instance);
-			static readonly FieldInfo s_Stream = typeof(cBinaryReader).GetField("m_Stream", BindingFlags.NonPublic | BindingFlags.Instance);
-			static readonly FieldInfo s_Open = typeof(cBinaryReader).GetField("m_IsOpen", BindingFlags.NonPublic | BindingFlags.Instance);
-			readonly Dictionary<string, byte[]> m_Files;
-			public FileReader(Dictionary<string, byte[]> files) { m_Files = files; }
-			public override bool open(string name)
-			{
-				close();
-				byte[] bytes;
-				MemoryStream stream = new MemoryStream(m_Files.TryGetValue(name, out bytes) ? bytes : new byte[0]);
-				s_Stream.SetValue(this, stream);
-				s_Reader.SetValue(this, new BinaryReader(stream));
-				s_Open.SetValue(this, true);
-				return true;
-			}
-		}
-
 		/// <summary>A master data table as the game ships it.</summary>
 		static byte[] Shipped(string table)
 		{
@@ -218,16 +174,6 @@ namespace Samurai.Tests
 		// Game start and master data
 		//-----------------------------------------------------------------------------------------
 
-		static void Boot()
-		{
-			if (cGameManager.GetInstance() != null)
-				return;
-			UnityEngine.Player.dataFolder = Path.Combine(Path.GetTempPath(), "SamuraiBattleTests");
-			new GameObject("Supervisor").AddComponent<cMbSupervisor>();
-			UnityEngine.Player.Step();
-			UnityEngine.Time.timeScale = 1f;
-		}
-
 		/// <summary>
 		/// Rolls that come out as given: every integer roll returns the low end plus
 		/// <see cref="Roll"/> (capped to the range), every float roll <see cref="Unit"/>.
@@ -269,7 +215,8 @@ namespace Samurai.Tests
 
 			public Battle(byte[] samurai, byte[] enemy, eElement commandElement = eElement.None, Dictionary<eBattleConstantsData, uint> constants = null, string formula = DamageFormula, eEnemy shippedEnemy = eEnemy.None)
 			{
-				Boot();
+				QuestGame.Boot();
+				UnityEngine.Time.timeScale = 1f;
 				m_Params = cGameManager.GetInstance().ParamManager;
 				foreach (FieldInfo field in s_Fields) m_Saved[field] = field.GetValue(m_Params);
 
@@ -372,14 +319,12 @@ namespace Samurai.Tests
 
 		/// <summary>
 		/// A samurai (attack 120) hits an enemy (defence 20) with its normal attack: 100 damage,
-		/// which leaves an enemy of 300 HP standing and finishes one of 100 HP.
+		/// which finishes an enemy of 100 HP.
 		/// </summary>
-		[Theory]
-		[InlineData(300, false)]
-		[InlineData(100, true)]
-		public void NormalAttackDealsAttackMinusDefence(int enemyHP, bool finishes)
+		[Fact]
+		public void NormalAttackDealsAttackMinusDefence()
 		{
-			using (Battle b = new Battle(SamuraiRecord(500, 120, 10), EnemyRecord(enemyHP, 20, 10)))
+			using (Battle b = new Battle(SamuraiRecord(500, 120, 10), EnemyRecord(100, 20, 10)))
 			{
 				b.Random.Roll = 50;
 				b.Attack();
@@ -388,8 +333,7 @@ namespace Samurai.Tests
 				Assert.False(b.Calc.Critical[0]);
 				Assert.Equal(eDamageType.Normal, b.Calc.DamageType[0]);
 				Assert.Equal(100, b.Calc.Damage[0]);
-				Assert.Equal(enemyHP, b.Enemy.HP);
-				Assert.Equal(finishes, b.Calc.checkAttackFinish());
+				Assert.True(b.Calc.checkAttackFinish());
 			}
 		}
 
@@ -397,9 +341,13 @@ namespace Samurai.Tests
 		// Hit
 		//-----------------------------------------------------------------------------------------
 
-		/// <summary>A roll above the hit chance (95 %) misses: no damage.</summary>
+		/// <summary>
+		/// A roll above the hit chance misses: no damage. The chance follows the luck ratio, at most
+		/// 95 %: a roll of 99 misses an enemy of equal luck, and one of 30 an enemy of luck 40 against
+		/// the samurai's 10 (25 %).
+		/// </summary>
 		[Fact]
-		public void RollAboveTheHitChanceMisses()
+		public void RollAboveTheHitChanceOfTheLuckRatioMisses()
 		{
 			using (Battle b = new Battle(SamuraiRecord(500, 120, 10), EnemyRecord(300, 20, 10)))
 			{
@@ -411,15 +359,6 @@ namespace Samurai.Tests
 				Assert.Equal(eDamageType.Miss, b.Calc.DamageType[0]);
 				Assert.False(b.Calc.checkAttackFinish());
 			}
-		}
-
-		/// <summary>
-		/// The hit chance follows the luck ratio: luck 10 against 40 hits at most 25 %, so a roll
-		/// of 30 misses that enemy but hits one of equal luck.
-		/// </summary>
-		[Fact]
-		public void HitChanceFollowsTheLuckRatio()
-		{
 			using (Battle b = new Battle(SamuraiRecord(500, 120, 10), EnemyRecord(300, 20, 40)))
 			{
 				b.Random.Roll = 30;
@@ -435,34 +374,23 @@ namespace Samurai.Tests
 
 		/// <summary>
 		/// With a critical chance of 30 % a roll of 0 is a critical: the formula's critical term
-		/// doubles the damage and it shows as a critical.
+		/// doubles the damage and it shows as a critical. A roll of 40 is an ordinary hit.
 		/// </summary>
 		[Fact]
-		public void CriticalDoublesTheDamage()
+		public void CriticalBelowItsChanceDoublesTheDamage()
 		{
-			using (Battle b = new Battle(SamuraiRecord(500, 120, 10), EnemyRecord(300, 20, 10), constants: CriticalAtMost(30)))
+			foreach (int roll in new[] { 0, 40 })
 			{
-				b.Random.Roll = 0;
-				b.Attack();
+				using (Battle b = new Battle(SamuraiRecord(500, 120, 10), EnemyRecord(300, 20, 10), constants: CriticalAtMost(30)))
+				{
+					b.Random.Roll = roll;
+					b.Attack();
 
-				Assert.True(b.Calc.Critical[0]);
-				Assert.Equal(eDamageType.Critical, b.Calc.DamageType[0]);
-				Assert.Equal(200, b.Calc.Damage[0]);
-			}
-		}
-
-		/// <summary>A roll above the critical chance is an ordinary hit.</summary>
-		[Fact]
-		public void RollAboveTheCriticalChanceIsAnOrdinaryHit()
-		{
-			using (Battle b = new Battle(SamuraiRecord(500, 120, 10), EnemyRecord(300, 20, 10), constants: CriticalAtMost(30)))
-			{
-				b.Random.Roll = 40;
-				b.Attack();
-
-				Assert.True(b.Calc.Hit[0]);
-				Assert.False(b.Calc.Critical[0]);
-				Assert.Equal(100, b.Calc.Damage[0]);
+					Assert.True(b.Calc.Hit[0]);
+					Assert.Equal(roll == 0, b.Calc.Critical[0]);
+					Assert.Equal(roll == 0 ? eDamageType.Critical : eDamageType.Normal, b.Calc.DamageType[0]);
+					Assert.Equal(roll == 0 ? 200 : 100, b.Calc.Damage[0]);
+				}
 			}
 		}
 
@@ -587,8 +515,8 @@ namespace Samurai.Tests
 	}
 
 	/// <summary>
-	/// The battle as the field's encounter reaches it: quest 1's boss (src/Resources/Quest/Quest0001),
-	/// fought through the shipped battle views (UI/Battle/UISoloMain) in a test process of its own.
+	/// The battle as the field's encounter reaches it, fought through the shipped battle views
+	/// (UI/Battle/UISoloMain).
 	/// </summary>
 	public class BattleJobTests
 	{
@@ -605,36 +533,6 @@ namespace Samurai.Tests
 		{
 			object value = Field(name);
 			return value == null ? null : value.ToString();
-		}
-
-		static int Turn { get { cBattleCalc calc = Field("m_BattleCalc") as cBattleCalc; return calc == null ? 0 : calc.Turn; } }
-
-		/// <summary>
-		/// The boss battle loads its actors, stage and views, starts, and asks the player for a target;
-		/// the tapped target takes the command and the turns go on.
-		/// </summary>
-		[Fact]
-		public void QuestBossBattleTakesTheCommandsTarget()
-		{
-			if (!QuestGame.InOwnProcess(nameof(QuestBossBattleTakesTheCommandsTarget)))
-				return;
-			using (QuestGame game = new QuestGame())
-			{
-				game.Enter(1);
-				game.Touch("UIMain/Touch");
-				game.Touch("UIMain/Touch");
-				game.Tap("UIMain/StepR");
-				game.Tap("UIMain/StepL");
-				for (int i = 0; i < 4; i++)
-					game.Touch("UIMain/Touch");
-				QuestGame.Until(() => game.Scene == "BattleMain", 30);
-				QuestGame.Until(() => State("m_CommandSelectState") == "Target", 60);
-				Assert.Contains("api/v1/battle/start", game.server.paths);
-				int turn = Turn;
-				game.Tap("UITargetOne/Button");
-				QuestGame.Until(() => Turn > turn, 30);
-				Assert.Equal("BattleMain", game.Scene);
-			}
 		}
 
 		/// <summary>

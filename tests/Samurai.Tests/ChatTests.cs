@@ -3,18 +3,22 @@ using Xunit;
 namespace Samurai.Tests
 {
 	/// <summary>
-	/// The chat of the multiplayer field: a line posted through the field's chat input shows on the
-	/// other player's screen, in the chat log, with the poster's name.
+	/// The multiplayer field and its chat: the players of a room see each other's name on the field,
+	/// and a line posted through the field's chat input shows on the other player's screen, in the
+	/// chat log, with the poster's name.
 	/// </summary>
 	public class ChatTests
 	{
+		/// <summary>In the field each looks at the screen for a while, the first one longer, and posts between.</summary>
 		[Fact]
-		public void PostShowsOnTheOtherPlayersScreen()
+		public void PlayersOfARoomSeeEachOthersNameAndPostsOnTheField()
 		{
 			using (TwoPlayers players = new TwoPlayers())
 			{
-				string[] logs = players.Play("Akane", TwoPlayers.Screens(20) + "tap UIChat3Buttons/InputButton\ntype hello from Akane\nscreen\n",
+				string[] logs = players.Play("Akane", TwoPlayers.Screens(20) + "tap UIChat3Buttons/InputButton\ntype hello from Akane\n" + TwoPlayers.Screens(50),
 					"Botan", TwoPlayers.Screens(40));
+				Assert.Contains("  label Botan\n", logs[0].Substring(logs[0].IndexOf("scene: FieldMain")));
+				Assert.Contains("  label Akane\n", logs[1].Substring(logs[1].IndexOf("scene: FieldMain")));
 				Assert.Contains("  label Akane: hello from Akane\n", logs[1]);
 			}
 		}

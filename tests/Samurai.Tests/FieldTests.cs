@@ -39,6 +39,16 @@ namespace Samurai.Tests
 			Run(Params.GameServer.syncPlayer());
 		}
 
+		/// <summary>The boot scene's supervisor, without a server, once in this process.</summary>
+		public static void Boot()
+		{
+			if (cGameManager.GetInstance() != null)
+				return;
+			UnityEngine.Player.dataFolder = LocalGame.NewDataFolder();
+			new GameObject("Supervisor").AddComponent<cMbSupervisor>();
+			UnityEngine.Player.Step();
+		}
+
 		const string OwnProcessVariable = "SAMURAI_QUEST_TEST";
 
 		/// <summary>
@@ -151,7 +161,7 @@ namespace Samurai.Tests
 			Until(() => done);
 		}
 
-		static IEnumerator Finish(IEnumerator routine, Action end)
+		public static IEnumerator Finish(IEnumerator routine, Action end)
 		{
 			yield return routine;
 			end();

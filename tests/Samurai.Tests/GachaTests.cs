@@ -25,10 +25,7 @@ namespace Samurai.Tests
 			cItem owned = player.Player.ItemList.find(eItemCategory.Boost, 1);
 			int boosts = owned == null ? 0 : owned.Count;
 
-			player.Scene("HomeGiftBox");
-			player.Tap("UIGiftBox/Open");
-			player.Tap("UIGiftCategoryGet/Receive");
-			HomePlayer.Until(() => player.Player.PresentCount == 0);
+			player.ReceivePresents();
 			Assert.Equal(boosts + 3, player.Player.ItemList.find(eItemCategory.Boost, 1).Count);
 			Assert.Equal(gems + 60, player.Player.Gem);
 			// The gift box's material samurai are a stack of the list.
@@ -61,10 +58,7 @@ namespace Samurai.Tests
 			if (!QuestGame.InOwnProcess(nameof(WeaponGachaDrawPlaysItsCutAndTheSwordJoins)))
 				return;
 			HomePlayer player = HomePlayer.Get();
-			player.Scene("HomeGiftBox");
-			player.Tap("UIGiftBox/Open");
-			player.Tap("UIGiftCategoryGet/Receive");
-			HomePlayer.Until(() => player.Player.PresentCount == 0);
+			player.ReceivePresents();
 			int weapons = player.Player.WeaponList.Count, gems = player.Player.Gem;
 
 			player.Scene("HomeGacha");
@@ -89,38 +83,23 @@ namespace Samurai.Tests
 			player.Tap("ResultDlg/BtnResultOK");
 		}
 
-		static int Mobile(HomePlayer player)
-		{
-			cItem item = player.Player.ItemList.find(eItemCategory.Mobile, 1);
-			return item == null ? 0 : item.Count;
-		}
-
 		/// <summary>
-		/// The missions the server lists link to the casino, whose play wins a mobile item, and
-		/// the pharmacy, which makes one for its price.
+		/// The mission the server lists links to the casino, whose play wins a mobile item (the
+		/// pharmacy's link: GrowthTests).
 		/// </summary>
 		[Fact]
-		public void MissionLinksOpenTheCasinoWhosePlayWinsAndThePharmacyWhichMakesAnItem()
+		public void MissionLinkOpensTheCasinoWhosePlayWins()
 		{
-			if (!QuestGame.InOwnProcess(nameof(MissionLinksOpenTheCasinoWhosePlayWinsAndThePharmacyWhichMakesAnItem)))
+			if (!QuestGame.InOwnProcess(nameof(MissionLinkOpensTheCasinoWhosePlayWins)))
 				return;
 			HomePlayer player = HomePlayer.Get();
 			HomePlayer.Run(player.Game.ParamManager.GameServer.GetMissionList());
-			cMission mission = player.Game.ParamManager.Mission;
-			int money = player.Player.Money;
 
-			player.Scene(mission.GetScene(101));
+			player.Scene(player.Game.ParamManager.Mission.GetScene(101));
 			player.Tap("UIFacilityCasinoTop/GameButton");
 			player.Tap("UIFacilityCasinoPrizeDlg/CloseButton");
-			Assert.Equal(1, Mobile(player));
-
-			player.Scene(mission.GetScene(102));
-			player.Tap("UIFacilityPharmacyGoods/Button");
-			player.Tap("UIFacilityCompoundingDialog/ExecButton");
-			HomePlayer.Until(() => Mobile(player) == 2);
-			Assert.Equal(money - 1000, player.Player.Money);
-			player.Tap("UIFacilityCompoundingDialog/CloseButton");
-			Assert.NotNull(HomePlayer.Find("UIFacilityPharmacyGoods/Button"));
+			cItem item = player.Player.ItemList.find(eItemCategory.Mobile, 1);
+			Assert.Equal(1, item == null ? 0 : item.Count);
 		}
 	}
 }

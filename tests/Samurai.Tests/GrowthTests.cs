@@ -22,10 +22,7 @@ namespace Samurai.Tests
 		/// <summary>The gift box's gems pay for a draw at the gacha; the count of samurai before it.</summary>
 		static int DrawASamurai(HomePlayer player)
 		{
-			player.Scene("HomeGiftBox");
-			player.Tap("UIGiftBox/Open");
-			player.Tap("UIGiftCategoryGet/Receive");
-			HomePlayer.Until(() => player.Player.PresentCount == 0);
+			player.ReceivePresents();
 			int count = player.Player.SamuraiList.Count;
 			player.Scene("HomeGacha");
 			player.TapUntil("SummonButton01/Button", "BtnConfirmOKDisp/BtnConfirmOK");
@@ -93,10 +90,8 @@ namespace Samurai.Tests
 			if (!QuestGame.InOwnProcess(nameof(SamuraiAtItsLevelCapEvolvesWithTheGiftBoxMaterial)))
 				return;
 			HomePlayer player = HomePlayer.Get();
-			player.Scene("HomeGiftBox");
-			player.Tap("UIGiftBox/Open");
-			player.Tap("UIGiftCategoryGet/Receive");
-			HomePlayer.Until(() => player.Player.getSamuraiCount(Material) == 2);
+			player.ReceivePresents();
+			Assert.Equal(2, player.Player.getSamuraiCount(Material));
 			player.Game.SceneManager.NextScene("HomeUnitGrowthDetail?FromGlobalMenu=1");
 			player.Tap("UIUnitList/List/Scroll View/Grid/Item(Clone)");
 			player.Tap("UIUnitGrowthDetailStatus/Evo/EvoButton");
@@ -158,10 +153,8 @@ namespace Samurai.Tests
 			if (!QuestGame.InOwnProcess(nameof(GiftBoxRuneSellsFromTheRuneListForItsPrice)))
 				return;
 			HomePlayer player = HomePlayer.Get();
-			player.Scene("HomeGiftBox");
-			player.Tap("UIGiftBox/Open");
-			player.Tap("UIGiftCategoryGet/Receive");
-			HomePlayer.Until(() => player.Player.getRuneList().Count == 1);
+			player.ReceivePresents();
+			Assert.Single(player.Player.getRuneList());
 			int money = player.Player.Money, price = player.Player.getRuneList()[0].Prise();
 			Assert.Equal(500, price);
 			player.Scene("HomeRuneList");
@@ -196,8 +189,8 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
-		/// A mobile item made at the pharmacy (reached by its mission link) is sold from the
-		/// inventory: it is gone and the money rises by its sale price.
+		/// A mobile item made at the pharmacy (reached by its mission link) for its price is sold
+		/// from the inventory: it is gone and the money rises by its sale price.
 		/// </summary>
 		[Fact]
 		public void ItemMadeAtThePharmacySellsFromTheInventory()
@@ -207,10 +200,13 @@ namespace Samurai.Tests
 			HomePlayer player = HomePlayer.Get();
 			HomePlayer.Run(player.Game.ParamManager.GameServer.GetMissionList());
 			player.Scene(player.Game.ParamManager.Mission.GetScene(102));
+			int money = player.Player.Money;
 			player.Tap("UIFacilityPharmacy/ScrollView/GoodsList/Grid/UIFacilityPharmacyGoods/Button");
 			player.Tap("UIFacilityCompoundingDialog/ExecButton");
 			HomePlayer.Until(() => player.Player.ItemList.find(eItemCategory.Mobile, 1) != null);
-			int price = player.Player.ItemList.find(eItemCategory.Mobile, 1).SellPrice, money = player.Player.Money;
+			Assert.Equal(money - 1000, player.Player.Money);
+			int price = player.Player.ItemList.find(eItemCategory.Mobile, 1).SellPrice;
+			money = player.Player.Money;
 			Assert.True(price > 0);
 			player.Scene("HomeInventry");
 			player.Tap("UIInventry/Filter2");

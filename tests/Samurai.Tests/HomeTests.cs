@@ -1,5 +1,5 @@
 using System.Collections;
-using System.IO;
+using System.Collections.Generic;
 using System.Reflection;
 using Samurai.App;
 using Samurai.App.Common;
@@ -17,16 +17,6 @@ namespace Samurai.Tests
 	{
 		static readonly FieldInfo s_RuneData = typeof(cGameParamManager).GetField("m_RuneData", BindingFlags.NonPublic | BindingFlags.Instance);
 
-		sealed class BytesReader : cBinaryReader
-		{
-			public BytesReader(byte[] bytes)
-			{
-				m_Stream = new MemoryStream(bytes);
-				m_BinaryReader = new BinaryReader(m_Stream);
-				m_IsOpen = true;
-			}
-		}
-
 		static cGameParamManager Params
 		{
 			get { return cGameManager.GetInstance().ParamManager; }
@@ -35,19 +25,11 @@ namespace Samurai.Tests
 		/// <summary>Rune master rows as the Rune table stores them: ID, rarity and main effect type.</summary>
 		static cRuneData[] RuneTable(params (int id, int rare, int effect)[] rows)
 		{
-			MemoryStream stream = new MemoryStream();
-			BinaryWriter w = new BinaryWriter(stream);
+			Record r = new Record();
 			foreach (var row in rows)
-			{
-				w.Write((ushort)row.id);
-				w.Write((byte)row.rare);
-				w.Write((ushort)row.effect);
-				w.Write((ushort)10);
-				w.Write((byte)0);
-				w.Write((byte)0);
-				w.Write((ushort)100);
-			}
-			BytesReader reader = new BytesReader(stream.ToArray());
+				r.U16(row.id).U8(row.rare).U16(row.effect).U16(10).U8(0).U8(0).U16(100);
+			FileReader reader = new FileReader(new Dictionary<string, byte[]> { { "Rune", r.Bytes } });
+			reader.open("Rune");
 			cRuneData[] table = new cRuneData[rows.Length];
 			for (int i = 0; i < table.Length; i++)
 			{
@@ -64,20 +46,10 @@ namespace Samurai.Tests
 			return serials;
 		}
 
-		static void Boot()
-		{
-			if (cGameManager.GetInstance() == null)
-			{
-				UnityEngine.Player.dataFolder = Path.Combine(Path.GetTempPath(), "SamuraiHomeTests");
-				new GameObject("Supervisor").AddComponent<cMbSupervisor>();
-				UnityEngine.Player.Step();
-			}
-		}
-
 		[Fact]
 		public void RuneListSortsByThePickedKeyAndKeepsThePick()
 		{
-			Boot();
+			QuestGame.Boot();
 			object oldTable = s_RuneData.GetValue(Params);
 			int oldSort = Params.Option.SortRune;
 			try

@@ -55,18 +55,6 @@ namespace Samurai.Tests
 
 	public class MultiplayTests
 	{
-		/// <summary>In the field each looks at the screen for a while, the first one longer.</summary>
-		[Fact]
-		public void PlayersOfARoomSeeEachOthersNameOnTheField()
-		{
-			using (TwoPlayers players = new TwoPlayers())
-			{
-				string[] logs = players.Play("Akane", TwoPlayers.Screens(70), "Botan", TwoPlayers.Screens(40));
-				Assert.Contains("  label Botan\n", logs[0].Substring(logs[0].IndexOf("scene: FieldMain")));
-				Assert.Contains("  label Akane\n", logs[1].Substring(logs[1].IndexOf("scene: FieldMain")));
-			}
-		}
-
 		/// <summary>
 		/// The first walks the co-op field's path to its boss (FieldTests: the switch opens the gate) and meets it:
 		/// the battle server's start sets the battle up with the party and the player's kunoichi under her name.

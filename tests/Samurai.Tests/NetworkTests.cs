@@ -103,20 +103,10 @@ namespace Samurai.Tests
 			return new cNetworkManager(new GameObject("network test").AddComponent<Host>());
 		}
 
-		static void StepUntil(Func<bool> done)
-		{
-			for (int i = 0; i < 3000 && !done(); i++)
-			{
-				UnityEngine.Player.Step();
-				Thread.Sleep((int)(UnityEngine.Player.frameTime * 1000));
-			}
-			Assert.True(done());
-		}
-
 		static void Run(cNetworkManager manager, cNetworkRequest request)
 		{
 			manager.mb.StartCoroutine(request.request());
-			StepUntil(() => request.isDone);
+			QuestGame.Until(() => request.isDone);
 		}
 
 		[Fact]
@@ -129,7 +119,7 @@ namespace Samurai.Tests
 			{
 				cNetworkManager manager = Manager(server);
 				manager.mb.StartCoroutine(manager.RequestAccessToken());
-				StepUntil(() => manager.isAccessTokenValid);
+				QuestGame.Until(() => manager.isAccessTokenValid);
 				cNoticeParam[] notices = null;
 				Action<cNoticeParam[]> callback = n => notices = n;
 				cNetworkRequest.AddNoticeCallback(callback);

@@ -91,6 +91,15 @@ namespace Samurai.Tests
 			});
 		}
 
+		/// <summary>Takes every present of the gift box through its Receive button.</summary>
+		public void ReceivePresents()
+		{
+			Scene("HomeGiftBox");
+			Tap("UIGiftBox/Open");
+			Tap("UIGiftCategoryGet/Receive");
+			Until(() => Player.PresentCount == 0);
+		}
+
 		public bool Shows(string text)
 		{
 			foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())

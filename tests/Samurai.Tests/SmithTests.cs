@@ -38,10 +38,7 @@ namespace Samurai.Tests
 			if (!QuestGame.InOwnProcess(nameof(SmithComposesASwordWithAnotherAndItsDemoPlays)))
 				return;
 			HomePlayer player = HomePlayer.Get();
-			player.Scene("HomeGiftBox");
-			player.Tap("UIGiftBox/Open");
-			player.Tap("UIGiftCategoryGet/Receive");
-			HomePlayer.Until(() => player.Player.PresentCount == 0);
+			player.ReceivePresents();
 			Assert.Equal(3, player.Player.WeaponList.Count);
 			int money = player.Player.Money;
 

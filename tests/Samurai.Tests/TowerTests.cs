@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -22,19 +21,6 @@ namespace Samurai.Tests
 		/// Every data file gets a name of its own: the reader keeps a loaded file for good.
 		/// </summary>
 		static int s_File = 9000;
-
-		sealed class Record
-		{
-			readonly MemoryStream m_Stream = new MemoryStream();
-			readonly BinaryWriter m_Writer;
-			public Record() { m_Writer = new BinaryWriter(m_Stream); }
-			public Record U8(int v) { m_Writer.Write((byte)v); return this; }
-			public Record U16(int v) { m_Writer.Write((ushort)v); return this; }
-			public Record S16(int v) { m_Writer.Write((short)v); return this; }
-			public Record S32(int v) { m_Writer.Write(v); return this; }
-			public Record Add(byte[] bytes) { m_Writer.Write(bytes); return this; }
-			public byte[] Bytes { get { m_Writer.Flush(); return m_Stream.ToArray(); } }
-		}
 
 		/// <summary>A tower of the list, open from start to end, cured over intervalHours for gems.</summary>
 		static byte[] Tower(int no, int reference, DateTime start, DateTime end, bool enable = true, int intervalHours = 24, int gems = 10)
@@ -69,31 +55,6 @@ namespace Samurai.Tests
 			return path;
 		}
 
-		static void Run(IEnumerator routine)
-		{
-			bool done = false;
-			cGameManager.StartCoroutine(Finish(routine, () => done = true));
-			StepUntil(() => done);
-		}
-
-		static IEnumerator Finish(IEnumerator routine, Action end)
-		{
-			yield return routine;
-			end();
-		}
-
-		/// <summary>Files and saves are read and written on worker threads: the wait is in real time.</summary>
-		static void StepUntil(Func<bool> done)
-		{
-			System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
-			while (!done() && watch.Elapsed.TotalSeconds < 10)
-			{
-				UnityEngine.Player.Step();
-				System.Threading.Thread.Sleep(1);
-			}
-			Assert.True(done());
-		}
-
 		/// <summary>
 		/// The started game with a tower list of its own, a fresh tower state, no local save and a
 		/// heroine (whose MP the save keeps); the parameter manager's state is put back when disposed.
@@ -109,19 +70,14 @@ namespace Samurai.Tests
 
 			public Game(params byte[][] towers)
 			{
-				if (cGameManager.GetInstance() == null)
-				{
-					UnityEngine.Player.dataFolder = Path.Combine(Path.GetTempPath(), "SamuraiTowerTests");
-					new GameObject("Supervisor").AddComponent<cMbSupervisor>();
-					UnityEngine.Player.Step();
-				}
+				QuestGame.Boot();
 				UnityEngine.Time.timeScale = 1f;
 				Params = cGameManager.GetInstance().ParamManager;
 				for (int i = 0; i < s_Fields.Length; i++) m_Saved[i] = Field(s_Fields[i]).GetValue(Params);
 
 				cBinaryReader reader = new cBinaryReader();
 				reader.loadAndOpen(WriteFile("TowerTests/TowerList" + (++s_File), towers));
-				StepUntil(() => !reader.IsLoading);
+				QuestGame.Until(() => !reader.IsLoading);
 				cTowerListData list = new cTowerListData();
 				list.load(reader);
 				reader.unload();
@@ -153,7 +109,7 @@ namespace Samurai.Tests
 			{
 				string before = PlayerPrefs.GetString(cTower.PlayerPrefsKey_TowerData, string.Empty);
 				tower.SaveLocalStrage(true, true);
-				StepUntil(() => PlayerPrefs.GetString(cTower.PlayerPrefsKey_TowerData, string.Empty) != before);
+				QuestGame.Until(() => PlayerPrefs.GetString(cTower.PlayerPrefsKey_TowerData, string.Empty) != before);
 			}
 
 			static FieldInfo Field(string name)
@@ -271,6 +227,8 @@ namespace Samurai.Tests
 					+ "tap UIMain/Present\nscreen\ntap UIGiftBox/Open\ntap UIGiftCategoryGet/Receive\ntap UIGiftBox/Back\nscreen\n"
 					+ "tap Btn_BattleMenu\ntap Btn_Yomotu\nscreen\ntap UITowerTop/RecoveryRoot/Recovery\ntap UITowerRecoveryDialog/OkRoot/Ok\ntap YesNo/NoButton\nscreen\nquit\n");
 				Assert.Contains("  label TowerHierarchy_001_002\n", log);
+				// The cure's yes/no comes once the server has taken the gems; a refusal's cancel dialog stands in its place.
+				Assert.Matches(@"tap [^\n:]*YesNo/NoButton\n", log);
 				lock (game.paths)
 				{
 					Assert.Contains("api/v1/tower/end", game.paths);
@@ -307,7 +265,7 @@ namespace Samurai.Tests
 			{
 				cTower tower = game.Tower;
 				tower.Init(new[] { Param(3, 2, 5, new[] { 40, 0, 0, 0, 0 }) });
-				Run(game.Params.loadOpenedTowerData());
+				QuestGame.Run(game.Params.loadOpenedTowerData());
 
 				Assert.True(tower.IsOpened);
 				Assert.Equal(3, tower.EnterableFloor);

@@ -22,15 +22,29 @@ namespace Samurai.Tests
 			public readonly List<eBtnState> States = new List<eBtnState>();
 			public readonly List<bool> Taps = new List<bool>();
 
-			public TitleButton(eBtnInputMode mode)
+			public TitleButton()
 			{
 				Button = View.transform.Find("StartButton").GetComponent<cMbUIControlButton>();
-				Button.Mode = mode;
+				Button.Mode = eBtnInputMode.Enable;
 				UnityEngine.Player.Step();
 			}
 
-			/// <summary>Runs frames, each read as its Update sees the button.</summary>
-			public void Run(int frames)
+			/// <summary>
+			/// A touch as NGUI's event system raises it (down, then up and click), held for some frames, and
+			/// two frames after it; each frame is read as the title's Update reads the button.
+			/// </summary>
+			public void Touch(int heldFrames)
+			{
+				States.Clear();
+				Taps.Clear();
+				UICamera.Notify(Button.gameObject, "OnPress", true);
+				Run(heldFrames);
+				UICamera.Notify(Button.gameObject, "OnPress", false);
+				UICamera.Notify(Button.gameObject, "OnClick", null);
+				Run(2);
+			}
+
+			void Run(int frames)
 			{
 				for (int i = 0; i < frames; i++)
 				{
@@ -39,82 +53,39 @@ namespace Samurai.Tests
 					UnityEngine.Player.Step();
 				}
 			}
-
-			public void Destroy()
-			{
-				Object.Destroy(View);
-				UnityEngine.Player.Step();
-			}
-		}
-
-		/// <summary>NGUI's event system raising a touch on the button: down, then up and click.</summary>
-		static void Touch(GameObject go, bool down)
-		{
-			UICamera.Notify(go, "OnPress", down);
-			if (!down)
-				UICamera.Notify(go, "OnClick", null);
 		}
 
 		/// <summary>
-		/// A tap shows as Press in the next frame, as Release (a tap) in the frame after it is let
-		/// go, and as nothing after that, nor as pressed.
+		/// A tap shows as Press in the next frame, as Release (a tap) in the frame after it is let go,
+		/// and as nothing after that, nor as pressed. Held for half a second the press becomes a hold,
+		/// and letting go then ends the hold and is no tap. A disabled button shows as disabled and a
+		/// touch on it is no tap.
 		/// </summary>
 		[Fact]
-		public void TapIsSeenOnceByTheScreenInTheFrameAfterItIsLetGo()
+		public void ButtonSeesATapOnceInTheFrameAfterItIsLetGoAndAHoldOrADisabledButtonAsNoTap()
 		{
-			TitleButton screen = new TitleButton(eBtnInputMode.Enable);
-			GameObject go = screen.Button.gameObject;
+			TitleButton screen = new TitleButton();
 
-			Touch(go, true);
-			screen.Run(1);
-			Touch(go, false);
-			screen.Run(2);
-
+			screen.Touch(1);
 			Assert.Equal(new[] { eBtnState.Press, eBtnState.Release, eBtnState.None }, screen.States);
 			Assert.Equal(new[] { false, true, false }, screen.Taps);
 			Assert.False(screen.Button.Pressed);
-			screen.Destroy();
-		}
 
-		/// <summary>A disabled button shows as disabled and a touch on it is no tap.</summary>
-		[Fact]
-		public void DisabledButtonRefusesTheTap()
-		{
-			TitleButton screen = new TitleButton(eBtnInputMode.Disable);
-			GameObject go = screen.Button.gameObject;
-
-			Touch(go, true);
-			screen.Run(1);
-			Touch(go, false);
-			screen.Run(2);
-
-			Assert.False(go.GetComponent<UIButton>().isEnabled);
-			Assert.All(screen.States, s => Assert.Equal(eBtnState.None, s));
-			Assert.DoesNotContain(true, screen.Taps);
-			Assert.False(screen.Button.Pressed);
-			screen.Destroy();
-		}
-
-		/// <summary>
-		/// Held for half a second the press becomes a hold; letting go then ends the hold and is
-		/// no tap.
-		/// </summary>
-		[Fact]
-		public void LongPressIsAHoldAndNotATap()
-		{
-			TitleButton screen = new TitleButton(eBtnInputMode.Enable);
-			GameObject go = screen.Button.gameObject;
-
-			Touch(go, true);
-			screen.Run(20);
-			Touch(go, false);
-			screen.Run(2);
-
+			screen.Touch(20);
 			Assert.Contains(eBtnState.HoldOn, screen.States);
 			Assert.Equal(eBtnState.HoldRelease, screen.States[screen.States.Count - 2]);
 			Assert.DoesNotContain(true, screen.Taps);
 			Assert.False(screen.Button.Pressed);
-			screen.Destroy();
+
+			screen.Button.Mode = eBtnInputMode.Disable;
+			screen.Touch(1);
+			Assert.False(screen.Button.GetComponent<UIButton>().isEnabled);
+			Assert.All(screen.States, s => Assert.Equal(eBtnState.None, s));
+			Assert.DoesNotContain(true, screen.Taps);
+			Assert.False(screen.Button.Pressed);
+
+			Object.Destroy(screen.View);
+			UnityEngine.Player.Step();
 		}
 	}
 }

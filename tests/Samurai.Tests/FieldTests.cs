@@ -105,10 +105,16 @@ namespace Samurai.Tests
 		{
 			GameObject target = Find(path);
 			Assert.True(target != null, path + " is not on the screen");
+			Click(target);
+			Frames(45);
+		}
+
+		/// <summary>Press, release and click on the object, as NGUI raises a tap.</summary>
+		public static void Click(GameObject target)
+		{
 			UICamera.Notify(target, "OnPress", true);
 			UICamera.Notify(target, "OnPress", false);
 			UICamera.Notify(target, "OnClick", null);
-			Frames(45);
 		}
 
 		/// <summary>A touch held for a frame before it is lifted, as the field's walk input reads it.</summary>

@@ -67,10 +67,7 @@ namespace Samurai.Tests
 			player.TapUntil("SummonButton01/Button", "BtnConfirmOKDisp/BtnConfirmOK");
 			HomePlayer.Frames(10);
 			// Tapped here, not through HomePlayer.Tap, whose frames after the tap would pass the whole demo.
-			UnityEngine.GameObject ok = HomePlayer.Find("BtnConfirmOKDisp/BtnConfirmOK");
-			UICamera.Notify(ok, "OnPress", true);
-			UICamera.Notify(ok, "OnPress", false);
-			UICamera.Notify(ok, "OnClick", null);
+			QuestGame.Click(HomePlayer.Find("BtnConfirmOKDisp/BtnConfirmOK"));
 			// The cut demo's cuts play through by their animations' events, in turn, to the last
 			// (which stays shown while the others are hidden), and hand on to the result.
 			HomePlayer.Until(() => HomePlayer.Find("DemoSceneWeaponGachaCutMain/Cuts/Cut3") != null);

@@ -50,9 +50,7 @@ namespace Samurai.Tests
 			foreach (UnityEngine.Transform thumb in HomePlayer.Find("UIStrengtheningConfirmDlg/List/Scroll View/Grid").transform.Cast<UnityEngine.Transform>().Where(x => x.gameObject.activeInHierarchy).ToList())
 				if (Label("UIStrengtheningConfirmDlg/LabelUseMoney") == "0")
 				{
-					UICamera.Notify(thumb.gameObject, "OnPress", true);
-					UICamera.Notify(thumb.gameObject, "OnPress", false);
-					UICamera.Notify(thumb.gameObject, "OnClick", null);
+					QuestGame.Click(thumb.gameObject);
 					HomePlayer.Frames(60);
 				}
 		}
@@ -230,9 +228,7 @@ namespace Samurai.Tests
 			player.Scene("HomeCatalog");
 			UIButton[] menu = UnityEngine.Object.FindObjectsOfType<UIButton>().Where(x => x.gameObject.activeInHierarchy && x.transform.parent.name == "UICatalogListitemMenu").ToArray();
 			// The menu's second entry is the samurai's.
-			UICamera.Notify(menu[1].gameObject, "OnPress", true);
-			UICamera.Notify(menu[1].gameObject, "OnPress", false);
-			UICamera.Notify(menu[1].gameObject, "OnClick", null);
+			QuestGame.Click(menu[1].gameObject);
 			HomePlayer.Until(() => HomePlayer.Find("ThumbGrid/SamuraiThumb(Clone)") != null);
 			HomePlayer.Frames(60);
 			string[] known = UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>()

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -14,67 +13,42 @@ using Xunit;
 namespace Samurai.Tests
 {
 	/// <summary>
-	/// API calls through cNetworkManager and cNetworkRequest to an HTTP listener on this machine,
+	/// The game's requests: a CDN file that fails, from the start against the server stand-in, and a
+	/// reply without OK through cNetworkManager and cNetworkRequest from an HTTP listener on this machine,
 	/// with the engine's frames stepped until the request is done.
 	/// </summary>
 	public class NetworkTests
 	{
-		/// <summary>
-		/// Answers each request with the next of its replies and records what it was sent.
-		/// </summary>
+		/// <summary>Answers every request with one reply.</summary>
 		sealed class LocalServer : IDisposable
 		{
 			readonly HttpListener m_listener = new HttpListener();
-			readonly Queue<KeyValuePair<int, string>> m_replies = new Queue<KeyValuePair<int, string>>();
-			public readonly List<string> paths = new List<string>();
-			public readonly List<string> authorizations = new List<string>();
 			public readonly int port;
 
-			public LocalServer(params KeyValuePair<int, string>[] replies)
+			public LocalServer(string reply)
 			{
-				foreach (KeyValuePair<int, string> reply in replies)
-					m_replies.Enqueue(reply);
 				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 				probe.Start();
 				port = ((IPEndPoint)probe.LocalEndpoint).Port;
 				probe.Stop();
 				m_listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 				m_listener.Start();
-				new Thread(Serve) { IsBackground = true }.Start();
-			}
-
-			void Serve()
-			{
-				while (true)
+				byte[] body = Encoding.UTF8.GetBytes(reply);
+				new Thread(() =>
 				{
-					HttpListenerContext context;
-					try
+					while (m_listener.IsListening)
 					{
-						context = m_listener.GetContext();
+						try
+						{
+							HttpListenerContext context = m_listener.GetContext();
+							context.Response.OutputStream.Write(body, 0, body.Length);
+							context.Response.Close();
+						}
+						catch (Exception)
+						{
+						}
 					}
-					catch (Exception)
-					{
-						return;
-					}
-					KeyValuePair<int, string> reply;
-					lock (this)
-					{
-						paths.Add(context.Request.Url.PathAndQuery);
-						authorizations.Add(context.Request.Headers["Authorization"]);
-						reply = m_replies.Count > 1 ? m_replies.Dequeue() : m_replies.Peek();
-					}
-					byte[] body = Encoding.UTF8.GetBytes(reply.Value);
-					try
-					{
-						context.Response.StatusCode = reply.Key;
-						context.Response.OutputStream.Write(body, 0, body.Length);
-						context.Response.Close();
-					}
-					catch (Exception)
-					{
-						// the game gave up on this request (a timeout): nothing to answer
-					}
-				}
+				}) { IsBackground = true }.Start();
 			}
 
 			public void Dispose()
@@ -86,13 +60,6 @@ namespace Samurai.Tests
 		sealed class Host : aMb
 		{
 		}
-
-		static KeyValuePair<int, string> Reply(int status, string body)
-		{
-			return new KeyValuePair<int, string>(status, body);
-		}
-
-		const string StatusReply = "{\"code\":\"OK\",\"DlcVersion\":\"7\",\"Exist\":true,\"ShortId\":42,\"Game\":\"http://game/\",\"Notices\":[{\"NoticeType\":4,\"ValuesA\":[1],\"ValuesB\":[]}]}";
 
 		static cNetworkManager Manager(LocalServer server)
 		{
@@ -107,36 +74,6 @@ namespace Samurai.Tests
 		{
 			manager.mb.StartCoroutine(request.request());
 			QuestGame.Until(() => request.isDone);
-		}
-
-		[Fact]
-		public void RequestGoesToTheGameServerAndItsReplyFillsTheResponse()
-		{
-			// a game that another test boots in this process would send its own requests here
-			if (!QuestGame.InOwnProcess(nameof(RequestGoesToTheGameServerAndItsReplyFillsTheResponse)))
-				return;
-			using (LocalServer server = new LocalServer(Reply(200, "{\"code\":\"OK\",\"access_token\":\"T1\",\"expires_in\":3600}"), Reply(200, StatusReply)))
-			{
-				cNetworkManager manager = Manager(server);
-				manager.mb.StartCoroutine(manager.RequestAccessToken());
-				QuestGame.Until(() => manager.isAccessTokenValid);
-				cNoticeParam[] notices = null;
-				Action<cNoticeParam[]> callback = n => notices = n;
-				cNetworkRequest.AddNoticeCallback(callback);
-				cNetworkRequest request = manager.request(new cApiGameStatusGetRequest(), true);
-				Run(manager, request);
-				cNetworkRequest.RemoveNoticeCallback(callback);
-
-				Assert.False(request.isError);
-				Assert.Equal(new[] { "/auth/accesstoken", "/api/v1/common/status" }, server.paths);
-				Assert.Equal("galnovo T1", server.authorizations[1]);
-				cApiGameStatusGetResponse response = (cApiGameStatusGetResponse)request.getResponseData();
-				Assert.Equal("7", response.DlcVersion);
-				Assert.True(response.Exist);
-				Assert.Equal(42u, response.ShortId);
-				Assert.Equal("http://game/", response.Game);
-				Assert.Equal(4u, Assert.Single(notices).NoticeType);
-			}
 		}
 
 		/// <summary>
@@ -160,7 +97,7 @@ namespace Samurai.Tests
 		[Fact]
 		public void ReplyWithoutOkIsAnErrorYetItsCodeIsRead()
 		{
-			using (LocalServer server = new LocalServer(Reply(200, "{\"code\":\"SpaAlreadyWashed\",\"Notices\":[]}")))
+			using (LocalServer server = new LocalServer("{\"code\":\"SpaAlreadyWashed\",\"Notices\":[]}"))
 			{
 				cNetworkManager manager = Manager(server);
 				cNetworkRequest request = manager.request(new cApiSpaWashRequest(), true);

@@ -17,9 +17,7 @@ namespace Samurai.Tests
 			foreach (UnityEngine.Transform t in first.transform.parent)
 				if (t.gameObject != first && t.gameObject.activeInHierarchy && t.name == first.name)
 				{
-					UICamera.Notify(t.gameObject, "OnPress", true);
-					UICamera.Notify(t.gameObject, "OnPress", false);
-					UICamera.Notify(t.gameObject, "OnClick", null);
+					QuestGame.Click(t.gameObject);
 					HomePlayer.Frames(45);
 					return;
 				}

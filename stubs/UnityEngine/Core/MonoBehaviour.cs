@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine: MonoBehaviour, the base of scripts (messages, coroutines, Invoke).
+// Stand-in for Unity's engine: MonoBehaviour, the base of scripts (messages and coroutines).
 using System;
 using System.Collections;
 

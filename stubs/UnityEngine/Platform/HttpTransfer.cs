@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine: the HTTP transfer behind WWW and UnityWebRequest (System.Net.Http on a worker thread; file:// read from disk).
+// Stand-in for Unity's engine: the HTTP transfer behind WWW (System.Net.Http on a worker thread; file:// read from disk).
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -147,13 +147,14 @@ namespace Samurai.Tests
 					+ "tap UIPvPTop/Right/VS\nscreen\ntap UIPvPVS/Center/BattleStart\nscreen\nscreen\nscreen\ntap UIMain/UIPvpMain/FFButton\n"
 					+ string.Concat(Enumerable.Repeat("screen\n", 20)) + "tap UIPvPResultSamuraiDialog(Clone)/Close\n"
 					+ string.Concat(Enumerable.Repeat("screen\n", 10)) + "tap UIPvPResult/Skip\nscreen\n"
-					+ "tap UIPvPTop/Right/Record\nscreen\ntap UIPvPRecord(Clone)/Close\ntap UIPvPTop/Right/Ranking\nscreen\nquit\n");
+					+ "tap UIPvPTop/Right/Record\nscreen\nscreen\ntap UIPvPRecord(Clone)/Close\ntap UIPvPTop/Right/Ranking\n"
+					+ string.Concat(Enumerable.Repeat("screen\n", 4)) + "quit\n");
 				Assert.Contains("button UIPvPVS/Right/ScrollView/Grid/OpponentBase(Clone)", log);
 				string battle = log.Substring(log.IndexOf("scene: BattleMain", log.IndexOf("scene: PVPMain")));
 				Assert.Contains("  label /30\n", battle);
 				Assert.Contains("scene: PVPMain", battle);
 				Assert.Contains("button UIPvPResult/Skip", battle);
-				string record = log.Substring(log.LastIndexOf("UIPvPTop/Right/Record"));
+				string record = log.Substring(System.Text.RegularExpressions.Regex.Match(log, @"tap [^\n]*UIPvPTop/Right/Record\n").Index);
 				Assert.Contains("button UI_Over Root/UIPvPRecord(Clone)/Close", record);
 				Assert.Contains("  label Dojo\n", record);
 				Assert.Contains("button UIPvPRanking/MyRank/", record);

@@ -181,9 +181,9 @@ namespace GameServer
 				int[] made = equips[(int)asked];
 				for (int m = 1; m < 5; m++)
 				{
-					Dictionary<string, object> material = made[m] == 0 || made[m + 4] == 0 ? null : OwnedItem(player, CategoryMaterial, made[m]);
 					if (made[m] == 0 || made[m + 4] == 0)
 						continue;
+					Dictionary<string, object> material = OwnedItem(player, CategoryMaterial, made[m]);
 					if (left(material) < made[m + 4])
 						return null;
 					taken[material] = (taken.ContainsKey(material) ? taken[material] : 0) + made[m + 4];

@@ -39,6 +39,16 @@ namespace Samurai.Tests
 			Run(Params.GameServer.syncPlayer());
 		}
 
+		/// <summary>The boot scene's supervisor, without a server, once in this process.</summary>
+		public static void Boot()
+		{
+			if (cGameManager.GetInstance() != null)
+				return;
+			UnityEngine.Player.dataFolder = LocalGame.NewDataFolder();
+			new GameObject("Supervisor").AddComponent<cMbSupervisor>();
+			UnityEngine.Player.Step();
+		}
+
 		const string OwnProcessVariable = "SAMURAI_QUEST_TEST";
 
 		/// <summary>
@@ -95,10 +105,16 @@ namespace Samurai.Tests
 		{
 			GameObject target = Find(path);
 			Assert.True(target != null, path + " is not on the screen");
+			Click(target);
+			Frames(45);
+		}
+
+		/// <summary>Press, release and click on the object, as NGUI raises a tap.</summary>
+		public static void Click(GameObject target)
+		{
 			UICamera.Notify(target, "OnPress", true);
 			UICamera.Notify(target, "OnPress", false);
 			UICamera.Notify(target, "OnClick", null);
-			Frames(45);
 		}
 
 		/// <summary>A touch held for a frame before it is lifted, as the field's walk input reads it.</summary>
@@ -151,7 +167,7 @@ namespace Samurai.Tests
 			Until(() => done);
 		}
 
-		static IEnumerator Finish(IEnumerator routine, Action end)
+		public static IEnumerator Finish(IEnumerator routine, Action end)
 		{
 			yield return routine;
 			end();

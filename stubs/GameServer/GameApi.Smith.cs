@@ -182,7 +182,7 @@ namespace GameServer
 			List<int[]> weapons = WeaponTable();
 			if (!player.Spend("Money", repaired.Sum(x => Field(x, "ID") < weapons.Count ? weapons[(int)Field(x, "ID")][1] : 0)))
 				return Refuse();
-			return Json(Ok(new Dictionary<string, object>()));
+			return Json(Ok(new Dictionary<string, object> { { "money", player.Number("Money") } }));
 		}
 
 		[Api("api/v1/smith/drill/weapon/list")]

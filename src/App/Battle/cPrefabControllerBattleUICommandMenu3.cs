@@ -643,6 +643,7 @@ if( kc == eKunoichiCommand.No001 )		icon.isEnable = escape;
                     if (ca != eCommandAction.None)
                     {
                         HexIcon[index].setIconData(comm_data, (cSamurai)null, false, true, false);
+                        HexIcon[index].EnoughMP = samurai.MP >= comm_data.MP;
                         // Enabled state is simply whether there is enough MP.
                         HexIcon[index].isEnable = HexIcon[index].EnoughMP;
                         HexIcon[index].GaugeDisp = true;
@@ -684,6 +685,7 @@ if( kc == eKunoichiCommand.No001 )		icon.isEnable = escape;
                     if (ca != eCommandAction.None)
                     {
                         HexIcon[index].setIconData(comm_data, (cSamurai)null, false, true, false);
+                        HexIcon[index].EnoughMP = samurai.MP >= comm_data.MP;
                         HexIcon[index].isEnable = HexIcon[index].EnoughMP;
                         HexIcon[index].GaugeDisp = true;
                         SetGaugeDisp(HexIcon[index], index);

@@ -375,6 +375,9 @@ namespace GameServer
 		{
 			lock (room)
 			{
+				Fight current;
+				if (!room.fights.TryGetValue(fight.party, out current) || current != fight)
+					return;
 				List<BattleRpc.MultiplayBattleQueue> queue = new List<BattleRpc.MultiplayBattleQueue>();
 				foreach (Fighter fighter in fight.fighters)
 				{

@@ -62,7 +62,7 @@ namespace Samurai.Tests
 		[Fact]
 		public void PlayersOfARoomFightTheBossTogetherToTheEndOfTheBattle()
 		{
-			string fight = "screen\nscreen\ntap UIQuestStart\nscreen\nhold UIMain/Touch\nscreen\nhold UIMain/Touch\n" + TwoPlayers.Screens(14) + "tap UIFinish/Tap\n" + TwoPlayers.Screens(4);
+			string fight = "screen\nscreen\ntap UIQuestStart\nscreen\nhold UIMain/Touch\nscreen\nhold UIMain/Touch\n" + TwoPlayers.Screens(20) + "tap UIFinish/Tap\n" + TwoPlayers.Screens(4);
 			using (TwoPlayers players = new TwoPlayers())
 				foreach (string log in players.Play("Akane", fight, "Botan", fight))
 				{

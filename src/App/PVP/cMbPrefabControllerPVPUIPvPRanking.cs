@@ -116,6 +116,7 @@ namespace Samurai.App.PVP
 		{
 			// The thumb manager runs alongside Exec and is told to finish when the screen leaves.
 			StartCoroutine(m_ThumbManager.execute());
+			while (m_ThumbArray.Any(x => !x.IsInitialize)) { yield return null; }
 			foreach (var item in m_ScrollItems) {
 				item.Show(0.0f);
 				item.ShowThumb();

@@ -88,6 +88,7 @@ namespace Samurai.App.PVP
         public IEnumerator Execute()
         {
             this.Show(0f);
+            while (this.m_ThumbArray.Any(x => !x.IsInitialize)) { yield return null; }
             foreach (cPrefabControllerCommonSamuraiThumb thumb in this.m_ThumbArray)
             {
                 thumb.Show(0f);

@@ -512,28 +512,6 @@ namespace Samurai.Tests
 		// Finishing blow
 		//-----------------------------------------------------------------------------------------
 
-		/// <summary>
-		/// The boss of quest 1 (shipped enemy 2, 45 HP) holds the last-stand skill: the blow that
-		/// would finish it (110) leaves it at 1 HP.
-		/// </summary>
-		[Fact]
-		public void LastStandKeepsTheEnemyAtOneHP()
-		{
-			using (Battle b = new Battle(SamuraiRecord(500, 120, 10), null, shippedEnemy: (eEnemy)2))
-			{
-				cEnemySkillData skill = cGameManager.GetInstance().ParamManager.getEnemySkillData(b.Enemy.Data.getEnemySkill(0));
-				Assert.Equal(eSkillEffect.LastmanStanding, skill.Effect);
-				b.Random.Roll = 50;
-				b.Attack();
-				Assert.True(b.Calc.checkAttackFinish());
-
-				b.Calc.lastmanStandingEnemyDamageOverride(b.Enemy);
-
-				Assert.Equal(44, b.Calc.Damage[0]);
-				Assert.False(b.Calc.checkAttackFinish());
-			}
-		}
-
 		//-----------------------------------------------------------------------------------------
 		// Versus battle
 		//-----------------------------------------------------------------------------------------
@@ -682,11 +660,7 @@ namespace Samurai.Tests
 		{
 			using (LocalGame game = new LocalGame())
 			{
-				string walk = "tap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/StepR\nscreen\ntap UIMain/StepL\nscreen\n"
-					+ string.Concat(System.Linq.Enumerable.Repeat("tap UIMain/Touch\nscreen\n", 4));
-				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_QuestMenu\ntap Btn_Story\nscreen\ntap UIScenarioPartMenu/Story\nscreen\n"
-					+ "tap UIScenarioSelectItem/Button\nscreen\ntap UIScenarioPartSelect/Part1\nscreen\ntap UIQuestStageItem/Back\ntap UIQuestEntry/EntryButton\n"
-					+ string.Concat(System.Linq.Enumerable.Repeat("screen\n", 10)) + walk + "screen\nscreen\ntap UIControlPanel/MenuButton\nscreen\n"
+				string log = game.Start(LocalGame.NewDataFolder(), ToQuestOneBoss + "tap UIControlPanel/MenuButton\nscreen\n"
 					+ "tap UIQuestMenu/button_retire\nscreen\ntap UIRetreat/YesButton\n" + string.Concat(System.Linq.Enumerable.Repeat("screen\n", 8)) + "quit\n");
 				string battle = log.Substring(log.LastIndexOf("scene: BattleMain"));
 				Assert.Contains("button UIQuestMenu/button_retire", battle);
@@ -701,6 +675,13 @@ namespace Samurai.Tests
 			}
 		}
 
+		/// <summary>A new player's taps from the title through quest 1's field to its boss battle.</summary>
+		const string ToQuestOneBoss = LocalGame.NewPlayerToHome + "tap Btn_QuestMenu\ntap Btn_Story\nscreen\ntap UIScenarioPartMenu/Story\nscreen\n"
+			+ "tap UIScenarioSelectItem/Button\nscreen\ntap UIScenarioPartSelect/Part1\nscreen\ntap UIQuestStageItem/Back\ntap UIQuestEntry/EntryButton\n"
+			+ "screen\nscreen\nscreen\nscreen\nscreen\nscreen\nscreen\nscreen\nscreen\nscreen\n"
+			+ "tap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/StepR\nscreen\ntap UIMain/StepL\nscreen\n"
+			+ "tap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\nscreen\nscreen\n";
+
 		/// <summary>
 		/// In quest 1's boss battle the player switches to the kunoichi and picks her command No002 (attack up
 		/// on one samurai): it waits for its target; the tapped samurai takes it, its 10 chakra are spent, and
@@ -711,11 +692,7 @@ namespace Samurai.Tests
 		{
 			using (LocalGame game = new LocalGame())
 			{
-				string walk = "tap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/StepR\nscreen\ntap UIMain/StepL\nscreen\n"
-					+ string.Concat(System.Linq.Enumerable.Repeat("tap UIMain/Touch\nscreen\n", 4));
-				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_QuestMenu\ntap Btn_Story\nscreen\ntap UIScenarioPartMenu/Story\nscreen\n"
-					+ "tap UIScenarioSelectItem/Button\nscreen\ntap UIScenarioPartSelect/Part1\nscreen\ntap UIQuestStageItem/Back\ntap UIQuestEntry/EntryButton\n"
-					+ string.Concat(System.Linq.Enumerable.Repeat("screen\n", 10)) + walk + "screen\nscreen\ntap SwButton\nscreen\ntap Icon2/Additional/Button\nscreen\nscreen\n"
+				string log = game.Start(LocalGame.NewDataFolder(), ToQuestOneBoss + "tap SwButton\nscreen\ntap Icon2/Additional/Button\nscreen\nscreen\n"
 					+ "tap UITargetOne/Button\nscreen\nscreen\ntap UITargetOne/Button\n" + string.Concat(System.Linq.Enumerable.Repeat("screen\n", 6)) + "quit\n");
 				string battle = log.Substring(log.LastIndexOf("tap UIMain/UICommandMenu3/Icon2"));
 				string choosing = battle.Substring(0, battle.IndexOf("tap UIMain/UITargetOne"));
@@ -726,6 +703,27 @@ namespace Samurai.Tests
 				Assert.Contains("label 40\n", after);
 				Assert.Contains("label BattleCommandMenuTitleSamurai\n", after);
 				Assert.Contains("label 02\n", after);
+			}
+		}
+
+		/// <summary>
+		/// Quest 1's boss (45 HP, 15 a blow) holds the last-stand skill of the shipped data: the blow that
+		/// would fell it at 15 HP fires the skill and leaves it at 1 HP for the next turn, whose blow wins.
+		/// </summary>
+		[Fact]
+		public void BossLastStandKeepsItAtOneHP()
+		{
+			using (LocalGame game = new LocalGame())
+			{
+				string log = game.Start(LocalGame.NewDataFolder(), ToQuestOneBoss
+					+ string.Concat(System.Linq.Enumerable.Repeat("screen\ntap UITargetOne/Button\nscreen\nscreen\nscreen\nscreen\n", 4)) + string.Concat(System.Linq.Enumerable.Repeat("screen\n", 10)) + "quit\n");
+				string battle = log.Substring(log.LastIndexOf("scene: BattleMain"));
+				int blow = battle.IndexOf("label CommonEnemySkillName001\n");
+				Assert.True(blow > 0, battle);
+				Assert.Contains("label BattleCommandMenuTitleSamurai\n  label 15\n", battle.Substring(0, blow));
+				Assert.Contains("label 04\n", battle.Substring(blow));
+				Assert.Contains("label BattleCommandMenuTitleSamurai\n  label 1\n  label CommonSamuraiName0001\n", battle.Substring(blow));
+				Assert.Contains("scene: FieldResult", battle.Substring(blow));
 			}
 		}
 	}

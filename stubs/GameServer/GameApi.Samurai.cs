@@ -121,19 +121,121 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A grade up takes the equipped items of the unit's grade and the grade's cost.
+		/// A grade up takes the equipped items of the unit's grade and the grade's cost, while its
+		/// Samurai row names a next grade.
 		/// </summary>
 		[Api("api/v1/samurai/gradeup")]
 		Reply SamuraiGradeUp(Player player, Dictionary<string, JsonElement> request)
 		{
 			Dictionary<string, object> samurai = FindSerial(player, "SamuraiList", Number(request, "samurai"));
-			if (samurai == null || ((IEnumerable<object>)Complete(samurai)["Equip"]).Any(x => !Convert.ToBoolean(x.ToString())))
+			if (samurai == null || !HasNextGrade(samurai) || ((IEnumerable<object>)Complete(samurai)["Equip"]).Any(x => !Convert.ToBoolean(x.ToString())))
 				return Refuse();
 			if (!player.Spend("Money", LevelupTable(EquipCompCost).ElementAtOrDefault((int)Field(samurai, "EquipComp"))))
 				return Refuse();
+			GradeUp(samurai);
+			return Json(Ok(new Dictionary<string, object> { { "money", player.Number("Money") }, { "samurai", samurai } }));
+		}
+
+		static bool HasNextGrade(Dictionary<string, object> samurai)
+		{
+			SamuraiRow row = SamuraiData(Field(samurai, "ID"));
+			long grade = Field(Complete(samurai), "EquipComp");
+			return row != null && grade + 1 < row.equipComp.Length && row.equipComp[grade + 1] != 0;
+		}
+
+		static void GradeUp(Dictionary<string, object> samurai)
+		{
 			samurai["EquipComp"] = Field(samurai, "EquipComp") + 1;
 			samurai["Equip"] = ((IEnumerable<object>)samurai["Equip"]).Select(x => (object)false).ToList();
-			return Json(Ok(new Dictionary<string, object> { { "money", player.Number("Money") }, { "samurai", samurai } }));
+		}
+
+		/// <summary>
+		/// Fits the unit's empty slots among those given with the equip items that its grade asks
+		/// (the EquipComp row that its Samurai row names for the grade), taken from the items the
+		/// player holds; one not held is made of its materials for its price (the Constants' create
+		/// cost, EI_cost), as the client's equip-all counts it. The money pays that and the extra
+		/// cost. The items and materials taken with their counts left, or null (nothing taken) when
+		/// the materials or the money are short.
+		/// </summary>
+		static List<object> FitSamurai(Player player, Dictionary<string, object> samurai, IEnumerable<int> slots, long extraCost)
+		{
+			SamuraiRow row = SamuraiData(Field(samurai, "ID"));
+			long grade = Field(Complete(samurai), "EquipComp"), cost = extraCost;
+			List<object> equip = (List<object>)samurai["Equip"];
+			Dictionary<Dictionary<string, object>, long> taken = new Dictionary<Dictionary<string, object>, long>();
+			Func<Dictionary<string, object>, long> left = x => x == null ? 0 : Field(x, "Count") - (taken.ContainsKey(x) ? taken[x] : 0);
+			List<int[]> equips = null;
+			List<int> fitted = slots.Where(x => x >= 0 && x < equip.Count && !Convert.ToBoolean(equip[x].ToString())).ToList();
+			foreach (int slot in fitted)
+			{
+				long asked = row == null || grade >= row.equipComp.Length || row.equipComp[grade] == 0 ? 0 : EquipCompItem(row.equipComp[grade], slot);
+				Dictionary<string, object> held = OwnedItem(player, EquipCategory, asked);
+				equips = equips ?? EquipTable();
+				if (asked == 0 || (left(held) <= 0 && asked >= equips.Count))
+					return null;
+				if (left(held) > 0)
+				{
+					taken[held] = taken.ContainsKey(held) ? taken[held] + 1 : 1;
+					continue;
+				}
+				int[] made = equips[(int)asked];
+				for (int m = 1; m < 5; m++)
+				{
+					Dictionary<string, object> material = made[m] == 0 || made[m + 4] == 0 ? null : OwnedItem(player, CategoryMaterial, made[m]);
+					if (made[m] == 0 || made[m + 4] == 0)
+						continue;
+					if (left(material) < made[m + 4])
+						return null;
+					taken[material] = (taken.ContainsKey(material) ? taken[material] : 0) + made[m + 4];
+				}
+				cost += made[0];
+			}
+			if (!player.Spend("Money", cost))
+				return null;
+			foreach (KeyValuePair<Dictionary<string, object>, long> item in taken)
+			{
+				item.Key["Count"] = Field(item.Key, "Count") - item.Value;
+				if (Field(item.Key, "Count") <= 0)
+					player.List("ItemList").Remove(item.Key);
+			}
+			foreach (int slot in fitted)
+				equip[slot] = true;
+			return taken.Keys.Cast<object>().ToList();
+		}
+
+		[Api("api/v1/samurai/item")]
+		Reply SamuraiEquip(Player player, Dictionary<string, JsonElement> request)
+		{
+			Dictionary<string, object> samurai = FindSerial(player, "SamuraiList", Number(request, "samurai"));
+			int slot = (int)Number(request, "slot");
+			if (samurai == null || slot < 0 || slot >= 6 || Convert.ToBoolean(((List<object>)Complete(samurai)["Equip"])[slot].ToString())
+				|| FitSamurai(player, samurai, new[] { slot }, 0) == null)
+				return Refuse();
+			return Json(Ok(new Dictionary<string, object> { { "param", samurai } }));
+		}
+
+		[Api("api/v1/samurai/itemall")]
+		Reply SamuraiEquipAll(Player player, Dictionary<string, JsonElement> request)
+		{
+			Dictionary<string, object> samurai = FindSerial(player, "SamuraiList", Number(request, "samurai"));
+			List<object> taken = samurai == null ? null : FitSamurai(player, samurai, Enumerable.Range(0, 6), 0);
+			if (taken == null)
+				return Refuse();
+			return Json(Ok(new Dictionary<string, object> { { "result_items", taken } }));
+		}
+
+		/// <summary>Fits every empty slot and grades the unit up for the grade's cost; nothing changes when one step is refused.</summary>
+		[Api("api/v1/samurai/equipgradeup")]
+		Reply SamuraiEquipAndGradeUp(Player player, Dictionary<string, JsonElement> request)
+		{
+			Dictionary<string, object> samurai = FindSerial(player, "SamuraiList", Number(request, "samurai"));
+			if (samurai == null || !HasNextGrade(samurai))
+				return Refuse();
+			List<object> taken = FitSamurai(player, samurai, Enumerable.Range(0, 6), LevelupTable(EquipCompCost).ElementAtOrDefault((int)Field(samurai, "EquipComp")));
+			if (taken == null)
+				return Refuse();
+			GradeUp(samurai);
+			return Json(Ok(new Dictionary<string, object> { { "money", player.Number("Money") }, { "result_items", taken }, { "samurai", samurai } }));
 		}
 
 		/// <summary>The training's cost a level of the unit and its hours, from the Facility table.</summary>
@@ -152,10 +254,32 @@ namespace GameServer
 			return Json(Ok(new Dictionary<string, object> { { "finish", samurai["TrainingFinish"] }, { "money", player.Number("Money") } }));
 		}
 
+		/// <summary>A training whose time is over ends: the unit takes the course's exp and the level the Exp table gives it.</summary>
+		[Api("api/v1/training/end")]
+		Reply TrainingEnd(Player player, Dictionary<string, JsonElement> request)
+		{
+			Dictionary<string, object> samurai = FindSerial(player, "SamuraiList", Number(request, "samurai"));
+			int[] training = samurai == null ? null : Training((int)Field(samurai, "Training"));
+			DateTime finish;
+			if (training == null || !DateTime.TryParse(samurai["TrainingFinish"].ToString(), out finish) || finish > DateTime.Now)
+				return Refuse();
+			GrowSamurai(samurai, Field(samurai, "Exp") + training[2], SamuraiData(Field(samurai, "ID")).rare);
+			samurai["Training"] = 0;
+			samurai["TrainingFinish"] = string.Empty;
+			return Json(Ok(new Dictionary<string, object> { { "param", samurai },
+				{ "item", new Dictionary<string, object> { { "Category", 0 }, { "ID", 0 }, { "Count", 0 } } } }));
+		}
+
+		/// <summary>The kunoichi of the player's friends who are in the spa now.</summary>
 		[Api("api/v1/spa/friends")]
 		Reply SpaFriends(Player player, Dictionary<string, JsonElement> request)
 		{
-			return Json(Ok(new Dictionary<string, object> { { "FriendKunoichi", new object[0] } }));
+			List<object> bathing = new List<object>();
+			foreach (Player friend in player.friends.Select(FindPlayer).Where(x => x != null))
+				foreach (Dictionary<string, object> visit in friend.List("Spa").Cast<Dictionary<string, object>>())
+					bathing.Add(new Dictionary<string, object> { { "FriendId", friend.id }, { "FriendName", friend.name }, { "KunoichiId", visit["KunoichiId"] },
+						{ "KunoichiLevel", Field(FindKunoichi(friend, Field(visit, "KunoichiId")), "Grade") }, { "KunoichiLife", 0 } });
+			return Json(Ok(new Dictionary<string, object> { { "FriendKunoichi", bathing } }));
 		}
 
 		/// <summary>A kunoichi takes one samurai of her own into the spa; one visit at a time.</summary>
@@ -163,7 +287,7 @@ namespace GameServer
 		Reply SpaTakeIn(Player player, Dictionary<string, JsonElement> request)
 		{
 			long kunoichi = Number(request, "KunoichiId");
-			if (player.List("Spa").Count > 0 || !player.List("KunoichiList").Cast<Dictionary<string, object>>().Any(x => Field(x, "ID") == kunoichi)
+			if (player.List("Spa").Count > 0 || FindKunoichi(player, kunoichi) == null
 				|| !player.List("SamuraiList").Cast<Dictionary<string, object>>().Any(x => Field(x, "ID") == Number(request, "UniqueId")))
 				return Refuse();
 			string at = Now();
@@ -171,6 +295,10 @@ namespace GameServer
 			return Json(Ok(new Dictionary<string, object> { { "SpaAt", at } }));
 		}
 
+		/// <summary>
+		/// The kunoichi leaves the spa; a visit of the spa's full time raises her intimacy with the
+		/// samurai by the spa's (Facility table). Answers the intimacy she has now.
+		/// </summary>
 		[Api("api/v1/spa/takeout")]
 		Reply SpaTakeOut(Player player, Dictionary<string, JsonElement> request)
 		{
@@ -178,7 +306,78 @@ namespace GameServer
 			if (visit == null)
 				return Refuse();
 			player.List("Spa").Remove(visit);
-			return Json(Ok(new Dictionary<string, object> { { "UniqueId", visit["UniqueId"] }, { "IntimateExp", 0 } }));
+			int[] spa = SpaData();
+			long kunoichi = Field(visit, "KunoichiId"), samurai = Field(visit, "UniqueId");
+			Dictionary<string, object> intimacy = player.List("IntimateList").Cast<Dictionary<string, object>>().FirstOrDefault(x => Field(x, "KunoichiID") == kunoichi);
+			if (intimacy == null)
+				player.List("IntimateList").Add(intimacy = new Dictionary<string, object> { { "KunoichiID", kunoichi },
+					{ "SamuraiUniqueID", new List<object>() }, { "Intimate", new List<object>() }, { "Limit", new List<object>() } });
+			List<object> samuraiIds = (List<object>)intimacy["SamuraiUniqueID"], values = (List<object>)intimacy["Intimate"];
+			int index = samuraiIds.FindIndex(x => Convert.ToInt64(x) == samurai);
+			if (index < 0)
+			{
+				samuraiIds.Add(samurai);
+				values.Add(0L);
+				((List<object>)intimacy["Limit"]).Add(false);
+				index = values.Count - 1;
+			}
+			if (DateTime.Parse(visit["StartAt"].ToString()).AddMinutes(spa[0]) <= DateTime.Now)
+				values[index] = Convert.ToInt64(values[index]) + spa[1];
+			return Json(Ok(new Dictionary<string, object> { { "UniqueId", samurai }, { "IntimateExp", values[index] } }));
+		}
+
+		/// <summary>
+		/// The player washes a friend's kunoichi in the spa, once a visit, and takes the spa exp of the
+		/// friend's level (Exp table), as the client adds it.
+		/// </summary>
+		[Api("api/v1/spa/wash")]
+		Reply SpaWash(Player player, Dictionary<string, JsonElement> request)
+		{
+			uint id = (uint)Number(request, "Friend");
+			Player friend = player.friends.Contains(id) ? FindPlayer(id) : null;
+			Dictionary<string, object> visit = friend == null ? null
+				: friend.List("Spa").Cast<Dictionary<string, object>>().FirstOrDefault(x => Field(x, "KunoichiId") == Number(request, "Kunoichi"));
+			if (visit == null)
+				return Refuse();
+			if (!visit.ContainsKey("Washed"))
+				visit["Washed"] = new List<object>();
+			if (((List<object>)visit["Washed"]).Contains(player.id))
+				return Refuse("SpaAlreadyWashed");
+			((List<object>)visit["Washed"]).Add(player.id);
+			player.param["Exp"] = player.Number("Exp") + SpaExp(friend.Number("Level"));
+			foreach (int[] level in PlayerLevels())
+				if (level[0] > player.Number("Level") && level[1] <= player.Number("Exp"))
+					player.param["Level"] = level[0];
+			return Json(Ok(new Dictionary<string, object>()));
+		}
+
+		/// <summary>The spa exp of a player level (cPlayerExpData in the Exp table), 0 for none.</summary>
+		static int SpaExp(long level)
+		{
+			using (MasterTable table = MasterTable.Open("Exp"))
+			{
+				table.Skip(58 * table.Int());
+				table.Skip(8 * table.Int());
+				table.Skip(20 * table.Int());
+				table.Skip(8 * table.Int());
+				int count = table.Int();
+				if (level < 0 || level >= count)
+					return 0;
+				table.Skip(16 * (int)level + 12);
+				return table.Short();
+			}
+		}
+
+		/// <summary>The spa's minutes and intimacy (cFacilitySpa's row of eSpa.No001 in the Facility table).</summary>
+		static int[] SpaData()
+		{
+			using (MasterTable table = MasterTable.Open("Facility"))
+			{
+				table.Skip(9 + 80 + 10 + 4);
+				int minute = table.UShort();
+				table.Skip(2);
+				return new int[] { minute, table.UShort() };
+			}
 		}
 
 		/// <summary>
@@ -270,7 +469,7 @@ namespace GameServer
 		sealed class SamuraiRow
 		{
 			public int nextId, feedType, rare;
-			public readonly int[] rarityUpFeed = new int[5];
+			public readonly int[] rarityUpFeed = new int[5], equipComp = new int[13];
 		}
 
 		static SamuraiRow SamuraiData(long id)
@@ -283,7 +482,9 @@ namespace GameServer
 				SamuraiRow row = new SamuraiRow { nextId = table.UShort() };
 				for (int i = 0; i < row.rarityUpFeed.Length; i++)
 					row.rarityUpFeed[i] = table.UShort();
-				table.Skip(115 - 23);
+				for (int i = 0; i < row.equipComp.Length; i++)
+					row.equipComp[i] = table.UShort();
+				table.Skip(115 - 49);
 				row.feedType = table.Byte();
 				row.rare = table.Byte();
 				return row;
@@ -343,8 +544,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A training's cost a samurai level and its hours (cFacilityTraining's rows in the Facility
-		/// table, after the spa's and the casino's blocks), or null for none.
+		/// A training's cost a samurai level, its hours and its exp (cFacilityTraining's rows in the
+		/// Facility table, after the spa's and the casino's blocks), or null for none.
 		/// </summary>
 		static int[] Training(int id)
 		{
@@ -354,9 +555,8 @@ namespace GameServer
 					return null;
 				table.Skip(9 + 80 + 2 * 10 + 80 + 40);
 				table.Skip(8 * table.Int() + 80 + 4 + 80 + 80 + 12 * id);
-				int cost = table.Int();
-				table.Skip(4);
-				return new int[] { cost, table.Short() };
+				int cost = table.Int(), exp = table.Int();
+				return new int[] { cost, table.Short(), exp };
 			}
 		}
 	}

@@ -22,10 +22,7 @@ namespace Samurai.Tests
 		/// <summary>The gift box's gems pay for a draw at the gacha; the count of samurai before it.</summary>
 		static int DrawASamurai(HomePlayer player)
 		{
-			player.Scene("HomeGiftBox");
-			player.Tap("UIGiftBox/Open");
-			player.Tap("UIGiftCategoryGet/Receive");
-			HomePlayer.Until(() => player.Player.PresentCount == 0);
+			player.ReceivePresents();
 			int count = player.Player.SamuraiList.Count;
 			player.Scene("HomeGacha");
 			player.TapUntil("SummonButton01/Button", "BtnConfirmOKDisp/BtnConfirmOK");
@@ -53,9 +50,7 @@ namespace Samurai.Tests
 			foreach (UnityEngine.Transform thumb in HomePlayer.Find("UIStrengtheningConfirmDlg/List/Scroll View/Grid").transform.Cast<UnityEngine.Transform>().Where(x => x.gameObject.activeInHierarchy).ToList())
 				if (Label("UIStrengtheningConfirmDlg/LabelUseMoney") == "0")
 				{
-					UICamera.Notify(thumb.gameObject, "OnPress", true);
-					UICamera.Notify(thumb.gameObject, "OnPress", false);
-					UICamera.Notify(thumb.gameObject, "OnClick", null);
+					QuestGame.Click(thumb.gameObject);
 					HomePlayer.Frames(60);
 				}
 		}
@@ -93,10 +88,8 @@ namespace Samurai.Tests
 			if (!QuestGame.InOwnProcess(nameof(SamuraiAtItsLevelCapEvolvesWithTheGiftBoxMaterial)))
 				return;
 			HomePlayer player = HomePlayer.Get();
-			player.Scene("HomeGiftBox");
-			player.Tap("UIGiftBox/Open");
-			player.Tap("UIGiftCategoryGet/Receive");
-			HomePlayer.Until(() => player.Player.getSamuraiCount(Material) == 2);
+			player.ReceivePresents();
+			Assert.Equal(2, player.Player.getSamuraiCount(Material));
 			player.Game.SceneManager.NextScene("HomeUnitGrowthDetail?FromGlobalMenu=1");
 			player.Tap("UIUnitList/List/Scroll View/Grid/Item(Clone)");
 			player.Tap("UIUnitGrowthDetailStatus/Evo/EvoButton");
@@ -127,7 +120,8 @@ namespace Samurai.Tests
 
 		/// <summary>
 		/// From the training reached by its mission link, a samurai goes into the first course's empty
-		/// place: it is in training and the money goes down by the course's cost for its level.
+		/// place: it is in training and the money goes down by the course's cost for its level; the
+		/// training reopened before its time is over keeps it.
 		/// </summary>
 		[Fact]
 		public void TrainingReachedByItsMissionTakesASamuraiForItsCost()
@@ -146,6 +140,12 @@ namespace Samurai.Tests
 			HomePlayer.Until(() => player.Player.SamuraiList.Any(x => x.Training == eTraining.Beginner));
 			cSamurai samurai = player.Player.SamuraiList.First(x => x.Training == eTraining.Beginner);
 			Assert.Equal(money - player.Game.ParamManager.Training.getCost(eTraining.Beginner, samurai), player.Player.Money);
+			// Reopened before the course's hour is over, the training keeps the samurai, with no error.
+			player.Scene("HomeMain");
+			player.Scene(player.Game.ParamManager.Mission.GetScene(103));
+			HomePlayer.Frames(60);
+			Assert.False(player.Game.GenericUI.IsShowDialog);
+			Assert.Equal(eTraining.Beginner, player.Player.SamuraiList.First(x => x.Serial == samurai.Serial).Training);
 		}
 
 		/// <summary>
@@ -158,10 +158,8 @@ namespace Samurai.Tests
 			if (!QuestGame.InOwnProcess(nameof(GiftBoxRuneSellsFromTheRuneListForItsPrice)))
 				return;
 			HomePlayer player = HomePlayer.Get();
-			player.Scene("HomeGiftBox");
-			player.Tap("UIGiftBox/Open");
-			player.Tap("UIGiftCategoryGet/Receive");
-			HomePlayer.Until(() => player.Player.getRuneList().Count == 1);
+			player.ReceivePresents();
+			Assert.Single(player.Player.getRuneList());
 			int money = player.Player.Money, price = player.Player.getRuneList()[0].Prise();
 			Assert.Equal(500, price);
 			player.Scene("HomeRuneList");
@@ -196,8 +194,8 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
-		/// A mobile item made at the pharmacy (reached by its mission link) is sold from the
-		/// inventory: it is gone and the money rises by its sale price.
+		/// A mobile item made at the pharmacy (reached by its mission link) for its price is sold
+		/// from the inventory: it is gone and the money rises by its sale price.
 		/// </summary>
 		[Fact]
 		public void ItemMadeAtThePharmacySellsFromTheInventory()
@@ -207,10 +205,13 @@ namespace Samurai.Tests
 			HomePlayer player = HomePlayer.Get();
 			HomePlayer.Run(player.Game.ParamManager.GameServer.GetMissionList());
 			player.Scene(player.Game.ParamManager.Mission.GetScene(102));
+			int money = player.Player.Money;
 			player.Tap("UIFacilityPharmacy/ScrollView/GoodsList/Grid/UIFacilityPharmacyGoods/Button");
 			player.Tap("UIFacilityCompoundingDialog/ExecButton");
 			HomePlayer.Until(() => player.Player.ItemList.find(eItemCategory.Mobile, 1) != null);
-			int price = player.Player.ItemList.find(eItemCategory.Mobile, 1).SellPrice, money = player.Player.Money;
+			Assert.Equal(money - 1000, player.Player.Money);
+			int price = player.Player.ItemList.find(eItemCategory.Mobile, 1).SellPrice;
+			money = player.Player.Money;
 			Assert.True(price > 0);
 			player.Scene("HomeInventry");
 			player.Tap("UIInventry/Filter2");
@@ -234,9 +235,7 @@ namespace Samurai.Tests
 			player.Scene("HomeCatalog");
 			UIButton[] menu = UnityEngine.Object.FindObjectsOfType<UIButton>().Where(x => x.gameObject.activeInHierarchy && x.transform.parent.name == "UICatalogListitemMenu").ToArray();
 			// The menu's second entry is the samurai's.
-			UICamera.Notify(menu[1].gameObject, "OnPress", true);
-			UICamera.Notify(menu[1].gameObject, "OnPress", false);
-			UICamera.Notify(menu[1].gameObject, "OnClick", null);
+			QuestGame.Click(menu[1].gameObject);
 			HomePlayer.Until(() => HomePlayer.Find("ThumbGrid/SamuraiThumb(Clone)") != null);
 			HomePlayer.Frames(60);
 			string[] known = UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>()
@@ -269,6 +268,79 @@ namespace Samurai.Tests
 			HomePlayer.Frames(60);
 			Assert.Equal(count + 1, player.Player.SamuraiList.Count);
 			Assert.Equal(money, player.Player.Money);
+		}
+
+		/// <summary>
+		/// At the spa, the kunoichi takes a samurai into the bath: her visit's demo plays and, back at
+		/// the spa, she is in the bath until the spa's time (a minute) is over; then its result shows
+		/// her intimacy with the samurai raised by the spa's.
+		/// </summary>
+		[Fact]
+		public void SpaVisitTakesASamuraiIntoTheBathForItsTime()
+		{
+			if (!QuestGame.InOwnProcess(nameof(SpaVisitTakesASamuraiIntoTheBathForItsTime)))
+				return;
+			HomePlayer player = HomePlayer.Get();
+			cSamurai samurai = player.Player.SamuraiList[0];
+			player.Scene("HomeSpa");
+			player.Tap("UISpaItemKunoichi/Button");
+			player.Tap("VGrid/SamuraiThumb(Clone)");
+			player.Tap("UISpaDialog/BathButton");
+			HomePlayer.Until(() => player.Game.SceneManager.PreviousSceneName == "CommonDemoMain" && SceneManager.GetActiveScene().name == "HomeSpa");
+			cKunoichi kunoichi = player.Player.SpaState.Kunoichi;
+			Assert.Equal(samurai.UniqueId, player.Player.SpaState.Samurai);
+			QuestGame.Until(() => HomePlayer.Find("UISpaResultDialog/CloseButton") != null, 90);
+			player.Tap("UISpaResultDialog/CloseButton");
+			Assert.False(player.Player.SpaState.isBathing);
+			Assert.Equal(10, kunoichi.GetIntimacy(samurai.UniqueId));
+		}
+
+		/// <summary>
+		/// The six equip items that the tutorial's foe drops are what No0001's first grade asks: one
+		/// fitted from its slot's craft tree, the others with the grade-up at the equip-all button,
+		/// which raises the grade shown over its last from 0 to 1.
+		/// </summary>
+		[Fact]
+		public void SamuraiGradesUpWithTheTutorialsEquipItems()
+		{
+			using (LocalGame game = new LocalGame())
+			{
+				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_SamuraiMenu\ntap Btn_UnitList\nscreen\ntap Item(Clone)\nscreen\nscreen\n"
+					+ "tap Slot0/0/Button\nscreen\ntap UIUnitCraftTreeDlg/BtnAdd\nscreen\nscreen\ntap UIUnitGrowthDetailAccessory/EquipAll\nscreen\n"
+					+ "tap UIUnitEquipAllConfirmDialog/OkButton\nscreen\nscreen\nscreen\nquit\n");
+				string after = log.Substring(log.IndexOf("tap UI_Over Root/UIUnitEquipAllConfirmDialog/OkButton"));
+				Assert.Contains("  label 0\n  label /11\n", log.Substring(0, log.Length - after.Length));
+				Assert.Contains("  label 1\n  label /11\n", after);
+				lock (game.paths)
+				{
+					Assert.Contains("api/v1/samurai/item", game.paths);
+					Assert.Contains("api/v1/samurai/equipgradeup", game.paths);
+				}
+			}
+		}
+
+		/// <summary>
+		/// No0001's eleven grade-ups at the equip-all button (the tutorial's items, then items made
+		/// there) reach its last grade, whose full equipment opens its first rune slot; the gift
+		/// box's rune goes into that slot from the rune set dialog.
+		/// </summary>
+		[Fact]
+		public void SamuraiAtItsLastGradeEquipsTheGiftBoxRune()
+		{
+			using (LocalGame game = new LocalGame())
+			{
+				string equipAll = "tap UIUnitGrowthDetailAccessory/EquipAll\nscreen\ntap UIUnitEquipAllConfirmDialog/OkButton\nscreen\n";
+				// The bonus dialogs of grades 3, 5, 7, 9 and 11, and the rune slot's.
+				string info = "tap CommonDialog/Window/BottomParts/Agree/AgreeButton\nscreen\n";
+				string grades = equipAll + string.Concat(Enumerable.Repeat(equipAll + equipAll + info, 5)) + equipAll + info;
+				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap UIMain/Present\ntap UIGiftBox/Open\ntap UIGiftCategoryGet/Receive\nscreen\n"
+					+ "tap UIGiftBox/Menu\ntap Btn_SamuraiMenu\ntap Btn_UnitList\nscreen\ntap Item(Clone)\nscreen\nscreen\n" + grades
+					+ "tap RuneItem1/Button\nscreen\ntap UIRuneSetDialog/Grid/ItemThumb(Clone)\nscreen\ntap UIRuneDetail/EquipButton\nscreen\nscreen\nquit\n");
+				Assert.Contains("  label 11\n  label /11\n", log);
+				Assert.Contains("  label PowerUpBonusGrade3Get\n", log);
+				lock (game.paths)
+					Assert.Contains("api/v1/samurai/rune/equip", game.paths);
+			}
 		}
 	}
 }

@@ -17,9 +17,7 @@ namespace Samurai.Tests
 			foreach (UnityEngine.Transform t in first.transform.parent)
 				if (t.gameObject != first && t.gameObject.activeInHierarchy && t.name == first.name)
 				{
-					UICamera.Notify(t.gameObject, "OnPress", true);
-					UICamera.Notify(t.gameObject, "OnPress", false);
-					UICamera.Notify(t.gameObject, "OnClick", null);
+					QuestGame.Click(t.gameObject);
 					HomePlayer.Frames(45);
 					return;
 				}
@@ -38,10 +36,7 @@ namespace Samurai.Tests
 			if (!QuestGame.InOwnProcess(nameof(SmithComposesASwordWithAnotherAndItsDemoPlays)))
 				return;
 			HomePlayer player = HomePlayer.Get();
-			player.Scene("HomeGiftBox");
-			player.Tap("UIGiftBox/Open");
-			player.Tap("UIGiftCategoryGet/Receive");
-			HomePlayer.Until(() => player.Player.PresentCount == 0);
+			player.ReceivePresents();
 			Assert.Equal(3, player.Player.WeaponList.Count);
 			int money = player.Player.Money;
 

@@ -213,7 +213,7 @@ namespace Samurai.Tests
 			public readonly cEnemy Enemy;
 			public readonly cBattleCalc Calc;
 
-			public Battle(byte[] samurai, byte[] enemy, eElement commandElement = eElement.None, Dictionary<eBattleConstantsData, uint> constants = null, string formula = DamageFormula, eEnemy shippedEnemy = eEnemy.None)
+			public Battle(byte[] samurai, byte[] enemy, eElement commandElement = eElement.None, Dictionary<eBattleConstantsData, uint> constants = null, string formula = DamageFormula)
 			{
 				QuestGame.Boot();
 				UnityEngine.Time.timeScale = 1f;
@@ -231,7 +231,7 @@ namespace Samurai.Tests
 				Dictionary<string, byte[]> files = new Dictionary<string, byte[]> {
 					{ "CommandAction", Table(EmptyCommandRecord(), CommandRecord(commandElement, formula)) },
 					{ "Samurai", Table(samurai) },
-					{ "Enemy", shippedEnemy == eEnemy.None ? Table(enemy) : Shipped("Enemy") },
+					{ "Enemy", Table(enemy) },
 					{ "EnemySkill2", Shipped("EnemySkill2") },
 					{ "EnemyThinkOut", Shipped("EnemyThinkOut") },
 					{ "BattleFormula", new byte[] { 0, 0, 0, 0 } },
@@ -285,7 +285,7 @@ namespace Samurai.Tests
 				m_OldSamurai = m_Params.Player.Deck.getSamurai(0);
 				m_Params.Player.Deck.setSamurai(0, Samurai);
 
-				Enemy = new cEnemy(m_Params.getEnemyData(shippedEnemy), 1);
+				Enemy = new cEnemy(m_Params.getEnemyData((eEnemy)0), 1);
 				Calc = new cBattleCalc(new cSceneControllerBattleMain());
 				Calc.Enemy[0] = Enemy;
 			}

@@ -99,7 +99,7 @@ namespace GameServer
 			return EnemyRows().TryGetValue(enemy, out row) ? row.exp : 0;
 		}
 
-		/// <summary>The player level rows of the Exp table (cPlayerExpData: level, exp, AP max).</summary>
+		/// <summary>The player level rows of the Exp table (cPlayerExpData: level, exp, AP max, spa exp).</summary>
 		static List<int[]> PlayerLevels()
 		{
 			List<int[]> levels = new List<int[]>();
@@ -114,11 +114,21 @@ namespace GameServer
 				for (int i = table.Int(); i > 0; i--)
 				{
 					int level = table.Int(), exp = table.Int();
-					table.Skip(6);
-					levels.Add(new[] { level, exp, table.Short() });
+					table.Skip(4);
+					int spaExp = table.Short();
+					levels.Add(new[] { level, exp, table.Short(), spaExp });
 				}
 			}
 			return levels;
+		}
+
+		/// <summary>The player takes exp and the levels of the Exp table that it reaches.</summary>
+		static void AddPlayerExp(Player player, long exp)
+		{
+			player.param["Exp"] = player.Number("Exp") + exp;
+			foreach (int[] level in PlayerLevels())
+				if (level[0] > player.Number("Level") && level[1] <= player.Number("Exp"))
+					player.param["Level"] = level[0];
 		}
 
 		static int ApMax(long level)
@@ -340,10 +350,7 @@ namespace GameServer
 			if (clear)
 			{
 				playerExp = QuestExp(QuestField(run.quest), run.difficulty);
-				player.param["Exp"] = player.Number("Exp") + playerExp;
-				foreach (int[] level in PlayerLevels())
-					if (level[0] > player.Number("Level") && level[1] <= player.Number("Exp"))
-						player.param["Level"] = level[0];
+				AddPlayerExp(player, playerExp);
 				foreach (long serial in DeckSamurai(player, run.deck))
 				{
 					Dictionary<string, object> samurai = serial == 0 ? null : FindSerial(player, "SamuraiList", serial);

@@ -344,28 +344,9 @@ namespace GameServer
 			if (((List<object>)visit["Washed"]).Contains(player.id))
 				return Refuse("SpaAlreadyWashed");
 			((List<object>)visit["Washed"]).Add(player.id);
-			player.param["Exp"] = player.Number("Exp") + SpaExp(friend.Number("Level"));
-			foreach (int[] level in PlayerLevels())
-				if (level[0] > player.Number("Level") && level[1] <= player.Number("Exp"))
-					player.param["Level"] = level[0];
+			int[] friendLevel = PlayerLevels().ElementAtOrDefault((int)friend.Number("Level"));
+			AddPlayerExp(player, friendLevel == null ? 0 : friendLevel[3]);
 			return Json(Ok(new Dictionary<string, object>()));
-		}
-
-		/// <summary>The spa exp of a player level (cPlayerExpData in the Exp table), 0 for none.</summary>
-		static int SpaExp(long level)
-		{
-			using (MasterTable table = MasterTable.Open("Exp"))
-			{
-				table.Skip(58 * table.Int());
-				table.Skip(8 * table.Int());
-				table.Skip(20 * table.Int());
-				table.Skip(8 * table.Int());
-				int count = table.Int();
-				if (level < 0 || level >= count)
-					return 0;
-				table.Skip(16 * (int)level + 12);
-				return table.Short();
-			}
 		}
 
 		/// <summary>The spa's minutes and intimacy (cFacilitySpa's row of eSpa.No001 in the Facility table).</summary>

@@ -43,6 +43,38 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// The mobile items carried into quests: the slots sent take their counts from the items
+		/// held (ItemList), and what the old slots held goes back there first.
+		/// </summary>
+		[Api("api/v1/item/mobileset")]
+		Reply MobileItemSet(Player player, Dictionary<string, JsonElement> request)
+		{
+			JsonElement items;
+			if (!request.TryGetValue("item", out items) || items.ValueKind != JsonValueKind.Array)
+				return Refuse();
+			Dictionary<long, long> held = new Dictionary<long, long>();
+			foreach (Dictionary<string, object> item in player.List("ItemList").Cast<Dictionary<string, object>>().Where(x => Field(x, "Category") == CategoryMobile))
+				held[Field(item, "ID")] = Field(item, "Count");
+			foreach (Dictionary<string, object> slot in player.List("MobileItemList").Cast<Dictionary<string, object>>())
+				held[Field(slot, "ID")] = held.GetValueOrDefault(Field(slot, "ID")) + Field(slot, "Count");
+			List<object> slots = new List<object>();
+			foreach (JsonElement item in items.EnumerateArray())
+			{
+				Dictionary<string, JsonElement> sent = item.EnumerateObject().ToDictionary(x => x.Name, x => x.Value);
+				long id = Number(sent, "ID"), count = Number(sent, "Count");
+				if (count < 0 || (id != 0 && held.GetValueOrDefault(id) < count))
+					return Refuse();
+				held[id] = held.GetValueOrDefault(id) - count;
+				slots.Add(new Dictionary<string, object> { { "Category", (long)CategoryMobile }, { "ID", id }, { "Count", count } });
+			}
+			player.param["MobileItemList"] = slots;
+			player.List("ItemList").RemoveAll(x => Field((Dictionary<string, object>)x, "Category") == CategoryMobile);
+			foreach (KeyValuePair<long, long> item in held.Where(x => x.Key != 0 && x.Value > 0))
+				player.List("ItemList").Add(new Dictionary<string, object> { { "Category", (long)CategoryMobile }, { "ID", item.Key }, { "Count", item.Value } });
+			return Json(Ok(new Dictionary<string, object>()));
+		}
+
+		/// <summary>
 		/// The catalog: a bit per ID (cFlag) of each samurai, weapon and item the player holds or
 		/// has held; enemies by sort number, none here.
 		/// </summary>

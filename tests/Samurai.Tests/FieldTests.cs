@@ -86,7 +86,7 @@ namespace Samurai.Tests
 			Frames(150);
 		}
 
-		cFieldUIController Input
+		internal static cFieldUIController Input
 		{
 			get
 			{
@@ -215,6 +215,34 @@ namespace Samurai.Tests
 
 				QuestGame.Until(() => game.Scene == "BattleMain", 30);
 			}
+		}
+
+		/// <summary>
+		/// The gift box's mobile item 1 (attack up for the whole party), carried in the first slot as the item
+		/// select of the multiplayer entry carries it, is used on quest 1's field through the status bar's Item
+		/// button: the party's samurai take its attack up and one of the three carried is spent.
+		/// </summary>
+		[Fact]
+		public void MobileItemUsedOnTheFieldRaisesThePartysAttack()
+		{
+			if (!QuestGame.InOwnProcess(nameof(MobileItemUsedOnTheFieldRaisesThePartysAttack)))
+				return;
+			HomePlayer player = HomePlayer.Get();
+			player.ReceivePresents();
+			player.Player.MobileItemList.set(0, eMobileItem.No001);
+			QuestGame.Run(QuestGame.Params.GameServer.setMobileItemList());
+			Assert.Equal(3, player.Player.MobileItemList.getCount(0));
+
+			QuestGame.Run(cQuestEntryUtil.GotoField(1, eQuestDifficulty.Normal, null, false));
+			QuestGame.Until(() => SceneManager.GetActiveScene().name == "FieldMain" && QuestGame.Input != null && QuestGame.Input.Enable, 60);
+			QuestGame.Frames(150);
+			player.TapUntil("UIStatus/Item", "UIItemTargetDialog/ButtonAllField");
+			Assert.False(player.Player.Deck.getSamurai(0).checkBattleStatus(eBattleStatus.Atk_Up));
+			player.Tap("UIItemTargetDialog/ButtonAllField");
+			HomePlayer.Until(() => player.Player.MobileItemList.getCount(0) == 2);
+			Assert.True(player.Player.Deck.getSamurai(0).checkBattleStatus(eBattleStatus.Atk_Up));
+			player.Tap("UIUseMobileItem/Close");
+			HomePlayer.Until(() => HomePlayer.Find("UIUseMobileItem/Close") == null);
 		}
 	}
 }

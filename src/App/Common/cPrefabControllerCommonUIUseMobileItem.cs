@@ -364,6 +364,7 @@ namespace Samurai.App.Common {
 			// completion before releasing.
 			startLoadAtlas();
 			AddChildPrefabController( m_Dialog );
+			while( !m_Dialog.IsInitialize ){ yield return null; }
 		}
 
 		public void SetSituation(eUseMobileItemSituation situation){

@@ -220,12 +220,13 @@ namespace Samurai.Tests
 		/// <summary>
 		/// The gift box's mobile item 1 (attack up for the whole party), carried in the first slot as the item
 		/// select of the multiplayer entry carries it, is used on quest 1's field through the status bar's Item
-		/// button: the party's samurai take its attack up and one of the three carried is spent.
+		/// button: the party's samurai take its attack up and one of the three carried is spent; in the boss
+		/// battle the kunoichi's item icon opens the same view, and a second one is spent there.
 		/// </summary>
 		[Fact]
-		public void MobileItemUsedOnTheFieldRaisesThePartysAttack()
+		public void MobileItemUsedOnTheFieldAndInBattleIsSpent()
 		{
-			if (!QuestGame.InOwnProcess(nameof(MobileItemUsedOnTheFieldRaisesThePartysAttack)))
+			if (!QuestGame.InOwnProcess(nameof(MobileItemUsedOnTheFieldAndInBattleIsSpent)))
 				return;
 			HomePlayer player = HomePlayer.Get();
 			player.ReceivePresents();
@@ -243,6 +244,28 @@ namespace Samurai.Tests
 			Assert.True(player.Player.Deck.getSamurai(0).checkBattleStatus(eBattleStatus.Atk_Up));
 			player.Tap("UIUseMobileItem/Close");
 			HomePlayer.Until(() => HomePlayer.Find("UIUseMobileItem/Close") == null);
+
+			Action walk = () =>
+			{
+				GameObject touch = HomePlayer.Find("UIMain/Touch");
+				UICamera.Notify(touch, "OnPress", true);
+				QuestGame.Frames(2);
+				UICamera.Notify(touch, "OnPress", false);
+				QuestGame.Frames(45);
+			};
+			walk();
+			walk();
+			player.Tap("UIMain/StepR");
+			player.Tap("UIMain/StepL");
+			for (int i = 0; i < 4; i++)
+				walk();
+			HomePlayer.Until(() => SceneManager.GetActiveScene().name == "BattleMain");
+			QuestGame.Frames(300);
+			player.Tap("SwButton");
+			player.TapUntil("Icon1/Additional/Button", "UIItemTargetDialog/ButtonAllBattle");
+			player.Tap("UIItemTargetDialog/ButtonAllBattle");
+			HomePlayer.Until(() => player.Player.MobileItemList.getCount(0) == 1);
+			HomePlayer.Until(() => HomePlayer.Find("UIItemTargetDialog/ButtonAllBattle") == null);
 		}
 	}
 }

@@ -280,6 +280,12 @@ namespace Samurai.App.Battle
 					{
 						break;
 					}
+					if( data.ID == eKunoichiCommand.Max )
+					{
+						m_UseMobileItem = true;
+						m_KunoichiCommandState = eKunoichiCommandState.End;
+						goto case eKunoichiCommandState.End;
+					}
 					m_BattleCalc.KunoichiCommandData = data;
 					m_BattleCalc.TargetIndex = -1;
 					switch( data.Range )

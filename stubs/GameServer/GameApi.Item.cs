@@ -74,6 +74,21 @@ namespace GameServer
 			return Json(Ok(new Dictionary<string, object>()));
 		}
 
+		/// <summary>The mobile items a quest's end reports used (UsedItems) are taken from the carried slots.</summary>
+		static void SpendUsedItems(Player player, Dictionary<string, JsonElement> request)
+		{
+			JsonElement used;
+			if (!request.TryGetValue("UsedItems", out used) || used.ValueKind != JsonValueKind.Array)
+				return;
+			foreach (JsonElement item in used.EnumerateArray())
+			{
+				Dictionary<string, JsonElement> sent = item.EnumerateObject().ToDictionary(x => x.Name, x => x.Value);
+				Dictionary<string, object> slot = player.List("MobileItemList").Cast<Dictionary<string, object>>().FirstOrDefault(x => Field(x, "ID") == Number(sent, "ID"));
+				if (slot != null)
+					slot["Count"] = Math.Max(0, Field(slot, "Count") - Number(sent, "Count"));
+			}
+		}
+
 		/// <summary>
 		/// The catalog: a bit per ID (cFlag) of each samurai, weapon and item the player holds or
 		/// has held; enemies by sort number, none here.

@@ -343,6 +343,7 @@ namespace GameServer
 			if (run == null || run.uid != Number(request, "uid"))
 				return Refuse();
 			player.quest = null;
+			SpendUsedItems(player, request);
 			long result = Number(request, "result");
 			bool clear = result == ResultWin || result == ResultClear;
 			long playerExp = 0;

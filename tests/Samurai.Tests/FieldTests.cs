@@ -221,7 +221,8 @@ namespace Samurai.Tests
 		/// The gift box's mobile item 1 (attack up for the whole party), carried in the first slot as the item
 		/// select of the multiplayer entry carries it, is used on quest 1's field through the status bar's Item
 		/// button: the party's samurai take its attack up and one of the three carried is spent; in the boss
-		/// battle the kunoichi's item icon opens the same view, and a second one is spent there.
+		/// battle the kunoichi's item icon opens the same view, and a second one is spent there; the quest's
+		/// end reports both to the server, which keeps the one left and adds the boss's drop of one.
 		/// </summary>
 		[Fact]
 		public void MobileItemUsedOnTheFieldAndInBattleIsSpent()
@@ -266,6 +267,16 @@ namespace Samurai.Tests
 			player.Tap("UIItemTargetDialog/ButtonAllBattle");
 			HomePlayer.Until(() => player.Player.MobileItemList.getCount(0) == 1);
 			HomePlayer.Until(() => HomePlayer.Find("UIItemTargetDialog/ButtonAllBattle") == null);
+
+			QuestGame.Until(() =>
+			{
+				if (HomePlayer.Find("UITargetOne/Button") != null)
+					QuestGame.Click(HomePlayer.Find("UITargetOne/Button"));
+				QuestGame.Frames(60);
+				return SceneManager.GetActiveScene().name == "FieldResult";
+			}, 180);
+			QuestGame.Run(QuestGame.Params.GameServer.syncPlayer());
+			Assert.Equal(2, player.Player.MobileItemList.getCount(0));
 		}
 	}
 }

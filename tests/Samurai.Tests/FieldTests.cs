@@ -218,9 +218,8 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
-		/// The gift box's mobile item 1 (attack up for the whole party), carried in the first slot as the item
-		/// select of the multiplayer entry carries it, is used on quest 1's field through the status bar's Item
-		/// button: the party's samurai take its attack up and one of the three carried is spent; in the boss
+		/// The gift box's mobile item 1 (attack up for the whole party), picked at quest 1's entry through its mobile
+		/// item row and the item select dialog, is used on quest 1's field through the status bar's Item button: the party's samurai take its attack up and one of the three carried is spent; in the boss
 		/// battle the kunoichi's item icon opens the same view, and a second one is spent there; the quest's
 		/// end reports both to the server, which keeps the one left and adds the boss's drop of one.
 		/// </summary>
@@ -231,11 +230,15 @@ namespace Samurai.Tests
 				return;
 			HomePlayer player = HomePlayer.Get();
 			player.ReceivePresents();
-			player.Player.MobileItemList.set(0, eMobileItem.No001);
-			QuestGame.Run(QuestGame.Params.GameServer.setMobileItemList());
+			player.Scene("HomeQuestSelect");
+			player.Tap("UIScenarioPartSelect/Part1");
+			player.Tap("UIQuestStageItem/Back");
+			player.TapUntil("UIMobileItem/Button", "ItemGrid/ItemThumb(Clone)");
+			player.Tap("ItemGrid/ItemThumb(Clone)");
+			player.Tap("UIItemSelectDialog/DecideButton");
+			HomePlayer.Until(() => HomePlayer.Find("UIItemSelectDialog/DecideButton") == null);
 			Assert.Equal(3, player.Player.MobileItemList.getCount(0));
-
-			QuestGame.Run(cQuestEntryUtil.GotoField(1, eQuestDifficulty.Normal, null, false));
+			player.Tap("UIQuestEntry/EntryButton");
 			QuestGame.Until(() => SceneManager.GetActiveScene().name == "FieldMain" && QuestGame.Input != null && QuestGame.Input.Enable, 60);
 			QuestGame.Frames(150);
 			player.TapUntil("UIStatus/Item", "UIItemTargetDialog/ButtonAllField");

@@ -30,6 +30,7 @@ namespace Samurai.App.Home
 		private cMbHomeUIQuestEntry m_Entry;
 		private cPrefabControllerHomeUIQuestEntryDetail m_Detail;
 		private cPrefabControllerHomeUIQuestDeckDetailDialog m_DeckDetail;
+		private cPrefabControllerHomeUIMobileItem m_MobileItem;
 		private cQuestInfomation m_QuestInfo;
 		private eQuestDifficulty m_Difficulty;
 		private eQuestCommonResult m_Result;
@@ -65,6 +66,11 @@ namespace Samurai.App.Home
 			ab.Unload(false);
 
 			yield return m_Entry.CreatePrefabs(this, eLayer.UI_Over);
+
+			m_MobileItem = new cPrefabControllerHomeUIMobileItem(ParentScene);
+			yield return m_MobileItem.Create(eLayer.UI_Over, true);
+			AddChildPrefabController(m_MobileItem);
+			m_MobileItem.setRootObject(Object.transform.Find("MobileItemParent").gameObject, false);
 		}
 
 		public override void Awake()
@@ -109,6 +115,7 @@ namespace Samurai.App.Home
 				Menu.setKunoichiSeal(!ParamManager.QuestTable.checkKunoichiEntry(Player.Kunoichi.ID, m_QuestInfo.ID));
 			}
 			yield return m_Entry.LoadAtlas();
+			yield return m_MobileItem.updateItemSlots(true);
 		}
 
 		public IEnumerator Execute(int questID)
@@ -178,6 +185,14 @@ namespace Samurai.App.Home
 					}
 				}
 
+				if (m_MobileItem.PressButton)
+				{
+					Hide();
+					yield return m_MobileItem.selectItem();
+					Show();
+					continue;
+				}
+
 				switch (m_Entry.Input)
 				{
 				case eQuestEntryInput.Entry:
@@ -231,6 +246,7 @@ namespace Samurai.App.Home
 					m_Result = eQuestCommonResult.Prev;
 				}
 			}
+			yield return m_MobileItem.sendServer();
 		}
 
 		/// <summary>
@@ -245,6 +261,7 @@ namespace Samurai.App.Home
 				while (IsPlaying) yield return null;
 			}
 			yield return m_Entry.ReleaseAtlas();
+			yield return m_MobileItem.releaseThumbAtlas();
 		}
 
 		private IEnumerator ChangeDeck(int add)

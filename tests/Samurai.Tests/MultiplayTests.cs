@@ -57,17 +57,21 @@ namespace Samurai.Tests
 	{
 		/// <summary>
 		/// Both walk the co-op field's corridor to its boss, a few steps apart, and fight it together: each one's battle
-		/// shows the two of them, and the boss's fall ends it for both, who are back on the field.
+		/// shows the two of them; once Botan is in, Akane taps her samurai's command, aims it at the boss and confirms it, and
+		/// its name shows on both screens (Botan's when it is carried out); the boss's fall ends it for both, who are back on the field.
 		/// </summary>
 		[Fact]
 		public void PlayersOfARoomFightTheBossTogetherToTheEndOfTheBattle()
 		{
-			string fight = "screen\nscreen\ntap UIQuestStart\nscreen\nhold UIMain/Touch\nscreen\nhold UIMain/Touch\n" + TwoPlayers.Screens(20) + "tap UIFinish/Tap\n" + TwoPlayers.Screens(4);
+			string walk = "screen\nscreen\ntap UIQuestStart\nscreen\nhold UIMain/Touch\nscreen\nhold UIMain/Touch\n";
+			string command = "tap UINewCommer/Pos/text\ntap UICommandMenu3/Icon2/Additional/Button\ntap UITargetOne/Button\ntap UICommandMenu3/Icon2/Additional/Button\n";
+			string fight = TwoPlayers.Screens(20) + "tap UIFinish/Tap\n" + TwoPlayers.Screens(4);
 			using (TwoPlayers players = new TwoPlayers())
-				foreach (string log in players.Play("Akane", fight, "Botan", fight))
+				foreach (string log in players.Play("Akane", walk + command + fight, "Botan", walk + fight))
 				{
 					string[] screens = log.Substring(log.LastIndexOf("tap UIMain/Touch")).Split("screen: ");
 					Assert.Contains(screens, x => x.StartsWith("BattleMain") && x.Contains("  label Akane\n") && x.Contains("  label Botan\n"));
+					Assert.Contains(screens, x => x.StartsWith("BattleMain") && x.Contains("  label CommonCommandActionName0002\n"));
 					Assert.StartsWith("FieldMain", screens[screens.Length - 1]);
 				}
 		}

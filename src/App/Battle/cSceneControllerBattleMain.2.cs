@@ -750,7 +750,7 @@ namespace Samurai.App.Battle
                 return;
             }
 
-            cSamurai samurai = ParamManager.Player.Deck.getSamurai(m_BattleCalc.ActorIndex);
+            cSamurai samurai = ParamManager.Player.Deck.getSamurai(m_Mode == eMode.Multi ? m_UIMain.GetSamuraiIndexDirect() : m_BattleCalc.ActorIndex);
             for (int i = 0; i < 5; ++i)
             {
                 cEnemy enemy = m_BattleCalc.Enemy[i];

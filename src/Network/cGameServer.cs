@@ -3243,6 +3243,32 @@ namespace Samurai.Network
             }
         }
 
+		/// <summary>
+		/// The end of a co-op quest (multi/result, from the multiplay data): on a success its answer
+		/// is applied as a quest's end is, for the result screen. Its Money is what the player holds.
+		/// </summary>
+		public IEnumerator endMultiQuest(Field.cFieldData data, bool success)
+		{
+			if(checkServerDisabled()) { yield break; }
+
+			Common.cPlayer player=m_GameParamManager.Player;
+			player.Kunoichi.InQuest=false;
+			player.Deck.initializeParam(false);
+
+			cNetworkRequest req=cNetworkManager.GetInstance().request(m_GameParamManager.MultiplayFieldData.getResultRequest(success));
+			while(!req.isDone)
+			{
+				yield return null;
+			}
+
+			cApiMultiResultResponse res=(cApiMultiResultResponse)req.getResponseData();
+			m_ResponseCode=(eApiResponseCode)res.code;
+			if(m_ResponseCode==eApiResponseCode.OK && success)
+			{
+				yield return finishQuest(data, (uint)res.PlayerExp, Array.ConvertAll(res.SamuraiExp, x => (uint)x), res.Money - player.Money, res.Money, res.Item, res.BattleReward, new cItemParam[0], new cItemParam[] { res.QuestReward }, new cItemParam[0], new cItemParam[0], m_GameParamManager.QuestTable.getQuestFlag(data.ID), (uint)player.FriendList.Count);
+			}
+		}
+
         /**
 		 * クエスト途中参加制の際にクエスト次のマップへ移動する宣言のコール
          * @param prev 最初にプレイしていたクエスト情報

@@ -71,7 +71,15 @@ namespace GameServer
 		/// </summary>
 		public static List<MultiEnemy> MultiParty(int quest, int symbol)
 		{
-			byte[] field = QuestField(quest);
+			List<int> ids = new List<int>();
+			Party(QuestField(quest), 0, MultiPartyOf(QuestField(quest), symbol), ids, new List<Dictionary<string, object>>());
+			Dictionary<int, EnemyRow> rows = EnemyRows();
+			return ids.Where(rows.ContainsKey).Select(x => new MultiEnemy { id = x, hp = rows[x].hp, row = rows[x] }).ToList();
+		}
+
+		/// <summary>The party that an enemy of a field leads (the field's enemies counted in the floor's order).</summary>
+		static int MultiPartyOf(byte[] field, int symbol)
+		{
 			int party = -1;
 			for (int cell = 0; field != null && cell < FieldSize * FieldSize && symbol >= 0; cell++)
 			{
@@ -79,10 +87,23 @@ namespace GameServer
 				if (obj >= FieldEnemy01 && obj <= FieldEnemy09 && symbol-- == 0)
 					party = obj - FieldEnemy01;
 			}
-			List<int> ids = new List<int>();
-			Party(field, 0, party, ids, new List<Dictionary<string, object>>());
-			Dictionary<int, EnemyRow> rows = EnemyRows();
-			return ids.Where(rows.ContainsKey).Select(x => new MultiEnemy { id = x, hp = rows[x].hp, row = rows[x] }).ToList();
+			return party;
+		}
+
+		/// <summary>
+		/// A co-op battle won by the player of a token: as battle/end of a win does, its party's drops and its enemies' exp go to
+		/// the quest he plays, which multi/result hands over.
+		/// </summary>
+		public void MultiBattleWon(string token, int questId, int symbol)
+		{
+			QuestRun run = m_players.Values.Where(x => x.multiToken == token).Select(x => x.quest).FirstOrDefault();
+			if (run == null)
+				return;
+			List<int> enemies = new List<int>();
+			List<Dictionary<string, object>> drops = new List<Dictionary<string, object>>();
+			Party(QuestField(questId), run.difficulty, MultiPartyOf(QuestField(questId), symbol), enemies, drops);
+			run.samuraiExp += enemies.Sum(EnemyExp);
+			run.drops.AddRange(drops);
 		}
 
 		/// <summary>A samurai's attack and defence in the Samurai table (cSamuraiData.load, 186 bytes a row).</summary>
@@ -160,6 +181,38 @@ namespace GameServer
 			return Json(Ok(new Dictionary<string, object> {
 				{ "uid", player.id }, { "itemlist", new int[0] }, { "moneylist", new int[0] }, { "host", "127.0.0.1" }, { "port", multiplayPort },
 				{ "token", token }, { "param", multiPlayer }, { "start_at", Now() }, { "hmac", string.Empty } }));
+		}
+
+		/// <summary>
+		/// The end of a co-op quest, which leaves its room: a success gives, as a quest's end does, the quest's exp to the player,
+		/// the exp of the enemies its battles beat to each samurai of the deck and their drops; Money is what the player holds.
+		/// </summary>
+		[Api("api/v1/multi/result")]
+		Reply MultiResult(Player player, Dictionary<string, JsonElement> request)
+		{
+			QuestRun run = player.quest;
+			if (run == null || run.uid != Number(request, "Uid") || player.multiToken == null || player.multiToken != Text(request, "QuestToken"))
+				return Refuse();
+			player.quest = null;
+			foreach (MultiRoom room in multiRooms.Values)
+				room.players.Remove(player.multiToken);
+			JsonElement success;
+			bool clear = request.TryGetValue("Success", out success) && success.ValueKind == JsonValueKind.True;
+			long playerExp = clear ? QuestExp(QuestField(run.quest), run.difficulty) : 0;
+			AddPlayerExp(player, playerExp);
+			List<object> samuraiExp = new List<object>();
+			foreach (long serial in DeckSamurai(player, run.deck))
+			{
+				Dictionary<string, object> samurai = serial == 0 || !clear ? null : FindSerial(player, "SamuraiList", serial);
+				samuraiExp.Add(samurai == null ? 0 : run.samuraiExp);
+				if (samurai != null)
+					GrowSamurai(samurai, Field(samurai, "Exp") + run.samuraiExp, SamuraiData(Field(samurai, "ID")).rare);
+			}
+			List<object> drops = clear ? run.drops.Cast<object>().ToList() : new List<object>();
+			foreach (Dictionary<string, object> drop in drops)
+				AddReward(player, drop);
+			return Json(Ok(new Dictionary<string, object> { { "PlayerExp", playerExp }, { "SamuraiExp", samuraiExp }, { "Money", player.Number("Money") },
+				{ "Item", new List<object>() }, { "BattleReward", drops }, { "QuestReward", Item(0, 0, 0) }, { "Flag", 0 } }));
 		}
 	}
 }

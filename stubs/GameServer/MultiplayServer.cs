@@ -414,6 +414,9 @@ namespace GameServer
 					return;
 				if (fight.fighters.Count > 0)
 					Console.WriteLine("multiplay: battle " + fight.id + " won by " + string.Join(", ", fight.fighters.Select(x => x.login.Name)));
+				lock (m_api)
+					foreach (Fighter fighter in fight.fighters)
+						m_api.MultiBattleWon(fighter.login.questToken, room.quest.questId, fight.party);
 				foreach (Fighter fighter in fight.fighters)
 					fighter.rpc.MultiplayBattleExitBattle(new BattleRpc.MultiplayBattleRewardList { reward = new byte[0],
 						addSamuraiExp = fight.enemies.Sum(x => x.row.exp), hp = fighter.login.Hp, json = string.Empty, sign = string.Empty });

@@ -297,7 +297,7 @@ namespace Samurai.App.Field
                     m_Phase = ePhase.Start;
 
                     // クエスト開始時にクリア状態なら
-                    if (this.m_resumption)
+                    if (this.m_resumption || this.m_FieldController is cFieldControllerMultiplay)
                     {
                         if (this.checkClear())
                         {
@@ -1946,6 +1946,14 @@ namespace Samurai.App.Field
         {
             if (m_FieldData != null)
             {
+                // A co-op quest is cleared by its hunt (the multiplay data's count of its targets).
+                if (this.m_resumptionHandler is cMultiplayQuestResumptionHandler)
+                {
+                    cFieldControllerMultiplay multiplay = this.m_FieldController as cFieldControllerMultiplay;
+                    m_FieldData.GameClear = (multiplay != null) ? multiplay.questClear : this.ParamManager.MultiplayFieldData.isQuestClear();
+                    return m_FieldData.GameClear;
+                }
+
                 bool result = false;
 
                 switch (m_FieldData.QuestData.Clear)
@@ -2157,9 +2165,16 @@ namespace Samurai.App.Field
             uint friend_id = quest_friend != null ? quest_friend.ID : 0;
 
             // クエスト終了処理
-            yield return cGameManager.StartCoroutine(server.endQuest(m_FieldData, result, friend_id,
-                            ((Action<bool>)(x => { isDlcUpdate = x; }))
-        ));
+            if (this.m_resumptionHandler is cMultiplayQuestResumptionHandler)
+            {
+                yield return cGameManager.StartCoroutine(server.endMultiQuest(m_FieldData, true));
+            }
+            else
+            {
+                yield return cGameManager.StartCoroutine(server.endQuest(m_FieldData, result, friend_id,
+                                ((Action<bool>)(x => { isDlcUpdate = x; }))
+                ));
+            }
 
             // The resume flag is written to the continuous data before local storage is deleted
             // and the data is set to null.

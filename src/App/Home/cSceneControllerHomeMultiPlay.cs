@@ -133,6 +133,8 @@ namespace Samurai.App.Home
 				done(false);
 				yield break;
 			}
+			// The multiplay data is saved beside the field's data as it is set, so the quest's field is loaded first.
+			yield return pm.loadFieldData(quest.QuestID);
 			cMultiplayFieldData data = new cMultiplayFieldData();
 			pm.MultiplayFieldData = data;
 			data.ID = quest.ID;

@@ -57,18 +57,22 @@ namespace Samurai.Tests
 	{
 		/// <summary>
 		/// Both walk the co-op field's corridor to its boss, a few steps apart, and fight it together: each one's battle
-		/// shows the two of them, and the boss's fall ends it for both, who are back on the field.
+		/// shows the two of them, and the boss's fall ends it for both. The boss was the co-op quest's hunt: each sees the
+		/// quest's result (the quest's and the battle's exp, as multi/result gives them) and goes home.
 		/// </summary>
 		[Fact]
 		public void PlayersOfARoomFightTheBossTogetherToTheEndOfTheBattle()
 		{
 			string fight = "screen\nscreen\ntap UIQuestStart\nscreen\nhold UIMain/Touch\nscreen\nhold UIMain/Touch\n" + TwoPlayers.Screens(20) + "tap UIFinish/Tap\n" + TwoPlayers.Screens(4);
+			// The result's close button shows once its exp has been counted up.
+			fight += "tap UIResult/CloseBtnObj\nscreen\ntap UIResult/CloseBtn\ntap UIResultLink/ButtonNext\n" + TwoPlayers.Screens(3);
 			using (TwoPlayers players = new TwoPlayers())
 				foreach (string log in players.Play("Akane", fight, "Botan", fight))
 				{
 					string[] screens = log.Substring(log.LastIndexOf("tap UIMain/Touch")).Split("screen: ");
 					Assert.Contains(screens, x => x.StartsWith("BattleMain") && x.Contains("  label Akane\n") && x.Contains("  label Botan\n"));
-					Assert.StartsWith("FieldMain", screens[screens.Length - 1]);
+					Assert.Contains(screens, x => x.StartsWith("FieldResult") && x.Contains("  label 50\n") && x.Contains("  label 60\n"));
+					Assert.StartsWith("HomeMain", screens[screens.Length - 1]);
 				}
 		}
 	}

@@ -1802,9 +1802,16 @@ namespace Samurai.App.Field
             cGameServer server = this.GameManager.ParamManager.GameServer;
 
             // クエスト終了処理　失敗
-            yield return cGameManager.StartCoroutine(server.endQuest(m_FieldData, eResultStatus.Lose, 0,
-                            ((Action<bool>)(x => { isDlcUpdate = x; }))
-            ));
+            if (this.m_resumptionHandler is cMultiplayQuestResumptionHandler)
+            {
+                yield return cGameManager.StartCoroutine(server.endMultiQuest(m_FieldData, false));
+            }
+            else
+            {
+                yield return cGameManager.StartCoroutine(server.endQuest(m_FieldData, eResultStatus.Lose, 0,
+                                ((Action<bool>)(x => { isDlcUpdate = x; }))
+                ));
+            }
 
             // くのいち同期
             yield return cGameManager.StartCoroutine(server.syncKunoichi(this.m_Player.Kunoichi));

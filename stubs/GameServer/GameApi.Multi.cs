@@ -71,8 +71,9 @@ namespace GameServer
 		/// </summary>
 		public static List<MultiEnemy> MultiParty(int quest, int symbol)
 		{
+			byte[] field = QuestField(quest);
 			List<int> ids = new List<int>();
-			Party(QuestField(quest), 0, MultiPartyOf(QuestField(quest), symbol), ids, new List<Dictionary<string, object>>());
+			Party(field, 0, MultiPartyOf(field, symbol), ids, new List<Dictionary<string, object>>());
 			Dictionary<int, EnemyRow> rows = EnemyRows();
 			return ids.Where(rows.ContainsKey).Select(x => new MultiEnemy { id = x, hp = rows[x].hp, row = rows[x] }).ToList();
 		}
@@ -101,7 +102,8 @@ namespace GameServer
 				return;
 			List<int> enemies = new List<int>();
 			List<Dictionary<string, object>> drops = new List<Dictionary<string, object>>();
-			Party(QuestField(questId), run.difficulty, MultiPartyOf(QuestField(questId), symbol), enemies, drops);
+			byte[] field = QuestField(questId);
+			Party(field, run.difficulty, MultiPartyOf(field, symbol), enemies, drops);
 			run.samuraiExp += enemies.Sum(EnemyExp);
 			run.drops.AddRange(drops);
 		}

@@ -154,6 +154,7 @@ namespace Samurai.Tests
 				Assert.Contains("  label /30\n", battle);
 				Assert.Contains("scene: PVPMain", battle);
 				Assert.Contains("button UIPvPResult/Skip", battle);
+				Assert.Contains("button UIPvPResult/Samurais/Samurai1/UIResultSamurai/Icon/SamuraiThumb(Clone)", battle);
 				string record = log.Substring(System.Text.RegularExpressions.Regex.Match(log, @"tap [^\n]*UIPvPTop/Right/Record\n").Index);
 				Assert.Contains("button UI_Over Root/UIPvPRecord(Clone)/Close", record);
 				Assert.Contains("  label Dojo\n", record);

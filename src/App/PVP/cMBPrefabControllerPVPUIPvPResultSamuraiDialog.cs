@@ -238,6 +238,7 @@ namespace Samurai.App.PVP
 
         public IEnumerator Execute()
         {
+            while (m_ThumbArray.Any(x => !x.IsInitialize)) { yield return null; }
             foreach (var thumb in m_ThumbArray)
             {
                 thumb.Show(0f);

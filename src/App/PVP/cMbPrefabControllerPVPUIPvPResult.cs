@@ -189,6 +189,7 @@ namespace Samurai.App.PVP {
 				yield return GameManager.Notice.Execute();
 			}
 
+			while (m_resultSamurai.Any(x => !x.IsInitialize)) { yield return null; }
 			this.FirstShow();
 
 			// Phases run one after another. Each counting phase clears m_skip at its start, so a

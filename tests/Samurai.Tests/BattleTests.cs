@@ -526,8 +526,8 @@ namespace Samurai.Tests
 			{
 				QuestGame.Params.TutorialTable.FirstProcess = cTutorialTable.eFirstProcess.End;
 				game.Enter(2);
-				game.Touch("UIMain/Touch");
-				game.Touch("UIMain/Touch");
+				QuestGame.Touch("UIMain/Touch");
+				QuestGame.Touch("UIMain/Touch");
 				QuestGame.Until(() => game.Scene == "BattleMain", 30);
 				QuestGame.Until(() =>
 				{

@@ -118,7 +118,7 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>A touch held for a frame before it is lifted, as the field's walk input reads it.</summary>
-		public void Touch(string path)
+		public static void Touch(string path)
 		{
 			GameObject target = Find(path);
 			Assert.True(target != null, path + " is not on the screen");
@@ -202,15 +202,15 @@ namespace Samurai.Tests
 				Assert.Equal(ap - 5, QuestGame.Params.Player.Ap);
 				Assert.Equal(new[] { 3, 9 }, new[] { game.X, game.Y });
 
-				game.Touch("UIMain/Touch");
-				game.Touch("UIMain/Touch");
+				QuestGame.Touch("UIMain/Touch");
+				QuestGame.Touch("UIMain/Touch");
 				Assert.Equal(new[] { 3, 8 }, new[] { game.X, game.Y });
 
 				game.Tap("UIMain/StepR");
 				Assert.Equal(new[] { 4, 8 }, new[] { game.X, game.Y });
 				game.Tap("UIMain/StepL");
 				for (int i = 0; i < 4; i++)
-					game.Touch("UIMain/Touch");
+					QuestGame.Touch("UIMain/Touch");
 				Assert.Equal(new[] { 3, 4 }, new[] { game.X, game.Y });
 
 				QuestGame.Until(() => game.Scene == "BattleMain", 30);
@@ -249,20 +249,12 @@ namespace Samurai.Tests
 			player.Tap("UIUseMobileItem/Close");
 			HomePlayer.Until(() => HomePlayer.Find("UIUseMobileItem/Close") == null);
 
-			Action walk = () =>
-			{
-				GameObject touch = HomePlayer.Find("UIMain/Touch");
-				UICamera.Notify(touch, "OnPress", true);
-				QuestGame.Frames(2);
-				UICamera.Notify(touch, "OnPress", false);
-				QuestGame.Frames(45);
-			};
-			walk();
-			walk();
+			QuestGame.Touch("UIMain/Touch");
+			QuestGame.Touch("UIMain/Touch");
 			player.Tap("UIMain/StepR");
 			player.Tap("UIMain/StepL");
 			for (int i = 0; i < 4; i++)
-				walk();
+				QuestGame.Touch("UIMain/Touch");
 			HomePlayer.Until(() => SceneManager.GetActiveScene().name == "BattleMain");
 			QuestGame.Frames(300);
 			player.Tap("SwButton");

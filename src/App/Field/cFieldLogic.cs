@@ -297,7 +297,7 @@ namespace Samurai.App.Field
                     m_Phase = ePhase.Start;
 
                     // クエスト開始時にクリア状態なら
-                    if (this.m_resumption || this.m_FieldController is cFieldControllerMultiplay)
+                    if (this.m_resumption || this.m_resumptionHandler is cMultiplayQuestResumptionHandler)
                     {
                         if (this.checkClear())
                         {

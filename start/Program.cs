@@ -2,6 +2,7 @@
 // deliver the player's touches to NGUI's UICamera and draw the screen.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using Samurai.App;
@@ -21,8 +22,8 @@ namespace Samurai.Start
 		const int HoldFrames = 30;
 
 		// Arguments: [data folder] [frames]
-		// Standard input: lines "tap PATH", "hold PATH", "type TEXT", "screen", "quit". Frames run until quit
-		// or the end of the input; an input that ends without a line runs FRAMES frames.
+		// Standard input: lines "tap PATH[#N]", "hold PATH[#N]", "type [TEXT]", "slide PATH VALUE", "screen", "quit".
+		// Frames run until quit or the end of the input; an input that ends without a line runs FRAMES frames.
 		public static int Main(string[] args)
 		{
 			Player.dataFolder = args.Length > 0 ? Path.GetFullPath(args[0]) : Path.Combine(Path.GetTempPath(), "SamuraiStart");
@@ -95,15 +96,55 @@ namespace Samurai.Start
 				Tap(line.Substring("tap ".Length).Trim(), 0);
 			else if (line.StartsWith("hold "))
 				Tap(line.Substring("hold ".Length).Trim(), HoldFrames);
-			else if (line.StartsWith("type "))
-				Type(line.Substring("type ".Length));
+			else if (line == "type" || line.StartsWith("type "))
+				Type(line.Substring("type".Length).TrimStart());
+			else if (line.StartsWith("slide ") && line.LastIndexOf(' ') > "slide ".Length)
+				Slide(line.Substring("slide ".Length, line.LastIndexOf(' ') - "slide ".Length).Trim(), line.Substring(line.LastIndexOf(' ') + 1));
 			else if (line.Length > 0)
-				Console.WriteLine("? " + line + " (tap PATH, hold PATH, type TEXT, screen, quit)");
+				Console.WriteLine("? " + line + " (tap PATH[#N], hold PATH[#N], type [TEXT], slide PATH VALUE, screen, quit)");
 			return true;
 		}
 
-		// What a touch raises on the object under it: select, press, release (after holdFrames), click.
+		// What a touch raises on the object under it: select, press, release (after holdFrames), click; the
+		// engine's Input feels the finger for the frames it is pressed.
 		static void Tap(string path, int holdFrames)
+		{
+			GameObject target = Await(path, "tap");
+			if (target == null)
+				return;
+			Console.WriteLine("tap " + PathOf(target.transform) + (path.Contains("#") ? path.Substring(path.LastIndexOf('#')) : ""));
+			UICamera.Notify(target, "OnSelect", true);
+			UICamera.Notify(target, "OnPress", true);
+			Player.touching = true;
+			// A touch is pressed for at least a frame before it is lifted.
+			for (int i = 0; i < Math.Max(1, holdFrames); i++)
+				Frame();
+			Player.touching = false;
+			UICamera.Notify(target, "OnPress", false);
+			UICamera.Notify(target, "OnClick", null);
+			for (int i = 0; i < TapSettleFrames; i++)
+				Frame();
+		}
+
+		// A drag of the slider of that path to VALUE (0 to 1): its value set, which raises its change.
+		static void Slide(string path, string value)
+		{
+			GameObject target = Await(path, "slide");
+			UISlider slider = target == null ? null : target.GetComponentInChildren<UISlider>();
+			if (slider == null)
+			{
+				if (target != null)
+					Console.WriteLine("slide " + path + ": no slider");
+				return;
+			}
+			Console.WriteLine("slide " + PathOf(slider.transform) + " " + value);
+			slider.value = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+			for (int i = 0; i < TapSettleFrames; i++)
+				Frame();
+		}
+
+		// Waits (a bounded time) until the object of PATH[#N] is on the screen, then for the screen to settle.
+		static GameObject Await(string path, string command)
 		{
 			GameObject target = null;
 			for (int i = 0; i < TapWaitFrames && (target = Find(path)) == null; i++)
@@ -112,19 +153,10 @@ namespace Samurai.Start
 				Frame();
 			if (target == null || !target.activeInHierarchy)
 			{
-				Console.WriteLine("tap " + path + ": not on the screen");
-				return;
+				Console.WriteLine(command + " " + path + ": not on the screen");
+				return null;
 			}
-			Console.WriteLine("tap " + PathOf(target.transform));
-			UICamera.Notify(target, "OnSelect", true);
-			UICamera.Notify(target, "OnPress", true);
-			// A touch is pressed for at least a frame before it is lifted.
-			for (int i = 0; i < Math.Max(1, holdFrames); i++)
-				Frame();
-			UICamera.Notify(target, "OnPress", false);
-			UICamera.Notify(target, "OnClick", null);
-			for (int i = 0; i < TapSettleFrames; i++)
-				Frame();
+			return target;
 		}
 
 		// The keyboard: the text typed into the input that the last tap selected, then done.
@@ -142,23 +174,36 @@ namespace Samurai.Start
 				Frame();
 		}
 
+		// PATH, or PATH#N: the Nth active object whose path ends with PATH, in the order that the screen lists them.
 		static GameObject Find(string path)
 		{
+			int n = 1, mark = path.LastIndexOf('#');
+			if (mark > 0 && int.TryParse(path.Substring(mark + 1), out n))
+				path = path.Substring(0, mark);
+			else
+				n = 1;
 			foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
 			{
 				string full = PathOf(t);
-				if (t.gameObject.activeInHierarchy && (full == path || full.EndsWith("/" + path)))
+				if (t.gameObject.activeInHierarchy && (full == path || full.EndsWith("/" + path)) && --n == 0)
 					return t.gameObject;
 			}
 			return null;
 		}
 
-		// The display: the buttons that can be tapped and the texts shown.
+		// The display: the buttons that can be tapped (#N after a path that several share) and the texts shown.
 		static string Buttons()
 		{
 			StringBuilder text = new StringBuilder();
+			List<string> paths = new List<string>();
 			foreach (UIButton button in UnityEngine.Object.FindObjectsOfType<UIButton>())
-				text.Append("  button " + PathOf(button.transform) + "\n");
+				paths.Add(PathOf(button.transform));
+			Dictionary<string, int> seen = new Dictionary<string, int>();
+			foreach (string path in paths)
+			{
+				seen[path] = seen.TryGetValue(path, out int n) ? n + 1 : 1;
+				text.Append("  button " + path + (paths.FindAll(p => p == path).Count > 1 ? "#" + seen[path] : "") + "\n");
+			}
 			return text.ToString();
 		}
 

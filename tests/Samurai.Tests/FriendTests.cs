@@ -110,7 +110,7 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
-		/// Help lists its pages from the shipped help text and opens the first one.
+		/// Help lists its pages from the shipped help text and opens the second one of a list.
 		/// </summary>
 		[Fact]
 		public void HelpOpensAPageOfItsText()
@@ -118,10 +118,11 @@ namespace Samurai.Tests
 			using (LocalGame game = new LocalGame())
 			{
 				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_Option\ntap Button02\nscreen\n"
-					+ "tap UIHelpItem/Button\ntap UIHelpItem/Button\ntap UIHelpItem/Button\nscreen\nquit\n");
+					+ "tap UIHelpItem/Button\ntap UIHelpItem/Button\ntap UIHelpItem/Button#2\nscreen\nquit\n");
 				Assert.Contains("scene: CommonHelp", log);
 				Assert.Contains("button UIHelpDialog/BackBtn", log);
-				Assert.Contains("  label The home screen\n", log);
+				Assert.Contains("button UIHelpList/Panel_ScrollView/Grid/UIHelpItem/Button#2", log);
+				Assert.Contains("  label Choose a ", log.Substring(log.LastIndexOf("screen: CommonHelp")));
 			}
 		}
 	}

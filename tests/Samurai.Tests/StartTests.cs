@@ -55,5 +55,25 @@ namespace Samurai.Tests
 				Assert.Contains("button Generic Root/UIGenericMenu/MainButtons/Btn_Home", log);
 			}
 		}
+
+		/// <summary>
+		/// An empty name typed over the random one is refused by the name input's own check (no sign-up);
+		/// at home the mission list's second row of the game tab, tapped as the Nth of the rows' shared
+		/// path, opens the training.
+		/// </summary>
+		[Fact]
+		public void EmptyNameIsRefusedAndTheSecondMissionRowOpensTheTraining()
+		{
+			using (LocalGame game = new LocalGame())
+			{
+				string walk = LocalGame.NewPlayerToHome.Replace("tap Random\n", "tap Random\ntap UINameInput/Input\ntype\ntap SignUp\nscreen\ntap Random\n");
+				string log = game.Start(LocalGame.NewDataFolder(), walk + "tap Btn_Mission\ntap Tabs/Game/Button\nscreen\ntap ChallengeButton#2\nscreen\nquit\n");
+				string refused = log.Substring(log.IndexOf("tap UI_Over Root/UINameInput/SignUp") + 1);
+				Assert.Contains("button UI_Over Root/UINameInput/SignUp", refused.Substring(0, refused.IndexOf("\ntap ")));
+				Assert.Contains("Grid/ItemBase(Clone)/Challenge/ChallengeButton#2\n", log);
+				Assert.Contains("scene: HomeTraining", log);
+				Assert.Contains("button UIFacilityTrainingTop/Center/BeginnerButton", log);
+			}
+		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine: Input (no touches, no keys, no mouse buttons), Touch, TouchPhase, KeyCode, TouchScreenKeyboard.
+// Stand-in for Unity's engine: Input (the host's one touch, no keys, no mouse buttons), Touch, TouchPhase, KeyCode, TouchScreenKeyboard.
 namespace UnityEngine
 {
 	public enum TouchPhase
@@ -43,7 +43,7 @@ namespace UnityEngine
 
 		public static int touchCount
 		{
-			get { return 0; }
+			get { return Player.touching ? 1 : 0; }
 		}
 
 		public static Vector3 mousePosition
@@ -51,9 +51,10 @@ namespace UnityEngine
 			get { return Vector3.zero; }
 		}
 
+		// The host's finger, at the middle of the screen: Began in the first frame it is down, then Stationary.
 		public static Touch GetTouch(int index)
 		{
-			return default(Touch);
+			return new Touch { position = new Vector2(Screen.width / 2, Screen.height / 2), phase = Time.frameCount > Player.s_touchFrame ? TouchPhase.Stationary : TouchPhase.Began };
 		}
 
 		public static bool GetKeyDown(KeyCode key)
@@ -79,5 +80,23 @@ namespace UnityEngine
 
 	public class TouchScreenKeyboard
 	{
+	}
+
+	public static partial class Player
+	{
+		internal static int s_touchFrame;
+		static bool s_touching;
+
+		// The host's touch screen: one finger down while true.
+		public static bool touching
+		{
+			get { return s_touching; }
+			set
+			{
+				if (value && !s_touching)
+					s_touchFrame = Time.frameCount + 1;
+				s_touching = value;
+			}
+		}
 	}
 }

@@ -119,8 +119,9 @@ namespace Samurai
 		protected override bool LoadContentFromLocal(string filename)
 		{
 			TextAsset asset = this.LoadAssetAtPath<TextAsset>( filename );
-			// A missing asset leaves text null and reports failure; text has no fallback here.
-			this.m_text = (asset==null) ? null : asset.text;
+			if( asset != null ){
+				this.m_text = asset.text;
+			}
 			return (this.m_text!=null);
 		}
 

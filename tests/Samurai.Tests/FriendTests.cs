@@ -1,3 +1,8 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using GameServer;
 using Xunit;
 
 namespace Samurai.Tests
@@ -82,17 +87,21 @@ namespace Samurai.Tests
 		/// <summary>
 		/// The event and character quest menus open and go back; the story quests open on their
 		/// parts, the scenario select lists the story and opens it, its first part lists the quests
-		/// that the master data holds, and the chosen one's entry hands off to the field.
+		/// that the master data holds; the quest's detail opens from the stage select and from the entry
+		/// and closes, and the entry hands off to the field. Back with no AP left, the entry shows the
+		/// shortage dialog and starts nothing.
 		/// </summary>
 		[Fact]
 		public void TheScenarioAndQuestSelectListTheMasterDataQuestsAndHandOffToTheField()
 		{
 			using (LocalGame game = new LocalGame())
 			{
-				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_QuestMenu\ntap Btn_Event\nscreen\ntap UIEventQuestMenu/Back\nscreen\n"
+				string folder = LocalGame.NewDataFolder();
+				string log = game.Start(folder, LocalGame.NewPlayerToHome + "tap Btn_QuestMenu\ntap Btn_Event\nscreen\ntap UIEventQuestMenu/Back\nscreen\n"
 					+ "tap Btn_QuestMenu\ntap Btn_Chara\nscreen\ntap UICharaQuestMenu/Back\nscreen\ntap Btn_QuestMenu\ntap Btn_Story\nscreen\n"
 					+ "tap UIScenarioPartMenu/Story\nscreen\ntap UIScenarioSelectItem/Button\nscreen\ntap UIScenarioPartSelect/Part1\nscreen\n"
-					+ "tap UIQuestStageItem/Back\ntap UIQuestEntry/EntryButton\nscreen\nquit\n");
+					+ "tap UIQuestStageSelect/Detail\nscreen\ntap UIQuestEntryDetail/CloseButton\nscreen\ntap UIQuestStageItem/Back\ntap UIQuestEntry/QuestDetailButton\nscreen\n"
+					+ "tap UIQuestEntryDetail/CloseButton\ntap UIQuestEntry/EntryButton\nscreen\nquit\n");
 				Assert.Contains("tap UI_Over Root/UIEventQuestMenu/Back\n", log);
 				Assert.Contains("tap UI_Over Root/UICharaQuestMenu/Back\n", log);
 				Assert.DoesNotContain("Exception:", log.Substring(0, log.IndexOf("scene: FieldMain") + 1));
@@ -101,11 +110,28 @@ namespace Samurai.Tests
 				Assert.Contains("  label The Gate\n", log);
 				Assert.Contains("  label The Serpent\n", log);
 				Assert.Contains("scene: FieldMain", log);
+				string detail = "  button UI_Over Root/UIQuestEntryDetail/CloseButton\n", closed = "tap UI_Over Root/UIQuestEntryDetail/CloseButton\n";
+				Assert.Equal(2, log.Split(detail).Length - 1);
+				Assert.DoesNotContain(detail, log.Substring(log.IndexOf(closed), log.IndexOf("tap UIQuestStageSelect/ScrollView") - log.IndexOf(closed)));
 				lock (game.paths)
 				{
 					Assert.Contains("api/v1/quest/flagpart", game.paths);
-					Assert.Contains("api/v1/quest/startmap", game.paths);
+					Assert.Single(game.paths, "api/v1/quest/startmap");
 				}
+
+				BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+				foreach (object player in ((IDictionary)typeof(GameApi).GetField("m_players", flags).GetValue(game.api)).Values)
+				{
+					Dictionary<string, object> param = (Dictionary<string, object>)player.GetType().GetField("param").GetValue(player);
+					param["Ap"] = 0L;
+					param["ApAt"] = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
+				}
+				log = game.Start(folder, "tap StartButton\nscreen\ntap ButtonRoot/Button\ntap YesNo/NoButton\nscreen\nscreen\ntap Btn_QuestMenu\ntap Btn_Story\ntap UIScenarioPartMenu/Story\ntap UIScenarioSelectItem/Button\n"
+					+ "tap UIScenarioPartSelect/Part1\ntap UIQuestStageItem/Back\ntap UIQuestEntry/EntryButton\nscreen\ntap UIQuestStaminaShortageDlg/CancelButton\nscreen\nquit\n");
+				Assert.Contains("  button UI_Over Root/UIQuestStaminaShortageDlg/CancelButtonObj/CancelButton\n", log);
+				Assert.DoesNotContain("scene: FieldMain", log);
+				lock (game.paths)
+					Assert.Single(game.paths, "api/v1/quest/startmap");
 			}
 		}
 

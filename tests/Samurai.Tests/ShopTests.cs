@@ -107,11 +107,26 @@ namespace Samurai.Tests
 					return true;
 			return false;
 		}
+
+		/// <summary>Whether an active label whose path ends with path shows the text.</summary>
+		public bool Shows(string path, string text)
+		{
+			foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
+			{
+				string at = label.name;
+				for (Transform t = label.transform.parent; t != null; t = t.parent)
+					at = t.name + "/" + at;
+				if (label.gameObject.activeInHierarchy && label.text == text && ("/" + at).EndsWith("/" + path))
+					return true;
+			}
+			return false;
+		}
 	}
 
 	/// <summary>
 	/// The shops through their shipped views: the market and the medal store take their price, the
-	/// gem shop refuses a purchase that the store does not pay.
+	/// store and the medal store show their goods' names and prices and the player's money, a thumb its
+	/// count; the gem shop refuses a purchase that the store does not pay.
 	/// </summary>
 	public class ShopTests
 	{
@@ -124,13 +139,22 @@ namespace Samurai.Tests
 			int money = player.Player.Money;
 
 			player.Scene("HomeMarket");
+			Assert.True(player.Shows("UIFacilityMarketGoods(Clone)/Thumbnail/ItemThumb(Clone)/Count/Num", "x1"));
 			player.Tap("Goods/UIFacilityMarketGoods(Clone)/Button");
 			player.Tap("UIFacilitySinglePurchaseDialog/BuyButton");
 			HomePlayer.Until(() => player.Player.Money == money - 100);
 
+			player.Scene("HomeStore");
+			Assert.True(player.Shows("UIFacilityStoreGoods(Clone)/Name", "CommonBoostItemName001"));
+			Assert.True(player.Shows("UIFacilityStoreGoods(Clone)/Money/num", "100"));
+			Assert.True(player.Shows("UIFacilityStoreCommon/Money/num", (money - 100).ToString()));
+
 			player.Scene("HomeMedalStore");
 			player.Tap("UIFacilityShopBannerItem/Root");
 			player.Tap("Goods/grid/Item(Clone)/Button");
+			Assert.True(player.Shows("Item(Clone)/Name", "CommonBoostItemName001"));
+			Assert.True(player.Shows("Item(Clone)/Num", "100"));
+			Assert.True(player.Shows("UIFacilityMedalStoreCommon/Money/num", (money - 100).ToString()));
 			player.Tap("UIFacilityMultiplePurchaseDialog/BuyButton");
 			HomePlayer.Until(() => player.Player.Money == money - 200);
 

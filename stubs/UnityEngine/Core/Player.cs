@@ -185,6 +185,8 @@ namespace UnityEngine
 				if (!mb.m_destroyed && mb.enabled && !mb.m_enabledState && go.activeInHierarchy)
 					mb.CallOnEnable();
 			}
+			foreach (Animator animator in go.GetComponents<Animator>())
+				animator.Activated();
 			foreach (Transform child in go.m_transform.m_children.ToArray())
 				if (child.m_gameObject.m_activeSelf)
 					Activate(child.m_gameObject);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine: Animator and its state info (states and parameters kept; every state reports it has played through, a trigger's clip at once with its events).
+// Stand-in for Unity's engine: Animator and its state info (states and parameters kept; every state reports it has played through, a trigger's clip at once with its events, the controller's entry states at activation).
 using System.Collections.Generic;
 using System.Text;
 
@@ -40,6 +40,7 @@ namespace UnityEngine
 	public class RuntimeAnimatorController : Object
 	{
 		AnimationClip[] m_AnimationClips = new AnimationClip[0];
+		internal string[] m_Entry = new string[0];
 
 		public AnimationClip[] animationClips
 		{
@@ -195,6 +196,23 @@ namespace UnityEngine
 		public void SetTrigger(int id)
 		{
 			m_Parameters[id] = true;
+			PlayClip(id);
+		}
+
+		/// <summary>An activated Animator runs through its controller's entry states at once, each playing its clip, and stays in the last.</summary>
+		internal void Activated()
+		{
+			if (m_Controller == null || !enabled)
+				return;
+			foreach (string state in m_Controller.m_Entry)
+			{
+				Play(state, 0);
+				PlayClip(StringToHash(state));
+			}
+		}
+
+		void PlayClip(int id)
+		{
 			foreach (AnimationClip clip in m_Controller == null ? new AnimationClip[0] : m_Controller.animationClips)
 				if (StringToHash(clip.name) == id)
 					foreach (AnimationEvent e in clip.events)

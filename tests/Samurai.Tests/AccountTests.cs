@@ -18,7 +18,7 @@ namespace Samurai.Tests
 
 		static string Inherit(string code)
 		{
-			return "tap InheritButton\ntap YesButton\ntap CodeInheritSprite\ntap ScrollView/Code\ntype " + code + "\ntap YesButton\nscreen\nquit\n";
+			return "tap InheritButton\ntap YesButton\ntap CodeInheritSprite\ntap ScrollView/Code\ntype " + code + "\nscreen\ntap YesButton\nscreen\nquit\n";
 		}
 
 		static string Pref(string dataFolder, string key)
@@ -28,9 +28,9 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
-		/// A passcode that the first player issues on the migrate screen moves them to a second
-		/// device, which then signs in as them; a wrong code shows the failure and leaves the
-		/// device as it was.
+		/// A passcode that the first player issues on the migrate screen, typed on a second device
+		/// where it shows in its input, moves them to that device, which then signs in as them; a
+		/// wrong code shows the failure and leaves the device as it was.
 		/// </summary>
 		[Fact]
 		public void APasscodeMovesThePlayerToAnotherDevice()
@@ -43,7 +43,9 @@ namespace Samurai.Tests
 				string[] screen = game.Start(first, IssueCode).Split('\n');
 				string passcode = screen[Array.IndexOf(screen, "  label Your Transfer Code") + 1].Substring("  label ".Length);
 
-				Assert.Contains("label The data could not be transferred.", game.Start(second, Inherit("ABCD2345")));
+				string wrong = game.Start(second, Inherit("ABCD2345"));
+				Assert.Contains("  label ABCD2345\n", wrong);
+				Assert.Contains("label The data could not be transferred.", wrong);
 				string own = Pref(second, "PLAYERPREFS_DEVICE_ID");
 				Assert.NotEqual(device, own);
 

@@ -7,7 +7,7 @@ namespace Samurai.Tests
 {
 	/// <summary>
 	/// The game's button over NGUI, in a shipped view, fed with the press and click messages that
-	/// NGUI's event system sends.
+	/// NGUI's event system sends; the home's settings and their dialogs from the start.
 	/// </summary>
 	public class UITests
 	{
@@ -86,6 +86,37 @@ namespace Samurai.Tests
 
 			Object.Destroy(screen.View);
 			UnityEngine.Player.Step();
+		}
+
+		static string Between(string log, string from, string to)
+		{
+			int start = log.IndexOf('\n', log.IndexOf(from));
+			return log.Substring(start, log.IndexOf(to, start) - start);
+		}
+
+		/// <summary>
+		/// A volume slid in the home's settings shows its new value and is kept at the next run; the
+		/// resolution switch asks in the Yes/No dialog and, refused, says so in the common dialog,
+		/// each showing only its own buttons.
+		/// </summary>
+		[Fact]
+		public void SettingsKeepASlidVolumeAndTheirDialogsShowOnlyTheirOwnButtons()
+		{
+			using (LocalGame game = new LocalGame())
+			{
+				string data = LocalGame.NewDataFolder();
+				const string settings = "tap Btn_Option\ntap Button05\nscreen\n";
+				string log = game.Start(data, LocalGame.NewPlayerToHome + settings + "slide SliderBGM 0.3\ntap ToggleResolution\nscreen\n"
+					+ "tap NoButton\nscreen\ntap AgreeButton\ntap UISettings/CloseButton\nquit\n");
+				string yesNo = Between(log, "tap Generic Root/UISettings/mbSettings/ToggleResolution", "\ntap ");
+				Assert.Contains("button Generic Root/YesNoDialog/Window/BottomParts/YesNo/NoButton\n", yesNo);
+				Assert.DoesNotContain("/BottomParts/Agree/", yesNo);
+				string common = Between(log, "tap Generic Root/YesNoDialog/Window/BottomParts/YesNo/NoButton", "\ntap ");
+				Assert.Contains("button Generic Root/CommonDialog/Window/BottomParts/Agree/AgreeButton\n", common);
+				Assert.DoesNotContain("/BottomParts/YesNo/", common);
+				log = game.Start(data, "tap StartButton\nscreen\ntap ButtonRoot/Button\nscreen\nscreen\n" + settings + "quit\n");
+				Assert.Contains("  label 3\n  label 10\n  label 10\n", log);
+			}
 		}
 	}
 }

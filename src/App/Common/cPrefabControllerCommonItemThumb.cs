@@ -7,18 +7,17 @@ namespace Samurai.App.Common
 		public const float LIST_SCALE = 0.9f;
 
 		/// <summary>
-		/// State bits of an item thumbnail, above the State_ bits of iPrefabControllerCommonThumb.
-		/// REQUEST_WORKING_MASK_RELEASE is any request still being worked.
+		/// State bits of an item thumbnail under the names its load and release and the lists use: the State_ bits of iPrefabControllerCommonThumb.
 		/// </summary>
 		public static class eState
 		{
-			public const int Loading = 2048;
-			public const int LoadingAtlas = 4096;
-			public const int Freeze = 8192;
-			public const int InReadyAtlasRelase = 16384;
-			public const int REQUEST_WORKING_MASK_RELEASE = State_RequestLoad | State_RequestRelease | State_RequestForceRelease | State_RequestCoroutine;
-			public const int SETUP_WAIT_RELEASE_MASK = 131072;
-			public const int UPDATE_WAIT_UNMASK = 262144;
+			public const int Loading = State_RequestCoroutine;
+			public const int LoadingAtlas = State_Lock;
+			public const int Freeze = State_RequestRelease;
+			public const int InReadyAtlasRelase = State_Lock;
+			public const int REQUEST_WORKING_MASK_RELEASE = State_Lock | State_RequestCoroutine;
+			public const int SETUP_WAIT_RELEASE_MASK = State_RequestRelease | State_RequestForceRelease;
+			public const int UPDATE_WAIT_UNMASK = State_RequestLoad;
 		}
 		
 		private const int CountNumWidth_ElementON  = 74;

@@ -12,7 +12,7 @@ namespace Samurai.App.Common
 	{
 		public static class eMode
 		{
-			public const int release = State_RequestRelease | State_RequestForceRelease;
+			public const int release = State_Lock;
 		}
 
 		private eSamuraiSort m_SortType       = eSamuraiSort.Rare;

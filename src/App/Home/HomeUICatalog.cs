@@ -947,7 +947,7 @@ namespace Samurai.App.Home
         /// </summary>
         public static class eState
         {
-            public const int Loaded = State_Load;
+            public const int Loaded = State_RequestRelease;
             public const int Loading = State_RequestLoad;
             public const int ForceRelease = State_RequestForceRelease;
             public const int LoadSuspended = eCommonThumbState.IS_LOADING_ATLAS;

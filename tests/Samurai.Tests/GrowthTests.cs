@@ -43,9 +43,13 @@ namespace Samurai.Tests
 			HomePlayer.Until(() => SceneManager.GetActiveScene().name == "HomeUnitGrowthDetail");
 			player.Tap("UIUnitList/List/Scroll View/Grid/Item(Clone)");
 			player.Tap("UIUnitGrowthDetailAccessory/BtnPowerUp");
+			// The material tab's stack of the gift box's two material samurai first.
+			HomePlayer.Until(() => player.Shows("x2"));
 			// The samurai tab (with its count) in place of the material tab's stacks.
 			player.TapUntil("UIStrengtheningConfirmDlg/ButtonSamurai", "UIStrengtheningConfirmDlg/SamuraiCountRoot");
 			HomePlayer.Frames(60);
+			// Its cells hold the samurai, no longer the stack.
+			Assert.False(player.Shows("x2"));
 			// The drawn one among the samurai that may be a material (the others of the list add no cost).
 			foreach (UnityEngine.Transform thumb in HomePlayer.Find("UIStrengtheningConfirmDlg/List/Scroll View/Grid").transform.Cast<UnityEngine.Transform>().Where(x => x.gameObject.activeInHierarchy).ToList())
 				if (Label("UIStrengtheningConfirmDlg/LabelUseMoney") == "0")
@@ -56,8 +60,9 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
-		/// A samurai drawn at the gacha is the material of the first one's upgrade: it is gone, the
-		/// first one gains the level its exp gives and the money goes down by the cost that the dialog showed.
+		/// A samurai drawn at the gacha, picked in the samurai tab after the material tab, is the material
+		/// of the first one's upgrade: it is gone (the material samurai stay), the first one gains the level
+		/// its exp gives and the money goes down by the cost that the dialog showed.
 		/// </summary>
 		[Fact]
 		public void UpgradeFromTheUnitListUsesUpTheMaterialAndItsCost()
@@ -73,6 +78,7 @@ namespace Samurai.Tests
 			player.Tap("UIStrengtheningConfirmDlg/ButtonOk");
 			HomePlayer.Until(() => player.Player.SamuraiList.Count == count);
 			Assert.Equal(money - cost, player.Player.Money);
+			Assert.Equal(2, player.Player.getSamuraiCount(Material));
 			// The drawn No0001's 100 exp are the Exp table's level 2.
 			Assert.Contains(2, player.Player.SamuraiList.Cast<cSamurai>().Select(samurai => samurai.Level));
 		}
@@ -195,7 +201,8 @@ namespace Samurai.Tests
 
 		/// <summary>
 		/// A mobile item made at the pharmacy (reached by its mission link) for its price is sold
-		/// from the inventory: it is gone and the money rises by its sale price.
+		/// from the inventory's second tab, after its boost tab listed the gift box's boost items: the
+		/// mobile items are gone and the money rises by their sale price.
 		/// </summary>
 		[Fact]
 		public void ItemMadeAtThePharmacySellsFromTheInventory()
@@ -210,10 +217,15 @@ namespace Samurai.Tests
 			player.Tap("UIFacilityCompoundingDialog/ExecButton");
 			HomePlayer.Until(() => player.Player.ItemList.find(eItemCategory.Mobile, 1) != null);
 			Assert.Equal(money - 1000, player.Player.Money);
-			int price = player.Player.ItemList.find(eItemCategory.Mobile, 1).SellPrice;
+			player.ReceivePresents();
+			cItem mobile = player.Player.ItemList.find(eItemCategory.Mobile, 1);
+			int price = mobile.SellPrice * mobile.Count;
 			money = player.Player.Money;
 			Assert.True(price > 0);
 			player.Scene("HomeInventry");
+			player.Tap("UIInventry/Filter5");
+			HomePlayer.Until(() => HomePlayer.Find("UIInventry/Grid/ItemThumb(Clone)") != null);
+			HomePlayer.Frames(60);
 			player.Tap("UIInventry/Filter2");
 			player.Tap("UIInventry/Grid/ItemThumb(Clone)");
 			player.Tap("SliderSelect/OkButton");

@@ -58,6 +58,7 @@ namespace GameServer
 			public uint id;
 			public string lastSignedInAt = string.Empty;
 			public Dictionary<string, object> param;
+			public readonly List<JsonElement> reports = new List<JsonElement>();
 
 			public long Number(string key)
 			{
@@ -184,6 +185,17 @@ namespace GameServer
 		Reply Time(Player player, Dictionary<string, JsonElement> request)
 		{
 			return Json(Ok(new Dictionary<string, object> { { "param", Now() } }));
+		}
+
+		/// <summary>The error reports that the game pools and sends, kept with the player.</summary>
+		[Api("api/v1/common/report")]
+		Reply Report(Player player, Dictionary<string, JsonElement> request)
+		{
+			JsonElement report;
+			if (!request.TryGetValue("report", out report) || report.ValueKind != JsonValueKind.Array)
+				return Refuse("INVALID_REPORT");
+			player.reports.AddRange(report.EnumerateArray());
+			return Json(Ok(new Dictionary<string, object>()));
 		}
 
 		[Api("api/v1/player/param")]

@@ -191,6 +191,7 @@ namespace GameServer
 			player.pvpDefencePower = long.Parse(record[12]);
 			Player other = m_players.Values.FirstOrDefault(p => p.id.ToString() == record[2] && p.pvpRanking != 0);
 			long before = player.pvpRanking;
+			long otherBefore = other != null ? other.pvpRanking : 0;
 			if (win && other != null && other.pvpRanking < player.pvpRanking)
 			{
 				player.pvpRanking = other.pvpRanking;
@@ -203,7 +204,7 @@ namespace GameServer
 				{ "Samurai", samurai.FirstOrDefault() }, { "Name", opponent["Name"] }, { "Level", opponent["Level"] }, { "DateTime", Now() } });
 			if (other != null)
 				other.pvpRecord.Insert(0, new Dictionary<string, object> {
-					{ "ID", player.id.ToString() }, { "IsAttack", false }, { "IsWin", !win }, { "RankUpValue", other.pvpRanking - before },
+					{ "ID", player.id.ToString() }, { "IsAttack", false }, { "IsWin", !win }, { "RankUpValue", other.pvpRanking - otherBefore },
 					{ "Samurai", PvPDeck(player, "PvPAttackDeck", player.pvpAttackDeckIndex).FirstOrDefault() }, { "Name", player.name }, { "Level", player.Number("Level") }, { "DateTime", Now() } });
 
 			List<Dictionary<string, object>> deck = PvPDeck(player, "PvPAttackDeck", player.pvpAttackDeckIndex);

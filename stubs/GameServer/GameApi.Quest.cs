@@ -335,7 +335,8 @@ namespace GameServer
 		/// <summary>
 		/// Ends the quest of the request. A clear gives the quest's exp to the player, the exp of the
 		/// enemies beaten to each samurai of the deck, the drops of its battles into the state, and
-		/// sets the quest's clear flag; a loss gives nothing.
+		/// sets the quest's clear flag; a loss gives nothing. A co-op quest ended so (its resumption
+		/// declined) leaves its room, as multi/result does.
 		/// </summary>
 		Reply EndQuest(Player player, Dictionary<string, JsonElement> request)
 		{
@@ -343,6 +344,9 @@ namespace GameServer
 			if (run == null || run.uid != Number(request, "uid"))
 				return Refuse();
 			player.quest = null;
+			if (player.multiToken != null)
+				foreach (MultiRoom room in multiRooms.Values)
+					room.players.Remove(player.multiToken);
 			SpendUsedItems(player, request);
 			long result = Number(request, "result");
 			bool clear = result == ResultWin || result == ResultClear;

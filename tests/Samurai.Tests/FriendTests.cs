@@ -1,3 +1,8 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using GameServer;
 using Xunit;
 
 namespace Samurai.Tests
@@ -59,7 +64,8 @@ namespace Samurai.Tests
 
 		/// <summary>
 		/// The six equip items that the tutorial's foe drops fit every slot of her grade at once;
-		/// the game's own check then offers her grade-up, which the server grants.
+		/// the game's own check then offers her grade-up, which the server grants; its animation
+		/// and a tap on its screen hand back to her detail, which shows the new grade.
 		/// </summary>
 		[Fact]
 		public void TheKunoichiGradesUpOnceEverySlotIsFitted()
@@ -68,9 +74,13 @@ namespace Samurai.Tests
 			{
 				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_Kunoichi\nhold Grid/KunoichiThumb\nscreen\n"
 					+ "tap Accessory/AllEquipButton\nscreen\ntap UIUnitEquipAllConfirmDialog/OkButton\nscreen\ntap Accessory/GradeUP\nscreen\n"
-					+ "tap UIUnitGradeUpConfirmDlg/GradeUpEnable/BtnYes\nscreen\nquit\n");
+					+ "tap UIUnitGradeUpConfirmDlg/GradeUpEnable/BtnYes\nscreen\ntap UIKunoichiGradeUp\nscreen\ntap KunoActButton\nscreen\nquit\n");
 				Assert.Contains("button UIKunoichiDetail/Accessory/GradeUP", log);
 				Assert.DoesNotContain("button UIKunoichiDetail/Accessory/GradeUP", log.Substring(log.LastIndexOf("tap UI_Over Root/UIUnitGradeUpConfirmDlg")));
+				Assert.Contains("  label CommonEquipSlot_LvBlank\n  label 0\n", log);
+				string back = log.Substring(log.LastIndexOf("tap UIKunoichiDetail/KunoActButton"));
+				Assert.Contains("button UI_Over Root/UIKunoichiDetailCommon/ReturnButton", back);
+				Assert.Contains("  label CommonEquipSlot_LvBlank\n  label 1\n", back);
 				lock (game.paths)
 				{
 					Assert.Contains("api/v1/kunoichi/itemall", game.paths);
@@ -82,17 +92,21 @@ namespace Samurai.Tests
 		/// <summary>
 		/// The event and character quest menus open and go back; the story quests open on their
 		/// parts, the scenario select lists the story and opens it, its first part lists the quests
-		/// that the master data holds, and the chosen one's entry hands off to the field.
+		/// that the master data holds; the quest's detail opens from the stage select and from the entry
+		/// and closes, and the entry hands off to the field. Back with no AP left, the entry shows the
+		/// shortage dialog and starts nothing.
 		/// </summary>
 		[Fact]
 		public void TheScenarioAndQuestSelectListTheMasterDataQuestsAndHandOffToTheField()
 		{
 			using (LocalGame game = new LocalGame())
 			{
-				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_QuestMenu\ntap Btn_Event\nscreen\ntap UIEventQuestMenu/Back\nscreen\n"
+				string folder = LocalGame.NewDataFolder();
+				string log = game.Start(folder, LocalGame.NewPlayerToHome + "tap Btn_QuestMenu\ntap Btn_Event\nscreen\ntap UIEventQuestMenu/Back\nscreen\n"
 					+ "tap Btn_QuestMenu\ntap Btn_Chara\nscreen\ntap UICharaQuestMenu/Back\nscreen\ntap Btn_QuestMenu\ntap Btn_Story\nscreen\n"
 					+ "tap UIScenarioPartMenu/Story\nscreen\ntap UIScenarioSelectItem/Button\nscreen\ntap UIScenarioPartSelect/Part1\nscreen\n"
-					+ "tap UIQuestStageItem/Back\ntap UIQuestEntry/EntryButton\nscreen\nquit\n");
+					+ "tap UIQuestStageSelect/Detail\nscreen\ntap UIQuestEntryDetail/CloseButton\nscreen\ntap UIQuestStageItem/Back\ntap UIQuestEntry/QuestDetailButton\nscreen\n"
+					+ "tap UIQuestEntryDetail/CloseButton\ntap UIQuestEntry/EntryButton\nscreen\nquit\n");
 				Assert.Contains("tap UI_Over Root/UIEventQuestMenu/Back\n", log);
 				Assert.Contains("tap UI_Over Root/UICharaQuestMenu/Back\n", log);
 				Assert.DoesNotContain("Exception:", log.Substring(0, log.IndexOf("scene: FieldMain") + 1));
@@ -101,16 +115,33 @@ namespace Samurai.Tests
 				Assert.Contains("  label The Gate\n", log);
 				Assert.Contains("  label The Serpent\n", log);
 				Assert.Contains("scene: FieldMain", log);
+				string detail = "  button UI_Over Root/UIQuestEntryDetail/CloseButton\n", closed = "tap UI_Over Root/UIQuestEntryDetail/CloseButton\n";
+				Assert.Equal(2, log.Split(detail).Length - 1);
+				Assert.DoesNotContain(detail, log.Substring(log.IndexOf(closed), log.IndexOf("tap UIQuestStageSelect/ScrollView") - log.IndexOf(closed)));
 				lock (game.paths)
 				{
 					Assert.Contains("api/v1/quest/flagpart", game.paths);
-					Assert.Contains("api/v1/quest/startmap", game.paths);
+					Assert.Single(game.paths, "api/v1/quest/startmap");
 				}
+
+				BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+				foreach (object player in ((IDictionary)typeof(GameApi).GetField("m_players", flags).GetValue(game.api)).Values)
+				{
+					Dictionary<string, object> param = (Dictionary<string, object>)player.GetType().GetField("param").GetValue(player);
+					param["Ap"] = 0L;
+					param["ApAt"] = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
+				}
+				log = game.Start(folder, "tap StartButton\nscreen\ntap ButtonRoot/Button\ntap YesNo/NoButton\nscreen\nscreen\ntap Btn_QuestMenu\ntap Btn_Story\ntap UIScenarioPartMenu/Story\ntap UIScenarioSelectItem/Button\n"
+					+ "tap UIScenarioPartSelect/Part1\ntap UIQuestStageItem/Back\ntap UIQuestEntry/EntryButton\nscreen\ntap UIQuestStaminaShortageDlg/CancelButton\nscreen\nquit\n");
+				Assert.Contains("  button UI_Over Root/UIQuestStaminaShortageDlg/CancelButtonObj/CancelButton\n", log);
+				Assert.DoesNotContain("scene: FieldMain", log);
+				lock (game.paths)
+					Assert.Single(game.paths, "api/v1/quest/startmap");
 			}
 		}
 
 		/// <summary>
-		/// Help lists its pages from the shipped help text and opens the first one.
+		/// Help lists its pages from the shipped help text and opens the second one of a list.
 		/// </summary>
 		[Fact]
 		public void HelpOpensAPageOfItsText()
@@ -118,10 +149,11 @@ namespace Samurai.Tests
 			using (LocalGame game = new LocalGame())
 			{
 				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_Option\ntap Button02\nscreen\n"
-					+ "tap UIHelpItem/Button\ntap UIHelpItem/Button\ntap UIHelpItem/Button\nscreen\nquit\n");
+					+ "tap UIHelpItem/Button\ntap UIHelpItem/Button\ntap UIHelpItem/Button#2\nscreen\nquit\n");
 				Assert.Contains("scene: CommonHelp", log);
 				Assert.Contains("button UIHelpDialog/BackBtn", log);
-				Assert.Contains("  label The home screen\n", log);
+				Assert.Contains("button UIHelpList/Panel_ScrollView/Grid/UIHelpItem/Button#2", log);
+				Assert.Contains("  label Choose a ", log.Substring(log.LastIndexOf("screen: CommonHelp")));
 			}
 		}
 	}

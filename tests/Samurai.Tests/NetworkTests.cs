@@ -78,7 +78,8 @@ namespace Samurai.Tests
 
 		/// <summary>
 		/// A CDN file that fails after the sign-up shows the retry dialog, and its Retry loads the
-		/// file again.
+		/// file again. At the next start a data transfer that fails is pooled as an error, whose report
+		/// the game sends a few seconds later: it is answered, and the player goes on into the tutorial.
 		/// </summary>
 		[Fact]
 		public void DownloadErrorShowsTheRetryDialogWhoseRetryLoadsTheFileAgain()
@@ -87,10 +88,19 @@ namespace Samurai.Tests
 			{
 				const string list = "cdn/1/b5077c0466bfa3b3e196f02b87073354/03729d9a8612fade0d05838f49d32fb2";
 				game.failOnce.Add(list);
-				string log = game.Start(LocalGame.NewDataFolder(), "tap StartButton\ntap YesButton\ntap Random\ntap SignUp\ntap YesNoDialog/Window/BottomParts/YesNo/YesButton\nscreen\nquit\n");
+				string data = LocalGame.NewDataFolder();
+				string log = game.Start(data, "tap StartButton\ntap YesButton\ntap Random\ntap SignUp\ntap YesNoDialog/Window/BottomParts/YesNo/YesButton\nscreen\nquit\n");
 				Assert.Contains("tap Generic Root/YesNoDialog/Window/BottomParts/YesNo/YesButton\n", log);
 				lock (game.paths)
 					Assert.Equal(2, game.paths.Count(p => p == list));
+
+				game.failOnce.Add("auth/migrate");
+				log = game.Start(data, "tap InheritButton\ntap YesButton\ntap CodeInheritSprite\ntap ScrollView/Code\ntype ABCD2345\ntap YesButton\ntap Agree/AgreeButton\n"
+					+ "tap StartButton\nscreen\ntap ButtonRoot/Button\nscreen\ntap SkipButtonDemo3d\nscreen\ntap Demo2DWindow/Back\ntap Demo2DWindow/Back\nscreen\nscreen\nquit\n");
+				Assert.DoesNotContain("HttpErrorCode_404", log);
+				Assert.Contains("scene: FieldWaveMain", log);
+				lock (game.paths)
+					Assert.Contains("api/v1/common/report", game.paths);
 			}
 		}
 

@@ -130,25 +130,35 @@ namespace Samurai.Tests
 			}
 		}
 
+		/// <summary>The PvP top's screen once its deck is first organized.</summary>
+		static string DeckScreen(string log)
+		{
+			int ok = log.IndexOf("tap UI_Over Root/UIPartyOrganizationDialog/Btn_Ok");
+			return log.Substring(ok, log.IndexOf("\ntap ", ok) - ok);
+		}
+
 		/// <summary>
 		/// A new player opens PvP from the home menu, puts his samurai in the attack deck and, after
 		/// switching decks, in the defence deck, picks the first opponent of the list and fights him:
 		/// the versus battle plays turn by turn, fast forwarded, to its result, and the record lists
-		/// the opponent and the ranking the player.
+		/// the opponent and the ranking the player. The deck shows its samurai's combat power (No0001 at level 1: 280). A
+		/// second player, both his samurai in his attack deck (560), beats the first, whose record then shows his rank drop.
 		/// </summary>
 		[Fact]
 		public void PvPFromTheHomeMenuSetsItsDecksFightsAnOpponentAndKeepsTheRecord()
 		{
 			using (LocalGame game = new LocalGame())
 			{
-				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_BattleMenu\ntap Btn_PVP\nscreen\n"
-					+ "tap UIPvPTop/Left/Organization\ntap VGrid/SamuraiThumb(Clone)\ntap UIPartyOrganizationDialog/Btn_Ok\n"
+				string defender = LocalGame.NewDataFolder();
+				string log = game.Start(defender, LocalGame.NewPlayerToHome + "tap Btn_BattleMenu\ntap Btn_PVP\nscreen\n"
+					+ "tap UIPvPTop/Left/Organization\ntap VGrid/SamuraiThumb(Clone)\ntap UIPartyOrganizationDialog/Btn_Ok\nscreen\n"
 					+ "tap UIPvPTop/Left/AttackDeck\ntap UIPvPTop/Left/Organization\ntap VGrid/SamuraiThumb(Clone)\ntap UIPartyOrganizationDialog/Btn_Ok\n"
 					+ "tap UIPvPTop/Right/VS\nscreen\ntap UIPvPVS/Center/BattleStart\nscreen\nscreen\nscreen\ntap UIMain/UIPvpMain/FFButton\n"
 					+ string.Concat(Enumerable.Repeat("screen\n", 20)) + "tap UIPvPResultSamuraiDialog(Clone)/Close\n"
 					+ string.Concat(Enumerable.Repeat("screen\n", 10)) + "tap UIPvPResult/Skip\nscreen\n"
 					+ "tap UIPvPTop/Right/Record\nscreen\nscreen\ntap UIPvPRecord(Clone)/Close\ntap UIPvPTop/Right/Ranking\n"
 					+ string.Concat(Enumerable.Repeat("screen\n", 4)) + "quit\n");
+				Assert.Contains("  label 280\n", DeckScreen(log));
 				Assert.Contains("button UIPvPVS/Right/ScrollView/Grid/OpponentBase(Clone)", log);
 				string battle = log.Substring(log.IndexOf("scene: BattleMain", log.IndexOf("scene: PVPMain")));
 				Assert.Contains("  label /30\n", battle);
@@ -164,6 +174,14 @@ namespace Samurai.Tests
 					Assert.Equal(2, game.paths.FindAll(p => p == "api/v1/deck/pvpdeck").Count);
 					Assert.Contains("api/v1/pvp/battle", game.paths);
 				}
+
+				log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_BattleMenu\ntap Btn_PVP\nscreen\n"
+					+ "tap UIPvPTop/Left/Organization\ntap VGrid/SamuraiThumb(Clone)\ntap VGrid/SamuraiThumb(Clone)#2\ntap UIPartyOrganizationDialog/Btn_Ok\nscreen\n"
+					+ "tap UIPvPTop/Right/VS\nscreen\ntap UIPvPVS/Center/BattleStart\nscreen\nscreen\nscreen\ntap UIMain/UIPvpMain/FFButton\n"
+					+ string.Concat(Enumerable.Repeat("screen\n", 20)) + "tap UIPvPResultSamuraiDialog(Clone)/Close\nscreen\nquit\n");
+				Assert.Contains("  label 560\n", DeckScreen(log));
+				log = game.Start(defender, "tap StartButton\nscreen\ntap ButtonRoot/Button\nscreen\nscreen\ntap Btn_BattleMenu\ntap Btn_PVP\nscreen\ntap UIPvPTop/Right/Record\nscreen\nquit\n");
+				Assert.Contains("  label PvPRecordRankDown\n", log);
 			}
 		}
 

@@ -17,13 +17,14 @@ namespace Samurai.Tests
 	{
 		readonly LocalGame m_game = new LocalGame();
 		readonly MultiplayServer m_multiplay;
+		readonly string[] m_data = { LocalGame.NewDataFolder(), LocalGame.NewDataFolder() };
 
 		public TwoPlayers()
 		{
 			m_multiplay = new MultiplayServer(m_game.api, 0);
 		}
 
-		static string ToRoom(string name)
+		public static string ToRoom(string name)
 		{
 			return "tap StartButton\ntap YesButton\ntap UINameInput/Input\ntype " + name + "\ntap SignUp\nscreen\ntap ButtonRoot/Button\nscreen\n" + LocalGame.TutorialQuest
 				+ "tap ButtonRoot/Button\nscreen\ntap UILoginBonus/Button\nscreen\ntap UILoginBonus/Button\nscreen\n"
@@ -40,11 +41,20 @@ namespace Samurai.Tests
 		/// <summary>Both players into the room's field, then each goes on with its own taps; returns what each start printed.</summary>
 		public string[] Play(string first, string firstThen, string second, string secondThen)
 		{
-			Task<string> opens = Task.Run(() => m_game.Start(LocalGame.NewDataFolder(), ToRoom(first) + firstThen + "quit\n"));
+			Task<string> opens = Task.Run(() => m_game.Start(m_data[0], ToRoom(first) + firstThen + "quit\n"));
 			Thread.Sleep(5000);
-			string joins = m_game.Start(LocalGame.NewDataFolder(), ToRoom(second) + secondThen + "quit\n");
+			string joins = m_game.Start(m_data[1], ToRoom(second) + secondThen + "quit\n");
 			return new[] { opens.Result, joins };
 		}
+
+		/// <summary>A start of the first player alone, with its taps; returns what it printed.</summary>
+		public string First(string input)
+		{
+			return m_game.Start(m_data[0], input);
+		}
+
+		/// <summary>The players that multi/room counts in the rooms.</summary>
+		public int InRooms { get { return m_game.api.multiRooms.Values.Sum(room => room.players.Count); } }
 
 		public void Dispose()
 		{
@@ -78,6 +88,22 @@ namespace Samurai.Tests
 					Assert.Contains(screens, x => x.StartsWith("FieldResult") && x.Contains("  label 50\n") && x.Contains("  label 60\n"));
 					Assert.StartsWith("HomeMain", screens[screens.Length - 1]);
 				}
+		}
+
+		/// <summary>
+		/// A player who quits in the co-op field is asked at his next start to resume the quest; declining ends it
+		/// (quest/endmap), which frees his place in the room.
+		/// </summary>
+		[Fact]
+		public void ACoopQuestDeclinedAtItsResumptionFreesItsRoomPlace()
+		{
+			using (TwoPlayers players = new TwoPlayers())
+			{
+				players.First(TwoPlayers.ToRoom("Akane") + "screen\nscreen\ntap UIQuestStart\nscreen\nquit\n");
+				Assert.Equal(1, players.InRooms);
+				Assert.Contains("  label MultiErrorCode_ReauthTitle\n", players.First("tap StartButton\nscreen\ntap ButtonRoot/Button\nscreen\ntap YesNo/NoButton\nscreen\nquit\n"));
+				Assert.Equal(0, players.InRooms);
+			}
 		}
 	}
 }

@@ -515,12 +515,15 @@ namespace Samurai.Tests
 
 		/// <summary>
 		/// Quest 2's boss beats a player past the first tutorial: the continue dialog offers him, who
-		/// has no gems, only to buy some; declined and given up, the battle and the quest end lost.
+		/// has no gems, only to buy some. He declines, and while the dialog asks whether he gives up his
+		/// gift box's gems arrive; back at the offer he continues for gems (quest/retry) and the continue
+		/// plays its cut-in on his samurai with no exception. The boss fells him again, and this time he
+		/// gives up: the battle and the quest end lost.
 		/// </summary>
 		[Fact]
-		public void LostBattleOffersTheContinueForGemsAndGivesUp()
+		public void LostBattleIsContinuedForGemsAndThenGivenUp()
 		{
-			if (!QuestGame.InOwnProcess(nameof(LostBattleOffersTheContinueForGemsAndGivesUp)))
+			if (!QuestGame.InOwnProcess(nameof(LostBattleIsContinuedForGemsAndThenGivenUp)))
 				return;
 			using (QuestGame game = new QuestGame())
 			{
@@ -529,23 +532,53 @@ namespace Samurai.Tests
 				QuestGame.Touch("UIMain/Touch");
 				QuestGame.Touch("UIMain/Touch");
 				QuestGame.Until(() => game.Scene == "BattleMain", 30);
-				QuestGame.Until(() =>
-				{
-					if (State("m_CommandSelectState") == "Target")
-						game.Tap("UITargetOne/Button");
-					return QuestGame.Find("UIContinue/NoButton") != null;
-				}, 120);
+				FightUntil(() => QuestGame.Find("UIContinue/NoButton") != null, game);
 				QuestGame.Frames(60);
 				Assert.NotNull(QuestGame.Find("UIContinue/BuyGemButtonObj/BuyButton"));
 				Assert.Null(QuestGame.Find("UIContinue/ContinueButtonObj/YesButton"));
 				game.Tap("UIContinue/NoButton");
 				QuestGame.Until(() => QuestGame.Find("UIContinue/ContinueButtonObj/YesButton") != null, 30);
+				cPresentBox box = new cPresentBox();
+				QuestGame.Run(QuestGame.Params.GameServer.getPresentBox(box));
+				box.reserveAll();
+				QuestGame.Run(QuestGame.Params.GameServer.getPresent(box));
+				QuestGame.Frames(30);
+				game.Tap("UIContinue/NoButton");
+				QuestGame.Until(() => QuestGame.Find("UIContinue/ContinueButtonObj/YesButton") != null, 30);
+				QuestGame.Frames(30);
+				TextWriter stdout = Console.Out;
+				StringWriter log = new StringWriter();
+				Console.SetOut(log);
+				try
+				{
+					game.Tap("UIContinue/ContinueButtonObj/YesButton");
+					QuestGame.Until(() => QuestGame.Find("UISkillCutIn_chara") != null, 30);
+					FightUntil(() => QuestGame.Find("UIContinue/NoButton") != null, game);
+				}
+				finally
+				{
+					Console.SetOut(stdout);
+				}
+				Assert.DoesNotContain("Exception", log.ToString());
+				QuestGame.Frames(60);
+				game.Tap("UIContinue/NoButton");
+				QuestGame.Until(() => QuestGame.Find("UIContinue/ContinueButtonObj/YesButton") != null, 30);
 				QuestGame.Frames(30);
 				game.Tap("UIContinue/ContinueButtonObj/YesButton");
 				QuestGame.Until(() => game.Scene != "BattleMain", 60);
+				Assert.Contains("api/v1/quest/retry", game.server.paths);
 				Assert.Contains("api/v1/quest/endmap", game.server.paths);
-				Assert.DoesNotContain("api/v1/quest/retry", game.server.paths);
 			}
+		}
+
+		static void FightUntil(Func<bool> done, QuestGame game)
+		{
+			QuestGame.Until(() =>
+			{
+				if (State("m_CommandSelectState") == "Target")
+					game.Tap("UITargetOne/Button");
+				return done();
+			}, 120);
 		}
 
 		/// <summary>
@@ -601,6 +634,9 @@ namespace Samurai.Tests
 				Assert.Contains("label 40\n", after);
 				Assert.Contains("label BattleCommandMenuTitleSamurai\n", after);
 				Assert.Contains("label 02\n", after);
+				Assert.Contains("label BattleCommandMenuTitleSamurai\n  label 10\n", after);
+				Assert.DoesNotContain("no formula", log);
+				Assert.DoesNotContain("Demo is not found!", log);
 			}
 		}
 

@@ -225,8 +225,8 @@ namespace Samurai.App.Battle
 			}
 			
 			m_isMovingLoad = true;
-			m_samuraiContinueEffect = cMbSamuraiContinueEffectMonitor.Create( ResourceManager, m_UIMain );
-			while( !m_samuraiContinueEffect.IsLoaded ){
+			var effect = m_samuraiContinueEffect = cMbSamuraiContinueEffectMonitor.Create( ResourceManager, m_UIMain );
+			while( !effect.IsLoaded ){
 				yield return null;
 			}
 			

@@ -514,16 +514,17 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
-		/// Quest 2's boss beats a player past the first tutorial: the continue dialog offers him, who
-		/// has no gems, only to buy some. He declines, and while the dialog asks whether he gives up his
-		/// gift box's gems arrive; back at the offer he continues for gems (quest/retry) and the continue
-		/// plays its cut-in on his samurai with no exception. The boss fells him again, and this time he
-		/// gives up: the battle and the quest end lost.
+		/// Quest 2's boss (30 HP, two of the samurai's blows; slower than he, it fells him in one blow)
+		/// beats a player past the first tutorial: the continue dialog offers him, who has no gems,
+		/// only to buy some. He declines, and while the dialog asks whether he gives up his gift
+		/// box's gems arrive; back at the offer he continues for gems (quest/retry), the continue plays
+		/// its cut-in on his samurai, and his next blow fells the boss, which kept its lost HP: the
+		/// battle is won (battle/end) and he is back on the field, with no exception.
 		/// </summary>
 		[Fact]
-		public void LostBattleIsContinuedForGemsAndThenGivenUp()
+		public void LostBattleIsContinuedForGemsAndWon()
 		{
-			if (!QuestGame.InOwnProcess(nameof(LostBattleIsContinuedForGemsAndThenGivenUp)))
+			if (!QuestGame.InOwnProcess(nameof(LostBattleIsContinuedForGemsAndWon)))
 				return;
 			using (QuestGame game = new QuestGame())
 			{
@@ -553,21 +554,17 @@ namespace Samurai.Tests
 				{
 					game.Tap("UIContinue/ContinueButtonObj/YesButton");
 					QuestGame.Until(() => QuestGame.Find("UISkillCutIn_chara") != null, 30);
-					FightUntil(() => QuestGame.Find("UIContinue/NoButton") != null, game);
+					FightUntil(() => State("m_ResultStatus") == "Win" || QuestGame.Find("UIContinue/NoButton") != null, game);
+					Assert.Equal("Win", State("m_ResultStatus"));
+					QuestGame.Until(() => game.Scene == "FieldMain", 60);
 				}
 				finally
 				{
 					Console.SetOut(stdout);
 				}
 				Assert.DoesNotContain("Exception", log.ToString());
-				QuestGame.Frames(60);
-				game.Tap("UIContinue/NoButton");
-				QuestGame.Until(() => QuestGame.Find("UIContinue/ContinueButtonObj/YesButton") != null, 30);
-				QuestGame.Frames(30);
-				game.Tap("UIContinue/ContinueButtonObj/YesButton");
-				QuestGame.Until(() => game.Scene != "BattleMain", 60);
 				Assert.Contains("api/v1/quest/retry", game.server.paths);
-				Assert.Contains("api/v1/quest/endmap", game.server.paths);
+				Assert.Contains("api/v1/battle/end", game.server.paths);
 			}
 		}
 

@@ -514,13 +514,17 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
-		/// Quest 2's boss beats a player past the first tutorial: the continue dialog offers him, who
-		/// has no gems, only to buy some; declined and given up, the battle and the quest end lost.
+		/// Quest 2's boss (30 HP, two of the samurai's blows; slower than he, it fells him in one blow)
+		/// beats a player past the first tutorial: the continue dialog offers him, who has no gems,
+		/// only to buy some. He declines, and while the dialog asks whether he gives up his gift
+		/// box's gems arrive; back at the offer he continues for gems (quest/retry), the continue plays
+		/// its cut-in on his samurai, and his next blow fells the boss, which kept its lost HP: the
+		/// battle is won (battle/end) and he is back on the field, with no exception.
 		/// </summary>
 		[Fact]
-		public void LostBattleOffersTheContinueForGemsAndGivesUp()
+		public void LostBattleIsContinuedForGemsAndWon()
 		{
-			if (!QuestGame.InOwnProcess(nameof(LostBattleOffersTheContinueForGemsAndGivesUp)))
+			if (!QuestGame.InOwnProcess(nameof(LostBattleIsContinuedForGemsAndWon)))
 				return;
 			using (QuestGame game = new QuestGame())
 			{
@@ -529,23 +533,49 @@ namespace Samurai.Tests
 				QuestGame.Touch("UIMain/Touch");
 				QuestGame.Touch("UIMain/Touch");
 				QuestGame.Until(() => game.Scene == "BattleMain", 30);
-				QuestGame.Until(() =>
-				{
-					if (State("m_CommandSelectState") == "Target")
-						game.Tap("UITargetOne/Button");
-					return QuestGame.Find("UIContinue/NoButton") != null;
-				}, 120);
+				FightUntil(() => QuestGame.Find("UIContinue/NoButton") != null, game);
 				QuestGame.Frames(60);
 				Assert.NotNull(QuestGame.Find("UIContinue/BuyGemButtonObj/BuyButton"));
 				Assert.Null(QuestGame.Find("UIContinue/ContinueButtonObj/YesButton"));
 				game.Tap("UIContinue/NoButton");
 				QuestGame.Until(() => QuestGame.Find("UIContinue/ContinueButtonObj/YesButton") != null, 30);
+				cPresentBox box = new cPresentBox();
+				QuestGame.Run(QuestGame.Params.GameServer.getPresentBox(box));
+				box.reserveAll();
+				QuestGame.Run(QuestGame.Params.GameServer.getPresent(box));
 				QuestGame.Frames(30);
-				game.Tap("UIContinue/ContinueButtonObj/YesButton");
-				QuestGame.Until(() => game.Scene != "BattleMain", 60);
-				Assert.Contains("api/v1/quest/endmap", game.server.paths);
-				Assert.DoesNotContain("api/v1/quest/retry", game.server.paths);
+				game.Tap("UIContinue/NoButton");
+				QuestGame.Until(() => QuestGame.Find("UIContinue/ContinueButtonObj/YesButton") != null, 30);
+				QuestGame.Frames(30);
+				TextWriter stdout = Console.Out;
+				StringWriter log = new StringWriter();
+				Console.SetOut(log);
+				try
+				{
+					game.Tap("UIContinue/ContinueButtonObj/YesButton");
+					QuestGame.Until(() => QuestGame.Find("UISkillCutIn_chara") != null, 30);
+					FightUntil(() => State("m_ResultStatus") == "Win" || QuestGame.Find("UIContinue/NoButton") != null, game);
+					Assert.Equal("Win", State("m_ResultStatus"));
+					QuestGame.Until(() => game.Scene == "FieldMain", 60);
+				}
+				finally
+				{
+					Console.SetOut(stdout);
+				}
+				Assert.DoesNotContain("Exception", log.ToString());
+				Assert.Contains("api/v1/quest/retry", game.server.paths);
+				Assert.Contains("api/v1/battle/end", game.server.paths);
 			}
+		}
+
+		static void FightUntil(Func<bool> done, QuestGame game)
+		{
+			QuestGame.Until(() =>
+			{
+				if (State("m_CommandSelectState") == "Target")
+					game.Tap("UITargetOne/Button");
+				return done();
+			}, 120);
 		}
 
 		/// <summary>
@@ -601,6 +631,9 @@ namespace Samurai.Tests
 				Assert.Contains("label 40\n", after);
 				Assert.Contains("label BattleCommandMenuTitleSamurai\n", after);
 				Assert.Contains("label 02\n", after);
+				Assert.Contains("label BattleCommandMenuTitleSamurai\n  label 10\n", after);
+				Assert.DoesNotContain("no formula", log);
+				Assert.DoesNotContain("Demo is not found!", log);
 			}
 		}
 

@@ -74,7 +74,7 @@ namespace Samurai.Tests
 		[Fact]
 		public void PlayersOfARoomFightTheBossTogetherToTheEndOfTheBattle()
 		{
-			string walk = "screen\nscreen\ntap UIQuestStart\nscreen\nhold UIMain/Touch\nscreen\nhold UIMain/Touch\n";
+			string walk = "screen\nscreen\ntap UIQuestStart\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/Touch\n";
 			string command = "tap UINewCommer/Pos/text\ntap UICommandMenu3/Icon2/Additional/Button\ntap UITargetOne/Button\ntap UICommandMenu3/Icon2/Additional/Button\n";
 			string fight = TwoPlayers.Screens(20) + "tap UIFinish/Tap\n" + TwoPlayers.Screens(4);
 			// The result's close button shows once its exp has been counted up.

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine: Screen, a fixed 1280x720 display that keeps the resolution it is given, and SleepTimeout.
+// Stand-in for Unity's engine: Screen, a fixed 1280x720 display that keeps the resolution it is given (a size of 0 changes nothing), and SleepTimeout.
 namespace UnityEngine
 {
 	public static class Screen
@@ -14,8 +14,11 @@ namespace UnityEngine
 
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 
+		// A size of 0 (none given) leaves the display as it is.
 		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
 		{
+			if (width <= 0 || height <= 0)
+				return;
 			Screen.width = width;
 			Screen.height = height;
 		}

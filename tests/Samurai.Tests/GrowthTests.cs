@@ -235,8 +235,9 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
-		/// The catalog's samurai list shows the samurai that the player holds (the new player's
-		/// No0001) and keeps the others of the master data unknown.
+		/// The unit list's material tab opens the gift box's material samurai in its detail, with
+		/// its name. The catalog's samurai list shows the samurai that the player holds (the new
+		/// player's No0001) and keeps the others of the master data unknown.
 		/// </summary>
 		[Fact]
 		public void CatalogShowsTheSamuraiThePlayerHas()
@@ -244,6 +245,15 @@ namespace Samurai.Tests
 			if (!QuestGame.InOwnProcess(nameof(CatalogShowsTheSamuraiThePlayerHas)))
 				return;
 			HomePlayer player = HomePlayer.Get();
+			player.ReceivePresents();
+			player.Game.SceneManager.NextScene("HomeUnitGrowthDetail?FromGlobalMenu=1");
+			HomePlayer.Until(() => SceneManager.GetActiveScene().name == "HomeUnitGrowthDetail");
+			player.Tap("UIUnitList/Tabs/BtnMaterial");
+			HomePlayer.Until(() => player.Shows("x2"));
+			player.Tap("UIUnitList/List/Scroll View/Grid/Item(Clone)");
+			HomePlayer.Until(() => player.Shows("UIUnitDetail2D/Name", "CommonSamuraiName0003"));
+			player.Tap("UIUnitStatusDetail/Return");
+			HomePlayer.Until(() => HomePlayer.Find("UIUnitStatusDetail/Return") == null);
 			player.Scene("HomeCatalog");
 			UIButton[] menu = UnityEngine.Object.FindObjectsOfType<UIButton>().Where(x => x.gameObject.activeInHierarchy && x.transform.parent.name == "UICatalogListitemMenu").ToArray();
 			// The menu's second entry is the samurai's.

@@ -90,8 +90,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The catalog: a bit per ID (cFlag) of each samurai, weapon and item the player holds or
-		/// has held; enemies by sort number, none here.
+		/// The catalog: a bit per ID (cFlag) of each samurai (material samurai among the items
+		/// too), weapon and item the player holds or has held; enemies by sort number, none here.
 		/// </summary>
 		[Api("api/v1/book/get")]
 		Reply BookGet(Player player, Dictionary<string, JsonElement> request)
@@ -102,6 +102,8 @@ namespace GameServer
 				player.seenWeapons.Add(Field(weapon, "ID"));
 			foreach (Dictionary<string, object> item in player.List("ItemList").Cast<Dictionary<string, object>>())
 			{
+				if (Field(item, "Category") == CategorySamurai)
+					player.seenSamurai.Add(Field(item, "ID"));
 				if (!player.seenItems.ContainsKey(Field(item, "Category")))
 					player.seenItems[Field(item, "Category")] = new HashSet<long>();
 				player.seenItems[Field(item, "Category")].Add(Field(item, "ID"));

@@ -237,7 +237,8 @@ namespace Samurai.Tests
 		/// <summary>
 		/// The unit list's material tab opens the gift box's material samurai in its detail, with
 		/// its name. The catalog's samurai list shows the samurai that the player holds (the new
-		/// player's No0001) and keeps the others of the master data unknown.
+		/// player's No0001, and the gift box's material No0003 among his items) and keeps the
+		/// others of the master data unknown; the material samurai opens in the same detail.
 		/// </summary>
 		[Fact]
 		public void CatalogShowsTheSamuraiThePlayerHas()
@@ -260,10 +261,20 @@ namespace Samurai.Tests
 			QuestGame.Click(menu[1].gameObject);
 			HomePlayer.Until(() => HomePlayer.Find("ThumbGrid/SamuraiThumb(Clone)") != null);
 			HomePlayer.Frames(60);
-			string[] known = UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>()
-				.Where(x => x.name == "SamuraiThumb(Clone)" && x.parent.name == "ThumbGrid" && x.gameObject.activeInHierarchy && !x.Find("Unknown").gameObject.activeSelf)
-				.Select(x => x.Find("No/Num").GetComponent<UILabel>().text).ToArray();
-			Assert.Equal(new[] { "001" }, known);
+			UnityEngine.Transform[] known = KnownThumbs("SamuraiThumb(Clone)", "");
+			Assert.Equal(new[] { "001", "003" }, known.Select(x => x.Find("No/Num").GetComponent<UILabel>().text));
+			QuestGame.Click(known[1].gameObject);
+			HomePlayer.Until(() => player.Shows("UIUnitDetail2D/Name", "CommonSamuraiName0003"));
+			player.Tap("UIUnitStatusDetail/Return");
+			HomePlayer.Until(() => HomePlayer.Find("ThumbGrid/SamuraiThumb(Clone)") != null);
+		}
+
+		/// <summary>The catalog's thumbs of that name whose Unknown (under at) is hidden, by their catalog number.</summary>
+		static UnityEngine.Transform[] KnownThumbs(string name, string at)
+		{
+			return UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>()
+				.Where(x => x.name == name && x.parent.name == "ThumbGrid" && x.gameObject.activeInHierarchy && !x.Find(at + "Unknown").gameObject.activeSelf)
+				.OrderBy(x => x.Find(at + "No/Num").GetComponent<UILabel>().text).ToArray();
 		}
 
 		/// <summary>

@@ -256,9 +256,8 @@ namespace Samurai.Tests
 			player.Tap("UIUnitStatusDetail/Return");
 			HomePlayer.Until(() => HomePlayer.Find("UIUnitStatusDetail/Return") == null);
 			player.Scene("HomeCatalog");
-			UIButton[] menu = UnityEngine.Object.FindObjectsOfType<UIButton>().Where(x => x.gameObject.activeInHierarchy && x.transform.parent.name == "UICatalogListitemMenu").ToArray();
 			// The menu's second entry is the samurai's.
-			QuestGame.Click(menu[1].gameObject);
+			CatalogMenu(1);
 			HomePlayer.Until(() => HomePlayer.Find("ThumbGrid/SamuraiThumb(Clone)") != null);
 			HomePlayer.Frames(60);
 			UnityEngine.Transform[] known = KnownThumbs("SamuraiThumb(Clone)", "");
@@ -267,14 +266,44 @@ namespace Samurai.Tests
 			HomePlayer.Until(() => player.Shows("UIUnitDetail2D/Name", "CommonSamuraiName0003"));
 			player.Tap("UIUnitStatusDetail/Return");
 			HomePlayer.Until(() => HomePlayer.Find("ThumbGrid/SamuraiThumb(Clone)") != null);
+
+			// The items page opens on its materials tab, whose one row is unknown; the boost tab
+			// knows the gift box's boost item 1 of its three, which opens with the count held.
+			player.Tap("UICatalog/BtnBack");
+			CatalogMenu(4);
+			HomePlayer.Until(() => HomePlayer.Find("ThumbGrid/ItemThumb(Clone)") != null);
+			HomePlayer.Frames(60);
+			Assert.Empty(KnownThumbs("ItemThumb(Clone)", ""));
+			player.Tap("UICatalogItemTab/Tab5");
+			HomePlayer.Until(() => Thumbs("ItemThumb(Clone)").Length == 3);
+			HomePlayer.Frames(60);
+			UnityEngine.Transform[] items = KnownThumbs("ItemThumb(Clone)", "");
+			Assert.Single(items);
+			QuestGame.Click(items[0].gameObject);
+			HomePlayer.Until(() => player.Shows("CommonBoostItemName001") && player.Shows("3/999"));
+			player.Tap("UIItemDetail/Return");
 		}
 
-		/// <summary>The catalog's thumbs of that name whose Unknown (under at) is hidden, by their catalog number.</summary>
-		static UnityEngine.Transform[] KnownThumbs(string name, string at)
+		/// <summary>Picks an entry of the catalog's menu once it shows.</summary>
+		static void CatalogMenu(int entry)
+		{
+			HomePlayer.Until(() => HomePlayer.Find("MenuGrid/UICatalogListitemMenu/Button") != null);
+			HomePlayer.Frames(30);
+			UIButton[] menu = UnityEngine.Object.FindObjectsOfType<UIButton>().Where(x => x.gameObject.activeInHierarchy && x.transform.parent.name == "UICatalogListitemMenu").ToArray();
+			QuestGame.Click(menu[entry].gameObject);
+		}
+
+		/// <summary>The catalog's thumbs of that name, in the list's order.</summary>
+		static UnityEngine.Transform[] Thumbs(string name)
 		{
 			return UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>()
-				.Where(x => x.name == name && x.parent.name == "ThumbGrid" && x.gameObject.activeInHierarchy && !x.Find(at + "Unknown").gameObject.activeSelf)
-				.OrderBy(x => x.Find(at + "No/Num").GetComponent<UILabel>().text).ToArray();
+				.Where(x => x.name == name && x.parent.name == "ThumbGrid" && x.gameObject.activeInHierarchy).OrderBy(x => x.GetSiblingIndex()).ToArray();
+		}
+
+		/// <summary>Those whose Unknown (under at) is hidden.</summary>
+		static UnityEngine.Transform[] KnownThumbs(string name, string at)
+		{
+			return Thumbs(name).Where(x => !x.Find(at + "Unknown").gameObject.activeSelf).ToArray();
 		}
 
 		/// <summary>

@@ -14,6 +14,8 @@ namespace GameServer
 		{
 			public uint battleUid;
 			public int battleParty = -1;
+			/// <summary>The enemies (eEnemy) that the player's won battles beat, for the catalog.</summary>
+			public readonly HashSet<int> beatenEnemies = new HashSet<int>();
 		}
 
 		/// <summary>A battle of the quest being played, against the party of the field that the request names.</summary>
@@ -29,7 +31,7 @@ namespace GameServer
 
 		/// <summary>
 		/// A won battle gives the party's drops (handed over with the quest's end) and its enemies'
-		/// exp to the samurai of the deck.
+		/// exp to the samurai of the deck, and its enemies count as beaten.
 		/// </summary>
 		[Api("api/v1/battle/end")]
 		Reply BattleEnd(Player player, Dictionary<string, JsonElement> request)
@@ -42,6 +44,7 @@ namespace GameServer
 			if (Number(request, "result") == BattleWin)
 			{
 				Party(QuestField(run.quest), run.difficulty, player.battleParty, enemies, drops);
+				player.beatenEnemies.UnionWith(enemies);
 				run.samuraiExp += enemies.Sum(EnemyExp);
 				run.drops.AddRange(drops);
 			}

@@ -91,7 +91,8 @@ namespace GameServer
 
 		/// <summary>
 		/// The catalog: a bit per ID (cFlag) of each samurai (material samurai among the items
-		/// too), weapon and item the player holds or has held; enemies by sort number, none here.
+		/// too), weapon and item the player holds or has held; a byte per catalog number (SortNo)
+		/// of the enemies he has beaten, a bit per element (cBook.getEnemy).
 		/// </summary>
 		[Api("api/v1/book/get")]
 		Reply BookGet(Player player, Dictionary<string, JsonElement> request)
@@ -108,7 +109,7 @@ namespace GameServer
 					player.seenItems[Field(item, "Category")] = new HashSet<long>();
 				player.seenItems[Field(item, "Category")].Add(Field(item, "ID"));
 			}
-			Dictionary<string, object> book = new Dictionary<string, object> { { "Samurai", Flags(player.seenSamurai) }, { "Weapon", Flags(player.seenWeapons) }, { "Enemy", new object[0] } };
+			Dictionary<string, object> book = new Dictionary<string, object> { { "Samurai", Flags(player.seenSamurai) }, { "Weapon", Flags(player.seenWeapons) }, { "Enemy", EnemyFlags(player.beatenEnemies) } };
 			foreach (KeyValuePair<string, long> category in ItemCategories)
 				book[category.Key] = Flags(player.seenItems.ContainsKey(category.Value) ? player.seenItems[category.Value] : new HashSet<long>());
 			return Json(Ok(new Dictionary<string, object> { { "book", book } }));
@@ -173,6 +174,19 @@ namespace GameServer
 		/// <summary>The catalog's item lists and the eItemCategory values they stand for.</summary>
 		static readonly Dictionary<string, long> ItemCategories = new Dictionary<string, long> {
 			{ "BoostItem", 1 }, { "MobileItem", 2 }, { "EquipItem", 3 }, { "MaterialItem", 4 }, { "SamuraiParts", 5 }, { "WeaponProgressItem", 16 } };
+
+		static List<object> EnemyFlags(IEnumerable<int> enemies)
+		{
+			Dictionary<int, EnemyRow> rows = EnemyRows();
+			List<object> flags = new List<object>();
+			foreach (EnemyRow row in enemies.Where(rows.ContainsKey).Select(x => rows[x]).Where(x => x.sortNo > 0))
+			{
+				while (flags.Count <= row.sortNo)
+					flags.Add(0L);
+				flags[row.sortNo] = (long)flags[row.sortNo] | (1L << row.element);
+			}
+			return flags;
+		}
 
 		static List<object> Flags(IEnumerable<long> ids)
 		{

@@ -83,10 +83,10 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>A row of the Enemy table (cEnemyData.load): HP, attack, defence, exp and the first action.</summary>
+		/// <summary>A row of the Enemy table (cEnemyData.load): its element and catalog number, HP, attack, defence, exp and the first action.</summary>
 		public sealed class EnemyRow
 		{
-			public int hp, atk, def, exp, action;
+			public int element, sortNo, hp, atk, def, exp, action;
 		}
 
 		/// <summary>The enabled rows of the Enemy table by their ID (eEnemy); a disabled row holds only the common part.</summary>
@@ -100,10 +100,13 @@ namespace GameServer
 				{
 					table.Skip(7);
 					bool enabled = table.Byte() == 1;
-					table.Skip(8);
+					table.Skip(1);
+					int element = table.Byte();
+					table.Skip(4);
+					int sortNo = table.UShort();
 					if (!enabled)
 						continue;
-					EnemyRow row = new EnemyRow { hp = table.Int() };
+					EnemyRow row = new EnemyRow { element = element, sortNo = sortNo, hp = table.Int() };
 					table.Skip(4);
 					row.atk = table.Int();
 					row.def = table.Int();

@@ -238,7 +238,8 @@ namespace Samurai.Tests
 		/// The unit list's material tab opens the gift box's material samurai in its detail, with
 		/// its name. The catalog's samurai list shows the samurai that the player holds (the new
 		/// player's No0001, and the gift box's material No0003 among his items) and keeps the
-		/// others of the master data unknown; the material samurai opens in the same detail.
+		/// others of the master data unknown; the material samurai opens in the same detail. Its
+		/// enemies are those that the player's won battles beat: quest 1's boss.
 		/// </summary>
 		[Fact]
 		public void CatalogShowsTheSamuraiThePlayerHas()
@@ -255,6 +256,23 @@ namespace Samurai.Tests
 			HomePlayer.Until(() => player.Shows("UIUnitDetail2D/Name", "CommonSamuraiName0003"));
 			player.Tap("UIUnitStatusDetail/Return");
 			HomePlayer.Until(() => HomePlayer.Find("UIUnitStatusDetail/Return") == null);
+			// Quest 1 entered as the quest select enters it, and its boss beaten.
+			HomePlayer.Run(Samurai.App.Home.cQuestEntryUtil.GotoField(1, eQuestDifficulty.Normal, null, false));
+			QuestGame.Until(() => SceneManager.GetActiveScene().name == "FieldMain" && QuestGame.Input != null && QuestGame.Input.Enable, 60);
+			QuestGame.Frames(150);
+			QuestGame.Touch("UIMain/Touch");
+			QuestGame.Touch("UIMain/Touch");
+			player.Tap("UIMain/StepR");
+			player.Tap("UIMain/StepL");
+			for (int i = 0; i < 4; i++)
+				QuestGame.Touch("UIMain/Touch");
+			QuestGame.Until(() =>
+			{
+				if (HomePlayer.Find("UITargetOne/Button") != null)
+					QuestGame.Click(HomePlayer.Find("UITargetOne/Button"));
+				QuestGame.Frames(60);
+				return SceneManager.GetActiveScene().name == "FieldResult";
+			}, 180);
 			player.Scene("HomeCatalog");
 			// The menu's second entry is the samurai's.
 			CatalogMenu(1);
@@ -282,6 +300,15 @@ namespace Samurai.Tests
 			QuestGame.Click(items[0].gameObject);
 			HomePlayer.Until(() => player.Shows("CommonBoostItemName001") && player.Shows("3/999"));
 			player.Tap("UIItemDetail/Return");
+			HomePlayer.Until(() => HomePlayer.Find("UIItemDetail/Return") == null);
+
+			// The enemies page knows quest 1's boss (No.002) only.
+			player.Tap("UICatalog/BtnBack");
+			CatalogMenu(5);
+			HomePlayer.Until(() => HomePlayer.Find("ThumbGrid/EnemyThumb") != null);
+			HomePlayer.Frames(60);
+			UnityEngine.Transform[] enemies = KnownThumbs("EnemyThumb", "Container/");
+			Assert.Equal(new[] { "002" }, enemies.Select(x => x.Find("Container/No/Num").GetComponent<UILabel>().text));
 		}
 
 		/// <summary>Picks an entry of the catalog's menu once it shows.</summary>

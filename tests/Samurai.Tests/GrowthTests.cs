@@ -239,7 +239,7 @@ namespace Samurai.Tests
 		/// its name. The catalog's samurai list shows the samurai that the player holds (the new
 		/// player's No0001, and the gift box's material No0003 among his items) and keeps the
 		/// others of the master data unknown; the material samurai opens in the same detail. Its
-		/// enemies are those that the player's won battles beat: quest 1's boss.
+		/// enemies are those that the player's won battles beat: quest 1's boss, which opens.
 		/// </summary>
 		[Fact]
 		public void CatalogShowsTheSamuraiThePlayerHas()
@@ -302,13 +302,17 @@ namespace Samurai.Tests
 			player.Tap("UIItemDetail/Return");
 			HomePlayer.Until(() => HomePlayer.Find("UIItemDetail/Return") == null);
 
-			// The enemies page knows quest 1's boss (No.002) only.
+			// The enemies page knows quest 1's boss (No.002) only, and it opens in its detail.
 			player.Tap("UICatalog/BtnBack");
 			CatalogMenu(5);
 			HomePlayer.Until(() => HomePlayer.Find("ThumbGrid/EnemyThumb") != null);
 			HomePlayer.Frames(60);
 			UnityEngine.Transform[] enemies = KnownThumbs("EnemyThumb", "Container/");
 			Assert.Equal(new[] { "002" }, enemies.Select(x => x.Find("Container/No/Num").GetComponent<UILabel>().text));
+			QuestGame.Click(enemies[0].gameObject);
+			HomePlayer.Until(() => player.Shows("UICatalogDetailEnemyProfile/Name", "CommonEnemyName002"));
+			player.Tap("UIUnitStatusDetail/Return");
+			HomePlayer.Until(() => HomePlayer.Find("ThumbGrid/EnemyThumb") != null);
 		}
 
 		/// <summary>Picks an entry of the catalog's menu once it shows.</summary>

@@ -425,9 +425,9 @@ namespace Samurai.App.Common
             m_ReqActorDestroy = false;
             m_actorLoading = true;
 
-            // Normal enemies use a per-figure controller name padded to four digits (figure 7
-            // gives ...Enemy0007); all other figures share the samurai controller.
-            string enemy_name = string.Format("Battle.cMbActorControllerEnemy{0:D4}", (int)enemy.Data.Figure);
+            // Normal enemies use their figure's controller class, as the battle does; samurai
+            // figures share the samurai controller.
+            string enemy_name = string.Format("Battle.{0}", m_ParentScene.ParamManager.getEnemyFigureData(enemy.Data.Figure).ClassName);
             if (enemy.Data.Figure == eEnemyFigure.Samurai)
             {
                 enemy_name = "Battle.cMbActorControllerEnemySamurai";

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: samurai growth (compose, evolve, grade up), training, the spa, runes and the party, answered from the player's state.
+// Stand-in for the game's servers: samurai growth (compose, evolve, grade up), training, the spa, runes, the party and the sale, answered from the player's state.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -420,6 +420,54 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// The units that may leave the player, one a serial: his own units in no deck, not locked and
+		/// not in training, or one of a material stack's a serial; null when one may not.
+		/// </summary>
+		static List<Dictionary<string, object>> Leaving(Player player, long[] serials)
+		{
+			if (serials.Length == 0 || Feed(player, serials) == null)
+				return null;
+			HashSet<long> decked = new HashSet<long>(player.List("Deck").Cast<Dictionary<string, object>>()
+				.SelectMany(x => ((IEnumerable<object>)x["Samurai"]).Concat((IEnumerable<object>)x["Sub"])).Select(x => Convert.ToInt64(x.ToString())));
+			List<Dictionary<string, object>> units = serials.Select(x => x < MaterialSerialBase ? FindSerial(player, "SamuraiList", x)
+				: Complete(new Dictionary<string, object> { { "ID", x - MaterialSerialBase } })).ToList();
+			if (serials.Where((x, i) => x < MaterialSerialBase && (decked.Contains(x) || Field(units[i], "Team") != 0 || Field(units[i], "Training") != 0)).Any())
+				return null;
+			return units;
+		}
+
+		/// <summary>The units go for the price that the game shows (SalePrice).</summary>
+		[Api("api/v1/samurai/sell")]
+		Reply SamuraiSell(Player player, Dictionary<string, JsonElement> request)
+		{
+			long[] serials = Numbers(request, "Serials");
+			List<Dictionary<string, object>> units = Leaving(player, serials);
+			if (units == null)
+				return Refuse();
+			UseFeed(player, serials);
+			player.param["Money"] = player.Number("Money") + units.Sum(SalePrice);
+			return Json(Ok(new Dictionary<string, object> { { "kunoichi", new object[0] }, { "money", player.Number("Money") } }));
+		}
+
+		/// <summary>
+		/// A unit's sale price as cSamurai.SellPrice counts it: the Constants table's level, grow,
+		/// equip-comp and luck expressions of the unit, put into the price expression with the
+		/// rarity's factor.
+		/// </summary>
+		static long SalePrice(Dictionary<string, object> samurai)
+		{
+			int[] rareFactor;
+			string[] expressions = SaleExpressions(out rareFactor);
+			int level = Samurai.cMath.EvaluateInteger(expressions[1].Replace("Level", Field(samurai, "Level").ToString()));
+			int grow = Samurai.cMath.EvaluateInteger(expressions[2].Replace("GrowCount", Field(samurai, "Rank").ToString()));
+			int equipComp = Samurai.cMath.EvaluateInteger(expressions[3].Replace("CompCount", Field(samurai, "EquipComp").ToString()));
+			int luck = Samurai.cMath.EvaluateInteger(expressions[4].Replace("Luck", Field(samurai, "Luck").ToString()));
+			return Samurai.cMath.EvaluateInteger(expressions[0].Replace("LevelParam", level.ToString()).Replace("GrowParam", grow.ToString())
+				.Replace("EquipCompParam", equipComp.ToString()).Replace("LuckParam", luck.ToString())
+				.Replace("RarityParam", rareFactor[SamuraiData(Field(samurai, "ID")).rare].ToString()));
+		}
+
+		/// <summary>
 		/// A samurai as cSamuraiParam reads it: the fields a unit of the state lacks get their
 		/// starting values (six equip slots, seven commands).
 		/// </summary>
@@ -491,6 +539,32 @@ namespace GameServer
 				for (int i = 0; i < values.Length; i++)
 					values[i] = table.Int();
 				return values;
+			}
+		}
+
+		/// <summary>
+		/// The samurai sale block of the Constants table (cConstantsSamuraiSell.load, after the
+		/// battle constants and the seven tables of counts and limits): the price, level, grow,
+		/// equip-comp and luck expressions, and a factor for each of eight rarities (those past the
+		/// table's count take its last).
+		/// </summary>
+		static string[] SaleExpressions(out int[] rareFactor)
+		{
+			using (MasterTable table = MasterTable.Open("Constants"))
+			{
+				Action tables = () => table.Skip(4 * table.Int());
+				table.Skip(4 * 4 + 2048 + 4 * 2048 + 5 * 8 + 5 * 8 + 8 * 4 + 15 * 4 + 6);
+				for (int i = 0; i < 6; i++) tables();
+				table.Skip(2116 + 7 * 15 * 4 + 2048 + 270 * 4 + 4 * 13 * 3 * 4);
+				for (int i = 0; i < 7; i++) tables();
+				string[] expressions = new string[5];
+				for (int i = 0; i < expressions.Length; i++)
+					expressions[i] = table.Text(1024);
+				int count = Math.Min(table.Int(), 8);
+				rareFactor = new int[8];
+				for (int i = 0; i < rareFactor.Length; i++)
+					rareFactor[i] = i < count ? table.Int() : rareFactor[count - 1];
+				return expressions;
 			}
 		}
 

@@ -1,5 +1,7 @@
 using System.Linq;
+using Samurai.App;
 using Samurai.App.Common;
+using Samurai.Network;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -17,6 +19,13 @@ namespace Samurai.Tests
 		static string Label(string path)
 		{
 			return HomePlayer.Find(path).GetComponent<UILabel>().text;
+		}
+
+		/// <summary>The unit list's cells that show a samurai, in the order of the list.</summary>
+		internal static UnityEngine.GameObject[] Items()
+		{
+			return UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>().Where(x => x.name == "Item(Clone)" && x.parent.name == "Grid" && x.gameObject.activeInHierarchy)
+				.Select(x => x.gameObject).ToArray();
 		}
 
 		/// <summary>The gift box's gems pay for a draw at the gacha; the count of samurai before it.</summary>
@@ -62,7 +71,9 @@ namespace Samurai.Tests
 		/// <summary>
 		/// A samurai drawn at the gacha, picked in the samurai tab after the material tab, is the material
 		/// of the first one's upgrade: it is gone (the material samurai stay), the first one gains the level
-		/// its exp gives and the money goes down by the cost that the dialog showed.
+		/// its exp gives and the money goes down by the cost that the dialog showed. The other samurai
+		/// sells from the unit list for the price that its dialog shows, and the server refuses to buy him
+		/// once more.
 		/// </summary>
 		[Fact]
 		public void UpgradeFromTheUnitListUsesUpTheMaterialAndItsCost()
@@ -81,6 +92,32 @@ namespace Samurai.Tests
 			Assert.Equal(2, player.Player.getSamuraiCount(Material));
 			// The drawn No0001's 100 exp are the Exp table's level 2.
 			Assert.Contains(2, player.Player.SamuraiList.Cast<cSamurai>().Select(samurai => samurai.Level));
+
+			// The other samurai, in no deck, sells from the unit list: the money rises by the price that
+			// its dialog shows.
+			player.Tap("UIStrengtheningConfirmDlg/ButtonClose");
+			player.Tap("UIUnitGrowthDetailBase/BtReturn");
+			player.Tap("UIUnitSamuraiSell/BtnSell");
+			QuestGame.Click(Items()[1]);
+			HomePlayer.Frames(30);
+			player.Tap("UIUnitSamuraiSell/BtnExec");
+			HomePlayer.Until(() => HomePlayer.Find("UIUnitSamuraiSellDialog/GetMoney") != null);
+			int price = int.Parse(Label("UIUnitSamuraiSellDialog/GetMoney"));
+			Assert.True(price > 0);
+			money = player.Player.Money;
+			uint[] serials = player.Player.SamuraiList.Select(x => x.Serial).ToArray();
+			player.Tap("UIUnitSamuraiSellDialog/YesButton");
+			HomePlayer.Until(() => player.Player.SamuraiList.Count == count - 1);
+			Assert.Equal(money + price, player.Player.Money);
+			player.Tap("CommonDialog/Window/BottomParts/Agree/AgreeButton");
+			// The server refuses a sale of the samurai that the player no longer owns.
+			uint sold = serials.First(x => player.Player.findSamurai(x) == null);
+			bool done = false;
+			cGameManager.StartCoroutine(QuestGame.Finish(player.Game.ParamManager.GameServer.sellSamurai(new[] { sold }, price), () => done = true));
+			player.Tap("CommonDialog/Window/BottomParts/Agree/AgreeButton");
+			HomePlayer.Until(() => done);
+			Assert.NotEqual(eApiResponseCode.OK, player.Game.ParamManager.GameServer.ResponseCode);
+			Assert.Equal(money + price, player.Player.Money);
 		}
 
 		/// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: samurai growth (compose, evolve, grade up), training, the spa, runes, the party and the sale, answered from the player's state.
+// Stand-in for the game's servers: samurai growth (compose, evolve, grade up), training, the spa, runes, the party, sale and disassembly, answered from the player's state.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -450,6 +450,40 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// The units go for the skill coins that the game shows (SkillCoinPrice) and the parts of
+		/// each, the parts bonus of its lowest rarity (Constants) where it gives any.
+		/// </summary>
+		[Api("api/v1/samurai/disassembly")]
+		Reply SamuraiDisassembly(Player player, Dictionary<string, JsonElement> request)
+		{
+			long[] serials = Numbers(request, "Serials");
+			List<Dictionary<string, object>> units = Leaving(player, serials);
+			if (units == null)
+				return Refuse();
+			UseFeed(player, serials);
+			List<object> items = new List<object> { Give(player, CategorySkillCoin, 0, (uint)units.Sum(SkillCoinPrice)) };
+			int[] bonus = LevelupTable(PartsBonus);
+			foreach (SamuraiRow row in units.Select(x => SamuraiData(Field(x, "ID"))))
+			{
+				int count = bonus.ElementAtOrDefault(Kin(row).Min(x => x.rare));
+				if (count > 0)
+					items.Add(Give(player, CategoryParts, (uint)row.parts, (uint)count));
+			}
+			return Json(Ok(new Dictionary<string, object> { { "Items", items }, { "Presents", new object[0] }, { "SkillCoin", player.Number("SkillCoin") } }));
+		}
+
+		/// <summary>The rows of the Samurai table of the row's SortNo (its forms).</summary>
+		static List<SamuraiRow> Kin(SamuraiRow row)
+		{
+			List<SamuraiRow> rows = new List<SamuraiRow>();
+			SamuraiRow other;
+			for (long id = 1; (other = SamuraiData(id)) != null; id++)
+				if (other.sortNo == row.sortNo)
+					rows.Add(other);
+			return rows;
+		}
+
+		/// <summary>
 		/// A unit's sale price as cSamurai.SellPrice counts it: the Constants table's level, grow,
 		/// equip-comp and luck expressions of the unit, put into the price expression with the
 		/// rarity's factor.
@@ -465,6 +499,36 @@ namespace GameServer
 			return Samurai.cMath.EvaluateInteger(expressions[0].Replace("LevelParam", level.ToString()).Replace("GrowParam", grow.ToString())
 				.Replace("EquipCompParam", equipComp.ToString()).Replace("LuckParam", luck.ToString())
 				.Replace("RarityParam", rareFactor[SamuraiData(Field(samurai, "ID")).rare].ToString()));
+		}
+
+		/// <summary>
+		/// A unit's skill coins as cSamurai.DisassemblySkillCoinPrice counts them: the Constants
+		/// table's skill coin expression with its constants (cEvalDefineSkillCoin.EvalConvert), for the
+		/// lowest rarity of the unit's forms, the special of its rarest form, and the exp of its
+		/// commands 2 to 4 and of its special that its row holds.
+		/// </summary>
+		static long SkillCoinPrice(Dictionary<string, object> samurai)
+		{
+			string expression;
+			int[] constants = SkillCoinConstants(out expression);
+			SamuraiRow row = SamuraiData(Field(samurai, "ID"));
+			List<SamuraiRow> kin = Kin(row);
+			int rare = kin.Min(x => x.rare);
+			bool ougi = kin.First(x => x.rare == kin.Max(y => y.rare)).commandAction[5] != 0;
+			List<long> exp = ((IEnumerable<object>)Complete(samurai)["CommandExp"]).Select(x => Convert.ToInt64(x.ToString())).ToList();
+			long skills = new[] { 2, 3, 4 }.Where(i => row.commandAction[i] != 0).Sum(i => exp.ElementAtOrDefault(i));
+			long special = row.commandAction[5] != 0 ? exp.ElementAtOrDefault(5) : 0;
+			expression = expression.Replace("SKILL_COIN_SAMURAI_BASE", constants[0].ToString())
+				.Replace("SKILL_COIN_SAMURAI_RARE", (rare < 5 ? constants[1 + rare] : 0).ToString())
+				.Replace("SKILL_COIN_OUGI_FLAG", constants[ougi ? 6 : 7].ToString())
+				.Replace("SKILL_COIN_SKILL_BASE", constants[8].ToString())
+				.Replace("SumExpCommandSkills", skills.ToString())
+				.Replace("SKILL_COIN_SKILL_RARE", (rare < 5 ? constants[9 + rare] : 0).ToString())
+				.Replace("SKILL_COIN_SKILL_EXP_BASE", constants[14].ToString())
+				.Replace("SKILL_COIN_OUGI_BASE", constants[15].ToString())
+				.Replace("ExpOugi", special.ToString())
+				.Replace("SKILL_COIN_OUGI_EXP_BASE", constants[16].ToString());
+			return (int)Samurai.cMath.Evaluate(expression);
 		}
 
 		/// <summary>
@@ -497,8 +561,8 @@ namespace GameServer
 		/// <summary>What the growth rules read of a row of the Samurai table (cSamuraiData.load, 186 bytes a row).</summary>
 		sealed class SamuraiRow
 		{
-			public int nextId, feedType, rare;
-			public readonly int[] rarityUpFeed = new int[5], equipComp = new int[13];
+			public int parts, nextId, feedType, rare, sortNo;
+			public readonly int[] rarityUpFeed = new int[5], equipComp = new int[13], commandAction = new int[7];
 		}
 
 		static SamuraiRow SamuraiData(long id)
@@ -507,20 +571,25 @@ namespace GameServer
 			{
 				if (table == null || id <= 0 || id >= table.Int())
 					return null;
-				table.Skip((int)id * 186 + 11);
-				SamuraiRow row = new SamuraiRow { nextId = table.UShort() };
+				table.Skip((int)id * 186 + 9);
+				SamuraiRow row = new SamuraiRow { parts = table.UShort(), nextId = table.UShort() };
 				for (int i = 0; i < row.rarityUpFeed.Length; i++)
 					row.rarityUpFeed[i] = table.UShort();
 				for (int i = 0; i < row.equipComp.Length; i++)
 					row.equipComp[i] = table.UShort();
-				table.Skip(115 - 49);
+				table.Skip(14 * 2);
+				for (int i = 0; i < row.commandAction.Length; i++)
+					row.commandAction[i] = table.UShort();
+				table.Skip(115 - 91);
 				row.feedType = table.Byte();
 				row.rare = table.Byte();
+				table.Skip(5);
+				row.sortNo = table.UShort();
 				return row;
 			}
 		}
 
-		const int EquipCompCost = 0, RarityUpCost = 2, CompositeCost1 = 3;
+		const int EquipCompCost = 0, PartsBonus = 1, RarityUpCost = 2, CompositeCost1 = 3;
 
 		/// <summary>
 		/// One of the int tables that end cConstantsSamuraiLevelupData in the Constants table (equip
@@ -538,6 +607,27 @@ namespace GameServer
 				int[] values = new int[table.Int()];
 				for (int i = 0; i < values.Length; i++)
 					values[i] = table.Int();
+				return values;
+			}
+		}
+
+		/// <summary>
+		/// The samurai skill coin block of the Constants table (cConstantsSamuraiSkillCoinData.load,
+		/// after the level-up tables): its 17 constants (samurai base, five samurai rarities, special
+		/// on and off, skill base, five skill rarities, skill exp base, special base, special exp base)
+		/// and its expression.
+		/// </summary>
+		static int[] SkillCoinConstants(out string expression)
+		{
+			using (MasterTable table = MasterTable.Open("Constants"))
+			{
+				table.Skip(4 * 4 + 2048 + 4 * 2048 + 5 * 8 + 5 * 8 + 8 * 4 + 15 * 4 + 6);
+				for (int i = 0; i < 6; i++)
+					table.Skip(4 * table.Int());
+				int[] values = new int[17];
+				for (int i = 0; i < values.Length; i++)
+					values[i] = table.Int();
+				expression = table.Text(1024);
 				return values;
 			}
 		}

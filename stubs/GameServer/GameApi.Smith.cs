@@ -75,7 +75,7 @@ namespace GameServer
 			return rows;
 		}
 
-		const int CategoryEquip = 3, CategoryMaterial = 4;
+		const int CategoryEquip = 3, CategoryMaterial = 4, CategoryParts = 5;
 
 		static Dictionary<string, object> OwnedItem(Player player, int category, long id)
 		{

@@ -295,7 +295,8 @@ namespace Samurai.Tests
 
 		/// <summary>
 		/// With the money spent at the pharmacy, the upgrade's cost is more than the player has:
-		/// the game's own check shows its shortage dialog and the material stays.
+		/// the game's own check shows its shortage dialog and the material stays. The drawn samurai is
+		/// then disassembled for the skill coins that its dialog and its result show.
 		/// </summary>
 		[Fact]
 		public void UpgradeThePlayerCannotPayIsRefused()
@@ -317,6 +318,25 @@ namespace Samurai.Tests
 			HomePlayer.Frames(60);
 			Assert.Equal(count + 1, player.Player.SamuraiList.Count);
 			Assert.Equal(money, player.Player.Money);
+
+			player.Tap("CommonDialog/Window/BottomParts/Agree/AgreeButton");
+			player.Tap("UIStrengtheningConfirmDlg/ButtonClose");
+			// The drawn samurai, in no deck, is disassembled for the skill coins that its dialog shows,
+			// and its result shows what it gave.
+			player.Tap("UIUnitGrowthDetailBase/BtReturn");
+			player.Tap("UIUnitSamuraiSell/BtnDisassembly");
+			QuestGame.Click(Items()[2]);
+			HomePlayer.Frames(30);
+			player.Tap("UIUnitSamuraiSell/BtnExec");
+			HomePlayer.Until(() => HomePlayer.Find("UIUnitSamuraiDisassemblyDialog/Value") != null);
+			Assert.Equal("100", Label("UIUnitSamuraiDisassemblyDialog/Value"));
+			int coins = player.Player.SkillCoin;
+			player.Tap("UIUnitSamuraiDisassemblyDialog/Yes");
+			HomePlayer.Until(() => HomePlayer.Find("UIUnitSamuraiDisassemblyResult/Value") != null);
+			Assert.Equal("100", Label("UIUnitSamuraiDisassemblyResult/Value"));
+			Assert.Equal(coins + 100, player.Player.SkillCoin);
+			Assert.Equal(count, player.Player.SamuraiList.Count);
+			player.Tap("UIUnitSamuraiDisassemblyResult/Yes");
 		}
 
 		/// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the runes the player gets and their sale price, from the shipped Rune tables.
+// Stand-in for the game's servers: the runes the player gets, their favourite and their sale price, from the shipped Rune tables.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -61,6 +61,18 @@ namespace GameServer
 				{ "Slot", data == null ? 0 : data[0] }, { "SubEffects", new List<object>() }, { "Favorite", false } };
 			player.List("Runes").Add(rune);
 			return rune;
+		}
+
+		/// <summary>The rune's favourite, kept for player/param and rune/params.</summary>
+		[Api("api/v1/rune/favorite")]
+		Reply RuneFavorite(Player player, Dictionary<string, JsonElement> request)
+		{
+			Dictionary<string, object> rune = FindSerial(player, "Runes", Number(request, "Rune"));
+			JsonElement favorite;
+			if (rune == null || !request.TryGetValue("Favorite", out favorite) || (favorite.ValueKind != JsonValueKind.True && favorite.ValueKind != JsonValueKind.False))
+				return Refuse();
+			rune["Favorite"] = favorite.GetBoolean();
+			return Json(Ok(new Dictionary<string, object>()));
 		}
 
 		[Api("api/v1/rune/params")]

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: samurai growth (compose, evolve, grade up), training, the spa, runes, the party, sale and disassembly, answered from the player's state.
+// Stand-in for the game's servers: samurai growth (compose, evolve, grade up), training, the spa, runes, the party, the lock, sale and disassembly, answered from the player's state.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -416,6 +416,17 @@ namespace GameServer
 			while (decks.Count <= index)
 				decks.Add(new Dictionary<string, object> { { "Samurai", new List<object>() }, { "Sub", new List<object>() } });
 			decks[index] = new Dictionary<string, object> { { "Samurai", samurai.Cast<object>().ToList() }, { "Sub", sub.Cast<object>().ToList() } };
+			return Json(Ok(new Dictionary<string, object>()));
+		}
+
+		/// <summary>The unit's lock (its team: 0 none, else locked), kept for player/param.</summary>
+		[Api("api/v1/samurai/team")]
+		Reply SamuraiTeam(Player player, Dictionary<string, JsonElement> request)
+		{
+			Dictionary<string, object> samurai = FindSerial(player, "SamuraiList", Number(request, "samurai"));
+			if (samurai == null)
+				return Refuse();
+			samurai["Team"] = Number(request, "team");
 			return Json(Ok(new Dictionary<string, object>()));
 		}
 

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the smith (compose, evolve, repair, drill list) and weapon sales, answered from the player's state.
+// Stand-in for the game's servers: the smith (compose, evolve, repair, drill list), weapon favourites and weapon sales, answered from the player's state.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -198,6 +198,17 @@ namespace GameServer
 			List<object> weapons = (Text(request, "serial") ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries)
 				.Select(x => (object)FindSerial(player, "WeaponList", long.Parse(x))).Where(x => x != null).ToList();
 			return Json(Ok(new Dictionary<string, object> { { "param", weapons } }));
+		}
+
+		/// <summary>The weapon's favourite (its team: 0 none, else a favourite), kept for player/param and weapon/params.</summary>
+		[Api("api/v1/weapon/team")]
+		Reply WeaponTeam(Player player, Dictionary<string, JsonElement> request)
+		{
+			Dictionary<string, object> weapon = FindSerial(player, "WeaponList", Number(request, "weapon"));
+			if (weapon == null)
+				return Refuse();
+			weapon["Team"] = Number(request, "team");
+			return Json(Ok(new Dictionary<string, object>()));
 		}
 
 		/// <summary>Sells weapons that no samurai holds for their prices (the Constants' sell price).</summary>

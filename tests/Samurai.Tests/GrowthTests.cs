@@ -73,7 +73,7 @@ namespace Samurai.Tests
 		/// of the first one's upgrade: it is gone (the material samurai stay), the first one gains the level
 		/// its exp gives and the money goes down by the cost that the dialog showed. The other samurai
 		/// sells from the unit list for the price that its dialog shows, and the server refuses to buy him
-		/// once more.
+		/// once more; the gift box rune's favourite is kept for the next sign-in.
 		/// </summary>
 		[Fact]
 		public void UpgradeFromTheUnitListUsesUpTheMaterialAndItsCost()
@@ -118,6 +118,14 @@ namespace Samurai.Tests
 			HomePlayer.Until(() => done);
 			Assert.NotEqual(eApiResponseCode.OK, player.Game.ParamManager.GameServer.ResponseCode);
 			Assert.Equal(money + price, player.Player.Money);
+
+			// The gift box rune's favourite, from its detail in the rune list, is kept for the next sign-in.
+			player.Scene("HomeRuneList");
+			player.Tap("UIRuneList/List/ScrollView/Grid/ItemThumb(Clone)");
+			player.Tap("UIRuneDetail/FavButton");
+			HomePlayer.Until(() => player.Player.getRuneList()[0].Favorite);
+			HomePlayer.Run(player.Game.ParamManager.GameServer.syncPlayer());
+			Assert.True(player.Player.getRuneList()[0].Favorite);
 		}
 
 		/// <summary>
@@ -296,7 +304,8 @@ namespace Samurai.Tests
 		/// <summary>
 		/// With the money spent at the pharmacy, the upgrade's cost is more than the player has:
 		/// the game's own check shows its shortage dialog and the material stays. The drawn samurai is
-		/// then disassembled for the skill coins that its dialog and its result show.
+		/// then disassembled for the skill coins that its dialog and its result show, and the first
+		/// one's lock is kept for the next sign-in.
 		/// </summary>
 		[Fact]
 		public void UpgradeThePlayerCannotPayIsRefused()
@@ -319,8 +328,12 @@ namespace Samurai.Tests
 			Assert.Equal(count + 1, player.Player.SamuraiList.Count);
 			Assert.Equal(money, player.Player.Money);
 
+			// The first samurai's lock from his detail.
 			player.Tap("CommonDialog/Window/BottomParts/Agree/AgreeButton");
 			player.Tap("UIStrengtheningConfirmDlg/ButtonClose");
+			player.Tap("UIUnitGrowthDetailStatus/LockBtn");
+			HomePlayer.Until(() => player.Player.SamuraiList.Any(x => x.Favo));
+			uint locked = player.Player.SamuraiList.First(x => x.Favo).Serial;
 			// The drawn samurai, in no deck, is disassembled for the skill coins that its dialog shows,
 			// and its result shows what it gave.
 			player.Tap("UIUnitGrowthDetailBase/BtReturn");
@@ -337,6 +350,9 @@ namespace Samurai.Tests
 			Assert.Equal(coins + 100, player.Player.SkillCoin);
 			Assert.Equal(count, player.Player.SamuraiList.Count);
 			player.Tap("UIUnitSamuraiDisassemblyResult/Yes");
+			// The lock is kept at the next sign-in.
+			HomePlayer.Run(player.Game.ParamManager.GameServer.syncPlayer());
+			Assert.True(player.Player.findSamurai(locked).Favo);
 		}
 
 		/// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: samurai growth (compose, evolve, grade up), training, the spa, runes, the party, the lock, sale and disassembly, answered from the player's state.
+// Stand-in for the game's servers: samurai growth (compose, evolve, grade up), training, the spa, runes, the party, the weapon, the lock, sale and disassembly, answered from the player's state.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -416,6 +416,24 @@ namespace GameServer
 			while (decks.Count <= index)
 				decks.Add(new Dictionary<string, object> { { "Samurai", new List<object>() }, { "Sub", new List<object>() } });
 			decks[index] = new Dictionary<string, object> { { "Samurai", samurai.Cast<object>().ToList() }, { "Sub", sub.Cast<object>().ToList() } };
+			return Json(Ok(new Dictionary<string, object>()));
+		}
+
+		/// <summary>
+		/// The weapon goes to the unit and off the unit that held it; weapon 0 takes the unit's
+		/// weapon off.
+		/// </summary>
+		[Api("api/v1/samurai/weapon")]
+		Reply SamuraiWeapon(Player player, Dictionary<string, JsonElement> request)
+		{
+			Dictionary<string, object> samurai = FindSerial(player, "SamuraiList", Number(request, "samurai"));
+			long weapon = Number(request, "weapon");
+			if (samurai == null || (weapon != 0 && FindSerial(player, "WeaponList", weapon) == null))
+				return Refuse();
+			if (weapon != 0)
+				foreach (Dictionary<string, object> unit in player.List("SamuraiList").Cast<Dictionary<string, object>>().Where(x => Field(x, "Weapon") == weapon))
+					unit["Weapon"] = 0L;
+			samurai["Weapon"] = weapon;
 			return Json(Ok(new Dictionary<string, object>()));
 		}
 

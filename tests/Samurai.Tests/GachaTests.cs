@@ -1,3 +1,4 @@
+using System.Linq;
 using Samurai.App.Common;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -50,7 +51,9 @@ namespace Samurai.Tests
 
 		/// <summary>
 		/// The gift box's gems pay for a draw at the weapon gacha: its cut demo plays and the drawn
-		/// sword joins the player's weapons.
+		/// sword joins the player's weapons. A sword equipped on a samurai from his detail moves to
+		/// the other one through the disarm confirm; it stays his, as a sword's favourite stays, at
+		/// the next sign-in.
 		/// </summary>
 		[Fact]
 		public void WeaponGachaDrawPlaysItsCutAndTheSwordJoins()
@@ -78,6 +81,40 @@ namespace Samurai.Tests
 			Assert.Equal(gems - 50, player.Player.Gem);
 			HomePlayer.Frames(150);
 			player.Tap("ResultDlg/BtnResultOK");
+
+			// The first sword of a samurai's equipment select, confirmed, is his and shows on his detail.
+			player.Game.SceneManager.NextScene("HomeUnitGrowthDetail?FromGlobalMenu=1");
+			HomePlayer.Until(() => SceneManager.GetActiveScene().name == "HomeUnitGrowthDetail");
+			player.Tap("UIUnitList/List/Scroll View/Grid/Item(Clone)");
+			player.Tap("UIUnitGrowthDetailAccessory/WeaponButton");
+			player.Tap("UIUnitEquipmentSelect/Scroll View/Grid/ItemThumb");
+			player.Tap("UIUnitEquipChangeConfirmDlg/SimpleScale/BtnDecide");
+			HomePlayer.Until(() => player.Player.SamuraiList.Any(x => x.getWeapon() != null));
+			cSamurai holder = player.Player.SamuraiList.First(x => x.getWeapon() != null);
+			cWeapon sword = holder.getWeapon();
+			HomePlayer.Until(() => player.Shows("UIUnitGrowthDetailAccessory/WeaponName", sword.Data.Name));
+			// The other samurai takes it through the disarm confirm, which names its holder.
+			player.Tap("UIUnitGrowthDetailBase/BtReturn");
+			HomePlayer.Until(() => GrowthTests.Items().Length == 2);
+			QuestGame.Click(GrowthTests.Items()[1]);
+			player.Tap("UIUnitGrowthDetailAccessory/WeaponButton");
+			player.Tap("UIUnitEquipmentSelect/Scroll View/Grid/ItemThumb");
+			player.Tap("UIUnitEquipChangeConfirmDlg/SimpleScale/BtnDecide");
+			HomePlayer.Until(() => player.Shows("UIUnitEquipDisarmConfirmDlg/Name1", holder.Name));
+			player.Tap("UIUnitEquipDisarmConfirmDlg/BtnYes");
+			HomePlayer.Until(() => holder.getWeapon() == null && player.Player.SamuraiList.Any(x => x.getWeapon() == sword));
+			uint taker = player.Player.SamuraiList.First(x => x.getWeapon() == sword).Serial;
+
+			// A sword's favourite from its detail in the weapon list; both are kept for the next sign-in.
+			player.Scene("HomeWeaponList");
+			player.Tap("UIWeaponList/List/Grid/ItemThumb(Clone)");
+			player.Tap("UIWeaponDetailStatus/FavoBtn");
+			HomePlayer.Until(() => player.Player.WeaponList.Any(x => x.Favo));
+			uint favourite = player.Player.WeaponList.First(x => x.Favo).Serial;
+			HomePlayer.Run(player.Game.ParamManager.GameServer.syncPlayer());
+			Assert.Equal(sword.Serial, player.Player.findSamurai(taker).getWeapon().Serial);
+			Assert.Null(player.Player.findSamurai(holder.Serial).getWeapon());
+			Assert.True(player.Player.findWeapon(favourite).Favo);
 		}
 
 		/// <summary>

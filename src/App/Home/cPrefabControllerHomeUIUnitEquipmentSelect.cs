@@ -256,7 +256,7 @@ namespace Samurai.App.Home{
 					// tappable only if checkEquip allows them.
 					if( this.m_Samurai.getWeapon() == aWep ){
 						prm.ButtonMode = eBtnInputMode.TapDisable;
-					}else if( aWep.checkEquip( this.m_Samurai )==true ){
+					}else if( aWep.checkEquip( this.m_Samurai, true )==true ){
 						prm.ButtonMode = eBtnInputMode.Enable;
 					}else{
 						prm.ButtonMode = eBtnInputMode.TapDisable;
@@ -320,7 +320,7 @@ namespace Samurai.App.Home{
 				
 				if( this.m_Samurai.getWeapon() == weapon ){
 					prm.ButtonMode = eBtnInputMode.TapDisable;
-				}else if( weapon.checkEquip( this.m_Samurai )==true ){
+				}else if( weapon.checkEquip( this.m_Samurai, true )==true ){
 					prm.ButtonMode = eBtnInputMode.Enable;
 				}else{
 					prm.ButtonMode = eBtnInputMode.TapDisable;

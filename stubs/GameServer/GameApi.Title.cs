@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the title's answers (tutorial progress, sign-in with the day's login bonus, campaigns, official news, quest flags).
+// Stand-in for the game's servers: the title's answers (tutorial progress, sign-in with the day's login bonus, campaigns, official news, quest flags, the help pages).
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -25,6 +25,12 @@ namespace GameServer
 			(11, 0, 1000), (11, 0, 2000), (14, 0, 1), (11, 0, 3000), (11, 0, 4000), (11, 0, 5000), (14, 0, 3) };
 
 		const uint LoginBonusId = 1;
+
+		/// <summary>
+		/// The help pages' texts by their ID (cPrefabControllerCommonWebDetailDialog.InfoId plus 1: the tower,
+		/// the grade-up and the rune help), as plain placeholders.
+		/// </summary>
+		static readonly string[] g_information = { "Tower help text.", "Grade-up help text.", "Rune help text." };
 
 		[Api("api/v1/tutorial/get")]
 		Reply TutorialGet(Player player, Dictionary<string, JsonElement> request)
@@ -134,6 +140,17 @@ namespace GameServer
 		Reply OfficialInfoAppeal(Player player, Dictionary<string, JsonElement> request)
 		{
 			return Json(Ok(new Dictionary<string, object> { { "appealList", new List<object>() } }));
+		}
+
+		/// <summary>A help page: its text (detail type 2) by the request's Id.</summary>
+		[Api("api/v1/common/information")]
+		Reply CommonInformation(Player player, Dictionary<string, JsonElement> request)
+		{
+			long id = Number(request, "Id");
+			if (id < 1 || id > g_information.Length)
+				return Json(404, new Dictionary<string, object> { { "code", "NOT_FOUND" } });
+			return Json(Ok(new Dictionary<string, object> { { "Details", new List<object> {
+				new Dictionary<string, object> { { "Type", 2 }, { "Value", g_information[id - 1] } } } } }));
 		}
 	}
 }

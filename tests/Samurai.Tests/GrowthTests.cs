@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Samurai.App.Common;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -310,7 +312,8 @@ namespace Samurai.Tests
 		/// <summary>
 		/// The six equip items that the tutorial's foe drops are what No0001's first grade asks: one
 		/// fitted from its slot's craft tree, the others with the grade-up at the equip-all button,
-		/// which raises the grade shown over its last from 0 to 1.
+		/// which raises the grade shown over its last from 0 to 1. Before, the grade's and the rune's
+		/// help buttons each show their help text, which closes.
 		/// </summary>
 		[Fact]
 		public void SamuraiGradesUpWithTheTutorialsEquipItems()
@@ -318,8 +321,19 @@ namespace Samurai.Tests
 			using (LocalGame game = new LocalGame())
 			{
 				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_SamuraiMenu\ntap Btn_UnitList\nscreen\ntap Item(Clone)\nscreen\nscreen\n"
+					+ "tap UIUnitGrowthDetailAccessory/GradeHelpButton\nscreen\ntap WebDetailDialog/BackButton\nscreen\n"
+					+ "tap UIUnitGrowthDetailAccessory/RuneHelpButton\nscreen\ntap WebDetailDialog/BackFilter\nscreen\n"
 					+ "tap Slot0/0/Button\nscreen\ntap UIUnitCraftTreeDlg/BtnAdd\nscreen\nscreen\ntap UIUnitGrowthDetailAccessory/EquipAll\nscreen\n"
 					+ "tap UIUnitEquipAllConfirmDialog/OkButton\nscreen\nscreen\nscreen\nquit\n");
+				Func<string, string> shown = tap =>
+				{
+					int at = Regex.Match(log, @"tap [^\n]*" + tap + "\n").Index;
+					return log.Substring(at, log.IndexOf("\ntap ", at) + 1 - at);
+				};
+				Assert.Contains("  label Grade-up help text.\n", shown("GradeHelpButton"));
+				Assert.DoesNotContain("button UI_Over Root/WebDetailDialog/", shown("WebDetailDialog/BackButton"));
+				Assert.Contains("  label Rune help text.\n", shown("RuneHelpButton"));
+				Assert.DoesNotContain("button UI_Over Root/WebDetailDialog/", shown("WebDetailDialog/BackFilter"));
 				string after = log.Substring(log.IndexOf("tap UI_Over Root/UIUnitEquipAllConfirmDialog/OkButton"));
 				Assert.Contains("  label 0\n  label /11\n", log.Substring(0, log.Length - after.Length));
 				Assert.Contains("  label 1\n  label /11\n", after);

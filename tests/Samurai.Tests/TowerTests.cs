@@ -227,7 +227,7 @@ namespace Samurai.Tests
 		/// <summary>
 		/// A new player's samurai wins the first floor's battle; back at the tower his cure is
 		/// refused for want of gems. At the next start the tower shows the second floor to climb,
-		/// and the gift box's gems pay for the cure.
+		/// its help shows its text and closes, and the gift box's gems pay for the cure.
 		/// </summary>
 		[Fact]
 		public void TowerFloorWonIsKeptAtTheNextStartAndItsCureIsPaidInGems()
@@ -245,8 +245,13 @@ namespace Samurai.Tests
 
 				log = game.Start(data, "tap StartButton\nscreen\ntap ButtonRoot/Button\nscreen\nscreen\n"
 					+ "tap UIMain/Present\nscreen\ntap UIGiftBox/Open\ntap UIGiftCategoryGet/Receive\ntap UIGiftBox/Back\nscreen\n"
-					+ "tap Btn_BattleMenu\ntap Btn_Yomotu\nscreen\ntap UITowerTop/RecoveryRoot/Recovery\ntap UITowerRecoveryDialog/OkRoot/Ok\ntap YesNo/NoButton\nscreen\nquit\n");
+					+ "tap Btn_BattleMenu\ntap Btn_Yomotu\nscreen\ntap UITowerTop/Help\nscreen\ntap WebDetailDialog/BackButton\nscreen\n"
+					+ "tap UITowerTop/RecoveryRoot/Recovery\ntap UITowerRecoveryDialog/OkRoot/Ok\ntap YesNo/NoButton\nscreen\nquit\n");
 				Assert.Contains("  label TowerHierarchy_001_002\n", log);
+				string help = log.Substring(log.IndexOf("tap UI_Over Root/UITowerTop/Help\n"));
+				Assert.Contains("  label Tower help text.\n", help.Substring(0, help.IndexOf("\ntap ", 1) + 1));
+				help = help.Substring(help.IndexOf("tap UI_Over Root/WebDetailDialog/BackButton\n"));
+				Assert.DoesNotContain("button UI_Over Root/WebDetailDialog/", help.Substring(0, help.IndexOf("\ntap ", 1) + 1));
 				// The cure's yes/no comes once the server has taken the gems; a refusal's cancel dialog stands in its place.
 				Assert.Matches(@"tap [^\n:]*YesNo/NoButton\n", log);
 				lock (game.paths)

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: the market and store, the medal store, the my-page gem and money shops, the gem purchase list, the casino and the pharmacy, answered from the player's state.
+// Stand-in for the game's servers: the market and store, the medal store, the my-page gem and money shops, the gem purchase list, the casino and the pharmacy (its making and investments), answered from the player's state.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -279,18 +279,59 @@ namespace GameServer
 			return facility == null ? 1 : Math.Max(1, Convert.ToInt32(facility["Level"]));
 		}
 
-		static int PharmacyMakeMax(int level)
+		/// <summary>The Facility table at the pharmacy's block: what its investments must add up to for each level, then how many items it makes at each.</summary>
+		static MasterTable PharmacyTable()
 		{
-			using (MasterTable table = MasterTable.Open("Facility"))
+			MasterTable table = MasterTable.Open("Facility");
+			if (table != null)
 			{
-				if (table == null)
-					return 0;
 				table.Skip(9 + 80 + 20);
 				table.Skip(80 + 40);
 				table.Skip(8 * table.Int() + 80 + 4);
-				table.Skip(80 + 80 + 5 * 12 + 80 + level - 1);
+				table.Skip(80 + 80 + 5 * 12);
+			}
+			return table;
+		}
+
+		static int PharmacyMakeMax(int level)
+		{
+			using (MasterTable table = PharmacyTable())
+			{
+				if (table == null)
+					return 0;
+				table.Skip(80 + level - 1);
 				return table.Byte();
 			}
+		}
+
+		/// <summary>
+		/// An investment in the pharmacy: its money taken and the pharmacy raised to each level whose amount
+		/// (Facility table) the investments add up to, kept in the player's FacilityList; one that reaches no
+		/// next level is refused.
+		/// </summary>
+		[Api("api/v1/facility/invest")]
+		Reply FacilityInvest(Player player, Dictionary<string, JsonElement> request)
+		{
+			long money = Number(request, "money");
+			if (Number(request, "id") != FacilityPharmacy)
+				return Refuse();
+			Dictionary<string, object> facility = player.List("FacilityList").Cast<Dictionary<string, object>>().FirstOrDefault(x => Convert.ToInt32(x["ID"]) == FacilityPharmacy);
+			int level = PharmacyLevel(player);
+			long total = (facility == null ? 0 : Convert.ToInt64(facility["Amount"])) + money;
+			int[] amounts = new int[20];
+			using (MasterTable table = PharmacyTable())
+				for (int i = 0; table != null && i < amounts.Length; i++)
+					amounts[i] = table.Int();
+			int reached = level;
+			while (reached < amounts.Length && total >= amounts[reached])
+				reached++;
+			if (reached == level || !player.Spend("Money", money))
+				return Refuse();
+			if (facility == null)
+				player.List("FacilityList").Add(facility = new Dictionary<string, object> { { "ID", FacilityPharmacy } });
+			facility["Level"] = reached;
+			facility["Amount"] = total;
+			return Json(Ok(new Dictionary<string, object> { { "money", player.Number("Money") } }));
 		}
 
 		/// <summary>How many items the pharmacy may still make for the player.</summary>

@@ -1,7 +1,9 @@
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Samurai.App;
 using Samurai.App.Common;
+using Samurai.Network;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -202,9 +204,11 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
-		/// A mobile item made at the pharmacy (reached by its mission link) for its price is sold
+		/// The pharmacy (reached by its mission link) takes the invest of its level 2's cost, and the next
+		/// visit shows it at level 2, where a mobile item is made for half its price. The item is sold
 		/// from the inventory's second tab, after its boost tab listed the gift box's boost items: the
-		/// mobile items are gone and the money rises by their sale price.
+		/// mobile items are gone and the money rises by their sale price. Then an invest of the next
+		/// level's cost, more than the player has, is refused and changes nothing.
 		/// </summary>
 		[Fact]
 		public void ItemMadeAtThePharmacySellsFromTheInventory()
@@ -215,10 +219,18 @@ namespace Samurai.Tests
 			HomePlayer.Run(player.Game.ParamManager.GameServer.GetMissionList());
 			player.Scene(player.Game.ParamManager.Mission.GetScene(102));
 			int money = player.Player.Money;
+			player.Tap("UIFacilityPharmacyCommon/InvestButton");
+			HomePlayer.Until(() => player.Shows("UITownInvestDlg/Need", "500"));
+			player.Tap("UITownInvestDlg/YesButton");
+			HomePlayer.Until(() => player.Player.Money == money - 500);
+			player.Scene("HomeMain");
+			player.Scene(player.Game.ParamManager.Mission.GetScene(102));
+			Assert.True(player.Shows("UIFacilityPharmacyCommon/FacilityLv", "2"));
+			money = player.Player.Money;
 			player.Tap("UIFacilityPharmacy/ScrollView/GoodsList/Grid/UIFacilityPharmacyGoods/Button");
 			player.Tap("UIFacilityCompoundingDialog/ExecButton");
 			HomePlayer.Until(() => player.Player.ItemList.find(eItemCategory.Mobile, 1) != null);
-			Assert.Equal(money - 1000, player.Player.Money);
+			Assert.Equal(money - 500, player.Player.Money);
 			player.ReceivePresents();
 			cItem mobile = player.Player.ItemList.find(eItemCategory.Mobile, 1);
 			int price = mobile.SellPrice * mobile.Count;
@@ -234,6 +246,21 @@ namespace Samurai.Tests
 			player.Tap("YesNo/YesButton");
 			HomePlayer.Until(() => player.Player.Money == money + price);
 			Assert.Null(player.Player.ItemList.find(eItemCategory.Mobile, 1));
+
+			// The sale's result dialog closed.
+			player.Tap("CommonDialog/Window/BottomParts/Agree/AgreeButton");
+			HomePlayer.Until(() => HomePlayer.Find("CommonDialog/Window/BottomParts/Agree/AgreeButton") == null);
+			money = player.Player.Money;
+			int cost = player.Game.ParamManager.Pharmacy.getNextLevelAmount();
+			Assert.True(cost > money);
+			bool done = false;
+			cGameManager.StartCoroutine(QuestGame.Finish(player.Game.ParamManager.GameServer.investFacility(player.Game.ParamManager.Pharmacy, cost), () => done = true));
+			player.Tap("CommonDialog/Window/BottomParts/Agree/AgreeButton");
+			HomePlayer.Until(() => done);
+			Assert.NotEqual(eApiResponseCode.OK, player.Game.ParamManager.GameServer.ResponseCode);
+			HomePlayer.Run(player.Game.ParamManager.GameServer.syncPlayer());
+			Assert.Equal(money, player.Player.Money);
+			Assert.Equal(2, player.Game.ParamManager.Pharmacy.Level);
 		}
 
 		/// <summary>

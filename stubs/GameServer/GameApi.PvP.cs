@@ -246,5 +246,27 @@ namespace GameServer
 				{ "DefenceCombatPower", p.pvpDefencePower }, { "ID", p.id.ToString() } }).ToList();
 			return Json(Ok(new Dictionary<string, object> { { "Rankings", rankings }, { "Ranking", player.pvpRanking } }));
 		}
+
+		/// <summary>
+		/// A ranked player's decks (the request's ID), as the ranking's detail shows them: the samurai of
+		/// his attack and defence decks, with their weapons and the runes in their slots.
+		/// </summary>
+		[Api("api/v1/pvp/rankingdetail")]
+		Reply PvPRankingDetail(Player player, Dictionary<string, JsonElement> request)
+		{
+			Player other = m_players.Values.FirstOrDefault(p => p.id.ToString() == Text(request, "ID") && p.pvpRanking != 0);
+			if (other == null)
+				return Refuse();
+			Dictionary<string, object> answer = new Dictionary<string, object>();
+			foreach ((string name, string key, long index) deck in new[] { ("Offence", "PvPAttackDeck", other.pvpAttackDeckIndex), ("Defence", "PvPDefenceDeck", other.pvpDefenceDeckIndex) })
+			{
+				List<Dictionary<string, object>> samurai = PvPDeck(other, deck.key, deck.index);
+				answer[deck.name] = samurai;
+				answer[deck.name + "Weapon"] = samurai.Select(s => Find(other.List("WeaponList"), "Serial", Convert.ToInt64(s["Weapon"]))).Where(w => w != null).ToList();
+				answer[deck.name + "Rune"] = samurai.SelectMany(s => (IEnumerable<object>)s["Runes"])
+					.Select(r => Find(other.List("Runes"), "Serial", Field((Dictionary<string, object>)r, "Serial"))).Where(r => r != null).ToList();
+			}
+			return Json(Ok(answer));
+		}
 	}
 }

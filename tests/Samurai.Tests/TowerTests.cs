@@ -142,7 +142,8 @@ namespace Samurai.Tests
 		/// switching decks, in the defence deck, picks the first opponent of the list and fights him:
 		/// the versus battle plays turn by turn, fast forwarded, to its result, and the record lists
 		/// the opponent and the ranking the player. The deck shows its samurai's combat power (No0001 at level 1: 280). A
-		/// second player, both his samurai in his attack deck (560), beats the first, whose record then shows his rank drop.
+		/// second player, both his samurai in his attack deck (560), beats the first, whose record then shows his rank drop,
+		/// and whose ranking's first row (the second player's) shows that player's decks in its detail, which closes.
 		/// </summary>
 		[Fact]
 		public void PvPFromTheHomeMenuSetsItsDecksFightsAnOpponentAndKeepsTheRecord()
@@ -180,8 +181,15 @@ namespace Samurai.Tests
 					+ "tap UIPvPTop/Right/VS\nscreen\ntap UIPvPVS/Center/BattleStart\nscreen\nscreen\nscreen\ntap UIMain/UIPvpMain/FFButton\n"
 					+ string.Concat(Enumerable.Repeat("screen\n", 20)) + "tap UIPvPResultSamuraiDialog(Clone)/Close\nscreen\nquit\n");
 				Assert.Contains("  label 560\n", DeckScreen(log));
-				log = game.Start(defender, "tap StartButton\nscreen\ntap ButtonRoot/Button\nscreen\nscreen\ntap Btn_BattleMenu\ntap Btn_PVP\nscreen\ntap UIPvPTop/Right/Record\nscreen\nquit\n");
+				log = game.Start(defender, "tap StartButton\nscreen\ntap ButtonRoot/Button\nscreen\nscreen\ntap Btn_BattleMenu\ntap Btn_PVP\nscreen\ntap UIPvPTop/Right/Record\nscreen\n"
+					+ "tap UIPvPRecord(Clone)/Close\ntap UIPvPTop/Right/Ranking\nscreen\ntap UIPvPRankingItem(Clone)/Detail\nscreen\ntap UIPvPRankingDetailDialog(Clone)/Close\nscreen\nquit\n");
 				Assert.Contains("  label PvPRecordRankDown\n", log);
+				// The first row's detail: the winner's decks, his attack deck's two samurai (560) and no defence deck.
+				string detail = log.Substring(log.IndexOf("tap UIPvPRanking/ScrollView/Grid/UIPvPRankingItem(Clone)/Detail\n"));
+				Assert.Contains("  label 1\n  label 560\n  label 0\n", detail.Substring(0, detail.IndexOf("\ntap ", 1) + 1));
+				Assert.DoesNotContain("button UI_Over Root/UIPvPRankingDetailDialog(Clone)/", detail.Substring(detail.IndexOf("tap UI_Over Root/UIPvPRankingDetailDialog(Clone)/Close\n")));
+				lock (game.paths)
+					Assert.Contains("api/v1/pvp/rankingdetail", game.paths);
 			}
 		}
 

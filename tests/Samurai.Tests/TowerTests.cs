@@ -142,7 +142,8 @@ namespace Samurai.Tests
 		/// switching decks, in the defence deck, picks the first opponent of the list and fights him:
 		/// the versus battle plays turn by turn, fast forwarded, to its result, and the record lists
 		/// the opponent and the ranking the player. The deck shows its samurai's combat power (No0001 at level 1: 280). A
-		/// second player, both his samurai in his attack deck (560), beats the first, whose record then shows his rank drop.
+		/// second player, both his samurai in his attack deck (560), beats the first, whose record then shows his rank drop,
+		/// and whose ranking's first row (the second player's) shows that player's decks in its detail, which closes.
 		/// </summary>
 		[Fact]
 		public void PvPFromTheHomeMenuSetsItsDecksFightsAnOpponentAndKeepsTheRecord()
@@ -180,8 +181,15 @@ namespace Samurai.Tests
 					+ "tap UIPvPTop/Right/VS\nscreen\ntap UIPvPVS/Center/BattleStart\nscreen\nscreen\nscreen\ntap UIMain/UIPvpMain/FFButton\n"
 					+ string.Concat(Enumerable.Repeat("screen\n", 20)) + "tap UIPvPResultSamuraiDialog(Clone)/Close\nscreen\nquit\n");
 				Assert.Contains("  label 560\n", DeckScreen(log));
-				log = game.Start(defender, "tap StartButton\nscreen\ntap ButtonRoot/Button\nscreen\nscreen\ntap Btn_BattleMenu\ntap Btn_PVP\nscreen\ntap UIPvPTop/Right/Record\nscreen\nquit\n");
+				log = game.Start(defender, "tap StartButton\nscreen\ntap ButtonRoot/Button\nscreen\nscreen\ntap Btn_BattleMenu\ntap Btn_PVP\nscreen\ntap UIPvPTop/Right/Record\nscreen\n"
+					+ "tap UIPvPRecord(Clone)/Close\ntap UIPvPTop/Right/Ranking\nscreen\ntap UIPvPRankingItem(Clone)/Detail\nscreen\ntap UIPvPRankingDetailDialog(Clone)/Close\nscreen\nquit\n");
 				Assert.Contains("  label PvPRecordRankDown\n", log);
+				// The first row's detail: the winner's decks, his attack deck's two samurai (560) and no defence deck.
+				string detail = log.Substring(log.IndexOf("tap UIPvPRanking/ScrollView/Grid/UIPvPRankingItem(Clone)/Detail\n"));
+				Assert.Contains("  label 1\n  label 560\n  label 0\n", detail.Substring(0, detail.IndexOf("\ntap ", 1) + 1));
+				Assert.DoesNotContain("button UI_Over Root/UIPvPRankingDetailDialog(Clone)/", detail.Substring(detail.IndexOf("tap UI_Over Root/UIPvPRankingDetailDialog(Clone)/Close\n")));
+				lock (game.paths)
+					Assert.Contains("api/v1/pvp/rankingdetail", game.paths);
 			}
 		}
 
@@ -227,7 +235,7 @@ namespace Samurai.Tests
 		/// <summary>
 		/// A new player's samurai wins the first floor's battle; back at the tower his cure is
 		/// refused for want of gems. At the next start the tower shows the second floor to climb,
-		/// and the gift box's gems pay for the cure.
+		/// its help shows its text and closes, and the gift box's gems pay for the cure.
 		/// </summary>
 		[Fact]
 		public void TowerFloorWonIsKeptAtTheNextStartAndItsCureIsPaidInGems()
@@ -245,8 +253,13 @@ namespace Samurai.Tests
 
 				log = game.Start(data, "tap StartButton\nscreen\ntap ButtonRoot/Button\nscreen\nscreen\n"
 					+ "tap UIMain/Present\nscreen\ntap UIGiftBox/Open\ntap UIGiftCategoryGet/Receive\ntap UIGiftBox/Back\nscreen\n"
-					+ "tap Btn_BattleMenu\ntap Btn_Yomotu\nscreen\ntap UITowerTop/RecoveryRoot/Recovery\ntap UITowerRecoveryDialog/OkRoot/Ok\ntap YesNo/NoButton\nscreen\nquit\n");
+					+ "tap Btn_BattleMenu\ntap Btn_Yomotu\nscreen\ntap UITowerTop/Help\nscreen\ntap WebDetailDialog/BackButton\nscreen\n"
+					+ "tap UITowerTop/RecoveryRoot/Recovery\ntap UITowerRecoveryDialog/OkRoot/Ok\ntap YesNo/NoButton\nscreen\nquit\n");
 				Assert.Contains("  label TowerHierarchy_001_002\n", log);
+				string help = log.Substring(log.IndexOf("tap UI_Over Root/UITowerTop/Help\n"));
+				Assert.Contains("  label Tower help text.\n", help.Substring(0, help.IndexOf("\ntap ", 1) + 1));
+				help = help.Substring(help.IndexOf("tap UI_Over Root/WebDetailDialog/BackButton\n"));
+				Assert.DoesNotContain("button UI_Over Root/WebDetailDialog/", help.Substring(0, help.IndexOf("\ntap ", 1) + 1));
 				// The cure's yes/no comes once the server has taken the gems; a refusal's cancel dialog stands in its place.
 				Assert.Matches(@"tap [^\n:]*YesNo/NoButton\n", log);
 				lock (game.paths)

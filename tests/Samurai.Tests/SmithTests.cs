@@ -23,12 +23,25 @@ namespace Samurai.Tests
 				}
 		}
 
+		/// <summary>A long press on the object at that path.</summary>
+		static void Hold(string path)
+		{
+			HomePlayer.Until(() => HomePlayer.Find(path) != null);
+			HomePlayer.Frames(10);
+			UnityEngine.GameObject target = HomePlayer.Find(path);
+			UICamera.Notify(target, "OnPress", true);
+			HomePlayer.Frames(40);
+			UICamera.Notify(target, "OnPress", false);
+			UICamera.Notify(target, "OnClick", null);
+			HomePlayer.Frames(45);
+		}
+
 		/// <summary>
 		/// The gift box's three swords show in the weapon list; from a sword's detail there, its upgrade
 		/// at the smith: a composite with two materials costs more than the player has and is refused by
 		/// the game's check; with one, the material is gone, the sword gains the level its exp gives and
 		/// the money goes down by the composite's cost; its demo plays its cuts to the level up and hands
-		/// back at a tap.
+		/// back at a tap. A long press on a material shows its info popup.
 		/// </summary>
 		[Fact]
 		public void SmithComposesASwordWithAnotherAndItsDemoPlays()
@@ -48,6 +61,12 @@ namespace Samurai.Tests
 			player.Tap("UIWeaponList/List/Grid/ItemThumb(Clone)");
 			player.Tap("Upgread/UpgreadButton");
 			HomePlayer.Until(() => SceneManager.GetActiveScene().name == "HomeSmith");
+			// A long press on a material opens its info popup (the sword's name and level), whose close hands back to the list.
+			Hold("UIFacilitySmithMaterialWeaponList/Grid/ItemThumb(Clone)");
+			HomePlayer.Until(() => player.Shows("UIItemInfoPopup/WindowParent/UIItemInfoPopupWeapon/WeaponStatus/Name", "CommonWeaponName1002"));
+			Assert.True(player.Shows("UIItemInfoPopupWeapon/LevelOther/Lv/Max", "/10"));
+			player.Tap("UIItemInfoPopup/CloseBtn");
+			HomePlayer.Until(() => HomePlayer.Find("UIItemInfoPopup") == null);
 			TapSecond(player, "UIFacilitySmithMaterialWeaponList/Grid/ItemThumb(Clone)");
 			player.Tap("UIFacilitySmithMaterialWeaponList/DecideButton");
 			HomePlayer.Until(() => player.Shows("HomeSmithCaution_ShortageMoney"));

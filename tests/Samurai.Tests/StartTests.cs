@@ -53,6 +53,9 @@ namespace Samurai.Tests
 				log = game.Start(data, "tap StartButton\nscreen\ntap ButtonRoot/Button\nscreen\nscreen\nscreen\nquit\n");
 				Assert.Equal(new[] { "TitleEntryPoint", "TitleMain", "TitleDataDownloadMain", "TitleTutorial", "HomeMain" }, Scenes(log));
 				Assert.Contains("button Generic Root/UIGenericMenu/MainButtons/Btn_Home", log);
+				// The sign-in's resident preload finds the item and weapon info popups.
+				Assert.DoesNotContain("assetname=UIItemInfoPopup,", log);
+				Assert.DoesNotContain("assetname=UIItemInfoPopupWeapon,", log);
 			}
 		}
 

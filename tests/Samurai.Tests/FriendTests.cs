@@ -44,7 +44,8 @@ namespace Samurai.Tests
 
 		/// <summary>
 		/// The kunoichi list opens her detail on a hold, the detail her intimacy screen and back; a
-		/// new player's kunoichi has no fitted slots, so the game's own check shows no grade-up.
+		/// new player's kunoichi has no fitted slots, so the game's own check shows no grade-up. Her
+		/// dress select lists the None dress, and its back hands back to her detail.
 		/// </summary>
 		[Fact]
 		public void TheKunoichiListOpensHerDetailAndHerIntimacy()
@@ -52,13 +53,20 @@ namespace Samurai.Tests
 			using (LocalGame game = new LocalGame())
 			{
 				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_Kunoichi\nhold Grid/KunoichiThumb\nscreen\n"
-					+ "tap UIKunoichiDetail/IntimacyButton\nscreen\ntap UIKunoichiIntimacy/BackButton\nscreen\nquit\n");
+					+ "tap UIKunoichiDetail/IntimacyButton\nscreen\ntap UIKunoichiIntimacy/BackButton\nscreen\n"
+					+ "tap UIKunoichiDetailCommon/DressButton\nscreen\ntap UIKunoichiDetailDressSelect/BackBtn\nscreen\nquit\n");
 				Assert.Contains("scene: CommonKunoichiDetail", log);
 				Assert.Contains("scene: CommonUIKunoichiIntimacy", log);
 				Assert.Contains("button UIKunoichiIntimacy/BackButton", log);
 				Assert.Contains("button UIKunoichiDetail/Accessory/AllEquipButton", log);
 				Assert.DoesNotContain("Accessory/GradeUP", log);
 				Assert.DoesNotContain("Exception:", log);
+				string dress = log.Substring(log.IndexOf("tap UI_Over Root/UIKunoichiDetailCommon/DressButton"));
+				Assert.Contains("button UI_Over Root/UIKunoichiDetailDressSelect/ScrollView/Grid/UIKunoichiDetailDressSelectItem(Clone)/Button\n", dress);
+				Assert.Contains("  label CommonKunoichiDressDefaultName\n", dress);
+				string back = dress.Substring(dress.IndexOf("tap UI_Over Root/UIKunoichiDetailDressSelect/BackBtn"));
+				Assert.Contains("button UIKunoichiDetail/IntimacyButton", back);
+				Assert.DoesNotContain("UIKunoichiDetailDressSelect/", back.Substring(back.IndexOf("screen:")));
 			}
 		}
 

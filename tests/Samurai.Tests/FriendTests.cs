@@ -73,7 +73,8 @@ namespace Samurai.Tests
 		/// <summary>
 		/// The six equip items that the tutorial's foe drops fit every slot of her grade at once;
 		/// the game's own check then offers her grade-up, which the server grants; its animation
-		/// and a tap on its screen hand back to her detail, which shows the new grade.
+		/// and a tap on its screen hand back to her detail, which shows the new grade. Her weapon slot
+		/// opens her weapon equip (a new player holds no weapon of hers), whose return hands back to her detail.
 		/// </summary>
 		[Fact]
 		public void TheKunoichiGradesUpOnceEverySlotIsFitted()
@@ -82,13 +83,18 @@ namespace Samurai.Tests
 			{
 				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_Kunoichi\nhold Grid/KunoichiThumb\nscreen\n"
 					+ "tap Accessory/AllEquipButton\nscreen\ntap UIUnitEquipAllConfirmDialog/OkButton\nscreen\ntap Accessory/GradeUP\nscreen\n"
-					+ "tap UIUnitGradeUpConfirmDlg/GradeUpEnable/BtnYes\nscreen\ntap UIKunoichiGradeUp\nscreen\ntap KunoActButton\nscreen\nquit\n");
+					+ "tap UIUnitGradeUpConfirmDlg/GradeUpEnable/BtnYes\nscreen\ntap UIKunoichiGradeUp\nscreen\ntap KunoActButton\nscreen\n"
+					+ "tap UIKunoichiDetail/WeaponSlot/Button\nscreen\ntap UIKunoichiDetailCommon/ReturnButton\nscreen\nquit\n");
 				Assert.Contains("button UIKunoichiDetail/Accessory/GradeUP", log);
 				Assert.DoesNotContain("button UIKunoichiDetail/Accessory/GradeUP", log.Substring(log.LastIndexOf("tap UI_Over Root/UIUnitGradeUpConfirmDlg")));
 				Assert.Contains("  label CommonEquipSlot_LvBlank\n  label 0\n", log);
 				string back = log.Substring(log.LastIndexOf("tap UIKunoichiDetail/KunoActButton"));
 				Assert.Contains("button UI_Over Root/UIKunoichiDetailCommon/ReturnButton", back);
 				Assert.Contains("  label CommonEquipSlot_LvBlank\n  label 1\n", back);
+				string equip = back.Substring(back.IndexOf("tap UIKunoichiDetail/WeaponSlot/Button"));
+				Assert.Contains("button UIKunoichiEquip(Clone)/SortBtn\n", equip);
+				Assert.Contains("button UIKunoichiDetail/WeaponSlot/Button\n", equip.Substring(equip.IndexOf("tap UI_Over Root/UIKunoichiDetailCommon/ReturnButton")));
+				Assert.DoesNotContain("Exception:", log);
 				lock (game.paths)
 				{
 					Assert.Contains("api/v1/kunoichi/itemall", game.paths);

@@ -85,7 +85,8 @@ namespace Samurai.Tests
 
 		/// <summary>
 		/// The gift box's two material samurai: before the first samurai is at its level cap, the
-		/// evolution dialog's own check keeps it from evolving; one material brings it to the cap, and
+		/// evolution dialog's own check keeps it from evolving (its material's thumb lists the quests that
+		/// drop it, none); one material brings it to the cap, and
 		/// the other is the material of its evolution into the next form, for the rarity-up cost.
 		/// </summary>
 		[Fact]
@@ -99,6 +100,12 @@ namespace Samurai.Tests
 			player.Game.SceneManager.NextScene("HomeUnitGrowthDetail?FromGlobalMenu=1");
 			player.Tap("UIUnitList/List/Scroll View/Grid/Item(Clone)");
 			player.Tap("UIUnitGrowthDetailStatus/Evo/EvoButton");
+			// The material's thumb lists the quests that drop it, none in the master data, and its cancel hands back.
+			player.Tap("UIEvolutionConfirmDlg/Grid/Material0/ThumbRoot0/SamuraiThumb(Clone)");
+			HomePlayer.Until(() => player.Shows("UIPartsQuestListDialog/Title", "CommonSamuraiName0003"));
+			Assert.NotNull(HomePlayer.Find("UIPartsQuestListDialog/NoGetParts"));
+			player.Tap("UIPartsQuestListDialog/Cancel");
+			HomePlayer.Until(() => HomePlayer.Find("UIPartsQuestListDialog") == null);
 			player.Tap("UIEvolutionConfirmDlg/YesButton");
 			HomePlayer.Frames(60);
 			player.Tap("UIEvolutionConfirmDlg/CancelButton");

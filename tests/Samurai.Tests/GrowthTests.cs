@@ -341,7 +341,8 @@ namespace Samurai.Tests
 		/// <summary>
 		/// No0001's eleven grade-ups at the equip-all button (the tutorial's items, then items made
 		/// there) reach its last grade, whose full equipment opens its first rune slot; the gift
-		/// box's rune goes into that slot from the rune set dialog.
+		/// box's rune goes into that slot from the rune set dialog. Its rune set bonus popup opens and
+		/// closes.
 		/// </summary>
 		[Fact]
 		public void SamuraiAtItsLastGradeEquipsTheGiftBoxRune()
@@ -354,8 +355,14 @@ namespace Samurai.Tests
 				string grades = equipAll + string.Concat(Enumerable.Repeat(equipAll + equipAll + info, 5)) + equipAll + info;
 				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap UIMain/Present\ntap UIGiftBox/Open\ntap UIGiftCategoryGet/Receive\nscreen\n"
 					+ "tap UIGiftBox/Menu\ntap Btn_SamuraiMenu\ntap Btn_UnitList\nscreen\ntap Item(Clone)\nscreen\nscreen\n" + grades
-					+ "tap RuneItem1/Button\nscreen\ntap UIRuneSetDialog/Grid/ItemThumb(Clone)\nscreen\ntap UIRuneDetail/EquipButton\nscreen\nscreen\nquit\n");
+					+ "tap RuneItem1/Button\nscreen\ntap UIRuneSetDialog/Grid/ItemThumb(Clone)\nscreen\ntap UIRuneDetail/EquipButton\nscreen\nscreen\n"
+					+ "tap UIRuneSetDialog/CloseBtn\nscreen\ntap RuneSetButton\nscreen\ntap UIRuneSetBonus\nscreen\nquit\n");
 				Assert.Contains("  label 11\n  label /11\n", log);
+				// Its rune set bonuses (one rune makes no set) open and close at a tap, back to the detail.
+				string bonus = log.Substring(log.IndexOf("tap UI_Over Root/UIUnitGrowthDetailAccessory/RuneSetButton\n"));
+				Assert.Contains("tap UI_Over Root/UIRuneSetBonus\n", bonus);
+				Assert.Contains("button UI_Over Root/UIUnitGrowthDetailAccessory/RuneSetButton\n", bonus.Substring(bonus.IndexOf("tap UI_Over Root/UIRuneSetBonus\n")));
+				Assert.DoesNotContain("Exception:", bonus);
 				Assert.Contains("  label PowerUpBonusGrade3Get\n", log);
 				lock (game.paths)
 					Assert.Contains("api/v1/samurai/rune/equip", game.paths);

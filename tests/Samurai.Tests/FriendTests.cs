@@ -44,7 +44,8 @@ namespace Samurai.Tests
 
 		/// <summary>
 		/// The kunoichi list opens her detail on a hold, the detail her intimacy screen and back; a
-		/// new player's kunoichi has no fitted slots, so the game's own check shows no grade-up.
+		/// new player's kunoichi has no fitted slots, so the game's own check shows no grade-up. Her
+		/// dress select lists the None dress, and its back hands back to her detail.
 		/// </summary>
 		[Fact]
 		public void TheKunoichiListOpensHerDetailAndHerIntimacy()
@@ -52,20 +53,28 @@ namespace Samurai.Tests
 			using (LocalGame game = new LocalGame())
 			{
 				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_Kunoichi\nhold Grid/KunoichiThumb\nscreen\n"
-					+ "tap UIKunoichiDetail/IntimacyButton\nscreen\ntap UIKunoichiIntimacy/BackButton\nscreen\nquit\n");
+					+ "tap UIKunoichiDetail/IntimacyButton\nscreen\ntap UIKunoichiIntimacy/BackButton\nscreen\n"
+					+ "tap UIKunoichiDetailCommon/DressButton\nscreen\ntap UIKunoichiDetailDressSelect/BackBtn\nscreen\nquit\n");
 				Assert.Contains("scene: CommonKunoichiDetail", log);
 				Assert.Contains("scene: CommonUIKunoichiIntimacy", log);
 				Assert.Contains("button UIKunoichiIntimacy/BackButton", log);
 				Assert.Contains("button UIKunoichiDetail/Accessory/AllEquipButton", log);
 				Assert.DoesNotContain("Accessory/GradeUP", log);
 				Assert.DoesNotContain("Exception:", log);
+				string dress = log.Substring(log.IndexOf("tap UI_Over Root/UIKunoichiDetailCommon/DressButton"));
+				Assert.Contains("button UI_Over Root/UIKunoichiDetailDressSelect/ScrollView/Grid/UIKunoichiDetailDressSelectItem(Clone)/Button\n", dress);
+				Assert.Contains("  label CommonKunoichiDressDefaultName\n", dress);
+				string back = dress.Substring(dress.IndexOf("tap UI_Over Root/UIKunoichiDetailDressSelect/BackBtn"));
+				Assert.Contains("button UIKunoichiDetail/IntimacyButton", back);
+				Assert.DoesNotContain("UIKunoichiDetailDressSelect/", back.Substring(back.IndexOf("screen:")));
 			}
 		}
 
 		/// <summary>
 		/// The six equip items that the tutorial's foe drops fit every slot of her grade at once;
 		/// the game's own check then offers her grade-up, which the server grants; its animation
-		/// and a tap on its screen hand back to her detail, which shows the new grade.
+		/// and a tap on its screen hand back to her detail, which shows the new grade. Her weapon slot
+		/// opens her weapon equip (a new player holds no weapon of hers), whose return hands back to her detail.
 		/// </summary>
 		[Fact]
 		public void TheKunoichiGradesUpOnceEverySlotIsFitted()
@@ -74,13 +83,18 @@ namespace Samurai.Tests
 			{
 				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_Kunoichi\nhold Grid/KunoichiThumb\nscreen\n"
 					+ "tap Accessory/AllEquipButton\nscreen\ntap UIUnitEquipAllConfirmDialog/OkButton\nscreen\ntap Accessory/GradeUP\nscreen\n"
-					+ "tap UIUnitGradeUpConfirmDlg/GradeUpEnable/BtnYes\nscreen\ntap UIKunoichiGradeUp\nscreen\ntap KunoActButton\nscreen\nquit\n");
+					+ "tap UIUnitGradeUpConfirmDlg/GradeUpEnable/BtnYes\nscreen\ntap UIKunoichiGradeUp\nscreen\ntap KunoActButton\nscreen\n"
+					+ "tap UIKunoichiDetail/WeaponSlot/Button\nscreen\ntap UIKunoichiDetailCommon/ReturnButton\nscreen\nquit\n");
 				Assert.Contains("button UIKunoichiDetail/Accessory/GradeUP", log);
 				Assert.DoesNotContain("button UIKunoichiDetail/Accessory/GradeUP", log.Substring(log.LastIndexOf("tap UI_Over Root/UIUnitGradeUpConfirmDlg")));
 				Assert.Contains("  label CommonEquipSlot_LvBlank\n  label 0\n", log);
 				string back = log.Substring(log.LastIndexOf("tap UIKunoichiDetail/KunoActButton"));
 				Assert.Contains("button UI_Over Root/UIKunoichiDetailCommon/ReturnButton", back);
 				Assert.Contains("  label CommonEquipSlot_LvBlank\n  label 1\n", back);
+				string equip = back.Substring(back.IndexOf("tap UIKunoichiDetail/WeaponSlot/Button"));
+				Assert.Contains("button UIKunoichiEquip(Clone)/SortBtn\n", equip);
+				Assert.Contains("button UIKunoichiDetail/WeaponSlot/Button\n", equip.Substring(equip.IndexOf("tap UI_Over Root/UIKunoichiDetailCommon/ReturnButton")));
+				Assert.DoesNotContain("Exception:", log);
 				lock (game.paths)
 				{
 					Assert.Contains("api/v1/kunoichi/itemall", game.paths);

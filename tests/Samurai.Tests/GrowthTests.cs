@@ -132,7 +132,8 @@ namespace Samurai.Tests
 
 		/// <summary>
 		/// The gift box's two material samurai: before the first samurai is at its level cap, the
-		/// evolution dialog's own check keeps it from evolving; one material brings it to the cap, and
+		/// evolution dialog's own check keeps it from evolving (its material's thumb lists the quests that
+		/// drop it, none); one material brings it to the cap, and
 		/// the other is the material of its evolution into the next form, for the rarity-up cost.
 		/// </summary>
 		[Fact]
@@ -146,6 +147,12 @@ namespace Samurai.Tests
 			player.Game.SceneManager.NextScene("HomeUnitGrowthDetail?FromGlobalMenu=1");
 			player.Tap("UIUnitList/List/Scroll View/Grid/Item(Clone)");
 			player.Tap("UIUnitGrowthDetailStatus/Evo/EvoButton");
+			// The material's thumb lists the quests that drop it, none in the master data, and its cancel hands back.
+			player.Tap("UIEvolutionConfirmDlg/Grid/Material0/ThumbRoot0/SamuraiThumb(Clone)");
+			HomePlayer.Until(() => player.Shows("UIPartsQuestListDialog/Title", "CommonSamuraiName0003"));
+			Assert.NotNull(HomePlayer.Find("UIPartsQuestListDialog/NoGetParts"));
+			player.Tap("UIPartsQuestListDialog/Cancel");
+			HomePlayer.Until(() => HomePlayer.Find("UIPartsQuestListDialog") == null);
 			player.Tap("UIEvolutionConfirmDlg/YesButton");
 			HomePlayer.Frames(60);
 			player.Tap("UIEvolutionConfirmDlg/CancelButton");
@@ -527,7 +534,8 @@ namespace Samurai.Tests
 		/// <summary>
 		/// No0001's eleven grade-ups at the equip-all button (the tutorial's items, then items made
 		/// there) reach its last grade, whose full equipment opens its first rune slot; the gift
-		/// box's rune goes into that slot from the rune set dialog.
+		/// box's rune goes into that slot from the rune set dialog. Its rune set bonus popup opens and
+		/// closes.
 		/// </summary>
 		[Fact]
 		public void SamuraiAtItsLastGradeEquipsTheGiftBoxRune()
@@ -540,8 +548,14 @@ namespace Samurai.Tests
 				string grades = equipAll + string.Concat(Enumerable.Repeat(equipAll + equipAll + info, 5)) + equipAll + info;
 				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap UIMain/Present\ntap UIGiftBox/Open\ntap UIGiftCategoryGet/Receive\nscreen\n"
 					+ "tap UIGiftBox/Menu\ntap Btn_SamuraiMenu\ntap Btn_UnitList\nscreen\ntap Item(Clone)\nscreen\nscreen\n" + grades
-					+ "tap RuneItem1/Button\nscreen\ntap UIRuneSetDialog/Grid/ItemThumb(Clone)\nscreen\ntap UIRuneDetail/EquipButton\nscreen\nscreen\nquit\n");
+					+ "tap RuneItem1/Button\nscreen\ntap UIRuneSetDialog/Grid/ItemThumb(Clone)\nscreen\ntap UIRuneDetail/EquipButton\nscreen\nscreen\n"
+					+ "tap UIRuneSetDialog/CloseBtn\nscreen\ntap RuneSetButton\nscreen\ntap UIRuneSetBonus\nscreen\nquit\n");
 				Assert.Contains("  label 11\n  label /11\n", log);
+				// Its rune set bonuses (one rune makes no set) open and close at a tap, back to the detail.
+				string bonus = log.Substring(log.IndexOf("tap UI_Over Root/UIUnitGrowthDetailAccessory/RuneSetButton\n"));
+				Assert.Contains("tap UI_Over Root/UIRuneSetBonus\n", bonus);
+				Assert.Contains("button UI_Over Root/UIUnitGrowthDetailAccessory/RuneSetButton\n", bonus.Substring(bonus.IndexOf("tap UI_Over Root/UIRuneSetBonus\n")));
+				Assert.DoesNotContain("Exception:", bonus);
 				Assert.Contains("  label PowerUpBonusGrade3Get\n", log);
 				lock (game.paths)
 					Assert.Contains("api/v1/samurai/rune/equip", game.paths);

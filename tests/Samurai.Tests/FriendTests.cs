@@ -93,8 +93,8 @@ namespace Samurai.Tests
 		/// The event and character quest menus open and go back; the story quests open on their
 		/// parts, the scenario select lists the story and opens it, its first part lists the quests
 		/// that the master data holds; the quest's detail opens from the stage select and from the entry
-		/// and closes, and the entry hands off to the field. Back with no AP left, the entry shows the
-		/// shortage dialog and starts nothing.
+		/// and closes, the entry's party detail shows the deck's samurai and closes, and the entry hands off
+		/// to the field. Back with no AP left, the entry shows the shortage dialog and starts nothing.
 		/// </summary>
 		[Fact]
 		public void TheScenarioAndQuestSelectListTheMasterDataQuestsAndHandOffToTheField()
@@ -106,7 +106,7 @@ namespace Samurai.Tests
 					+ "tap Btn_QuestMenu\ntap Btn_Chara\nscreen\ntap UICharaQuestMenu/Back\nscreen\ntap Btn_QuestMenu\ntap Btn_Story\nscreen\n"
 					+ "tap UIScenarioPartMenu/Story\nscreen\ntap UIScenarioSelectItem/Button\nscreen\ntap UIScenarioPartSelect/Part1\nscreen\n"
 					+ "tap UIQuestStageSelect/Detail\nscreen\ntap UIQuestEntryDetail/CloseButton\nscreen\ntap UIQuestStageItem/Back\ntap UIQuestEntry/QuestDetailButton\nscreen\n"
-					+ "tap UIQuestEntryDetail/CloseButton\ntap UIQuestEntry/EntryButton\nscreen\nquit\n");
+					+ "tap UIQuestEntryDetail/CloseButton\ntap UIQuestEntry/PartyDetailButton\nscreen\ntap UIQuestDeckDetailDialog/BackButton\nscreen\ntap UIQuestEntry/EntryButton\nscreen\nquit\n");
 				Assert.Contains("tap UI_Over Root/UIEventQuestMenu/Back\n", log);
 				Assert.Contains("tap UI_Over Root/UICharaQuestMenu/Back\n", log);
 				Assert.DoesNotContain("Exception:", log.Substring(0, log.IndexOf("scene: FieldMain") + 1));
@@ -115,6 +115,11 @@ namespace Samurai.Tests
 				Assert.Contains("  label The Gate\n", log);
 				Assert.Contains("  label The Serpent\n", log);
 				Assert.Contains("scene: FieldMain", log);
+				string party = log.Substring(log.IndexOf("tap UI_Over Root/UIQuestEntry/PartyDetailButton\n"));
+				string closing = "tap UI_Over Root/UIQuestDeckDetailDialog/BackButton\n";
+				Assert.Contains("  button UI_Over Root/UIQuestDeckDetailDialog/BackButton\n", party.Substring(0, party.IndexOf(closing)));
+				Assert.Contains("  label 101\n  label 20\n  label 20\n  label CommonCrtAtkTitle 0\n", party.Substring(0, party.IndexOf(closing)));
+				Assert.DoesNotContain("UIQuestDeckDetailDialog/BackButton\n", party.Substring(party.IndexOf(closing) + closing.Length));
 				string detail = "  button UI_Over Root/UIQuestEntryDetail/CloseButton\n", closed = "tap UI_Over Root/UIQuestEntryDetail/CloseButton\n";
 				Assert.Equal(2, log.Split(detail).Length - 1);
 				Assert.DoesNotContain(detail, log.Substring(log.IndexOf(closed), log.IndexOf("tap UIQuestStageSelect/ScrollView") - log.IndexOf(closed)));

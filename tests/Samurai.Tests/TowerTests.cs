@@ -196,7 +196,7 @@ namespace Samurai.Tests
 
 		/// <summary>
 		/// A new player opens the tower from the home menu, lists his samurai as its members, puts
-		/// him in the entry's deck and starts the first floor, whose battle opens. Left in battle,
+		/// him in the entry's deck, whose party detail shows him and closes, and starts the first floor, whose battle opens. Left in battle,
 		/// the run is offered again at the next start; declining retires it.
 		/// </summary>
 		[Fact]
@@ -205,7 +205,12 @@ namespace Samurai.Tests
 			using (LocalGame game = new LocalGame())
 			{
 				string data = LocalGame.NewDataFolder();
-				string log = game.Start(data, ToTheFirstFloor + string.Concat(Enumerable.Repeat("screen\n", 10)) + "quit\n");
+				string log = game.Start(data, ToTheFirstFloor.Replace("tap UITowerEntry/Entry\n", "tap UITowerEntry/Detail\nscreen\ntap UIQuestDeckDetailDialog/BackButton\nscreen\ntap UITowerEntry/Entry\n")
+					+ string.Concat(Enumerable.Repeat("screen\n", 10)) + "quit\n");
+				string party = log.Substring(log.IndexOf("tap UI_Over Root/UITowerEntry/Detail\n"));
+				string closing = "tap UI_Over Root/UIQuestDeckDetailDialog/BackButton\n";
+				Assert.Contains("  label 101\n  label 20\n  label 20\n  label CommonCrtAtkTitle 0\n", party.Substring(0, party.IndexOf(closing)));
+				Assert.DoesNotContain("UIQuestDeckDetailDialog/BackButton\n", party.Substring(party.IndexOf(closing) + closing.Length));
 				Assert.Contains("scene: TowerMain", log);
 				Assert.Contains("button UI_Over Root/UITowerTop/ChallengeButtonRoot/ChallengeButton", log);
 				Assert.Contains("scene: BattleMain", log);

@@ -94,7 +94,8 @@ namespace Samurai.Tests
 		/// parts, the scenario select lists the story and opens it, its first part lists the quests
 		/// that the master data holds; the quest's detail opens from the stage select and from the entry
 		/// and closes, the entry's party detail shows the deck's samurai and closes, and the entry hands off
-		/// to the field. Back with no AP left, the entry shows the shortage dialog and starts nothing.
+		/// to the field. Back with no AP left, the entry shows the shortage dialog, whose Cancel closes it
+		/// and starts nothing.
 		/// </summary>
 		[Fact]
 		public void TheScenarioAndQuestSelectListTheMasterDataQuestsAndHandOffToTheField()
@@ -137,8 +138,11 @@ namespace Samurai.Tests
 					param["ApAt"] = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
 				}
 				log = game.Start(folder, "tap StartButton\nscreen\ntap ButtonRoot/Button\ntap YesNo/NoButton\nscreen\nscreen\ntap Btn_QuestMenu\ntap Btn_Story\ntap UIScenarioPartMenu/Story\ntap UIScenarioSelectItem/Button\n"
-					+ "tap UIScenarioPartSelect/Part1\ntap UIQuestStageItem/Back\ntap UIQuestEntry/EntryButton\nscreen\ntap UIQuestStaminaShortageDlg/CancelButton\nscreen\nquit\n");
+					+ "tap UIScenarioPartSelect/Part1\ntap UIQuestStageItem/Back\ntap UIQuestEntry/EntryButton\nscreen\ntap UIQuestStaminaShortageDlg/CancelButtonObj/CancelButton\nscreen\nquit\n");
 				Assert.Contains("  button UI_Over Root/UIQuestStaminaShortageDlg/CancelButtonObj/CancelButton\n", log);
+				string cancelled = log.Substring(log.IndexOf("tap UI_Over Root/UIQuestStaminaShortageDlg/CancelButtonObj/CancelButton\n"));
+				Assert.DoesNotContain("UIQuestStaminaShortageDlg", cancelled.Substring(cancelled.IndexOf('\n')));
+				Assert.Contains("  button UI_Over Root/UIQuestEntry/EntryButton\n", cancelled);
 				Assert.DoesNotContain("scene: FieldMain", log);
 				lock (game.paths)
 					Assert.Single(game.paths, "api/v1/quest/startmap");

@@ -640,6 +640,7 @@ namespace Samurai.Tests
 		/// <summary>
 		/// Quest 1's boss (45 HP, 15 a blow) holds the last-stand skill of the shipped data: the blow that
 		/// would fell it at 15 HP fires the skill and leaves it at 1 HP for the next turn, whose blow wins.
+		/// The result's Retry offers the quest's entry again, which starts the quest anew.
 		/// </summary>
 		[Fact]
 		public void BossLastStandKeepsItAtOneHP()
@@ -647,7 +648,14 @@ namespace Samurai.Tests
 			using (LocalGame game = new LocalGame())
 			{
 				string log = game.Start(LocalGame.NewDataFolder(), ToQuestOneBoss
-					+ string.Concat(System.Linq.Enumerable.Repeat("screen\ntap UITargetOne/Button\nscreen\nscreen\nscreen\nscreen\n", 4)) + string.Concat(System.Linq.Enumerable.Repeat("screen\n", 10)) + "quit\n");
+					+ string.Concat(System.Linq.Enumerable.Repeat("screen\ntap UITargetOne/Button\nscreen\nscreen\nscreen\nscreen\n", 4)) + string.Concat(System.Linq.Enumerable.Repeat("screen\n", 10))
+					+ "tap UIResult/CloseBtn\ntap UIResultReward/TapScreenButton\ntap UIResultLink/ButtonRetry\nscreen\ntap UIQuestEntry/EntryButton\nscreen\nquit\n");
+				string retry = log.Substring(log.IndexOf("tap UIResultLink/ButtonRetry\n"));
+				Assert.Contains("  button UI_Over Root/UIQuestEntry/EntryButton\n", retry);
+				Assert.Contains("scene: FieldMain", retry);
+				lock (game.paths)
+					Assert.Equal(2, game.paths.FindAll(x => x == "api/v1/quest/startmap").Count);
+				log = log.Substring(0, log.IndexOf("tap UIResultLink/ButtonRetry\n"));
 				string battle = log.Substring(log.LastIndexOf("scene: BattleMain"));
 				int blow = battle.IndexOf("label CommonEnemySkillName001\n");
 				Assert.True(blow > 0, battle);

@@ -13,7 +13,8 @@ namespace Samurai.Tests
 		/// <summary>
 		/// The gift box's presents go to the inventory and the gems; they pay for one draw at the
 		/// gacha, whose demo plays (its skip button ends it) and whose unit joins the player's, and
-		/// a second draw is refused for want of gems.
+		/// a second draw is refused for want of gems. The ticket gacha's list, with no ticket held,
+		/// shows that it has none and closes.
 		/// </summary>
 		[Fact]
 		public void GiftBoxPresentsPayForOneGachaDrawWhoseDemoPlaysAndASecondIsRefused()
@@ -46,6 +47,11 @@ namespace Samurai.Tests
 			player.TapUntil("SummonButton01/Button", "BtnConfirmBuyDisp/BtnConfirmBuy");
 			Assert.Null(HomePlayer.Find("BtnConfirmOKDisp/BtnConfirmOK"));
 			player.Tap("ConfirmDlg/BtnConfirmCancel");
+
+			player.Tap("UIGacha/TopRoot/TicketGachaObj/TicketGacha");
+			HomePlayer.Until(() => HomePlayer.Find("UIGachaTicketListDialog/NoItem") != null);
+			player.Tap("UIGachaTicketListDialog/BtnConfirmClose");
+			HomePlayer.Until(() => HomePlayer.Find("UIGachaTicketListDialog") == null);
 		}
 
 		/// <summary>

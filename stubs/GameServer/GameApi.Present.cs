@@ -23,6 +23,12 @@ namespace GameServer
 		/// <summary>What a choice ticket offers: one of these, by slot.</summary>
 		static readonly int[][] g_chooseItems = { new[] { CategorySamurai, 1, 1 }, new[] { CategorySamurai, 2, 1 }, new[] { CategoryMoney, 0, 10000 } };
 
+		/// <summary>The title and description of each mission of the Mission table, as placeholders.</summary>
+		static readonly Dictionary<int, string[]> g_missionTexts = new Dictionary<int, string[]> {
+			{ 101, new[] { "Visit the casino", "Take this mission's challenge to the casino." } },
+			{ 102, new[] { "Visit the pharmacy", "Take this mission's challenge to the pharmacy." } },
+			{ 103, new[] { "Visit the training", "Take this mission's challenge to the training." } } };
+
 		partial class Player
 		{
 			/// <summary>Presents waiting in the box, each as present/list answers it; a new player finds the welcome presents.</summary>
@@ -212,8 +218,11 @@ namespace GameServer
 				{ "ID", group.Key }, { "Category", group.Key }, { "Clear", false }, { "Acquisition", false }, { "Rewards", new List<object>() },
 				{ "No", 0 }, { "Banner", string.Empty }, { "EndAt", DateTime.Now.AddDays(30).ToString("yyyy-MM-ddTHH:mm:ss") }, { "Description", string.Empty }, { "Priority", 0 },
 				{ "Missions", group.Select(x => {
+					string[] text;
+					if (!g_missionTexts.TryGetValue(x[0], out text))
+						text = new[] { string.Empty, string.Empty };
 					Dictionary<string, object> mission = new Dictionary<string, object>(MissionState(player, (uint)x[0])) {
-						{ "ID", x[0] }, { "Category", x[1] }, { "Title", string.Empty }, { "Description", string.Empty } };
+						{ "ID", x[0] }, { "Category", x[1] }, { "Title", text[0] }, { "Description", text[1] } };
 					mission["Rewards"] = new List<object> { Item(x[3], (uint)x[4], (uint)x[5]) };
 					return (object)mission;
 				}).ToList() } }).ToList();
@@ -254,14 +263,17 @@ namespace GameServer
 			return Json(Ok(new Dictionary<string, object>()));
 		}
 
-		/// <summary>The game missions the client has seen reached: each cleared.</summary>
+		/// <summary>The game missions the client has seen reached: each cleared, its count at the table's.</summary>
 		[Api("api/v1/mission/send")]
 		Reply MissionSend(Player player, Dictionary<string, JsonElement> request)
 		{
 			JsonElement ids;
 			if (request.TryGetValue("id", out ids) && ids.ValueKind == JsonValueKind.Array)
 				foreach (JsonElement id in ids.EnumerateArray())
-					Progress(player, id.GetUInt32(), 0, true);
+				{
+					int[] row = MissionTable().FirstOrDefault(x => x[0] == id.GetUInt32());
+					Progress(player, id.GetUInt32(), row == null ? 0 : row[2], true);
+				}
 			return Json(Ok(new Dictionary<string, object>()));
 		}
 

@@ -59,7 +59,8 @@ namespace Samurai.Tests
 		/// <summary>
 		/// An empty name typed over the random one is refused by the name input's own check (no sign-up);
 		/// at home the mission list's second row of the game tab, tapped as the Nth of the rows' shared
-		/// path, opens the training.
+		/// path, opens the training. Each row shows its title and its detail its description; the training's
+		/// challenge reports its mission cleared.
 		/// </summary>
 		[Fact]
 		public void EmptyNameIsRefusedAndTheSecondMissionRowOpensTheTraining()
@@ -67,12 +68,18 @@ namespace Samurai.Tests
 			using (LocalGame game = new LocalGame())
 			{
 				string walk = LocalGame.NewPlayerToHome.Replace("tap Random\n", "tap Random\ntap UINameInput/Input\ntype\ntap SignUp\nscreen\ntap Random\n");
-				string log = game.Start(LocalGame.NewDataFolder(), walk + "tap Btn_Mission\ntap Tabs/Game/Button\nscreen\ntap ChallengeButton#2\nscreen\nquit\n");
+				string log = game.Start(LocalGame.NewDataFolder(), walk + "tap Btn_Mission\nscreen\ntap Tabs/Game/Button\nscreen\ntap ShowDetailButton#2\nscreen\ntap UIMissionDetail/Close\n"
+					+ "tap ChallengeButton#2\nscreen\nquit\n");
 				string refused = log.Substring(log.IndexOf("tap UI_Over Root/UINameInput/SignUp") + 1);
 				Assert.Contains("button UI_Over Root/UINameInput/SignUp", refused.Substring(0, refused.IndexOf("\ntap ")));
 				Assert.Contains("Grid/ItemBase(Clone)/Challenge/ChallengeButton#2\n", log);
 				Assert.Contains("scene: HomeTraining", log);
 				Assert.Contains("button UIFacilityTrainingTop/Center/BeginnerButton", log);
+				Assert.Contains("  label Visit the casino\n", log);
+				Assert.Contains("  label Visit the pharmacy\n", log);
+				Assert.Contains("  label Visit the training\n  label Take this mission's challenge to the training.\n", log);
+				lock (game.paths)
+					Assert.Contains("api/v1/mission/send", game.paths);
 			}
 		}
 	}

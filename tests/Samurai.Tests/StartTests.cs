@@ -60,7 +60,8 @@ namespace Samurai.Tests
 		/// An empty name typed over the random one is refused by the name input's own check (no sign-up);
 		/// at home the mission list's second row of the game tab, tapped as the Nth of the rows' shared
 		/// path, opens the training. Each row shows its title and its detail its description; the training's
-		/// challenge reports its mission cleared.
+		/// challenge reports its mission cleared, whose reward is then taken through the reward panel into
+		/// the player's money.
 		/// </summary>
 		[Fact]
 		public void EmptyNameIsRefusedAndTheSecondMissionRowOpensTheTraining()
@@ -69,7 +70,7 @@ namespace Samurai.Tests
 			{
 				string walk = LocalGame.NewPlayerToHome.Replace("tap Random\n", "tap Random\ntap UINameInput/Input\ntype\ntap SignUp\nscreen\ntap Random\n");
 				string log = game.Start(LocalGame.NewDataFolder(), walk + "tap Btn_Mission\nscreen\ntap Tabs/Game/Button\nscreen\ntap ShowDetailButton#2\nscreen\ntap UIMissionDetail/Close\n"
-					+ "tap ChallengeButton#2\nscreen\nquit\n");
+					+ "tap ChallengeButton#2\nscreen\ntap UIFacilityTrainingCommon/BackButton\ntap Btn_Mission\ntap Tabs/Game/Button\nscreen\ntap GetRewardButton\nscreen\ntap UIPanelMissionReward/Close\nscreen\nquit\n");
 				string refused = log.Substring(log.IndexOf("tap UI_Over Root/UINameInput/SignUp") + 1);
 				Assert.Contains("button UI_Over Root/UINameInput/SignUp", refused.Substring(0, refused.IndexOf("\ntap ")));
 				Assert.Contains("Grid/ItemBase(Clone)/Challenge/ChallengeButton#2\n", log);
@@ -78,8 +79,17 @@ namespace Samurai.Tests
 				Assert.Contains("  label Visit the casino\n", log);
 				Assert.Contains("  label Visit the pharmacy\n", log);
 				Assert.Contains("  label Visit the training\n  label Take this mission's challenge to the training.\n", log);
+				string reward = log.Substring(log.IndexOf("tap Generic Root/UIGenericMission/ScrollView/Grid/ItemBase(Clone)/GetReward/GetRewardButton\n"));
+				Assert.Contains("  button Generic Root/UIPanelMissionReward/Close\n", reward);
+				Assert.Contains("  label x1000\n", reward);
+				string taken = reward.Substring(reward.IndexOf("tap Generic Root/UIPanelMissionReward/Close\n"));
+				Assert.Contains("  label 2000\n", taken);
+				Assert.DoesNotContain("Visit the training", taken);
 				lock (game.paths)
+				{
 					Assert.Contains("api/v1/mission/send", game.paths);
+					Assert.Single(game.paths, "api/v1/mission/reward_get");
+				}
 			}
 		}
 	}

@@ -23,6 +23,7 @@ namespace UnityEngine
 		internal readonly string m_methodName;
 		readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
 		List<Coroutine> m_waiters;
+		Coroutine m_rest;
 		internal bool m_done;
 		internal Wait m_wait;
 		internal int m_frame;
@@ -42,6 +43,31 @@ namespace UnityEngine
 			m_done = true;
 			m_wait = Wait.None;
 			m_stack.Clear();
+		}
+
+		/// <summary>
+		/// StopCoroutine: stops this routine alone. The routines it yielded and waits on go on, each being a
+		/// coroutine of its own in Unity, and end as they would have.
+		/// </summary>
+		internal void StopAlone()
+		{
+			if (!m_done && m_stack.Count > 1)
+			{
+				IEnumerator[] nested = m_stack.ToArray();
+				Coroutine rest = new Coroutine(m_owner, nested[nested.Length - 2], null);
+				for (int i = nested.Length - 3; i >= 0; i--)
+					rest.m_stack.Push(nested[i]);
+				rest.m_wait = m_wait;
+				rest.m_frame = m_frame;
+				rest.m_until = m_until;
+				rest.m_operation = m_operation;
+				foreach (Coroutine c in Player.s_coroutines)
+					if (c.m_waiters != null && c.m_waiters.Remove(this))
+						c.m_waiters.Add(rest);
+				Player.s_coroutines.Add(rest);
+				m_rest = rest;
+			}
+			Stop();
 		}
 
 		void Finish()
@@ -79,53 +105,65 @@ namespace UnityEngine
 					return;
 				}
 				if (m_done)
-					return;
-				if (!moved)
 				{
-					m_stack.Pop();
-					continue;
-				}
-				object current = top.Current;
-				m_frame = Time.frameCount;
-				IEnumerator nested = current as IEnumerator;
-				if (nested != null)
-				{
-					m_stack.Push(nested);
-					continue;
-				}
-				Coroutine other = current as Coroutine;
-				if ((object)other != null)
-				{
-					if (other.m_done)
-						continue;
-					if (other.m_waiters == null)
-						other.m_waiters = new List<Coroutine>();
-					other.m_waiters.Add(this);
-					m_wait = Wait.Routine;
+					// Stopped from within its own step: the routines it waited on take the step on.
+					if ((object)m_rest != null && m_rest.Take(top, moved))
+						m_rest.Advance();
 					return;
 				}
-				WaitForSeconds seconds = current as WaitForSeconds;
-				if (seconds != null)
-				{
-					m_until = Time.time + seconds.m_Seconds;
-					m_wait = Wait.Seconds;
+				if (!Take(top, moved))
 					return;
-				}
-				AsyncOperation operation = current as AsyncOperation;
-				if (operation != null)
-				{
-					m_operation = operation;
-					m_wait = Wait.Operation;
-					return;
-				}
-				if (current is WaitForFixedUpdate)
-					m_wait = Wait.FixedUpdate;
-				else if (current is WaitForEndOfFrame)
-					m_wait = Wait.EndOfFrame;
-				else
-					m_wait = Wait.NextFrame;
-				return;
 			}
+		}
+
+		/// <summary>What the top routine's step gave: false when the coroutine now waits.</summary>
+		bool Take(IEnumerator top, bool moved)
+		{
+			if (!moved)
+			{
+				m_stack.Pop();
+				return true;
+			}
+			object current = top.Current;
+			m_frame = Time.frameCount;
+			IEnumerator nested = current as IEnumerator;
+			if (nested != null)
+			{
+				m_stack.Push(nested);
+				return true;
+			}
+			Coroutine other = current as Coroutine;
+			if ((object)other != null)
+			{
+				if (other.m_done)
+					return true;
+				if (other.m_waiters == null)
+					other.m_waiters = new List<Coroutine>();
+				other.m_waiters.Add(this);
+				m_wait = Wait.Routine;
+				return false;
+			}
+			WaitForSeconds seconds = current as WaitForSeconds;
+			if (seconds != null)
+			{
+				m_until = Time.time + seconds.m_Seconds;
+				m_wait = Wait.Seconds;
+				return false;
+			}
+			AsyncOperation operation = current as AsyncOperation;
+			if (operation != null)
+			{
+				m_operation = operation;
+				m_wait = Wait.Operation;
+				return false;
+			}
+			if (current is WaitForFixedUpdate)
+				m_wait = Wait.FixedUpdate;
+			else if (current is WaitForEndOfFrame)
+				m_wait = Wait.EndOfFrame;
+			else
+				m_wait = Wait.NextFrame;
+			return false;
 		}
 
 		internal bool ReadyAfterUpdate()

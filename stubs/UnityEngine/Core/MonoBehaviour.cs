@@ -113,20 +113,20 @@ namespace UnityEngine
 				return;
 			foreach (Coroutine c in Player.s_coroutines.ToArray())
 				if (c.m_owner == this && c.m_routine == routine)
-					c.Stop();
+					c.StopAlone();
 		}
 
 		public void StopCoroutine(Coroutine routine)
 		{
 			if ((object)routine != null && routine.m_owner == this)
-				routine.Stop();
+				routine.StopAlone();
 		}
 
 		public void StopCoroutine(string methodName)
 		{
 			foreach (Coroutine c in Player.s_coroutines.ToArray())
 				if (c.m_owner == this && c.m_methodName == methodName)
-					c.Stop();
+					c.StopAlone();
 		}
 
 		public void StopAllCoroutines()

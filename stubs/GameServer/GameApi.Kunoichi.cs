@@ -193,8 +193,10 @@ namespace GameServer
 		{
 			Dictionary<string, object> kunoichi = FindKunoichi(player, Number(request, "kunoichi"));
 			long serial = Number(request, "weapon");
-			if (kunoichi == null || serial != 0 && !player.List("WeaponList").Cast<Dictionary<string, object>>().Any(w => System.Convert.ToInt64(w["Serial"]) == serial))
+			if (kunoichi == null)
 				return Json(404, new Dictionary<string, object> { { "code", "NOT_FOUND" } });
+			if (serial != 0 && !player.List("WeaponList").Cast<Dictionary<string, object>>().Any(w => System.Convert.ToInt64(w["Serial"]) == serial))
+				return Refuse();
 			kunoichi["Weapon"] = serial;
 			return Json(Ok(new Dictionary<string, object>()));
 		}

@@ -14,11 +14,12 @@ namespace GameServer
 
 		/// <summary>
 		/// The welcome presents (category, ID, count): three of boost item 1, gems for one draw at the gacha, two
-		/// material samurai No0003, rune 1, three swords (one to compose at the smith with the others) and three of mobile
-		/// item 1 to carry into quests.
+		/// material samurai No0003, rune 1, three swords (one to compose at the smith with the others), three of mobile
+		/// item 1 to carry into quests and the first kunoichi's weapon (Kunoichi1001).
 		/// </summary>
 		static readonly int[][] g_welcomePresents = { new[] { 1, 1, 3 }, new[] { CategoryGem, 0, 60 }, new[] { CategorySamurai, 3, 2 }, new[] { CategoryRune, 1, 1 },
-			new[] { CategoryWeapon, 1002, 1 }, new[] { CategoryWeapon, 1002, 1 }, new[] { CategoryWeapon, 1002, 1 }, new[] { CategoryMobile, 1, 3 } };
+			new[] { CategoryWeapon, 1002, 1 }, new[] { CategoryWeapon, 1002, 1 }, new[] { CategoryWeapon, 1002, 1 }, new[] { CategoryMobile, 1, 3 },
+			new[] { CategoryWeapon, 1001, 1 } };
 
 		/// <summary>What a choice ticket offers: one of these, by slot.</summary>
 		static readonly int[][] g_chooseItems = { new[] { CategorySamurai, 1, 1 }, new[] { CategorySamurai, 2, 1 }, new[] { CategoryMoney, 0, 10000 } };

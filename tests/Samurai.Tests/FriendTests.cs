@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using GameServer;
 using Xunit;
@@ -74,17 +75,20 @@ namespace Samurai.Tests
 		/// The six equip items that the tutorial's foe drops fit every slot of her grade at once;
 		/// the game's own check then offers her grade-up, which the server grants; its animation
 		/// and a tap on its screen hand back to her detail, which shows the new grade. Her weapon slot
-		/// opens her weapon equip (a new player holds no weapon of hers), whose return hands back to her detail.
+		/// opens her weapon equip, which lists the gift box's weapon of hers and whose return hands back to
+		/// her detail; picked there, the weapon's card shows, and its OK equips it on her detail and on the server.
 		/// </summary>
 		[Fact]
 		public void TheKunoichiGradesUpOnceEverySlotIsFitted()
 		{
 			using (LocalGame game = new LocalGame())
 			{
-				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_Kunoichi\nhold Grid/KunoichiThumb\nscreen\n"
+				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap UIMain/Present\ntap UIGiftBox/Open\ntap UIGiftCategoryGet/Receive\nscreen\n"
+					+ "tap UIGiftBox/Menu\ntap Btn_Kunoichi\nhold Grid/KunoichiThumb\nscreen\n"
 					+ "tap Accessory/AllEquipButton\nscreen\ntap UIUnitEquipAllConfirmDialog/OkButton\nscreen\ntap Accessory/GradeUP\nscreen\n"
 					+ "tap UIUnitGradeUpConfirmDlg/GradeUpEnable/BtnYes\nscreen\ntap UIKunoichiGradeUp\nscreen\ntap KunoActButton\nscreen\n"
-					+ "tap UIKunoichiDetail/WeaponSlot/Button\nscreen\ntap UIKunoichiDetailCommon/ReturnButton\nscreen\nquit\n");
+					+ "tap UIKunoichiDetail/WeaponSlot/Button\nscreen\ntap UIKunoichiDetailCommon/ReturnButton\nscreen\n"
+					+ "tap UIKunoichiDetail/WeaponSlot/Button\nscreen\ntap UIKunoichiEquip(Clone)/Grid/ItemThumb\nscreen\ntap UIKunoichiEquipDialogParent(Clone)/OKButton\nscreen\nquit\n");
 				Assert.Contains("button UIKunoichiDetail/Accessory/GradeUP", log);
 				Assert.DoesNotContain("button UIKunoichiDetail/Accessory/GradeUP", log.Substring(log.LastIndexOf("tap UI_Over Root/UIUnitGradeUpConfirmDlg")));
 				Assert.Contains("  label CommonEquipSlot_LvBlank\n  label 0\n", log);
@@ -93,12 +97,26 @@ namespace Samurai.Tests
 				Assert.Contains("  label CommonEquipSlot_LvBlank\n  label 1\n", back);
 				string equip = back.Substring(back.IndexOf("tap UIKunoichiDetail/WeaponSlot/Button"));
 				Assert.Contains("button UIKunoichiEquip(Clone)/SortBtn\n", equip);
+				Assert.Contains("button UIKunoichiEquip(Clone)/Grid/ItemThumb\n", equip);
 				Assert.Contains("button UIKunoichiDetail/WeaponSlot/Button\n", equip.Substring(equip.IndexOf("tap UI_Over Root/UIKunoichiDetailCommon/ReturnButton")));
+				string card = equip.Substring(equip.IndexOf("tap UIKunoichiEquip(Clone)/Grid/ItemThumb"));
+				Assert.Contains("  button UI_Over Root/UIKunoichiEquipDialogParent(Clone)/OKButton\n", card);
+				Assert.Contains("  label CommonWeaponName1001\n", card);
+				string equipped = card.Substring(card.IndexOf("tap UI_Over Root/UIKunoichiEquipDialogParent(Clone)/OKButton"));
+				Assert.Contains("  label CommonEquipSlot_GuideChange\n  label 1\n  label 1\n", equipped);
+				Assert.DoesNotContain("UIKunoichiEquipDialogParent(Clone)/", equipped.Substring(equipped.IndexOf("screen:")));
 				Assert.DoesNotContain("Exception:", log);
 				lock (game.paths)
 				{
 					Assert.Contains("api/v1/kunoichi/itemall", game.paths);
 					Assert.Contains("api/v1/kunoichi/gradeup", game.paths);
+					Assert.Contains("api/v1/kunoichi/weapon", game.paths);
+				}
+				foreach (object player in ((IDictionary)typeof(GameApi).GetField("m_players", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.api)).Values)
+				{
+					Dictionary<string, object> param = (Dictionary<string, object>)player.GetType().GetField("param").GetValue(player);
+					Dictionary<string, object> weapon = ((List<object>)param["WeaponList"]).Cast<Dictionary<string, object>>().Single(x => Convert.ToInt64(x["ID"]) == 1001);
+					Assert.Equal(Convert.ToInt64(weapon["Serial"]), Convert.ToInt64(((Dictionary<string, object>)((List<object>)param["KunoichiList"])[0])["Weapon"]));
 				}
 			}
 		}

@@ -515,8 +515,9 @@ namespace Samurai.Tests
 
 		/// <summary>
 		/// Quest 2's boss (30 HP, two of the samurai's blows; slower than he, it fells him in one blow)
-		/// beats a player past the first tutorial: the continue dialog offers him, who has no gems,
-		/// only to buy some. He declines, and while the dialog asks whether he gives up his gift
+		/// beats a player past the first tutorial. At his first command the enemy button opens the enemy
+		/// detail, with the boss's name, HP and resistances (all neutral), which he closes; then the
+		/// continue dialog offers him, who has no gems, only to buy some. He declines, and while the dialog asks whether he gives up his gift
 		/// box's gems arrive; back at the offer he continues for gems (quest/retry), the continue plays
 		/// its cut-in on his samurai, and his next blow fells the boss, which kept its lost HP: the
 		/// battle is won (battle/end) and he is back on the field, with no exception.
@@ -533,6 +534,16 @@ namespace Samurai.Tests
 				QuestGame.Touch("UIMain/Touch");
 				QuestGame.Touch("UIMain/Touch");
 				QuestGame.Until(() => game.Scene == "BattleMain", 30);
+				QuestGame.Until(() => State("m_CommandSelectState") == "Target", 60);
+				game.Tap("UIControlPanel/EnemyButton");
+				QuestGame.Until(() => QuestGame.Find("UIEnemyDetail/Close") != null, 30);
+				Assert.Equal("CommonEnemyName003", Label("UIEnemyDetail/Member1/UIEnemyDetailOne/Root/Name"));
+				Assert.Equal("30", Label("UIEnemyDetailOne/Root/HPNow"));
+				Assert.Equal("/30", Label("UIEnemyDetailOne/Root/HPMax"));
+				foreach (string element in new[] { "Physics", "Fire", "Water", "Thunder", "Wind", "Light", "Dark" })
+					Assert.Equal("BattleEnemyDetailAttribute6", Label("UIEnemyDetailOne/Root/" + element));
+				game.Tap("UIEnemyDetail/Close");
+				QuestGame.Until(() => QuestGame.Find("UIEnemyDetail") == null, 30);
 				FightUntil(() => QuestGame.Find("UIContinue/NoButton") != null, game);
 				QuestGame.Frames(60);
 				Assert.NotNull(QuestGame.Find("UIContinue/BuyGemButtonObj/BuyButton"));
@@ -566,6 +577,13 @@ namespace Samurai.Tests
 				Assert.Contains("api/v1/quest/retry", game.server.paths);
 				Assert.Contains("api/v1/battle/end", game.server.paths);
 			}
+		}
+
+		/// <summary>The text of the active label whose path ends with the path.</summary>
+		static string Label(string path)
+		{
+			GameObject label = QuestGame.Find(path);
+			return label == null ? null : label.GetComponent<UILabel>().text;
 		}
 
 		static void FightUntil(Func<bool> done, QuestGame game)

@@ -517,10 +517,12 @@ namespace Samurai.Tests
 		/// Quest 2's boss (30 HP, two of the samurai's blows; slower than he, it fells him in one blow)
 		/// beats a player past the first tutorial. At his first command the enemy button opens the enemy
 		/// detail, with the boss's name, HP and resistances (all neutral), which he closes; then the
-		/// continue dialog offers him, who has no gems, only to buy some. He declines, and while the dialog asks whether he gives up his gift
-		/// box's gems arrive; back at the offer he continues for gems (quest/retry), the continue plays
-		/// its cut-in on his samurai, and his next blow fells the boss, which kept its lost HP: the
-		/// battle is won (battle/end) and he is back on the field, with no exception.
+		/// continue dialog offers him, who has no gems, only to buy some. He declines, and while the
+		/// dialog asks whether he gives up his gift box's gems arrive; back at the offer he continues
+		/// for gems (quest/retry), the continue plays its cut-in on his samurai and releases the lost
+		/// battle's finish view, and his next blow fells the boss, which kept its lost HP: the battle is
+		/// won (battle/end) with one finish view, and he is back on the field, beside the quest's
+		/// success with none, with no exception.
 		/// </summary>
 		[Fact]
 		public void LostBattleIsContinuedForGemsAndWon()
@@ -563,11 +565,17 @@ namespace Samurai.Tests
 				Console.SetOut(log);
 				try
 				{
+					Assert.Equal(1, Count("UIFinish"));
 					game.Tap("UIContinue/ContinueButtonObj/YesButton");
 					QuestGame.Until(() => QuestGame.Find("UISkillCutIn_chara") != null, 30);
+					QuestGame.Until(() => Count("UIFinish") == 0, 30);
 					FightUntil(() => State("m_ResultStatus") == "Win" || QuestGame.Find("UIContinue/NoButton") != null, game);
 					Assert.Equal("Win", State("m_ResultStatus"));
+					QuestGame.Until(() => QuestGame.Find("UIFinish/Tap") != null, 30);
+					Assert.Equal(1, Count("UIFinish"));
 					QuestGame.Until(() => game.Scene == "FieldMain", 60);
+					QuestGame.Until(() => QuestGame.Find("UIQuestSuccess") != null, 60);
+					Assert.Equal(0, Count("UIFinish"));
 				}
 				finally
 				{
@@ -584,6 +592,16 @@ namespace Samurai.Tests
 		{
 			GameObject label = QuestGame.Find(path);
 			return label == null ? null : label.GetComponent<UILabel>().text;
+		}
+
+		/// <summary>How many active objects have the name.</summary>
+		static int Count(string name)
+		{
+			int count = 0;
+			foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+				if (t.name == name && t.gameObject.activeInHierarchy)
+					count++;
+			return count;
 		}
 
 		static void FightUntil(Func<bool> done, QuestGame game)

@@ -201,6 +201,7 @@ namespace Samurai.App.Battle
 					m_UIContinue.Destroy( true );
 					m_UIContinue = null;
 				}
+				m_UIMain.ReleaseFinishResource();
 				m_UIMain.UpdateMPHP();
 				m_TurnState = eTurnState.End;
 				break;

@@ -647,17 +647,29 @@ namespace Samurai.Tests
 			+ "tap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\nscreen\nscreen\n";
 
 		/// <summary>
-		/// In quest 1's boss battle the player switches to the kunoichi and picks her command No002 (attack up
-		/// on one samurai): it waits for its target; the tapped samurai takes it, its 10 chakra are spent, and
-		/// the menu goes back to the samurai, whose attack then goes on into the next turn.
+		/// In quest 1's boss battle the player opens his samurai's status from the turn order: his name,
+		/// level, HP, chakra and stats, and his commands, whose first shows its name when tapped; the status
+		/// closes. Then he switches to the kunoichi and picks her command No002 (attack up on one samurai):
+		/// it waits for its target; the tapped samurai takes it, its 10 chakra are spent, and the menu goes
+		/// back to the samurai, whose attack then goes on into the next turn.
 		/// </summary>
 		[Fact]
 		public void KunoichiCommandTakesTheTappedTarget()
 		{
 			using (LocalGame game = new LocalGame())
 			{
-				string log = game.Start(LocalGame.NewDataFolder(), ToQuestOneBoss + "tap SwButton\nscreen\ntap Icon2/Additional/Button\nscreen\nscreen\n"
+				string log = game.Start(LocalGame.NewDataFolder(), ToQuestOneBoss + "tap UIOrderItem(Clone)/Button#1\nscreen\n"
+					+ "tap ListItems0/IconParent/UICommandSkillButton/Button\nscreen\ntap UIItemInfoPopupSamurai/Front\ntap UIItemInfoPopupSamurai/Front\n"
+					+ "tap SwButton\nscreen\ntap Icon2/Additional/Button\nscreen\nscreen\n"
 					+ "tap UITargetOne/Button\nscreen\nscreen\ntap UITargetOne/Button\n" + string.Concat(System.Linq.Enumerable.Repeat("screen\n", 6)) + "quit\n");
+				string status = log.Substring(log.IndexOf("tap UITeamOrder/UIOrderItem(Clone)/Button#1"));
+				string command = status.Substring(status.IndexOf("tap UIItemInfoPopupSamurai/mbCommandList/ListItems0"));
+				status = status.Substring(0, status.Length - command.Length);
+				Assert.Contains("button UIItemInfoPopupSamurai/Front\n", status);
+				Assert.Contains("label CommonSamuraiName0001\n  label 1\n  label /15\n  label 101\n  label /101\n  label 20\n  label /20\n", status);
+				Assert.Contains("label CommonCommandActionName0002\n", command.Substring(0, command.IndexOf("tap UIItemInfoPopupSamurai/Front")));
+				string closed = log.Substring(log.IndexOf('\n', log.LastIndexOf("tap UIItemInfoPopupSamurai/Front")));
+				Assert.DoesNotContain("UIItemInfoPopupSamurai", closed);
 				string battle = log.Substring(log.LastIndexOf("tap UIMain/UICommandMenu3/Icon2"));
 				string choosing = battle.Substring(0, battle.IndexOf("tap UIMain/UITargetOne"));
 				string after = battle.Substring(battle.IndexOf("tap UIMain/UITargetOne"));

@@ -178,8 +178,10 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
-		/// The samurai put into the second party from the party organization is in that party
-		/// again when the game reads the player's param anew, as it does after a restart.
+		/// The long press on the first party's samurai opens his status (name, level, HP, attack, and
+		/// his commands, whose first shows its name when tapped), which closes; so does the long press
+		/// on a samurai of the picker. The samurai put into the second party from the party organization
+		/// is in that party again when the game reads the player's param anew, as it does after a restart.
 		/// </summary>
 		[Fact]
 		public void PartyOrganizationIsKeptForTheNextSignIn()
@@ -190,8 +192,33 @@ namespace Samurai.Tests
 			cSamurai samurai = player.Player.SamuraiList.First();
 			Assert.Null(player.Player.getDeck(1).Samurai[0]);
 			player.Scene("HomePartyOrganization");
+			System.Action<string> hold = path =>
+			{
+				HomePlayer.Until(() => HomePlayer.Find(path) != null);
+				UnityEngine.GameObject target = HomePlayer.Find(path);
+				UICamera.Notify(target, "OnPress", true);
+				HomePlayer.Frames(30);
+				UICamera.Notify(target, "OnPress", false);
+				UICamera.Notify(target, "OnClick", null);
+				HomePlayer.Until(() => HomePlayer.Find("UIItemInfoPopupSamurai/Front") != null);
+				HomePlayer.Frames(30);
+			};
+			hold("MemberBacks/mbMemberBack01/Button");
+			Assert.Equal("CommonSamuraiName0001", Label("mbSamuraiStatus/SamuraiName"));
+			Assert.Equal("1", Label("mbSamuraiStatus/Level/Current"));
+			Assert.Equal("100", Label("mbSamuraiStatus/HP/Current"));
+			Assert.Equal("20", Label("mbSamuraiStatus/Atk/Current"));
+			player.Tap("mbCommandList/ListItems0/IconParent/UICommandSkillButton/Button");
+			HomePlayer.Until(() => player.Shows("UICommandSkillPopUp/Offset/Name", "CommonCommandActionName0002"));
+			player.Tap("UIItemInfoPopupSamurai/Front");
+			player.Tap("UIItemInfoPopupSamurai/Front");
+			HomePlayer.Until(() => HomePlayer.Find("UIItemInfoPopupSamurai") == null);
 			player.Tap("UIPartyOrganization/Btn_PartyNext");
 			player.Tap("mbMemberBack01/Button");
+			hold("VGrid/SamuraiThumb(Clone)");
+			Assert.Equal("CommonSamuraiName0001", Label("mbSamuraiStatus/SamuraiName"));
+			player.Tap("UIItemInfoPopupSamurai/Front");
+			HomePlayer.Until(() => HomePlayer.Find("UIItemInfoPopupSamurai") == null);
 			player.Tap("VGrid/SamuraiThumb(Clone)");
 			player.Tap("UIPartyOrganization/Btn_return");
 			HomePlayer.Until(() => SceneManager.GetActiveScene().name == "HomeMain");

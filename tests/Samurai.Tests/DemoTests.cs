@@ -19,8 +19,9 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
-		/// The story demo plays its cuts in order to its end, the 2D demo reads its script's line
-		/// and ends at a tap, and the movie hands on to the quest's field.
+		/// The story demo plays its cuts in order to its end, the 2D demo reads its script's line,
+		/// which its log shows until closed, and ends at a tap, and the movie hands on to the quest's
+		/// field.
 		/// </summary>
 		[Fact]
 		public void TutorialQuestPlaysItsStoryDemo2DDemoAndMovieBeforeItsField()
@@ -46,6 +47,10 @@ namespace Samurai.Tests
 				Assert.Equal(new[] { "Demo001Cut1", "Demo001Cut2", "Demo001Cut3" }, cuts);
 
 				QuestGame.Until(() => Text("Demo2DWindow", "Message") == "Demo2D0001");
+				game.Tap("Demo2D/LogButton");
+				QuestGame.Until(() => Text("Demo2DLogOne", "Message") == "Demo2D0001");
+				game.Tap("Demo2DLog/CloseButton");
+				QuestGame.Until(() => QuestGame.Find("Demo2DLog") == null);
 				// A tap shows the whole line, the next one goes on past it.
 				for (int taps = 0; taps < 3 && game.Scene == "CommonDemo2DMain"; taps++)
 					game.Tap("Demo2DWindow/Back");

@@ -187,8 +187,11 @@ namespace Samurai.Tests
 	public class FieldTests
 	{
 		/// <summary>
-		/// Entering the quest spends its AP; the closed gate stops the walk until the switch beside
-		/// it is stepped on; walking on meets the boss, and the battle scene follows.
+		/// Entering the quest spends its AP. The field's member change shows the party's members, the
+		/// leader and the samurai put in a sub slot; a cancel keeps the party, and the leader swapped
+		/// with the sub leaves the sub at the head of the party. The closed gate stops the walk until
+		/// the switch beside it is stepped on; walking on meets the boss, and the battle scene follows,
+		/// with the swapped-in samurai first in its turn order.
 		/// </summary>
 		[Fact]
 		public void QuestFieldOpensItsGateByTheSwitchAndLeadsToTheBoss()
@@ -197,10 +200,41 @@ namespace Samurai.Tests
 				return;
 			using (QuestGame game = new QuestGame())
 			{
+				cDeck deck = QuestGame.Params.Player.Deck;
+				cSamurai leader = deck.getSamurai(0);
+				cSamurai sub = QuestGame.Params.Player.SamuraiList.Find(s => s.Serial != leader.Serial);
+				deck.setSamurai(4, sub);
 				int ap = QuestGame.Params.Player.Ap;
 				game.Enter(1);
 				Assert.Equal(ap - 5, QuestGame.Params.Player.Ap);
 				Assert.Equal(new[] { 3, 9 }, new[] { game.X, game.Y });
+
+				Func<Transform> open = () =>
+				{
+					game.Tap("UIMemberChange/Button");
+					QuestGame.Until(() => QuestGame.Find("UIMemberChangeDialog/OK") != null, 30);
+					return QuestGame.Find("UIMemberChangeDialog/Members").transform;
+				};
+				Action<Transform> tap = one =>
+				{
+					QuestGame.Click(one.Find("Button").gameObject);
+					QuestGame.Frames(45);
+				};
+				Transform members = open();
+				for (int slot = 0; slot < 7; slot++)
+					Assert.Equal(slot == 0 || slot == 4, members.GetChild(slot).Find("HPMP").gameObject.activeSelf);
+				Assert.Equal(leader.HP.ToString(), members.GetChild(0).Find("HPMP/HPNow").GetComponent<UILabel>().text);
+				tap(members.GetChild(0));
+				game.Tap("UIMemberChangeDialog/Cancel");
+				QuestGame.Until(() => QuestGame.Find("UIMemberChangeDialog") == null, 30);
+				Assert.Same(leader, deck.getSamurai(0));
+				members = open();
+				tap(members.GetChild(0));
+				tap(members.GetChild(4));
+				game.Tap("UIMemberChangeDialog/OK");
+				QuestGame.Until(() => deck.getSamurai(0) == sub, 30);
+				Assert.Same(leader, deck.getSamurai(4));
+				QuestGame.Frames(60);
 
 				QuestGame.Touch("UIMain/Touch");
 				QuestGame.Touch("UIMain/Touch");
@@ -214,7 +248,23 @@ namespace Samurai.Tests
 				Assert.Equal(new[] { 3, 4 }, new[] { game.X, game.Y });
 
 				QuestGame.Until(() => game.Scene == "BattleMain", 30);
+				QuestGame.Until(() => FirstInOrder() != null, 60);
+				Assert.Same(sub, FirstInOrder());
 			}
+		}
+
+		/// <summary>The samurai of the battle's first turn order thumb.</summary>
+		static cSamurai FirstInOrder()
+		{
+			const System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+			Samurai.App.Battle.cSceneControllerBattleMain battle
+				= cGameManager.GetInstance().SceneManager.CurrentSceneController as Samurai.App.Battle.cSceneControllerBattleMain;
+			Type main = typeof(Samurai.App.Battle.cPrefabControllerBattleUIMain);
+			if (battle == null || battle.UIMain == null || main.GetField("m_SoloLoader", hidden).GetValue(battle.UIMain) == null)
+				return null;
+			Samurai.App.Battle.cPrefabControllerBattleUIOrderItem[] items
+				= main.GetProperty("SamuraiItem", hidden).GetValue(battle.UIMain) as Samurai.App.Battle.cPrefabControllerBattleUIOrderItem[];
+			return items == null || items[0] == null ? null : items[0].Samurai;
 		}
 
 		/// <summary>

@@ -515,11 +515,14 @@ namespace Samurai.Tests
 
 		/// <summary>
 		/// Quest 2's boss (30 HP, two of the samurai's blows; slower than he, it fells him in one blow)
-		/// beats a player past the first tutorial: the continue dialog offers him, who has no gems,
-		/// only to buy some. He declines, and while the dialog asks whether he gives up his gift
-		/// box's gems arrive; back at the offer he continues for gems (quest/retry), the continue plays
-		/// its cut-in on his samurai, and his next blow fells the boss, which kept its lost HP: the
-		/// battle is won (battle/end) and he is back on the field, with no exception.
+		/// beats a player past the first tutorial. At his first command the enemy button opens the enemy
+		/// detail, with the boss's name, HP and resistances (all neutral), which he closes; then the
+		/// continue dialog offers him, who has no gems, only to buy some. He declines, and while the
+		/// dialog asks whether he gives up his gift box's gems arrive; back at the offer he continues
+		/// for gems (quest/retry), the continue plays its cut-in on his samurai and releases the lost
+		/// battle's finish view, and his next blow fells the boss, which kept its lost HP: the battle is
+		/// won (battle/end) with one finish view, and he is back on the field, beside the quest's
+		/// success with none, with no exception.
 		/// </summary>
 		[Fact]
 		public void LostBattleIsContinuedForGemsAndWon()
@@ -533,6 +536,16 @@ namespace Samurai.Tests
 				QuestGame.Touch("UIMain/Touch");
 				QuestGame.Touch("UIMain/Touch");
 				QuestGame.Until(() => game.Scene == "BattleMain", 30);
+				QuestGame.Until(() => State("m_CommandSelectState") == "Target", 60);
+				game.Tap("UIControlPanel/EnemyButton");
+				QuestGame.Until(() => QuestGame.Find("UIEnemyDetail/Close") != null, 30);
+				Assert.Equal("CommonEnemyName003", Label("UIEnemyDetail/Member1/UIEnemyDetailOne/Root/Name"));
+				Assert.Equal("30", Label("UIEnemyDetailOne/Root/HPNow"));
+				Assert.Equal("/30", Label("UIEnemyDetailOne/Root/HPMax"));
+				foreach (string element in new[] { "Physics", "Fire", "Water", "Thunder", "Wind", "Light", "Dark" })
+					Assert.Equal("BattleEnemyDetailAttribute6", Label("UIEnemyDetailOne/Root/" + element));
+				game.Tap("UIEnemyDetail/Close");
+				QuestGame.Until(() => QuestGame.Find("UIEnemyDetail") == null, 30);
 				FightUntil(() => QuestGame.Find("UIContinue/NoButton") != null, game);
 				QuestGame.Frames(60);
 				Assert.NotNull(QuestGame.Find("UIContinue/BuyGemButtonObj/BuyButton"));
@@ -552,11 +565,17 @@ namespace Samurai.Tests
 				Console.SetOut(log);
 				try
 				{
+					Assert.Equal(1, Count("UIFinish"));
 					game.Tap("UIContinue/ContinueButtonObj/YesButton");
 					QuestGame.Until(() => QuestGame.Find("UISkillCutIn_chara") != null, 30);
+					QuestGame.Until(() => Count("UIFinish") == 0, 30);
 					FightUntil(() => State("m_ResultStatus") == "Win" || QuestGame.Find("UIContinue/NoButton") != null, game);
 					Assert.Equal("Win", State("m_ResultStatus"));
+					QuestGame.Until(() => QuestGame.Find("UIFinish/Tap") != null, 30);
+					Assert.Equal(1, Count("UIFinish"));
 					QuestGame.Until(() => game.Scene == "FieldMain", 60);
+					QuestGame.Until(() => QuestGame.Find("UIQuestSuccess") != null, 60);
+					Assert.Equal(0, Count("UIFinish"));
 				}
 				finally
 				{
@@ -566,6 +585,23 @@ namespace Samurai.Tests
 				Assert.Contains("api/v1/quest/retry", game.server.paths);
 				Assert.Contains("api/v1/battle/end", game.server.paths);
 			}
+		}
+
+		/// <summary>The text of the active label whose path ends with the path.</summary>
+		static string Label(string path)
+		{
+			GameObject label = QuestGame.Find(path);
+			return label == null ? null : label.GetComponent<UILabel>().text;
+		}
+
+		/// <summary>How many active objects have the name.</summary>
+		static int Count(string name)
+		{
+			int count = 0;
+			foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+				if (t.name == name && t.gameObject.activeInHierarchy)
+					count++;
+			return count;
 		}
 
 		static void FightUntil(Func<bool> done, QuestGame game)
@@ -611,17 +647,29 @@ namespace Samurai.Tests
 			+ "tap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\nscreen\nscreen\n";
 
 		/// <summary>
-		/// In quest 1's boss battle the player switches to the kunoichi and picks her command No002 (attack up
-		/// on one samurai): it waits for its target; the tapped samurai takes it, its 10 chakra are spent, and
-		/// the menu goes back to the samurai, whose attack then goes on into the next turn.
+		/// In quest 1's boss battle the player opens his samurai's status from the turn order: his name,
+		/// level, HP, chakra and stats, and his commands, whose first shows its name when tapped; the status
+		/// closes. Then he switches to the kunoichi and picks her command No002 (attack up on one samurai):
+		/// it waits for its target; the tapped samurai takes it, its 10 chakra are spent, and the menu goes
+		/// back to the samurai, whose attack then goes on into the next turn.
 		/// </summary>
 		[Fact]
 		public void KunoichiCommandTakesTheTappedTarget()
 		{
 			using (LocalGame game = new LocalGame())
 			{
-				string log = game.Start(LocalGame.NewDataFolder(), ToQuestOneBoss + "tap SwButton\nscreen\ntap Icon2/Additional/Button\nscreen\nscreen\n"
+				string log = game.Start(LocalGame.NewDataFolder(), ToQuestOneBoss + "tap UIOrderItem(Clone)/Button#1\nscreen\n"
+					+ "tap ListItems0/IconParent/UICommandSkillButton/Button\nscreen\ntap UIItemInfoPopupSamurai/Front\ntap UIItemInfoPopupSamurai/Front\n"
+					+ "tap SwButton\nscreen\ntap Icon2/Additional/Button\nscreen\nscreen\n"
 					+ "tap UITargetOne/Button\nscreen\nscreen\ntap UITargetOne/Button\n" + string.Concat(System.Linq.Enumerable.Repeat("screen\n", 6)) + "quit\n");
+				string status = log.Substring(log.IndexOf("tap UITeamOrder/UIOrderItem(Clone)/Button#1"));
+				string command = status.Substring(status.IndexOf("tap UIItemInfoPopupSamurai/mbCommandList/ListItems0"));
+				status = status.Substring(0, status.Length - command.Length);
+				Assert.Contains("button UIItemInfoPopupSamurai/Front\n", status);
+				Assert.Contains("label CommonSamuraiName0001\n  label 1\n  label /15\n  label 101\n  label /101\n  label 20\n  label /20\n", status);
+				Assert.Contains("label CommonCommandActionName0002\n", command.Substring(0, command.IndexOf("tap UIItemInfoPopupSamurai/Front")));
+				string closed = log.Substring(log.IndexOf('\n', log.LastIndexOf("tap UIItemInfoPopupSamurai/Front")));
+				Assert.DoesNotContain("UIItemInfoPopupSamurai", closed);
 				string battle = log.Substring(log.LastIndexOf("tap UIMain/UICommandMenu3/Icon2"));
 				string choosing = battle.Substring(0, battle.IndexOf("tap UIMain/UITargetOne"));
 				string after = battle.Substring(battle.IndexOf("tap UIMain/UITargetOne"));

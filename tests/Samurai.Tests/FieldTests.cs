@@ -188,10 +188,11 @@ namespace Samurai.Tests
 	{
 		/// <summary>
 		/// Entering the quest spends its AP. The field's member change shows the party's members, the
-		/// leader and the samurai put in a sub slot; a cancel keeps the party, and the leader swapped
-		/// with the sub leaves the sub at the head of the party. The closed gate stops the walk until
-		/// the switch beside it is stepped on; walking on meets the boss, and the battle scene follows,
-		/// with the swapped-in samurai first in its turn order.
+		/// leader and the samurai that the party organization put in the party's second slot; a cancel
+		/// keeps the party, and the leader swapped with him leaves him at the head of the party. The
+		/// closed gate stops the walk until the switch beside it is stepped on; walking on meets the
+		/// boss, and the battle scene follows, with the swapped-in samurai first in its turn order, and
+		/// goes on with its two samurai: an attack on the boss takes his HP.
 		/// </summary>
 		[Fact]
 		public void QuestFieldOpensItsGateByTheSwitchAndLeadsToTheBoss()
@@ -203,7 +204,19 @@ namespace Samurai.Tests
 				cDeck deck = QuestGame.Params.Player.Deck;
 				cSamurai leader = deck.getSamurai(0);
 				cSamurai sub = QuestGame.Params.Player.SamuraiList.Find(s => s.Serial != leader.Serial);
-				deck.setSamurai(4, sub);
+				cGameManager.GetInstance().SceneManager.NextScene("HomePartyOrganization");
+				QuestGame.Until(() => QuestGame.Find("mbMemberBack02/Button") != null, 30);
+				QuestGame.Frames(120);
+				game.Tap("mbMemberBack02/Button");
+				QuestGame.Until(() => QuestGame.Find("VGrid/SamuraiThumb(Clone)") != null, 30);
+				QuestGame.Click(QuestGame.Find("VGrid").transform.GetChild(1).gameObject);
+				QuestGame.Frames(45);
+				game.Tap("UIPartyOrganization/Btn_return");
+				QuestGame.Until(() => game.Scene == "HomeMain", 30);
+				deck = QuestGame.Params.Player.Deck;
+				Assert.Equal(sub.Serial, deck.getSamurai(1).Serial);
+				leader = deck.getSamurai(0);
+				sub = deck.getSamurai(1);
 				int ap = QuestGame.Params.Player.Ap;
 				game.Enter(1);
 				Assert.Equal(ap - 5, QuestGame.Params.Player.Ap);
@@ -222,7 +235,7 @@ namespace Samurai.Tests
 				};
 				Transform members = open();
 				for (int slot = 0; slot < 7; slot++)
-					Assert.Equal(slot == 0 || slot == 4, members.GetChild(slot).Find("HPMP").gameObject.activeSelf);
+					Assert.Equal(slot < 2, members.GetChild(slot).Find("HPMP").gameObject.activeSelf);
 				Assert.Equal(leader.HP.ToString(), members.GetChild(0).Find("HPMP/HPNow").GetComponent<UILabel>().text);
 				tap(members.GetChild(0));
 				game.Tap("UIMemberChangeDialog/Cancel");
@@ -230,10 +243,10 @@ namespace Samurai.Tests
 				Assert.Same(leader, deck.getSamurai(0));
 				members = open();
 				tap(members.GetChild(0));
-				tap(members.GetChild(4));
+				tap(members.GetChild(1));
 				game.Tap("UIMemberChangeDialog/OK");
 				QuestGame.Until(() => deck.getSamurai(0) == sub, 30);
-				Assert.Same(leader, deck.getSamurai(4));
+				Assert.Same(leader, deck.getSamurai(1));
 				QuestGame.Frames(60);
 
 				QuestGame.Touch("UIMain/Touch");
@@ -250,6 +263,14 @@ namespace Samurai.Tests
 				QuestGame.Until(() => game.Scene == "BattleMain", 30);
 				QuestGame.Until(() => FirstInOrder() != null, 60);
 				Assert.Same(sub, FirstInOrder());
+				cEnemy boss = (cGameManager.GetInstance().SceneManager.CurrentSceneController as Samurai.App.Battle.cSceneControllerBattleMain).BattleCalc.Enemy[0];
+				QuestGame.Until(() =>
+				{
+					if (QuestGame.Find("UITargetOne/Button") != null)
+						QuestGame.Click(QuestGame.Find("UITargetOne/Button"));
+					QuestGame.Frames(30);
+					return boss.HP < boss.HPMax;
+				}, 60);
 			}
 		}
 

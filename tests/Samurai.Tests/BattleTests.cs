@@ -651,7 +651,8 @@ namespace Samurai.Tests
 		/// level, HP, chakra and stats, and his commands, whose first shows its name when tapped; the status
 		/// closes. Then he switches to the kunoichi and picks her command No002 (attack up on one samurai):
 		/// it waits for its target; the tapped samurai takes it, its 10 chakra are spent, and the menu goes
-		/// back to the samurai, whose attack then goes on into the next turn.
+		/// back to the samurai, whose attack then goes on into the next turn. The battle won, the quest's
+		/// result's Next leads to the stage select, which lists quest 2 (not quest 1's entry again).
 		/// </summary>
 		[Fact]
 		public void KunoichiCommandTakesTheTappedTarget()
@@ -661,7 +662,14 @@ namespace Samurai.Tests
 				string log = game.Start(LocalGame.NewDataFolder(), ToQuestOneBoss + "tap UIOrderItem(Clone)/Button#1\nscreen\n"
 					+ "tap ListItems0/IconParent/UICommandSkillButton/Button\nscreen\ntap UIItemInfoPopupSamurai/Front\ntap UIItemInfoPopupSamurai/Front\n"
 					+ "tap SwButton\nscreen\ntap Icon2/Additional/Button\nscreen\nscreen\n"
-					+ "tap UITargetOne/Button\nscreen\nscreen\ntap UITargetOne/Button\n" + string.Concat(System.Linq.Enumerable.Repeat("screen\n", 6)) + "quit\n");
+					+ "tap UITargetOne/Button\nscreen\nscreen\ntap UITargetOne/Button\n" + string.Concat(System.Linq.Enumerable.Repeat("screen\n", 6))
+					+ string.Concat(System.Linq.Enumerable.Repeat("tap UITargetOne/Button\nscreen\nscreen\nscreen\nscreen\n", 2)) + string.Concat(System.Linq.Enumerable.Repeat("screen\n", 6))
+					+ "tap UIResult/CloseBtn\ntap UIResultReward/TapScreenButton\ntap UIResultLink/ButtonNext\nscreen\nquit\n");
+				// The won quest's Next leads to the stage select, which lists the next quest.
+				string next = log.Substring(log.IndexOf("tap UIResultLink/ButtonNext\n"));
+				Assert.Contains("scene: HomeQuestSelect", next);
+				Assert.Contains("button UIQuestStageSelect/ScrollView/Grid/UIQuestStageItem/Back#2\n", next);
+				Assert.DoesNotContain("UIQuestEntry/EntryButton", next);
 				string status = log.Substring(log.IndexOf("tap UITeamOrder/UIOrderItem(Clone)/Button#1"));
 				string command = status.Substring(status.IndexOf("tap UIItemInfoPopupSamurai/mbCommandList/ListItems0"));
 				status = status.Substring(0, status.Length - command.Length);

@@ -152,6 +152,18 @@ namespace Samurai.Tests
 			}
 		}
 
+		/// <summary>Taps the foe at each target select until the won battle's quest shows its result.</summary>
+		public static void FightToTheResult()
+		{
+			Until(() =>
+			{
+				if (Find("UITargetOne/Button") != null)
+					Click(Find("UITargetOne/Button"));
+				Frames(60);
+				return SceneManager.GetActiveScene().name == "FieldResult";
+			}, 180);
+		}
+
 		public static void Until(Func<bool> done, int seconds = 20)
 		{
 			Stopwatch watch = Stopwatch.StartNew();
@@ -334,13 +346,7 @@ namespace Samurai.Tests
 			HomePlayer.Until(() => player.Player.MobileItemList.getCount(0) == 1);
 			HomePlayer.Until(() => HomePlayer.Find("UIItemTargetDialog/ButtonAllBattle") == null);
 
-			QuestGame.Until(() =>
-			{
-				if (HomePlayer.Find("UITargetOne/Button") != null)
-					QuestGame.Click(HomePlayer.Find("UITargetOne/Button"));
-				QuestGame.Frames(60);
-				return SceneManager.GetActiveScene().name == "FieldResult";
-			}, 180);
+			QuestGame.FightToTheResult();
 			QuestGame.Run(QuestGame.Params.GameServer.syncPlayer());
 			Assert.Equal(2, player.Player.MobileItemList.getCount(0));
 		}

@@ -372,13 +372,7 @@ namespace Samurai.Tests
 			player.Tap("UIMain/StepL");
 			for (int i = 0; i < 4; i++)
 				QuestGame.Touch("UIMain/Touch");
-			QuestGame.Until(() =>
-			{
-				if (HomePlayer.Find("UITargetOne/Button") != null)
-					QuestGame.Click(HomePlayer.Find("UITargetOne/Button"));
-				QuestGame.Frames(60);
-				return SceneManager.GetActiveScene().name == "FieldResult";
-			}, 180);
+			QuestGame.FightToTheResult();
 			player.Scene("HomeCatalog");
 			// The menu's second entry is the samurai's.
 			CatalogMenu(1);

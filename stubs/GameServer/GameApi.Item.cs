@@ -154,20 +154,12 @@ namespace GameServer
 		/// </summary>
 		static int[] ConstantsTable(int index)
 		{
-			using (MasterTable table = MasterTable.Open("Constants"))
+			using (MasterTable table = ConstantsAtCountTables())
 			{
 				if (table == null)
 					return new int[0];
-				table.Skip(4 * 4 + 2048 + 4 * 2048 + 5 * 8 + 5 * 8 + 8 * 4 + 15 * 4 + 6);
-				for (int i = 0; i < 6; i++)
-					table.Skip(4 * table.Int());
-				table.Skip(17 * 4 + 2048 + 7 * 15 * 4 + 2048 + 270 * 4 + 4 * 13 * 3 * 4);
-				for (int i = 0; i < index; i++)
-					table.Skip(4 * table.Int());
-				int[] values = new int[table.Int()];
-				for (int i = 0; i < values.Length; i++)
-					values[i] = table.Int();
-				return values;
+				table.SkipTables(index);
+				return table.Ints();
 			}
 		}
 

@@ -68,6 +68,22 @@ namespace GameServer
 				return Encoding.Unicode.GetString(m_reader.ReadBytes(count * 2)).TrimEnd('\0');
 			}
 
+			/// <summary>Skips count int tables, each its count and then its ints (cGameParamManager.loadTable).</summary>
+			public void SkipTables(int count)
+			{
+				for (int i = 0; i < count; i++)
+					Skip(4 * Int());
+			}
+
+			/// <summary>An int table: its count, then its ints (cGameParamManager.loadTable).</summary>
+			public int[] Ints()
+			{
+				int[] values = new int[Int()];
+				for (int i = 0; i < values.Length; i++)
+					values[i] = Int();
+				return values;
+			}
+
 			/// <summary>A string ended by a NUL character (getString()).</summary>
 			public string Text()
 			{
@@ -81,6 +97,33 @@ namespace GameServer
 			{
 				m_reader.Dispose();
 			}
+		}
+
+		/// <summary>
+		/// The Constants table past its fixed blocks, at the int tables of the samurai level-up data
+		/// (cGameParamManager.loadConstantsData), or null when it does not ship.
+		/// </summary>
+		static MasterTable ConstantsAtLevelupTables()
+		{
+			MasterTable table = MasterTable.Open("Constants");
+			if (table != null)
+				table.Skip(4 * 4 + 2048 + 4 * 2048 + 5 * 8 + 5 * 8 + 8 * 4 + 15 * 4 + 6);
+			return table;
+		}
+
+		/// <summary>
+		/// The Constants table past the six level-up tables, the samurai skill coin block and the battle
+		/// constants, at its int tables of counts and limits, or null when it does not ship.
+		/// </summary>
+		static MasterTable ConstantsAtCountTables()
+		{
+			MasterTable table = ConstantsAtLevelupTables();
+			if (table != null)
+			{
+				table.SkipTables(6);
+				table.Skip(17 * 4 + 2048 + 7 * 15 * 4 + 2048 + 270 * 4 + 4 * 13 * 3 * 4);
+			}
+			return table;
 		}
 
 		/// <summary>A row of the Enemy table (cEnemyData.load): its element and catalog number, HP, attack, defence, exp and the first action.</summary>

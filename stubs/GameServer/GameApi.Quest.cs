@@ -143,20 +143,15 @@ namespace GameServer
 		/// </summary>
 		static int ApRecoverSeconds()
 		{
-			using (MasterTable table = MasterTable.Open("Constants"))
+			using (MasterTable table = ConstantsAtCountTables())
 			{
 				if (table == null)
 					return 0;
-				Action tables = () => table.Skip(4 * table.Int());
-				table.Skip(4 * 4 + 2048 + 4 * 2048 + 5 * 8 + 5 * 8 + 8 * 4 + 15 * 4 + 6);
-				for (int i = 0; i < 6; i++) tables();
-				table.Skip(2116 + 7 * 15 * 4 + 2048 + 270 * 4 + 4 * 13 * 3 * 4);
-				for (int i = 0; i < 7; i++) tables();
+				table.SkipTables(7);
 				table.Skip(5 * 2048);
-				tables();
+				table.SkipTables(1);
 				table.Skip(9 * 4 + 2048 + 7 * 2048 + 13 * 4);
-				tables();
-				tables();
+				table.SkipTables(2);
 				return table.Int() >= 2 ? new[] { table.Int(), table.Int() }[1] : 0;
 			}
 		}

@@ -626,17 +626,12 @@ namespace GameServer
 		/// </summary>
 		static int[] LevelupTable(int index)
 		{
-			using (MasterTable table = MasterTable.Open("Constants"))
+			using (MasterTable table = ConstantsAtLevelupTables())
 			{
 				if (table == null)
 					return new int[0];
-				table.Skip(4 * 4 + 2048 + 4 * 2048 + 5 * 8 + 5 * 8 + 8 * 4 + 15 * 4 + 6);
-				for (int i = 0; i < index; i++)
-					table.Skip(4 * table.Int());
-				int[] values = new int[table.Int()];
-				for (int i = 0; i < values.Length; i++)
-					values[i] = table.Int();
-				return values;
+				table.SkipTables(index);
+				return table.Ints();
 			}
 		}
 
@@ -648,11 +643,9 @@ namespace GameServer
 		/// </summary>
 		static int[] SkillCoinConstants(out string expression)
 		{
-			using (MasterTable table = MasterTable.Open("Constants"))
+			using (MasterTable table = ConstantsAtLevelupTables())
 			{
-				table.Skip(4 * 4 + 2048 + 4 * 2048 + 5 * 8 + 5 * 8 + 8 * 4 + 15 * 4 + 6);
-				for (int i = 0; i < 6; i++)
-					table.Skip(4 * table.Int());
+				table.SkipTables(6);
 				int[] values = new int[17];
 				for (int i = 0; i < values.Length; i++)
 					values[i] = table.Int();
@@ -669,13 +662,9 @@ namespace GameServer
 		/// </summary>
 		static string[] SaleExpressions(out int[] rareFactor)
 		{
-			using (MasterTable table = MasterTable.Open("Constants"))
+			using (MasterTable table = ConstantsAtCountTables())
 			{
-				Action tables = () => table.Skip(4 * table.Int());
-				table.Skip(4 * 4 + 2048 + 4 * 2048 + 5 * 8 + 5 * 8 + 8 * 4 + 15 * 4 + 6);
-				for (int i = 0; i < 6; i++) tables();
-				table.Skip(2116 + 7 * 15 * 4 + 2048 + 270 * 4 + 4 * 13 * 3 * 4);
-				for (int i = 0; i < 7; i++) tables();
+				table.SkipTables(7);
 				string[] expressions = new string[5];
 				for (int i = 0; i < expressions.Length; i++)
 					expressions[i] = table.Text(1024);

@@ -332,12 +332,7 @@ namespace Samurai.Tests
 			player.Tap("UIUseMobileItem/Close");
 			HomePlayer.Until(() => HomePlayer.Find("UIUseMobileItem/Close") == null);
 
-			QuestGame.Touch("UIMain/Touch");
-			QuestGame.Touch("UIMain/Touch");
-			player.Tap("UIMain/StepR");
-			player.Tap("UIMain/StepL");
-			for (int i = 0; i < 4; i++)
-				QuestGame.Touch("UIMain/Touch");
+			player.WalkToQuestOneBoss();
 			HomePlayer.Until(() => SceneManager.GetActiveScene().name == "BattleMain");
 			QuestGame.Frames(300);
 			player.Tap("SwButton");

@@ -366,12 +366,7 @@ namespace Samurai.Tests
 			HomePlayer.Run(Samurai.App.Home.cQuestEntryUtil.GotoField(1, eQuestDifficulty.Normal, null, false));
 			QuestGame.Until(() => SceneManager.GetActiveScene().name == "FieldMain" && QuestGame.Input != null && QuestGame.Input.Enable, 60);
 			QuestGame.Frames(150);
-			QuestGame.Touch("UIMain/Touch");
-			QuestGame.Touch("UIMain/Touch");
-			player.Tap("UIMain/StepR");
-			player.Tap("UIMain/StepL");
-			for (int i = 0; i < 4; i++)
-				QuestGame.Touch("UIMain/Touch");
+			player.WalkToQuestOneBoss();
 			QuestGame.FightToTheResult();
 			player.Scene("HomeCatalog");
 			// The menu's second entry is the samurai's.

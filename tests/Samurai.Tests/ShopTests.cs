@@ -80,6 +80,17 @@ namespace Samurai.Tests
 			m_game.Tap(path);
 		}
 
+		/// <summary>Quest 1's field walked from its start to its boss: two steps up, the step right and back, four up.</summary>
+		public void WalkToQuestOneBoss()
+		{
+			QuestGame.Touch("UIMain/Touch");
+			QuestGame.Touch("UIMain/Touch");
+			Tap("UIMain/StepR");
+			Tap("UIMain/StepL");
+			for (int i = 0; i < 4; i++)
+				QuestGame.Touch("UIMain/Touch");
+		}
+
 		/// <summary>Taps again while what the tap opens has not come (a tap the screen is not ready for is lost).</summary>
 		public void TapUntil(string path, string shown)
 		{

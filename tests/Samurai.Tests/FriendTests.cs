@@ -77,18 +77,21 @@ namespace Samurai.Tests
 		/// and a tap on its screen hand back to her detail, which shows the new grade. Her weapon slot
 		/// opens her weapon equip, which lists the gift box's weapon of hers and whose return hands back to
 		/// her detail; picked there, the weapon's card shows, and its OK equips it on her detail and on the server.
+		/// Back home, a hold in the home menu's list opens her detail once, with her weapon; the next sign-in throws nothing.
 		/// </summary>
 		[Fact]
 		public void TheKunoichiGradesUpOnceEverySlotIsFitted()
 		{
 			using (LocalGame game = new LocalGame())
 			{
-				string log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap UIMain/Present\ntap UIGiftBox/Open\ntap UIGiftCategoryGet/Receive\nscreen\n"
+				string data = LocalGame.NewDataFolder();
+				string log = game.Start(data, LocalGame.NewPlayerToHome + "tap UIMain/Present\ntap UIGiftBox/Open\ntap UIGiftCategoryGet/Receive\nscreen\n"
 					+ "tap UIGiftBox/Menu\ntap Btn_Kunoichi\nhold Grid/KunoichiThumb\nscreen\n"
 					+ "tap Accessory/AllEquipButton\nscreen\ntap UIUnitEquipAllConfirmDialog/OkButton\nscreen\ntap Accessory/GradeUP\nscreen\n"
 					+ "tap UIUnitGradeUpConfirmDlg/GradeUpEnable/BtnYes\nscreen\ntap UIKunoichiGradeUp\nscreen\ntap KunoActButton\nscreen\n"
 					+ "tap UIKunoichiDetail/WeaponSlot/Button\nscreen\ntap UIKunoichiDetailCommon/ReturnButton\nscreen\n"
-					+ "tap UIKunoichiDetail/WeaponSlot/Button\nscreen\ntap UIKunoichiEquip(Clone)/Grid/ItemThumb\nscreen\ntap UIKunoichiEquipDialogParent(Clone)/OKButton\nscreen\nquit\n");
+					+ "tap UIKunoichiDetail/WeaponSlot/Button\nscreen\ntap UIKunoichiEquip(Clone)/Grid/ItemThumb\nscreen\ntap UIKunoichiEquipDialogParent(Clone)/OKButton\nscreen\n"
+					+ "tap UIKunoichiDetailCommon/MenuButton\ntap Btn_Home\nscreen\ntap Btn_Kunoichi\nhold Grid/KunoichiThumb\nscreen\nquit\n");
 				Assert.Contains("button UIKunoichiDetail/Accessory/GradeUP", log);
 				Assert.DoesNotContain("button UIKunoichiDetail/Accessory/GradeUP", log.Substring(log.LastIndexOf("tap UI_Over Root/UIUnitGradeUpConfirmDlg")));
 				Assert.Contains("  label CommonEquipSlot_LvBlank\n  label 0\n", log);
@@ -105,7 +108,11 @@ namespace Samurai.Tests
 				string equipped = card.Substring(card.IndexOf("tap UI_Over Root/UIKunoichiEquipDialogParent(Clone)/OKButton"));
 				Assert.Contains("  label CommonEquipSlot_GuideChange\n  label 1\n  label 1\n", equipped);
 				Assert.DoesNotContain("UIKunoichiEquipDialogParent(Clone)/", equipped.Substring(equipped.IndexOf("screen:")));
+				string home = equipped.Substring(equipped.IndexOf("MainButtons/Btn_Home"));
+				Assert.Single(home.Split('\n'), x => x == "scene: CommonKunoichiDetail");
+				Assert.Contains("  label CommonEquipSlot_GuideChange\n  label 1\n", home.Substring(home.IndexOf("screen: CommonKunoichiDetail")));
 				Assert.DoesNotContain("Exception:", log);
+				Assert.DoesNotContain("Exception:", game.Start(data, SignInToHome + "quit\n"));
 				lock (game.paths)
 				{
 					Assert.Contains("api/v1/kunoichi/itemall", game.paths);

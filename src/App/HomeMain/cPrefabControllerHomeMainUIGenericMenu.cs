@@ -381,8 +381,8 @@ namespace Samurai.App.HomeMain
 			{
 				return;
 			}
-			// A sub-menu that runs (option, kunoichi list, ...) keeps the scene it picked until it ends.
-			if(this.IsPlaying == true || DialogExecution)
+			// A sub-menu that runs (option, kunoichi list, ...) keeps the scene it picked while the home screen is current.
+			if(this.IsPlaying == true || DialogExecution && this.ParentScene.SceneManager.CurrentSceneName == "HomeMain")
 			{
 				return;
 			}

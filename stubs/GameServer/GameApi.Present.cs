@@ -28,7 +28,8 @@ namespace GameServer
 		static readonly Dictionary<int, string[]> g_missionTexts = new Dictionary<int, string[]> {
 			{ 101, new[] { "Visit the casino", "Take this mission's challenge to the casino." } },
 			{ 102, new[] { "Visit the pharmacy", "Take this mission's challenge to the pharmacy." } },
-			{ 103, new[] { "Visit the training", "Take this mission's challenge to the training." } } };
+			{ 103, new[] { "Visit the training", "Take this mission's challenge to the training." } },
+			{ 104, new[] { "Visit the official site", "Take this mission's challenge to the official site." } } };
 
 		partial class Player
 		{
@@ -179,7 +180,7 @@ namespace GameServer
 	
 		/// <summary>
 		/// The rows of the Mission table (as cMission.Load reads them): ID, category and the
-		/// count to reach, and the reward's category, ID and count.
+		/// count to reach, the reward's category, ID and count, and the type.
 		/// </summary>
 		static List<int[]> MissionTable()
 		{
@@ -198,7 +199,7 @@ namespace GameServer
 					table.Text();
 					table.Text();
 					table.Text();
-					rows.Add(new[] { (int)row[0], row[2], row[8], row[9], row[10], row[11] });
+					rows.Add(new[] { (int)row[0], row[2], row[8], row[9], row[10], row[11], row[3] });
 				}
 			}
 			return rows;
@@ -264,17 +265,18 @@ namespace GameServer
 			return Json(Ok(new Dictionary<string, object>()));
 		}
 
-		/// <summary>The game missions the client has seen reached: each cleared, its count at the table's.</summary>
+		/// <summary>The external missions (type 1) of the table the client has challenged: each cleared, its count at the table's; any other ID is refused.</summary>
 		[Api("api/v1/mission/send")]
 		Reply MissionSend(Player player, Dictionary<string, JsonElement> request)
 		{
 			JsonElement ids;
-			if (request.TryGetValue("id", out ids) && ids.ValueKind == JsonValueKind.Array)
-				foreach (JsonElement id in ids.EnumerateArray())
-				{
-					int[] row = MissionTable().FirstOrDefault(x => x[0] == id.GetUInt32());
-					Progress(player, id.GetUInt32(), row == null ? 0 : row[2], true);
-				}
+			if (!request.TryGetValue("id", out ids) || ids.ValueKind != JsonValueKind.Array)
+				return Refuse();
+			List<int[]> rows = ids.EnumerateArray().Select(id => MissionTable().FirstOrDefault(x => x[0] == id.GetUInt32() && x[6] == 1)).ToList();
+			if (rows.Contains(null))
+				return Refuse();
+			foreach (int[] row in rows)
+				Progress(player, (uint)row[0], row[2], true);
 			return Json(Ok(new Dictionary<string, object>()));
 		}
 

@@ -181,7 +181,8 @@ namespace Samurai.Tests
 		/// <summary>
 		/// From the training reached by its mission link, a samurai goes into the first course's empty
 		/// place: it is in training and the money goes down by the course's cost for its level; the
-		/// training reopened before its time is over keeps it.
+		/// training reopened before its time is over keeps it. The server refuses to clear the training's
+		/// mission or an unknown one.
 		/// </summary>
 		[Fact]
 		public void TrainingReachedByItsMissionTakesASamuraiForItsCost()
@@ -189,7 +190,16 @@ namespace Samurai.Tests
 			if (!QuestGame.InOwnProcess(nameof(TrainingReachedByItsMissionTakesASamuraiForItsCost)))
 				return;
 			HomePlayer player = HomePlayer.Get();
+			foreach (uint id in new uint[] { 103, 999 })
+			{
+				bool done = false;
+				cGameManager.StartCoroutine(QuestGame.Finish(player.Game.ParamManager.GameServer.SendClearMission(new[] { id }), () => done = true));
+				player.Tap("CommonDialog/Window/BottomParts/Agree/AgreeButton");
+				HomePlayer.Until(() => done);
+				Assert.NotEqual(eApiResponseCode.OK, player.Game.ParamManager.GameServer.ResponseCode);
+			}
 			HomePlayer.Run(player.Game.ParamManager.GameServer.GetMissionList());
+			Assert.False(player.Game.ParamManager.Mission.GetComplete(103));
 			player.Scene(player.Game.ParamManager.Mission.GetScene(103));
 			int money = player.Player.Money;
 			player.Tap("UIFacilityTrainingTop/Center/BeginnerButton");

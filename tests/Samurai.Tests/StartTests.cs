@@ -61,10 +61,11 @@ namespace Samurai.Tests
 
 		/// <summary>
 		/// An empty name typed over the random one is refused by the name input's own check (no sign-up);
-		/// at home the mission list's second row of the game tab, tapped as the Nth of the rows' shared
-		/// path, opens the training. Each row shows its title and its detail its description; the training's
-		/// challenge reports its mission cleared, whose reward is then taken through the reward panel into
-		/// the player's money.
+		/// at home each row of the mission list shows its title and its detail its description. The game
+		/// tab's third row, the external mission, tapped as the Nth of the rows' shared path, reports its
+		/// mission cleared; its reward is then taken through the reward panel into the player's money. After
+		/// that the rows of the training and the pharmacy (game tab) and of the casino (first tab) still
+		/// open their facility, by the row's challenge and by the detail's, and report nothing.
 		/// </summary>
 		[Fact]
 		public void EmptyNameIsRefusedAndTheSecondMissionRowOpensTheTraining()
@@ -72,25 +73,31 @@ namespace Samurai.Tests
 			using (LocalGame game = new LocalGame())
 			{
 				string walk = LocalGame.NewPlayerToHome.Replace("tap Random\n", "tap Random\ntap UINameInput/Input\ntype\ntap SignUp\nscreen\ntap Random\n");
+				string list = "tap Btn_Mission\ntap Tabs/Game/Button\n";
 				string log = game.Start(LocalGame.NewDataFolder(), walk + "tap Btn_Mission\nscreen\ntap Tabs/Game/Button\nscreen\ntap ShowDetailButton#2\nscreen\ntap UIMissionDetail/Close\n"
-					+ "tap ChallengeButton#2\nscreen\ntap UIFacilityTrainingCommon/BackButton\ntap Btn_Mission\ntap Tabs/Game/Button\nscreen\ntap GetRewardButton\nscreen\ntap UIPanelMissionReward/Close\nscreen\nquit\n");
+					+ "tap ChallengeButton#3\ntap UIGenericMission/Close\n" + list + "screen\ntap GetRewardButton\nscreen\ntap UIPanelMissionReward/Close\nscreen\n"
+					+ "tap ChallengeButton#2\nscreen\ntap UIFacilityTrainingCommon/BackButton\n" + list + "tap ShowDetailButton#2\ntap UIMissionDetail/Challenge\nscreen\n"
+					+ "tap UIFacilityTrainingCommon/BackButton\n" + list + "tap ChallengeButton#1\nscreen\ntap UIFacilityPharmacyCommon/ReturnButton\n"
+					+ list + "tap ShowDetailButton#1\ntap UIMissionDetail/Challenge\nscreen\ntap UIFacilityPharmacyCommon/ReturnButton\n"
+					+ "tap Btn_Mission\ntap ChallengeButton\nscreen\ntap UIFacilityCasinoCommon/ReturnButton\ntap Btn_Mission\ntap ShowDetailButton\ntap UIMissionDetail/Challenge\nscreen\nquit\n");
 				string refused = log.Substring(log.IndexOf("tap UI_Over Root/UINameInput/SignUp") + 1);
 				Assert.Contains("button UI_Over Root/UINameInput/SignUp", refused.Substring(0, refused.IndexOf("\ntap ")));
-				Assert.Contains("Grid/ItemBase(Clone)/Challenge/ChallengeButton#2\n", log);
-				Assert.Contains("scene: HomeTraining", log);
+				Assert.Contains("Grid/ItemBase(Clone)/Challenge/ChallengeButton#3\n", log);
 				Assert.Contains("button UIFacilityTrainingTop/Center/BeginnerButton", log);
 				Assert.Contains("  label Visit the casino\n", log);
 				Assert.Contains("  label Visit the pharmacy\n", log);
+				Assert.Contains("  label Visit the official site\n", log);
 				Assert.Contains("  label Visit the training\n  label Take this mission's challenge to the training.\n", log);
 				string reward = log.Substring(log.IndexOf("tap Generic Root/UIGenericMission/ScrollView/Grid/ItemBase(Clone)/GetReward/GetRewardButton\n"));
 				Assert.Contains("  button Generic Root/UIPanelMissionReward/Close\n", reward);
 				Assert.Contains("  label x1000\n", reward);
 				string taken = reward.Substring(reward.IndexOf("tap Generic Root/UIPanelMissionReward/Close\n"));
 				Assert.Contains("  label 2000\n", taken);
-				Assert.DoesNotContain("Visit the training", taken);
+				Assert.DoesNotContain("Visit the official site", taken);
+				Assert.Equal(new[] { "HomeMain", "HomeTraining", "HomeTraining", "HomePharmacy", "HomePharmacy", "HomeCasino", "HomeCasino" }, Scenes(log).Skip(15));
 				lock (game.paths)
 				{
-					Assert.Contains("api/v1/mission/send", game.paths);
+					Assert.Single(game.paths, "api/v1/mission/send");
 					Assert.Single(game.paths, "api/v1/mission/reward_get");
 				}
 			}

@@ -144,7 +144,7 @@ namespace Samurai.Tests
 				Assert.Contains("tap UI_Over Root/UICharaQuestMenu/Back\n", log);
 				Assert.DoesNotContain("Exception:", log.Substring(0, log.IndexOf("scene: FieldMain") + 1));
 				Assert.Contains("scene: HomeScenarioSelect", log);
-				Assert.Contains("  label QuestTheStory\n", log);
+				Assert.Contains("  label QuestScenario1\n  label 1\n", log);
 				Assert.Contains("  label The Gate\n", log);
 				Assert.Contains("  label The Serpent\n", log);
 				Assert.Contains("scene: FieldMain", log);
@@ -152,6 +152,7 @@ namespace Samurai.Tests
 				string closing = "tap UI_Over Root/UIQuestDeckDetailDialog/BackButton\n";
 				Assert.Contains("  button UI_Over Root/UIQuestDeckDetailDialog/BackButton\n", party.Substring(0, party.IndexOf(closing)));
 				Assert.Contains("  label 101\n  label 20\n  label 20\n  label CommonCrtAtkTitle 0\n", party.Substring(0, party.IndexOf(closing)));
+				Assert.Contains("  label +1\n  label +1\n  label +1\n  label CommonCrtAtkTitle +1\n", party.Substring(0, party.IndexOf(closing)));
 				Assert.DoesNotContain("UIQuestDeckDetailDialog/BackButton\n", party.Substring(party.IndexOf(closing) + closing.Length));
 				string detail = "  button UI_Over Root/UIQuestEntryDetail/CloseButton\n", closed = "tap UI_Over Root/UIQuestEntryDetail/CloseButton\n";
 				Assert.Equal(2, log.Split(detail).Length - 1);

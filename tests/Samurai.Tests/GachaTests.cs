@@ -94,6 +94,7 @@ namespace Samurai.Tests
 			player.Tap("UIUnitList/List/Scroll View/Grid/Item(Clone)");
 			player.Tap("UIUnitGrowthDetailAccessory/WeaponButton");
 			player.Tap("UIUnitEquipmentSelect/Scroll View/Grid/ItemThumb");
+			HomePlayer.Until(() => player.Player.SamuraiList.Any(x => player.Shows("UIUnitEquipChangeConfirmDlg/SimpleScale/DlgText", x.Name)));
 			player.Tap("UIUnitEquipChangeConfirmDlg/SimpleScale/BtnDecide");
 			HomePlayer.Until(() => player.Player.SamuraiList.Any(x => x.getWeapon() != null));
 			cSamurai holder = player.Player.SamuraiList.First(x => x.getWeapon() != null);

@@ -80,7 +80,8 @@ namespace Samurai.Tests
 				Assert.Contains("scene: HomeTraining", log);
 				Assert.Contains("button UIFacilityTrainingTop/Center/BeginnerButton", log);
 				Assert.Contains("  label Visit the casino\n", log);
-				Assert.Contains("  label Visit the pharmacy\n", log);
+				Assert.Contains("  label Visit the pharmacy\n  label 0\n  label /1\n", log);
+				Assert.Contains("  label /1\n  label 0\n  label 100\n  label 1\n", log);
 				Assert.Contains("  label Visit the training\n  label Take this mission's challenge to the training.\n", log);
 				string reward = log.Substring(log.IndexOf("tap Generic Root/UIGenericMission/ScrollView/Grid/ItemBase(Clone)/GetReward/GetRewardButton\n"));
 				Assert.Contains("  button Generic Root/UIPanelMissionReward/Close\n", reward);

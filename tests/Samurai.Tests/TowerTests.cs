@@ -165,6 +165,7 @@ namespace Samurai.Tests
 				Assert.Contains("  label /30\n", battle);
 				Assert.Contains("scene: PVPMain", battle);
 				Assert.Contains("button UIPvPResult/Skip", battle);
+				Assert.Contains("  label 1\n  label PvPRankingUp\n", battle);
 				Assert.Contains("button UIPvPResult/Samurais/Samurai1/UIResultSamurai/Icon/SamuraiThumb(Clone)", battle);
 				string record = log.Substring(System.Text.RegularExpressions.Regex.Match(log, @"tap [^\n]*UIPvPTop/Right/Record\n").Index);
 				Assert.Contains("button UI_Over Root/UIPvPRecord(Clone)/Close", record);
@@ -260,7 +261,7 @@ namespace Samurai.Tests
 					+ "tap UIMain/Present\nscreen\ntap UIGiftBox/Open\ntap UIGiftCategoryGet/Receive\ntap UIGiftBox/Back\nscreen\n"
 					+ "tap Btn_BattleMenu\ntap Btn_Yomotu\nscreen\ntap UITowerTop/Help\nscreen\ntap WebDetailDialog/BackButton\nscreen\n"
 					+ "tap UITowerTop/RecoveryRoot/Recovery\ntap UITowerRecoveryDialog/OkRoot/Ok\ntap YesNo/NoButton\nscreen\nquit\n");
-				Assert.Contains("  label TowerHierarchy_001_002\n", log);
+				Assert.Contains("  label 2\n  label TowerHierarchy_001_002\n", log);
 				string help = log.Substring(log.IndexOf("tap UI_Over Root/UITowerTop/Help\n"));
 				Assert.Contains("  label Tower help text.\n", help.Substring(0, help.IndexOf("\ntap ", 1) + 1));
 				help = help.Substring(help.IndexOf("tap UI_Over Root/WebDetailDialog/BackButton\n"));

@@ -15,7 +15,7 @@ namespace GameServer
 		static readonly int[][] g_marketStock = { new[] { 1, 1, 1, 0, 100 }, new[] { 1, 2, 1, 0, 300 }, new[] { 1, 3, 1, 1, 5 } };
 
 		/// <summary>The medal store's goods: category, ID, count, how many may be bought, currency and price.</summary>
-		static readonly int[][] g_medalGoods = { new[] { 1, 1, 1, 5, CurrencyMoney, 100 }, new[] { 1, 2, 1, 5, CurrencyMedal, 30 }, new[] { CategoryMoney, 0, 1000, 10, CurrencyMedal, 5 } };
+		static readonly int[][] g_medalGoods = { new[] { 1, 1, 1, 5, CurrencyMoney, 100 }, new[] { 1, 2, 1, 5, CurrencyMedal, 30 }, new[] { CategoryMoney, 0, 1000, 10, CurrencyMedal, 5 }, new[] { 1, 3, 1, 5, CurrencySoulCoin, 10 } };
 		const uint MedalShopId = 1;
 
 		/// <summary>The pharmacy as the client's eFacility numbers it.</summary>

@@ -137,8 +137,9 @@ namespace Samurai.Tests
 	/// <summary>
 	/// The shops through their shipped views: the market and the medal store take their price, the
 	/// store and the medal store show their goods' names and prices and the player's money, a thumb its
-	/// count; the medal store's soul change opens on the player's (no) samurai parts and soul coins and
-	/// closes back to the store; the gem shop refuses a purchase that the store does not pay.
+	/// count; the medal store's soul change, shown with its goods (none at its top), opens on the player's
+	/// (no) samurai parts and soul coins and closes back to the store; the gem shop refuses a purchase that
+	/// the store does not pay.
 	/// </summary>
 	public class ShopTests
 	{
@@ -162,6 +163,7 @@ namespace Samurai.Tests
 			Assert.True(player.Shows("UIFacilityStoreCommon/Money/num", (money - 100).ToString()));
 
 			player.Scene("HomeMedalStore");
+			Assert.Null(HomePlayer.Find("BtnSoulChange"));
 			player.Tap("UIFacilityShopBannerItem/Root");
 			player.Tap("Goods/grid/Item(Clone)/Button");
 			Assert.True(player.Shows("Item(Clone)/Name", "CommonBoostItemName001"));
@@ -169,7 +171,7 @@ namespace Samurai.Tests
 			Assert.True(player.Shows("UIFacilityMedalStoreCommon/Money/num", (money - 100).ToString()));
 			player.Tap("UIFacilityMultiplePurchaseDialog/BuyButton");
 			HomePlayer.Until(() => player.Player.Money == money - 200);
-			player.Tap("UIFacilityMedalStore/BtnSoulChange");
+			player.Tap("UIFacilityMedalStore/BottomRootAnim/SoulChange/BtnSoulChange");
 			HomePlayer.Until(() => player.Shows("UISamuraiPartsList/NoItem/NoItemText", "HomeInventryNoItem3"));
 			Assert.True(player.Shows("UISamuraiPartsList/TopSoulCoinValue", player.Player.SoulCoin.ToString()));
 			Assert.True(player.Shows("UISamuraiPartsSoulChange/Main/Count", "0"));

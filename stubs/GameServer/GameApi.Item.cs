@@ -13,6 +13,25 @@ namespace GameServer
 			/// <summary>What the player has held (the catalog's entries): samurai and weapon IDs, item IDs by category.</summary>
 			public readonly HashSet<long> seenSamurai = new HashSet<long>(), seenWeapons = new HashSet<long>();
 			public readonly Dictionary<long, HashSet<long>> seenItems = new Dictionary<long, HashSet<long>>();
+
+			/// <summary>Adds what the player holds now to what he has held.</summary>
+			public void NoteHeld()
+			{
+				if (param == null)
+					return;
+				foreach (Dictionary<string, object> unit in List("SamuraiList").Cast<Dictionary<string, object>>())
+					seenSamurai.Add(Field(unit, "ID"));
+				foreach (Dictionary<string, object> weapon in List("WeaponList").Cast<Dictionary<string, object>>())
+					seenWeapons.Add(Field(weapon, "ID"));
+				foreach (Dictionary<string, object> item in List("ItemList").Cast<Dictionary<string, object>>())
+				{
+					if (Field(item, "Category") == CategorySamurai)
+						seenSamurai.Add(Field(item, "ID"));
+					if (!seenItems.ContainsKey(Field(item, "Category")))
+						seenItems[Field(item, "Category")] = new HashSet<long>();
+					seenItems[Field(item, "Category")].Add(Field(item, "ID"));
+				}
+			}
 		}
 
 		[Api("api/v1/item/sell")]
@@ -97,18 +116,7 @@ namespace GameServer
 		[Api("api/v1/book/get")]
 		Reply BookGet(Player player, Dictionary<string, JsonElement> request)
 		{
-			foreach (Dictionary<string, object> unit in player.List("SamuraiList").Cast<Dictionary<string, object>>())
-				player.seenSamurai.Add(Field(unit, "ID"));
-			foreach (Dictionary<string, object> weapon in player.List("WeaponList").Cast<Dictionary<string, object>>())
-				player.seenWeapons.Add(Field(weapon, "ID"));
-			foreach (Dictionary<string, object> item in player.List("ItemList").Cast<Dictionary<string, object>>())
-			{
-				if (Field(item, "Category") == CategorySamurai)
-					player.seenSamurai.Add(Field(item, "ID"));
-				if (!player.seenItems.ContainsKey(Field(item, "Category")))
-					player.seenItems[Field(item, "Category")] = new HashSet<long>();
-				player.seenItems[Field(item, "Category")].Add(Field(item, "ID"));
-			}
+			player.NoteHeld();
 			Dictionary<string, object> book = new Dictionary<string, object> { { "Samurai", Flags(player.seenSamurai) }, { "Weapon", Flags(player.seenWeapons) }, { "Enemy", EnemyFlags(player.beatenEnemies) } };
 			foreach (KeyValuePair<string, long> category in ItemCategories)
 				book[category.Key] = Flags(player.seenItems.ContainsKey(category.Value) ? player.seenItems[category.Value] : new HashSet<long>());

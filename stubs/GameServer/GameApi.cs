@@ -164,6 +164,7 @@ namespace GameServer
 
 				if (!m_handlers.TryGetValue(path, out handler))
 					return Json(404, new Dictionary<string, object> { { "code", "NOT_FOUND" } });
+				token.player.NoteHeld();
 				return handler(token.player, request);
 			}
 		}

@@ -345,7 +345,9 @@ namespace Samurai.Tests
 		/// its name. The catalog's samurai list shows the samurai that the player holds (the new
 		/// player's No0001, and the gift box's material No0003 among his items) and keeps the
 		/// others of the master data unknown; the material samurai opens in the same detail. Its
-		/// enemies are those that the player's won battles beat: quest 1's boss, which opens.
+		/// items are those he holds or has held (an equip item sold before the first visit), each tab
+		/// listing its rows. Its enemies are those that the player's won battles beat: quest 1's boss,
+		/// which opens.
 		/// </summary>
 		[Fact]
 		public void CatalogShowsTheSamuraiThePlayerHas()
@@ -354,6 +356,10 @@ namespace Samurai.Tests
 				return;
 			HomePlayer player = HomePlayer.Get();
 			player.ReceivePresents();
+			// An equip item made at the smith and sold before the catalog's first visit.
+			HomePlayer.Run(player.Game.ParamManager.GameServer.createEquipItem((eEquipItem)1));
+			HomePlayer.Run(player.Game.ParamManager.GameServer.sellItem(player.Player.ItemList.find(eItemCategory.Equip, 1), 1));
+			Assert.Null(player.Player.ItemList.find(eItemCategory.Equip, 1));
 			player.Game.SceneManager.NextScene("HomeUnitGrowthDetail?FromGlobalMenu=1");
 			HomePlayer.Until(() => SceneManager.GetActiveScene().name == "HomeUnitGrowthDetail");
 			player.Tap("UIUnitList/Tabs/BtnMaterial");
@@ -387,6 +393,16 @@ namespace Samurai.Tests
 			HomePlayer.Until(() => HomePlayer.Find("ThumbGrid/ItemThumb(Clone)") != null);
 			HomePlayer.Frames(60);
 			Assert.Empty(KnownThumbs("ItemThumb(Clone)", ""));
+			// The equip tab knows the sold equip item, which opens; the parts tab lists its seven rows.
+			player.Tap("UICatalogItemTab/Tab3");
+			HomePlayer.Until(() => Thumbs("ItemThumb(Clone)").Length == 1 && KnownThumbs("ItemThumb(Clone)", "").Length == 1);
+			HomePlayer.Frames(60);
+			QuestGame.Click(KnownThumbs("ItemThumb(Clone)", "").Single().gameObject);
+			HomePlayer.Until(() => player.Shows("CommonEquipItemName001"));
+			player.Tap("UIItemDetail/Return");
+			HomePlayer.Until(() => HomePlayer.Find("UIItemDetail/Return") == null);
+			player.Tap("UICatalogItemTab/Tab4");
+			HomePlayer.Until(() => Thumbs("ItemThumb(Clone)").Length == 7);
 			player.Tap("UICatalogItemTab/Tab5");
 			HomePlayer.Until(() => Thumbs("ItemThumb(Clone)").Length == 3);
 			HomePlayer.Frames(60);

@@ -143,7 +143,8 @@ namespace Samurai.Tests
 		/// the versus battle plays turn by turn, fast forwarded, to its result, and the record lists
 		/// the opponent and the ranking the player. The deck shows its samurai's combat power (No0001 at level 1: 280). A
 		/// second player, both his samurai in his attack deck (560), beats the first, whose record then shows his rank drop,
-		/// and whose ranking's first row (the second player's) shows that player's decks in its detail, which closes.
+		/// and whose ranking's first row (the second player's) shows that player's decks in its detail, which closes. Each
+		/// row shows the powers that its detail counts, also that of a third player, who has set a deck and not fought.
 		/// </summary>
 		[Fact]
 		public void PvPFromTheHomeMenuSetsItsDecksFightsAnOpponentAndKeepsTheRecord()
@@ -181,13 +182,26 @@ namespace Samurai.Tests
 					+ "tap UIPvPTop/Right/VS\nscreen\ntap UIPvPVS/Center/BattleStart\nscreen\nscreen\nscreen\ntap UIMain/UIPvpMain/FFButton\n"
 					+ string.Concat(Enumerable.Repeat("screen\n", 20)) + "tap UIPvPResultSamuraiDialog(Clone)/Close\nscreen\nquit\n");
 				Assert.Contains("  label 560\n", DeckScreen(log));
+				game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_BattleMenu\ntap Btn_PVP\nscreen\n"
+					+ "tap UIPvPTop/Left/Organization\ntap VGrid/SamuraiThumb(Clone)\ntap UIPartyOrganizationDialog/Btn_Ok\nscreen\nquit\n");
 				log = game.Start(defender, "tap StartButton\nscreen\ntap ButtonRoot/Button\nscreen\nscreen\ntap Btn_BattleMenu\ntap Btn_PVP\nscreen\ntap UIPvPTop/Right/Record\nscreen\n"
-					+ "tap UIPvPRecord(Clone)/Close\ntap UIPvPTop/Right/Ranking\nscreen\ntap UIPvPRankingItem(Clone)/Detail\nscreen\ntap UIPvPRankingDetailDialog(Clone)/Close\nscreen\nquit\n");
+					+ "tap UIPvPRecord(Clone)/Close\ntap UIPvPTop/Right/Ranking\nscreen\ntap UIPvPRankingItem(Clone)/Detail\nscreen\ntap UIPvPRankingDetailDialog(Clone)/Close\nscreen\n"
+					+ "tap UIPvPRankingItem(Clone)/Detail#3\nscreen\ntap UIPvPRankingDetailDialog(Clone)/Close\nscreen\nquit\n");
 				Assert.Contains("  label PvPRecordRankDown\n", log);
 				// The first row's detail: the winner's decks, his attack deck's two samurai (560) and no defence deck.
 				string detail = log.Substring(log.IndexOf("tap UIPvPRanking/ScrollView/Grid/UIPvPRankingItem(Clone)/Detail\n"));
 				Assert.Contains("  label 1\n  label 560\n  label 0\n", detail.Substring(0, detail.IndexOf("\ntap ", 1) + 1));
-				Assert.DoesNotContain("button UI_Over Root/UIPvPRankingDetailDialog(Clone)/", detail.Substring(detail.IndexOf("tap UI_Over Root/UIPvPRankingDetailDialog(Clone)/Close\n")));
+				string closed = detail.Substring(detail.IndexOf("tap UI_Over Root/UIPvPRankingDetailDialog(Clone)/Close\n"));
+				Assert.DoesNotContain("button UI_Over Root/UIPvPRankingDetailDialog(Clone)/", closed.Substring(0, closed.IndexOf("\ntap ", 1) + 1));
+				// A row shows the powers that its detail shows (name, rank, attack and defence), also the third player's, who has not fought.
+				foreach (string row in new[] { "Detail\n", "Detail#3\n" })
+				{
+					string shown = log.Substring(log.IndexOf("tap UIPvPRanking/ScrollView/Grid/UIPvPRankingItem(Clone)/" + row));
+					shown = shown.Substring(0, shown.IndexOf("\ntap ", 1) + 1);
+					System.Text.RegularExpressions.Match powers = System.Text.RegularExpressions.Regex.Match(shown, @"  label (\S+)\n  label \d+\n  label (\d+)\n  label (\d+)\n$");
+					Assert.True(powers.Success, shown);
+					Assert.Contains("  label " + powers.Groups[1].Value + "\n  label PvPRankingUserLevelYellow1\n  label " + powers.Groups[2].Value + "\n  label " + powers.Groups[3].Value + "\n", shown);
+				}
 				lock (game.paths)
 					Assert.Contains("api/v1/pvp/rankingdetail", game.paths);
 			}

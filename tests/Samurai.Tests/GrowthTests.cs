@@ -262,6 +262,13 @@ namespace Samurai.Tests
 			Assert.Equal("1", Label("mbSamuraiStatus/Level/Current"));
 			Assert.Equal("100", Label("mbSamuraiStatus/HP/Current"));
 			Assert.Equal("20", Label("mbSamuraiStatus/Atk/Current"));
+			player.Tap("UIItemInfoPopupSamurai/ResistButton");
+			HomePlayer.Until(() => HomePlayer.Find("UIResistance/mbResistance/BadStatus9/None") != null);
+			Assert.Equal("CommonSamuraiName0001", Label("UIResistance/Name"));
+			Assert.Equal("0", Label("mbResistance/Element1/DownValue"));
+			Assert.Equal("0", Label("mbResistance/WeaponType6/DownValue"));
+			player.Tap("UIResistance/BackFilterButton");
+			HomePlayer.Until(() => HomePlayer.Find("UIResistance") == null);
 			player.Tap("mbCommandList/ListItems0/IconParent/UICommandSkillButton/Button");
 			HomePlayer.Until(() => player.Shows("UICommandSkillPopUp/Offset/Name", "CommonCommandActionName0002"));
 			player.Tap("UIItemInfoPopupSamurai/Front");

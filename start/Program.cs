@@ -143,14 +143,18 @@ namespace Samurai.Start
 				Frame();
 		}
 
-		// Waits (a bounded time) until the object of PATH[#N] is on the screen, then for the screen to settle.
+		// Waits (a bounded time) until the object of PATH[#N] is on the screen and stays there once the screen has settled.
 		static GameObject Await(string path, string command)
 		{
 			GameObject target = null;
-			for (int i = 0; i < TapWaitFrames && (target = Find(path)) == null; i++)
-				Frame();
-			for (int i = 0; target != null && i < TapSettleFrames; i++)
-				Frame();
+			for (int i = 0; i < TapWaitFrames && (target == null || !target.activeInHierarchy); i++)
+			{
+				for (; i < TapWaitFrames && (target = Find(path)) == null; i++)
+					Frame();
+				// A view shown for a moment while it loads is hidden again: look again once the screen has settled.
+				for (int j = 0; target != null && j < TapSettleFrames; j++)
+					Frame();
+			}
 			if (target == null || !target.activeInHierarchy)
 			{
 				Console.WriteLine(command + " " + path + ": not on the screen");

@@ -660,7 +660,8 @@ namespace Samurai.Tests
 			using (LocalGame game = new LocalGame())
 			{
 				string log = game.Start(LocalGame.NewDataFolder(), ToQuestOneBoss + "tap UIOrderItem(Clone)/Button#1\nscreen\n"
-					+ "tap ListItems0/IconParent/UICommandSkillButton/Button\nscreen\ntap UIItemInfoPopupSamurai/Front\ntap UIItemInfoPopupSamurai/Front\n"
+					+ "tap ListItems0/IconParent/UICommandSkillButton/Button\nscreen\ntap UIItemInfoPopupSamurai/Front\n"
+					+ "tap UIItemInfoPopupSamurai/ResistButton\nscreen\ntap UIResistance/BackFilterButton\nscreen\ntap UIItemInfoPopupSamurai/Front\n"
 					+ "tap SwButton\nscreen\ntap Icon2/Additional/Button\nscreen\nscreen\n"
 					+ "tap UITargetOne/Button\nscreen\nscreen\ntap UITargetOne/Button\n" + string.Concat(System.Linq.Enumerable.Repeat("screen\n", 6))
 					+ string.Concat(System.Linq.Enumerable.Repeat("tap UITargetOne/Button\nscreen\nscreen\nscreen\nscreen\n", 2)) + string.Concat(System.Linq.Enumerable.Repeat("screen\n", 6))
@@ -676,6 +677,11 @@ namespace Samurai.Tests
 				Assert.Contains("button UIItemInfoPopupSamurai/Front\n", status);
 				Assert.Contains("label CommonSamuraiName0001\n  label 1\n  label /15\n  label 101\n  label /101\n  label 20\n  label /20\n", status);
 				Assert.Contains("label CommonCommandActionName0002\n", command.Substring(0, command.IndexOf("tap UIItemInfoPopupSamurai/Front")));
+				// The status's Resist shows the samurai's name and rows, and closes.
+				string[] resist = log.Substring(log.IndexOf("tap UIItemInfoPopupSamurai/ResistButton\n")).Split("\ntap ");
+				Assert.Contains("UIResistance/BackFilterButton\n", resist[0]);
+				Assert.Matches(@"  label CommonSamuraiName0001(\n  label \d+){14}", resist[0]);
+				Assert.DoesNotContain("UIResistance/", resist[1].Substring(resist[1].IndexOf('\n')));
 				string closed = log.Substring(log.IndexOf('\n', log.LastIndexOf("tap UIItemInfoPopupSamurai/Front")));
 				Assert.DoesNotContain("UIItemInfoPopupSamurai", closed);
 				string battle = log.Substring(log.LastIndexOf("tap UIMain/UICommandMenu3/Icon2"));

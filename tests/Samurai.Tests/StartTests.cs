@@ -50,7 +50,7 @@ namespace Samurai.Tests
 				Assert.Contains("  label 1000\n", log);
 				Assert.DoesNotContain("Exception", log);
 
-				log = game.Start(data, "tap StartButton\nscreen\ntap ButtonRoot/Button\nscreen\nscreen\nscreen\nquit\n");
+				log = game.Start(data, "tap StartButton\nscreen\ntap ButtonRoot/Button\n" + string.Concat(Enumerable.Repeat("screen\n", 8)) + "quit\n");
 				Assert.Equal(new[] { "TitleEntryPoint", "TitleMain", "TitleDataDownloadMain", "TitleTutorial", "HomeMain" }, Scenes(log));
 				Assert.Contains("button Generic Root/UIGenericMenu/MainButtons/Btn_Home", log);
 				// The sign-in's resident preload finds the item and weapon info popups.

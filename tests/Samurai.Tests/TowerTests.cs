@@ -192,6 +192,7 @@ namespace Samurai.Tests
 				// The first row's detail: the winner's decks, his attack deck's two samurai (560) and no defence deck.
 				string detail = log.Substring(log.IndexOf("tap UIPvPRanking/ScrollView/Grid/UIPvPRankingItem(Clone)/Detail\n"));
 				Assert.Contains("  label 1\n  label 560\n  label 0\n", detail.Substring(0, detail.IndexOf("\ntap ", 1) + 1));
+				Assert.Contains("  button UI_Over Root/UIPvPRankingDetailDialog(Clone)/OffenceGrid/SamuraiThumb(Clone)#2\n", detail.Substring(0, detail.IndexOf("\ntap ", 1) + 1));
 				string closed = detail.Substring(detail.IndexOf("tap UI_Over Root/UIPvPRankingDetailDialog(Clone)/Close\n"));
 				Assert.DoesNotContain("button UI_Over Root/UIPvPRankingDetailDialog(Clone)/", closed.Substring(0, closed.IndexOf("\ntap ", 1) + 1));
 				// A row shows the powers that its detail shows (name, rank, attack and defence), also the third player's, who has not fought.
@@ -199,7 +200,7 @@ namespace Samurai.Tests
 				{
 					string shown = log.Substring(log.IndexOf("tap UIPvPRanking/ScrollView/Grid/UIPvPRankingItem(Clone)/" + row));
 					shown = shown.Substring(0, shown.IndexOf("\ntap ", 1) + 1);
-					System.Text.RegularExpressions.Match powers = System.Text.RegularExpressions.Regex.Match(shown, @"  label (\S+)\n  label \d+\n  label (\d+)\n  label (\d+)\n$");
+					System.Text.RegularExpressions.Match powers = System.Text.RegularExpressions.Regex.Match(shown, @"  label ([A-Z][a-z]+[A-Z][a-z]+)\n  label \d+\n  label (\d+)\n  label (\d+)\n");
 					Assert.True(powers.Success, shown);
 					Assert.Contains("  label " + powers.Groups[1].Value + "\n  label PvPRankingUserLevelYellow1\n  label " + powers.Groups[2].Value + "\n  label " + powers.Groups[3].Value + "\n", shown);
 				}
@@ -229,7 +230,16 @@ namespace Samurai.Tests
 			{
 				string data = LocalGame.NewDataFolder();
 				string log = game.Start(data, ToTheFirstFloor.Replace("tap UITowerEntry/Entry\n", "tap UITowerEntry/Detail\nscreen\ntap UIQuestDeckDetailDialog/BackButton\nscreen\ntap UITowerEntry/Entry\n")
+					.Replace("tap Btn_Yomotu\nscreen\n", "tap Btn_Yomotu\nscreen\ntap UITowerTop/EnemyDetail\ntap UIEnemyDetailOne/Root/ResistButton\nscreen\n"
+						+ "tap UIResistance/BackFilterButton\nscreen\ntap UIEnemyDetail/Close\nscreen\n")
 					+ string.Concat(Enumerable.Repeat("screen\n", 10)) + "quit\n");
+				// The floor's enemy detail: its Resist shows the enemy's name and rows, closes, and the detail then closes.
+				string[] shown = log.Substring(log.IndexOf("/UIEnemyDetailOne/Root/ResistButton\n")).Split("\ntap ");
+				Assert.Contains("  button UI_Over Root/UIResistance/BackFilterButton\n", shown[0]);
+				Assert.Matches(@"  label CommonEnemyName004(\n  label 0){14}", shown[0]);
+				Assert.DoesNotContain("UIResistance/", shown[1].Substring(shown[1].IndexOf('\n')));
+				Assert.Contains("UIEnemyDetail/Close\n", shown[1]);
+				Assert.DoesNotContain("UIEnemyDetail/", shown[2].Substring(shown[2].IndexOf('\n')));
 				string party = log.Substring(log.IndexOf("tap UI_Over Root/UITowerEntry/Detail\n"));
 				string closing = "tap UI_Over Root/UIQuestDeckDetailDialog/BackButton\n";
 				Assert.Contains("  label 101\n  label 20\n  label 20\n  label CommonCrtAtkTitle 0\n", party.Substring(0, party.IndexOf(closing)));
@@ -271,7 +281,7 @@ namespace Samurai.Tests
 				Assert.Contains("button UI_Over Root/UITowerRecoveryDialog/BuyRoot/Buy", refused);
 				Assert.DoesNotContain("UITowerRecoveryDialog/OkRoot/Ok", refused);
 
-				log = game.Start(data, "tap StartButton\nscreen\ntap ButtonRoot/Button\nscreen\nscreen\n"
+				log = game.Start(data, "tap StartButton\nscreen\ntap ButtonRoot/Button\n" + string.Concat(Enumerable.Repeat("screen\n", 6))
 					+ "tap UIMain/Present\nscreen\ntap UIGiftBox/Open\ntap UIGiftCategoryGet/Receive\ntap UIGiftBox/Back\nscreen\n"
 					+ "tap Btn_BattleMenu\ntap Btn_Yomotu\nscreen\ntap UITowerTop/Help\nscreen\ntap WebDetailDialog/BackButton\nscreen\n"
 					+ "tap UITowerTop/RecoveryRoot/Recovery\ntap UITowerRecoveryDialog/OkRoot/Ok\ntap YesNo/NoButton\nscreen\nquit\n");

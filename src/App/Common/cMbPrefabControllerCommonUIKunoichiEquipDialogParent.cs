@@ -76,7 +76,6 @@ namespace Samurai.App.Common
             // A null third argument means no weapon to compare against, so no before/after
             // difference is shown.
             yield return status_after.Create(weapon, this.m_Layer, null);
-            while (status_after.IsInitialize == false) { yield return null; }
 
             status_after.setRootObject(this.m_Grid.gameObject, true, true);
             this.m_ChangeEquip.text = string.Format(Text.Get("CommonKunoichiDetailEquip"), name);
@@ -103,7 +102,6 @@ namespace Samurai.App.Common
             yield return status_before.Create(equipWeapon, this.m_Layer ,null);
             // The after card gets the equipped weapon so it can show the stat changes against it.
             yield return status_after.Create(weapon, this.m_Layer, equipWeapon);
-            while (status_before.IsInitialize == false || status_after.IsInitialize == false) { yield return null; }
 
             status_before.setRootObject(this.m_Grid.gameObject, true, true);
             status_after.setRootObject(this.m_Grid.gameObject, true, true);

@@ -22,6 +22,8 @@ namespace UnityEngine
 		internal readonly IEnumerator m_routine;
 		internal readonly string m_methodName;
 		readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
+		readonly Stack<int> m_resumedAtPush = new Stack<int>();
+		int m_resumes;
 		List<Coroutine> m_waiters;
 		Coroutine m_rest;
 		internal bool m_done;
@@ -55,8 +57,13 @@ namespace UnityEngine
 			{
 				IEnumerator[] nested = m_stack.ToArray();
 				Coroutine rest = new Coroutine(m_owner, nested[nested.Length - 2], null);
+				int[] marks = m_resumedAtPush.ToArray();
 				for (int i = nested.Length - 3; i >= 0; i--)
+				{
 					rest.m_stack.Push(nested[i]);
+					rest.m_resumedAtPush.Push(marks[i]);
+				}
+				rest.m_resumes = m_resumes;
 				rest.m_wait = m_wait;
 				rest.m_frame = m_frame;
 				rest.m_until = m_until;
@@ -85,6 +92,7 @@ namespace UnityEngine
 		internal void Advance()
 		{
 			m_wait = Wait.None;
+			m_resumes++;
 			while (!m_done)
 			{
 				if (m_stack.Count == 0)
@@ -122,6 +130,13 @@ namespace UnityEngine
 			if (!moved)
 			{
 				m_stack.Pop();
+				// As in Unity, a yielded routine that ends without having waited costs its caller a frame.
+				if (m_stack.Count > 0 && m_resumedAtPush.Pop() == m_resumes)
+				{
+					m_frame = Time.frameCount;
+					m_wait = Wait.NextFrame;
+					return false;
+				}
 				return true;
 			}
 			object current = top.Current;
@@ -130,6 +145,7 @@ namespace UnityEngine
 			if (nested != null)
 			{
 				m_stack.Push(nested);
+				m_resumedAtPush.Push(m_resumes);
 				return true;
 			}
 			Coroutine other = current as Coroutine;

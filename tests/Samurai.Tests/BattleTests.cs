@@ -711,7 +711,8 @@ namespace Samurai.Tests
 			{
 				string log = game.Start(LocalGame.NewDataFolder(), ToQuestOneBoss
 					+ string.Concat(System.Linq.Enumerable.Repeat("screen\ntap UITargetOne/Button\nscreen\nscreen\nscreen\nscreen\n", 4)) + string.Concat(System.Linq.Enumerable.Repeat("screen\n", 10))
-					+ "tap UIResult/CloseBtn\ntap UIResultReward/TapScreenButton\ntap UIResultLink/ButtonRetry\nscreen\ntap UIQuestEntry/EntryButton\nscreen\nquit\n");
+					+ "tap UIResult/CloseBtn\ntap UIResultReward/TapScreenButton\ntap UIResultLink/ButtonRetry\nscreen\ntap UIQuestEntry/EntryButton\n"
+					+ string.Concat(System.Linq.Enumerable.Repeat("screen\n", 6)) + "quit\n");
 				string retry = log.Substring(log.IndexOf("tap UIResultLink/ButtonRetry\n"));
 				Assert.Contains("  button UI_Over Root/UIQuestEntry/EntryButton\n", retry);
 				Assert.Contains("scene: FieldMain", retry);

@@ -146,7 +146,8 @@ namespace Samurai.Tests
 					+ "tap Btn_QuestMenu\ntap Btn_Chara\nscreen\ntap UICharaQuestMenu/Back\nscreen\ntap Btn_QuestMenu\ntap Btn_Story\nscreen\n"
 					+ "tap UIScenarioPartMenu/Story\nscreen\ntap UIScenarioSelectItem/Button\nscreen\ntap UIScenarioPartSelect/Part1\nscreen\n"
 					+ "tap UIQuestStageSelect/Detail\nscreen\ntap UIQuestEntryDetail/CloseButton\nscreen\ntap UIQuestStageItem/Back\ntap UIQuestEntry/QuestDetailButton\nscreen\n"
-					+ "tap UIQuestEntryDetail/CloseButton\ntap UIQuestEntry/PartyDetailButton\nscreen\ntap UIQuestDeckDetailDialog/BackButton\nscreen\ntap UIQuestEntry/EntryButton\nscreen\nquit\n");
+					+ "tap UIQuestEntryDetail/CloseButton\ntap UIQuestEntry/PartyDetailButton\nscreen\ntap UIQuestDeckDetailDialog/BackButton\nscreen\ntap UIQuestEntry/EntryButton\n"
+					+ string.Concat(Enumerable.Repeat("screen\n", 6)) + "quit\n");
 				Assert.Contains("tap UI_Over Root/UIEventQuestMenu/Back\n", log);
 				Assert.Contains("tap UI_Over Root/UICharaQuestMenu/Back\n", log);
 				Assert.DoesNotContain("Exception:", log.Substring(0, log.IndexOf("scene: FieldMain") + 1));
@@ -178,7 +179,7 @@ namespace Samurai.Tests
 					param["ApAt"] = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
 				}
 				log = game.Start(folder, "tap StartButton\nscreen\ntap ButtonRoot/Button\ntap YesNo/NoButton\nscreen\nscreen\ntap Btn_QuestMenu\ntap Btn_Story\ntap UIScenarioPartMenu/Story\ntap UIScenarioSelectItem/Button\n"
-					+ "tap UIScenarioPartSelect/Part1\ntap UIQuestStageItem/Back\ntap UIQuestEntry/EntryButton\nscreen\ntap UIQuestStaminaShortageDlg/CancelButtonObj/CancelButton\nscreen\nquit\n");
+					+ "screen\nscreen\ntap UIScenarioPartSelect/Part1\ntap UIQuestStageItem/Back\ntap UIQuestEntry/EntryButton\nscreen\ntap UIQuestStaminaShortageDlg/CancelButtonObj/CancelButton\nscreen\nquit\n");
 				Assert.Contains("  button UI_Over Root/UIQuestStaminaShortageDlg/CancelButtonObj/CancelButton\n", log);
 				string cancelled = log.Substring(log.IndexOf("tap UI_Over Root/UIQuestStaminaShortageDlg/CancelButtonObj/CancelButton\n"));
 				Assert.DoesNotContain("UIQuestStaminaShortageDlg", cancelled.Substring(cancelled.IndexOf('\n')));

@@ -98,7 +98,7 @@ namespace Samurai.Tests
 
 		/// <summary>A new player's walk from the title to the home screen: the sign-up, the tutorial quest and the login bonus.</summary>
 		public const string NewPlayerToHome = "tap StartButton\ntap YesButton\ntap Random\ntap SignUp\nscreen\ntap ButtonRoot/Button\nscreen\n" + TutorialQuest
-			+ "tap ButtonRoot/Button\nscreen\ntap UILoginBonus/Button\nscreen\ntap UILoginBonus/Button\nscreen\nscreen\n";
+			+ "tap ButtonRoot/Button\nscreen\ntap UILoginBonus/Button\nscreen\ntap UILoginBonus/Button\nscreen\nscreen\nscreen\nscreen\nscreen\nscreen\n";
 
 		public static string NewDataFolder()
 		{

@@ -191,8 +191,9 @@ namespace Samurai.Tests
 				Assert.Contains("  label PvPRecordRankDown\n", log);
 				// The first row's detail: the winner's decks, his attack deck's two samurai (560) and no defence deck.
 				string detail = log.Substring(log.IndexOf("tap UIPvPRanking/ScrollView/Grid/UIPvPRankingItem(Clone)/Detail\n"));
-				Assert.Contains("  label 1\n  label 560\n  label 0\n", detail.Substring(0, detail.IndexOf("\ntap ", 1) + 1));
-				Assert.Contains("  button UI_Over Root/UIPvPRankingDetailDialog(Clone)/OffenceGrid/SamuraiThumb(Clone)#2\n", detail.Substring(0, detail.IndexOf("\ntap ", 1) + 1));
+				string detailShown = detail.Substring(0, detail.IndexOf("\ntap ", 1) + 1);
+				Assert.Contains("  label 1\n  label 560\n  label 0\n", detailShown);
+				Assert.Contains("  button UI_Over Root/UIPvPRankingDetailDialog(Clone)/OffenceGrid/SamuraiThumb(Clone)#2\n", detailShown);
 				string closed = detail.Substring(detail.IndexOf("tap UI_Over Root/UIPvPRankingDetailDialog(Clone)/Close\n"));
 				Assert.DoesNotContain("button UI_Over Root/UIPvPRankingDetailDialog(Clone)/", closed.Substring(0, closed.IndexOf("\ntap ", 1) + 1));
 				// A row shows the powers that its detail shows (name, rank, attack and defence), also the third player's, who has not fought.

@@ -125,8 +125,9 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
-		/// The mission the server lists links to the casino, whose play wins a mobile item (the
-		/// pharmacy's link: GrowthTests).
+		/// The mission the server lists links to the casino, whose top shows its play cost and its boost
+		/// time and whose play wins a mobile item, named in the prize dialog (the pharmacy's link:
+		/// GrowthTests).
 		/// </summary>
 		[Fact]
 		public void MissionLinkOpensTheCasinoWhosePlayWins()
@@ -137,7 +138,9 @@ namespace Samurai.Tests
 			HomePlayer.Run(player.Game.ParamManager.GameServer.GetMissionList());
 
 			player.Scene(player.Game.ParamManager.Mission.GetScene(101));
+			HomePlayer.Until(() => player.Shows("UIFacilityCasinoTop/Money", "0") && player.Shows("UIFacilityCasinoTop/Time", "0:00"));
 			player.Tap("UIFacilityCasinoTop/GameButton");
+			HomePlayer.Until(() => player.Shows("UIFacilityCasinoPrizeDlg/Text", "CommonMobileItemName001"));
 			player.Tap("UIFacilityCasinoPrizeDlg/CloseButton");
 			cItem item = player.Player.ItemList.find(eItemCategory.Mobile, 1);
 			Assert.Equal(1, item == null ? 0 : item.Count);

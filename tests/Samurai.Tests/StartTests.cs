@@ -33,8 +33,9 @@ namespace Samurai.Tests
 		/// <summary>
 		/// A new player taps from the title through the terms, the name input, the sign-up, the first
 		/// download, the tutorial and the download after it, takes the login bonus of day 1 (its money
-		/// shows on the home screen) and reaches the home screen with its menu; a second run on the same
-		/// data folder skips the bonus already taken that day and reaches the home screen again.
+		/// shows on the home screen) and reaches the home screen with its menu and its AP gauge (its full
+		/// AP of its maximum, no time to wait); a second run on the same data folder skips the bonus
+		/// already taken that day and reaches the home screen again.
 		/// </summary>
 		[Fact]
 		public void TapsGoFromTheTitleThroughTheLoginBonusToTheHomeScreenAndTheNextRunSkipsTheBonus()
@@ -48,6 +49,7 @@ namespace Samurai.Tests
 					"TitleLoginBonus", "HomeMain" }, Scenes(log));
 				Assert.Contains("button Generic Root/UIGenericMenu/MainButtons/Btn_Home", log);
 				Assert.Contains("  label 1000\n", log);
+				Assert.Contains("  label 0:00\n  label 21/21\n", log);
 				Assert.DoesNotContain("Exception", log);
 
 				log = game.Start(data, "tap StartButton\nscreen\ntap ButtonRoot/Button\n" + string.Concat(Enumerable.Repeat("screen\n", 8)) + "quit\n");

@@ -647,12 +647,13 @@ namespace Samurai.Tests
 			+ "tap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\nscreen\nscreen\n";
 
 		/// <summary>
-		/// In quest 1's boss battle the player opens his samurai's status from the turn order: his name,
-		/// level, HP, chakra and stats, and his commands, whose first shows its name when tapped; the status
-		/// closes. Then he switches to the kunoichi and picks her command No002 (attack up on one samurai):
-		/// it waits for its target; the tapped samurai takes it, its 10 chakra are spent, and the menu goes
-		/// back to the samurai, whose attack then goes on into the next turn. The battle won, the quest's
-		/// result's Next leads to the stage select, which lists quest 2 (not quest 1's entry again).
+		/// In quest 1's boss battle the samurai's command menu shows his command's chakra cost (5) in its
+		/// icon. The player opens his samurai's status from the turn order: his name, level, HP, chakra and
+		/// stats, and his commands, whose first shows its name and cost when tapped; the status closes. Then
+		/// he switches to the kunoichi, whose command No002 (attack up on one samurai) shows its cost (10),
+		/// and picks it: it waits for its target; the tapped samurai takes it, its 10 chakra are spent, and
+		/// the menu goes back to the samurai, whose attack then goes on into the next turn. The battle won,
+		/// the quest's result's Next leads to the stage select, which lists quest 2 (not quest 1's entry again).
 		/// </summary>
 		[Fact]
 		public void KunoichiCommandTakesTheTappedTarget()
@@ -677,6 +678,12 @@ namespace Samurai.Tests
 				Assert.Contains("button UIItemInfoPopupSamurai/Front\n", status);
 				Assert.Contains("label CommonSamuraiName0001\n  label 1\n  label /15\n  label 101\n  label /101\n  label 20\n  label /20\n", status);
 				Assert.Contains("label CommonCommandActionName0002\n", command.Substring(0, command.IndexOf("tap UIItemInfoPopupSamurai/Front")));
+				Assert.Contains("  label CommandPopUpCostTitle_CP\n  label 5\n", command.Substring(0, command.IndexOf("tap UIItemInfoPopupSamurai/Front")));
+				// The samurai's command menu, before his status opens, shows his command's cost of 5 chakra in its icon.
+				string menu = log.Substring(0, log.IndexOf("tap UITeamOrder/UIOrderItem(Clone)/Button#1"));
+				menu = menu.Substring(menu.LastIndexOf("screen: BattleMain"));
+				Assert.Contains("  label BattleCommandMenuTitleSamurai\n", menu);
+				Assert.Contains("  label  5\n  label CommonMPTitle\n", menu);
 				// The status's Resist shows the samurai's name and rows, and closes.
 				string[] resist = log.Substring(log.IndexOf("tap UIItemInfoPopupSamurai/ResistButton\n")).Split("\ntap ");
 				Assert.Contains("UIResistance/BackFilterButton\n", resist[0]);
@@ -690,6 +697,7 @@ namespace Samurai.Tests
 				Assert.Contains("label BattleMainAttackRangePartySingle\n", choosing);
 				Assert.Contains("label 50\n", choosing);
 				Assert.Contains("label BattleCommandMenuTitleKunoichi\n", choosing);
+				Assert.Contains("  label 10\n  label CommonMPTitle\n", choosing);
 				Assert.Contains("label 40\n", after);
 				Assert.Contains("label BattleCommandMenuTitleSamurai\n", after);
 				Assert.Contains("label 02\n", after);

@@ -166,7 +166,8 @@ namespace Samurai.Tests
 				Assert.Contains("  label /30\n", battle);
 				Assert.Contains("scene: PVPMain", battle);
 				Assert.Contains("button UIPvPResult/Skip", battle);
-				Assert.Contains("  label 1\n  label PvPRankingUp\n", battle);
+				// The result's rank (1) and its change: none against the master data's opponent.
+				Assert.Contains("  label 1\n  label +0\n", battle);
 				Assert.Contains("button UIPvPResult/Samurais/Samurai1/UIResultSamurai/Icon/SamuraiThumb(Clone)", battle);
 				string record = log.Substring(System.Text.RegularExpressions.Regex.Match(log, @"tap [^\n]*UIPvPTop/Right/Record\n").Index);
 				Assert.Contains("button UI_Over Root/UIPvPRecord(Clone)/Close", record);
@@ -183,12 +184,16 @@ namespace Samurai.Tests
 					+ "tap UIPvPTop/Right/VS\nscreen\ntap UIPvPVS/Center/BattleStart\nscreen\nscreen\nscreen\ntap UIMain/UIPvpMain/FFButton\n"
 					+ string.Concat(Enumerable.Repeat("screen\n", 20)) + "tap UIPvPResultSamuraiDialog(Clone)/Close\nscreen\nquit\n");
 				Assert.Contains("  label 560\n", DeckScreen(log));
+				// The second player (rank 2) beats the first and takes his rank: a rise of one.
+				Assert.Contains("  label 2\n  label +1\n", log.Substring(log.LastIndexOf("scene: PVPMain")));
 				game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_BattleMenu\ntap Btn_PVP\nscreen\n"
 					+ "tap UIPvPTop/Left/Organization\ntap VGrid/SamuraiThumb(Clone)\ntap UIPartyOrganizationDialog/Btn_Ok\nscreen\nquit\n");
 				log = game.Start(defender, "tap StartButton\nscreen\ntap ButtonRoot/Button\nscreen\nscreen\ntap Btn_BattleMenu\ntap Btn_PVP\nscreen\ntap UIPvPTop/Right/Record\nscreen\n"
 					+ "tap UIPvPRecord(Clone)/Close\ntap UIPvPTop/Right/Ranking\nscreen\ntap UIPvPRankingItem(Clone)/Detail\nscreen\ntap UIPvPRankingDetailDialog(Clone)/Close\nscreen\n"
 					+ "tap UIPvPRankingItem(Clone)/Detail#3\nscreen\ntap UIPvPRankingDetailDialog(Clone)/Close\nscreen\nquit\n");
-				Assert.Contains("  label PvPRecordRankDown\n", log);
+				// The defender's record: his loss to the second player shows the rank he lost, before the winner's name.
+				string lost = log.Substring(log.IndexOf("tap UIPvPTop/Right/Record\n"));
+				Assert.Matches(@"  label -1\n  label [A-Z][a-z]+[A-Z][a-z]+\n  label 1\n", lost.Substring(0, lost.IndexOf("\ntap ", 1) + 1));
 				// The first row's detail: the winner's decks, his attack deck's two samurai (560) and no defence deck.
 				string detail = log.Substring(log.IndexOf("tap UIPvPRanking/ScrollView/Grid/UIPvPRankingItem(Clone)/Detail\n"));
 				string detailShown = detail.Substring(0, detail.IndexOf("\ntap ", 1) + 1);

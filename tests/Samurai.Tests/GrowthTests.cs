@@ -337,6 +337,8 @@ namespace Samurai.Tests
 			player.Tap("UIInventry/Filter2");
 			player.Tap("UIInventry/Grid/ItemThumb(Clone)");
 			player.Tap("SliderSelect/OkButton");
+			// The confirm names the item and the count sold.
+			HomePlayer.Until(() => player.Shows("YesNoDialog/Window/Text", "CommonMobileItemName001 " + mobile.Count));
 			player.Tap("YesNo/YesButton");
 			HomePlayer.Until(() => player.Player.Money == money + price);
 			Assert.Null(player.Player.ItemList.find(eItemCategory.Mobile, 1));
@@ -392,6 +394,11 @@ namespace Samurai.Tests
 			player.WalkToQuestOneBoss();
 			QuestGame.FightToTheResult();
 			player.Scene("HomeCatalog");
+			// The menu's rows count what is known: no story, the two samurai, a weapon, a kunoichi
+			// weapon, three items, quest 1's boss and the first download.
+			HomePlayer.Until(() => HomePlayer.Find("MenuGrid/UICatalogListitemMenu/Button") != null);
+			HomePlayer.Frames(30);
+			Assert.Equal(new[] { "0", "2", "1", "1", "3", "1", "1" }, MenuCounts());
 			// The menu's second entry is the samurai's.
 			CatalogMenu(1);
 			HomePlayer.Until(() => HomePlayer.Find("ThumbGrid/SamuraiThumb(Clone)") != null);
@@ -441,6 +448,22 @@ namespace Samurai.Tests
 			HomePlayer.Until(() => player.Shows("UICatalogDetailEnemyProfile/Name", "CommonEnemyName002"));
 			player.Tap("UIUnitStatusDetail/Return");
 			HomePlayer.Until(() => HomePlayer.Find("ThumbGrid/EnemyThumb") != null);
+
+			// The story page's (three rows) main story lists its one story with a demo, quest 5's
+			// story 0 (not yet seen), by its number.
+			player.Tap("UICatalog/BtnBack");
+			CatalogMenu(0);
+			HomePlayer.Until(() => MenuCounts().Length == 3);
+			CatalogMenu(0);
+			HomePlayer.Until(() => player.Shows("UICatalogListitemChapter/Button/Chapter", "0"));
+		}
+
+		/// <summary>The counts of the catalog menu's rows, in the menu's order.</summary>
+		static string[] MenuCounts()
+		{
+			return UnityEngine.Object.FindObjectsOfType<UnityEngine.Transform>()
+				.Where(x => x.name == "UICatalogListitemMenu" && x.parent != null && x.parent.name == "MenuGrid" && x.gameObject.activeInHierarchy).OrderBy(x => x.GetSiblingIndex())
+				.Select(x => x.Find("Button/Count").GetComponent<UILabel>().text).ToArray();
 		}
 
 		/// <summary>Picks an entry of the catalog's menu once it shows.</summary>
@@ -539,6 +562,9 @@ namespace Samurai.Tests
 			cKunoichi kunoichi = player.Player.SpaState.Kunoichi;
 			Assert.Equal(samurai.UniqueId, player.Player.SpaState.Samurai);
 			QuestGame.Until(() => HomePlayer.Find("UISpaResultDialog/CloseButton") != null, 90);
+			// Its level, over its maximum.
+			HomePlayer.Until(() => player.Shows("UISpaResultDialog/Level", "1"));
+			Assert.StartsWith("/", Label("UISpaResultDialog/LevelMax"));
 			player.Tap("UISpaResultDialog/CloseButton");
 			Assert.False(player.Player.SpaState.isBathing);
 			Assert.Equal(10, kunoichi.GetIntimacy(samurai.UniqueId));

@@ -677,8 +677,9 @@ namespace Samurai.Tests
 				status = status.Substring(0, status.Length - command.Length);
 				Assert.Contains("button UIItemInfoPopupSamurai/Front\n", status);
 				Assert.Contains("label CommonSamuraiName0001\n  label 1\n  label /15\n  label 101\n  label /101\n  label 20\n  label /20\n", status);
-				Assert.Contains("label CommonCommandActionName0002\n", command.Substring(0, command.IndexOf("tap UIItemInfoPopupSamurai/Front")));
-				Assert.Contains("  label CommandPopUpCostTitle_CP\n  label 5\n", command.Substring(0, command.IndexOf("tap UIItemInfoPopupSamurai/Front")));
+				command = command.Substring(0, command.IndexOf("tap UIItemInfoPopupSamurai/Front"));
+				Assert.Contains("label CommonCommandActionName0002\n", command);
+				Assert.Contains("  label CommandPopUpCostTitle_CP\n  label 5\n", command);
 				// The samurai's command menu, before his status opens, shows his command's cost of 5 chakra in its icon.
 				string menu = log.Substring(0, log.IndexOf("tap UITeamOrder/UIOrderItem(Clone)/Button#1"));
 				menu = menu.Substring(menu.LastIndexOf("screen: BattleMain"));

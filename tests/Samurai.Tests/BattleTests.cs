@@ -623,9 +623,12 @@ namespace Samurai.Tests
 		public void BattleRetiredFromItsMenuEndsTheQuestAtTheQuestSelect()
 		{
 			using (LocalGame game = new LocalGame())
+			using (LocalGame.Walk walk = game.Begin(LocalGame.NewDataFolder(), ToQuestOneBoss))
 			{
-				string log = game.Start(LocalGame.NewDataFolder(), ToQuestOneBoss + "tap UIControlPanel/MenuButton\nscreen\n"
-					+ "tap UIQuestMenu/button_retire\nscreen\ntap UIRetreat/YesButton\n" + string.Concat(System.Linq.Enumerable.Repeat("screen\n", 8)) + "quit\n");
+				walk.Until(TakesInput);
+				walk.Give("tap UIControlPanel/MenuButton\nscreen\ntap UIQuestMenu/button_retire\nscreen\ntap UIRetreat/YesButton\n");
+				walk.Until(s => s.StartsWith("screen: HomeQuestSelect"));
+				string log = walk.End("");
 				string battle = log.Substring(log.LastIndexOf("scene: BattleMain"));
 				Assert.Contains("button UIQuestMenu/button_retire", battle);
 				Assert.Contains("button UIQuestMenu/UIRetreat/YesButton", battle);
@@ -639,12 +642,27 @@ namespace Samurai.Tests
 			}
 		}
 
+		/// <summary>The battle takes a command: the samurai's (or kunoichi's) command waits for its target.</summary>
+		static bool TakesInput(string screen)
+		{
+			return screen.Contains("  button UIMain/UITargetOne/Button\n");
+		}
+
+		/// <summary>
+		/// The samurai's blow on the boss each time a screen shows the battle taking it, again where a tap came before
+		/// the battle read input, until the battle is over and its quest's result shows.
+		/// </summary>
+		static void FightToTheResult(LocalGame.Walk walk)
+		{
+			walk.Until(s => s.StartsWith("screen: FieldResult"), s => TakesInput(s) ? "tap UITargetOne/Button\n" : "", 80);
+		}
+
 		/// <summary>A new player's taps from the title through quest 1's field to its boss battle.</summary>
 		const string ToQuestOneBoss = LocalGame.NewPlayerToHome + "tap Btn_QuestMenu\ntap Btn_Story\nscreen\ntap UIScenarioPartMenu/Story\nscreen\n"
 			+ "tap UIScenarioSelectItem/Button\nscreen\ntap UIScenarioPartSelect/Part1\nscreen\ntap UIQuestStageItem/Back\ntap UIQuestEntry/EntryButton\n"
 			+ "screen\nscreen\nscreen\nscreen\nscreen\nscreen\nscreen\nscreen\nscreen\nscreen\n"
 			+ "tap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/StepR\nscreen\ntap UIMain/StepL\nscreen\n"
-			+ "tap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\nscreen\nscreen\n";
+			+ "tap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/Touch\n";
 
 		/// <summary>
 		/// In quest 1's boss battle the samurai's command menu shows his command's chakra cost (5) in its
@@ -659,14 +677,19 @@ namespace Samurai.Tests
 		public void KunoichiCommandTakesTheTappedTarget()
 		{
 			using (LocalGame game = new LocalGame())
+			using (LocalGame.Walk walk = game.Begin(LocalGame.NewDataFolder(), ToQuestOneBoss))
 			{
-				string log = game.Start(LocalGame.NewDataFolder(), ToQuestOneBoss + "tap UIOrderItem(Clone)/Button#1\nscreen\n"
+				walk.Until(TakesInput);
+				walk.Give("tap UIOrderItem(Clone)/Button#1\nscreen\n"
 					+ "tap ListItems0/IconParent/UICommandSkillButton/Button\nscreen\ntap UIItemInfoPopupSamurai/Front\n"
 					+ "tap UIItemInfoPopupSamurai/ResistButton\nscreen\ntap UIResistance/BackFilterButton\nscreen\ntap UIItemInfoPopupSamurai/Front\n"
-					+ "tap SwButton\nscreen\ntap Icon2/Additional/Button\nscreen\nscreen\n"
-					+ "tap UITargetOne/Button\nscreen\nscreen\ntap UITargetOne/Button\n" + string.Concat(System.Linq.Enumerable.Repeat("screen\n", 6))
-					+ string.Concat(System.Linq.Enumerable.Repeat("tap UITargetOne/Button\nscreen\nscreen\nscreen\nscreen\n", 2)) + string.Concat(System.Linq.Enumerable.Repeat("screen\n", 6))
-					+ "tap UIResult/CloseBtn\ntap UIResultReward/TapScreenButton\ntap UIResultLink/ButtonNext\nscreen\nquit\n");
+					+ "tap SwButton\nscreen\ntap Icon2/Additional/Button\n");
+				walk.Until(s => s.Contains("  label BattleMainAttackRangePartySingle\n"));
+				walk.Give("tap UITargetOne/Button\n");
+				FightToTheResult(walk);
+				walk.Give("tap UIResult/CloseBtn\ntap UIResultReward/TapScreenButton\ntap UIResultLink/ButtonNext\n");
+				walk.Until(s => s.StartsWith("screen: HomeQuestSelect"));
+				string log = walk.End("");
 				// The won quest's Next leads to the stage select, which lists the next quest.
 				string next = log.Substring(log.IndexOf("tap UIResultLink/ButtonNext\n"));
 				Assert.Contains("scene: HomeQuestSelect", next);
@@ -717,11 +740,13 @@ namespace Samurai.Tests
 		public void BossLastStandKeepsItAtOneHP()
 		{
 			using (LocalGame game = new LocalGame())
+			using (LocalGame.Walk walk = game.Begin(LocalGame.NewDataFolder(), ToQuestOneBoss))
 			{
-				string log = game.Start(LocalGame.NewDataFolder(), ToQuestOneBoss
-					+ string.Concat(System.Linq.Enumerable.Repeat("screen\ntap UITargetOne/Button\nscreen\nscreen\nscreen\nscreen\n", 4)) + string.Concat(System.Linq.Enumerable.Repeat("screen\n", 10))
-					+ "tap UIResult/CloseBtn\ntap UIResultReward/TapScreenButton\ntap UIResultLink/ButtonRetry\nscreen\ntap UIQuestEntry/EntryButton\n"
-					+ string.Concat(System.Linq.Enumerable.Repeat("screen\n", 6)) + "quit\n");
+				walk.Until(TakesInput);
+				FightToTheResult(walk);
+				walk.Give("tap UIResult/CloseBtn\ntap UIResultReward/TapScreenButton\ntap UIResultLink/ButtonRetry\nscreen\ntap UIQuestEntry/EntryButton\n");
+				walk.Until(s => s.StartsWith("screen: FieldMain") && s.Contains("  button UIMain/Touch\n"));
+				string log = walk.End("");
 				string retry = log.Substring(log.IndexOf("tap UIResultLink/ButtonRetry\n"));
 				Assert.Contains("  button UI_Over Root/UIQuestEntry/EntryButton\n", retry);
 				Assert.Contains("scene: FieldMain", retry);

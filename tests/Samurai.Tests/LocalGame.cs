@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using GameServer;
 using Samurai.Network;
@@ -72,14 +73,7 @@ namespace Samurai.Tests
 		/// <summary>Runs the start on a data folder with the given input lines; returns what it printed.</summary>
 		public string Start(string dataFolder, string input, int frames = 150)
 		{
-			ProcessStartInfo info = new ProcessStartInfo("dotnet");
-			info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Samurai.Start.dll"));
-			info.ArgumentList.Add(dataFolder);
-			info.ArgumentList.Add(frames.ToString());
-			info.Environment[cServerSettings.SERVER_URL_VARIABLE] = url;
-			info.RedirectStandardInput = true;
-			info.RedirectStandardOutput = true;
-			using (Process start = Process.Start(info))
+			using (Process start = Run(dataFolder, frames))
 			{
 				start.StandardInput.Write(input);
 				start.StandardInput.Close();
@@ -87,6 +81,119 @@ namespace Samurai.Tests
 				if (!start.WaitForExit(300000) || start.ExitCode != 0)
 					throw new Exception("the start did not end well:\n" + log);
 				return log;
+			}
+		}
+
+		Process Run(string dataFolder, int frames)
+		{
+			ProcessStartInfo info = new ProcessStartInfo("dotnet");
+			info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Samurai.Start.dll"));
+			info.ArgumentList.Add(dataFolder);
+			info.ArgumentList.Add(frames.ToString());
+			info.Environment[cServerSettings.SERVER_URL_VARIABLE] = url;
+			info.RedirectStandardInput = true;
+			info.RedirectStandardOutput = true;
+			return Process.Start(info);
+		}
+
+		/// <summary>
+		/// Runs the start on a data folder with its standard input kept open: the walk gives its next lines
+		/// after what the screen shows.
+		/// </summary>
+		public Walk Begin(string dataFolder, string input)
+		{
+			return new Walk(Run(dataFolder, 150), input);
+		}
+
+		/// <summary>A start whose lines are given as its screens call for them; disposing it ends the start.</summary>
+		public sealed class Walk : IDisposable
+		{
+			readonly Process m_start;
+			readonly StringBuilder m_log = new StringBuilder();
+			readonly Thread m_reader;
+			int m_screens;
+			bool m_ended;
+
+			public Walk(Process start, string input)
+			{
+				m_start = start;
+				m_reader = new Thread(() =>
+				{
+					string line;
+					while ((line = m_start.StandardOutput.ReadLine()) != null)
+						lock (m_log)
+						{
+							m_log.Append(line).Append('\n');
+							Monitor.PulseAll(m_log);
+						}
+					lock (m_log)
+					{
+						m_ended = true;
+						Monitor.PulseAll(m_log);
+					}
+				}) { IsBackground = true };
+				m_reader.Start();
+				Give(input);
+			}
+
+			public void Give(string lines)
+			{
+				m_start.StandardInput.Write(lines);
+				m_start.StandardInput.Flush();
+			}
+
+			/// <summary>
+			/// Gives a screen and returns what it printed. The line after it is one that the start does not
+			/// know, whose answer tells where the screen ends.
+			/// </summary>
+			public string Screen()
+			{
+				string end = "? screen " + ++m_screens + " ";
+				lock (m_log)
+				{
+					int from = m_log.Length, at;
+					Give("screen\nscreen " + m_screens + "\n");
+					while ((at = m_log.ToString(from, m_log.Length - from).IndexOf(end)) < 0)
+						if (m_ended || !Monitor.Wait(m_log, 300000))
+							throw new Exception("the start shows no screen:\n" + m_log);
+					string log = m_log.ToString(from, at);
+					return log.Substring(log.LastIndexOf("screen: "));
+				}
+			}
+
+			/// <summary>
+			/// Looks at the screen until it shows what is asked, giving after each screen that does not the
+			/// lines that it calls for (a bounded number of times); returns the last screen.
+			/// </summary>
+			public string Until(Func<string, bool> shown, Func<string, string> then = null, int screens = 40)
+			{
+				string screen = Screen();
+				for (int i = 1; i < screens && !shown(screen); i++)
+				{
+					if (then != null)
+						Give(then(screen));
+					screen = Screen();
+				}
+				return screen;
+			}
+
+			/// <summary>Gives the last lines and quit; returns all that the start printed.</summary>
+			public string End(string lines)
+			{
+				Give(lines + "quit\n");
+				m_start.StandardInput.Close();
+				if (!m_start.WaitForExit(300000) || m_start.ExitCode != 0)
+					throw new Exception("the start did not end well:\n" + m_log);
+				m_reader.Join();
+				lock (m_log)
+					return m_log.ToString();
+			}
+
+			public void Dispose()
+			{
+				if (!m_start.HasExited)
+					m_start.Kill();
+				m_start.Dispose();
 			}
 		}
 

@@ -623,9 +623,8 @@ namespace Samurai.Tests
 		public void BattleRetiredFromItsMenuEndsTheQuestAtTheQuestSelect()
 		{
 			using (LocalGame game = new LocalGame())
-			using (LocalGame.Walk walk = game.Begin(LocalGame.NewDataFolder(), ToQuestOneBoss))
+			using (LocalGame.Walk walk = ToQuestOneBoss(game))
 			{
-				walk.Until(TakesInput);
 				walk.Give("tap UIControlPanel/MenuButton\nscreen\ntap UIQuestMenu/button_retire\nscreen\ntap UIRetreat/YesButton\n");
 				walk.Until(s => s.StartsWith("screen: HomeQuestSelect"));
 				string log = walk.End("");
@@ -657,12 +656,24 @@ namespace Samurai.Tests
 			walk.Until(s => s.StartsWith("screen: FieldResult"), s => TakesInput(s) ? "tap UITargetOne/Button\n" : "", 80);
 		}
 
-		/// <summary>A new player's taps from the title through quest 1's field to its boss battle.</summary>
-		const string ToQuestOneBoss = LocalGame.NewPlayerToHome + "tap Btn_QuestMenu\ntap Btn_Story\nscreen\ntap UIScenarioPartMenu/Story\nscreen\n"
-			+ "tap UIScenarioSelectItem/Button\nscreen\ntap UIScenarioPartSelect/Part1\nscreen\ntap UIQuestStageItem/Back\ntap UIQuestEntry/EntryButton\n"
-			+ "screen\nscreen\nscreen\nscreen\nscreen\nscreen\nscreen\nscreen\nscreen\nscreen\n"
-			+ "tap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/StepR\nscreen\ntap UIMain/StepL\nscreen\n"
-			+ "tap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/Touch\n";
+		/// <summary>A new player's taps from the title through the home's quest select to quest 1's entry.</summary>
+		const string ToQuestOne = LocalGame.NewPlayerToHome + "tap Btn_QuestMenu\ntap Btn_Story\nscreen\ntap UIScenarioPartMenu/Story\nscreen\n"
+			+ "tap UIScenarioSelectItem/Button\nscreen\ntap UIScenarioPartSelect/Part1\nscreen\ntap UIQuestStageItem/Back\ntap UIQuestEntry/EntryButton\n";
+
+		/// <summary>
+		/// A new player's walk from the title through quest 1's field to its boss battle, until the battle takes his
+		/// command. The field takes no step while its quest start banner shows, so the steps wait until it has gone.
+		/// </summary>
+		static LocalGame.Walk ToQuestOneBoss(LocalGame game)
+		{
+			LocalGame.Walk walk = game.Begin(LocalGame.NewDataFolder(), ToQuestOne);
+			walk.Until(s => s.Contains("  button UIQuestStart\n"));
+			walk.Until(s => !s.Contains("  button UIQuestStart\n"));
+			walk.Give("tap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/StepR\nscreen\ntap UIMain/StepL\nscreen\n"
+				+ "tap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/Touch\n");
+			walk.Until(TakesInput);
+			return walk;
+		}
 
 		/// <summary>
 		/// In quest 1's boss battle the samurai's command menu shows his command's chakra cost (5) in its
@@ -677,9 +688,8 @@ namespace Samurai.Tests
 		public void KunoichiCommandTakesTheTappedTarget()
 		{
 			using (LocalGame game = new LocalGame())
-			using (LocalGame.Walk walk = game.Begin(LocalGame.NewDataFolder(), ToQuestOneBoss))
+			using (LocalGame.Walk walk = ToQuestOneBoss(game))
 			{
-				walk.Until(TakesInput);
 				walk.Give("tap UIOrderItem(Clone)/Button#1\nscreen\n"
 					+ "tap ListItems0/IconParent/UICommandSkillButton/Button\nscreen\ntap UIItemInfoPopupSamurai/Front\n"
 					+ "tap UIItemInfoPopupSamurai/ResistButton\nscreen\ntap UIResistance/BackFilterButton\nscreen\ntap UIItemInfoPopupSamurai/Front\n"
@@ -740,9 +750,8 @@ namespace Samurai.Tests
 		public void BossLastStandKeepsItAtOneHP()
 		{
 			using (LocalGame game = new LocalGame())
-			using (LocalGame.Walk walk = game.Begin(LocalGame.NewDataFolder(), ToQuestOneBoss))
+			using (LocalGame.Walk walk = ToQuestOneBoss(game))
 			{
-				walk.Until(TakesInput);
 				FightToTheResult(walk);
 				walk.Give("tap UIResult/CloseBtn\ntap UIResultReward/TapScreenButton\ntap UIResultLink/ButtonRetry\nscreen\ntap UIQuestEntry/EntryButton\n");
 				walk.Until(s => s.StartsWith("screen: FieldMain") && s.Contains("  button UIMain/Touch\n"));

@@ -627,7 +627,7 @@ namespace Samurai.Tests
 			{
 				walk.Give("tap UIControlPanel/MenuButton\nscreen\ntap UIQuestMenu/button_retire\nscreen\ntap UIRetreat/YesButton\n");
 				walk.Until(s => s.StartsWith("screen: HomeQuestSelect"));
-				string log = walk.End("");
+				string log = walk.End();
 				string battle = log.Substring(log.LastIndexOf("scene: BattleMain"));
 				Assert.Contains("button UIQuestMenu/button_retire", battle);
 				Assert.Contains("button UIQuestMenu/UIRetreat/YesButton", battle);
@@ -699,7 +699,7 @@ namespace Samurai.Tests
 				FightToTheResult(walk);
 				walk.Give("tap UIResult/CloseBtn\ntap UIResultReward/TapScreenButton\ntap UIResultLink/ButtonNext\n");
 				walk.Until(s => s.StartsWith("screen: HomeQuestSelect"));
-				string log = walk.End("");
+				string log = walk.End();
 				// The won quest's Next leads to the stage select, which lists the next quest.
 				string next = log.Substring(log.IndexOf("tap UIResultLink/ButtonNext\n"));
 				Assert.Contains("scene: HomeQuestSelect", next);
@@ -753,9 +753,11 @@ namespace Samurai.Tests
 			using (LocalGame.Walk walk = ToQuestOneBoss(game))
 			{
 				FightToTheResult(walk);
-				walk.Give("tap UIResult/CloseBtn\ntap UIResultReward/TapScreenButton\ntap UIResultLink/ButtonRetry\nscreen\ntap UIQuestEntry/EntryButton\n");
+				walk.Give("tap UIResult/CloseBtn\ntap UIResultReward/TapScreenButton\ntap UIResultLink/ButtonRetry\n");
+				walk.Until(s => s.Contains("  button UI_Over Root/UIQuestEntry/EntryButton\n"));
+				walk.Give("tap UIQuestEntry/EntryButton\n");
 				walk.Until(s => s.StartsWith("screen: FieldMain") && s.Contains("  button UIMain/Touch\n"));
-				string log = walk.End("");
+				string log = walk.End();
 				string retry = log.Substring(log.IndexOf("tap UIResultLink/ButtonRetry\n"));
 				Assert.Contains("  button UI_Over Root/UIQuestEntry/EntryButton\n", retry);
 				Assert.Contains("scene: FieldMain", retry);

@@ -146,7 +146,7 @@ namespace Samurai.Tests
 			/// Gives a screen and returns what it printed. The line after it is one that the start does not
 			/// know, whose answer tells where the screen ends.
 			/// </summary>
-			public string Screen()
+			string Screen()
 			{
 				string end = "? screen " + ++m_screens + " ";
 				lock (m_log)
@@ -163,9 +163,9 @@ namespace Samurai.Tests
 
 			/// <summary>
 			/// Looks at the screen until it shows what is asked, giving after each screen that does not the
-			/// lines that it calls for (a bounded number of times); returns the last screen.
+			/// lines that it calls for (a bounded number of times).
 			/// </summary>
-			public string Until(Func<string, bool> shown, Func<string, string> then = null, int screens = 40)
+			public void Until(Func<string, bool> shown, Func<string, string> then = null, int screens = 40)
 			{
 				string screen = Screen();
 				for (int i = 1; i < screens && !shown(screen); i++)
@@ -174,13 +174,12 @@ namespace Samurai.Tests
 						Give(then(screen));
 					screen = Screen();
 				}
-				return screen;
 			}
 
-			/// <summary>Gives the last lines and quit; returns all that the start printed.</summary>
-			public string End(string lines)
+			/// <summary>Quits; returns all that the start printed.</summary>
+			public string End()
 			{
-				Give(lines + "quit\n");
+				Give("quit\n");
 				m_start.StandardInput.Close();
 				if (!m_start.WaitForExit(300000) || m_start.ExitCode != 0)
 					throw new Exception("the start did not end well:\n" + m_log);

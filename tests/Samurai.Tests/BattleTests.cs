@@ -667,12 +667,21 @@ namespace Samurai.Tests
 		static LocalGame.Walk ToQuestOneBoss(LocalGame game)
 		{
 			LocalGame.Walk walk = game.Begin(LocalGame.NewDataFolder(), ToQuestOne);
-			walk.Until(s => s.Contains("  button UIQuestStart\n"));
-			walk.Until(s => !s.Contains("  button UIQuestStart\n"));
-			walk.Give("tap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/StepR\nscreen\ntap UIMain/StepL\nscreen\n"
-				+ "tap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/Touch\n");
-			walk.Until(TakesInput);
-			return walk;
+			try
+			{
+				walk.Until(s => s.Contains("  button UIQuestStart\n"));
+				walk.Until(s => !s.Contains("  button UIQuestStart\n"));
+				walk.Give("tap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/StepR\nscreen\ntap UIMain/StepL\nscreen\n"
+					+ "tap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/Touch\n");
+				walk.Until(TakesInput);
+				return walk;
+			}
+			catch
+			{
+				// Not handed to the caller's using: the start is ended here, not left running.
+				walk.Dispose();
+				throw;
+			}
 		}
 
 		/// <summary>

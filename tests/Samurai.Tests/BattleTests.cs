@@ -641,21 +641,6 @@ namespace Samurai.Tests
 			}
 		}
 
-		/// <summary>The battle takes a command: the samurai's (or kunoichi's) command waits for its target.</summary>
-		static bool TakesInput(string screen)
-		{
-			return screen.Contains("  button UIMain/UITargetOne/Button\n");
-		}
-
-		/// <summary>
-		/// The samurai's blow on the boss each time a screen shows the battle taking it, again where a tap came before
-		/// the battle read input, until the battle is over and its quest's result shows.
-		/// </summary>
-		static void FightToTheResult(LocalGame.Walk walk)
-		{
-			walk.Until(s => s.StartsWith("screen: FieldResult"), s => TakesInput(s) ? "tap UITargetOne/Button\n" : "", 80);
-		}
-
 		/// <summary>A new player's taps from the title through the home's quest select to quest 1's entry.</summary>
 		const string ToQuestOne = LocalGame.NewPlayerToHome + "tap Btn_QuestMenu\ntap Btn_Story\nscreen\ntap UIScenarioPartMenu/Story\nscreen\n"
 			+ "tap UIScenarioSelectItem/Button\nscreen\ntap UIScenarioPartSelect/Part1\nscreen\ntap UIQuestStageItem/Back\ntap UIQuestEntry/EntryButton\n";
@@ -673,7 +658,7 @@ namespace Samurai.Tests
 				walk.Until(s => !s.Contains("  button UIQuestStart\n"));
 				walk.Give("tap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/StepR\nscreen\ntap UIMain/StepL\nscreen\n"
 					+ "tap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/Touch\n");
-				walk.Until(TakesInput);
+				walk.Until(LocalGame.Walk.TakesInput);
 				return walk;
 			}
 			catch
@@ -705,7 +690,7 @@ namespace Samurai.Tests
 					+ "tap SwButton\nscreen\ntap Icon2/Additional/Button\n");
 				walk.Until(s => s.Contains("  label BattleMainAttackRangePartySingle\n"));
 				walk.Give("tap UITargetOne/Button\n");
-				FightToTheResult(walk);
+				walk.FightToTheResult();
 				walk.Give("tap UIResult/CloseBtn\ntap UIResultReward/TapScreenButton\ntap UIResultLink/ButtonNext\n");
 				walk.Until(s => s.StartsWith("screen: HomeQuestSelect"));
 				string log = walk.End();
@@ -761,7 +746,7 @@ namespace Samurai.Tests
 			using (LocalGame game = new LocalGame())
 			using (LocalGame.Walk walk = ToQuestOneBoss(game))
 			{
-				FightToTheResult(walk);
+				walk.FightToTheResult();
 				walk.Give("tap UIResult/CloseBtn\ntap UIResultReward/TapScreenButton\ntap UIResultLink/ButtonRetry\n");
 				walk.Until(s => s.Contains("  button UI_Over Root/UIQuestEntry/EntryButton\n"));
 				walk.Give("tap UIQuestEntry/EntryButton\n");

@@ -176,6 +176,21 @@ namespace Samurai.Tests
 				}
 			}
 
+			/// <summary>The battle takes a command: the samurai's (or kunoichi's) command waits for its target.</summary>
+			public static bool TakesInput(string screen)
+			{
+				return screen.Contains("  button UIMain/UITargetOne/Button\n");
+			}
+
+			/// <summary>
+			/// The samurai's blow on the enemy each time a screen shows the battle taking it, again where a tap came before
+			/// the battle read input, until the battle is over and its result shows.
+			/// </summary>
+			public void FightToTheResult()
+			{
+				Until(s => s.StartsWith("screen: FieldResult"), s => TakesInput(s) ? "tap UITargetOne/Button\n" : "", 80);
+			}
+
 			/// <summary>Quits; returns all that the start printed.</summary>
 			public string End()
 			{

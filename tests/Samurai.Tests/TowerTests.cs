@@ -279,9 +279,16 @@ namespace Samurai.Tests
 			using (LocalGame game = new LocalGame())
 			{
 				string data = LocalGame.NewDataFolder();
-				string log = game.Start(data, ToTheFirstFloor + string.Concat(Enumerable.Repeat("screen\n", 6))
-					+ "tap UIMain/UIControlPanel/AutoButton\ntap UIFinish/Tap\ntap UIResult/CloseBtn\nscreen\n"
-					+ "tap UITowerTop/RecoveryRoot/Recovery\nscreen\nquit\n");
+				string log;
+				using (LocalGame.Walk walk = game.Begin(data, ToTheFirstFloor))
+				{
+					// Auto once the battle takes a command; should the tap come before the battle reads it, the blows win.
+					walk.Until(LocalGame.Walk.TakesInput);
+					walk.Give("tap UIMain/UIControlPanel/AutoButton\n");
+					walk.FightToTheResult();
+					walk.Give("tap UIResult/CloseBtn\nscreen\ntap UITowerTop/RecoveryRoot/Recovery\nscreen\n");
+					log = walk.End();
+				}
 				Assert.Contains("scene: FieldResult", log.Substring(log.IndexOf("UITowerEntry/Entry")));
 				string refused = log.Substring(log.LastIndexOf("UITowerTop/RecoveryRoot/Recovery"));
 				Assert.Contains("button UI_Over Root/UITowerRecoveryDialog/BuyRoot/Buy", refused);

@@ -138,6 +138,21 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
+		/// A player's taps to the PvP top with his attack deck set, then his fight with the list's first opponent, fast forwarded:
+		/// the walk looks until its result's samurai dialog shows (the turns' count and pace vary), closes it and gives the taps after.
+		/// Returns all that the start printed.
+		/// </summary>
+		static string PvPBattle(LocalGame game, string data, string taps, string after)
+		{
+			using (LocalGame.Walk walk = game.Begin(data, taps + "tap UIPvPTop/Right/VS\nscreen\ntap UIPvPVS/Center/BattleStart\nscreen\nscreen\nscreen\ntap UIMain/UIPvpMain/FFButton\n"))
+			{
+				walk.Until(s => s.Contains("UIPvPResultSamuraiDialog(Clone)/Close\n"), null, 80);
+				walk.Give("tap UIPvPResultSamuraiDialog(Clone)/Close\n" + after);
+				return walk.End();
+			}
+		}
+
+		/// <summary>
 		/// A new player opens PvP from the home menu, puts his samurai in the attack deck and, after
 		/// switching decks, in the defence deck, picks the first opponent of the list and fights him:
 		/// the versus battle plays turn by turn, fast forwarded, to its result, and the record lists
@@ -152,14 +167,12 @@ namespace Samurai.Tests
 			using (LocalGame game = new LocalGame())
 			{
 				string defender = LocalGame.NewDataFolder();
-				string log = game.Start(defender, LocalGame.NewPlayerToHome + "tap Btn_BattleMenu\ntap Btn_PVP\nscreen\n"
+				string log = PvPBattle(game, defender, LocalGame.NewPlayerToHome + "tap Btn_BattleMenu\ntap Btn_PVP\nscreen\n"
 					+ "tap UIPvPTop/Left/Organization\ntap VGrid/SamuraiThumb(Clone)\ntap UIPartyOrganizationDialog/Btn_Ok\nscreen\n"
-					+ "tap UIPvPTop/Left/AttackDeck\ntap UIPvPTop/Left/Organization\ntap VGrid/SamuraiThumb(Clone)\ntap UIPartyOrganizationDialog/Btn_Ok\n"
-					+ "tap UIPvPTop/Right/VS\nscreen\ntap UIPvPVS/Center/BattleStart\nscreen\nscreen\nscreen\ntap UIMain/UIPvpMain/FFButton\n"
-					+ string.Concat(Enumerable.Repeat("screen\n", 20)) + "tap UIPvPResultSamuraiDialog(Clone)/Close\n"
-					+ string.Concat(Enumerable.Repeat("screen\n", 10)) + "tap UIPvPResult/Skip\nscreen\n"
+					+ "tap UIPvPTop/Left/AttackDeck\ntap UIPvPTop/Left/Organization\ntap VGrid/SamuraiThumb(Clone)\ntap UIPartyOrganizationDialog/Btn_Ok\n",
+					string.Concat(Enumerable.Repeat("screen\n", 10)) + "tap UIPvPResult/Skip\nscreen\n"
 					+ "tap UIPvPTop/Right/Record\nscreen\nscreen\ntap UIPvPRecord(Clone)/Close\ntap UIPvPTop/Right/Ranking\n"
-					+ string.Concat(Enumerable.Repeat("screen\n", 4)) + "quit\n");
+					+ string.Concat(Enumerable.Repeat("screen\n", 4)));
 				Assert.Contains("  label 280\n", DeckScreen(log));
 				Assert.Contains("button UIPvPVS/Right/ScrollView/Grid/OpponentBase(Clone)", log);
 				string battle = log.Substring(log.IndexOf("scene: BattleMain", log.IndexOf("scene: PVPMain")));
@@ -179,10 +192,8 @@ namespace Samurai.Tests
 					Assert.Contains("api/v1/pvp/battle", game.paths);
 				}
 
-				log = game.Start(LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_BattleMenu\ntap Btn_PVP\nscreen\n"
-					+ "tap UIPvPTop/Left/Organization\ntap VGrid/SamuraiThumb(Clone)\ntap VGrid/SamuraiThumb(Clone)#2\ntap UIPartyOrganizationDialog/Btn_Ok\nscreen\n"
-					+ "tap UIPvPTop/Right/VS\nscreen\ntap UIPvPVS/Center/BattleStart\nscreen\nscreen\nscreen\ntap UIMain/UIPvpMain/FFButton\n"
-					+ string.Concat(Enumerable.Repeat("screen\n", 20)) + "tap UIPvPResultSamuraiDialog(Clone)/Close\nscreen\nquit\n");
+				log = PvPBattle(game, LocalGame.NewDataFolder(), LocalGame.NewPlayerToHome + "tap Btn_BattleMenu\ntap Btn_PVP\nscreen\n"
+					+ "tap UIPvPTop/Left/Organization\ntap VGrid/SamuraiThumb(Clone)\ntap VGrid/SamuraiThumb(Clone)#2\ntap UIPartyOrganizationDialog/Btn_Ok\nscreen\n", "screen\n");
 				Assert.Contains("  label 560\n", DeckScreen(log));
 				// The second player (rank 2) beats the first and takes his rank: a rise of one.
 				Assert.Contains("  label 2\n  label +1\n", log.Substring(log.LastIndexOf("scene: PVPMain")));

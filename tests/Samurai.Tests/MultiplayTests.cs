@@ -38,12 +38,26 @@ namespace Samurai.Tests
 			return string.Concat(Enumerable.Repeat("screen\n", count));
 		}
 
-		/// <summary>Both players into the room's field, then each goes on with its own taps; returns what each start printed.</summary>
-		public string[] Play(string first, string firstThen, string second, string secondThen)
+		/// <summary>
+		/// Both players into the room's field, then each goes on with its own taps; where a screen is asked for, each then
+		/// looks until its screen shows it and gives the taps after. Returns what each start printed.
+		/// </summary>
+		public string[] Play(string first, string firstThen, string second, string secondThen, Func<string, bool> shown = null, string after = "")
 		{
-			Task<string> opens = Task.Run(() => m_game.Start(m_data[0], ToRoom(first) + firstThen + "quit\n"));
+			Func<int, string, string> play = (player, input) =>
+			{
+				if (shown == null)
+					return m_game.Start(m_data[player], input + "quit\n");
+				using (LocalGame.Walk walk = m_game.Begin(m_data[player], input))
+				{
+					walk.Until(shown, null, 80);
+					walk.Give(after);
+					return walk.End();
+				}
+			};
+			Task<string> opens = Task.Run(() => play(0, ToRoom(first) + firstThen));
 			Thread.Sleep(5000);
-			string joins = m_game.Start(m_data[1], ToRoom(second) + secondThen + "quit\n");
+			string joins = play(1, ToRoom(second) + secondThen);
 			return new[] { opens.Result, joins };
 		}
 
@@ -76,11 +90,11 @@ namespace Samurai.Tests
 		{
 			string walk = "screen\nscreen\ntap UIQuestStart\nscreen\ntap UIMain/Touch\nscreen\ntap UIMain/Touch\n";
 			string command = "tap UINewCommer/Pos/text\ntap UICommandMenu3/Icon2/Additional/Button\ntap UITargetOne/Button\ntap UICommandMenu3/Icon2/Additional/Button\n";
-			string fight = TwoPlayers.Screens(20) + "tap UIFinish/Tap\n" + TwoPlayers.Screens(4);
+			// Each looks until the battle is over and the quest's result shows, however many turns the boss took.
 			// The result's close button shows once its exp has been counted up.
-			fight += "tap UIResult/CloseBtnObj\nscreen\ntap UIResult/CloseBtn\ntap UIResultLink/ButtonNext\n" + TwoPlayers.Screens(3);
+			string result = TwoPlayers.Screens(4) + "tap UIResult/CloseBtnObj\nscreen\ntap UIResult/CloseBtn\ntap UIResultLink/ButtonNext\n" + TwoPlayers.Screens(3);
 			using (TwoPlayers players = new TwoPlayers())
-				foreach (string log in players.Play("Akane", walk + command + fight, "Botan", walk + fight))
+				foreach (string log in players.Play("Akane", walk + command, "Botan", walk, s => s.StartsWith("screen: FieldResult"), result))
 				{
 					string[] screens = log.Substring(log.LastIndexOf("tap UIMain/Touch")).Split("screen: ");
 					Assert.Contains(screens, x => x.StartsWith("BattleMain") && x.Contains("  label Akane\n") && x.Contains("  label Botan\n"));

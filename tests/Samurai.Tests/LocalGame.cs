@@ -183,12 +183,12 @@ namespace Samurai.Tests
 			}
 
 			/// <summary>
-			/// The samurai's blow on the enemy each time a screen shows the battle taking it, again where a tap came before
-			/// the battle read input, until the battle is over and its result shows.
+			/// The given tap (the samurai's blow on the enemy) each time a screen shows the battle taking a command, again
+			/// where a tap came before the battle read input, until the battle is over and its result shows.
 			/// </summary>
-			public void FightToTheResult()
+			public void FightToTheResult(string tap = "tap UITargetOne/Button\n")
 			{
-				Until(s => s.StartsWith("screen: FieldResult"), s => TakesInput(s) ? "tap UITargetOne/Button\n" : "", 80);
+				Until(s => s.StartsWith("screen: FieldResult"), s => TakesInput(s) ? tap : "", 80);
 			}
 
 			/// <summary>Quits; returns all that the start printed.</summary>

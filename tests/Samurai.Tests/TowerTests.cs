@@ -293,10 +293,8 @@ namespace Samurai.Tests
 				string log;
 				using (LocalGame.Walk walk = game.Begin(data, ToTheFirstFloor))
 				{
-					// Auto once the battle takes a command; should the tap come before the battle reads it, the blows win.
-					walk.Until(LocalGame.Walk.TakesInput);
-					walk.Give("tap UIMain/UIControlPanel/AutoButton\n");
-					walk.FightToTheResult();
+					// Auto once the battle takes a command, again should the tap come before the battle reads it.
+					walk.FightToTheResult("tap UIMain/UIControlPanel/AutoButton\n");
 					walk.Give("tap UIResult/CloseBtn\nscreen\ntap UITowerTop/RecoveryRoot/Recovery\nscreen\n");
 					log = walk.End();
 				}

@@ -625,8 +625,11 @@ namespace Samurai.Tests
 			using (LocalGame game = new LocalGame())
 			using (LocalGame.Walk walk = ToQuestOneBoss(game))
 			{
-				walk.Give("tap UIControlPanel/MenuButton\nscreen\ntap UIQuestMenu/button_retire\nscreen\ntap UIRetreat/YesButton\n");
-				walk.Until(s => s.StartsWith("screen: HomeQuestSelect"));
+				// Each tap is given again on each screen that shows it not yet taken, where it came before its view read input.
+				string retire = "  button UIQuestMenu/button_retire\n", yes = "  button UIQuestMenu/UIRetreat/YesButton\n";
+				walk.Until(s => s.Contains(retire), s => LocalGame.Walk.TakesInput(s) ? "tap UIControlPanel/MenuButton\n" : "");
+				walk.Until(s => s.Contains(yes), s => s.Contains(retire) ? "tap UIQuestMenu/button_retire\n" : "");
+				walk.Until(s => s.StartsWith("screen: HomeQuestSelect"), s => s.Contains(yes) ? "tap UIRetreat/YesButton\n" : "");
 				string log = walk.End();
 				string battle = log.Substring(log.LastIndexOf("scene: BattleMain"));
 				Assert.Contains("button UIQuestMenu/button_retire", battle);

@@ -687,11 +687,14 @@ namespace Samurai.Tests
 			using (LocalGame game = new LocalGame())
 			using (LocalGame.Walk walk = ToQuestOneBoss(game))
 			{
-				walk.Give("tap UIOrderItem(Clone)/Button#1\nscreen\n"
-					+ "tap ListItems0/IconParent/UICommandSkillButton/Button\nscreen\ntap UIItemInfoPopupSamurai/Front\n"
-					+ "tap UIItemInfoPopupSamurai/ResistButton\nscreen\ntap UIResistance/BackFilterButton\nscreen\ntap UIItemInfoPopupSamurai/Front\n"
-					+ "tap SwButton\nscreen\ntap Icon2/Additional/Button\n");
-				walk.Until(s => s.Contains("  label BattleMainAttackRangePartySingle\n"));
+				walk.Tap("tap UIOrderItem(Clone)/Button#1\n", s => s.Contains("  button UIItemInfoPopupSamurai/Front\n"));
+				walk.Tap("tap ListItems0/IconParent/UICommandSkillButton/Button\n", s => s.Contains("UICommandSkillPopUp/Cancel\n"));
+				walk.Tap("tap UIItemInfoPopupSamurai/Front\n", s => !s.Contains("UICommandSkillPopUp/"));
+				walk.Tap("tap UIItemInfoPopupSamurai/ResistButton\n", s => s.Contains("  button UIResistance/BackFilterButton\n"));
+				walk.Tap("tap UIResistance/BackFilterButton\n", s => !s.Contains("UIResistance/"));
+				walk.Tap("tap UIItemInfoPopupSamurai/Front\n", s => !s.Contains("UIItemInfoPopupSamurai"));
+				walk.Tap("tap SwButton\n", s => s.Contains("  label BattleCommandMenuTitleKunoichi\n"));
+				walk.Tap("tap Icon2/Additional/Button\n", s => s.Contains("  label BattleMainAttackRangePartySingle\n"));
 				walk.Give("tap UITargetOne/Button\n");
 				walk.FightToTheResult();
 				walk.Give("tap UIResult/CloseBtn\ntap UIResultReward/TapScreenButton\ntap UIResultLink/ButtonNext\n");
@@ -716,10 +719,11 @@ namespace Samurai.Tests
 				Assert.Contains("  label BattleCommandMenuTitleSamurai\n", menu);
 				Assert.Contains("  label  5\n  label CommonMPTitle\n", menu);
 				// The status's Resist shows the samurai's name and rows, and closes.
-				string[] resist = log.Substring(log.IndexOf("tap UIItemInfoPopupSamurai/ResistButton\n")).Split("\ntap ");
-				Assert.Contains("UIResistance/BackFilterButton\n", resist[0]);
-				Assert.Matches(@"  label CommonSamuraiName0001(\n  label \d+){14}", resist[0]);
-				Assert.DoesNotContain("UIResistance/", resist[1].Substring(resist[1].IndexOf('\n')));
+				string resist = log.Substring(log.LastIndexOf("tap UIItemInfoPopupSamurai/ResistButton\n")).Split("\ntap ")[0];
+				Assert.Contains("UIResistance/BackFilterButton\n", resist);
+				Assert.Matches(@"  label CommonSamuraiName0001(\n  label \d+){14}", resist);
+				string back = log.Substring(log.LastIndexOf("tap UIResistance/BackFilterButton\n")).Split("\ntap ")[0];
+				Assert.DoesNotContain("UIResistance/", back.Substring(back.IndexOf('\n')));
 				string closed = log.Substring(log.IndexOf('\n', log.LastIndexOf("tap UIItemInfoPopupSamurai/Front")));
 				Assert.DoesNotContain("UIItemInfoPopupSamurai", closed);
 				string battle = log.Substring(log.LastIndexOf("tap UIMain/UICommandMenu3/Icon2"));

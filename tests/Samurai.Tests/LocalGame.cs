@@ -176,6 +176,15 @@ namespace Samurai.Tests
 				}
 			}
 
+			/// <summary>
+			/// Gives the tap, and again on each screen that does not yet show it taken, where it came before its view read input.
+			/// </summary>
+			public void Tap(string tap, Func<string, bool> taken)
+			{
+				Give(tap);
+				Until(taken, s => tap, 10);
+			}
+
 			/// <summary>The battle takes a command: the samurai's (or kunoichi's) command waits for its target.</summary>
 			public static bool TakesInput(string screen)
 			{

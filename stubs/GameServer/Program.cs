@@ -60,6 +60,8 @@ namespace GameServer
 			GameApi.Reply reply = api.Handle(request.HttpMethod, request.Url.AbsolutePath, request.Url.Query, request.Headers["Host"], request.Headers["Authorization"], body);
 			Console.WriteLine(request.HttpMethod + " " + request.Url.PathAndQuery + " -> " + reply.status);
 			context.Response.StatusCode = reply.status;
+			// Each answer closes its connection: the listener resets a kept one once it has been idle for 15 s, which a request sent then would meet.
+			context.Response.KeepAlive = false;
 			context.Response.ContentType = reply.contentType;
 			context.Response.ContentLength64 = reply.body.Length;
 			context.Response.OutputStream.Write(reply.body, 0, reply.body.Length);

@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using GameServer;
 using Samurai.Network;
@@ -49,6 +50,7 @@ namespace Samurai.Tests
 						if (fail)
 						{
 							context.Response.StatusCode = 500;
+							context.Response.KeepAlive = false;
 							context.Response.Close();
 						}
 						else
@@ -163,13 +165,16 @@ namespace Samurai.Tests
 
 			/// <summary>
 			/// Looks at the screen until it shows what is asked, giving after each screen that does not the
-			/// lines that it calls for (a bounded number of times).
+			/// lines that it calls for; fails the test, with what the start printed, when none of the screens shows it.
 			/// </summary>
 			public void Until(Func<string, bool> shown, Func<string, string> then = null, int screens = 40)
 			{
 				string screen = Screen();
-				for (int i = 1; i < screens && !shown(screen); i++)
+				for (int i = 1; !shown(screen); i++)
 				{
+					if (i == screens)
+						lock (m_log)
+							throw new Exception("no screen of " + screens + " showed what the walk waits for:\n" + m_log);
 					if (then != null)
 						Give(then(screen));
 					screen = Screen();
@@ -177,12 +182,31 @@ namespace Samurai.Tests
 			}
 
 			/// <summary>
-			/// Gives the tap, and again on each screen that does not yet show it taken, where it came before its view read input.
+			/// Gives the tap, and again on each screen that does not yet show it taken but still shows its target, where
+			/// it came before its view read input.
 			/// </summary>
 			public void Tap(string tap, Func<string, bool> taken)
 			{
 				Give(tap);
-				Until(taken, s => tap, 10);
+				Until(taken, s => Shows(s, tap) ? tap : "", 10);
+			}
+
+			/// <summary>The screen lists the target of the tap ("tap PATH[#N]", as the start finds it) among its buttons.</summary>
+			static bool Shows(string screen, string tap)
+			{
+				string path = tap.Substring("tap ".Length).TrimEnd('\n');
+				int n, mark = path.LastIndexOf('#');
+				if (mark > 0 && int.TryParse(path.Substring(mark + 1), out n))
+					path = path.Substring(0, mark);
+				else
+					n = 1;
+				foreach (Match button in Regex.Matches(screen, "^  button (.*?)(#\\d+)?$", RegexOptions.Multiline))
+				{
+					string full = button.Groups[1].Value;
+					if ((full == path || full.EndsWith("/" + path)) && --n == 0)
+						return true;
+				}
+				return false;
 			}
 
 			/// <summary>The battle takes a command: the samurai's (or kunoichi's) command waits for its target.</summary>

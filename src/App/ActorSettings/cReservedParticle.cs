@@ -182,7 +182,7 @@ namespace Samurai.App.ActorSettings
 			GameObject container;
 			// Non-Follow layers get a separate container that traces the bone, so the effect does
 			// not inherit the bone's layer.
-			if(LayerParticle != eLayerParticle.Follow)
+			if(LayerParticle != eLayerParticle.Follow && node != null)
 			{
 				container = new GameObject(@"Trace_" + node.name);
 				container.AddComponent<Samurai.ThreeD.cMbTraceTransform>();

@@ -455,9 +455,10 @@ namespace Samurai.App.Battle
             this.ReleaseReservedParticle( this.m_Common );
             this.m_Common.Clear();
             foreach( cBattleDemoSamuraiDictionary val in this.m_Samurai.Values ) {
-                // One Release per dictionary; one still shared by other slots keeps its assets but
-                // leaves the registry.
-                val.Release();
+                // Release every reference, so a dictionary shared by several slots also frees its
+                // assets before it leaves the registry.
+                while( val.Release() > 0 ) {
+                }
             }
             this.m_Samurai.Clear();
 

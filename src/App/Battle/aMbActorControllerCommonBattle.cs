@@ -1784,9 +1784,9 @@ namespace Samurai.App.Battle
 			bool isCritical = false;
 			bool isResist = false;
 			bool isWall = false;
-			// This initial value reads BattleCalc before the null check at 1713. It is overwritten
+			// This initial value treats a missing BattleCalc as no interrupt. It is overwritten
 			// in both the Intercept branch and the default branch.
-			bool isReactionDamageMotion = (p_demo.BattleCalc.isInterruptExecute() == false) && (isResist == false);
+			bool isReactionDamageMotion = (p_demo.BattleCalc == null || p_demo.BattleCalc.isInterruptExecute() == false) && (isResist == false);
 			Common.eElement element = m_ReserveHitEffectElement;
 
 			if (p_demo.BattleCalc != null)

@@ -1322,7 +1322,7 @@ namespace Samurai.App.Battle
                 {
                     int index = m_BattleCalc.getSamuraiIndex(actor);
                     bool isDamage = (data.TimingTrigger == eSkillTiming.EndAction) && (m_BattleCalc.Damage[index] > 0);
-                    if (actor.IsDead && !isDamage)
+                    if (actor.IsDead && isDamage)
                     {
                         return true;
                     }

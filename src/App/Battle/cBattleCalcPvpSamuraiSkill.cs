@@ -121,7 +121,7 @@ namespace Samurai.App.Battle {
 
                 } else {
                     targetDeck = rivalDeck;
-                    targetRivalDeck = actorDeck;
+                    targetRivalDeck = playerDeck;
 
                     //  対象がライバル側で単体
                     if (queue.ForAll) {
@@ -163,7 +163,7 @@ namespace Samurai.App.Battle {
             }
 
             //  行動したサムライの評価を行う
-            CalcActor(actor, actorCondition, actorDeck, rivalDeck, queue, timing, turn, skillInfoList, queue.ActorSide, queue.ActorIndex);
+            CalcActor(actor, actorCondition, actorDeck, (queue.ActorSide == eActorSide.Player) ? rivalDeck : playerDeck, queue, timing, turn, skillInfoList, queue.ActorSide, queue.ActorIndex);
 
             //  行動した対象のサムライの評価を行う
             for (int i = 0; i < targetList.Count; i++) {
@@ -1033,6 +1033,10 @@ namespace Samurai.App.Battle {
                 return false;
             }
 
+            if (isActor) {
+                return false;
+            }
+
             if(actorIndex < 0) {
                 return false;
             }
@@ -1129,6 +1133,10 @@ namespace Samurai.App.Battle {
                 return false;
             }
 
+            if (isActor) {
+                return false;
+            }
+
             if (actorIndex < 0) {
                 return false;
             }
@@ -1201,6 +1209,10 @@ namespace Samurai.App.Battle {
 
         private static bool checkActivateSkillTermReceiveNegativeStatus(bool isActor, cPvpDeck deck, cPvpDeck rivalDeck, eCommandAction id, int actorIndex, int targetIndex, cSamurai samurai, cBaseSamuraiSkill2Data data, bool badStatus = false) {
             if (samurai == null) {
+                return false;
+            }
+
+            if (isActor) {
                 return false;
             }
 
@@ -1507,12 +1519,17 @@ namespace Samurai.App.Battle {
             // Records every skill already applied in this chain. A Chain that points back to an
             // earlier skill then ends the loop instead of repeating it forever.
             List<eSamuraiSkill> failsafeList = new List<eSamuraiSkill>();
+            // Only the skill added last to the condition is applied by this call.
+            int skillNo = 0;
             foreach (eSamuraiSkill skill in condition.SamuraiSkillList) {
+                if (++skillNo < condition.SamuraiSkillList.Count) {
+                    continue;
+                }
                 eSamuraiSkill target = skill;
                 cSamuraiSkillData data = ParamManager.getSamuraiSkillData(target);
                 if (data == null) {
-                    // Returns immediately when the first skill has no data, so later skills in the
-                    // condition list are not applied and feedback is reported as false.
+                    // Returns immediately when the skill has no data, and feedback is reported as
+                    // false.
                     return false;
                 }
                 while (data != null) {
@@ -2170,7 +2187,7 @@ namespace Samurai.App.Battle {
                 }
 
                 //  サポート
-                if (CalcSupport(queue.ActorSide, i, actorSamurai, actorCondition, actorDeck, rivalDeck, queue, timing, true, turn, skillInfoList)) {
+                if (CalcSupport(queue.ActorSide, i, actorSamurai, actorCondition, actorDeck, (queue.ActorSide == eActorSide.Player) ? rivalDeck : playerDeck, queue, timing, true, turn, skillInfoList)) {
                     ret = true;
                 }
             }
@@ -2315,7 +2332,7 @@ namespace Samurai.App.Battle {
             } else {
                 targetDeck = rivalDeck;
             }
-            if (!queue.ForAll) {
+            if (!queue.ForAll && queue.TargetIndex != -1) {
                 if (queue.TargetSide == eActorSide.Player) {
                     // For a single target, TargetIndex must be valid here because it indexes the
                     // condition array directly.
@@ -2329,7 +2346,7 @@ namespace Samurai.App.Battle {
                     cSamuraiActionCondition targetCondition = queue.RivalCondition[queue.TargetIndex];
                     targetRivalConditionList.Add(targetCondition);
                 }
-            } else {
+            } else if (queue.ForAll) {
                 for (int i = 0; i < 4; i++) {
                     if (queue.TargetSide == eActorSide.Player) {
                         cSamurai sam = playerDeck.getSamurai(i);
@@ -2358,7 +2375,7 @@ namespace Samurai.App.Battle {
                 //  actorに関するサポート能力
                 if (support.IsActorSide) {
                     cSamurai supporter = actorDeck.getSamurai(support.ActorIndex);
-                    if (FeedbackSupport(supporter, actor, actorDeck, actorCondition, target, rivalDeck, targetRivalList, targetRivalConditionList, queue, support.SamuraiSkill, true)) {
+                    if (FeedbackSupport(supporter, actor, actorDeck, actorCondition, target, (queue.ActorSide == eActorSide.Player) ? rivalDeck : playerDeck, targetRivalList, targetRivalConditionList, queue, support.SamuraiSkill, true)) {
                         feedback = true;
                     }
                 } else {
@@ -2889,13 +2906,12 @@ namespace Samurai.App.Battle {
                     }
                 }
 
-                // Writes back conditions by list position j rather than indexList[j]. When a deck
-                // slot is empty, later conditions therefore land in lower slots.
+                // Writes back conditions to the deck slots recorded in indexList.
                 for (int j = 0; j < indexList.Count; j++) {
                     if (isActorSide == false) {
-                        queue.PlayerCondition[j] = conditionList[j];
+                        queue.PlayerCondition[indexList[j]] = conditionList[j];
                     } else {
-                        queue.RivalCondition[j] = conditionList[j];
+                        queue.RivalCondition[indexList[j]] = conditionList[j];
                     }
                 }
             }

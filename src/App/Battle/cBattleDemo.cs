@@ -1708,7 +1708,7 @@ namespace Samurai.App.Battle
             demoInstance.AddTargetNode(m_BattlePoint.GetTargetNode("Enemy0/Samurai4"));
 
             // チームノードの位置を取得
-            Vector3 teamNodePos = demoInstance.TargetNode.transform.position;
+            Vector3 teamNodePos = demoInstance.TargetTeamNode.transform.position;
             
             // 味方アクターの攻撃位置を設定
             foreach(cMbActorControllerCommonSamurai samurai in m_Samurai)

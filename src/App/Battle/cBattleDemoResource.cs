@@ -214,6 +214,7 @@ namespace Samurai.App.Battle
         /// </summary>
         private System.Collections.ArrayList m_getSamuraiDemoName_DemoList = new System.Collections.ArrayList();
         bool isLoadingDemo;												// デモデータが読み込み中
+        private System.Collections.Generic.HashSet<string> m_MissingDemoNames = new System.Collections.Generic.HashSet<string>();	// 見つからなかった演出名
         public bool isRequestedLoadDemoData( string demoName )
         {
             return m_DemoResource.ContainsKey(demoName);
@@ -603,9 +604,11 @@ namespace Samurai.App.Battle
         public IEnumerator loadDemoData( string demoName ) {
             if( isRequestedLoadDemoData( demoName ) ) { // 登録済み
                 // This waits until another caller's load replaces the null placeholder. It stops
-                // early if the entry is removed, for example by Clear during release.
+                // early if the name was not found, or if the entry is removed, for example by Clear
+                // during release.
                 while( m_DemoResource[ demoName ] == null )
                 { 
+                    if (m_MissingDemoNames.Contains(demoName)) yield break;
                     yield return null;//リクエスト直後にする、・ロード待ち
                     if (!isRequestedLoadDemoData(demoName)) yield break;
                 }
@@ -646,6 +649,7 @@ namespace Samurai.App.Battle
                 }
             }else{
                 Debug.LogWarning( "Battle Demo name is not found! : " + demoName );
+                m_MissingDemoNames.Add( demoName );
             }
             while( loadCounter > 0 ) yield return null;
 

@@ -90,9 +90,8 @@ namespace Samurai.App.Battle {
 				// at all.
 				m_Reward      = battleinfo.m_Reward ;
 
-				// Only the first 3 samurai results are copied. Slots 3 to 5 keep whatever they
-				// held before.
-				for( int i=0; i<3; ++i ){
+				// All 6 samurai results are copied.
+				for( int i=0; i<6; ++i ){
 					m_SamuraiResultList[i] = battleinfo.m_SamuraiResultList[i] ;
 				}
 

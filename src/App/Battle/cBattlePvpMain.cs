@@ -1101,9 +1101,9 @@ namespace Samurai.App.Battle
             for (int index = 0; index < cPvpDeck.MAX_SAMURAI_NUM; ++index)
             {
                 cSamuraiActionCondition targetCondition = m_Queue.TargetSide == eActorSide.Player ? m_Queue.PlayerCondition[index] : m_Queue.RivalCondition[index];
-                // A null condition at any slot returns at once, so later slots on the target side
-                // get no skill feedback even if they have conditions.
-                if (targetCondition == null) { return; }
+                // A null condition at a slot skips only that slot; later slots on the target side
+                // still get skill feedback.
+                if (targetCondition == null) { continue; }
 
                 foreach (eSamuraiSkill skill in targetCondition.SamuraiSkillList)
                 {
@@ -1642,9 +1642,9 @@ namespace Samurai.App.Battle
 		public bool checkAttackFinish()
 		{
 			if ( m_Queue.TargetIndex < 0 ) { return false; }
-			// Always reads the rival's conditions, so this only reports a kill when the player
-			// side attacks.
-			return ( m_Queue.RivalCondition[ m_Queue.TargetIndex ].AfterHP <= 0 );
+			// Reads the conditions of the side that was targeted.
+			cSamuraiActionCondition condition = m_Queue.TargetSide == eActorSide.Player ? m_Queue.PlayerCondition[ m_Queue.TargetIndex ] : m_Queue.RivalCondition[ m_Queue.TargetIndex ];
+			return ( condition.AfterHP <= 0 );
 		}
 		
 		/// @brief ターンベースのステータス更新

@@ -470,13 +470,13 @@ namespace Samurai.App.Battle
 					
 					if( ca != eCommandAction.None )
 					{					
-						// The usability check takes the packed slot, not the source index i.
+						// The usability check takes the source index i, not the packed slot.
 						icon.setIconData( comm_data, samurai, true, true );
 
 						if ( i==1 && i==0 ){
 							icon.isEnable = true;
 						}else{
-							icon.isEnable = samurai.checkCommandActionUsable(pos);
+							icon.isEnable = samurai.checkCommandActionUsable(i);
 						}
 						SetGaugeDisp( icon, pos );
 						icon.setBanStatus(samurai);

@@ -90,12 +90,12 @@ namespace Samurai.App.Battle
 		}
 
 		/// <summary>
-		/// Waits for the timer without calling Show, so the banner appears only if the object is
-		/// already active.
+		/// Shows the banner and waits for the timer to run out.
 		/// </summary>
 		public IEnumerator execute( string skillName )
 		{
 			SetSkillName( skillName );
+			Show();
 
 			m_playTime_s = PLAYTIME_S;
 			while( m_playTime_s > 0.0f )

@@ -120,8 +120,13 @@ namespace Samurai.App.Battle {
 			// this run stop at its first frame check instead of both fading.
 			m_isInterrupt = false;
 
-			// Reads the sprite directly, so this needs create to have finished successfully; the
-			// fade starts from whatever colour the filter has now.
+			// Before create has finished there is no sprite yet; create applies the target colour
+			// itself once loading ends.
+			if( !m_sprite ) {
+				yield break;
+			}
+
+			// The fade starts from whatever colour the filter has now.
 			Color currentColor = m_sprite.color; 
 
 			if( 0.0f < m_updateTime ) {

@@ -3735,7 +3735,7 @@ namespace Samurai.App.Battle
 		{
 			// Returns true while damage numbers or effects are still playing. Simple buffer mode
 			// never waits.
-			bool	waitAnimation = UIDamage.isDisplayDamage() || !m_BattleEffectFactory.isDisplayEffect();
+			bool	waitAnimation = UIDamage.isDisplayDamage() || m_BattleEffectFactory.isDisplayEffect();
 
 			cSceneControllerBattleMain	scene = this.ParentScene as cSceneControllerBattleMain;
 			if( scene != null && scene.BattleCalc != null && scene.BattleCalc.BattleEffectBuffer != null && scene.BattleCalc.BattleEffectBuffer.Mode == cBattleEffectBuffer.eMode.Simple )

@@ -963,8 +963,8 @@ namespace Samurai.App.Battle
         /// </summary>
         private void setTargetBattlePointPosition()
         {
-            // Rows 0 to 3 are the party nodes Player/Samurai0 to 3. Rows 4 to 7 map to
-            // Enemy0/Samurai0 to 3.
+            // Rows 0 to 4 are the party nodes Player/Samurai0 to 4. Rows 5 to 7 map to
+            // Enemy0/Samurai0 to 2.
             float[,] set_positions = new float[,]
             {
                 // Player
@@ -983,14 +983,14 @@ namespace Samurai.App.Battle
             for (int i = 0; i < set_positions.GetLength(0); i++)
             {
                 cMbBattlePointNode node = null;
-                // The index is split at 4. For example, row 6 becomes Enemy0/Samurai2.
-                if (i < 4)
+                // The index is split at 5. For example, row 6 becomes Enemy0/Samurai1.
+                if (i < 5)
                 {
                     node = m_BattlePoint.GetTargetNode("Player/Samurai" + i);
                 }
                 else
                 {
-                    int j = i - 4;
+                    int j = i - 5;
                     node = m_BattlePoint.GetTargetNode("Enemy0/Samurai" + j);
                 }
                 // GetTargetNode is expected to return a node for every row, because the result is

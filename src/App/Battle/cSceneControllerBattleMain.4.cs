@@ -55,7 +55,7 @@ namespace Samurai.App.Battle
                     // slot.
                     Object.Destroy(m_BattleDemo.Samurai[index].Object);
 
-                    if (cGameManager.GetInstance().HighSpecMode == false)
+                    if (cache != null && cGameManager.GetInstance().HighSpecMode == false)
                     {
                         // Without high spec mode the cache holds less, so the slot's samurai is
                         // reloaded into it first.

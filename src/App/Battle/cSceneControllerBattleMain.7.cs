@@ -132,11 +132,12 @@ public partial class cSceneControllerBattleMain : aSceneController {
 			if (m_BattleCalc.TargetIndex < 0){
 				return;
 			}
-			// After a fourth attack by the same slot the reserved command is dropped. The check
-			// uses ActorIndex, but cancelReservedCommand always resets slot 0's count.
+			// After a fourth attack by the same slot the reserved command is dropped and that
+			// slot's count starts again.
 			m_MultiBattlePointStatus[m_BattleCalc.ActorIndex].m_AttackCnt++;
 			if (m_MultiBattlePointStatus[m_BattleCalc.ActorIndex].m_AttackCnt > 3) {
 				cancelReservedCommand();
+				m_MultiBattlePointStatus[m_BattleCalc.ActorIndex].m_AttackCnt = 0;
 			}
 			BlockReception();
 			cGameManager.StartCoroutine(executePlayKunoichiAttack_coroutine(command, m_MultiBattlePointStatus[executor].m_Kunoichi));
@@ -779,10 +780,10 @@ public partial class cSceneControllerBattleMain : aSceneController {
 				return;
 			}
 			// 混乱演出
-			bool bStatusConfuse = cEnemy.checkBattleStatusConfuse ();
-			bool bStatusBanPhysical = cEnemy.checkBattleStatusBanPhysical ();
-			bool bStatusBanMagic = cEnemy.checkBattleStatusBanMagic ();
-			bool bStatusIncapacitate = cEnemy.checkBattleStatusIncapacitate ();
+			bool bStatusConfuse = cEnemy != null && cEnemy.checkBattleStatusConfuse ();
+			bool bStatusBanPhysical = cEnemy != null && cEnemy.checkBattleStatusBanPhysical ();
+			bool bStatusBanMagic = cEnemy != null && cEnemy.checkBattleStatusBanMagic ();
+			bool bStatusIncapacitate = cEnemy != null && cEnemy.checkBattleStatusIncapacitate ();
 			// The confusion effect plays only when the enemy is confused and under no Ban or
 			// Incapacitate status.
 			if ( bStatusConfuse == true && bStatusBanPhysical == false && bStatusBanMagic == false && bStatusIncapacitate == false ) {

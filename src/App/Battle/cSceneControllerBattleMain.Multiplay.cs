@@ -300,7 +300,7 @@ namespace Samurai.App.Battle
 				if( !m_MultiBattlePointStatus[i].m_IsUsed ) continue;
 				if( m_MultiBattlePointStatus[i].m_UserID != command.m_Int2 ) continue;
 				// 消える
-				GameObject.Destroy( m_BattleDemo.Samurai[i].gameObject );
+				if( m_BattleDemo.Samurai[i] != null ) GameObject.Destroy( m_BattleDemo.Samurai[i].gameObject );
 				m_BattleDemo.Samurai[i] = null;
 				// 所有情報消す
 				m_MultiBattlePointStatus[i].m_IsUsed = false;

@@ -829,7 +829,7 @@ namespace Samurai.App.Battle
 					{
 						// Only reserves that moved to the front line get a new actor, loaded from
 						// slot i into position ii.
-						yield return cGameManager.StartCoroutine(cache.reloadSamurai(ii));
+						if (cache != null) { yield return cGameManager.StartCoroutine(cache.reloadSamurai(ii)); }
 						yield return cGameManager.StartCoroutine(this.Load_SamuraiActorUnit(ii, i, shadow_ab, active_ab, cache, samuraiLoader));
 						break;
 					}

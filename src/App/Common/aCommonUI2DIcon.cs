@@ -14,6 +14,13 @@ namespace Samurai.App.Common
         /// every one of them at once.
         /// </summary>
         private static ArrayList s_AtlasAssetList = new ArrayList();
+        private static int s_ReleaseAllCount = 0;
+        // 登録時のreleaseAtlasAll回数（-1は未登録）
+        private int m_ListGeneration = -1;
+        private bool isAtlasOwned(int generation)
+        {
+            return generation < 0 || generation == s_ReleaseAllCount;
+        }
         public static void releaseAtlasAll()
         {
             foreach(cUIAtlas atlas in s_AtlasAssetList)
@@ -24,6 +31,7 @@ namespace Samurai.App.Common
                 }
             }
             s_AtlasAssetList.Clear();
+            s_ReleaseAllCount++;
         }
 
         public cUIAtlas AtlasAsset{get;private set;}
@@ -56,6 +64,7 @@ namespace Samurai.App.Common
             
             //古いアトラスを取得
             var old_asset = this.AtlasAsset;
+            var old_generation = this.m_ListGeneration;
             
             //ロックを掛ける
             this.Lock = true;
@@ -69,6 +78,7 @@ namespace Samurai.App.Common
             
             //アトラスを更新
             this.AtlasAsset = sync.UIAtlas;
+            this.m_ListGeneration = addedList ? s_ReleaseAllCount : -1;
             
             //アトラスリストに登録（非同期処理なので必要になる）
             if(addedList)
@@ -78,7 +88,7 @@ namespace Samurai.App.Common
             sync.Release();
             
             //古いアトラスを解放
-            if(old_asset != null)
+            if(old_asset != null && isAtlasOwned(old_generation))
             {
                 s_AtlasAssetList.Remove(old_asset);
                 old_asset.Release();
@@ -99,10 +109,14 @@ namespace Samurai.App.Common
             
             if(this.AtlasAsset != null)
             {
-                s_AtlasAssetList.Remove(this.AtlasAsset);
-                
-                this.AtlasAsset.Release();
+                if(isAtlasOwned(this.m_ListGeneration))
+                {
+                    s_AtlasAssetList.Remove(this.AtlasAsset);
+                    
+                    this.AtlasAsset.Release();
+                }
                 this.AtlasAsset = null;
+                this.m_ListGeneration = -1;
             }
         }
     }

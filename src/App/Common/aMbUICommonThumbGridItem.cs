@@ -58,7 +58,10 @@ namespace Samurai.App.Common
                 this.m_RqThumbClear = true;
                 this.m_RqThumbUpdate = false;
             }
-            CSTransform.SetSafeActive(this.m_ListItemRoot.GetListItemObject(), false);
+            if (this.m_ListItemRoot != null)
+            {
+                CSTransform.SetSafeActive(this.m_ListItemRoot.GetListItemObject(), false);
+            }
         }
 
         private void onRefresh(ArrayList array, int index)
@@ -88,7 +91,10 @@ namespace Samurai.App.Common
             }
             else
             {
-                CSTransform.SetSafeActive(this.m_ListItemRoot.GetListItemObject(), true);
+                if (this.m_ListItemRoot != null)
+                {
+                    CSTransform.SetSafeActive(this.m_ListItemRoot.GetListItemObject(), true);
+                }
                 this.applyListItemParam();
             }
         }
@@ -154,7 +160,10 @@ namespace Samurai.App.Common
                         }
                         else if (this.m_RqThumbUpdate)
                         {
-                            CSTransform.SetSafeActive(this.m_ListItemRoot.GetListItemObject(), true);
+                            if (this.m_ListItemRoot != null)
+                            {
+                                CSTransform.SetSafeActive(this.m_ListItemRoot.GetListItemObject(), true);
+                            }
                             this.applyListItemParam();
                             // The update request stays pending until requestLoad accepts it, so it
                             // is retried every frame.
@@ -167,7 +176,10 @@ namespace Samurai.App.Common
                     }
                     else if (this.m_RqThumbUpdate && !flag4)
                     {
-                        CSTransform.SetSafeActive(this.m_ListItemRoot.GetListItemObject(), true);
+                        if (this.m_ListItemRoot != null)
+                        {
+                            CSTransform.SetSafeActive(this.m_ListItemRoot.GetListItemObject(), true);
+                        }
                         this.applyListItemParam();
                         if (flag)
                         {

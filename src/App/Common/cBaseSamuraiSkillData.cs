@@ -151,6 +151,7 @@ namespace Samurai.App.Common
 			m_DispSamuraiType = data.DispSamuraiType;
 			m_Turn = data.Turn;
 			m_Chain = data.Chain;
+			m_Icon = data.Icon;
 			m_EnableForAll = data.EnableForAll;
 			m_NegativeIncapacitate = data.NegativeIncapacitate;
 			m_NegativeConfuse = data.NegativeConfuse;

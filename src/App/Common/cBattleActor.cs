@@ -1664,6 +1664,7 @@ namespace Samurai.App.Common
 			if (notKeepKunoichiSkill && notKeepPassiveStatus != false )
 			{
 				m_BattleStatus.Clear();
+				reserveUpdateBuffValue();
 			}
 			else
 			{

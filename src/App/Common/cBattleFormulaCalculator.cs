@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Reflection;
+using System.Globalization;
 
 using Samurai.App.Battle;
 
@@ -138,8 +139,7 @@ namespace Samurai.App.Common
 		private static Dictionary<string, cBattleFormulaParams> m_Recycle = new Dictionary<string, cBattleFormulaParams>();
 		private static Dictionary<string, string> m_RecycleFormula = new Dictionary<string, string>();
 		/// <summary>
-		/// proc reports whether any label was replaced, so the caller knows whether to wrap the
-		/// result in parentheses.
+		/// proc reports whether any label was replaced.
 		/// </summary>
 		private string _expandFormula(string formula, cBattleFormulaParams param, out bool proc) {
 			bool _proc = false;
@@ -164,8 +164,6 @@ namespace Samurai.App.Common
 						// "B#X" with value "a+b" inside "2*B#X" gives "2*(a+b)".
 						string replace = (string.IsNullOrEmpty(value))
 							? "0" 
-							: (c == false)
-							? work 
 							: "(" + work + ")";
 						// Only the first occurrence is replaced; each further occurrence of the
 						// same label triggers its own callback.
@@ -360,7 +358,7 @@ namespace Samurai.App.Common
 			{
 				return "0";
 			}
-			return f.ToString("0.#########");
+			return f.ToString("0.#########", CultureInfo.InvariantCulture);
 		}
 		#endregion
 

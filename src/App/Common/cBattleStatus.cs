@@ -78,8 +78,8 @@ namespace Samurai.App.Common
 		//---------------------------------------------------------------------------------------
 		public cBattleStatus( cBattleStatus status = null )
 		{
-			// Copy constructor: a null source leaves every field at its default. WeaponType and
-			// ReflexWallReserve are not copied, so a copy starts with WeaponType default and no
+			// Copy constructor: a null source leaves every field at its default.
+			// ReflexWallReserve is not copied, so a copy starts with no
 			// pending reflect/wall decrement.
 			if( status != null ) {
 				m_ID = status.ID;
@@ -88,6 +88,7 @@ namespace Samurai.App.Common
 				m_Name = status.Name;
 				m_Activated = status.Activated;
 				m_OneShot = status.OneShot;
+				m_WeaponType = status.WeaponType;
 				m_Element = status.Element;
 				m_Sex = status.Sex;
 				m_DispSamuraiType = status.DispSamuraiType;
@@ -115,8 +116,7 @@ namespace Samurai.App.Common
 			}
 		}
 		/// <summary>
-		/// KunoichiSkillFlag is not taken from any parameter here, so statuses built this way
-		/// always start with it false.
+		/// KunoichiSkillFlag is taken from its parameter, which defaults to false.
 		/// </summary>
 		public cBattleStatus( eBattleStatus id, int param, int activeTurn, string name, bool oneShot = false, eElement element = eElement.None, eSex sex = eSex.None, eDispSamuraiType dispSamuraiType = eDispSamuraiType.None, bool kunoichiCommandFlag = false, bool kunoichiSkillFlag = false, bool skillFlag = false, eTimingSkillEffectEnd timingSkillEffectEnd = eTimingSkillEffectEnd.None, cBattleActor skillActor = null, eAttackType attackType = eAttackType.None, eElement validElement = eElement.None, bool[] reflexWallElement = null, int reflexWallCount = 0, int reflexWallRate = 0 )
 		{
@@ -130,6 +130,7 @@ namespace Samurai.App.Common
 			m_DispSamuraiType = dispSamuraiType;
 			m_Activated = false;
 			m_KunoichiCommandFlag = kunoichiCommandFlag;
+			m_KunoichiSkillFlag = kunoichiSkillFlag;
 			m_SkillFlag = skillFlag;
 			m_TimingSkillEffectEnd = timingSkillEffectEnd;
 			m_SkillActor = skillActor;
@@ -164,6 +165,7 @@ namespace Samurai.App.Common
 			m_Sex = sex;
 			m_Activated = false;
 			m_KunoichiCommandFlag = kunoichiCommandFlag;
+			m_KunoichiSkillFlag = kunoichiSkillFlag;
 			m_SkillFlag = skillFlag;
 			m_TimingSkillEffectEnd = timingSkillEffectEnd;
 			m_SkillActor = skillActor;

@@ -328,6 +328,7 @@ namespace Samurai.App.Common
             //
             //  フェードアウト以降には、フェードを使う命令がない
             //
+            m_FadeUsing = false;
             foreach( cDemo2DCommand command in m_CommandList )
             {
                 //フェードアウト設定したら終了

@@ -252,9 +252,15 @@ namespace Samurai.App.Common
                     }
                 }
                 // Follows ChainAction links until an entry with no chain. A chain that links back
-                // on itself never reaches zero and keeps this loop running.
+                // on itself stops at the first entry already visited.
+                ArrayList visited = new ArrayList();
+                visited.Add(td);
                 while (td.ChainAction > 0) {
                     cEnemyThinkData ctd = m_Data.getByChainNo(td.ChainAction);
+                    if (visited.Contains(ctd)) {
+                        break;
+                    }
+                    visited.Add(ctd);
                     m_List.Add(ctd);
                     m_Chain = true;
                     td = ctd;
@@ -1470,6 +1476,7 @@ namespace Samurai.App.Common
         /// update.
         /// </summary>
         private bool tryPhysicalAttack(cDeck deck) {
+            m_EnemyActionList.Clear();
             if (!checkActionPhysical(false)) {
                 return false;
             }

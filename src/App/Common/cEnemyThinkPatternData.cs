@@ -109,8 +109,8 @@ namespace Samurai.App.Common
 		}
 		/// <summary>
 		/// For every rule firing exactly on this turn, follows its ChainAction links to rules with
-		/// that ChainNo, adding each Repeat times. A chain that links back to itself loops here
-		/// forever.
+		/// that ChainNo, adding each Repeat times. A chain that links back to itself stops at the
+		/// first rule already visited.
 		/// </summary>
 		public ArrayList	getTurnTriggerList(int turn)
 		{
@@ -122,8 +122,14 @@ namespace Samurai.App.Common
 					continue;
 				}
 				cEnemyThinkData	data2 = data;
+				ArrayList	visited = new ArrayList();
 				while(data2 != null)
 				{
+					if(visited.Contains(data2))
+					{
+						break;
+					}
+					visited.Add(data2);
 					instance_list.Add(data2);
 					if(data2.Repeat > 1)
 					{

@@ -779,7 +779,7 @@ namespace Samurai.App.Common
 			int allcount=samuraimlist.Count;
 			int count=allcount;
 			// The last entry has no later duplicate to compare with, so it is handled separately
-			// after the loop. The list must not be empty, or the index below goes out of range.
+			// after the loop, and only when the list is not empty.
 			for(int i=0;i<allcount-1;i++){
 				if(samuraimlist[i].Data.FeedType!=eSamuraiFeedType.Master){
 					count--;
@@ -793,7 +793,7 @@ namespace Samurai.App.Common
 				}
 			}
 
-			if(samuraimlist[allcount-1].Data.FeedType!=eSamuraiFeedType.Master){
+			if(allcount>0 && samuraimlist[allcount-1].Data.FeedType!=eSamuraiFeedType.Master){
 				count--;
 			}
 

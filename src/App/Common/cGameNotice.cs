@@ -45,7 +45,7 @@ namespace Samurai.App.Common
 			if(missions > 0)
 				m_GenericUI.KickMissionClear();
 
-			foreach( cGameNotice.sData it in m_List )
+			foreach( cGameNotice.sData it in m_List.ToArray() )
 			{
 				if (it.Mission == false)
 				{

@@ -275,7 +275,7 @@ namespace Samurai.App.Common {
 		/// <returns>見つからなかったら<c>null</c></returns>
 		/// <remarks>数が０のものは見つからない</remarks>
 		public cItem find(eKunoichiSkin id) {
-			return this.find(eItemCategory.Kunoichi, (UInt32)id);
+			return this.find(eItemCategory.KunoichiSkin, (UInt32)id);
 		}
 
 		/// <summary>追加（サーバーチェックをしないで実行する用）</summary>

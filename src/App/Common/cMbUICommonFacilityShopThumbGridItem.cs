@@ -428,7 +428,7 @@ namespace Samurai.App.Common
 		{
 			// A pack without its own sprite shows its first content item with the pack's count,
 			// with rarity and category icon hidden; detailItems must not be empty.
-			if( m_ItemData.item.Category == eItemCategory.ItemPack && !m_ItemData.hasSprite )
+			if( m_ItemData.item != null && m_ItemData.item.Category == eItemCategory.ItemPack && !m_ItemData.hasSprite )
 			{
 				m_Thumb.setItem(new cItem((eItemCategory)m_ItemData.detailItems[0].Category, m_ItemData.detailItems[0].ID, m_ItemData.item.Count), eItemThumbType.None);
 				m_Thumb.setDisableRarity();

@@ -190,6 +190,7 @@ namespace Samurai.App.Common
 			while( loop )
 			{
 				cDemo2DCommand com = data.Command;
+				if( com == null ){ break; }
 				data.gotoNext();
 				switch( com.ID )
 				{

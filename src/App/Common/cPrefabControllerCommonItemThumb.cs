@@ -661,7 +661,7 @@ namespace Samurai.App.Common
 
 						// ルーンのサムネイルは内部に幅、高さを指定しない形のサムネイルなので、たまに大きさがおかしくなる
 						// サムネイル指定して、サイズも取得して、指定しなおす
-						if(m_Data.category == (int)eItemCategory.Rune)
+						if(m_Data != null && m_Data.category == (int)eItemCategory.Rune)
 						{
 							Vector2 runeSize = m_Data.getThumbAtlasSize("thumbnail");
 

@@ -270,7 +270,7 @@ public class cPrefabControllerCommonKunoichiThumb : iPrefabControllerCommonThumb
 			return releaseAtlas();
 		}
 		
-		if( m_Kunoichi != null ){
+		if( m_Kunoichi != null && Atlas != null ){
 			m_Figure.atlas = Atlas = null;
 			
 			m_Kunoichi.releaseThumbAtlas();

@@ -75,6 +75,7 @@ namespace Samurai.App.Common
 		
 		//素材で使うかどうか
 		private Transform  m_CheckValueCheck           = null;
+		private Vector3    m_CheckValueCheckPos        = Vector3.zero;
 		private UIGrid     m_CheckValueGrid            = null;
 		private UISprite   m_CheckValue100             = null;
 		private UISprite   m_CheckValue010             = null;
@@ -219,6 +220,7 @@ namespace Samurai.App.Common
 			m_CheckValue010 = m_Indexer.getComponent<UISprite>("CheckValue010");
 			m_CheckValue001 = m_Indexer.getComponent<UISprite>("CheckValue001");
 			m_CheckValueCheck = m_Indexer.getGameObject("CheckValueCheck").transform;
+			m_CheckValueCheckPos = m_CheckValueCheck.localPosition;
 
 			m_Stock = m_Indexer.getComponent<UILabel>("Stock");
 
@@ -427,7 +429,7 @@ namespace Samurai.App.Common
 				return releaseAtlas();
 			}
 			//リソースのロードに関係のない解放処理
-			if(m_Samurai != null) {
+			if(m_Samurai != null && this.Atlas != null) {
 				m_Figure.atlas = this.Atlas = null;
 				m_Samurai.releaseThumbAtlas();
 			}
@@ -483,7 +485,7 @@ namespace Samurai.App.Common
 				m_CheckValueGrid.Reposition();
 
 				var pos = m_CheckValueCheck.localPosition;
-				pos.x = pos.x - 4;
+				pos.x = m_CheckValueCheckPos.x - 4;
 				m_CheckValueCheck.localPosition = pos;
 			}
 		}

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections;
 
 namespace Samurai.App.Common {
 /// <summary>
@@ -61,16 +62,10 @@ public class cPrefabControllerCommonUIChatLogItem : aPrefabController {
 			});
 
 			if(m_KunoichiData!=null){
-				// The load coroutine is started but not awaited, so the thumbnail atlas assigned
-				// just below may not be ready yet on this call.
-				cGameManager.StartCoroutine(m_KunoichiData.loadThumbAtlas(false));
+				// The thumbnail atlas is assigned once its load has finished.
+				cGameManager.StartCoroutine(loadThumbAtlas(m_KunoichiData,othPfix+"Thumbnail"));
 				cUtility.searchIndexAndSetupComponent<UISprite>(m_Indexer,othPfix+"ThumbBase",delegate(UISprite spr) {
 					spr.color = m_KunoichiData.Color1;
-				});
-
-				cUtility.searchIndexAndSetupComponent<UISprite>(m_Indexer,othPfix+"Thumbnail",delegate(UISprite spr) {
-					spr.atlas = m_KunoichiData.getThumbAtlas();
-					spr.spriteName = "thumbnail";
 				});
 			}
 		}
@@ -79,16 +74,9 @@ public class cPrefabControllerCommonUIChatLogItem : aPrefabController {
 			// For a stamp entry the text is the stamp identifier passed to cChatStamp rather than
 			// text to display.
 			m_ChatStamp = new cChatStamp(str);
-			cGameManager.StartCoroutine(m_ChatStamp.loadAtlas());
-
 			UISprite bg = m_Indexer.getComponent<UISprite>(othPfix+"Stamp");
-			UIAtlas atlas = m_ChatStamp.getAtlas();
-			// If the atlas is still loading it is null and the sprite keeps whatever it showed
-			// before.
-			if(atlas!=null){
-				bg.atlas      = atlas;
-				bg.spriteName = m_ChatStamp.Name;
-			}
+			// The atlas is assigned to the sprite once its load has finished.
+			cGameManager.StartCoroutine(loadStampAtlas(m_ChatStamp,bg));
 
 			cUtility.searchIndexAndSetupComponent<UILabel>(m_Indexer,othPfix+"StampDate",delegate(UILabel text) {
 				text.text = string.Format(Text.Get("ChatLogDate"),talkDate.Hour,talkDate.Minute);
@@ -132,6 +120,26 @@ public class cPrefabControllerCommonUIChatLogItem : aPrefabController {
 	public void ReleaseAtlas(){ 
 		if(m_ChatStamp!=null){  m_ChatStamp.releaseAtlas();}
 		if(m_KunoichiData!=null){  m_KunoichiData.releaseThumbAtlas();}
+	}
+
+	private IEnumerator loadStampAtlas(cChatStamp stamp, UISprite bg){
+		IEnumerator load = stamp.loadAtlas();
+		while(load.MoveNext()) yield return load.Current;
+		if(stamp != m_ChatStamp) yield break;
+		UIAtlas atlas = stamp.getAtlas();
+		if(atlas!=null){
+			bg.atlas      = atlas;
+			bg.spriteName = stamp.Name;
+		}
+	}
+
+	private IEnumerator loadThumbAtlas(cKunoichiData data, string node){
+		yield return data.loadThumbAtlas(false);
+		if(data != m_KunoichiData) yield break;
+		cUtility.searchIndexAndSetupComponent<UISprite>(m_Indexer,node,delegate(UISprite spr) {
+			spr.atlas = data.getThumbAtlas();
+			spr.spriteName = "thumbnail";
+		});
 	}
 
 	public int GetHeight {

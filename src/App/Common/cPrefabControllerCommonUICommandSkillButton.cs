@@ -286,6 +286,7 @@ public class cPrefabControllerCommonUICommandSkillButton : aPrefabController {
 		}
 
 		m_Button.Mode = eBtnInputMode.Enable;
+		CSTransform.SetSafeActive(m_IconParent,true);
 		cKunoichiSkillData data = GameManager.ParamManager.getKunoichiSkillData(skill_id);
 		cKunoichiData kunoichi_data = kunoichi.Data;
 		m_SkillIcon.setIcon(data);

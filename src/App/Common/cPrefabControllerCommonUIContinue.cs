@@ -312,8 +312,9 @@ namespace Samurai.App.Common
                 {
                     yield return cGameManager.StartCoroutine( serv.continueQuest( GameManager.ParamManager.FieldData ) );
                     // The callback and m_Player.Continue() run only when the server accepts the
-                    // continue. On failure Result stays true anyway.
+                    // continue. On failure Result is set to false.
                     isResponse = (serv.ResponseCode == eApiResponseCode.OK);
+                    this.m_Result = isResponse;
                 }
 
                 if( isResponse == true )

@@ -666,6 +666,7 @@ namespace Samurai.App.Common
             {
                 icon = this.Icon;
             }
+            m_UsageCountLimit = false;
             // Usage counts are shown only for samurai commands during a quest.
             if( ( m_Samurai == null ) || ( m_isQuest == false ) )
             {

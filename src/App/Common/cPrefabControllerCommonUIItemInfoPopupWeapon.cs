@@ -101,6 +101,9 @@ namespace Samurai.App.Common
 		public IEnumerator Create(cWeapon wp, eLayer layer, cWeapon old = null)
 		{
 			m_Layer = layer;
+			// Assigned first, so a press handled before Create completes passes this weapon to the
+			// sub-popups.
+			m_Weapon = wp;
 			cResourceManager rm = ParentScene.ResourceManager;
 			// Weapons for character type No001 show the catalog level widget instead of the normal
 			// one.
@@ -133,9 +136,6 @@ namespace Samurai.App.Common
 			m_mbWeaponStatus.SetWeapon(wp, old, false, m_isKunoichi);
 			m_mbWeaponStatus.ShowDiff();
 			yield return m_mbWeaponStatus.LoadAtlas();
-			// m_Weapon is assigned only at the end, so a press handled before Create completes
-			// passes a null weapon to the sub-popups.
-			m_Weapon = wp;
 		}
 
 		public override void Hide(float delay = 0f)

@@ -206,10 +206,10 @@ namespace Samurai.App.Common
 
         public IEnumerator execute()
         {
-            if (!IsInitialize) yield return null;
+            while (!IsInitialize) yield return null;
             foreach (var itm in m_SamuraiThumb)
             {
-                if (!itm.IsInitialize) yield return null;
+                while (!itm.IsInitialize) yield return null;
             }
 
             // 初期値をセット

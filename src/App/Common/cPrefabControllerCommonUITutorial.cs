@@ -119,8 +119,8 @@ namespace Samurai.App.Common
 			{
 				if(m_Data.getPage(i))
 				{
-					m_Item[i] = new cPrefabControllerHomeUITutorialItem( ParentScene );
-					rm.InstantiatePrefabUI( abItem.Object, m_Item[i], eLayer.Generic, string.Empty );
+					m_Item[m_ItemMax] = new cPrefabControllerHomeUITutorialItem( ParentScene );
+					rm.InstantiatePrefabUI( abItem.Object, m_Item[m_ItemMax], eLayer.Generic, string.Empty );
 					m_ItemMax++;
 				}
 			}
@@ -132,12 +132,13 @@ namespace Samurai.App.Common
 		 	abTutorial.Unload();
 
 			// データ設定.
-			for(int i=0;i<m_ItemMax;i++)
+			for(int i=0,page=0;i<m_ItemMax;i++,page++)
 			{
 				// Runs after the main prefab exists, since m_Grid, m_PointGrid and m_PointObject
-				// come from its Awake.
+				// come from its Awake. Item i shows the data's i-th enabled page.
+				while(!m_Data.getPage(page)) page++;
 				m_Item[i].entry( m_Grid );
-				m_Item[i].setData( m_Data,i);
+				m_Item[i].setData( m_Data,page);
 				AddChildPrefabController( m_Item[i] );
 				GameObject pointItem = (UnityEngine.GameObject)GameObject.Instantiate(m_PointObject);
 				m_PointGrid.AddChild(pointItem.transform);

@@ -576,6 +576,8 @@ namespace Samurai.App.Common
 			}
 
 			m_Weapon = wep;
+			m_ID = (uint)m_Weapon.ID;
+			m_CatalogNo = m_Weapon.Data.SortNo;
 
 			cGameManager.StartCoroutine(LoadWeapon());
 			while( !IsWeaponOK ){ yield return null; }

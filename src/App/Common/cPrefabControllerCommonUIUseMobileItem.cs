@@ -579,7 +579,8 @@ namespace Samurai.App.Common {
 				// Slots at or past the situation limit (7 in the field, 4 in battle), empty slots
 				// and dead members are made unselectable and lose their cursor, but
 				// m_isShow_UseEffect is left as it was for them.
-				if (targetOne == null || targetOne.Samurai == null || targetOne.Samurai.IsDead || i >= loopCount) {
+				if (targetOne == null) { continue; }
+				if (targetOne.Samurai == null || targetOne.Samurai.IsDead || i >= loopCount) {
 					targetOne.SetSelectable(false);
 					targetOne.SetCursor(false);
 					continue;

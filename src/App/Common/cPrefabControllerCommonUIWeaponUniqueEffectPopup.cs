@@ -211,7 +211,7 @@ namespace Samurai.App.Common
                 yield return cGameManager.StartCoroutine(m_SamuraiThumb.loadAtlas());
 
                 //NGWordはサムライの名前は対象外。
-                m_SamuraiName.text = m_PersonalSamurai.Name;
+                m_SamuraiName.text = m_PersonalSamurai != null ? m_PersonalSamurai.Name : string.Empty;
             }
 
             switch (m_Mode)

@@ -1582,10 +1582,9 @@ namespace Samurai.App.Common
 					}
 					case eQuestEventType.Next:
 						this.setSequence((int)id, this.m_SequenceIsWave);
-						// Replaces the sequence and keeps playing the new one. The loop then reads
-						// the new m_Sequence from its new index.
-						changeSequence( SceneManager );
-						break;
+						// Replaces the sequence and keeps playing the new one. The nested call
+						// plays the new m_Sequence and its result is returned.
+						return( changeSequence( SceneManager ) );
 					case eQuestEventType.Field: {
 						// Already in the field, the entry is consumed without a scene change and
 						// the next entry is tried.
@@ -1800,7 +1799,7 @@ namespace Samurai.App.Common
 				if (data != null) {
 					name = this.getHomeScene( data.ID, data.Difficulty, ! retry ? data.GameClear : false );
 				}
-				if (retry) {
+				if (retry && name != null) {
 					name += "&Retry=1";
 				}
 			}

@@ -152,6 +152,8 @@ namespace Samurai.App.Common
 			int addVal = 0;
 
 			var type = pickParamType(bpType);
+			// Battle parameters without a rune mapping add nothing.
+			if (type == null) return addVal;
 
 			// Every set passed in that matches the parameter is added; this method does not check
 			// SetNeedCount, so the caller decides which sets are active.
@@ -204,8 +206,8 @@ namespace Samurai.App.Common
 				case eBattleParameter.Sp_Atk:		return new List<eRuneParamType>() { eRuneParamType.SP_ATK_PLUS, eRuneParamType.SP_ATK_MUL };
 				case eBattleParameter.Sp_Def:		return new List<eRuneParamType>() { eRuneParamType.SP_DEF_PLUS, eRuneParamType.SP_DEF_MUL };
 			}
-			// A null return means no rune type affects this parameter; clacRuneParam checks for
-			// it, calcSetParam does not.
+			// A null return means no rune type affects this parameter; clacRuneParam and
+			// calcSetParam both check for it.
 			return null;
 		}
 		//========================================================================

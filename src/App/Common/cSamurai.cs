@@ -1019,7 +1019,7 @@ namespace Samurai.App.Common
 		// 武器を除いたFaith取得
 		public int Faith_noWeapon
 		{
-			get { return (int)calcParamBuffValue(getFaith(false, true), eBattleStatusTarget._Faith); }
+			get { return (int)calcParamBuffValue(getFaith(false, false), eBattleStatusTarget._Faith); }
 		}
 		// 永続バフのみのFaith取得
 		public override int Faith_permanentOnly
@@ -1251,7 +1251,7 @@ namespace Samurai.App.Common
 
 		public int Sp_MAtk_noWeapon
 		{
-			get { return (int)calcParamBuffValue(getSp_MAtk(false, true), eBattleStatusTarget._Sp_MAtk); }
+			get { return (int)calcParamBuffValue(getSp_MAtk(false, false), eBattleStatusTarget._Sp_MAtk); }
 		}
 		// 永続バフのみのSp_MAtk取得
 		public override int Sp_MAtk_permanentOnly
@@ -1303,7 +1303,7 @@ namespace Samurai.App.Common
 
 		public int Sp_MDef_noWeapon
 		{
-			get { return (int)calcParamBuffValue(getSp_MDef(false, true), eBattleStatusTarget._Sp_MDef); }
+			get { return (int)calcParamBuffValue(getSp_MDef(false, false), eBattleStatusTarget._Sp_MDef); }
 		}
 		// 永続バフのみのSp_MDef取得
 		public override int Sp_MDef_permanentOnly

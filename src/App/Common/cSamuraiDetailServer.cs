@@ -27,6 +27,8 @@ namespace Samurai.App.Common
         private cItem m_consumeEquipItem;
         private int m_equipItemSlot;
         private int m_Team;
+        private int m_OrderNo = 0;
+        private int m_StartedOrderNo = 0;
 
         /// <summary>
         /// When no sync delegate is given, finishedConnection skips the sync step and goes straight
@@ -50,6 +52,7 @@ namespace Samurai.App.Common
             m_Samurai = samurai;
             m_Team = team;
             m_finishedCallback = finishedCallback;
+            m_OrderNo++;
             m_Process = eProcess.TeamChange;
         }
 
@@ -59,6 +62,7 @@ namespace Samurai.App.Common
 			m_Samurai = samurai;
             m_Weapon = weapon;
 			m_finishedCallback = finishedCallback;
+			m_OrderNo++;
 			m_Process = eProcess.WeaponEquip;
 		}
 
@@ -67,6 +71,7 @@ namespace Samurai.App.Common
             m_Samurai = samurai;
             m_EquipItemID = itemID;
             m_finishedCallback = finishedCallback;
+            m_OrderNo++;
             m_Process = eProcess.CreateEquipItem;
         }
 
@@ -76,6 +81,7 @@ namespace Samurai.App.Common
             m_consumeEquipItem = consumeEquipItem;
             m_equipItemSlot = equipItemSlot;
             m_finishedCallback = finishedCallback;
+            m_OrderNo++;
             m_Process = eProcess.EquipItemSet;
         }
 
@@ -83,6 +89,7 @@ namespace Samurai.App.Common
         {
             m_Samurai = samurai;
             m_finishedCallback = finishedCallback;
+            m_OrderNo++;
             m_Process = eProcess.Gradeup;
         }
 
@@ -97,7 +104,8 @@ namespace Samurai.App.Common
 		}
 
 		/// <summary>
-		/// Runs the optional sync first, then the callback, and only then returns to Idle.
+		/// Runs the optional sync first, then the callback, and only then returns to Idle
+		/// unless a new order was placed in the meantime.
 		/// IsProcessing therefore stays true until the caller has seen the result.
 		/// </summary>
 		private IEnumerator finishedConnection(Network.eApiResponseCode responseCode, bool sync = true)
@@ -112,7 +120,10 @@ namespace Samurai.App.Common
 				m_finishedCallback(responseCode);
 			}
 
-            m_Process = eProcess.Idle;
+            if (m_OrderNo == m_StartedOrderNo)
+            {
+                m_Process = eProcess.Idle;
+            }
 		}
 
 		/// <summary>
@@ -125,6 +136,7 @@ namespace Samurai.App.Common
 
 			while (!sceneController.IsDestroy && !m_Stop)
 			{
+				m_StartedOrderNo = m_OrderNo;
 				switch (m_Process)
 				{
 					// 何もない

@@ -76,9 +76,9 @@ namespace Samurai.App.Common
                 else
                 {
 	                string filename = Path.GetFileName(path);
-					// Gives streamingAssetsPath + "Movie/X/X.mp4", with no separator after
+					// Gives streamingAssetsPath + "/Movie/X/X.mp4", with a separator after
 					// streamingAssetsPath.
-					string localFilePath = streamingAssetsPath + path + "/" + filename + ".mp4";
+					string localFilePath = streamingAssetsPath + "/" + path + "/" + filename + ".mp4";
                     
 					Handheld.PlayFullScreenMovie( localFilePath, Color.black, controlMode, scalingMode );
 					yield return new WaitForEndOfFrame();

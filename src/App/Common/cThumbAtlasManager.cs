@@ -127,6 +127,9 @@ namespace Samurai.App.Common {
 						if (m_ReleaseList.Contains(thumb)) {
 							m_ReleaseList.Remove(thumb);
 						}
+						if (thumb.checkState(iPrefabControllerCommonThumb.State_Exist)) {
+							m_Count --;
+						}
 						this.ThumbnailCoroutinePool(thumb, thumb.releaseAtlas(), corList);
 					} else if (thumb.checkState(iPrefabControllerCommonThumb.State_RequestLoad)) {
 						thumb.offState(iPrefabControllerCommonThumb.State_RequestLoad);
@@ -308,10 +311,6 @@ namespace Samurai.App.Common {
 			// アトラスを持っているかロック中であれば開放処理を行う
 			if (checkState(State_Exist | State_Lock)) {
 				cGameManager.StartCoroutine(releaseAtlas());
-				while (checkState(State_Lock)) {
-					// 開放処理が終わるまでブロック
-					System.Threading.Thread.Sleep(10);
-				}
 			}
 		}
 		

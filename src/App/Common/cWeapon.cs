@@ -519,11 +519,11 @@ namespace Samurai.App.Common
 			ret.m_Serial      = this.m_Serial;
 			ret.m_ID          = this.m_Data.ID;
 			ret.m_Level       = this.Level;
-			// Saves the effective effect and ratio, including the special override and the
-			// broken-means-0 ratio, not the raw stored values. Restoring from this atom then keeps
+			// Saves the weapon's own effect and decoded ratio, without the special override or the
+			// broken-means-0 ratio. Restoring from this atom then keeps
 			// those values.
-			ret.m_Effect      = this.Effect;
-			ret.m_EffectRatio = this.EffectRatio;
+			ret.m_Effect      = this.m_Effect;
+			ret.m_EffectRatio = Xor(this.m_EffectRatio);
 			ret.m_Break       = this.Break;
 			ret.m_Team        = this.m_Team;
 			ret.m_Equip       = this.m_Equip;

@@ -185,8 +185,8 @@ namespace Samurai.App.Demo
   				case SoundControl.playJingle:
 					if ( sequence.cuename != string.Empty && !demo3dSoundManager.isDemo3dSkip ) {
   						soundManager.SubSEVolume = sequence.volume;
-  						// Here isBGMAutoMuteOff is passed in the loop argument's position.
-  						cMbCriAtomSource src = soundManager.PlaySE( sequence.cuesheet, sequence.cuename, sequence.isBGMAutoMuteOff );
+  						// The jingle loops only when isLoop is set.
+  						cMbCriAtomSource src = soundManager.PlaySE( sequence.cuesheet, sequence.cuename, sequence.isLoop );
                         demo3dSoundManager.addSound(src, sequence.cuesheet, sequence.cuename);
   					}
   					break;
@@ -358,8 +358,10 @@ namespace Samurai.App.Demo
 			textureCoroutine.subsequence = sequence;
 			
 			if ( sequence.blink == true ) {
-				// Starting a blink does not stop a blink or lip sync that is already running on
-				// this material; the older coroutine's handle is simply overwritten.
+				// Starting a blink stops a blink or lip sync that is already running on this
+				// material before its handle is replaced.
+				if ( textureCoroutine.coroutine != null )
+					StopCoroutine( textureCoroutine.coroutine );
 				textureCoroutine.coroutine = StartCoroutine( textureCoroutine.blink() );
 				yield break;
 			} else {
@@ -415,8 +417,10 @@ namespace Samurai.App.Demo
 			}
 			textureCoroutine.subsequence = sequence;
 			if ( sequence.skipLipSync == true ) {
-				textureCoroutine.coroutine = StartCoroutine( textureCoroutine.skipLipSync() );
+				StartCoroutine( textureCoroutine.skipLipSync() );
 			} else {
+				if ( textureCoroutine.coroutine != null )
+					StopCoroutine( textureCoroutine.coroutine );
 				textureCoroutine.coroutine = StartCoroutine( textureCoroutine.lipSync() );
 			}
 			

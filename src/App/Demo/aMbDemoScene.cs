@@ -106,9 +106,10 @@ namespace Samurai.App.Demo
 		}
 		// ジングル再生(オートBGMミュート)
 		protected void PlayJingle( string queSheetName, string queName, bool BGMAutoMuteOff ) {
-			// The third argument of PlaySE is the loop flag, so BGMAutoMuteOff is passed in that
-			// slot.
-			m_SceneController.SoundManager.PlaySE( queSheetName, queName, BGMAutoMuteOff );
+			// The third argument of PlaySE is the loop flag; BGMAutoMuteOff controls BGM muting
+			// instead.
+			if( BGMAutoMuteOff ) MuteBGM( true );
+			m_SceneController.SoundManager.PlaySE( queSheetName, queName, false );
 		}
 
 		/// <summary>

@@ -59,7 +59,8 @@ namespace Samurai.App.Demo
 		{
 			GenericUI.FadeClear();
 			
-			// Exec assumes Load found a MainSequenceList; if it did not, this line throws.
+			// With no MainSequenceList (2D-only load) there is no sequence to run.
+			if ( m_MainSequenceList == null ) yield break;
 			yield return StartCoroutine( m_MainSequenceList.exec() );
 		}
 		

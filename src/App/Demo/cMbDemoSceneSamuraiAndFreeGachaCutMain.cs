@@ -323,7 +323,7 @@ namespace Samurai.App.Demo {
 			}
 
 			//まだ表示していないサムライがいたら
-			if (GalnovoDemoDataPool.ItemGacha_ItemId.Length - 1 > displayPrizeID) {
+			if (prizeRareList.Count - 1 > displayPrizeID) {
 				//獲得景品の配列ID加算
 				displayPrizeID += 1;
 				//景品表示開始初期化
@@ -515,14 +515,14 @@ namespace Samurai.App.Demo {
 
 		#region サムライアトラスロード
 		/// <summary>
-		/// Loads one atlas per entry in idList, indexed into samruaiDataList, so both lists must
-		/// have at least as many entries as idList.
+		/// Loads one atlas per entry in samruaiDataList, which holds the ids of idList up to the
+		/// first zero.
 		/// </summary>
 		IEnumerator LoadSamuraiImageAll (int[] idList) {
 			//コルーチン配列の初期化
 			ArrayList corList = new ArrayList ();
 			aMb.printf (Galnovo.Demo.StringExtensions.GalnovoDemoStringExtensions.Yellow ("idList:") + idList.Length);
-			for (int i = 0; i < idList.Length; i++) {
+			for (int i = 0; i < samruaiDataList.Count; i++) {
 				cCoroutine.Pool (samruaiDataList [i].loadAtlas (false), corList, false);
 			}
 			while (cCoroutine.Run (corList, 50)) {

@@ -155,6 +155,9 @@ namespace Samurai.App.Field {
 
 			// 展開済みのものを削除.
 			unload();
+			if (m_BattleDemo == null) {
+				m_BattleDemo = new cBattleDemoResource();
+			}
 
 			m_battleDemoEnemyIds		= null;
 

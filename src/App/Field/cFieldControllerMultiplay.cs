@@ -708,11 +708,15 @@ public class cFieldControllerMultiplay : aFieldController, iMultiplayFieldContro
             if(kunoichiData == null || !kunoichiData.IsPublished) {
                 id = eKunoichi.No001;
             }
-            yield return cGameManager.StartCoroutine(m_resourceController.createKunoichi(id, k.gmId));
+            int gmId = k.gmId;
+            yield return cGameManager.StartCoroutine(m_resourceController.createKunoichi(id, gmId));
             // Waits until the actor for this slot exists before positioning it, because creation
             // may finish after the creating coroutine yields back.
-            while(getKunoichi(k.gmId) == null) {
+            while(k.gmId == gmId && getKunoichi(gmId) == null) {
                 yield return null;
+            }
+            if(k.gmId != gmId) {
+                yield break;
             }
             cMbFieldActor kunoichi = getKunoichi(k.gmId);
             (kunoichi as cMbFieldActorMultiplay).Index = k.gmId;
@@ -889,19 +893,19 @@ public class cFieldControllerMultiplay : aFieldController, iMultiplayFieldContro
         // nearest-first, so the capped loop below spends its slots on the closest players.
         m_Kunoichi.Sort(delegate(cFieldKunoichi a, cFieldKunoichi b) {
             if(a == null) {
-                return -1;
+                return (b == null) ? 0 : -1;
             }
             if(b == null) {
                 return 1;
             }
             if(a.login == null) {
-                return -1;
+                return (b.login == null) ? 0 : -1;
             }
             if(b.login == null) {
                 return 1;
             }
             if(a.unit == null) {
-                return -1;
+                return (b.unit == null) ? 0 : -1;
             }
             if(b.unit == null) {
                 return 1;

@@ -75,7 +75,7 @@ namespace Samurai.App.Field
 		/// </summary>
 		private void moveRandom()
 		{
-			int dir = (int)m_Dir + UnityEngine.Random.Range(0, 4);
+			int dir = ((int)m_Dir + UnityEngine.Random.Range(0, 4))&3;
 			for (int i = 0; i < 4; ++i)
 			{
 				if (moveTo((eDir)dir))

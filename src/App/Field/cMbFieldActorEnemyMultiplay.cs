@@ -17,7 +17,7 @@ namespace Samurai.App.Field
 		private int m_targetX;
 		private int m_targetY;
 		private bool m_isMoving = false;
-		private bool m_Display;
+		private bool m_Display = true;
 		private bool m_Disappear;
 		
 		private int m_index;

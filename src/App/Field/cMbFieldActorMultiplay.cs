@@ -245,9 +245,8 @@ namespace Samurai.App.Field
 				float    t = 0.0f;
 				float	 tr = 0.0f;
 				
-				// After the first segment the offset is added to the start position again. Only
-				// the first segment starts from the current position unchanged.
-				Vector3 p0 = (!first) ? objectTransform.localPosition + Offsets[m_index] : objectTransform.localPosition;
+				// Every segment starts from the current position, which already includes the offset.
+				Vector3 p0 = objectTransform.localPosition;
 				Vector3 p1 = new Vector3( trace.p.x, Controller.FieldData.getHeightAroundCoord( trace.p.x, trace.p.y ) + 0.03f, -trace.p.y ) + Offsets[m_index];
 				
 				Quaternion q0 = objectTransform.localRotation;
@@ -331,7 +330,7 @@ namespace Samurai.App.Field
 
 			// The axis farther outside the 5-unit box decides the fade, and it is cubed. For
 			// example, 0.5 beyond the edge gives 0.5³ = 0.125.
-			m_alpha = (alphaX < alphaZ) ? alphaZ * alphaZ * alphaZ : alphaX * alphaX * alphaX;  
+			m_alpha = (alphaX < alphaZ) ? alphaX * alphaX * alphaX : alphaZ * alphaZ * alphaZ;  
 
 			distanceX = Object.transform.position.x - camera.position.x;
 			distanceZ = Object.transform.position.z - camera.position.z;

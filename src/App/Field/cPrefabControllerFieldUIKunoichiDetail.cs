@@ -147,6 +147,7 @@ namespace Samurai.App.Field
 			// The arrow moves one button width per index. For example, index 2 gives x = -178 +
 			// 2*90 = 2.
 			m_Arrow.transform.localPosition = new Vector3( ARROW_X + index * COMMAND_WIDTH, ARROW_Y );
+			CSTransform.SetSafeActive( m_Arrow, true );
 			
 			CSTransform.SetSafeActive( m_Arrow_Multi, false );
 			
@@ -189,6 +190,7 @@ namespace Samurai.App.Field
 		public void setSkill( cKunoichi kunoichi, int index, float y, int detail_index, Vector3 skill_pos )
 		{
 			CSTransform.SetSafeActive( m_Arrow_Multi, false );
+			CSTransform.SetSafeActive( m_Arrow, true );
 		    
 			// For example, position 3 gives x = -178 + 3*74 = 44.
 			m_Arrow.transform.localPosition = new Vector3( ARROW_X + detail_index * SKILL_WIDTH, ARROW_Y );
@@ -222,6 +224,7 @@ namespace Samurai.App.Field
 		{
 			CSTransform.SetSafeActive( m_Arrow, false );
 			CSTransform.SetSafeActive( m_Arrow_Multi, true );
+			ActiveCommandInfos( false );
 			
 			// Unlike setSkill, this arrow x comes from the icon's own x position, not from an
 			// index times a width.

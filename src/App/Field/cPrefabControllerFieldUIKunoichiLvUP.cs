@@ -227,8 +227,8 @@ namespace Samurai.App.Field {
       m_EffShdAtlas = cUIAtlas.CreateSilhouette( m_Kunoichi.Data.AtlasAsset );
       m_KunoichiShadow_Spr.atlas = m_EffShdAtlas.UIAtlas;
       m_EffAddAtlas = cUIAtlas.CreateAdditive( m_Kunoichi.Data.AtlasAsset );
-      m_KunoichiAdd_Spr1.atlas = m_EffShdAtlas.UIAtlas;
-      m_KunoichiAdd_Spr2.atlas = m_EffShdAtlas.UIAtlas;
+      m_KunoichiAdd_Spr1.atlas = m_EffAddAtlas.UIAtlas;
+      m_KunoichiAdd_Spr2.atlas = m_EffAddAtlas.UIAtlas;
 
       yield return cGameManager.StartCoroutine( m_Kunoichi.loadMarkBlurAtlas( false ) );
 

@@ -82,8 +82,8 @@ namespace Samurai.App.Field
 		public cPrefabControllerFieldUIResultLink(aSceneController parentScene) : base(parentScene)
 		{
 			if (ParamManager.FieldData != null) {
-				// FieldData can be null, and then m_Quest stays null; Awake reads m_Quest without
-				// a check, while execute and checkRetry allow for null.
+				// FieldData can be null, and then m_Quest stays null; Awake, execute and
+				// checkRetry allow for null.
 				this.m_Quest = ParamManager.QuestTable.get(ParamManager.FieldData.ID);
 				this.m_Difficulty = ParamManager.FieldData.Difficulty;
 			}
@@ -114,7 +114,9 @@ namespace Samurai.App.Field
 			this.m_ButtonMenu = CSTransform.GetSafeComponent<cMbUIControlButton>(indexer.getGameObject("ButtonMenu"));
 			this.m_NextGuide = indexer.getComponent<UILabel>("NextGuide");
 			// Shows the stamina cost of replaying this quest at the current difficulty.
-			this.m_Ap.text = this.m_Quest.getAP(this.m_Difficulty).ToString();
+			if (this.m_Quest != null) {
+				this.m_Ap.text = this.m_Quest.getAP(this.m_Difficulty).ToString();
+			}
 			// The first matching origin check picks the guide text, so the order of these branches
 			// sets priority.
 			if (cSceneControllerHomeUnitGrowthDetail.CheckFromGrowthDetail()) {
@@ -295,6 +297,9 @@ namespace Samurai.App.Field
 		
 		private IEnumerator executePopupQuestEntry()
 		{
+			if (this.m_Quest == null) {
+				yield break;
+			}
 			int questID = this.m_Quest.ID;
 			eQuestDifficulty difficulty = this.m_Difficulty;
 			cPrefabControllerHomeUIPopupQuestEntryMain prefab = new cPrefabControllerHomeUIPopupQuestEntryMain(this.ParentScene, true);

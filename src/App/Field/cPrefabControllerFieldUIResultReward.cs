@@ -569,7 +569,7 @@ namespace Samurai.App.Field
 				// pressing or holding a thumb opens its info popup.
 				while (!this.m_Skip)
 				{
-					for (int i = 0; i < this.m_Thumbs.Length; i++)
+					for (int i = 0; this.m_Thumbs != null && i < this.m_Thumbs.Length; i++)
 					{
 						cPrefabControllerCommonItemThumb thumb = this.m_Thumbs[i];
 						if(thumb.Hold || thumb.Press)

@@ -190,8 +190,12 @@ namespace Samurai.App.Field
 				if (pm.FieldData != null)
 				{
 					cFieldLocalSaveData fileldData = pm.FieldData.LoadLocalStrage(false, true);
-					eBattleResult result = fileldData.BattleResult;
-					if (questResumption)
+					eBattleResult result = fileldData != null ? fileldData.BattleResult : eBattleResult.Lose;
+					if (fileldData == null)
+					{
+						questResumption = false;
+					}
+					else if (questResumption)
 					{
 						// Resumption is offered only if the last battle was not lost. Wave quests
 						// also exclude an escape.

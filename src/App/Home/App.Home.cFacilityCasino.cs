@@ -170,8 +170,10 @@ namespace Samurai.App.Home
 				m_Result = true;
 			}
 
+			bool drumUpResult = m_Result;
 			// 再度ステータスを取得
 			yield return cGameManager.StartCoroutine( sync() );
+			m_Result = m_Result && drumUpResult;
 
 			// リザルト結果を全部0で初期化
 			m_ChangeDrumUp[0, 0] = m_ChangeDrumUp[0, 1] = 0;
@@ -179,7 +181,7 @@ namespace Samurai.App.Home
 
 			int count = 0;
 			// 最終的に変化が起きたスロットを特定する
-			for (int drumNo = 1; drumNo < DrumLimitMax; ++drumNo)
+			for (int drumNo = 1; drumNo < DrumLimitMax && count < 2; ++drumNo)
 			{
 				for (int slotNo = 0; slotNo < SlotMax; ++slotNo)
 				{

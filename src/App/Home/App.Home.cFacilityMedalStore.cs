@@ -390,9 +390,9 @@ namespace Samurai.App.Home
 				// The first occurrence wins; later duplicates are still read, which keeps the
 				// reader in step.
 				if ( m_Info.ContainsKey ( id ) ) continue;
-				// Stores levelMin in cInfo's id field, so the text keys are built from the level
-				// value.
-				m_Info.Add ( id, new cInfo ( levelMin ) );
+				// Stores the item id in cInfo's id field, so the text keys are built from the item
+				// id.
+				m_Info.Add ( id, new cInfo ( id ) );
 			}
 		}
         

@@ -451,6 +451,7 @@ namespace Samurai.App.Home
 				while( dlg.IsPlaying == true ){
 					yield return null;
 				}
+				dlg.Destroy();
 			}
         }
     }

@@ -36,6 +36,7 @@ namespace Samurai.App.Home
 		}
 
 		private Material m_ShadowMaterial = null;
+		private Coroutine m_FadeCoroutine = null;
 
 		public override GameObject createShadow (cAssetBundle shadow_ab)
 		{
@@ -58,9 +59,13 @@ namespace Samurai.App.Home
 		{
 			if (m_ShadowMaterial != null)
 			{
-				// Stopping by name works only because FadeAlpha is started with an IEnumerator and
-				// not a string; keep that in mind when editing both calls.
-				StopCoroutine("FadeAlpha");
+				// FadeAlpha is started with an IEnumerator, so it is stopped through the kept
+				// Coroutine handle; keep that in mind when editing both calls.
+				if (m_FadeCoroutine != null)
+				{
+					StopCoroutine(m_FadeCoroutine);
+					m_FadeCoroutine = null;
+				}
 				// A zero time sets alpha at once and avoids dividing by zero in FadeAlpha.
 				if (time == 0)
 				{
@@ -69,7 +74,7 @@ namespace Samurai.App.Home
 				}
 				else
 				{
-					StartCoroutine(FadeAlpha(alpha, time));
+					m_FadeCoroutine = StartCoroutine(FadeAlpha(alpha, time));
 				}
 			}
 		}

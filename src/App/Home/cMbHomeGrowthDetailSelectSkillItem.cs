@@ -74,6 +74,7 @@ namespace Samurai.App.Home
 			// condition is shown and input is blocked.
 			m_IsLrean = (samurai.getSamuraiSkillRetention(index, false) == skill);
 			CSTransform.SetSafeActive(m_ReleaseCondition, !m_IsLrean);
+			m_Button.Mode = eBtnInputMode.Normal;
 			if (!m_IsLrean)
 			{
 				cSkillLearnConditionData[] learnConditionDatas = samurai.GetSkillLearnConditionData();

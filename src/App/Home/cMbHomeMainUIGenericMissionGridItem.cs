@@ -235,7 +235,10 @@ namespace Samurai.App.Home
 				CSTransform.SetSafeActive( this.gameObject, true );
 				this.m_ThumbItems.ForEach( x =>
 				{
-					x.Thumb.Show( 0.0f );
+					if ( x.Thumb != null )
+					{
+						x.Thumb.Show( 0.0f );
+					}
 				});
 
 				SetUp((cGenericMissionGridItemParam)param[index]);

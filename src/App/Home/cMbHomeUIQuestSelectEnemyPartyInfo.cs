@@ -199,7 +199,7 @@ namespace Samurai.App.Home {
 
 
 			if (m_PageDot != null) {
-				m_PageDot.SetPage(m_PartyIndex, enemyCount);
+				m_PageDot.SetPage(m_PartyIndex, m_EnemyPartyList.Count);
 			}
 
 			// LoadAtlas releases the previous page's atlases first, so only the shown party's

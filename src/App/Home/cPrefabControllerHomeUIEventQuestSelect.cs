@@ -129,9 +129,12 @@ namespace Samurai.App.Home
 			cQuestTable table = GameManager.ParamManager.QuestTable;
 			cEventFolderData eventFolder = table.getEventFolderData(info.ID);
 			if (info.Genre == eQuestGenre.Kunoichi) {
-				// The Kunoichi folder is looked up but never created here, so it must already
-				// exist under m_Top before Kunoichi quests are added.
+				// The Kunoichi folder is created under m_Top the first time a Kunoichi quest is added.
 				cEventQuest kunoichi = this.m_Top.FindFolder(eEventFolder.Kunoichi, 0);
+				if (kunoichi == null) {
+					kunoichi = new cEventQuest(eEventFolder.Kunoichi, 0, 0);
+					this.m_Top.AddChild(kunoichi);
+				}
 				kunoichi.AddChild(new cEventQuest(info));
 			} else if (info.Genre == eQuestGenre.Key) {
 				if (eventFolder != null) {

@@ -66,7 +66,7 @@ namespace Samurai.App.Home
 			UIGrid grid = m_Indexer.getComponent<UIGrid>( "PrizeGrid" );
 			for ( int i = 0 ; i < m_UIPrizeItem.Length ; i++ )
 			{
-				if ( CSTransform.GetParent( m_UIPrizeItem[i].Object ) == grid.gameObject )
+				if ( m_UIPrizeItem[i] != null && CSTransform.GetParent( m_UIPrizeItem[i].Object ) == grid.gameObject )
 				{
 					// Detaching from the grid before Destroy keeps a later Reposition from laying
 					// out an icon being removed.

@@ -118,7 +118,7 @@ namespace Samurai.App.Home
 			bool showDisableFilter = !isPossible ;
 			bool showLimitCount = false ;
 			bool limitOver = false ;
-			bool showDisableLabel = true ;
+			bool showDisableLabel = !isPossible ;
 			// With no limit (limit <= 0), the count is never shown and only the disable label
 			// marks a locked quest.
 			if( hasLimit )

@@ -81,6 +81,7 @@ namespace Samurai.App.Home
             while (IsPlaying) yield return null;
 
             SoundManager.PlaySE("se009");
+            IsCancelButton = false;
             while (true)
             {
                 if (IsCancelButton)

@@ -141,6 +141,7 @@ namespace Samurai.App.Home
 				if (wpi != eWeaponProgressItem.None)
 				{
 					m_MaterialIcon[i].Show(0f);
+					CSTransform.SetSafeActive(m_Possession[i], true);
 					cItem item = new cItem(eItemCategory.WeaponProgress, (uint)wpi);
 					m_Material[i] = item;
 					//所持数のセット
@@ -197,7 +198,14 @@ namespace Samurai.App.Home
 			// m_Material always has MATERIALS_MAX entries, so this loop covers every slot.
 			for (int i = 0; i < m_Material.Length; i++)
 			{
-				m_MaterialIcon[i].Show(0);
+				if (m_Material[i] != null)
+				{
+					m_MaterialIcon[i].Show(0);
+				}
+				else
+				{
+					m_MaterialIcon[i].Hide(0);
+				}
 			}
 			for (int i = m_Material.Length; i < MATERIALS_MAX; i++)
 			{

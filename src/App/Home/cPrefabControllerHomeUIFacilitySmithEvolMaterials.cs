@@ -275,6 +275,7 @@ namespace Samurai.App.Home
 				{
 					//あったとき
 					m_CellItem[i].Show(0f);
+					CSTransform.SetSafeActive(m_Possession[i], true);
 					cItem item = new cItem(eItemCategory.WeaponProgress, (uint)wpi);
 					m_Material[i] = item;
 					//アイテム情報のセット

@@ -165,10 +165,10 @@ namespace Samurai.App.Home
 			cUtility.searchIndexAndSetupComponent<UISprite>( m_Indexer, "Equip",
 				delegate(UISprite spr) {
 					if( ItemEquip == true) {
-						spr.name = "e_mark";
+						spr.spriteName = "e_mark";
 						if (ItemBreak == true)
 						{
-							spr.name = "e_mark_b";
+							spr.spriteName = "e_mark_b";
 						}
 					}
 				}
@@ -185,7 +185,7 @@ namespace Samurai.App.Home
 			if( eWeaponType.Shield < type && type <= eWeaponType.Grade3 ) {
 				cUtility.searchIndexAndSetupComponent<UISprite>( m_Indexer, "WeaponType",
 					delegate(UISprite spr) {
-						spr.name =  string.Format("Weapon{0:00}", (int)type);
+						spr.spriteName =  string.Format("Weapon{0:00}", (int)type);
 					}
 				);
 			}

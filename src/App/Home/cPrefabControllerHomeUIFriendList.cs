@@ -159,7 +159,7 @@ namespace Samurai.App.Home
 
 			if (phase == eHomeFriendListPhase.RequestedList)
 			{
-				m_FriendList = requested_list;
+				m_FriendList = requested_list ?? new List<App.Common.cFriend>();
 				// Deny-all is enabled only when there is at least one request. A null or empty
 				// list disables it.
 				m_DenyAllButton.Mode = (m_FriendList != null && m_FriendList.Count > 0) ? eBtnInputMode.Normal : eBtnInputMode.Disable;

@@ -84,8 +84,8 @@ namespace Samurai.App.Home
 				Apply();
 			}
 
-			// m_MemoMoney is never assigned here, so once money is non-zero this requests Apply
-			// every frame.
+			// m_MemoMoney is assigned in Apply, so a change in money requests Apply once to
+			// refresh the label.
 			if(m_MemoMoney != m_PM.Player.Money)
 			{
 				m_RqApply = true;
@@ -172,6 +172,8 @@ namespace Samurai.App.Home
 		{
 			// Any mode other than Two, None included, shows Title1.
 			bool isOne = (m_TitleMode != eTitle.Two);
+			m_MemoMoney = m_PM.Player.Money;
+			if(m_Money != null)	m_Money.text = m_MemoMoney.ToString();
 			if(m_Title[0] != null)	CSTransform.SetSafeActive( m_Title[0], isOne );
 			if(m_Title[1] != null)	CSTransform.SetSafeActive( m_Title[1], !isOne );
 		}

@@ -119,10 +119,19 @@ namespace Samurai.App.Home
                 return;
             }
 
-            // Writes the same serial into `count` consecutive slots, starting at idxtop.
-            for (int idx = idxtop; idx < idxtop + count; ++idx)
+            // Fills `count` consecutive slots from idxtop, taking each owned entry of this ID up to its Count.
+            int idx = idxtop;
+            foreach (cSamurai sam in this.m_PM.Player.SamuraiList)
             {
-                this.m_ParentScene.m_Materials[idx] = metarial.Serial;
+                if (sam.ID != id)
+                {
+                    continue;
+                }
+
+                for (int n = 0; n < sam.Count && idx < idxtop + count; ++n, ++idx)
+                {
+                    this.m_ParentScene.m_Materials[idx] = sam.Serial;
+                }
             }
 
             return;
@@ -314,6 +323,7 @@ namespace Samurai.App.Home
         public IEnumerator Create()
         {
             this.m_Destroy = false;
+            this.ReleaseMatObj();
             // NextId 0 means there is no evolved form, so m_After stays null.
             if (this.m_Before.Data.NextId != 0)
             {

@@ -693,11 +693,9 @@ namespace Samurai.App.Home
 		//　結果があるチェック
 		bool resultOk()
 		{
-			if( m_resultsNormal == null && m_resultsBonus == null && m_resultsSet == null)
-				return false;
-			if( m_resultsNormal.Length == 0 && m_resultsBonus.Length == 0 && m_resultsSet.Length == 0)
-				return false;
-			if( m_resultsNormal[0].ID == 0 && m_resultsBonus[0].ID == 0 && m_resultsSet[0].ID == 0 )
+			if( (m_resultsNormal == null || m_resultsNormal.Length == 0 || m_resultsNormal[0].ID == 0)
+			   && (m_resultsBonus == null || m_resultsBonus.Length == 0 || m_resultsBonus[0].ID == 0)
+			   && (m_resultsSet == null || m_resultsSet.Length == 0 || m_resultsSet[0].ID == 0) )
 				return false;
 			return true;
 		}
@@ -1219,7 +1217,7 @@ namespace Samurai.App.Home
 			
 			//　古い情報をリセット
 			if( m_ModeIndexOld >= 0 )
-				ResetBannerCM( m_ModeIndex );
+				ResetBannerCM( m_ModeIndexOld );
 
 			//　処理は終了
 			m_Phase = ePhase.None;

@@ -120,6 +120,9 @@ namespace Samurai.App.Home
 
 			// 時間カウント
 			countTime();
+
+			// 位置の調整
+			updatePosition();
 		}
 
 		/** 

@@ -927,13 +927,12 @@ namespace Samurai.App.Home
 			if(isSwitch)
 			{
 				int _range = this.m_WeaponParamList.Count - (cPrefabControllerHomeUIGachaFront.c_WeaponParamMax);
-				// Switch page starts at index c_WeaponParamMax - 1, so the fourth parameter of the
-				// first page is shown again as the first of the second. Example: 7 parameters give
-				// a range of 3 starting at index 3, shown as indices 3, 4, 5. The last parameter,
-				// index 6, is then never shown. With 4 or fewer parameters the range is 0 or
+				// Switch page starts at index c_WeaponParamMax, right after the last parameter of
+				// the first page. Example: 7 parameters give a range of 3 starting at index 4,
+				// shown as indices 4, 5, 6. With 4 or fewer parameters the range is 0 or
 				// negative, and a negative count makes GetRange throw, so callers check
 				// IsSwitchWeaponStatus first.
-				list = this.m_WeaponParamList.GetRange(cPrefabControllerHomeUIGachaFront.c_WeaponParamMax - 1, _range);
+				list = this.m_WeaponParamList.GetRange(cPrefabControllerHomeUIGachaFront.c_WeaponParamMax, _range);
 				objList = new GameObject[]{
 					this.m_Obj[(int)cPrefabControllerHomeUIGachaFront.eObj.WpnParam5],
 					this.m_Obj[(int)cPrefabControllerHomeUIGachaFront.eObj.WpnParam6],

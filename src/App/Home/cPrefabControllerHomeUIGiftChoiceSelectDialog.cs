@@ -114,6 +114,9 @@ namespace Samurai.App.Home
             // the previous run.
             ExecSummon = false;
             ExecCatalog = false;
+            PressNo = false;
+            PressSummon = false;
+            PressThumb = false;
             while (!this.IsInitialize) { yield return null; }
 
             this.Show(0f);

@@ -96,9 +96,8 @@ namespace Samurai.App.Home
                 yield return null;
             }
 
-            // Read after the hide finishes; Update skips while IsPlaying, so this still holds the
-            // value from the frame that ended the loop.
-            if (this.PressYes)
+            // Uses the answer recorded when the loop ended, not the live button state.
+            if (this.m_Result)
             {
                 // For example, with Money 9,900, price 200 and a MoneyMax of 10,000, the sum
                 // 10,100 exceeds the cap and triggers the second confirmation.

@@ -19,6 +19,7 @@ namespace Samurai.App.Home {
 		private bool m_PressCurrentKunoichi;
 
 		private Samurai.App.Common.cKunoichi m_Kunoichi;
+		private Samurai.App.Common.cKunoichi m_LoadingKunoichi;
 
 		private string m_CueName;
 		private Samurai.Sound.cMbCriAtomSource m_Voice;
@@ -130,11 +131,16 @@ namespace Samurai.App.Home {
 
 		public System.Collections.IEnumerator SetKunoichi(Samurai.App.Common.cKunoichi kuno)
 		{
-			if (kuno != this.m_Kunoichi)
+			if (kuno != this.m_Kunoichi && kuno != this.m_LoadingKunoichi)
 			{
+				this.m_LoadingKunoichi = kuno;
 				// The new atlas is loaded before the old one is released, so a mark atlas is
 				// always held during the swap.
 				yield return cGameManager.StartCoroutine(kuno.loadMarkAtlas(false));
+				if (this.m_LoadingKunoichi == kuno)
+				{
+					this.m_LoadingKunoichi = null;
+				}
 				this.ReleaseMark();
 				this.m_Kunoichi = kuno;
 

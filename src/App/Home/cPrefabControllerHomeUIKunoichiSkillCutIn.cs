@@ -118,7 +118,7 @@ namespace Samurai.App.Home
 			}
 
 			//表示初期化
-			while( this.IsInitializeEnded ){ yield return null; }
+			while( !this.IsInitializeEnded ){ yield return null; }
 
 			//セットアップ
 			for (int i = 0; i < m_Count; i++)
@@ -226,7 +226,7 @@ namespace Samurai.App.Home
 			//隠す
 			Hide(0f);
 			
-			while( !m_ReserveForceEnd && !IsShow ){
+			while( !m_ReserveForceEnd && IsShow ){
 				yield return null;
 			}
 

@@ -167,9 +167,12 @@ namespace Samurai.App.Home
                 yield return null;
             }
 
-            // This clears a stale update flag left from an earlier run before the wait loop
+            // This clears stale button flags left from an earlier run before the wait loop
             // begins.
+            this.PressCancel = false;
             this.PressUpdate = false;
+            this.PressBuyGem = false;
+            this.PressBuyMoney = false;
 
             this.Show( 0.0f );
 

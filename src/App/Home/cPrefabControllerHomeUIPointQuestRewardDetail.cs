@@ -45,11 +45,11 @@ namespace Samurai.App.Home
 
 			// Kept after the loop so the atlas release below and Update's press scan cover only
 			// the thumbs filled in here.
-			m_ItemCount = param != null ? param.Items.Length : 0;
+			m_ItemCount = param != null && param.Items.Length <= m_Rewards.Length ? param.Items.Length : 0;
 			
 			// If there are more items than pooled thumbs, the list is left unfilled rather than
 			// indexing past m_Rewards.
-			if(param != null && m_ItemCount <= m_Rewards.Length)
+			if(param != null && param.Items.Length <= m_Rewards.Length)
 			{
 				m_PointPt.text= string.Format(Text.Get("PointQuest009"),param.Point);
 

@@ -432,9 +432,8 @@ namespace Samurai.App.Home
 			
 			SafeHide();
 			m_CommonMenu.SafeHide();
-			// This dereferences m_FriendSelect, so the friend select child must already have been
-			// created.
-			m_FriendSelect.SafeHide();
+			// The friend select child exists only once the friend select phase has been entered.
+			if(m_FriendSelect!=null)m_FriendSelect.SafeHide();
 			
 			if(EscapeUIFunc!=null)yield return EscapeUIFunc();
 			
@@ -446,7 +445,7 @@ namespace Samurai.App.Home
 			
 			if(RecoveryUIFunc!=null)yield return RecoveryUIFunc();
 			
-			m_FriendSelect.SafeShow();
+			if(m_FriendSelect!=null)m_FriendSelect.SafeShow();
 			SafeShow();
 			m_CommonMenu.SafeShow();
 		}

@@ -135,12 +135,12 @@ namespace Samurai.App.Home
 		public void MoveTo( Vector3 target )
 		{
 			m_NextPosition = target;
-			// While a move or an animation is already under way, only the target changes, so the
-			// latest target wins.
-			if(!m_MoveFlag && !IsPlaying)
+			// While a move is already under way, only the target changes, so the latest target
+			// wins. During another animation the move is queued and runs once it has finished.
+			if(!m_MoveFlag)
 			{
 				m_MoveFlag = true;
-				Hide(0);
+				if(!IsPlaying){ Hide(0); }
 			}
 		}
 

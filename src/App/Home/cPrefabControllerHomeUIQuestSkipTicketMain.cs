@@ -80,8 +80,8 @@ namespace Samurai.App.Home
 			yield return server.questSkip(m_QuestInfo.ID, m_Difficulty, m_SkipCount, m_ResultParam, m_ApCampaignID);
 			// 成功したらダイアログ表示も含めてすべてスルー.
 			eApiResponseCode response = server.ResponseCode;
-			// Only Success records the quest ID. Any other code except CampaignApIsGone leaves
-			// m_Error false, so the caller still goes on to deduct AP and show results.
+			// Only Success records the quest ID. Any other code sets m_Error, so the caller
+			// does not deduct AP or show results.
 			if (response == eApiResponseCode.Success) {
 				m_ResultParam.ID = m_QuestInfo.ID;
 			} else if (response == eApiResponseCode.CampaignApIsGone) {
@@ -90,6 +90,8 @@ namespace Samurai.App.Home
 					yield return null;
 				}
 				// Setting m_Error stops Execute from deducting AP or showing rewards.
+				m_Error = true;
+			} else {
 				m_Error = true;
 			}
 		}

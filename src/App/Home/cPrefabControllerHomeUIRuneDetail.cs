@@ -175,7 +175,7 @@ namespace Samurai.App.Home
             yield return null;
 
             
-            var isDefault  = (this.m_State != State.Equip);
+            var isDefault  = (this.m_State == State.None);
             this.m_SubEffects = new UILabel[this.m_Rune.SubEffects.Count];
             for(int a = 0; a < this.m_SubEffects.Length; ++a)
             {
@@ -183,7 +183,7 @@ namespace Samurai.App.Home
                 // only the clones appear in the grid.
                 this.m_SubEffects[a] = GameObject.Instantiate<UILabel>(this.m_SubEffect);
                 this.m_SubEffects[a].text = GetEffectText((int)this.m_Rune.SubEffects[a].ID, true);
-                // Outside Equip every line is white; in Equip sub effects are cyan.
+                // In None every line is white; otherwise sub effects are cyan.
                 this.m_SubEffects[a].color = !isDefault ? Color.cyan : Color.white;
                 CSTransform.SetSafeActive(this.m_SubEffects[a].gameObject , true);
                 CSTransform.SetParent(this.m_SubEffects[a].gameObject, this.m_Grid.gameObject);
@@ -203,14 +203,13 @@ namespace Samurai.App.Home
                 var addRune = (this.m_State == State.Select) ? this.m_Rune : null;
                 nowSetData =  samurai.getRuneSetData(addRune);
             }
-            // At most SET_MAX set texts are shown. The first missing slot is cleared and the loop
-            // stops, so any later slot keeps its old text.
+            // At most SET_MAX set texts are shown. Every missing slot is cleared.
             for (int a = 0; a < SET_MAX; ++a)
             {
                 if (setData.Count <= a)
                 {
                     this.m_SetEffects[a].text = string.Empty;
-                    break;
+                    continue;
                 }
                 else
                 {

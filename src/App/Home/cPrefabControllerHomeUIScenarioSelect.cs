@@ -49,6 +49,7 @@ public class cPrefabControllerHomeUIScenarioSelect : aPrefabController {
 		// マーカー用設定
 		m_KunoichiMarker.setRootObject(Object, false, true);
 		// Input is turned off right after creation.
+		m_MarkerMode = m_KunoichiMarker.Mode;
 		m_KunoichiMarker.Mode = eBtnInputMode.NoInput;
 	}
 
@@ -91,6 +92,7 @@ public class cPrefabControllerHomeUIScenarioSelect : aPrefabController {
 		//
 		m_KunoichiMarker.Position = m_Point[m_Current].transform.position;
 		m_KunoichiMarker.Show(0f);
+		m_KunoichiMarker.Mode = m_MarkerMode;
 		//
 		ParentScene.GenericUI.FadeIn(0f);
 		bool loop = true;
@@ -228,6 +230,7 @@ public class cPrefabControllerHomeUIScenarioSelect : aPrefabController {
 	//------------------------------------------------------------------------
 	private cPrefabControllerHomeUIScenarioSelectItem[] m_Item;
 	private cPrefabControllerHomeUIQuestMarker m_KunoichiMarker;				// くノ一マーカー
+	private eBtnInputMode m_MarkerMode;
 	private int m_Story;
 	private int m_Current;
 	private UICenterOnChild m_CenterOnChild;

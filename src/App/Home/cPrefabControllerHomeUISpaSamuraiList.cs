@@ -184,6 +184,7 @@ namespace Samurai.App.Home
 					// also count as a press.
 					if (m_Thumb[i].Hold)
 					{
+						m_DetailSamurai = m_Thumb[i].Samurai;
 						break;
 					}
 				}

@@ -2600,8 +2600,12 @@ namespace Samurai.App.Home
         {
             m_IsDialogPhase = true;
             cPlayer player = GameManager.ParamManager.Player;
-            // This loads the dialog again even though the caller already did, replacing the
-            // instance in m_EquipAllDialog.
+            // The instance already in m_EquipAllDialog is destroyed and a fresh one is loaded in
+            // its place.
+            if (m_EquipAllDialog != null)
+            {
+                ReleaseEquipAndGradeUpDialog();
+            }
             yield return LoadEquipAndGradeUpDialog();
 
             m_EquipAllDialog.Initialize(m_Accessory.NeedZeny, player.Money, cPrefabControllerHomeUIUnitEquipAllConfirmDialog.DialogMode.EquipAll);

@@ -902,6 +902,7 @@ namespace Samurai.App.Home
 			// m_Samurai against m_SamuraiOld.
 			SetSamuraiOld(m_PreParam);
 			SetSamurai(m_NewParam);
+			ReqApply(true);
 			ShowStatusChange();
 		}
 		

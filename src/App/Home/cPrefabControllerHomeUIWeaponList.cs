@@ -797,6 +797,7 @@ namespace Samurai.App.Home
 			// 異常終了チェック.
 			if( itemno < 0 )
 			{
+				if( skipfade ){ GenericUI.FadeIn(0.0f); }
 				// 終了
 				m_Mode = eMode.List ;
 				yield break ;

@@ -207,6 +207,10 @@ namespace Samurai.App.Home
                 if (BtnExit == true && GenericUI.IsGenericMenuShow == false)
                 {
                     //戻る
+                    if (m_Phase != ePhase.Exit)
+                    {
+                        m_OldSam = null;
+                    }
                     break;
                 }
 

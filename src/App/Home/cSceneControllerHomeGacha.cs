@@ -270,6 +270,7 @@ namespace Samurai.App.Home
 					{
 						yield break;
 					}
+					SceneManager.NextScene("HomeMain");
 				}
 				else if (m_Contents.ReEnter)
 				{

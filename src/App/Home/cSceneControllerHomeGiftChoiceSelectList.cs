@@ -59,9 +59,9 @@ namespace Samurai.App.Home
 				yield return null;
 			}
 
-			// The ticket ID is static and read from the scene argument only while it is 0, so
-			// re-entering keeps the earlier ticket until it is cleared on return to the gift box.
-			if (m_TicketID == 0)
+			// The ticket ID is static and read from the scene argument while it is 0 or when a
+			// ticket ID is passed, so re-entering without one keeps the earlier ticket.
+			if (m_TicketID == 0 || this.SceneManager.HasKey(cSceneParamaterKey.Argument))
 			m_TicketID = (uint)this.SceneManager.Argument;
 
 			// 選んでいるチケットを取り出す

@@ -228,6 +228,10 @@ namespace Samurai.App.Home
 				else if (m_UIMedalStore.PressItemUpdate)
 				{
 					yield return ExecItemUpdate();
+					if (m_Phase == eHomeMedalStorePhase.Back)
+					{
+						break;
+					}
 					//　商品一覧更新
 					if (m_IsUpdateGoods || m_ItemOfStore.Any(x => m_Now.compare(new cTime(x.endAt)) <= 0))
 					{

@@ -322,8 +322,10 @@ namespace Samurai.App.Home
               if (m_Voice != null)
               {
                 // If the voice failed to start, m_Voice is null and the wait is skipped. Otherwise
-                // this loop never ends until CRI reports PlayEnd.
-                while (m_Voice.source.status != CriAtomSource.Status.PlayEnd)
+                // this loop runs until CRI reports PlayEnd, Error or Stop.
+                while (m_Voice.source.status != CriAtomSource.Status.PlayEnd
+                  && m_Voice.source.status != CriAtomSource.Status.Error
+                  && m_Voice.source.status != CriAtomSource.Status.Stop)
                 {
                   yield return null;
                 }

@@ -640,8 +640,15 @@ namespace Samurai.App.Home
 				}
 				
 				// m_Samurai can still be null here if neither serial is found in the player's
-				// list.
-				m_SynthUtil.StartFragAdd( m_Samurai );
+				// list; the list phase is then shown instead.
+				if ( m_Samurai == null )
+				{
+					m_Phase = ePhase.List;
+				}
+				else
+				{
+					m_SynthUtil.StartFragAdd( m_Samurai );
+				}
 			}
 			
 			cQuestTable qtable = this.GameManager.ParamManager.QuestTable;

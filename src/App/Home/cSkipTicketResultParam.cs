@@ -35,6 +35,7 @@ namespace Samurai.App.Home
 
 			// 全体報酬
 			RewardAll.Clear();
+			RewardAllItemParam.Clear();
 
 			TotalMoney = 0;
 			QuestRecord = new cSkipTicketResultParamRecord[ resultArray.Length ];

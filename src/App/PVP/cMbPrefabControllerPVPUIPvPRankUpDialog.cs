@@ -66,7 +66,7 @@ namespace Samurai.App.PVP
 				yield return StartCoroutine( t.loadAtlas() );
 			}
 			var item = thumb.FirstOrDefault();
-			// With no thumbs the list is emptied, and Execute would then fail at First().
+			// With no thumbs the list is emptied, and Execute then shows no item.
 			if (item == null) {
 				m_thumb.Clear();
 				m_isAnimation = false;
@@ -84,7 +84,7 @@ namespace Samurai.App.PVP
 			// half-shown.
 			TouchBlock( true );
 
-			m_thumb.First().Show(0.0f);
+			if (m_thumb.Count > 0) m_thumb.First().Show(0.0f);
 			itemTweener.Show(0.0f);
 			Show( 0.0f );
 			while( IsPlaying == true )

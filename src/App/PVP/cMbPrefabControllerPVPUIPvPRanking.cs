@@ -46,16 +46,17 @@ namespace Samurai.App.PVP
 			yield return ParamManager.GameServer.PvpRankingUpdate(ApiInfo);
 
 			if (m_IsLoad) {
-				// Assumes StandardRankings is still at least as long as on first load; rows are
-				// never added or removed here.
-				for (int i = 0; i < m_ScrollItems.Count; i++) {
+				// Only rows built on first load and still present in StandardRankings are updated;
+				// rows are never added or removed here.
+				int rowCount = Mathf.Min(m_ScrollItems.Count, ApiInfo.StandardRankings.Length);
+				for (int i = 0; i < rowCount; i++) {
 					cPvpRankingParam param = ApiInfo.StandardRankings[i];
 					m_ScrollItems[i].SetRankingData(new cSamurai(param.SamuraiData, false, false), param.Name, (int)param.Level, param.Rank, param.OffenceCombatPower, param.DefenceCombatPower, false, param.ID);
 				}
 				yield return StartCoroutine(m_MyRank.SamuraiThumb.releaseAtlas());
-				// The own-rank thumb is the slot after all ranking thumbs, so the array has
-				// StandardRankings.Length + 1 entries.
-				yield return StartCoroutine(UpdateMyRankItem(m_ThumbArray[ApiInfo.StandardRankings.Length]));
+				// The own-rank thumb is the slot after all ranking thumbs, so it is the last entry
+				// of the array built on first load.
+				yield return StartCoroutine(UpdateMyRankItem(m_ThumbArray[m_ThumbArray.Length - 1]));
 				yield break;
 			}
 

@@ -178,6 +178,7 @@ namespace Samurai.App.PVP
             });
             this.Show(0f);
             bool exit = false;
+            this.m_IsClose = false;
             while (!exit)
             {
                 // Exit is only flagged here; the thumb checks below still run once more before the

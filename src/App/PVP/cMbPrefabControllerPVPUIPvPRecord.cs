@@ -104,6 +104,7 @@ namespace Samurai.App.PVP
 					{
 						yield return null;
 					}
+                    yield return this.ReleaseAtlas();
                     UnityEngine.Object.Destroy(this.gameObject);
                     break;
                 }

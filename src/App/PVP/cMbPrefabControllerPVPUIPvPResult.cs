@@ -50,7 +50,8 @@ namespace Samurai.App.PVP {
 			var deck = GameManager.ParamManager.Player.PvPAttackDeck;
 			// Counts deck slots 0 to 3 that hold a unit of the player's own; friend units get no
 			// result panel or thumb.
-			int count = Enumerable.Range(0, 4).Count(i => deck.getSamurai(i) != null && !deck.getSamurai(i).Friend);
+			int[] slots = Enumerable.Range(0, 4).Where(i => deck.getSamurai(i) != null && !deck.getSamurai(i).Friend).ToArray();
+			int count = slots.Length;
 
 			cPrefabControllerCommonSamuraiThumb[] thumbArray = new cPrefabControllerCommonSamuraiThumb[count];
 			yield return StartCoroutine(cPrefabControllerCommonSamuraiThumb.createArray(m_ParentScene, thumbArray, eLayer.UI, 1.0f, true));
@@ -75,7 +76,7 @@ namespace Samurai.App.PVP {
 			GameManager.ParamManager.Player.updateSamurais(ApiInfo.ResultSamuraiParam);
 
 			for (int i = 0; i < thumbArray.Length; i++) {
-				cSamurai org_samurai = deck.getSamurai(i);
+				cSamurai org_samurai = deck.getSamurai(slots[i]);
 				cSamurai samurai = new cSamurai(org_samurai, false, false);
 				samurai.initializeParamRarityUp();
 				// Pre-match experience is the current Exp minus this match's gain, clamped at 0.
@@ -89,7 +90,7 @@ namespace Samurai.App.PVP {
 				yield return StartCoroutine(rs.create(abf, false));
 				rs.Object.transform.parent = samuraiList[i].transform;
 				rs.Object.transform.localPosition = Vector3.zero;
-				if (i == 0) {	// リーダーユニット
+				if (slots[i] == 0) {	// リーダーユニット
 					rs.Thumb.SetRole(i);
 				}
 			}
@@ -243,8 +244,8 @@ namespace Samurai.App.PVP {
 			m_skip = false;
 
 			// A zero change means a rank that did not move, or two unranked values, so no count
-			// animation or sound plays.
-			if (m_rankingVariationVal == 0) {
+			// animation or sound plays. Nor does it play when either value is unranked.
+			if (m_rankingVariationVal == 0 || ApiInfo.RankingBefore == 0 || ApiInfo.Rank == 0) {
 				yield break;
 			}
 
@@ -297,12 +298,14 @@ namespace Samurai.App.PVP {
 
 		IEnumerator ShowDialog() {
 			if (ApiInfo.RankUpReward.Length > 0) {
+				int itemIndex = 0;
 				for (int i = 0; i < ApiInfo.RankUpReward.Length; ++i) {
+					if (ApiInfo.RankUpReward[i].Reward.Length <= 0) { continue; }
 					var rank = ApiInfo.RankUpReward[i].Rank;
 					string title = string.Format(Text.Get("PvPRewardRankValue"), rank);
-					// Uses index i into m_rewardItems, which matches RankUpReward only while no
-					// tier was skipped for having no rewards.
-					yield return StartCoroutine(this.ShowRankUpDialog(title, m_rewardItems[i].ToArray()));
+					// Uses a separate index into m_rewardItems, which skips tiers with no rewards
+					// just as Reload does.
+					yield return StartCoroutine(this.ShowRankUpDialog(title, m_rewardItems[itemIndex++].ToArray()));
 				}
 			}
 		}

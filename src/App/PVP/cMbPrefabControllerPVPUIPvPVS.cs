@@ -756,6 +756,8 @@ namespace Samurai.App.PVP{
                         // オブジェクト設定
                         CreateOpponentObject(i);
                     }
+                    // 相手のパネルを取得し直す.
+                    m_OpponentPanels = m_Grid.GetChildList().Select(v => v.GetComponent<UIPanel>()).ToArray();
                 }
             }
 

@@ -349,11 +349,12 @@ namespace Samurai.App.Test
             if (m_PvpParamTarget == null)
             {
                 uint shortId = 0;
-                // A non-numeric ID logs a warning and aborts; m_IsBattleStart stays true, so the
-                // screen no longer takes input.
+                // A non-numeric ID logs a warning and aborts; m_IsBattleStart is cleared, so the
+                // screen takes input again.
                 if(uint.TryParse(m_PlayerIDBox.text, out shortId) == false)
                 {
                     Debug.LogWarning("bad request!!cant convert string : " + m_PlayerIDBox.text);
+                    m_IsBattleStart = false;
                     yield break;
                 }
                 yield return cGameManager.StartCoroutine(GetPvpSelect(shortId));
@@ -361,7 +362,10 @@ namespace Samurai.App.Test
 
             // Stops if the select request failed and left the target null.
             if (m_PvpParamTarget == null)
+            {
+                m_IsBattleStart = false;
                 yield break;
+            }
 
 
 

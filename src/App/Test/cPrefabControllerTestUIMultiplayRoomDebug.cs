@@ -117,6 +117,7 @@ namespace Samurai.App.Test {
 				var panel = (cPrefabControllerTestUIMultiplayRoomListDebug)m_Panels[ i ];
 				panel.Destroy( true );
 			}
+			m_Panels.Clear();
 
 			// リスト作成
 			var y = 0.0f;

@@ -181,7 +181,10 @@ namespace Samurai.App.Test
 				// for it to finish.
 				yield return GameManager.Mb.StartCoroutine( LoadWeaponActor( weapon, i ) );
 			
-				ab2.Unload( false );
+				if( ab2 != null )
+				{
+					ab2.Unload( false );
+				}
 				ab.Unload( false );
 				ab2 = null;
 				ab = null;

@@ -144,6 +144,7 @@ namespace Samurai.App.Tower
 					// After the gem shop closes the loop continues, and Update's UpdateGem shows
 					// the new balance.
 					yield return cGameManager.StartCoroutine(GemShop.Run());
+					this.m_LastGem = -1;
 				}
 				yield return null;
 			}

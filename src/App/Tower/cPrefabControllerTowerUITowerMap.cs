@@ -23,6 +23,7 @@ namespace Samurai.App.Tower
     private float m_CursorSub = 0f;
     private float m_KunoichiSub = 0f;
     private int m_BackScrollY = 0;
+    private int m_ScrollIndex = 0;
     private SpringPanel m_SpringPanel = null;
     /// <summary>床UI情報.</summary>
     private List<cMbTowerFloorInfo> m_FloorInfo = new List<cMbTowerFloorInfo>();
@@ -120,12 +121,13 @@ namespace Samurai.App.Tower
       // |-190| / 100 + 1 = 2.
       int index = Mathf.Abs(m_BackScrollY + (itemHeight / 2))/itemHeight + 1;
 
-      // SelectIndex changes only through the centre callback, so the sound fires during scrolling
-      // while the centred floor lags behind.
-      if(IsMoveSe && index != SelectIndex)
+      // The sound fires once per floor passed; SelectIndex changes only through the centre
+      // callback.
+      if(IsMoveSe && index != m_ScrollIndex)
       {
         SoundManager.PlaySE("se031");
       }
+      m_ScrollIndex = index;
     }
 
     public void UpdateSelectIndex(GameObject target)

@@ -126,7 +126,7 @@ namespace Samurai.App.UICommon
 			// Must follow ResetPosition so the new default is the reset position the saved offset
 			// was measured from.
 			SaveDefaultOffset();
-			if( offset != 0.0f ){
+			if( recovery && offset != 0.0f ){
 				// Clip offset and content move in opposite directions, hence the negated offset.
 				Vector3 moveVector = new Vector3( 0.0f, -offset, 0.0f );
 				view.MoveRelative( moveVector );

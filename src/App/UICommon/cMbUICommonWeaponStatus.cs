@@ -207,7 +207,7 @@ namespace Samurai.App.UICommon
 				item2.setButtonMode(eBtnInputMode.NoInput);
 				CSTransform.SetParentAndResetTransform(item2.Object, m_SpecialEffectThumbParent, true);
 				parent.AddChildPrefabController(item2);
-				eSamurai id = ((m_Weapon != null) ? m_Weapon.Data.SpecialData.ShowSamuraiID : eSamurai.None);
+				eSamurai id = ((m_Weapon != null && m_Weapon.Data.SpecialData != null) ? m_Weapon.Data.SpecialData.ShowSamuraiID : eSamurai.None);
 				if (id != 0)
 				{
 					cSamuraiData data = parent.ParamManager.getSamuraiData(id);

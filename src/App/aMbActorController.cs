@@ -425,10 +425,10 @@ namespace Samurai.App
         }
         else
         {
-            if (this.m_settings != null) {
+            if (this.m_settings != null && (int)this.m_settings.CommonSettingMode < this.m_settings.SoundQueSheetNames.Count) {
                 int settingMode = (int)this.m_settings.CommonSettingMode;
-                // This indexes SoundQueSheetNames by the setting mode without a range check,
-                // unlike generateSpeedingNamePool, which checks Count first.
+                // This indexes SoundQueSheetNames by the setting mode after a range check,
+                // like generateSpeedingNamePool, which checks Count first.
                 int cat = this.m_settings.SoundQueSheetNames[settingMode].List.FindIndex(x => this.SoundManager.HasCue(x, queName));
                 if (cat >= 0) {
                     string actual = this.m_settings.SoundQueSheetNames[settingMode].List[cat];
@@ -446,7 +446,7 @@ namespace Samurai.App
         // The voice is passed 650 through acrossScene, as in the slow path below.
         cas.acrossScene(650);
       } else {
-        if (this.m_settings != null) {
+        if (this.m_settings != null && (int)this.m_settings.CommonSettingMode < this.m_settings.SoundQueSheetNames.Count) {
             int settingMode = (int)this.m_settings.CommonSettingMode;
             int cat = this.m_settings.SoundQueSheetNames[settingMode].List.FindIndex(x => this.SoundManager.HasCue(x, queName));
             if (cat >= 0) {

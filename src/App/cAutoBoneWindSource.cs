@@ -64,10 +64,10 @@ namespace Samurai.App
                 case eDirection.Back:    direction = Vector3.back;   break;
                 case eDirection.Left:    direction = Vector3.left;   break;
                 case eDirection.Right:   direction = Vector3.right;  break;
-                // Up and Down map to opposite vectors because wind blows along the back axis of
-                // the transform, as used in getWindPower.
-                case eDirection.Up:      direction = Vector3.down;   break;
-                case eDirection.Down:    direction = Vector3.up;     break;
+                // Up and Down name the side the wind comes from, like the other directions, because
+                // wind blows along the back axis of the transform, as used in getWindPower.
+                case eDirection.Up:      direction = Vector3.up;     break;
+                case eDirection.Down:    direction = Vector3.down;   break;
                 default: direction = Vector3.forward; break;
                 }
                 transform.rotation = Quaternion.LookRotation(direction);

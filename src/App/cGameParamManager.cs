@@ -3004,7 +3004,7 @@ namespace Samurai.App {
 					if(isAchieved)
 					{
 						// A mission notice that later succeeds is removed from the retry list, and
-						// one that fails is added again. During ReCheckMissionClear the same
+						// one that fails is kept in it once. During ReCheckMissionClear the same
 						// instance is iterated from a copy, so the list can be changed safely
 						// here.
 						if(m_MissionClearNoticeList.Contains(noticeParam))
@@ -3015,7 +3015,10 @@ namespace Samurai.App {
 					else
 					{
 						// クリアしなかったならリストに保持
-						m_MissionClearNoticeList.Add(noticeParam);
+						if(!m_MissionClearNoticeList.Contains(noticeParam))
+						{
+							m_MissionClearNoticeList.Add(noticeParam);
+						}
 					}
 				}
 			}
@@ -3093,7 +3096,9 @@ namespace Samurai.App {
 			
 			cPrefabControllerCommonUIKunoichiIntimacyLvUpDialog dialog = null;
 			
+			int callerFromIntimate = fromIntimate;
 			foreach(var noticeParam in m_IntimateNoticeList){
+				fromIntimate = callerFromIntimate;
 				int kunoichiID = noticeParam.ValuesA[0];
 				int uniqueID = noticeParam.ValuesA[1];
 				int intimate = noticeParam.ValuesA[2];

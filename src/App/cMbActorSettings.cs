@@ -45,9 +45,9 @@ namespace Samurai.App {
 		/// </summary>
 		public cMbParticleController CommonSettings_InstantiateReservedParticle(string label, GameObject gameObject, cReservedParticle.eLayerParticle LayerParticle = cReservedParticle.eLayerParticle.Follow)
 		{
-			int CommonSettingsCount = m_CommonSettingsList.Count;
+			int CommonSettingsCount = m_CommonSettingsList != null ? m_CommonSettingsList.Count : 0;
 			// The list is null after OnDestroy and between unload and reload in
-			// LoadRelatedResourceAsync, so reading Count then throws.
+			// LoadRelatedResourceAsync, so it then counts as empty.
 			if (CommonSettingsCount > 0)
 			{
 				for (int i = 0; i < CommonSettingsCount; i++)
@@ -311,8 +311,8 @@ namespace Samurai.App {
 		public void LoadRelatedResource(eActorCommonSetting mode,aSceneController scene, Func<IEnumerator> afterProcess)
 		{
 			m_CommonSettingMode = mode;
-			// With no scene, only the runner is chosen and no loading coroutine is started.
-			if (scene == null) { m_mb = cGameManager.GetInstance().Mb; if (m_mb == null) { m_mb = this; } }
+			// With no scene, the game manager's runner (or this component) starts the loading coroutine.
+			if (scene == null) { m_mb = cGameManager.GetInstance().Mb; if (m_mb == null) { m_mb = this; } m_mb.StartCoroutine(LoadRelatedResourceAsync(m_mb, afterProcess)); }
 			else { m_mb = scene.Mb; scene.Mb.StartCoroutine(LoadRelatedResourceAsync(m_mb, afterProcess)); }
 		}
 

@@ -28,6 +28,7 @@ namespace Samurai.App {
 			set
 			{
 				m_Actor = value;
+				m_NodeComeWith = null;
 				if(value != null)
 				{
 					// 親GameObjectからボーン探し

@@ -289,10 +289,10 @@ namespace Samurai.App
                 }
             });
             // With no animations, the part is pushed to local Z -10000 to be out of view, and the
-            // old world Z is kept to restore on Show.
+            // old local Z is kept to restore on Show.
             if (m_inOutAnimeList.Count == 0)
             {
-                m_backupPosZ = this.gameObject.transform.position.z;
+                m_backupPosZ = this.gameObject.transform.localPosition.z;
                 CSTransform.SetLocalZ(this.gameObject.transform, -10000.0f);
             }
             m_Hide = true;
@@ -314,8 +314,7 @@ namespace Samurai.App
             //アニメが無ければLocalのZ座標を戻す
             if (m_inOutAnimeList.Count == 0)
             {
-                // The saved value is a world Z but is applied as local Z; the two match only when
-                // the parent has no Z offset or scale.
+                // The saved value is the local Z taken in ShowInit.
                 CSTransform.SetLocalZ(this.gameObject.transform, m_backupPosZ);
             }
             CSTransform.SetSafeActive(gameObject, true);

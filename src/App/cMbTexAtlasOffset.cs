@@ -218,6 +218,7 @@ namespace Samurai.App
 			// m_LoopUV must start before the first material write, which adds its offsets.
 			m_LoopUV.Start();
 			
+			m_Material = GetComponent< Renderer >().material;
 			this.UpdateProcess();
 		    this.UpdateMaterial();
 		}

@@ -51,6 +51,7 @@ namespace Samurai.App
 			{
 				m_Item = itm.ItemData;
 				m_Samurai = sam;
+				cGameManager.StartCoroutine( LoadIcon() );
 				
 				cUtility.searchIndexAndSetupComponent<UILabel>( m_Indexer, "Title",( UILabel lav )=>{
 					lav.text = string.Format( itm.Name );

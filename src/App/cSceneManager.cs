@@ -352,9 +352,8 @@ namespace Samurai.App {
 		/// <param name="backCount">Back count.</param>
 		public bool BackScene( int backCount = 1 ){
 			cSceneParamater popgage = null;
-			// Snapshot for restoring the history on underflow. Stack(ICollection) pushes in
-			// enumeration order, so this copy comes out with its top and bottom swapped.
-			Stack tmp = new Stack( m_SceneHistoryStack.ToArray() );//バックアップ
+			// Snapshot for restoring the history on underflow. Clone keeps the original order.
+			Stack tmp = (Stack)m_SceneHistoryStack.Clone();//バックアップ
 
 			//スタックから領域開始文字を取得
 			while( (backCount = backCount - 1) >= 0 ){

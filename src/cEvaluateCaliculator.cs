@@ -810,9 +810,9 @@ namespace Samurai
 										try
 										{
 											// Numbers are parsed with decimal.Parse under the
-											// current culture and passed through the rounding
+											// invariant culture and passed through the rounding
 											// callback. In integer mode "2.7" pushes 2.
-											array[num] = (decimal)(code * floor_callback(decimal.Parse(text.Trim())));
+											array[num] = (decimal)(code * floor_callback(decimal.Parse(text.Trim(), System.Globalization.CultureInfo.InvariantCulture)));
 											num++;
 										}
 										catch (Exception ex)
@@ -856,7 +856,7 @@ namespace Samurai
 					// "1+2" fails TryParse and falls through to full evaluation.
 					if ((formula[0] >= '0' && formula[0] <= '9') || (formula[0] == '-' || formula[0] == '+'))
 					{
-						if (decimal.TryParse(formula, out result)){
+						if (decimal.TryParse(formula, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out result)){
 							return;
 						}
 					}
@@ -891,7 +891,7 @@ namespace Samurai
 			{
 				if ((formula[0] >= '0' && formula[0] <= '9') || (formula[0] == '-' || formula[0] == '+'))
 				{
-					if (decimal.TryParse(formula, out num))
+					if (decimal.TryParse(formula, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out num))
 					{
 						// The cast to int truncates after flooring, so "-2.5" returns -3.
 						return (int)decimal.Floor(num);

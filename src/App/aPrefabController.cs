@@ -354,7 +354,7 @@ namespace Samurai.App
 			// kept for Show.
 			if( m_inOutAnimeList.Count == 0 && m_object != null )
 			{
-				m_backupPosZ = m_object.transform.position.z;
+				m_backupPosZ = m_object.transform.localPosition.z;
 				CSTransform.SetLocalZ( m_object.transform, -10000.0f );
 			}
 			

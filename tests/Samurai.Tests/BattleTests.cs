@@ -437,6 +437,53 @@ namespace Samurai.Tests
 		}
 
 		//-----------------------------------------------------------------------------------------
+		// Formula
+		//-----------------------------------------------------------------------------------------
+
+		/// <summary>
+		/// A battle formula of literals counts as one term where another formula names it: attack
+		/// 120 minus defence 20, times B#Twice ("1+1"), deals 200.
+		/// </summary>
+		[Fact]
+		public void BattleFormulaOfLiteralsCountsAsOneTerm()
+		{
+			using (Battle b = new Battle(SamuraiRecord(500, 120, 10), EnemyRecord(300, 20, 10), formula: "(ACT#Atk_-TGT#Def_)*B#Twice"))
+			{
+				FileReader reader = new FileReader(new Dictionary<string, byte[]> { { "BattleFormula", new Record().S32(1).Str("Twice").Str("1+1").Bytes } });
+				cGameManager.GetInstance().ParamManager.BattleFormulaCalculator.load(reader);
+				b.Random.Roll = 50;
+				b.Attack();
+
+				Assert.Equal(200, b.Calc.Damage[0]);
+			}
+		}
+
+		/// <summary>
+		/// On a device whose culture writes a decimal comma, the fire rate 1.5 still counts as 1.5:
+		/// a fire attack on an enemy that takes 150 % from fire deals 150.
+		/// </summary>
+		[Fact]
+		public void DecimalCommaCultureKeepsTheRatesOfFormulas()
+		{
+			System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			try
+			{
+				using (Battle b = new Battle(SamuraiRecord(500, 120, 10), EnemyRecord(300, 20, 10, WeakToFireRow), eElement.Fire))
+				{
+					b.Random.Roll = 50;
+					b.Attack();
+
+					Assert.Equal(150, b.Calc.Damage[0]);
+				}
+			}
+			finally
+			{
+				System.Globalization.CultureInfo.CurrentCulture = culture;
+			}
+		}
+
+		//-----------------------------------------------------------------------------------------
 		// Finishing blow
 		//-----------------------------------------------------------------------------------------
 
@@ -489,6 +536,21 @@ namespace Samurai.Tests
 				Assert.Equal(player.HPMax, player.HP);
 				Assert.Equal(rival.HPMax, rival.HP);
 			}
+		}
+
+		/// <summary>
+		/// A battle demo that no bundle holds, asked for by two callers at once (as two kunoichi attacks
+		/// load theirs): the second, which waits on the first's load, ends too.
+		/// </summary>
+		[Fact]
+		public void MissingBattleDemoAskedForTwiceEndsBothLoads()
+		{
+			QuestGame.Boot();
+			cBattleDemoResource demos = new cBattleDemoResource();
+			bool first = false, second = false;
+			cGameManager.StartCoroutine(QuestGame.Finish(demos.loadDemoData("BattleDemoNotShipped"), () => first = true));
+			cGameManager.StartCoroutine(QuestGame.Finish(demos.loadDemoData("BattleDemoNotShipped"), () => second = true));
+			QuestGame.Until(() => first && second, 10);
 		}
 	}
 

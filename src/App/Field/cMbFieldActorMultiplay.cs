@@ -231,7 +231,6 @@ namespace Samurai.App.Field
 			//移動アニメーションを再生
             ForwardValue = true;
 
-            bool first = true;
 			foreach( cFieldMultiTrace trace in m_tracePoints ) {
 				PrevX = X;
 				PrevY = Y;
@@ -252,7 +251,6 @@ namespace Samurai.App.Field
 				Quaternion q0 = objectTransform.localRotation;
 				Quaternion q1 = Quaternion.Euler( 0 , -90.0f * (int)(trace.dir) , 0 );
 
-                first = false;
 				while (t < 1.0f)
 				{
 					//キャラの位置更新

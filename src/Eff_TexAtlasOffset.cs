@@ -156,10 +156,10 @@ public class Eff_TexAtlasOffset : MonoBehaviour {
 				vec.y = (m_ScaleInside_Y - (m_ScaleInside_Y*m_AntialiasingCut))*scaleY;
 				
                 Vector2 vecOff;
-				// Half the trimmed amount is added so the shrunk window stays centred. For a 0.25
+				// Half the trimmed amount is moved inward so the shrunk window stays centred. For a 0.25
 				// cell that is 0.003.
-				vecOff.x = (m_offset_pos_X+offsetX)+(m_ScaleInside_X*(m_AntialiasingCut*0.5f));
-				vecOff.y = (m_offset_pos_Y+offsetY)+(m_ScaleInside_Y*(m_AntialiasingCut*0.5f));
+				vecOff.x = (m_offset_pos_X+offsetX)+(m_ScaleInside_X*(m_AntialiasingCut*0.5f))*scaleX;
+				vecOff.y = (m_offset_pos_Y+offsetY)+(m_ScaleInside_Y*(m_AntialiasingCut*0.5f))*scaleY;
 
 // オフセット値を当てはめる.
 				Material mat = this.GetComponent<Renderer>().material;
@@ -240,8 +240,8 @@ public class Eff_TexAtlasOffset : MonoBehaviour {
 					vec.y = (m_ScaleInside_Y - (m_ScaleInside_Y*m_AntialiasingCut))*scaleY;
 					
 					Vector2 vecOff;
-					vecOff.x = (m_offset_pos_X+offsetX)+(m_ScaleInside_X*(m_AntialiasingCut*0.5f));
-					vecOff.y = (m_offset_pos_Y+offsetY)+(m_ScaleInside_Y*(m_AntialiasingCut*0.5f));
+					vecOff.x = (m_offset_pos_X+offsetX)+(m_ScaleInside_X*(m_AntialiasingCut*0.5f))*scaleX;
+					vecOff.y = (m_offset_pos_Y+offsetY)+(m_ScaleInside_Y*(m_AntialiasingCut*0.5f))*scaleY;
 
 // オフセット値を当てはめる.
 					GetComponent<Renderer>().material.mainTextureScale = vec;
@@ -306,8 +306,8 @@ public class Eff_TexAtlasOffset : MonoBehaviour {
 					Avec.y = (m_Alpha_ScaleInside_Y - (m_Alpha_ScaleInside_Y*m_AntialiasingCut))*AscaleY;
 					
 					Vector2 AvecOff;
-					AvecOff.x = (m_Alpha_offset_pos_X+AoffsetX)+(m_Alpha_ScaleInside_X*(m_AntialiasingCut*0.5f));
-					AvecOff.y = (m_Alpha_offset_pos_Y+AoffsetY)+(m_Alpha_ScaleInside_Y*(m_AntialiasingCut*0.5f));
+					AvecOff.x = (m_Alpha_offset_pos_X+AoffsetX)+(m_Alpha_ScaleInside_X*(m_AntialiasingCut*0.5f))*AscaleX;
+					AvecOff.y = (m_Alpha_offset_pos_Y+AoffsetY)+(m_Alpha_ScaleInside_Y*(m_AntialiasingCut*0.5f))*AscaleY;
 					
 // オフセット値を当てはめる.
 					Material Amat = this.GetComponent<Renderer>().material;

@@ -29,6 +29,7 @@ namespace Galnovo.Demo.Atlas
         List<cWeaponProgressItemData> weaponProgressItemDataList = new List<cWeaponProgressItemData>();
         List<iItemData> itemDataList = new List<iItemData>();
         List<cKunoichiData> kunoichiDataList = new List<cKunoichiData>();
+        List<cSamuraiData> samuraiThumbDataList = new List<cSamuraiData>();
         
 
         /// <summary>
@@ -74,7 +75,7 @@ namespace Galnovo.Demo.Atlas
             yield return cGameManager.StartCoroutine(samuraiData.loadThumbAtlas(false));
             targetSprite.atlas = samuraiData.getThumbAtlas();
             targetSprite.spriteName = spriteName;
-            samuraiDataList.Add(samuraiData);
+            samuraiThumbDataList.Add(samuraiData);
             yield return null;
         }
 
@@ -276,7 +277,8 @@ namespace Galnovo.Demo.Atlas
         public void PurgeAtlas()
         {
             Debug.Log("PurgeAtlas:" + (samuraiDataList.Count + weaponDataList.Count +
-                weaponProgressItemDataList.Count + itemDataList.Count + kunoichiDataList.Count) + " 個のアトラス削除開始");
+                weaponProgressItemDataList.Count + itemDataList.Count + kunoichiDataList.Count +
+                samuraiThumbDataList.Count) + " 個のアトラス削除開始");
 
             foreach (cSamuraiData data in samuraiDataList)
             {
@@ -290,9 +292,9 @@ namespace Galnovo.Demo.Atlas
             }
             weaponDataList.Clear();
 
-            // Progress items, generic items and kunoichi entries were loaded as thumbnail atlases,
-            // so they are released with the thumbnail call; samurai and weapons use the full-atlas
-            // release.
+            // Progress items, generic items, kunoichi entries and samurai thumbnails were loaded as
+            // thumbnail atlases, so they are released with the thumbnail call; full samurai atlases
+            // and weapons use the full-atlas release.
             foreach (cWeaponProgressItemData data in weaponProgressItemDataList)
             {
                 data.releaseThumbAtlas();
@@ -310,6 +312,12 @@ namespace Galnovo.Demo.Atlas
                 data.releaseThumbAtlas();
             }
             kunoichiDataList.Clear();
+
+            foreach (cSamuraiData data in samuraiThumbDataList)
+            {
+                data.releaseThumbAtlas();
+            }
+            samuraiThumbDataList.Clear();
             Debug.Log("PurgeAtlas:アトラス削除完了");
         }
 

@@ -98,6 +98,10 @@ namespace Galnovo.Demo.SequenceData
             List<int> storeList = new List<int>();
             List<List<int>> returnList = new List<List<int>>();
 
+            if (!debugSwquenceMode) {
+                mSequenceTypeList.Clear();
+            }
+
             // タイトル
             storeList.Add(101);
             
@@ -145,9 +149,8 @@ namespace Galnovo.Demo.SequenceData
 
             Samurai.Debug.Log(GalnovoDemoStringExtensions.LimeGreen("stateOrderList：") + returnList.Count + GalnovoDemoStringExtensions.LimeGreen(":") + GalnovoDemoLog.MakeLogByList<List<int>>(returnList));
 
-            // Mirror data is built from mSequenceTypeList, which keeps growing across calls in
-            // normal mode, because MakeSequenceDataByRare appends and nothing here clears it. Its
-            // entries line up with returnList only on the first call.
+            // Mirror data is built from mSequenceTypeList, which in normal mode is cleared at the
+            // start of each call before MakeSequenceDataByRare appends the draws of this call.
             mMirrorSilhouetteDataList = MakeMirrorSilhouetteDataBySequenceType(mSequenceTypeList);
             mMirrorColorDataList = MakeMirrorColorDataBySequenceType(mSequenceTypeList);
 

@@ -20,7 +20,7 @@ namespace Samurai.Network {
     public bool Success;
     readonly string host;
     readonly int port;
-    bool done;
+    bool done = true;
     Dictionary<int, List<HostEndpoint>> fieldMap = new Dictionary<int, List<HostEndpoint>>();
     Dictionary<long, List<HostEndpoint>> battleMap = new Dictionary<long, List<HostEndpoint>>();
     public GatewayClient( string host, int port ) {
@@ -32,6 +32,14 @@ namespace Samurai.Network {
     /// leaves Success false and Exception null.
     /// </summary>
     public IEnumerator Connect( int timeoutMillseconds = 5000 ) {
+      var sw = System.Diagnostics.Stopwatch.StartNew();
+      // A worker left running by an earlier timed-out call finishes before the results are reset.
+      while ( !done ) {
+        if ( sw.ElapsedMilliseconds > timeoutMillseconds ) {
+          yield break;
+        }
+        yield return null;
+      }
       Exception = null;
       Success = false;
       // The results are reset before the worker is queued, so a reused client never mixes an old
@@ -42,7 +50,6 @@ namespace Samurai.Network {
       // The blocking socket work runs on a pool thread so the Unity main thread keeps yielding
       // frames.
       ThreadPool.QueueUserWorkItem( get );
-      var sw = System.Diagnostics.Stopwatch.StartNew();
       while ( !done ) {
         if ( sw.ElapsedMilliseconds > timeoutMillseconds ) {
           break;

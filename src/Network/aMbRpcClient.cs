@@ -98,7 +98,7 @@ namespace Samurai.Network
             {
                 if (failed == false)
                 {
-                    this.m_tcp = new TcpClient();
+                    this.m_tcp = new TcpClient(ip.AddressFamily);
                     Debug.LogWarning(this.m_ip + ":" + this.m_port);
                     try
                     {

@@ -261,7 +261,7 @@ namespace Samurai.Network
                 return;
             }
             // Format error of json (HTML returned instead of json)
-            else if (m_json.Trim()[0] == '<')
+            else if (m_json.Trim().StartsWith("<", StringComparison.Ordinal))
             {
                 m_errorstr = Text.Get("HttpErrorCode_JsonBroken");
                 saveErrorForCache(m_json);

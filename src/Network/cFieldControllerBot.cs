@@ -114,6 +114,9 @@ namespace Samurai.Network
       {
         m_FieldController = null;
         m_Player = null;
+        m_Trace = null;
+        m_x = -1;
+        m_y = -1;
         return;
       }
       // -1 marks an unset position, so the bot starts from the player's tile.

@@ -76,7 +76,7 @@ namespace Samurai.Network
 			// リクエストヘッダを作る.
 			m_requestHeader = Encoding.UTF8.GetBytes(
 				string.Format(requestHeaderFormat, m_uri.AbsoluteUri, m_uri.Host, _startPos) );
-			responseHeaders = new Dictionary<string, string>();
+			responseHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 			startPos = _startPos;
 			fileSize = _fileSize;
 			ErrorState = eErrorState.None;
@@ -245,7 +245,7 @@ namespace Samurai.Network
 					string value = line.Substring (colonIndex + 1).Trim ();
 
 					//記録しておく.
-					this.responseHeaders.Add (line.Substring (0, colonIndex).Trim (), line.Substring (colonIndex + 1).Trim ());
+					this.responseHeaders[key] = value;
 				}
 				DebugExceptionCheck("response Header Processing.");
 			}
@@ -328,6 +328,31 @@ namespace Samurai.Network
 			}
 		}
 
+		// チャンク形式のボディから読む. 最後のチャンクで0を返す.
+		private static int ReadChunk(Stream s, byte[] buf, ref long chunkLeft)
+		{
+			if (chunkLeft == 0)
+			{	// サイズ行を読む. 前のチャンクの後のCRLFは飛ばす.
+				var sb = new StringBuilder();
+				int aByte;
+				while ((aByte = s.ReadByte()) >= 0 && (aByte != '\n' || sb.Length == 0))
+				{
+					if (aByte != '\r' && aByte != '\n')
+					{
+						sb.Append((char)aByte);
+					}
+				}
+				chunkLeft = Convert.ToInt64(sb.ToString().Split(';')[0].Trim(), 16);
+				if (chunkLeft == 0)
+				{
+					return 0;
+				}
+			}
+			int readed = s.Read(buf, 0, (int)Math.Min(buf.Length, chunkLeft));
+			chunkLeft -= readed;
+			return readed;
+		}
+
 		// レスポンスのボディを取得.
 		private void GetBody(Stream s, MyTimer timer)
 		{	//1024 * 2
@@ -336,13 +361,16 @@ namespace Samurai.Network
 			// 1000 after 300 new bytes gives (300+400)/1000 = 0.7.
 			long _needRedSize = this.fileSize - this.startPos;
 			long _leftSize = _needRedSize;	//残量サイズ.
+			string te;
+			bool chunked = this.responseHeaders.TryGetValue("Transfer-Encoding", out te) && te.IndexOf("chunked", StringComparison.OrdinalIgnoreCase) >= 0;
+			long chunkLeft = 0;
 			while (true)
 			{
 				DebugExceptionCheck("Get Body Processing.");
 				s.ReadTimeout = timer.LeftMillseconds();
-				// Reading stops only when Read returns 0 at connection close; this works because
-				// the request sends Connection: close.
-				int readed = s.Read(buf, 0/*offset*/, buf.Length);
+				// Reading stops when Read returns 0 at connection close, or at the last chunk of
+				// a chunked body; this works because the request sends Connection: close.
+				int readed = chunked ? ReadChunk(s, buf, ref chunkLeft) : s.Read(buf, 0/*offset*/, buf.Length);
 				if (readed > 0)
 				{
 					WriteBody(buf, readed);
@@ -360,6 +388,10 @@ namespace Samurai.Network
 				}
 				else
 				{
+					if (fileSize > 0 && _leftSize > 0)
+					{
+						throw new IOException("connection closed before the whole body arrived");
+					}
 					System.Threading.Interlocked.Exchange( ref m_progress, 1.0f );
 					break;
 				}

@@ -33,7 +33,7 @@ namespace Samurai.Network {
         {
 		    // title, content and time are all written as quoted text; time is kept as a string and
 		    // is not parsed here.
-		    return "{"+"\"title\":\""	+ m_title.ToString()	+"\","+"\"content\":\""	+ m_content.ToString()	+"\","+"\"time\":\""	+ m_time.ToString()	+"\","+"\"tag\":" + m_tag.ToString()+","+"}";
+		    return "{"+"\"title\":\""	+ m_title	+"\","+"\"content\":\""	+ m_content	+"\","+"\"time\":\""	+ m_time	+"\","+"\"tag\":" + m_tag.ToString()+","+"}";
         }
         //デシリアライズ
         public override void Deserialize(Dictionary<string, object> familyList)

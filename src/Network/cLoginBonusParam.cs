@@ -36,7 +36,7 @@ namespace Samurai.Network {
         public override string Serialize()
         {
 		    // Entities are written with their own Serialize, each carrying its Number.
-		    return "{"+"\"ID\":" + m_ID.ToString()+","+"\"CurrentNumber\":" + m_CurrentNumber.ToString()+","+"\"Entities\":" + aParam.Serialize_ObjectArr(m_Entities)+","+"\"IsBanner\":" + ((m_IsBanner)? "true":"false")+","+"\"Title\":\""	+ m_Title.ToString()	+"\","+"}";
+		    return "{"+"\"ID\":" + m_ID.ToString()+","+"\"CurrentNumber\":" + m_CurrentNumber.ToString()+","+"\"Entities\":" + aParam.Serialize_ObjectArr(m_Entities)+","+"\"IsBanner\":" + ((m_IsBanner)? "true":"false")+","+"\"Title\":\""	+ m_Title	+"\","+"}";
         }
         //デシリアライズ
         public override void Deserialize(Dictionary<string, object> familyList)

@@ -96,6 +96,7 @@ private void deleteMonitor()
 	GameObject rootObject = GameObject.Find( this.MonitorName );
 	if( rootObject != null )
 	{
+		rootObject.name = string.Empty;
 		GameObject.Destroy( rootObject );
 	}
 }

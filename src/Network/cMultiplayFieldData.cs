@@ -146,6 +146,9 @@ namespace Samurai.Network {
 		public void initTime(long ticks) {
 			// Timer ticks start equal, so LimitTime begins at the full Data.TimeCount; m_SyncTime
 			// is the wall-clock mark that later elapsed time is measured from.
+			if (ticks == -1) {
+				ticks = DateTime.UtcNow.Ticks;
+			}
 			m_Time = new DateTime(ticks, DateTimeKind.Unspecified);
 			m_StartTime = new DateTime(ticks, DateTimeKind.Unspecified);
 			m_SyncTime = DateTime.UtcNow;

@@ -119,8 +119,8 @@ namespace Samurai.Network
 			set { m_Training = value;}
 		}
 		/// <summary>
-		/// TrainingFinish is kept as a raw string, with no date parsing. It must be non-null before
-		/// Serialize, because it is written through ToString.
+		/// TrainingFinish is kept as a raw string, with no date parsing. A null value is written
+		/// by Serialize as an empty string.
 		/// </summary>
 		private string	m_TrainingFinish;
 		public  string  TrainingFinish
@@ -255,7 +255,7 @@ namespace Samurai.Network
 			 + "\"CommandExp\":" + aParam.Serialize_Arr(m_CommandExp, false, false) + ","
 			 + "\"QuestCount\":" + m_QuestCount.ToString() + ","
 			 + "\"Training\":" + m_Training.ToString() + ","
-			 + "\"TrainingFinish\":\"" + m_TrainingFinish.ToString() + "\","
+			 + "\"TrainingFinish\":\"" + m_TrainingFinish + "\","
 			 + "\"Star5Action\":" + (m_Star5Action?"true":"false") + ","
 			 + "\"CustomCommand\":" + m_CustomCommand.ToString() + ","
 			 + "\"aHP\":" + m_aHP.ToString() + ","

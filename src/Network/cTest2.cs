@@ -116,13 +116,12 @@ namespace Samurai.Network {
 			s += "\"typeUint\":" + m_typeUint + ",";
 			s += "\"typeLong\":" + m_typeLong + ",";
 			s += "\"typeUlong\":" + m_typeUlong + ",";
-			// Float and double use default string conversion, so the text follows the runtime's
+			// Float and double use the invariant culture, so the text does not follow the runtime's
 			// number format.
-			s += "\"typeFloat\":" + m_typeFloat + ",";
-			s += "\"typeDouble\":" + m_typeDouble + ",";
-			// typeString has no initializer, so it must be assigned before Serialize, or ToString
-			// throws.
-			s += "\"typeString\":\"" + m_typeString.ToString() + "\",";
+			s += "\"typeFloat\":" + m_typeFloat.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
+			s += "\"typeDouble\":" + m_typeDouble.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
+			// typeString has no initializer, so a null value is written as an empty string.
+			s += "\"typeString\":\"" + m_typeString + "\",";
 			s += "\"typeBoolArr\":" + Serialize_Arr(m_typeBoolArr, true, false) + ",";
 			s += "\"typeSbyteArr\":" + Serialize_Arr(m_typeSbyteArr, false, false) + ",";
 			s += "\"typeByteArr\":" + Serialize_Arr(m_typeByteArr, false, false) + ",";

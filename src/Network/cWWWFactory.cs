@@ -54,8 +54,8 @@ namespace Samurai.Network
 
 		public static cWWW CreateForDLCCacheOrDownload(string url, int version)
 		{
-			// The version argument is ignored and 0 is always passed to the cache lookup.
-			WWW www = WWW.LoadFromCacheOrDownload(url, 0);
+			// The version argument is passed to the cache lookup.
+			WWW www = WWW.LoadFromCacheOrDownload(url, version);
 			return new cWWW(www);
 		}
 	}

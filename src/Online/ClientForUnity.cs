@@ -191,6 +191,7 @@ namespace Online
                 }
                 catch (Exception ex)
                 {
+                    this.Exception = ex;
                     this.logger.Exception(ex);
                     this.Close(ex.Message);
                     return;

@@ -35,11 +35,14 @@ namespace Online.Common {
           return x;
         }
       }
-      // Advances each child once per call and hands back the first one that completes during this
-      // pass.
+      // Advances each child once per call and hands back the first one that completes successfully
+      // during this pass.
       foreach ( var x in futures ) {
+        if ( x.Exception != null ) {
+          continue;
+        }
         var next = x.Eval();
-        if ( x.IsComplated ) {
+        if ( x.IsComplated && x.Exception == null ) {
           return next;
         }
       }

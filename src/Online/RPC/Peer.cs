@@ -51,7 +51,10 @@ namespace Online.RPC
     {
       close( reason );
       // Closes the stream even if the peer was already closed.
-      stream.Close();
+      if ( stream != null )
+      {
+        stream.Close();
+      }
     }
     /// <summary>
     /// データを受け取り
@@ -80,36 +83,39 @@ namespace Online.RPC
     /// <param name="write">シリアライズされたデータを投げる</param>
     public void Write( Action<Stream> write )
     {
-      if ( !connected )
+      lock ( lockObject )
       {
-        Logger.Warn( "broken pipe" );
-        return;
-      }
-      System.Threading.Interlocked.Increment( ref this.writeCount );
-      // get current position of buffer
-      var p = writeBuffer.Position;
-      // proceed 4 for store packet length
-      writeBuffer.Position += PacketHeader.HeaderLength;
-      write( writeBuffer );
-      // mark end of packet
-      var p2 = writeBuffer.Position;
-      var length = ( int )( p2 - p );
-      // The length excludes the four header bytes themselves.
-      var size = length - PacketHeader.HeaderLength;
-      var size2 = System.Net.IPAddress.HostToNetworkOrder( size );
-      var lengthBuffer = BitConverter.GetBytes( size2 );
-      writeBuffer.Position = p;
-      writeBuffer.Write( lengthBuffer, 0, lengthBuffer.Length );
-      // Moves back to the end so the next frame follows this one.
-      writeBuffer.Position = p2;
-      var flushLength = flush();
-      if ( flushLength == 0 )
-      {
-        Logger.Debug( "write buffer length={0}", length );
-      }
-      else
-      {
-        Logger.Debug( "flush length={0}", writeBuffer.Length );
+        if ( !connected )
+        {
+          Logger.Warn( "broken pipe" );
+          return;
+        }
+        System.Threading.Interlocked.Increment( ref this.writeCount );
+        // get current position of buffer
+        var p = writeBuffer.Position;
+        // proceed 4 for store packet length
+        writeBuffer.Position += PacketHeader.HeaderLength;
+        write( writeBuffer );
+        // mark end of packet
+        var p2 = writeBuffer.Position;
+        var length = ( int )( p2 - p );
+        // The length excludes the four header bytes themselves.
+        var size = length - PacketHeader.HeaderLength;
+        var size2 = System.Net.IPAddress.HostToNetworkOrder( size );
+        var lengthBuffer = BitConverter.GetBytes( size2 );
+        writeBuffer.Position = p;
+        writeBuffer.Write( lengthBuffer, 0, lengthBuffer.Length );
+        // Moves back to the end so the next frame follows this one.
+        writeBuffer.Position = p2;
+        var flushLength = flush();
+        if ( flushLength == 0 )
+        {
+          Logger.Debug( "write buffer length={0}", length );
+        }
+        else
+        {
+          Logger.Debug( "flush length={0}", writeBuffer.Length );
+        }
       }
     }
     private int flush()
@@ -173,7 +179,14 @@ namespace Online.RPC
         // The close frame is sent under the lock so it follows any frame already written.
         if ( stream.CanWrite )
         {
-          stream.Write( closePacket, 0, closePacket.Length );
+          try
+          {
+            stream.Write( closePacket, 0, closePacket.Length );
+          }
+          catch ( Exception e )
+          {
+            Logger.Warn( "close packet not sent {0}", e.Message );
+          }
         }
         this.lastCloseReason = reason;
         this.connected = false;

@@ -27,19 +27,19 @@ public class BufferUtil {
     }
 
     /// <summary>
-    /// Only the first this.size bytes go out. The buffer is built on first use, so anything written
+    /// The whole buffer goes out, extra header bytes included. The buffer is built on first use, so anything written
     /// after that call never reaches the stream.
     /// </summary>
     public void CopyTo(Stream s) {
         var buf = this.GetBuffer();
-        s.Write(buf, 0, this.size);
+        s.Write(buf, 0, buf.Length);
     }
     /// <summary>
     /// Same as the Stream overload, for the project's own stream type.
     /// </summary>
     public void CopyTo(StreamExtention s) {
         var buf = this.GetBuffer();
-        s.Write(buf, 0, this.size);
+        s.Write(buf, 0, buf.Length);
     }
     /// <summary>
     /// A single byte with no prefix. This is the base for booleans and every enum writer.

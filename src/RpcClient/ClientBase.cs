@@ -200,7 +200,7 @@ namespace RpcClient
         /// </summary>
         protected RequestResult<T> sendRequest<T>(Define.MethodId methodId, Action<BufferUtil> fill, Func<StreamExtention, object> parse, int millsecondsTimeout)
         {
-            var packetId = Interlocked.Increment(ref sequenceId);
+            var packetId = Interlocked.Increment(ref sequenceId) & 0xFFFF;
             if(reserveResponse.TryAdd(packetId, parse) == false)
             {
                 bug("fail reserveResponse.TryAdd");

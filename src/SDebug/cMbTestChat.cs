@@ -15,12 +15,13 @@ namespace Samurai.SDebug
 		/// <summary>
 		/// Sized from the screen at creation; later resolution changes are not followed.
 		/// </summary>
-		private Rect m_WindowRect = new Rect(32.0f, 32.0f, Screen.width - 64, Screen.height - 64);
+		private Rect m_WindowRect;
 		private string m_TextField = string.Empty;
 
 		///	初期化
 		private void Awake()
 		{
+			this.m_WindowRect = new Rect(32.0f, 32.0f, Screen.width - 64, Screen.height - 64);
 			this.m_TestChat = new cTestChat();
 			// The chat coroutine starts in Awake, before any connect, and lives as long as this
 			// component.

@@ -21,7 +21,7 @@ public class ScreenCaptureManager
         yield return new WaitForSeconds(delayedMiliSec / 1000);
         // Deleting first makes the existence poll below wait for the new image, not a file left
         // from an earlier capture.
-        File.Delete(filename);
+        File.Delete(Application.persistentDataPath + "/" + filename);
         Application.CaptureScreenshot(filename);
         // CaptureScreenshot writes relative names under persistentDataPath, so that is where the
         // file appears, after the frame ends.

@@ -32,7 +32,7 @@ namespace Samurai.Security
             {
                 int keyIndex = 0;
 
-                System.UInt32[] updated_data = new System.UInt32[length / 4];
+                System.UInt32[] updated_data = new System.UInt32[(length + 3) / 4];
                 int Count = 0;
                 System.UInt32 tmp = 0;
                 int tmpShift = 0;
@@ -66,7 +66,7 @@ namespace Samurai.Security
                     tmp = 0;
                 }
 
-                byte[] converted = new byte[length];
+                byte[] converted = new byte[updated_data.Length * 4];
                 Array.Clear(converted, 0, converted.Length);
                 int s = 0;
                 foreach (System.UInt32 t in updated_data)
@@ -78,6 +78,7 @@ namespace Samurai.Security
                     s += 4;
                 }
 
+                Array.Resize(ref converted, length);
                 return converted;
             }
             catch (Exception e)

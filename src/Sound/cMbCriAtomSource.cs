@@ -398,7 +398,7 @@ namespace Samurai.Sound
 
         public bool IsPlaying
         {
-            get { return this.source.status != CriAtomSource.Status.Playing; }
+            get { return this.source.status == CriAtomSource.Status.Playing; }
         }
 
         public bool IsPlayEnd

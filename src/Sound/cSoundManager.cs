@@ -357,6 +357,7 @@ namespace Samurai.Sound
 
 				if (DLCDownloadMode && rmng.IsExistsCPKFromPathCache(data_name))
 				{
+					m_CueSheets.Remove( myCueSheet );
 					m_QueSheetIsLoadingCounter--;
 					yield break;
 				}
@@ -380,6 +381,7 @@ namespace Samurai.Sound
 
 				if (DLCDownloadMode)
 				{
+					m_CueSheets.Remove( myCueSheet );
 					m_QueSheetIsLoadingCounter--;
 					yield break;
 				}
@@ -840,8 +842,8 @@ namespace Samurai.Sound
 			foreach( cMbCriAtomSource source in m_AtomSourceList ){
 				source.AutoDestroy = true;
 
-				if( source.SceneChangeBehaviour != eSoundSourceSceneChangeBehaviour.AutoFade 
-				|| source.SceneChangeBehaviour != eSoundSourceSceneChangeBehaviour.PlayBGMNextPlay 
+				if( source.SceneChangeBehaviour == eSoundSourceSceneChangeBehaviour.AutoFade 
+				|| source.SceneChangeBehaviour == eSoundSourceSceneChangeBehaviour.PlayBGMNextPlay 
 				|| source.isAcrossScene ){
 					continue;
 				}
@@ -941,7 +943,7 @@ namespace Samurai.Sound
 		/// <param name="name">キューシート上の名称</param>
 		public cMbCriAtomSource PlayVoice(string queName, bool loop = false, string selecter = "", string selecterLabel = "")
 		{
-			cMbCriAtomSource source = Play(queName, loop, selecter, selecterLabel, m_VoiceVolume);
+			cMbCriAtomSource source = Play(queName, loop, selecter, selecterLabel, m_VoiceVolume * m_SubVoiceVolume);
 			if (source != null)
 			{
 				source.SceneChangeBehaviour = eSoundSourceSceneChangeBehaviour.PlayForcibility;
@@ -957,7 +959,7 @@ namespace Samurai.Sound
 		/// <param name="queName">キューシート上の名称</param>
 		public cMbCriAtomSource PlayVoice(string queSheetName, string queName, bool loop = false, string selecter = "", string selecterLabel = "")
 		{
-			cMbCriAtomSource source = Play( queSheetName, queName, loop, selecter, selecterLabel, m_VoiceVolume );
+			cMbCriAtomSource source = Play( queSheetName, queName, loop, selecter, selecterLabel, m_VoiceVolume * m_SubVoiceVolume );
 			if (source != null)
 			{
 				source.SceneChangeBehaviour = eSoundSourceSceneChangeBehaviour.PlayForcibility;
@@ -968,7 +970,7 @@ namespace Samurai.Sound
 
 		public cMbCriAtomSource PlayVoiceForDemo(string queSheetName, string queName, bool loop = false, string selecter = "", string selecterLabel = "")
 		{
-			cMbCriAtomSource source = Play( queSheetName, queName, loop, selecter, selecterLabel, m_VoiceVolume );
+			cMbCriAtomSource source = Play( queSheetName, queName, loop, selecter, selecterLabel, m_VoiceVolume * m_SubVoiceVolume );
 			if (source != null)
 			{
 				source.SceneChangeBehaviour = eSoundSourceSceneChangeBehaviour.PlayForcibility;

@@ -93,6 +93,8 @@ public class SwipeInputProcessing : aMb {
 		if (isPress == false)
 		{
 			isPress = true;
+			MovingDistanceXY[0] = 0;
+			MovingDistanceXY[1] = 0;
 		}
 		else
 		{
@@ -110,9 +112,9 @@ public class SwipeInputProcessing : aMb {
 	{
 		if (isPress)
 		{
-			// Stores only the latest drag delta, not the sum of the whole swipe.
-			MovingDistanceXY[0] = delta.x;
-			MovingDistanceXY[1] = delta.y;
+			// Stores the sum of the drag deltas over the whole swipe.
+			MovingDistanceXY[0] += delta.x;
+			MovingDistanceXY[1] += delta.y;
 		}
 	}
 

@@ -341,13 +341,12 @@ public class TapRecorder : MonoBehaviour
 	public void StartRecording()
 	{
 		var fullPath = ScreenCapturePath + TMP_SCREENSHOT_PATH;
-		// The directory must already exist, since GetFiles is called before CreateDirectory.
+		Directory.CreateDirectory(fullPath);
 		var files = Directory.GetFiles(fullPath);
 		foreach (var file in files) {
 		    File.SetAttributes(file, FileAttributes.Normal);
 			File.Delete(file);
 		} 
-		Directory.CreateDirectory(fullPath);
 		list = new List<TapRecord>(); // listの記録を空にする
 		watch.Start();
 		// Recording begins with the click hook; EndRecording must remove the same delegate.
@@ -444,6 +443,15 @@ public class TapRecorder : MonoBehaviour
 			}
 			if (replayTimer.Elapsed.TotalSeconds >= tapRecord.ElapsedSeconds * REPLAY_DURATION_RATIO) {
 				var rootObject = GameObject.Find("/" + tapRecord.ObjectName.Split('.')[0]);
+				if (rootObject == null) {
+					result.output = string.Format(
+						"Root game object wasn't found. Expected: {0}",
+						tapRecord.ObjectName
+					);
+					result.status = TestResultStatus.FAILED;
+					result.failed_sequence = tapSequence;
+					break;
+				}
 				var currentScale = GetCurrentScaleByResolution(rootObject);
 				// Scale correction between resolutions: a record with Scale 2/640 replayed at
 				// 2/720 gives 640/720.
@@ -517,11 +525,9 @@ public class TapRecorder : MonoBehaviour
 			{ "test_group", testCase.TestGroup },
 		};
 		testId = String.Empty;
-		// On an API failure onFinished is called with the current result, which may be null, and
-		// may later be called again at the end.
-		Action<WWW> onApiFailed = _ => {
-			if (onFinished != null) { onFinished(result);}
-		};
+		// On an API failure the run goes on to the end, where onFinished is called once with the
+		// current result, which may be null.
+		Action<WWW> onApiFailed = _ => {};
 		yield return StartCoroutine(
 			TestModel.BeginTestCase(beginTestCasePostdata, _testId => {testId = _testId;}, onApiFailed)
 		);
@@ -540,6 +546,7 @@ public class TapRecorder : MonoBehaviour
 				);
 
 				TestCaseResult fixtureResult = null;
+				if (testFixture != null)
 				yield return StartCoroutine(
 					ReplayRecords(
 						new Vector2(testFixture.DisplayWidth, testFixture.DisplayHeight), 
@@ -608,7 +615,7 @@ public class TapRecorder : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The test case stays null if the fetch fails, and it is still passed on below.
+	/// The test case stays null if the fetch fails, and the run then stops here.
 	/// </summary>
 	public IEnumerator RunTestCase(string testSuiteId, string testCaseId, Action<TestCaseResult> onFinished) {
 		// 実行するテストケースを決める
@@ -624,6 +631,7 @@ public class TapRecorder : MonoBehaviour
 				}
 			)
 		);
+		if (testCase == null) yield break;
 		yield return StartCoroutine(RunTestCase(testSuiteId, testCase, onFinished));
 	}
 }

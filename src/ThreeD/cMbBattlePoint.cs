@@ -1054,7 +1054,7 @@ namespace Samurai.ThreeD
         {
             cMbBattlePointNode node = null;
             // Successful lookups are cached by name. Misses are not cached and search again each
-            // time. A renamed node stays cached under its old name.
+            // time.
             if (m_TargetNodePool.TryGetValue(target_name, out node) == false)
             {
                 var obj = SearchObjectFromName(target_name);
@@ -1899,7 +1899,7 @@ namespace Samurai.ThreeD
                             else if (m_FreeCameraYaw < (360.0f - m_FreeCameraYawSnapMin) && m_FreeCameraYaw > (360.0f - m_FreeCameraYawSnapMax))
                             {
                                 UpdateFreeCameraParam();
-                                m_FreeCameraYaw = (m_FreeCameraYaw < (360.0f - (m_FreeCameraYawSnapMin + m_FreeCameraYawSnapMax) * 0.5f)) ? (360.0f - m_FreeCameraYawSnapMin) : (360.0f - m_FreeCameraYawSnapMax);
+                                m_FreeCameraYaw = (m_FreeCameraYaw < (360.0f - (m_FreeCameraYawSnapMin + m_FreeCameraYawSnapMax) * 0.5f)) ? (360.0f - m_FreeCameraYawSnapMax) : (360.0f - m_FreeCameraYawSnapMin);
                                 snap = true;
                             }
                             if (snap)
@@ -2078,10 +2078,11 @@ namespace Samurai.ThreeD
             {
                 return;
             }
-            // The two objects swap names. Cached entries in m_TargetNodePool keep the old
-            // name-to-node mapping.
+            // The two objects swap names. Cached entries in m_TargetNodePool are dropped so
+            // later lookups resolve the new names.
             c0.name = str1;
             c1.name = str0;
+            m_TargetNodePool.Clear();
         }
 
         /// <summary>EnemyをTargetAllの顔係に</summary>

@@ -65,8 +65,8 @@ namespace Samurai.ThreeD
         }
 
         /// <summary>
-        /// A time of zero is logged but still accepted, so each frame evaluates the curve with a
-        /// division by zero.
+        /// A time of zero is logged but still accepted; the curve is then evaluated at its end and
+        /// the run stops on the first frame.
         /// </summary>
         public void SetupZoom( float speed, AnimationCurve accel, float time, Func<Vector3, Quaternion, Vector3, Quaternion, bool> callback = null )
         {
@@ -158,6 +158,11 @@ namespace Samurai.ThreeD
             );
         }
 
+        private float curveRate()
+        {
+            return ( m_timeMax == 0 ) ? 1f : m_time / m_timeMax;
+        }
+
         public void update()
         {
             // Total time process end.
@@ -199,7 +204,7 @@ namespace Samurai.ThreeD
                     }
                 }
 
-                var speed = m_speed * m_accel.Evaluate( m_time / m_timeMax );
+                var speed = m_speed * m_accel.Evaluate( curveRate() );
 
                 // m_position adds up, so the per-frame offset grows and the camera accelerates
                 // even at a constant speed.
@@ -247,7 +252,7 @@ namespace Samurai.ThreeD
                     }
                 }
 
-                speed = m_speed * m_accel.Evaluate( m_time / m_timeMax );
+                speed = m_speed * m_accel.Evaluate( curveRate() );
 
                 m_position += ( m_targetDirection * speed );
                 m_cam.transform.position += m_position;
@@ -305,7 +310,7 @@ namespace Samurai.ThreeD
                     }
                 }
 
-                speed = m_speed * m_accel.Evaluate( m_time / m_timeMax );
+                speed = m_speed * m_accel.Evaluate( curveRate() );
 
                 // m_value adds up the degrees of yaw, and the orbit is rebuilt each frame from the
                 // start position, so the angle never drifts.

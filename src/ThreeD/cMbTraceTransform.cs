@@ -13,7 +13,10 @@ namespace Samurai.ThreeD
             set
             {
                 m_Target = value;
-                updateTransform();
+                if (m_Target != null)
+                {
+                    updateTransform();
+                }
 
             }
         }

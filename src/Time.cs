@@ -72,6 +72,7 @@ namespace Samurai{
 			}
 			set
 			{
+				if( g_Time.m_Pause == value ){ return; }
 				g_Time.m_Pause = value;
 				if( g_Time.m_Pause )
 				{
@@ -81,8 +82,7 @@ namespace Samurai{
 				}
 				else
 				{
-					// Setting Pause to false without a prior pause restores the field's initial 0,
-					// which leaves time stopped.
+					// Restores the scale saved when the pause began.
 					UnityEngine.Time.timeScale = g_Time.m_backupTimeScale;
 				}
 			}

@@ -35,7 +35,8 @@ namespace Samurai.UI {
 
 		protected virtual void initialize()
 		{
-			this.m_Progress = this.m_Rect.alpha;
+			if( this.m_Progress < 0 )
+				this.m_Progress = this.m_Rect.alpha;
 		}
 
 		//=====================================================================

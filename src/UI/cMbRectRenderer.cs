@@ -40,8 +40,8 @@ namespace Samurai.UI
       m_Triangles[1] = 1;
       m_Triangles[2] = 2;
       m_Triangles[3] = 1;
-      m_Triangles[4] = 2;
-      m_Triangles[5] = 3;
+      m_Triangles[4] = 3;
+      m_Triangles[5] = 2;
 
       m_Mesh.vertices = m_Vertices;
       m_Mesh.triangles = m_Triangles;

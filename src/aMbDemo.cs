@@ -53,10 +53,9 @@ namespace Samurai
 	
 			public override void OnDestroy()
 			{
-				if ( g_currentDemo != null )
+				if ( g_currentDemo == this )
 				{
-					// Clears the shared static whenever any demo is destroyed, not only the one it
-					// points to.
+					// Clears the shared static only when the demo it points to is destroyed.
 					g_currentDemo = null;
 				}
 			}

@@ -276,6 +276,10 @@ namespace Samurai
 						if (fileName == hotfix_mng.CacheFiles[i].name)
 						{
 							tempCachePath = System.IO.Path.Combine(path, retName);
+							if (tempCachePath == url)
+							{
+								break;
+							}
 							yield return null;
 							// Starts a nested load of the hotfix copy and waits on the m_isLoading
 							// flag that the nested run clears.

@@ -554,7 +554,7 @@ namespace Samurai
                         Debug.LogError(e.Message);
                     }
                 }
-                return true;
+                return false;
             }
             catch (Exception e)
             {

@@ -785,6 +785,8 @@ namespace Samurai {
 
 			// 初回の場合は、なにもしない.
 			if (crcs == null) {
+				Release();
+				ResourceManager.ClearExistsFromPathCache();
 				yield break;
 			}
 			

@@ -79,8 +79,8 @@ namespace Samurai
 				// first.
 				yield return null;
 
-				// The error is logged and the loop ends; the branches below still run, and they
-				// check only the type, not whether the bytes arrived.
+				// The error is logged and the loop ends; the branches below still run, and the CPK
+				// and movie ones check whether the bytes arrived.
 				if (error != null)
 				{
 					Debug.LogError(error);
@@ -146,7 +146,10 @@ namespace Samurai
 			{
 				// Writes the downloaded bytes to the loader's filename, replacing any file already
 				// there.
-				System.IO.File.WriteAllBytes(m_assetloader.filename, m_resultBytes);
+				if (m_resultBytes != null)
+				{
+					System.IO.File.WriteAllBytes(m_assetloader.filename, m_resultBytes);
+				}
 				m_isDone = true;
 				state = true;
 			}

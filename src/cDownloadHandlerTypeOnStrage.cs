@@ -380,6 +380,7 @@ namespace Samurai
 
 							// Retries when a texture is present, when the bundle is missing, or
 							// when there is an error.
+							bool isCacheLoadFailed = true;
 							if ( www2.texture != null ||  www2.assetBundle == null || www2.error != null ) 
 							{	// リトライ処理
 								Debug.LogWarning("■補填データを作成・強制リトライがはいります。");
@@ -388,6 +389,7 @@ namespace Samurai
 							}
 							else
 							{
+								isCacheLoadFailed = false;
 								www2.Permanently = permanentlyCallback();
 								cGameManager gameMgr = cScriptReferences.GetGameManager(0);
 								if (gameMgr != null)
@@ -424,7 +426,7 @@ namespace Samurai
 								}
 							}
 
-							if (cScriptReferences.GetNetworkStatusManager() != null)
+							if (isCacheLoadFailed && cScriptReferences.GetNetworkStatusManager() != null)
 							{
 								cScriptReferences.GetNetworkStatusManager().cacheLoadFailed();
 							}

@@ -47,7 +47,7 @@ namespace Samurai
         /// </summary>
         public Material Get( int n )
         {
-            if ( 0 <= n && n < Count )
+            if ( m_Materials != null && 0 <= n && n < Count )
             {
                 return m_Materials[n];
             }

@@ -120,8 +120,8 @@ public class cMbUniWebViewHelper : Samurai.aMb {
 				var build_url = protocol + "://" + url;
 
 				Uri isUrl;
-				// Only well-formed absolute URLs are opened in the external browser.
-				if (Uri.TryCreate(build_url, UriKind.Absolute, out isUrl)) {
+				// Only well-formed absolute http or https URLs are opened in the external browser.
+				if (Uri.TryCreate(build_url, UriKind.Absolute, out isUrl) && (isUrl.Scheme == Uri.UriSchemeHttp || isUrl.Scheme == Uri.UriSchemeHttps)) {
 					Application.OpenURL( build_url );
 				}
 				else {

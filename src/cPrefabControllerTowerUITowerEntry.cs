@@ -253,6 +253,7 @@ namespace Samurai
                         //入室
                         if (m_IsEntry)
                         {
+                            check = CheckEntry.NG;
                             yield return ExecuteCheckEntry(x => check = x);
 
                             switch (check)

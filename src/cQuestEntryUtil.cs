@@ -86,7 +86,7 @@ namespace Samurai
 					cDlcDownloader friendDlcDownloader = cDlcDownloader.Start( cDlcDownloader.eType.FriendSamurai );
 					if( friendDlcDownloader != null )
 					{
-						cGameManager.StartCoroutine( friendDlcDownloader.doneForFriendSamurai( friend.Samurai ) );
+						cGameManager.StartCoroutine( friendDlcDownloader.doneForFriendSamurai( pm.Player.QuestFriend.Samurai ) );
 					}
 				}
 

@@ -143,6 +143,7 @@ namespace Samurai
 			public void ChangeSort( eSamuraiSort sortType )
 			{
 				this.m_SamuraiSortComparer.SortType = sortType;
+				this.m_SamuraiSortIndex = System.Array.IndexOf( this.m_SamuraiSort, sortType );
 			}
 
 			/// <summary>

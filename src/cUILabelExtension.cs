@@ -157,6 +157,7 @@ public static class cUILabelExtension
 
                 xs.Add(fx);
                 x += NGUIText.finalSpacingX + symbol.advance * NGUIText.fontScale;
+                sb.Append(text, i, symbol.length);
                 i += symbol.length - 1;
                 curLine = 0;
                 continue;

@@ -60,7 +60,11 @@ namespace Samurai
                 // On the first call the starting object itself may match; in recursive calls only
                 // its descendants are searched.
                 if (first) return CSTransform.SearchObjectFromName(gameObject, name);
-                else return CSTransform.SearchObjectChildFromName(gameObject, name);
+                foreach (Transform child in gameObject.transform)
+                {
+                    if (child.name == name) return child.gameObject;
+                }
+                return CSTransform.SearchObjectChildFromName(gameObject, name);
             }
 
             // Every object matching the first segment is a candidate, because the remaining path

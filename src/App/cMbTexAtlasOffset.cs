@@ -111,8 +111,8 @@ namespace Samurai.App
 								
 				m_off_Scale.x  = (m_ScaleInside_X - m_ScaleInside_X * m_AntialiasingCut) * x_rev;
 				m_off_Scale.y  = (m_ScaleInside_Y - m_ScaleInside_Y * m_AntialiasingCut) * y_rev;
-				m_off_Offset.x = m_offset_pos_X + x_trans + m_ScaleInside_X * m_AntialiasingCut * 0.5f;
-				m_off_Offset.y = m_offset_pos_Y + y_trans + m_ScaleInside_Y * m_AntialiasingCut * 0.5f;
+				m_off_Offset.x = m_offset_pos_X + x_trans + m_ScaleInside_X * m_AntialiasingCut * 0.5f * x_rev;
+				m_off_Offset.y = m_offset_pos_Y + y_trans + m_ScaleInside_Y * m_AntialiasingCut * 0.5f * y_rev;
 				
 				m_limit.x = 1.0f / (float)m_Partition_X;
 				m_limit.y = 1.0f / (float)m_Partition_Y;
@@ -154,8 +154,8 @@ namespace Samurai.App
 				Scale.x  = (m_ScaleInside_X - m_ScaleInside_X * m_AntialiasingCut) * x_rev;
 				Scale.y  = (m_ScaleInside_Y - m_ScaleInside_Y * m_AntialiasingCut) * y_rev;
 				Vector2 offset;
-				offset.x = m_offset_pos_X + x_trans + m_ScaleInside_X * m_AntialiasingCut * 0.5f;
-				offset.y = m_offset_pos_Y + y_trans + m_ScaleInside_Y * m_AntialiasingCut * 0.5f;
+				offset.x = m_offset_pos_X + x_trans + m_ScaleInside_X * m_AntialiasingCut * 0.5f * x_rev;
+				offset.y = m_offset_pos_Y + y_trans + m_ScaleInside_Y * m_AntialiasingCut * 0.5f * y_rev;
 
 				// This path writes the main tile directly to the material. UpdateMaterial later
 				// overwrites it with m_off_Scale and m_off_Offset.
@@ -182,8 +182,8 @@ namespace Samurai.App
 								
 				m_off_Alpha_Scale.x  = (m_Alpha_ScaleInside_X - m_Alpha_ScaleInside_X * m_AntialiasingCut) * x_Arev;
 				m_off_Alpha_Scale.y  = (m_Alpha_ScaleInside_Y - m_Alpha_ScaleInside_Y * m_AntialiasingCut) * y_Arev;
-				m_off_Alpha_Offset.x = m_Alpha_offset_pos_X + x_Atrans + m_Alpha_ScaleInside_X * m_AntialiasingCut * 0.5f;
-				m_off_Alpha_Offset.y = m_Alpha_offset_pos_Y + y_Atrans + m_Alpha_ScaleInside_Y * m_AntialiasingCut * 0.5f;
+				m_off_Alpha_Offset.x = m_Alpha_offset_pos_X + x_Atrans + m_Alpha_ScaleInside_X * m_AntialiasingCut * 0.5f * x_Arev;
+				m_off_Alpha_Offset.y = m_Alpha_offset_pos_Y + y_Atrans + m_Alpha_ScaleInside_Y * m_AntialiasingCut * 0.5f * y_Arev;
 				
 				m_limit.x  = 1.0f / (float)m_Partition_X;
 				m_limit.y  = 1.0f / (float)m_Partition_Y;

@@ -516,6 +516,7 @@ namespace Samurai
 			cInputStream cInputStream = new cInputStream(input);
 			cRPN cRPN = new cRPN();
 			char[] array = new char[STACK_SIZE];
+			byte[] array3 = new byte[STACK_SIZE];
 			char[] array2 = new char[BUFF_SIZE];
 			uint num = 0u;
 			char c2;
@@ -555,9 +556,9 @@ namespace Samurai
 						if (cEvaluateCaliculator.isFunction(c))
 						{
 							flag4 = false;
-							// A pending sign before a function name is kept in func_code until the
-							// function token is emitted at its ')'. It then negates the function
-							// result, so "-max(1,2)" gives -2.
+							// A pending sign before a function name is kept in func_code until its
+							// '(' stores it, and the function token takes it at the matching ')'. It
+							// then negates the function result, so "-max(1,2)" gives -2.
 							if (next_code != Code_None)
 							{
 								func_code = next_code;
@@ -659,6 +660,16 @@ namespace Samurai
 										// '(' starts a new sign position, so "(-2)" is read as a
 										// signed number.
 										this.Next(cRPN, ref next_code);
+										if (num > 0u && cEvaluateCaliculator.isFunction(array[num - 1u]))
+										{
+											array3[num] = func_code;
+											func_code = Code_None;
+										}
+										else
+										{
+											array3[num] = next_code;
+											next_code = Code_None;
+										}
 										array[num++] = c;
 										if (num >= array.Length)
 										{
@@ -690,10 +701,18 @@ namespace Samurai
 											{
 												throw new ArgumentException("cEvaluateCaliculator[error]:括弧の不一致");
 											}
+											// A minus sign stored with a plain '(' negates the last
+											// token of the group, which yields the group's value.
+											byte code3 = array3[num];
+											if (code3 == Code_Minus && !(num > 0u && cEvaluateCaliculator.isFunction(array[num - 1u])))
+											{
+												cToken last = cRPN.tokens[cRPN.activeTokenCount - 2];
+												last.code = (last.code == Code_Minus) ? Code_Plus : Code_Minus;
+											}
 											// Letters directly under the matched '(' are a
 											// function name. They are popped until a non-letter or
 											// the bottom of the stack and emitted as one function
-											// token carrying func_code.
+											// token carrying the sign stored with the '('.
 											if (num > 0u)
 											{
 												c2 = array[num - 1u];
@@ -713,7 +732,7 @@ namespace Samurai
 														c2 = array[num - 1u];
 													}
 													this.Next(cRPN, ref next_code);
-													cRPN.setCodeDirect(func_code);
+													cRPN.setCodeDirect(code3);
 													func_code = Code_None;
 													cRPN.append_array(array2, num2);
 													this.Next(cRPN, ref next_code);

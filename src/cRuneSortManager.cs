@@ -122,6 +122,7 @@ namespace Samurai
 			public void ChangeSort( eRuneSort sortType )
 			{
 				this.m_SortComparer.SortType = sortType;
+				this.m_SortIndex = System.Array.IndexOf( this.m_Sort, sortType );
 			}
 
 			/// <summary>

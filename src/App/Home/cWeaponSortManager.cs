@@ -111,9 +111,8 @@ namespace Samurai.App.Home
 		/// <summary>武器ソートタイプ変更</summary>
 		public void ChangeSort( eWeaponSort sortType )
 		{
-			// Sets the type directly and leaves m_WeaponSortIndex alone, so a later step counts
-			// from the old index.
 			m_WeaponSortComparer.SortType = sortType;
+			m_WeaponSortIndex = System.Array.IndexOf( m_WeaponSort, sortType );
 		}
 
 		/// <summary>ソートの表示テキストを取得</summary>

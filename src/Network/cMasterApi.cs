@@ -18,7 +18,7 @@ namespace Samurai.Network
         public abstract void Deserialize(Dictionary<string, object> obj);
 
         /// <summary>
-        /// Writes a flat array as text. Elements are written through ToString, so `boolean` is
+        /// Writes a flat array as text. Elements are written through ToString (invariant culture), so `boolean` is
         /// needed because bool.ToString gives "True" and "False", and the lowercase form is what
         /// gets written. With `withQuot` each element is wrapped in double quotes. A null array is
         /// written as "[]".
@@ -43,7 +43,7 @@ namespace Samurai.Network
                     }
                     else
                     {
-                        json += item.ToString() + ",";
+                        json += System.Convert.ToString(item, System.Globalization.CultureInfo.InvariantCulture) + ",";
                     }
                 }
             }

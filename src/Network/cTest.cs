@@ -109,12 +109,12 @@ namespace Samurai.Network {
 			s += "\"typeUint\":" + m_typeUint + ",";
 			s += "\"typeLong\":" + m_typeLong + ",";
 			s += "\"typeUlong\":" + m_typeUlong + ",";
-			// float and double go through default string conversion, so the text depends on the
+			// float and double use the invariant culture, so the text does not follow the
 			// runtime's number formatting.
-			s += "\"typeFloat\":" + m_typeFloat + ",";
-			s += "\"typeDouble\":" + m_typeDouble + ",";
-			// typeString must be non-null here, or ToString throws.
-			s += "\"typeString\":\"" + m_typeString.ToString() + "\",";
+			s += "\"typeFloat\":" + m_typeFloat.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
+			s += "\"typeDouble\":" + m_typeDouble.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
+			// A null typeString is written as an empty string.
+			s += "\"typeString\":\"" + m_typeString + "\",";
 			// The flags passed to Serialize_Arr follow the element kind. The first flag is set
 			// only for bool arrays, the second only for string and enum arrays.
 			s += "\"typeBoolArr\":" + Serialize_Arr(m_typeBoolArr, true, false) + ",";

@@ -459,6 +459,24 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
+		/// A minus sign before a battle formula of several terms negates all of it: attack 120
+		/// less B#Guard (defence 20 plus 10) deals 90.
+		/// </summary>
+		[Fact]
+		public void MinusBeforeABattleFormulaNegatesAllOfIt()
+		{
+			using (Battle b = new Battle(SamuraiRecord(500, 120, 10), EnemyRecord(300, 20, 10), formula: "-B#Guard+ACT#Atk_"))
+			{
+				FileReader reader = new FileReader(new Dictionary<string, byte[]> { { "BattleFormula", new Record().S32(1).Str("Guard").Str("TGT#Def_+10").Bytes } });
+				cGameManager.GetInstance().ParamManager.BattleFormulaCalculator.load(reader);
+				b.Random.Roll = 50;
+				b.Attack();
+
+				Assert.Equal(90, b.Calc.Damage[0]);
+			}
+		}
+
+		/// <summary>
 		/// On a device whose culture writes a decimal comma, the fire rate 1.5 still counts as 1.5:
 		/// a fire attack on an enemy that takes 150 % from fire deals 150.
 		/// </summary>

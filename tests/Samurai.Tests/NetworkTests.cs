@@ -117,5 +117,18 @@ namespace Samurai.Tests
 				Assert.Equal(cApiSpaWashResponse.eCode.SpaAlreadyWashed, ((cApiSpaWashResponse)request.getResponseData()).code);
 			}
 		}
+
+		[Fact]
+		public void BlankReplyIsAnError()
+		{
+			using (LocalServer server = new LocalServer(" "))
+			{
+				cNetworkManager manager = Manager(server);
+				cNetworkRequest request = manager.request(new cApiSpaWashRequest(), true);
+				Run(manager, request);
+
+				Assert.True(request.isError);
+			}
+		}
 	}
 }

@@ -162,9 +162,9 @@ namespace Samurai.App
 						// スキル経験値の計算
 						string expression = ConstData.CommandExpExpression;
 						expression = expression.Replace("ST_CommandExp", totalCommandExp.ToString());
-						expression = expression.Replace("SC_IDBonus", ConstData.getCommandIDBonus(bIdMatch).ToString());
-						expression = expression.Replace("SC_CommandElementBonus", ConstData.getCommandElementBonus(bElementMatch).ToString());
-						expression = expression.Replace("SC_CommandAttackTypeBonus", ConstData.getCommandTypeBonus(bAttackTypeMatch).ToString());
+						expression = expression.Replace("SC_IDBonus", ConstData.getCommandIDBonus(bIdMatch).ToString(System.Globalization.CultureInfo.InvariantCulture));
+						expression = expression.Replace("SC_CommandElementBonus", ConstData.getCommandElementBonus(bElementMatch).ToString(System.Globalization.CultureInfo.InvariantCulture));
+						expression = expression.Replace("SC_CommandAttackTypeBonus", ConstData.getCommandTypeBonus(bAttackTypeMatch).ToString(System.Globalization.CultureInfo.InvariantCulture));
 						// The rarity bonus table is indexed by the feed's rarity, so it must have
 						// an entry for every rarity value.
 						expression = expression.Replace("ST_RarityBonus", ConstData.CommandExpRarityBonus[(int)feedSamurai.Rare].ToString());
@@ -234,8 +234,8 @@ namespace Samurai.App
 					string expression = ConstData.CostExpression1;
 					expression = expression.Replace("ST_BaseCost",compositeCost.ToString());
 					expression = expression.Replace("ST_Exp",feedSamurai.Exp.ToString());
-					expression = expression.Replace("SC_ElementBonus", elementBonus.ToString());
-					expression = expression.Replace("SC_WeaponBonus", weaponBonus.ToString());
+					expression = expression.Replace("SC_ElementBonus", elementBonus.ToString(System.Globalization.CultureInfo.InvariantCulture));
+					expression = expression.Replace("SC_WeaponBonus", weaponBonus.ToString(System.Globalization.CultureInfo.InvariantCulture));
 					cost += cMath.EvaluateInteger(expression);
 					break;
 				}
@@ -263,7 +263,7 @@ namespace Samurai.App
 					float elementBonus = ConstData.getElementBonus(mySamuraiData.Element == feedSamurai.Element);
 					string expression = ConstData.CostExpression2;
 					expression = expression.Replace("ST_BaseCost",compositeCost.ToString());
-					expression = expression.Replace("SC_ElementBonus", elementBonus.ToString());
+					expression = expression.Replace("SC_ElementBonus", elementBonus.ToString(System.Globalization.CultureInfo.InvariantCulture));
 					cost += cMath.EvaluateInteger(expression);
 					break;
 				}
@@ -1311,8 +1311,8 @@ namespace Samurai.App
 					string expression = ConstData.ExpExpression;
 					expression = expression.Replace("ST_BaseExp", feedSamurai.Data.BaseExp.ToString());
 					expression = expression.Replace("ST_Exp", exp2.ToString());
-					expression = expression.Replace("SC_ElementBonus", elementBonus.ToString());
-					expression = expression.Replace("SC_WeaponBonus", weaponBonus.ToString());
+					expression = expression.Replace("SC_ElementBonus", elementBonus.ToString(System.Globalization.CultureInfo.InvariantCulture));
+					expression = expression.Replace("SC_WeaponBonus", weaponBonus.ToString(System.Globalization.CultureInfo.InvariantCulture));
 					return cMath.EvaluateInteger(expression);
 				}
 				else{

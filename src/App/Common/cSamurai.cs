@@ -3247,14 +3247,14 @@ namespace Samurai.App.Common
 					break;
 			}
 			// The stat formula is a text template from the constants table. Each SS_ placeholder
-			// is replaced with the number's ToString text, so the evaluated expression depends on
-			// how those numbers print.
+			// is replaced with the number's text; the fractional ones are written in the invariant
+			// culture, as the evaluator reads them.
 			var ceq = ConstData.ParamExpression;
 			ceq = ceq.Replace("SS_Param", param.ToString());
-			ceq = ceq.Replace("SS_GrowValue", growMag.ToString());
-			ceq = ceq.Replace("SS_PartsBonus", partsMag.ToString());
+			ceq = ceq.Replace("SS_GrowValue", growMag.ToString(System.Globalization.CultureInfo.InvariantCulture));
+			ceq = ceq.Replace("SS_PartsBonus", partsMag.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			ceq = ceq.Replace("SS_EquipItemParam", equip_item_param.ToString());
-			ceq = ceq.Replace("SS_TypeMag", type_mag.ToString());
+			ceq = ceq.Replace("SS_TypeMag", type_mag.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			// 丸めはしないでおく
 			return (float)cMath.Evaluate(ceq) + additive;
 		}

@@ -21,11 +21,11 @@ public class ScreenCaptureManager
         yield return new WaitForSeconds(delayedMiliSec / 1000);
         // Deleting first makes the existence poll below wait for the new image, not a file left
         // from an earlier capture.
-        File.Delete(Application.persistentDataPath + "/" + filename);
+        string actualImagePath = Application.persistentDataPath + "/" + filename;
+        File.Delete(actualImagePath);
         Application.CaptureScreenshot(filename);
         // CaptureScreenshot writes relative names under persistentDataPath, so that is where the
         // file appears, after the frame ends.
-        string actualImagePath = Application.persistentDataPath + "/" + filename;
         while (!File.Exists(actualImagePath)) {
             yield return new WaitForEndOfFrame();
         }

@@ -60,10 +60,8 @@ namespace Samurai
                 // On the first call the starting object itself may match; in recursive calls only
                 // its descendants are searched.
                 if (first) return CSTransform.SearchObjectFromName(gameObject, name);
-                foreach (Transform child in gameObject.transform)
-                {
-                    if (child.name == name) return child.gameObject;
-                }
+                Transform child = gameObject.transform.Find(name);
+                if (child != null) return child.gameObject;
                 return CSTransform.SearchObjectChildFromName(gameObject, name);
             }
 

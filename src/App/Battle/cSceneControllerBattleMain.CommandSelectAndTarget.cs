@@ -178,43 +178,43 @@ namespace Samurai.App.Battle
             {
                 if (m_BattleDemo.Enemy[i] != null)
                 {
-                    cPrefabControllerBattleUIEnemyStatus s = m_UIMain.GetEnemyStatus(i);
+                    cPrefabControllerBattleUIEnemyStatus enemyStatus = m_UIMain.GetEnemyStatus(i);
 
                     cEnemy enemy = m_BattleCalc.Enemy[i];
                     // A slot can have an actor object but no calculation entry, or a dead enemy.
                     // Its panel is hidden either way.
                     if (enemy == null)
                     {
-                        s.Hide(0.0f);
+                        enemyStatus.Hide(0.0f);
                         continue;
                     }
 
                     if (enemy.IsDead)
                     {
                         // 死んでる敵には表示しない.
-                        s.Hide(0.0f);
+                        enemyStatus.Hide(0.0f);
                         continue;
                     }
 
                     if (flag)
                     {
-                        s.Show(0.0f);
+                        enemyStatus.Show(0.0f);
 
                         // 表示状態異常がなければ自身のアイコンを表示しない
-                        if (!s.ExistEnemyBattleStatus())
+                        if (!enemyStatus.ExistEnemyBattleStatus())
                         {
-                            s.HideBattleStatusIcon();
+                            enemyStatus.HideBattleStatusIcon();
                         }
                     }
                     else
                     {
-                        s.Hide(0.0f);
+                        enemyStatus.Hide(0.0f);
                     }
                 }
                 else
                 {
-                    cPrefabControllerBattleUIEnemyStatus s = m_UIMain.GetEnemyStatus(i);
-                    if (s != null) s.Hide(0.0f);
+                    cPrefabControllerBattleUIEnemyStatus enemyStatus = m_UIMain.GetEnemyStatus(i);
+                    if (enemyStatus != null) enemyStatus.Hide(0.0f);
                 }
             }
         }
@@ -230,8 +230,8 @@ namespace Samurai.App.Battle
                 // Slots without an enemy object are skipped, so only panels that belong to a live
                 // object are polled.
                 if (m_BattleDemo.Enemy[i] == null) continue;
-                cPrefabControllerBattleUIEnemyStatus s = m_UIMain.GetEnemyStatus(i);
-                if (s.isPlayingGauge()) return true;
+                cPrefabControllerBattleUIEnemyStatus enemyStatus = m_UIMain.GetEnemyStatus(i);
+                if (enemyStatus.isPlayingGauge()) return true;
             }
 
             return false;
@@ -1169,13 +1169,13 @@ namespace Samurai.App.Battle
         {
             for (int i = 0; i < 5; ++i)
             {
-                cPrefabControllerBattleUIEnemyStatus s = m_UIMain.GetEnemyStatus(i);
-                if (s == null) continue;
-                s.SetWeak(false);
-                s.SetInvailed(false);
-                s.SetResist(false);
-                s.SetAbsorb(false);
-                s.SetReflection(false);
+                cPrefabControllerBattleUIEnemyStatus enemyStatus = m_UIMain.GetEnemyStatus(i);
+                if (enemyStatus == null) continue;
+                enemyStatus.SetWeak(false);
+                enemyStatus.SetInvailed(false);
+                enemyStatus.SetResist(false);
+                enemyStatus.SetAbsorb(false);
+                enemyStatus.SetReflection(false);
             }
         }
 
@@ -1286,9 +1286,9 @@ namespace Samurai.App.Battle
                 }
                 else
                 {
-                    Vector3 v = dummy_object.transform.localPosition;
-                    v.y = LOOKAT_POS_HEIGHT;
-                    dummy_object.transform.localPosition = v;
+                    Vector3 dummyPosition = dummy_object.transform.localPosition;
+                    dummyPosition.y = LOOKAT_POS_HEIGHT;
+                    dummy_object.transform.localPosition = dummyPosition;
                 }
 
                 return dummy_object;

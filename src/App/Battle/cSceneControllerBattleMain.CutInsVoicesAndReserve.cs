@@ -812,12 +812,12 @@ namespace Samurai.App.Battle
 				}
 				
 				bool invalid = false;
-				foreach (cBattleStatus bs in samurai.BattleStatus)
+				foreach (cBattleStatus battleStatus in samurai.BattleStatus)
 				{
-					if (bs.Data.ID == eBattleStatus.Incapacitate ||
-						bs.Data.ID == eBattleStatus.Confuse ||
-						bs.Data.ID == eBattleStatus.Fear ||
-						bs.Data.ID == eBattleStatus.Angry
+					if (battleStatus.Data.ID == eBattleStatus.Incapacitate ||
+						battleStatus.Data.ID == eBattleStatus.Confuse ||
+						battleStatus.Data.ID == eBattleStatus.Fear ||
+						battleStatus.Data.ID == eBattleStatus.Angry
 					) {
 						invalid = true;
 						break;
@@ -841,8 +841,8 @@ namespace Samurai.App.Battle
 		/// </summary>
 		private bool checkRePreloadAllAttack()
 		{
-			int count;
-			ArrayList allSamuraiList = m_Player.Deck.getSamuraiListEnableAllAttack(out count);
+			int lead;
+			ArrayList allSamuraiList = m_Player.Deck.getSamuraiListEnableAllAttack(out lead);
 			cSamurai[] arrSamurai = m_UIMain.getPreloadSamurai();
 			
 			if(arrSamurai.Length <= 0){
@@ -880,8 +880,8 @@ namespace Samurai.App.Battle
 				if( null == skill ) continue;
 				
 				int i;
-				cBaseSamuraiSkill2Data.sTermUnit uv 		= skill.Data.TargetUnit;
-				switch( uv.Range )
+				cBaseSamuraiSkill2Data.sTermUnit targetUnit 		= skill.Data.TargetUnit;
+				switch( targetUnit.Range )
 				{
 				case eAttackRange.PartyAll:
 					// Deck indices 0-6 cover the four battle slots and the three reserves, so a

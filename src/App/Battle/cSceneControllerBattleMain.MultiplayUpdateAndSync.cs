@@ -975,11 +975,11 @@ namespace Samurai.App.Battle
 			int	duplicate	= -1;
 			for (int i = 0; i < m_MultiBattlePointStatus[index].m_Status.Count; i++)
 			{
-				cBattleStatus	tmp = m_MultiBattlePointStatus[index].m_Status[i] as cBattleStatus;
-				if( tmp==null ){
+				cBattleStatus	existing = m_MultiBattlePointStatus[index].m_Status[i] as cBattleStatus;
+				if( existing==null ){
 					continue;
 				}
-				if (tmp.Name == status.Name){//同じor上書き効果
+				if (existing.Name == status.Name){//同じor上書き効果
 					duplicate = i;
 					break;
 				}
@@ -997,14 +997,14 @@ namespace Samurai.App.Battle
 				// 予約中ならチェックする
 				if( m_isReserveCommandMulti ){
 					// 強制解除状態をチェック
-					cCommandActionData	tmp	= cGameManager.GetInstance().ParamManager.getCommandActionData(m_ReserveCommandDataMulti.ID);
+					cCommandActionData	reservedCommand	= cGameManager.GetInstance().ParamManager.getCommandActionData(m_ReserveCommandDataMulti.ID);
 					// A status that blocks acting, or bans the attack type of the reserved
 					// command, would make that command invalid, so it is dropped.
 					if( status.ID==eBattleStatus.Incapacitate
 					||	status.ID==eBattleStatus.Confuse
 					||	status.ID==eBattleStatus.Angry
-					||	(status.ID==eBattleStatus.Ban_Physical && tmp.AttackType==eAttackType.Physical)
-					||	(status.ID==eBattleStatus.Ban_Magic && tmp.AttackType==eAttackType.Magic)
+					||	(status.ID==eBattleStatus.Ban_Physical && reservedCommand.AttackType==eAttackType.Physical)
+					||	(status.ID==eBattleStatus.Ban_Magic && reservedCommand.AttackType==eAttackType.Magic)
 					){
 						cancelReservedCommand();
 					}

@@ -15,14 +15,14 @@ namespace Samurai.App.Battle {
 		/// Samuraiにかかっている状態を解除する
 		/// </summary>
 		private void clearBattleStatusPlayer(int ActorIndex , Samurai.App.Common.eBattleStatus target_status) {
-			ArrayList list = m_MultiBattlePointStatus[ActorIndex].m_Status;
-			if ( list != null ) {
+			ArrayList statusList = m_MultiBattlePointStatus[ActorIndex].m_Status;
+			if ( statusList != null ) {
 				// Walks backwards so RemoveAt does not shift entries that are still to be checked;
 				// every matching entry is removed, not just the first.
-				for ( int i = list.Count - 1; i >= 0; --i ) {
-					Common.cBattleStatus cur_status = list[i] as Common.cBattleStatus;
+				for ( int i = statusList.Count - 1; i >= 0; --i ) {
+					Common.cBattleStatus cur_status = statusList[i] as Common.cBattleStatus;
 					if ( cur_status != null && cur_status.ID == target_status ) {
-						list.RemoveAt( i );
+						statusList.RemoveAt( i );
 					}
 				}
 			}
@@ -340,22 +340,22 @@ namespace Samurai.App.Battle {
 					} else {
 						m_PvpMain.UpdateActorStatus();
 						for( int i = 0, imax = this.m_PvpMain.PlayerDeck.SamuraiMax; i < imax; ++i ) {
-							Common.cSamurai sam = this.m_PvpMain.PlayerDeck.Samurai[i];
-							if( sam == null ) continue;
-							if( sam.IsDead ) continue;
-							if( !sam.PickReflexWall ) continue;
+							Common.cSamurai samurai = this.m_PvpMain.PlayerDeck.Samurai[i];
+							if( samurai == null ) continue;
+							if( samurai.IsDead ) continue;
+							if( !samurai.PickReflexWall ) continue;
 
 							this.BattleDemo.Samurai[i].DisplayErasePositiveStatusEffect();
-							sam.PickReflexWall = false;
+							samurai.PickReflexWall = false;
 						}
 						for( int i = 0, imax = this.m_PvpMain.RivalDeck.SamuraiMax; i < imax; ++i ) {
-							Common.cSamurai sam = this.m_PvpMain.RivalDeck.Samurai[i];
-							if( sam == null ) continue;
-							if( sam.IsDead ) continue;
-							if( !sam.PickReflexWall ) continue;
+							Common.cSamurai samurai = this.m_PvpMain.RivalDeck.Samurai[i];
+							if( samurai == null ) continue;
+							if( samurai.IsDead ) continue;
+							if( !samurai.PickReflexWall ) continue;
 
 							this.BattleDemo.RivalSamurai[i].DisplayErasePositiveStatusEffect();
-							sam.PickReflexWall = false;
+							samurai.PickReflexWall = false;
 						}
 						// An approved attack series goes straight back to Dequeue for the next
 						// hit, skipping AfterAction and its MP gain and poison ticks.
@@ -420,8 +420,8 @@ namespace Samurai.App.Battle {
 						m_ShowPVPJudgement = true;
 						this.nonApplyFFMode();
 						// checkTimeOver decides between TimeOver and the normal judgement wait.
-						bool doraw = m_PvpMain.checkTimeOver();
-						this.m_PvpState = doraw ? ePvpState.TimeOver : ePvpState.JudgeWait;
+						bool isTimeOver = m_PvpMain.checkTimeOver();
+						this.m_PvpState = isTimeOver ? ePvpState.TimeOver : ePvpState.JudgeWait;
 					}
 					break;
 				case ePvpState.JudgeWait:
@@ -579,20 +579,20 @@ namespace Samurai.App.Battle {
 				UIOrderItem = m_UIMain.GetSamuraiOrderPvp( i );
 				if( UIOrderItem != null ) {
 					if( i < 4) {
-						Common.cSamurai raw = m_PvpMain.PlayerDeck.getSamurai(i);
-						if( raw != null ) {
-							UIOrderItem.SetSamurai(raw);
+						Common.cSamurai samurai = m_PvpMain.PlayerDeck.getSamurai(i);
+						if( samurai != null ) {
+							UIOrderItem.SetSamurai(samurai);
 							UIOrderItem.Order = i;
-							UIOrderItem.SetElement( raw.Element );
+							UIOrderItem.SetElement( samurai.Element );
 						}
 					} else {
 						int rivalIndex = i - 4;
 
-						Common.cSamurai raw = m_PvpMain.RivalDeck.getSamurai( rivalIndex );
-						if( raw != null ) {
-							UIOrderItem.SetSamurai( raw );
+						Common.cSamurai samurai = m_PvpMain.RivalDeck.getSamurai( rivalIndex );
+						if( samurai != null ) {
+							UIOrderItem.SetSamurai( samurai );
 							UIOrderItem.Order = rivalIndex;
-							UIOrderItem.SetElement( raw.Element );
+							UIOrderItem.SetElement( samurai.Element );
 						}
 					}
 				}
@@ -644,26 +644,26 @@ namespace Samurai.App.Battle {
 
 			int actorIndex = m_BattleCalc.ActorIndex;
 			if( m_BattleCalc.ActorSide == eActorSide.Enemy ) {
-				Common.cSamurai raw = m_PvpMain.RivalDeck.getSamurai(actorIndex);
+				Common.cSamurai samurai = m_PvpMain.RivalDeck.getSamurai(actorIndex);
 				// getSamurai is dereferenced without a null check, so the acting index must always
 				// hold a samurai.
-				if( raw.checkBattleStatusConfuse() ) {
+				if( samurai.checkBattleStatusConfuse() ) {
 					m_BattleDemo.RivalSamurai[actorIndex].DisplayConfusionEffect();
 				}
 			} else {
-				Common.cSamurai raw = m_PvpMain.PlayerDeck.getSamurai(actorIndex);
-				if( raw.checkBattleStatusConfuse() ) {
+				Common.cSamurai samurai = m_PvpMain.PlayerDeck.getSamurai(actorIndex);
+				if( samurai.checkBattleStatusConfuse() ) {
 					m_BattleDemo.Samurai[actorIndex].DisplayConfusionEffect();
 				}
 			}
 			if( m_BattleCalc.ActorSide == eActorSide.Enemy ) {
-				Common.cSamurai raw = m_PvpMain.RivalDeck.getSamurai(actorIndex);
-				if( raw.checkBattleStatusAngry() ) {
+				Common.cSamurai samurai = m_PvpMain.RivalDeck.getSamurai(actorIndex);
+				if( samurai.checkBattleStatusAngry() ) {
 					m_BattleDemo.RivalSamurai[actorIndex].DisplayFuryEffect();
 				}
 			} else {
-				Common.cSamurai raw = m_PvpMain.PlayerDeck.getSamurai(actorIndex);
-				if( raw.checkBattleStatusAngry() ) {
+				Common.cSamurai samurai = m_PvpMain.PlayerDeck.getSamurai(actorIndex);
+				if( samurai.checkBattleStatusAngry() ) {
 					m_BattleDemo.Samurai[actorIndex].DisplayFuryEffect();
 				}
 			}
@@ -705,8 +705,8 @@ namespace Samurai.App.Battle {
 						// Skills marked SimpleCutIn are skipped here and do not advance Variation.
 						if( data.SimpleCutIn ) continue;
 
-						foreach( eSkillTiming tim in timing ) {
-							if( data.TimingTrigger == tim ) {
+						foreach( eSkillTiming skillTiming in timing ) {
+							if( data.TimingTrigger == skillTiming ) {
 								this.RequestSamuraiSkillEffectPvP( Variation, m_PopItem.ActorIndex, m_PopItem.ActorIndex, m_PopItem.TargetIndex, data, is_player, is_player );
 								break;
 							}
@@ -718,17 +718,17 @@ namespace Samurai.App.Battle {
 
 				//プレイヤー側
 				for( int i = 0; i < 4; ++i ) {
-					cSamuraiActionCondition cond = m_PopItem.PlayerCondition[i];
-					if( cond == null ) continue;
-					foreach( eSamuraiSkill ID in cond.SamuraiSkillList ) {
+					cSamuraiActionCondition condition = m_PopItem.PlayerCondition[i];
+					if( condition == null ) continue;
+					foreach( eSamuraiSkill ID in condition.SamuraiSkillList ) {
 						if( ID == eSamuraiSkill.None ) {
 							continue;
 						}
 						cSamuraiSkillData data = ParamManager.getSamuraiSkillData( ID );
 						if( data.SimpleCutIn ) continue;
 
-						foreach( eSkillTiming tim in timing ) {
-							if( data.TimingTrigger == tim ) {
+						foreach( eSkillTiming skillTiming in timing ) {
+							if( data.TimingTrigger == skillTiming ) {
 								this.RequestSamuraiSkillEffectPvP( Variation, i, m_PopItem.ActorIndex, m_PopItem.TargetIndex, data, true, is_player );
 								break;
 							}
@@ -740,17 +740,17 @@ namespace Samurai.App.Battle {
 
 				//エネミー側
 				for( int i = 0; i < 4; ++i ) {
-					cSamuraiActionCondition cond = m_PopItem.RivalCondition[i];
-					if( cond == null ) continue;
-					foreach( eSamuraiSkill ID in cond.SamuraiSkillList ) {
+					cSamuraiActionCondition condition = m_PopItem.RivalCondition[i];
+					if( condition == null ) continue;
+					foreach( eSamuraiSkill ID in condition.SamuraiSkillList ) {
 						if( ID == eSamuraiSkill.None ) {
 							continue;
 						}
 						cSamuraiSkillData data = ParamManager.getSamuraiSkillData( ID );
 						if( data.SimpleCutIn ) continue;
 
-						foreach( eSkillTiming tim in timing ) {
-							if( data.TimingTrigger == tim ) {
+						foreach( eSkillTiming skillTiming in timing ) {
+							if( data.TimingTrigger == skillTiming ) {
 								this.RequestSamuraiSkillEffectPvP( Variation, i, m_PopItem.ActorIndex, m_PopItem.TargetIndex, data, false, is_player );
 								break;
 							}
@@ -762,15 +762,15 @@ namespace Samurai.App.Battle {
 
 				//援護スキル（ターゲットスキル）
 				for( int i = 0, imax = m_PopItem.PvpSupportSkillQueueList.Count; i < imax; ++i ) {
-					cPvpSupportSkillQueue cur = (cPvpSupportSkillQueue)m_PopItem.PvpSupportSkillQueueList[i];
-					cSamuraiSkillData data = ParamManager.getSamuraiSkillData( cur.SamuraiSkill );
+					cPvpSupportSkillQueue supportSkill = (cPvpSupportSkillQueue)m_PopItem.PvpSupportSkillQueueList[i];
+					cSamuraiSkillData data = ParamManager.getSamuraiSkillData( supportSkill.SamuraiSkill );
 					if( data.SimpleCutIn ) continue;
 
 					// Support skills have no break after a match and never advance Variation, so
 					// all support requests share the current value.
-					foreach( eSkillTiming tim in timing ) {
-						if( data.TimingTrigger == tim ) {
-							this.RequestSamuraiSkillEffectPvP( Variation, cur.ActorIndex, m_PopItem.ActorIndex, m_PopItem.TargetIndex, data, (cur.ActorSide == eActorSide.Player), is_player );
+					foreach( eSkillTiming skillTiming in timing ) {
+						if( data.TimingTrigger == skillTiming ) {
+							this.RequestSamuraiSkillEffectPvP( Variation, supportSkill.ActorIndex, m_PopItem.ActorIndex, m_PopItem.TargetIndex, data, (supportSkill.ActorSide == eActorSide.Player), is_player );
 						}
 					}
 				}

@@ -234,10 +234,10 @@ namespace Samurai.App.Battle
 
                 if (cFieldAssetCache.exists())
                 {
-                    cFieldAssetCache s = cFieldAssetCache.get();
-                    if (s != null && s.Cached)
+                    cFieldAssetCache cache = cFieldAssetCache.get();
+                    if (cache != null && cache.Cached)
                     {
-                        return s.loadDemoCommonEnd;
+                        return cache.loadDemoCommonEnd;
                     }
                 }
 
@@ -259,10 +259,10 @@ namespace Samurai.App.Battle
 
                 if (cFieldAssetCache.exists())
                 {
-                    cFieldAssetCache s = cFieldAssetCache.get();
-                    if (s != null && s.Cached)
+                    cFieldAssetCache cache = cFieldAssetCache.get();
+                    if (cache != null && cache.Cached)
                     {
-                        return s.loadDemoMainSamuraiEnd;
+                        return cache.loadDemoMainSamuraiEnd;
                     }
                 }
 
@@ -281,10 +281,10 @@ namespace Samurai.App.Battle
 
                 if (cFieldAssetCache.exists())
                 {
-                    cFieldAssetCache s = cFieldAssetCache.get();
-                    if (s != null && s.Cached)
+                    cFieldAssetCache cache = cFieldAssetCache.get();
+                    if (cache != null && cache.Cached)
                     {
-                        return s.loadDemoEnd;
+                        return cache.loadDemoEnd;
                     }
                 }
 
@@ -694,35 +694,35 @@ namespace Samurai.App.Battle
 
         private string getBgmNameSolo()
         {
-            string ret = null;
+            string bgmName = null;
             if (m_BossFlag)
             {
-                ret = this.m_BossBGMName;
+                bgmName = this.m_BossBGMName;
             }
             else if (m_RandomEncountFlag)
             {
-                ret = this.m_ZakoBGMName;
+                bgmName = this.m_ZakoBGMName;
             }
             else
             {
-                ret = this.m_SymbolBGMName;
+                bgmName = this.m_SymbolBGMName;
             }
-            return ret;
+            return bgmName;
         }
 
         private string getBgmNameMulti()
         {
-            string ret = null;
+            string bgmName = null;
 
             if (m_BossFlag)
             {
-                ret = "BGM_0032";
+                bgmName = "BGM_0032";
             }
             else
             {
-                ret = "BGM_0031";
+                bgmName = "BGM_0031";
             }
-            return ret;
+            return bgmName;
         }
 
         private string getBgmNamePVPStandard()

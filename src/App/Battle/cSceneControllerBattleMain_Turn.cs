@@ -463,25 +463,25 @@ namespace Samurai.App.Battle
 		/// </summary>
 		private List<cSamurai> getSkillTargetSamurai( eAttackRange range, cSamurai owner, bool ownerIsSamurai )
 		{
-			List<cSamurai> list = new List<cSamurai>();
+			List<cSamurai> targets = new List<cSamurai>();
 			switch( range )
 			{
 			case eAttackRange.PartySingle:
 				if( ownerIsSamurai )
 				{
 					cSamurai single = ( m_BattleCalc.ActorSide == eActorSide.Player ) ? m_BattleCalc.getActorSamurai() : m_BattleCalc.getTargetSamurai();
-					if( single != null ) list.Add( single );
+					if( single != null ) targets.Add( single );
 				}
 				break;
 			case eAttackRange.EnemySingle:
 				if( !ownerIsSamurai )
 				{
 					cSamurai single = ( m_BattleCalc.ActorSide == eActorSide.Player ) ? m_BattleCalc.getActorSamurai() : m_BattleCalc.getTargetSamurai();
-					if( single != null ) list.Add( single );
+					if( single != null ) targets.Add( single );
 				}
 				break;
 			case eAttackRange.Myself:
-				if( ownerIsSamurai && owner != null ) list.Add( owner );
+				if( ownerIsSamurai && owner != null ) targets.Add( owner );
 				break;
 			case eAttackRange.PartyAll:
 			case eAttackRange.PartyWithoutMyself:
@@ -491,7 +491,7 @@ namespace Samurai.App.Battle
 					cSamurai samurai = m_Player.Deck.getSamurai( i );
 					if( samurai == null ) continue;
 					if( range == eAttackRange.PartyWithoutMyself && samurai == owner ) continue;
-					list.Add( samurai );
+					targets.Add( samurai );
 				}
 				break;
 			case eAttackRange.EnemyAll:
@@ -499,11 +499,11 @@ namespace Samurai.App.Battle
 				for( int i = 0; i < Constants.DECK_MAX_MAIN; i++ )
 				{
 					cSamurai samurai = m_Player.Deck.getSamurai( i );
-					if( samurai != null ) list.Add( samurai );
+					if( samurai != null ) targets.Add( samurai );
 				}
 				break;
 			}
-			return list;
+			return targets;
 		}
 
 		/// <summary>
@@ -511,25 +511,25 @@ namespace Samurai.App.Battle
 		/// </summary>
 		private List<cEnemy> getSkillTargetEnemy( eAttackRange range, cEnemy owner, bool ownerIsSamurai )
 		{
-			List<cEnemy> list = new List<cEnemy>();
+			List<cEnemy> targets = new List<cEnemy>();
 			switch( range )
 			{
 			case eAttackRange.EnemySingle:
 				if( ownerIsSamurai )
 				{
 					cEnemy single = ( m_BattleCalc.ActorSide == eActorSide.Enemy ) ? m_BattleCalc.getActorEnemy() : m_BattleCalc.getTargetEnemy();
-					if( single != null ) list.Add( single );
+					if( single != null ) targets.Add( single );
 				}
 				break;
 			case eAttackRange.PartySingle:
 				if( !ownerIsSamurai )
 				{
 					cEnemy single = ( m_BattleCalc.ActorSide == eActorSide.Enemy ) ? m_BattleCalc.getActorEnemy() : m_BattleCalc.getTargetEnemy();
-					if( single != null ) list.Add( single );
+					if( single != null ) targets.Add( single );
 				}
 				break;
 			case eAttackRange.Myself:
-				if( !ownerIsSamurai && owner != null ) list.Add( owner );
+				if( !ownerIsSamurai && owner != null ) targets.Add( owner );
 				break;
 			case eAttackRange.EnemyAll:
 				if( !ownerIsSamurai )
@@ -538,7 +538,7 @@ namespace Samurai.App.Battle
 				}
 				foreach( cEnemy enemy in m_BattleCalc.Enemy )
 				{
-					if( enemy != null ) list.Add( enemy );
+					if( enemy != null ) targets.Add( enemy );
 				}
 				break;
 			case eAttackRange.PartyAll:
@@ -548,11 +548,11 @@ namespace Samurai.App.Battle
 				{
 					if( enemy == null ) continue;
 					if( range == eAttackRange.PartyWithoutMyself && enemy == owner ) continue;
-					list.Add( enemy );
+					targets.Add( enemy );
 				}
 				break;
 			}
-			return list;
+			return targets;
 		}
 
 		/// <summary>

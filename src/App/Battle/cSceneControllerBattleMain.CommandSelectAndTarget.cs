@@ -1374,18 +1374,18 @@ namespace Samurai.App.Battle
 
             cKunoichi kunoichi = m_Player.Kunoichi;
             int lead;
-            ArrayList array = m_Player.Deck.getSamuraiListEnableAllAttack(out lead);
+            ArrayList samuraiList = m_Player.Deck.getSamuraiListEnableAllAttack(out lead);
 
             // 全体攻撃で必要なオブジェクトを先に読み込む.
             if (prepre)
             {
                 // When prepre is true, the kunoichi is not passed, so only the samurai assets are
                 // loaded early.
-                yield return cGameManager.StartCoroutine(m_UIMain.PrePreloadAllAttackCutIn(array, BattleDemo.Samurai[lead]));
+                yield return cGameManager.StartCoroutine(m_UIMain.PrePreloadAllAttackCutIn(samuraiList, BattleDemo.Samurai[lead]));
             }
             else
             {
-                yield return cGameManager.StartCoroutine(m_UIMain.PreloadAllAttackCutIn(kunoichi, array, BattleDemo.Samurai[lead]));
+                yield return cGameManager.StartCoroutine(m_UIMain.PreloadAllAttackCutIn(kunoichi, samuraiList, BattleDemo.Samurai[lead]));
             }
 
             m_isMovingLoad = false;

@@ -149,16 +149,16 @@ namespace Samurai.App.Battle
                 //   下のUIのセットだけしておく
                 for ( int i = 0; i < 5; i++ ){
                     if ( m_BattleDemo.Enemy[i] != null ) {
-					    cPrefabControllerBattleUIEnemyStatus st = m_UIMain.GetEnemyStatus( i );
-                        st.Target = m_BattleDemo.Enemy[i].getCenterNode();
+					    cPrefabControllerBattleUIEnemyStatus enemyStatus = m_UIMain.GetEnemyStatus( i );
+                        enemyStatus.Target = m_BattleDemo.Enemy[i].getCenterNode();
 					    cEnemy enemy = m_BattleCalc.Enemy[i];
-					    st.SetHP( enemy.HP,enemy.HPMax );
-                        st.SetDown( enemy );
-                        st.SetElement( enemy.Element );
-					    st.SetName( enemy.Name );
-                        st.SetLevel( enemy.Level );
-					    st.Show(0.0f);
-                        st.SetEnemyStatus( enemy );
+					    enemyStatus.SetHP( enemy.HP,enemy.HPMax );
+                        enemyStatus.SetDown( enemy );
+                        enemyStatus.SetElement( enemy.Element );
+					    enemyStatus.SetName( enemy.Name );
+                        enemyStatus.SetLevel( enemy.Level );
+					    enemyStatus.Show(0.0f);
+                        enemyStatus.SetEnemyStatus( enemy );
 
                         cPrefabControllerBattleUIOrderItem order = m_UIMain.GetEnemyOrder( i );
 			            order.SetEnemy( enemy, i );
@@ -245,7 +245,7 @@ namespace Samurai.App.Battle
             {
                 if ( m_ResultStatus == eBattleResult.Lose )
                 {
-                    string next = string.Empty;
+                    string nextSceneName = string.Empty;
                     // シーン戻る
                     bool DlcUpdate = false;
                     // Outside Multi the quest is closed on the server and the quest state reset
@@ -271,11 +271,11 @@ namespace Samurai.App.Battle
                         cFieldAssetCache.release();
                         cFieldAssetCacheFromHome.release();
 
-                        next = (m_isTower == false)? ParamManager.QuestTable.getHomeScene() : "TowerMain";
+                        nextSceneName = (m_isTower == false)? ParamManager.QuestTable.getHomeScene() : "TowerMain";
                     }
                     else
                     {
-                        next = ParamManager.QuestTable.getHomeScene();
+                        nextSceneName = ParamManager.QuestTable.getHomeScene();
                         //マルチ処理
                         LogoutMultiBattleServer();
                         cFieldData.DeleteLocalStrage(true);
@@ -298,7 +298,7 @@ namespace Samurai.App.Battle
                         yield break;
                     }
                     SoundManager.StopBGM();
-                    SceneManager.NextScene( next );
+                    SceneManager.NextScene( nextSceneName );
                 }
                 else
                 {
@@ -859,7 +859,7 @@ namespace Samurai.App.Battle
             // 敵の情報を更新
             for ( int i = 0; i < 5; i++ ){
 				cMbActorControllerCommonEnemy enemy_actor = m_BattleDemo.Enemy[i];
-				cPrefabControllerBattleUIEnemyStatus st = m_UIMain.GetEnemyStatus( i );
+				cPrefabControllerBattleUIEnemyStatus enemyStatus = m_UIMain.GetEnemyStatus( i );
 				cPrefabControllerBattleUIOrderItem order = m_UIMain.GetEnemyOrder( i );
 				cPrefabControllerBattleUIStatusItem status = m_UIMain.GetEnemyStatusItem( i );
 
@@ -868,14 +868,14 @@ namespace Samurai.App.Battle
                 // cleared.
                 if ( enemy_actor != null && enemy != null )
                 {
-                    st.Target = enemy_actor.getCenterNode();
-					st.SetHP( enemy.HP,enemy.HPMax );
-                    st.SetDown( enemy );
-				    st.SetElement( enemy.Element );
-				    st.SetName( enemy.Name );
-                    st.SetLevel( enemy.Level );
-					st.Show(0.0f);
-                    st.SetEnemyStatus( enemy );
+                    enemyStatus.Target = enemy_actor.getCenterNode();
+					enemyStatus.SetHP( enemy.HP,enemy.HPMax );
+                    enemyStatus.SetDown( enemy );
+				    enemyStatus.SetElement( enemy.Element );
+				    enemyStatus.SetName( enemy.Name );
+                    enemyStatus.SetLevel( enemy.Level );
+					enemyStatus.Show(0.0f);
+                    enemyStatus.SetEnemyStatus( enemy );
 
 			        //状態異常データセット
 			        order.SetEnemy( enemy, i );
@@ -891,7 +891,7 @@ namespace Samurai.App.Battle
                 {
 			        order.SetEnemy( null, i );
                     // 表示オーダーアイテム
-                    st.Hide(0.0f);
+                    enemyStatus.Hide(0.0f);
                     status.Hide(0.0f);
                 }
             }

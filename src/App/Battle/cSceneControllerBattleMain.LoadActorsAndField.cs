@@ -604,25 +604,25 @@ namespace Samurai.App.Battle
 			eElement element = data.Element;
 
 			// くのいち本体のデータを読み込む
-			cAssetBundle ab = null;
+			cAssetBundle ab_kunoichi = null;
 			if(cache != null && cache.Cached)
 			{
-				ab = cache.getAssetBundle( cFieldAssetCache.eCache.Kunoichi );
+				ab_kunoichi = cache.getAssetBundle( cFieldAssetCache.eCache.Kunoichi );
 			}
 			else
 			{
 				// Bundle path uses the companion's quest skin.
-				ab = ResourceManager.Load( data.ActorPathFromSkin(eKunoichiSkinUsed.InQuest) );
-				while(ab.IsLoading == true)
+				ab_kunoichi = ResourceManager.Load( data.ActorPathFromSkin(eKunoichiSkinUsed.InQuest) );
+				while(ab_kunoichi.IsLoading == true)
 					yield return null;
 			}
 
-			cAssetBundle ab2 = null;
+			cAssetBundle ab_animator = null;
 
 			ArrayList corList = new ArrayList();
-			aMbActorControllerCommonBattle actor = (aMbActorControllerCommonBattle)ResourceManager.InstantiatePrefabActor(  ab.Object, 
+			aMbActorControllerCommonBattle actor = (aMbActorControllerCommonBattle)ResourceManager.InstantiatePrefabActor(  ab_kunoichi.Object, 
 																														cResourceManager.eActorScene.Battle,
-																														ab2==null?null:ab2.Object,
+																														ab_animator==null?null:ab_animator.Object,
 																														controller_name, 
 																														this, 
 																														eLayer.Action3D, 
@@ -696,9 +696,9 @@ namespace Samurai.App.Battle
 			actor.OnDemoHideWeaponR();
 			actor.OnDemoHideWeaponL();
 
-			ab.Unload( false );
-			if(ab2 != null)
-				ab2.Unload( false );
+			ab_kunoichi.Unload( false );
+			if(ab_animator != null)
+				ab_animator.Unload( false );
 		}
 
 		/// <summary>

@@ -512,11 +512,11 @@ namespace Samurai.App.Battle
 			yield return null;
 			
 			// ホストから停止時間が送られてきたので、その時間を棒待ち
-			float time = 0.0f;
+			float elapsed = 0.0f;
 			// command.m_Float is the pause time in seconds. A value of 0 or less resumes on the
 			// next frame.
-			while( time < command.m_Float ){
-				time += Time.deltaTime;
+			while( elapsed < command.m_Float ){
+				elapsed += Time.deltaTime;
 				yield return null;
 			}
 			m_BattleDemoParallelChecker.ReleasePlayAll();

@@ -527,7 +527,7 @@ public partial class cSceneControllerBattleMain : aSceneController {
 				}
 				#region 侍情報の作成
 				m_MultiBattlePointStatus[actor_index].createSamuraiInstance(samurai_id);
-				Samurai.App.Common.cSamurai samurai_tmp = m_MultiBattlePointStatus[actor_index].m_Samurai;
+				Samurai.App.Common.cSamurai actor_samurai = m_MultiBattlePointStatus[actor_index].m_Samurai;
 				#endregion
 				// 忍法の発動開始
 				string demoName = m_BattleDemo.getKunoichiSpecialInstructionDemoStartNameMulti(kunoichi);
@@ -594,7 +594,7 @@ public partial class cSceneControllerBattleMain : aSceneController {
 				cAssetBundle ab_samurai = null;
 				// Both bundles are requested before the kunoichi is hidden, so their loading
 				// overlaps with the swap. They are waited on just before use.
-				ab_samurai = ResourceManager.Load(samurai_tmp.ActorPath);
+				ab_samurai = ResourceManager.Load(actor_samurai.ActorPath);
 				#region 武器情報の作成
 				Samurai.App.Common.eWeapon weapon_id = (Samurai.App.Common.eWeapon)command.m_Int5;
 				// The weapon sent by a peer may not match the samurai's weapon type. In that case
@@ -626,14 +626,14 @@ public partial class cSceneControllerBattleMain : aSceneController {
 					this,
 					eLayer.Action3D,
 					"SamuraiTmp",
-					samurai_tmp.Scale
+					actor_samurai.Scale
 				);
 				m_ActorSamuraiMulti.LoadRelatedResource(eActorCommonSetting.Battle);
 				while(m_ActorSamuraiMulti.IsLoading){
 					yield return null;
 				}
-				m_ActorSamuraiMulti.Element = samurai_tmp.Element;
-				m_ActorSamuraiMulti.WeaponType = samurai_tmp.WeaponType;
+				m_ActorSamuraiMulti.Element = actor_samurai.Element;
+				m_ActorSamuraiMulti.WeaponType = actor_samurai.WeaponType;
 
 				Samurai.ThreeD.cMbBattlePointNode Node = m_BattlePoint.GetTargetNode(m_BattleDemo.getSamuraiNodeName(actor_index));
 				Node.AttachActor(m_ActorSamuraiMulti);
@@ -697,7 +697,7 @@ public partial class cSceneControllerBattleMain : aSceneController {
 				m_isUpdateAttackRangeMulti = true;
 				// 既に使ったアセットバンドルを開放しておく
 				cache.BattleDemo.release(true);
-				// The samurai instance is released last, after everything that read samurai_tmp
+				// The samurai instance is released last, after everything that read actor_samurai
 				// has finished.
 				m_MultiBattlePointStatus[actor_index].releaseSamuraiInstance();
 			}else{

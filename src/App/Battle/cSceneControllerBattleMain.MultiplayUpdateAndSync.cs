@@ -818,8 +818,8 @@ namespace Samurai.App.Battle
 				}
 				if( !isExist ){
 					// 配列にいないから削除する必要あり
-					cBattleRemote.cCommand		c = cBattleRemote.cCommand.createDeleteKunoichi( status.m_UserID );
-					yield return cGameManager.StartCoroutine(executeDeleteKunoichi_coroutine (c,false));
+					cBattleRemote.cCommand		deleteCommand = cBattleRemote.cCommand.createDeleteKunoichi( status.m_UserID );
+					yield return cGameManager.StartCoroutine(executeDeleteKunoichi_coroutine (deleteCommand,false));
 				}
 			}
 
@@ -868,9 +868,9 @@ namespace Samurai.App.Battle
 						m_BattleCalc.Enemy[i] = null;
 						
 						// UIで消しておく
-						cPrefabControllerBattleUIEnemyStatus	st	= m_UIMain.GetEnemyStatus(i);
-						if( st!=null ){
-							st.Hide( 0f );
+						cPrefabControllerBattleUIEnemyStatus	enemyStatus	= m_UIMain.GetEnemyStatus(i);
+						if( enemyStatus!=null ){
+							enemyStatus.Hide( 0f );
 						}
 						// 敵がいないとターゲットの設定できないので戦闘リセット
 						m_isUpdateAttackRangeMulti = true;

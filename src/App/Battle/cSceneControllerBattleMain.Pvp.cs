@@ -473,18 +473,18 @@ namespace Samurai.App.Battle {
 			for( int i = 0, imax = 4; i < imax; ++i ) {
 				float scale = 1f;
 				float uki = 0.2f;
-				Common.cSamurai raw = deck.getSamurai(i);
-				if( raw == null) continue;
+				Common.cSamurai samurai = deck.getSamurai(i);
+				if( samurai == null) continue;
 
 				// Battle statuses and the getaway flag are reset before loading, so a fight does
 				// not begin with leftovers from earlier play.
-				raw.ClearBattleStatus( false, true );
-				raw.Getaway = false;
-				scale = raw.Scale;
-				uki = raw.Uki;
+				samurai.ClearBattleStatus( false, true );
+				samurai.Getaway = false;
+				scale = samurai.Scale;
+				uki = samurai.Uki;
 
 				ArrayList corList = new ArrayList();
-				cCoroutine.Pool( loader.Load( raw, i, cache, 1f ), corList, false );
+				cCoroutine.Pool( loader.Load( samurai, i, cache, 1f ), corList, false );
 				// Runs the loading coroutines until they finish, yielding a frame between steps.
 				while( cCoroutine.Run( corList, 50 ) ) {
 					yield return null;
@@ -507,7 +507,7 @@ namespace Samurai.App.Battle {
 
 				// Samurai already dead are loaded and then shown in their dead pose instead of
 				// being left out.
-				if( raw.IsDead) {
+				if( samurai.IsDead) {
 					actor.Dead(false);
 				}
 
@@ -530,15 +530,15 @@ namespace Samurai.App.Battle {
 			Common.cPvpDeck deck = m_PvpMain.RivalDeck;
 			for( int i = 0, imax = 4; i < imax; ++i ) {
 				float uki = 0.2f;
-				Common.cSamurai raw = deck.getSamurai( i );
-				if( raw == null) continue;
+				Common.cSamurai samurai = deck.getSamurai( i );
+				if( samurai == null) continue;
 
-				raw.ClearBattleStatus( false, true );
-				raw.Getaway = false;
-				uki = raw.Uki;
+				samurai.ClearBattleStatus( false, true );
+				samurai.Getaway = false;
+				uki = samurai.Uki;
 
 				ArrayList corList = new ArrayList();
-				cCoroutine.Pool( loader.Load( raw, i, cache, 1f ), corList, false );
+				cCoroutine.Pool( loader.Load( samurai, i, cache, 1f ), corList, false );
 				while( cCoroutine.Run( corList, 50 ) ) {
 					yield return null;
 				}
@@ -561,7 +561,7 @@ namespace Samurai.App.Battle {
 
 				actor.IndexBattleMain = i;
 
-				if( raw.IsDead) {
+				if( samurai.IsDead) {
 					actor.Dead(false);
 				}
 

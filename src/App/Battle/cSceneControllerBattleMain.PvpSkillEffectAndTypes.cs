@@ -622,27 +622,27 @@ namespace Samurai.App.Battle
             //  FIELD
             
             {
-                cAssetBundle ab = ResourceManager.Load( "Field/No001/F001_Battle");
+                cAssetBundle abField = ResourceManager.Load( "Field/No001/F001_Battle");
                 
-                while (ab.IsLoading)
+                while (abField.IsLoading)
                     yield return null;
                 
-                ResourceManager.InstantiateField( ab.Object, Vector3.zero, Quaternion.identity, eLayer.Action3D);
+                ResourceManager.InstantiateField( abField.Object, Vector3.zero, Quaternion.identity, eLayer.Action3D);
                 
-                ab.Unload();
+                abField.Unload();
             }
             
             //  MbActorControllerCommonSamurai
             cAssetBundle abSamurai = ResourceManager.Load( "Actor/Samurai/samurai_001/samurai_0001");
             {
-                cAssetBundle ab = ResourceManager.Load( "AnimatorController/Samurai/samurai_0001");
+                cAssetBundle abAnimator = ResourceManager.Load( "AnimatorController/Samurai/samurai_0001");
                 
                 // Waits on both the actor bundle and the animator bundle before any actor is
                 // created from them.
                 while (abSamurai.IsLoading)
                     yield return null;
                 
-                while (ab.IsLoading)
+                while (abAnimator.IsLoading)
                     yield return null;
                 
                 for (int i = 0; i < 6; ++i)
@@ -652,7 +652,7 @@ namespace Samurai.App.Battle
                     if (abSamurai.Object == null) break;
 
                     cMbActorControllerCommonSamurai actor = 
-                        (cMbActorControllerCommonSamurai)ResourceManager.InstantiatePrefabActor( abSamurai.Object, cResourceManager.eActorScene.Battle, ab.Object, "Battle.cMbActorControllerCommonSamurai", this, eLayer.Action3D, "Samurai" + i);
+                        (cMbActorControllerCommonSamurai)ResourceManager.InstantiatePrefabActor( abSamurai.Object, cResourceManager.eActorScene.Battle, abAnimator.Object, "Battle.cMbActorControllerCommonSamurai", this, eLayer.Action3D, "Samurai" + i);
                     
                     actor.LoadRelatedResource( eActorCommonSetting.Battle);
                     
@@ -673,7 +673,7 @@ namespace Samurai.App.Battle
                     if (abSamurai.Object == null) break;
                     
                     cMbActorControllerCommonSamurai actor = 
-                        (cMbActorControllerCommonSamurai)ResourceManager.InstantiatePrefabActor( abSamurai.Object, cResourceManager.eActorScene.Battle, ab.Object, "Battle.cMbActorControllerCommonSamurai", this, eLayer.Action3D, "EnemySamurai" + i);
+                        (cMbActorControllerCommonSamurai)ResourceManager.InstantiatePrefabActor( abSamurai.Object, cResourceManager.eActorScene.Battle, abAnimator.Object, "Battle.cMbActorControllerCommonSamurai", this, eLayer.Action3D, "EnemySamurai" + i);
                     
                     actor.LoadRelatedResource( eActorCommonSetting.Battle);
                     
@@ -688,23 +688,23 @@ namespace Samurai.App.Battle
                 }
                 
                 abSamurai.Unload();
-                ab.Unload();
+                abAnimator.Unload();
             }                
             
             //  MbActorControllerCommonKunoichi
             cAssetBundle abKunoichi = ResourceManager.Load( "Actor/Kunoichi/kunoichi_001/kunoichi_001");
             {
-                cAssetBundle ab = ResourceManager.Load( "AnimatorController/Kunoichi/ac_kunoichi_battle_001");
+                cAssetBundle abAnimator = ResourceManager.Load( "AnimatorController/Kunoichi/ac_kunoichi_battle_001");
                 
                 while (abKunoichi.IsLoading)
                     yield return null;
                 
-                while (ab.IsLoading)
+                while (abAnimator.IsLoading)
                     yield return null;
                 
                 {
                     cMbActorControllerCommonKunoichi actor = 
-                        (cMbActorControllerCommonKunoichi)ResourceManager.InstantiatePrefabActor( abKunoichi.Object, cResourceManager.eActorScene.Battle, ab.Object, "Battle.cMbActorControllerCommonKunoichi", this, eLayer.Action3D, "Kunoichi");
+                        (cMbActorControllerCommonKunoichi)ResourceManager.InstantiatePrefabActor( abKunoichi.Object, cResourceManager.eActorScene.Battle, abAnimator.Object, "Battle.cMbActorControllerCommonKunoichi", this, eLayer.Action3D, "Kunoichi");
                     
                     actor.LoadRelatedResource( eActorCommonSetting.Battle);
                     
@@ -718,7 +718,7 @@ namespace Samurai.App.Battle
                 m_Kunoichi.transform.localScale = c_KunoichiSizeRate;
                 
                 abKunoichi.Unload();
-                ab.Unload();
+                abAnimator.Unload();
             }
             
             LoadEnd();

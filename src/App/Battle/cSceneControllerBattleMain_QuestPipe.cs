@@ -82,8 +82,8 @@ namespace Samurai.App.Battle
 					int lead;
 					// lead comes out of the deck query and indexes BattleDemo.Samurai, so it has
 					// to be a valid slot for the cut-in lead.
-					ArrayList array = m_Player.Deck.getSamuraiListEnableAllAttack(out lead);
-					yield return cGameManager.StartCoroutine(m_UIMain.AllAttackCutIn(kunoichi,array,BattleDemo.Samurai[lead]));
+					ArrayList samuraiList = m_Player.Deck.getSamuraiListEnableAllAttack(out lead);
+					yield return cGameManager.StartCoroutine(m_UIMain.AllAttackCutIn(kunoichi,samuraiList,BattleDemo.Samurai[lead]));
 					m_AllAttackCutIn = false;
 					continue;
 

@@ -193,12 +193,12 @@ namespace Samurai.App.Battle
 				if ( ( enemy.IsDead == true ) && ( CommandActionData.AttackSeriesOverKill == false ) ) {
 					continue;
 				}
-				bool	actorDown	= actionFeedbackSamuraiEnemySingle( i );
+				bool	targetDown	= actionFeedbackSamuraiEnemySingle( i );
 				
-				if ( actorDown == true ) {
+				if ( targetDown == true ) {
 					// The result is OR-ed: any single downed enemy makes the whole attack report a
 					// down.
-					down	= actorDown;
+					down	= targetDown;
 				}
 			}
 			
@@ -219,7 +219,7 @@ namespace Samurai.App.Battle
 				return actionFeedbackSamuraiAttackSamuraiSingle( index );
 			}
 			
-			cSamurai	heal	= m_Player.Deck.getSamurai( index );
+			cSamurai	samurai	= m_Player.Deck.getSamurai( index );
 			cPrefabControllerBattleUIOrderItem	order = m_UIMain.GetSamuraiOrder( index );
 			cPrefabControllerBattleUIOrderItem	orderTeam = m_UIMain.GetSamuraiTeamOrder( index );
 
@@ -232,7 +232,7 @@ namespace Samurai.App.Battle
 
 				addHealEffectForSamurai( index );
 				// The heal is added with no cap here, so any HPMax limit depends on the HP setter.
-				heal.HP = heal.HP + m_Heal;
+				samurai.HP = samurai.HP + m_Heal;
 
 				// ヘイト(単体)
 				addHate( m_ActorIndex, Constants.c_HateSingleAttack );
@@ -254,13 +254,13 @@ namespace Samurai.App.Battle
 		private bool actionFeedbackSamuraiHealAll()
 		{
 			for ( int i = 0 ; i < Constants.SAMURAI_NUM ; i++ ) {
-				cSamurai	Heal	= m_Player.Deck.getSamurai( i );
+				cSamurai	samurai	= m_Player.Deck.getSamurai( i );
 
-				if ( Heal == null ) {
+				if ( samurai == null ) {
 					continue;
 				}
 				
-				if ( Heal.IsDead == true ) {
+				if ( samurai.IsDead == true ) {
 					continue;
 				}
 
@@ -280,20 +280,20 @@ namespace Samurai.App.Battle
 		 */
 		private void actionFeedbackDeadSamurai( int index )
 		{
-			cSamurai	enemy = m_Player.Deck.getSamurai( index );
+			cSamurai	samurai = m_Player.Deck.getSamurai( index );
 			cPrefabControllerBattleUIOrderItem order = m_UIMain.GetActorOrder( index );
 								
 			// バーストは解除する
-			if ( enemy.Burst == true ) {
+			if ( samurai.Burst == true ) {
 				m_BattleDemo.resetBurstSamurai( index );
 			}
 
 			//	これでダウンはリセット
-			if( enemy.Down == true ){
+			if( samurai.Down == true ){
 				m_BattleDemo.resetDownSamurai( index );
 			}
 
-			enemy.clearStatus( true );
+			samurai.clearStatus( true );
 			killSamurai( index );
 			
 			// 行動バーを隠す
@@ -319,7 +319,7 @@ namespace Samurai.App.Battle
 		{
 			bool			down 		= false;
 			bool			stun 		= false;
-			cSamurai		Samurai		= m_Player.Deck.getSamurai( index );
+			cSamurai		samurai		= m_Player.Deck.getSamurai( index );
 			
 			if ( m_BattleDemo.Samurai[index].Object == null ) {
 				return false;
@@ -331,7 +331,7 @@ namespace Samurai.App.Battle
 
 			// ダメージを食らうと怯む
 			// ダウン中だった時は何も気にしていない
-			addDamageEffectForSamuraiAuto( index, Samurai.Down, false );
+			addDamageEffectForSamuraiAuto( index, samurai.Down, false );
 
 			// ヒットした敵のみ反映
 			if ( m_Hit[index] == true ) {
@@ -344,19 +344,19 @@ namespace Samurai.App.Battle
 				// 吸収以外だったら、ダメージ計算に基づくダメージが入る。
 				int	damage	= ( -m_DamageAbsorption[index] < 0 ) ? -m_DamageAbsorption[index] : m_Damage[index];
 
-				Samurai.HP -= damage;
+				samurai.HP -= damage;
 				
 				// The infinity flag has priority. The reserve debug check applies only when
 				// infinity is off or the damage is not positive.
 				if ( m_UIMain.DebugInfinitySamurai == true && damage > 0 ) {
 					// 回復しないようにする
-					Samurai.HP += damage;
+					samurai.HP += damage;
 				} else {
 					if ( m_UIMain.DebugReserveSamurai == true ) {
 						// In reserve mode only the hits that isDebugReserveSamuraiHit accepts keep
 						// their damage, and all others are refunded.
 						if ( isDebugReserveSamuraiHit( index ) == false ) {
-							Samurai.HP += damage;
+							samurai.HP += damage;
 						}
 					}
 				}
@@ -386,7 +386,7 @@ namespace Samurai.App.Battle
 					}
 				}
 					
-				if ( Samurai.checkBattleStatusAvoidDown() == true ) {
+				if ( samurai.checkBattleStatusAvoidDown() == true ) {
 					// DOWNを打ち消す
 					m_Down[index] = false;
 				}
@@ -395,7 +395,7 @@ namespace Samurai.App.Battle
 				m_SamuraiHate[index] /= 2;
 				
 				// 撃破
-				if ( Samurai.IsDead == true ) {
+				if ( samurai.IsDead == true ) {
 					actionFeedbackDeadSamurai( index );
 				} else if ( m_Down[index] == true ) {
 					down = true;
@@ -439,7 +439,7 @@ namespace Samurai.App.Battle
 		{
 			bool			down 		= false;
 			bool			stun 		= false;
-			cSamurai		Samurai		= m_Player.Deck.getSamurai( index );
+			cSamurai		samurai		= m_Player.Deck.getSamurai( index );
 			
 			if ( m_BattleDemo.Samurai[index].Object == null ) {
 				return false;
@@ -452,7 +452,7 @@ namespace Samurai.App.Battle
 			// ダメージを食らうと怯む
 			// ダウン中だった時は何も気にしていない
 			if ( !m_InterruptExecute ) {
-				addDamageEffectForSamuraiAuto( index, Samurai.Down, m_EnemyActionData.AttackSeriesOverKill );
+				addDamageEffectForSamuraiAuto( index, samurai.Down, m_EnemyActionData.AttackSeriesOverKill );
 			}
 
 			// ACTOR反射もあるのでフラグを用意
@@ -463,15 +463,15 @@ namespace Samurai.App.Battle
 				// 吸収以外だったら、ダメージ計算に基づくダメージが入る。
 				int	damage	= ( -m_DamageAbsorption[index] < 0 ) ? -m_DamageAbsorption[index] : m_Damage[index];
 
-				Samurai.HP -= damage;
+				samurai.HP -= damage;
 				
 				if ( m_UIMain.DebugInfinitySamurai == true && damage > 0 ) {
 					// 回復しないようにする
-					Samurai.HP += damage;
+					samurai.HP += damage;
 				} else {
 					if ( m_UIMain.DebugReserveSamurai == true ) {
 						if ( isDebugReserveSamuraiHit( index ) == false ) {
-							Samurai.HP += damage;
+							samurai.HP += damage;
 						}
 					}
 				}
@@ -500,7 +500,7 @@ namespace Samurai.App.Battle
 					}
 				}
 					
-				if ( Samurai.checkBattleStatusAvoidDown() == true ) {
+				if ( samurai.checkBattleStatusAvoidDown() == true ) {
 					// DOWNを打ち消す
 					m_Down[index] = false;
 				}
@@ -511,11 +511,11 @@ namespace Samurai.App.Battle
 				// 決まり手、属性一致
 				if ( m_Critical[index] == true || m_ElementCritical[index] == true ) {
 					// 敵側が決まり手・属性一致の時は侍にダウンダメージを与える
-					Samurai.addDownDamage( m_Damage[index] );
+					samurai.addDownDamage( m_Damage[index] );
 				}
 				
 				// 撃破
-				if ( Samurai.IsDead == true ) {
+				if ( samurai.IsDead == true ) {
 					actionFeedbackDeadSamurai( index );
 				} else if ( m_Down[index] == true ) {
 					down = true;
@@ -581,17 +581,17 @@ namespace Samurai.App.Battle
 			// 複数ヒット時
 			for ( int i = 0 ; i < Constants.SAMURAI_NUM ; i++ ) {
 
-				cSamurai	Samurai	= m_Player.Deck.getSamurai( i );
-				if ( Samurai == null ) {
+				cSamurai	samurai	= m_Player.Deck.getSamurai( i );
+				if ( samurai == null ) {
 					continue;
 				}
-				if ( ( Samurai.IsDead == true ) && ( EnemyActionData.AttackSeriesOverKill == false ) ) {
+				if ( ( samurai.IsDead == true ) && ( EnemyActionData.AttackSeriesOverKill == false ) ) {
 					continue;
 				}
-				bool	actorDown	= actionFeedbackEnemySamuraiSingle( i );
+				bool	targetDown	= actionFeedbackEnemySamuraiSingle( i );
 
-				if ( actorDown == true ) {
-					down	= actorDown;
+				if ( targetDown == true ) {
+					down	= targetDown;
 				}
 			}
 						
@@ -603,7 +603,7 @@ namespace Samurai.App.Battle
 		 */
 		private bool actionFeedbackEnemyHeal( int index )
 		{
-			cEnemy		heal	= m_Enemy[index];
+			cEnemy		enemy	= m_Enemy[index];
 			
 			// The confusion check runs before anything else, so a confused healer attacks the
 			// target instead.
@@ -620,14 +620,14 @@ namespace Samurai.App.Battle
 
 				addHealEffectForEnemy( index );
 				
-				heal.HP = heal.HP + m_Heal;
+				enemy.HP = enemy.HP + m_Heal;
 			}
 			
 			cPrefabControllerBattleUIEnemyStatus	status	= m_UIMain.GetEnemyStatus( index );
-			status.SetHP( heal.HP, heal.HPMax );
+			status.SetHP( enemy.HP, enemy.HPMax );
 			
 			// ステータス表示
-			if ( ( m_Hit[index] == true ) && ( heal.IsDead == false ) ) {
+			if ( ( m_Hit[index] == true ) && ( enemy.IsDead == false ) ) {
 				status.Show( 0.0f );
 			}
 			if(order != null){
@@ -643,13 +643,13 @@ namespace Samurai.App.Battle
 		private bool actionFeedbackEnemyHealAll()
 		{
 			for ( int i = 0 ; i < Constants.ENEMY_NUM ; i++ ) {
-				cEnemy	heal	= m_Enemy[i];
+				cEnemy	enemy	= m_Enemy[i];
 
-				if ( heal == null ) {
+				if ( enemy == null ) {
 					continue;
 				}
 				
-				if ( heal.IsDead == true ) {
+				if ( enemy.IsDead == true ) {
 					continue;
 				}
 
@@ -793,15 +793,15 @@ namespace Samurai.App.Battle
 		 */
 		private bool actionFeedbackEnemyAttackedInterrupt()
 		{
-			int			actor		= m_ActorIndex;
-			cEnemy		enemy		= m_Enemy[actor];
+			int			actorIndex		= m_ActorIndex;
+			cEnemy		enemy		= m_Enemy[actorIndex];
 			bool		down 		= false;
 			
-			if ( m_BattleDemo.Enemy[actor].Object == null ) {
+			if ( m_BattleDemo.Enemy[actorIndex].Object == null ) {
 				return false;
 			}
 			
-			cPrefabControllerBattleUIOrderItem	order = m_UIMain.GetEnemyOrder( actor );
+			cPrefabControllerBattleUIOrderItem	order = m_UIMain.GetEnemyOrder( actorIndex );
 
 			// ヒットした敵のみ反映
 			if ( m_InterruptHit == true ) {
@@ -810,24 +810,24 @@ namespace Samurai.App.Battle
 				
 				// インタラプトの演出のみ表示
 				if ( m_InterruptElementCritical == true ) {
-					addInterruptDamageEffectForEnemy( actor, eDamageType.Weak );
+					addInterruptDamageEffectForEnemy( actorIndex, eDamageType.Weak );
 					// A down is rolled only when the enemy is not already down and not avoiding
 					// down. Chakra and the all-attack count are given only in that case.
 					if ( enemy.Down == false && enemy.checkBattleStatusAvoidDown() == false ) {
-						cSamurai	Samurai		= m_Player.Deck.getSamurai( m_TargetIndex );
+						cSamurai	samurai		= m_Player.Deck.getSamurai( m_TargetIndex );
 
-						down	= cBattleCalcCommon.calcDown( Samurai, enemy, m_InterruptDamage );
-						getChakraFromEnemy( actor );
+						down	= cBattleCalcCommon.calcDown( samurai, enemy, m_InterruptDamage );
+						getChakraFromEnemy( actorIndex );
 						
 						//全体技の属性一致のみ_ChristMaxか変更
 						addAllAttackCount( 1);
 					}
 				} else if ( m_ReflexToAbsorption > 0 ){
-					addInterruptDamageEffectForEnemy( actor, eDamageType.Absorption );
+					addInterruptDamageEffectForEnemy( actorIndex, eDamageType.Absorption );
 				} else if ( m_ResistInterruptElementRate < 1.0f ) {
-					addInterruptDamageEffectForEnemy( actor, eDamageType.Resist );
+					addInterruptDamageEffectForEnemy( actorIndex, eDamageType.Resist );
 				} else {
-					addInterruptDamageEffectForEnemy( actor, eDamageType.Normal );
+					addInterruptDamageEffectForEnemy( actorIndex, eDamageType.Normal );
 				}
 
 				// ボーナス(弱属性)
@@ -847,7 +847,7 @@ namespace Samurai.App.Battle
 				}
 				
 				if ( enemy.IsDead == true ) {
-					killEnemy(actor);
+					killEnemy(actorIndex);
 					
 					// 行動バーを隠す
 					if ( order != null ) {
@@ -860,7 +860,7 @@ namespace Samurai.App.Battle
 				
 				// インタラプトはmCrit判定時はDOWN
 				if ( down == true ) {
-					downEnemy( actor );
+					downEnemy( actorIndex );
 					
 					// ヘイト(単体)
 					checkBurstFlagForCounter();
@@ -868,7 +868,7 @@ namespace Samurai.App.Battle
 				}
 				
 				// ステータス表示
-				cPrefabControllerBattleUIEnemyStatus	status	= m_UIMain.GetEnemyStatus( actor );
+				cPrefabControllerBattleUIEnemyStatus	status	= m_UIMain.GetEnemyStatus( actorIndex );
 				status.SetHP( enemy.HP, enemy.HPMax );
 				// The reflection indicator is cleared once the interrupt has been resolved.
 				status.SetReflection( false );
@@ -906,10 +906,10 @@ namespace Samurai.App.Battle
 			
 			cPrefabControllerBattleUIOrderItem	order = m_UIMain.GetEnemyOrder( index );
 						
-			bool				res				= false;
-			bool				damage			= false;
+			bool				result				= false;
+			bool				anyHit			= false;
 			cSupportHit			supportHit;
-			cBattleStatus		bs;
+			cBattleStatus		battleStatus;
 			int					i;
 			
 			// デバフが発生したらガード解除が必要
@@ -919,25 +919,25 @@ namespace Samurai.App.Battle
 				// m_SupportHitArray is expected to be at least as long as m_BattleStatus and to
 				// match it by index.
 				supportHit	= (cSupportHit)m_SupportHitArray[i];
-				bs			= (cBattleStatus)m_BattleStatus[i];
+				battleStatus			= (cBattleStatus)m_BattleStatus[i];
 				
-				if ( bs == null ) {
+				if ( battleStatus == null ) {
 					continue;
 				}
 				
 				// The debuff check runs whether or not the status hit. If any negative status is
 				// in the action, the guard is cleared even when every one missed.
-				if ( bs.isNegativeStatus() == true ) {
+				if ( battleStatus.isNegativeStatus() == true ) {
 					debuff	= true;
 				}
 
 				// ヒットした敵のみ反映
 				if ( supportHit.Hit[index] == true ) {
-					damage	= true;
+					anyHit	= true;
 					
-					addBattleStatusForEnemy( genre+i.ToString(), index, bs, true );
+					addBattleStatusForEnemy( genre+i.ToString(), index, battleStatus, true );
 				} else {
-					addBattleStatusEffectNoHitForEnemy( genre+i.ToString(), index, bs );
+					addBattleStatusEffectNoHitForEnemy( genre+i.ToString(), index, battleStatus );
 				}
 			}
 			
@@ -950,7 +950,7 @@ namespace Samurai.App.Battle
 			status.SetHP( enemy.HP, enemy.HPMax );
 
 			if ( m_BattleMain.Mode != cSceneControllerBattleMain.eMode.Multi ) {
-				if ( ( damage == true ) && ( enemy.IsDead == false ) ) {
+				if ( ( anyHit == true ) && ( enemy.IsDead == false ) ) {
 					status.Show( 0.0f );
 				}
 			}
@@ -960,7 +960,7 @@ namespace Samurai.App.Battle
 			}
 
 			// This always returns false.
-			return res;
+			return result;
 		}
 
 		/**
@@ -968,7 +968,7 @@ namespace Samurai.App.Battle
 		 */
 		private bool supportActionFeedbackSamuraiEnemyAll()
 		{
-			bool			res		= false;
+			bool			result		= false;
 
 			// ※最終的にキャンセルする可能性を残して
 			for ( int i = 0 ; i < Constants.ENEMY_NUM ; i++ ) {
@@ -983,11 +983,11 @@ namespace Samurai.App.Battle
 				bool	single	= supportActionFeedbackSamuraiEnemySingle( i );
 
 				if ( single == true ) {
-					res	= single;
+					result	= single;
 				}
 			}
 						
-			return res;
+			return result;
 		}
 		
 		/**
@@ -1046,26 +1046,26 @@ namespace Samurai.App.Battle
 		 */
 		private bool supportActionFeedbackSamuraiPartyAll()
 		{
-			bool			res		= false;
+			bool			result		= false;
 
 			// ※最終的にキャンセルする可能性を残して
 			for ( int i = 0 ; i < Constants.SAMURAI_NUM ; i++ ) {
 
-				cSamurai	Samurai	= m_Player.Deck.getSamurai( i );
-				if ( Samurai == null ) {
+				cSamurai	samurai	= m_Player.Deck.getSamurai( i );
+				if ( samurai == null ) {
 					continue;
 				}
-				if ( Samurai.IsDead == true ) {
+				if ( samurai.IsDead == true ) {
 					continue;
 				}
 				bool	single	= supportActionFeedbackSamuraiPartySingle( i );
 
 				if ( single == true ) {
-					res	= single;
+					result	= single;
 				}
 			}
 						
-			return res;
+			return result;
 		}
 
 		/**
@@ -1096,19 +1096,19 @@ namespace Samurai.App.Battle
 			bool			stop	= false;
 			
 			cSupportHit		supportHit;
-			cBattleStatus	bs;
+			cBattleStatus	battleStatus;
 			int				i;
 
 			for ( i = 0 ; i < m_BattleStatus.Count ; i++ ) {
 				supportHit	= (cSupportHit)m_SupportHitArray[i];
-				bs			= (cBattleStatus)m_BattleStatus[i];
+				battleStatus			= (cBattleStatus)m_BattleStatus[i];
 				
-				if ( bs == null ) {
+				if ( battleStatus == null ) {
 					continue;
 				}
 				
 				// ネガティブ状態を調べる
-				if ( bs.isNegativeStatus() == true ) {
+				if ( battleStatus.isNegativeStatus() == true ) {
 					// ガード解除するフラグを立てる
 					debuff	= true;
 				}
@@ -1117,7 +1117,7 @@ namespace Samurai.App.Battle
 				if ( supportHit.Hit[index] == true ) {
 					// The error voice plays once for each status that addBattleStatusForSamurai
 					// reports as true.
-					if ( addBattleStatusForSamurai( genre+i.ToString(), index, bs, true, false ) == true ) {
+					if ( addBattleStatusForSamurai( genre+i.ToString(), index, battleStatus, true, false ) == true ) {
 						// こっちは侍たちのSEを流せばよい
 						m_BattleMain.playKunoichiVoice( Constants.KUNOICHI_VOICE_SAMURAIERR, eKunoichi.None );
 					}
@@ -1186,11 +1186,11 @@ namespace Samurai.App.Battle
 			// ※最終的にキャンセルする可能性を残して
 			for ( int i = 0 ; i < Constants.SAMURAI_NUM ; i++ ) {
 
-				cSamurai	Samurai	= m_Player.Deck.getSamurai( i );
-				if ( Samurai == null ) {
+				cSamurai	samurai	= m_Player.Deck.getSamurai( i );
+				if ( samurai == null ) {
 					continue;
 				}
-				if ( Samurai.IsDead == true ) {
+				if ( samurai.IsDead == true ) {
 					continue;
 				}
 				bool	single	= supportActionFeedbackEnemySamuraiSingle( i );
@@ -1240,8 +1240,8 @@ namespace Samurai.App.Battle
 			
 			cPrefabControllerBattleUIOrderItem	order = m_UIMain.GetEnemyOrder( index );
 						
-			bool				res				= false;
-			bool				damage			= false;
+			bool				result				= false;
+			bool				anyHit			= false;
 			cSupportHit			supportHit;
 			int					i;
 
@@ -1255,7 +1255,7 @@ namespace Samurai.App.Battle
 				
 				// ヒットした敵のみ反映
 				if ( supportHit.Hit[index] == true ) {
-					damage	= true;
+					anyHit	= true;
 					
 					// ゲストの場合は、自分以外は支援演出でフラグを落とす
 					if ( index == m_ActorIndex ) {
@@ -1274,7 +1274,7 @@ namespace Samurai.App.Battle
 			status.SetHP( enemy.HP, enemy.HPMax );
 
 			if ( m_BattleMain.Mode != cSceneControllerBattleMain.eMode.Multi ) {
-				if ( ( damage == true ) && ( enemy.IsDead == false ) ) {
+				if ( ( anyHit == true ) && ( enemy.IsDead == false ) ) {
 					status.Show( 0.0f );
 				}
 			}
@@ -1283,7 +1283,7 @@ namespace Samurai.App.Battle
 				order.UpdateHPMP( false, false );
 			}
 
-			return res;
+			return result;
 		}
 
 		/**
@@ -1291,7 +1291,7 @@ namespace Samurai.App.Battle
 		 */
 		private bool supportActionFeedbackEnemyPartyAll()
 		{
-			bool			res		= false;
+			bool			result		= false;
 
 			// ※最終的にキャンセルする可能性を残して
 			for ( int i = 0 ; i < Constants.ENEMY_NUM ; i++ ) {
@@ -1306,11 +1306,11 @@ namespace Samurai.App.Battle
 				bool	single	= supportActionFeedbackEnemyPartySingle( i );
 
 				if ( single == true ) {
-					res	= single;
+					result	= single;
 				}
 			}
 						
-			return res;
+			return result;
 		}
 		
 		/**
@@ -1332,19 +1332,19 @@ namespace Samurai.App.Battle
 
 			m_BattleDemo.ChakraGetEffect( m_MPElement );
 			for ( int index = 0 ; index < Constants.SAMURAI_NUM ; index++ ) {
-				cSamurai element = m_Player.Deck.getSamurai( index );
+				cSamurai samurai = m_Player.Deck.getSamurai( index );
 				
-				if ( element == null ) {
+				if ( samurai == null ) {
 					continue;
 				}
 
-				if ( element.IsDead == true ) {
+				if ( samurai.IsDead == true ) {
 					continue;
 				}
 				
 				// Only living samurai whose element matches the gained chakra get the per-samurai
 				// effect.
-				if ( element.Element == m_MPElement ) {
+				if ( samurai.Element == m_MPElement ) {
 					m_BattleDemo.ChakraGetEffectForSamurai( index, m_MPElement );
 				}
 			}

@@ -142,9 +142,9 @@ namespace Samurai.App.Battle
 				// Damage 29 and Hp 1.
 				if( m_Hp < 1 )
 				{
-					int abuse = 1 - m_Hp;
+					int excess = 1 - m_Hp;
 
-					m_Damage -= abuse;
+					m_Damage -= excess;
 					m_Hp = 1;
 				}
 			}
@@ -345,9 +345,9 @@ namespace Samurai.App.Battle
 		private void calcActionSamuraiAttackPartySingle( int targetIndex, bool recalc = false )
 		{
 			cSamurai player = m_Player.Deck.getSamurai( m_ActorIndex );
-			cSamurai enemy  = m_Player.Deck.getSamurai( targetIndex );
+			cSamurai target  = m_Player.Deck.getSamurai( targetIndex );
 
-			this.calcActionSingleCommon( targetIndex, player, enemy, recalc );
+			this.calcActionSingleCommon( targetIndex, player, target, recalc );
 		}
 
 		//----------------------------------------------------------------------------------------------------
@@ -473,7 +473,7 @@ namespace Samurai.App.Battle
 
 			for( int i=0; i<this.m_BattleStatus.Count; ++i )
 			{
-                bool muteki = false;
+                bool directHit = false;
 			    int resist = 0;
                 cBattleStatusData data = m_GameParamManager.getBattleStatusData( ((cBattleStatus)this.m_BattleStatus[i]).ID );
 				if( data != null )
@@ -482,7 +482,7 @@ namespace Samurai.App.Battle
 					if (data.StatusTrend == eStatusTrend.Negative)
 					{
                         // ネガティブ状態異常に耐性のあるステータスが付与された
-                        if (player.checkBattleStatusDirectHitNegativeStatus()) muteki = true;
+                        if (player.checkBattleStatusDirectHitNegativeStatus()) directHit = true;
                     }
                 }
 
@@ -494,7 +494,7 @@ namespace Samurai.App.Battle
 
 			    // When the caster has the guaranteed-negative-status effect, the rate is raised to
 			    // 100. Target resistance is still passed to the accuracy check.
-			    if (muteki) rate = 100;
+			    if (directHit) rate = 100;
 
 				// resist stays 0 when no status data is found, so there is no resistance and no
 				// guaranteed hit.
@@ -578,7 +578,7 @@ namespace Samurai.App.Battle
 				cSupportHit hit = (cSupportHit)m_SupportHitArray[i];
 
 				int resist = 0;
-                bool muteki = false;
+                bool directHit = false;
 				cBattleStatusData data = m_GameParamManager.getBattleStatusData( ((cBattleStatus)this.m_BattleStatus[i]).ID );
 				if( data != null )
 				{
@@ -586,7 +586,7 @@ namespace Samurai.App.Battle
 					if( data.StatusTrend == eStatusTrend.Negative )
 					{
 						// ネガティブ状態異常に耐性のあるステータスが付与された
-						if( enemy.checkBattleStatusDirectHitNegativeStatus() ) muteki = true;
+						if( enemy.checkBattleStatusDirectHitNegativeStatus() ) directHit = true;
 					}
 				}
 
@@ -596,7 +596,7 @@ namespace Samurai.App.Battle
 				if( hit.WeaponRate > 0 ) rate = hit.WeaponRate;
 				else                        rate = this.m_EnemyActionData.AddStatusRate;
 
-			    if (muteki) rate = 100;
+			    if (directHit) rate = 100;
 
 				bool calcHit = cBattleCalcCommon.calcSupportAccuracy( rate, player, resist );
 

@@ -143,16 +143,16 @@ namespace Samurai.App.Battle
             this.initCooperationBeforeEnd();
 
             // HP
-            for (int powerIndex = 0; powerIndex < 4; powerIndex++)
+            for (int samuraiIndex = 0; samuraiIndex < 4; samuraiIndex++)
             {
                 // 死亡していたら判定しない
-                if (m_SamuraiDead[powerIndex])
+                if (m_SamuraiDead[samuraiIndex])
                 {
                     continue;
                 }
 
                 // サムライ取得
-                cSamurai samurai = this.m_Player.Deck.getSamurai(powerIndex);
+                cSamurai samurai = this.m_Player.Deck.getSamurai(samuraiIndex);
                 if (!this.checkCooperationHP(samurai))
                 {
                     continue;
@@ -164,28 +164,28 @@ namespace Samurai.App.Battle
                     continue;
                 }
 
-                cCooperationResultValue value = new cCooperationResultValue();
-                value.target = powerIndex;
+                cCooperationResultValue hpResult = new cCooperationResultValue();
+                hpResult.target = samuraiIndex;
                 // Integer percent of max HP, rounded down; e.g. HPMax 1234 at 15 gives 185.
-                value.value = samurai.HPMax * intimateData.CooperationHPValue / 100;
+                hpResult.value = samurai.HPMax * intimateData.CooperationHPValue / 100;
 
-                this.m_CooperationHPResult.Add(value);
+                this.m_CooperationHPResult.Add(hpResult);
             }
             // The HP pass and the CP pass are checked one after the other, so one samurai can
             // appear in both lists.
             result = result || (this.m_CooperationHPResult.Count != 0);
 
             // CP
-            for (int powerIndex = 0; powerIndex < 4; powerIndex++)
+            for (int samuraiIndex = 0; samuraiIndex < 4; samuraiIndex++)
             {
                 // 死亡していたら判定しない
-                if (m_SamuraiDead[powerIndex])
+                if (m_SamuraiDead[samuraiIndex])
                 {
                     continue;
                 }
 
                 // サムライ取得
-                cSamurai samurai = this.m_Player.Deck.getSamurai(powerIndex);
+                cSamurai samurai = this.m_Player.Deck.getSamurai(samuraiIndex);
                 if (!this.checkCooperationCP(samurai))
                 {
                     continue;
@@ -197,12 +197,12 @@ namespace Samurai.App.Battle
                     continue;
                 }
 
-                cCooperationResultValue value = new cCooperationResultValue();
-                value.target = powerIndex;
+                cCooperationResultValue cpResult = new cCooperationResultValue();
+                cpResult.target = samuraiIndex;
                 // Integer percent of max CP, rounded down; e.g. MPMax 90 at 25 gives 22.
-                value.value = samurai.MPMax * intimateData.CooperationCPValue / 100;
+                cpResult.value = samurai.MPMax * intimateData.CooperationCPValue / 100;
 
-                this.m_CooperationCPResult.Add(value);
+                this.m_CooperationCPResult.Add(cpResult);
             }
             result = result || (this.m_CooperationCPResult.Count != 0);
 
@@ -223,22 +223,22 @@ namespace Samurai.App.Battle
             }
 
             // HP
-            foreach (cCooperationResultValue value in this.m_CooperationHPResult)
+            foreach (cCooperationResultValue hpResult in this.m_CooperationHPResult)
             {
-                if (value == null)
+                if (hpResult == null)
                 {
                     continue;
                 }
 
                 // サムライ取得
-                cSamurai samurai = this.m_Player.Deck.getSamurai(value.target);
+                cSamurai samurai = this.m_Player.Deck.getSamurai(hpResult.target);
                 if (samurai == null)
                 {
                     continue;
                 }
                 
                 // HP回復
-                samurai.HP += value.value;
+                samurai.HP += hpResult.value;
                 
                 string key_name_hp_heal;
                 if (this.m_BattleEffectBuffer != null)
@@ -246,13 +246,13 @@ namespace Samurai.App.Battle
                     key_name_hp_heal = "COOPERATION_CURE_1HP";
                     // The healing number is queued even when it is larger than the HP that was
                     // missing.
-                    this.m_BattleEffectBuffer.requestDamage(key_name_hp_heal, this.BattleDemo.Samurai[value.target], eDamageType.Cure, value.value, 3, 0);
+                    this.m_BattleEffectBuffer.requestDamage(key_name_hp_heal, this.BattleDemo.Samurai[hpResult.target], eDamageType.Cure, hpResult.value, 3, 0);
                 }
 
                 // Both the action order bar and the team order bar show HP and CP, so each is
                 // refreshed if it exists.
-                cPrefabControllerBattleUIOrderItem target_action_order = this.m_UIMain.GetSamuraiOrder(value.target);
-                cPrefabControllerBattleUIOrderItem target_team_order = this.m_UIMain.GetSamuraiTeamOrder(value.target);
+                cPrefabControllerBattleUIOrderItem target_action_order = this.m_UIMain.GetSamuraiOrder(hpResult.target);
+                cPrefabControllerBattleUIOrderItem target_team_order = this.m_UIMain.GetSamuraiTeamOrder(hpResult.target);
                 if (target_action_order != null)
                 {
                     target_action_order.UpdateHPMP(false, false);
@@ -264,32 +264,32 @@ namespace Samurai.App.Battle
             }
             
             // CP
-            foreach (cCooperationResultValue value in this.m_CooperationCPResult)
+            foreach (cCooperationResultValue cpResult in this.m_CooperationCPResult)
             {
-                if (value == null)
+                if (cpResult == null)
                 {
                     continue;
                 }
 
                 // サムライ取得
-                cSamurai samurai = this.m_Player.Deck.getSamurai(value.target);
+                cSamurai samurai = this.m_Player.Deck.getSamurai(cpResult.target);
                 if (samurai == null)
                 {
                     continue;
                 }
                 
                 // CP回復
-                samurai.MP += value.value;
+                samurai.MP += cpResult.value;
                 
                 string key_name_cp_heal;
                 if (this.m_BattleEffectBuffer != null)
                 {
                     key_name_cp_heal = "COOPERATION_CURE_2CP";
-                    this.m_BattleEffectBuffer.requestDamage(key_name_cp_heal, this.BattleDemo.Samurai[value.target], eDamageType.CureCP, value.value, 0, 0);
+                    this.m_BattleEffectBuffer.requestDamage(key_name_cp_heal, this.BattleDemo.Samurai[cpResult.target], eDamageType.CureCP, cpResult.value, 0, 0);
                 }
 
-                cPrefabControllerBattleUIOrderItem target_action_order = this.m_UIMain.GetSamuraiOrder(value.target);
-                cPrefabControllerBattleUIOrderItem target_team_order = this.m_UIMain.GetSamuraiTeamOrder(value.target);
+                cPrefabControllerBattleUIOrderItem target_action_order = this.m_UIMain.GetSamuraiOrder(cpResult.target);
+                cPrefabControllerBattleUIOrderItem target_team_order = this.m_UIMain.GetSamuraiTeamOrder(cpResult.target);
                 if (target_action_order != null)
                 {
                     target_action_order.UpdateHPMP(false, false);
@@ -377,16 +377,16 @@ namespace Samurai.App.Battle
             }
 
             //サムライ毎にバフ
-            for (int powerIndex = 0; powerIndex < 4; powerIndex++)
+            for (int samuraiIndex = 0; samuraiIndex < 4; samuraiIndex++)
             {
                 // 死亡していたら判定しない
-                if (m_SamuraiDead[powerIndex])
+                if (m_SamuraiDead[samuraiIndex])
                 {
                     continue;
                 }
 
                 // サムライ取得
-                cSamurai samurai = this.m_Player.Deck.getSamurai(powerIndex);
+                cSamurai samurai = this.m_Player.Deck.getSamurai(samuraiIndex);
                 if (!this.checkCooperationBuff(samurai))
                 {
                     continue;
@@ -422,21 +422,21 @@ namespace Samurai.App.Battle
                 int count = Mathf.Min(intimateData.CooperationBuffNumMax, buffList.Count);
                 buffList.RemoveRange(count, buffList.Count - count);
                 
-                foreach (cBuffItem item in buffList)
+                foreach (cBuffItem buff in buffList)
                 {
-                    if (item == null)
+                    if (buff == null)
                     {
                         continue;
                     }
 
-                    cCooperationResultValue value = new cCooperationResultValue();
-                    value.target = powerIndex;
+                    cCooperationResultValue buffResult = new cCooperationResultValue();
+                    buffResult.target = samuraiIndex;
                     // value holds the buff percentage and value2 holds the status id cast to int,
                     // which is how feedback rebuilds the status.
-                    value.value = this.calcCooperationTurnStartBuffValue(item.status, intimateData);
-                    value.value2 = (int)item.status;
+                    buffResult.value = this.calcCooperationTurnStartBuffValue(buff.status, intimateData);
+                    buffResult.value2 = (int)buff.status;
                     
-                    this.m_CooperationBuffResult.Add(value);
+                    this.m_CooperationBuffResult.Add(buffResult);
                 }
             }
 
@@ -458,15 +458,15 @@ namespace Samurai.App.Battle
             }
 
             //バフ
-            foreach (cCooperationResultValue value in this.m_CooperationBuffResult)
+            foreach (cCooperationResultValue buffResult in this.m_CooperationBuffResult)
             {
-                if (value == null)
+                if (buffResult == null)
                 {
                     continue;
                 }
 
                 // サムライ取得
-                cSamurai samurai = this.m_Player.Deck.getSamurai(value.target);
+                cSamurai samurai = this.m_Player.Deck.getSamurai(buffResult.target);
                 if (samurai == null)
                 {
                     continue;
@@ -474,7 +474,7 @@ namespace Samurai.App.Battle
 
                 // Each buff lasts one turn and is marked as a skill effect, set to end at the end
                 // of the turn.
-                cBattleStatus battleStatus = new cBattleStatus((eBattleStatus)value.value2, value.value, 1/*残ターン数*/, "TurnStart", false, eElement.None, eSex.None, eDispSamuraiType.None, false, false, false, eTimingSkillEffectEnd.None, null, eAttackType.None, eElement.None, null, 0, 0);
+                cBattleStatus battleStatus = new cBattleStatus((eBattleStatus)buffResult.value2, buffResult.value, 1/*残ターン数*/, "TurnStart", false, eElement.None, eSex.None, eDispSamuraiType.None, false, false, false, eTimingSkillEffectEnd.None, null, eAttackType.None, eElement.None, null, 0, 0);
                 battleStatus.SkillFlag = true;
                 battleStatus.TimingSkillEffectEnd = eTimingSkillEffectEnd.EndTurn;
                 samurai.AddBattleStatus(battleStatus);
@@ -482,7 +482,7 @@ namespace Samurai.App.Battle
                 if (this.m_BattleEffectBuffer != null)
                 {
                     string key_name_buff = "COOPERATION_BUFF";
-                    aMbActorControllerCommonBattle mbActor = this.BattleDemo.Samurai[value.target];
+                    aMbActorControllerCommonBattle mbActor = this.BattleDemo.Samurai[buffResult.target];
                     this.m_BattleEffectBuffer.requestStatus(key_name_buff, mbActor, battleStatus, cBattleEffectBuffer.eKind.Hit, 0, false, mbActor.getQueNameBattleStatus(battleStatus.ID));
                 }
             }

@@ -16,17 +16,17 @@ namespace Samurai.App.Battle
 		{
 			for(int index = 0; index < Constants.DECK_MAX_MAIN; ++index)
 			{
-				cSamurai cSamurai = m_Player.Deck.getSamurai(index);
-				if(cSamurai == null)	{ continue; }
+				cSamurai samurai = m_Player.Deck.getSamurai(index);
+				if(samurai == null)	{ continue; }
 				// Samurai that cannot use All Attack, including dead ones, get neither HP nor CP.
-				if(!cSamurai.enableAllAttack())	{ continue; }	// 生きてないやオールアタック未装備は対象外
+				if(!samurai.enableAllAttack())	{ continue; }	// 生きてないやオールアタック未装備は対象外
 
 				// Cast to int, so fractions are dropped. For example, MPMax 150 × 0.1 = 15, and
 				// HPMax 999 × 0.05 = 49.95, which becomes 49.
-				int addCP = (int)((float)cSamurai.MPMax * BC.AllAttackCureCPRate);
-				int healHP = (int)((float)cSamurai.HPMax * BC.AllAttackCureHPRate);
-				cSamurai.MP += addCP;
-				cSamurai.HP += healHP;
+				int addCP = (int)((float)samurai.MPMax * BC.AllAttackCureCPRate);
+				int healHP = (int)((float)samurai.HPMax * BC.AllAttackCureHPRate);
+				samurai.MP += addCP;
+				samurai.HP += healHP;
 				if(m_BattleEffectBuffer != null)
 				{
 					// The popup is shown only when the rate is positive, so a rate of 0 shows no
@@ -53,27 +53,27 @@ namespace Samurai.App.Battle
 			{
 				for (int index = 0; index < Constants.DECK_MAX_MAIN; index++)
 				{
-					cSamurai cSamurai = m_Player.Deck.getSamurai(index);
-					if (cSamurai == null) { continue; }
+					cSamurai samurai = m_Player.Deck.getSamurai(index);
+					if (samurai == null) { continue; }
 					// Dead actors keep their down value and, for enemies, their down display.
-					if (cSamurai.IsDead) { continue; }
+					if (samurai.IsDead) { continue; }
 
-					cSamurai.clearDownDamageAtOnce();
+					samurai.clearDownDamageAtOnce();
 				}
 			}
 
 			for (int index = 0; index < m_Enemy.Length; index++)
 			{
-				cEnemy cEnemy = m_Enemy[index];
-				if (cEnemy == null) { continue; }
-				if (cEnemy.IsDead) { continue; }
+				cEnemy enemy = m_Enemy[index];
+				if (enemy == null) { continue; }
+				if (enemy.IsDead) { continue; }
 
-				cEnemy.clearDownDamageAtOnce();
+				enemy.clearDownDamageAtOnce();
 
 				// Refreshes the down display right after the value is cleared so the UI matches
 				// it.
 				cPrefabControllerBattleUIEnemyStatus uiEnemyStatus = m_UIMain.GetEnemyStatus(index);
-				uiEnemyStatus.SetDown(cEnemy);
+				uiEnemyStatus.SetDown(enemy);
 			}
 		}
 
@@ -104,10 +104,10 @@ namespace Samurai.App.Battle
 			int cycle = 1;
 			if (ActorSide == eActorSide.Enemy)
 			{
-				cEnemy cEnemy = Enemy[ActorIndex];
-				if (cEnemy == null) { return false; }
+				cEnemy enemy = Enemy[ActorIndex];
+				if (enemy == null) { return false; }
 
-				cycle = cEnemy.ActCycle;
+				cycle = enemy.ActCycle;
 			}
 			return m_ActCycle > cycle;
 		}
@@ -122,33 +122,33 @@ namespace Samurai.App.Battle
 			// given the erase effect.
 			for (int index = 0; index < 7; ++index)
 			{
-				cSamurai cSamurai = m_Player.Deck.getSamurai(index);
-				bool is_enemy = index >= Constants.DECK_MAX_MAIN;
-				if (cSamurai == null)	{ continue; }
-				if (cSamurai.IsDead)	{ continue; }
+				cSamurai samurai = m_Player.Deck.getSamurai(index);
+				bool is_reserve = index >= Constants.DECK_MAX_MAIN;
+				if (samurai == null)	{ continue; }
+				if (samurai.IsDead)	{ continue; }
 
-				cSamurai.UpdateBattleStatusReflexWall();
+				samurai.UpdateBattleStatusReflexWall();
 
 				// PickReflexWall is a one-shot flag: the erase effect is shown once and the flag
 				// is cleared so it does not show again.
-				if (!is_enemy && cSamurai.PickReflexWall)
+				if (!is_reserve && samurai.PickReflexWall)
 				{
 					BattleDemo.Samurai[index].DisplayErasePositiveStatusEffect();
-					cSamurai.PickReflexWall = false;
+					samurai.PickReflexWall = false;
 				}
 			}
 			for (int index = 0; index < Constants.ENEMY_MAX; ++index)
 			{
-				cEnemy cEnemy = m_Enemy[index];
-				if (cEnemy == null)	{ continue; }
-				if (cEnemy.IsDead)	{ continue; }
+				cEnemy enemy = m_Enemy[index];
+				if (enemy == null)	{ continue; }
+				if (enemy.IsDead)	{ continue; }
 
-				cEnemy.UpdateBattleStatusReflexWall();
+				enemy.UpdateBattleStatusReflexWall();
 
-				if (cEnemy.PickReflexWall)
+				if (enemy.PickReflexWall)
 				{
 					BattleDemo.Enemy[index].DisplayErasePositiveStatusEffect();
-					cEnemy.PickReflexWall = false;
+					enemy.PickReflexWall = false;
 				}
 			}
 		}
@@ -162,26 +162,26 @@ namespace Samurai.App.Battle
 			// it on every living actor.
 			bool is_overkill = overkill_param && isOverkill;
 			// 対象配列作る
-			ArrayList array = new ArrayList();
+			ArrayList actors = new ArrayList();
 			// Living actors on both sides receive the same value, and the dead keep their old
 			// value.
-			foreach (cEnemy cEnemy in Enemy)
+			foreach (cEnemy enemy in Enemy)
 			{
-				if (cEnemy == null) { continue; }
-				if (cEnemy.IsDead) { continue; }
+				if (enemy == null) { continue; }
+				if (enemy.IsDead) { continue; }
 
-				array.Add(cEnemy);
+				actors.Add(enemy);
 			}
 			for (int index = 0; index < Constants.DECK_MAX_MAIN; index++)
 			{
-				cSamurai cSamurai = m_Player.Deck.getSamurai(index);
-				if (cSamurai == null) { continue; }
-				if (cSamurai.IsDead) { continue; }
+				cSamurai samurai = m_Player.Deck.getSamurai(index);
+				if (samurai == null) { continue; }
+				if (samurai.IsDead) { continue; }
 
-				array.Add(cSamurai);
+				actors.Add(samurai);
 			}
 
-			foreach (cBattleActor actor in array)
+			foreach (cBattleActor actor in actors)
 			{
 				if (actor == null) { continue; }
 				actor.IsOverKill = is_overkill;
@@ -199,19 +199,19 @@ namespace Samurai.App.Battle
 			if (m_Performer < Constants.DECK_MAX_MAIN)
 			{
 				int index_samurai = m_Performer;
-				cSamurai cSamurai = m_Player.Deck.getSamurai(index_samurai);
-				if (cSamurai != null)
+				cSamurai samurai = m_Player.Deck.getSamurai(index_samurai);
+				if (samurai != null)
 				{
-					performer = cSamurai;
+					performer = samurai;
 				}
 			}
 			else
 			{
 				int index_enemy = m_Performer - Constants.DECK_MAX_MAIN;
-				cEnemy cEnemy = m_Enemy[index_enemy];
-				if (cEnemy != null)
+				cEnemy enemy = m_Enemy[index_enemy];
+				if (enemy != null)
 				{
-					performer = cEnemy;
+					performer = enemy;
 				}
 			}
 			return performer;
@@ -230,18 +230,18 @@ namespace Samurai.App.Battle
 			// enemies, and enemy actions target samurai.
 			if (m_ActorSide == eActorSide.Player)
 			{
-				cEnemy cEnemy = m_Enemy[m_TargetIndex];
-				if (cEnemy != null)
+				cEnemy enemy = m_Enemy[m_TargetIndex];
+				if (enemy != null)
 				{
-					actor = cEnemy;
+					actor = enemy;
 				}
 			}
 			else
 			{
-				cSamurai cSamurai = m_Player.Deck.getSamurai(m_TargetIndex);
-				if (cSamurai != null)
+				cSamurai samurai = m_Player.Deck.getSamurai(m_TargetIndex);
+				if (samurai != null)
 				{
-					actor = cSamurai;
+					actor = samurai;
 				}
 			}
 			return actor;
@@ -252,11 +252,11 @@ namespace Samurai.App.Battle
 		/// </summary>
 		public void enemyCommandSelect()
 		{
-			cEnemy cEnemy = m_Enemy[m_ActorIndex];
+			cEnemy enemy = m_Enemy[m_ActorIndex];
 			
 			// Both checks are read once, before any branch, and reused for every candidate action.
-			bool banPhysical = cEnemy.checkBattleStatusBanPhysical();	// 物理禁止か
-			bool banMagic = cEnemy.checkBattleStatusBanMagic();			// 魔法禁止か
+			bool banPhysical = enemy.checkBattleStatusBanPhysical();	// 物理禁止か
+			bool banMagic = enemy.checkBattleStatusBanMagic();			// 魔法禁止か
 
 			// どっち選んでも封印されてる場合はスキップする
 			if (banPhysical && banMagic)
@@ -264,9 +264,9 @@ namespace Samurai.App.Battle
 				return;
 			}
 
-			cEnemyActionData cEnemyActionData = null;
+			cEnemyActionData actionData = null;
 
-			bool isConfuse = cEnemy.checkBattleStatusConfuse();
+			bool isConfuse = enemy.checkBattleStatusConfuse();
 
 			// 混乱してる
 			if (isConfuse)
@@ -280,10 +280,10 @@ namespace Samurai.App.Battle
 
 				// A confused enemy always uses action No540. Targets are then picked at random and
 				// may include its allies but never itself (see the Random case).
-				cEnemyActionData = m_GameParamManager.getEnemyActionData(eEnemyAction.No540);
+				actionData = m_GameParamManager.getEnemyActionData(eEnemyAction.No540);
 			}
 			// 怒り:怒りの通常攻撃以外にも使えるので、別のとこでやってる
-			else if (cEnemy.checkBattleStatusAngry())
+			else if (enemy.checkBattleStatusAngry())
 			{
 				m_BattleDemo.FuryEffectForEnemy(m_ActorIndex);
 
@@ -293,25 +293,25 @@ namespace Samurai.App.Battle
 				}
 
 				// An angry enemy always uses its first action slot.
-				cEnemyActionData = m_GameParamManager.getEnemyActionData(cEnemy.getEnemyAction(0));
+				actionData = m_GameParamManager.getEnemyActionData(enemy.getEnemyAction(0));
 			}
 			// 考えるする敵チェック
-			else if(cEnemy.IsThink)
+			else if(enemy.IsThink)
 			{
-				bool turn1 = false;
-				if(m_ActCycleNum == 0) { turn1 = true; }
+				bool firstAction = false;
+				if(m_ActCycleNum == 0) { firstAction = true; }
 				// A thinking enemy chooses both the action and the target. m_EnemyActionData is
 				// set here, so the target selection below is skipped. If thinkAction fails, no
 				// action is taken.
-				if(cEnemy.Think.thinkAction(m_Player.Deck, m_Enemy, m_Turn, m_SamuraiHate, isOneMore(), turn1))
+				if(enemy.Think.thinkAction(m_Player.Deck, m_Enemy, m_Turn, m_SamuraiHate, isOneMore(), firstAction))
 				{
-					cEnemyActionData = m_GameParamManager.getEnemyActionData(cEnemy.Think.EnemyAction);
-					m_EnemyActionData = cEnemyActionData;
-					m_TargetIndex = cEnemy.Think.TargetIndex;
+					actionData = m_GameParamManager.getEnemyActionData(enemy.Think.EnemyAction);
+					m_EnemyActionData = actionData;
+					m_TargetIndex = enemy.Think.TargetIndex;
 					// The cycle count is only raised, never lowered, by the think result.
-					if(m_ActCycle < cEnemy.Think.ActCycle)
+					if(m_ActCycle < enemy.Think.ActCycle)
 					{
-						m_ActCycle = cEnemy.Think.ActCycle;
+						m_ActCycle = enemy.Think.ActCycle;
 					}
 				}
 			}
@@ -322,26 +322,26 @@ namespace Samurai.App.Battle
 					// Tries up to 10 entries of the turn table, starting at the current cycle and
 					// wrapping mod 10. For example, with m_ActCycleNum 7, it tries 7, 8, 9, 0, …
 					// 6. The table position itself is not advanced here.
-					var action = cEnemy.getTurn((m_ActCycleNum + index) % 10); // 使用する行動
+					var action = enemy.getTurn((m_ActCycleNum + index) % 10); // 使用する行動
 
-					cEnemyActionData = m_GameParamManager.getEnemyActionData(action);
+					actionData = m_GameParamManager.getEnemyActionData(action);
 
 					// 物理封印の場合でも魔法なら使える
-					eAttackType attack_type = cEnemyActionData.AttackType;
+					eAttackType attack_type = actionData.AttackType;
 					// A sealed entry is skipped and the next one is tried. If every entry is
-					// sealed, cEnemyActionData stays null and the method returns with no action.
+					// sealed, actionData stays null and the method returns with no action.
 					if (attack_type == eAttackType.Physical && banPhysical ||
 						attack_type == eAttackType.Magic && banMagic)
 					{
 						// ターン表をどんどん進める訳にはいかない
 						// このフレーム内では封印で使えないと判断されただけで
 						// 別のフレームだったら使えてたかもしれない可能性がある
-						cEnemyActionData = null;
+						actionData = null;
 						continue;
 					}
 
 					// 使用できないよ
-					if (!cEnemy.IsUsable(cEnemyActionData))
+					if (!enemy.IsUsable(actionData))
 					{
 						// When the planned action cannot be used, the fallback is the physical
 						// normal attack. That fallback is impossible under a physical seal, so the
@@ -349,9 +349,9 @@ namespace Samurai.App.Battle
 						if (banPhysical) { return; }
 
 						// その場合は、通常攻撃を使う（ない場合は別の通常攻撃、あるいは何もせず終了）
-						cEnemyActionData = cEnemy.getEnemyActionDataPhysicalAttack();
+						actionData = enemy.getEnemyActionDataPhysicalAttack();
 						// Without a normal attack, the loop moves on to the next turn-table entry.
-						if (cEnemyActionData == null) { continue; }
+						if (actionData == null) { continue; }
 					}
 
 					break;
@@ -360,13 +360,13 @@ namespace Samurai.App.Battle
 
 			// Reached with null when every candidate was sealed or unusable. Returning here means
 			// no cost is paid and the UI is not refreshed.
-			if (cEnemyActionData == null) { return; }
+			if (actionData == null) { return; }
 
 			// 敵自身を対象にするやつなら選んでおく（こうしないとハートリーフが使えない）
-			if (cEnemyActionData.Range == eAttackRange.Myself)
+			if (actionData.Range == eAttackRange.Myself)
 			{
 				m_TargetIndex = m_ActorIndex;
-				m_EnemyActionData = cEnemyActionData;
+				m_EnemyActionData = actionData;
 			}
 
 			// ターゲット選択が必要な場合
@@ -379,7 +379,7 @@ namespace Samurai.App.Battle
 				eSelectTarget[] selectTargetList = new eSelectTarget[5];
 				for (int index = 0; index < 5; ++index)
 				{
-					eSelectTarget target = cEnemyActionData.getSelectTarget(index);
+					eSelectTarget target = actionData.getSelectTarget(index);
 					if (target == eSelectTarget.None)
 					{
 						break;
@@ -405,14 +405,14 @@ namespace Samurai.App.Battle
 					int[] targetIndexArray;
 					// A single-target attack on the player side picks a living samurai. Any other
 					// range picks a living enemy.
-					if (cEnemyActionData.Range == eAttackRange.EnemySingle)
+					if (actionData.Range == eAttackRange.EnemySingle)
 					{
 						targetIndexArray = new int[Constants.DECK_MAX_MAIN];
 						for (int index = 0; index < Constants.DECK_MAX_MAIN; ++index)
 						{
-							cSamurai cSamurai = m_Player.Deck.getSamurai(index);
-							if (cSamurai == null) { continue; }
-							if (cSamurai.IsDead) { continue; }
+							cSamurai samurai = m_Player.Deck.getSamurai(index);
+							if (samurai == null) { continue; }
+							if (samurai.IsDead) { continue; }
 
 							targetIndexArray[targetMax] = index;
 							++targetMax;
@@ -423,10 +423,10 @@ namespace Samurai.App.Battle
 						targetIndexArray = new int[Constants.ENEMY_MAX];
 						for (int index = 0; index < Constants.ENEMY_MAX; ++index)
 						{
-							cEnemy cEnemy2 = m_Enemy[index];
-							if (cEnemy2 == null) { continue; }
-							if (cEnemy2.IsDead) { continue; }
-							if (isConfuse && cEnemy == cEnemy2) { continue; }
+							cEnemy candidate = m_Enemy[index];
+							if (candidate == null) { continue; }
+							if (candidate.IsDead) { continue; }
+							if (isConfuse && enemy == candidate) { continue; }
 
 							targetIndexArray[targetMax] = index;
 							++targetMax;
@@ -464,14 +464,14 @@ namespace Samurai.App.Battle
 					int targetHP = 0;
 					for (int index = 0; index < 4; ++index)
 					{
-						cSamurai cSamurai = m_Player.Deck.getSamurai(index);
-						if (cSamurai == null) { continue; }
-						if (cSamurai.IsDead) { continue; }
+						cSamurai samurai = m_Player.Deck.getSamurai(index);
+						if (samurai == null) { continue; }
+						if (samurai.IsDead) { continue; }
 
-						if (cSamurai.HP > targetHP)
+						if (samurai.HP > targetHP)
 						{
 							targetIndex = index;
-							targetHP = cSamurai.HP;
+							targetHP = samurai.HP;
 						}
 					}
 					m_TargetIndex = targetIndex;
@@ -486,9 +486,9 @@ namespace Samurai.App.Battle
 					int hateMax = 0;
 					for (int index = 0; index < 4; ++index)
 					{
-						cSamurai cSamurai = m_Player.Deck.getSamurai(index);
-						if (cSamurai == null) { continue; }
-						if (cSamurai.IsDead) { continue; }
+						cSamurai samurai = m_Player.Deck.getSamurai(index);
+						if (samurai == null) { continue; }
+						if (samurai.IsDead) { continue; }
 
 						if (m_SamuraiHate[index] > hateMax)
 						{
@@ -521,7 +521,7 @@ namespace Samurai.App.Battle
 				// [弱点、ダウン、スタンの順で選び、いなければもっともHPの少ない味方を対象にする]
 				case eSelectTarget.WeakEnemy:
 				{
-					eElement element = cEnemyActionData.Element;
+					eElement element = actionData.Element;
 					var downableList = m_enemyCommandSelectDict.ClearAndGet("downableList");
 					var downList = m_enemyCommandSelectDict.ClearAndGet("downList");
 					var stunList = m_enemyCommandSelectDict.ClearAndGet("stunList");
@@ -532,25 +532,25 @@ namespace Samurai.App.Battle
 
 					for (int index = 0; index < 4; ++index)
 					{
-						cSamurai cSamurai = m_Player.Deck.getSamurai(index);
-						if (cSamurai == null) { continue; }
-						if (cSamurai.IsDead) { continue; }
+						cSamurai samurai = m_Player.Deck.getSamurai(index);
+						if (samurai == null) { continue; }
+						if (samurai.IsDead) { continue; }
 
-						if (cSamurai.checkWeakResistance(element, cEnemy.WeaponType, cEnemyActionData.AttackType))
+						if (samurai.checkWeakResistance(element, enemy.WeaponType, actionData.AttackType))
 						{
 							downableList.Add(index);
 						}
-						if (cSamurai.Down)
+						if (samurai.Down)
 						{
 							downList.Add(index);
 						}
-						if (cSamurai.Stun)
+						if (samurai.Stun)
 						{
 							stunList.Add(index);
 						}
-						if (cSamurai.HP < hpMin || hpMin == -1)
+						if (samurai.HP < hpMin || hpMin == -1)
 						{
-							hpMin = cSamurai.HP;
+							hpMin = samurai.HP;
 							minIndex = index;
 						}
 					}
@@ -601,15 +601,15 @@ namespace Samurai.App.Battle
 				// [ターゲット属性が弱点（targetList=対象、allList=全部）]
 				case eSelectTarget.WeakElement:
 				{
-					eElement element = cEnemyActionData.Element;
+					eElement element = actionData.Element;
 					var targetList = m_enemyCommandSelectDict.ClearAndGet("targetList");
 					var allList = m_enemyCommandSelectDict.ClearAndGet("allList");
 					for (int index = 0; index < 4; ++index)
 					{
-						cSamurai cSamurai = m_Player.Deck.getSamurai(index);
-						if (cSamurai == null) { continue; }
-						if (cSamurai.IsDead) { continue; }
-						if (cSamurai.checkWeakResistance(element, cEnemy.WeaponType, cEnemyActionData.AttackType))
+						cSamurai samurai = m_Player.Deck.getSamurai(index);
+						if (samurai == null) { continue; }
+						if (samurai.IsDead) { continue; }
+						if (samurai.checkWeakResistance(element, enemy.WeaponType, actionData.AttackType))
 						{
 							targetList.Add(index);
 						}
@@ -646,15 +646,15 @@ namespace Samurai.App.Battle
 				// [指定した単一特徴タイプの侍を対象にする（targetList=対象、allList=全部）]
 				case eSelectTarget.SamuraiType:
 				{
-					eDispSamuraiType type = cEnemyActionData.TargetSamuraiType;
+					eDispSamuraiType type = actionData.TargetSamuraiType;
 					var targetList = m_enemyCommandSelectDict.ClearAndGet("targetList");
 					var allList = m_enemyCommandSelectDict.ClearAndGet("allList");
 					for (int index = 0; index < 4; ++index)
 					{
-						cSamurai cSamurai = m_Player.Deck.getSamurai(index);
-						if (cSamurai == null) { continue; }
-						if (cSamurai.IsDead) { continue; }
-						if (cSamurai.DispSamuraiType == type)
+						cSamurai samurai = m_Player.Deck.getSamurai(index);
+						if (samurai == null) { continue; }
+						if (samurai.IsDead) { continue; }
+						if (samurai.DispSamuraiType == type)
 						{
 							targetList.Add(index);
 						}
@@ -690,15 +690,15 @@ namespace Samurai.App.Battle
 				// [指定した武器タイプの侍を対象にする（targetList=対象、allList=全部）]
 				case eSelectTarget.WeaponType:
 				{
-					eWeaponType type = cEnemyActionData.TargetWeaponType;
+					eWeaponType type = actionData.TargetWeaponType;
 					var targetList = m_enemyCommandSelectDict.ClearAndGet("targetList");
 					var allList = m_enemyCommandSelectDict.ClearAndGet("allList");
 					for (int index = 0; index < 4; ++index)
 					{
-						cSamurai cSamurai = m_Player.Deck.getSamurai(index);
-						if (cSamurai == null) { continue; }
-						if (cSamurai.IsDead) { continue; }
-						if (cSamurai.WeaponType == type)
+						cSamurai samurai = m_Player.Deck.getSamurai(index);
+						if (samurai == null) { continue; }
+						if (samurai.IsDead) { continue; }
+						if (samurai.WeaponType == type)
 						{
 							targetList.Add(index);
 						}
@@ -735,18 +735,18 @@ namespace Samurai.App.Battle
 				// [パラメータ一番高い]
 				case eSelectTarget.HighestParameter:
 				{
-					eBattleParameter parameterType = cEnemyActionData.TargetBattleParameter;
+					eBattleParameter parameterType = actionData.TargetBattleParameter;
 					var targetList = m_enemyCommandSelectDict.ClearAndGet("targetList");
 					// -1 marks "nothing seen yet". Equal values are collected and one of them is
 					// picked at random.
 					int hightParameter = -1;
 					for (int index = 0; index < 4; ++index)
 					{
-						cSamurai cSamurai = m_Player.Deck.getSamurai(index);
-						if (cSamurai == null) { continue; }
-						if (cSamurai.IsDead) { continue; }
+						cSamurai samurai = m_Player.Deck.getSamurai(index);
+						if (samurai == null) { continue; }
+						if (samurai.IsDead) { continue; }
 
-						int parameter = cSamurai.getBattleParameter(parameterType);
+						int parameter = samurai.getBattleParameter(parameterType);
 						if (parameter > hightParameter || hightParameter == -1)
 						{
 							hightParameter = parameter;
@@ -775,18 +775,18 @@ namespace Samurai.App.Battle
 				// [パラメータ一番低い]
 				case eSelectTarget.LowestParameter:
 				{
-					eBattleParameter parameterType = cEnemyActionData.TargetBattleParameter;
+					eBattleParameter parameterType = actionData.TargetBattleParameter;
 					var targetList = m_enemyCommandSelectDict.ClearAndGet("targetList");
 					// -1 marks "nothing seen yet", so even a value of 0 becomes the first minimum.
 					// Ties are collected and picked at random.
 					int lowParameter = -1;
 					for (int index = 0; index < 4; ++index)
 					{
-						cSamurai cSamurai = m_Player.Deck.getSamurai(index);
-						if (cSamurai == null) { continue; }
-						if (cSamurai.IsDead) { continue; }
+						cSamurai samurai = m_Player.Deck.getSamurai(index);
+						if (samurai == null) { continue; }
+						if (samurai.IsDead) { continue; }
 
-						int parameter = cSamurai.getBattleParameter(parameterType);
+						int parameter = samurai.getBattleParameter(parameterType);
 						if (parameter < lowParameter || lowParameter == -1)
 						{
 							lowParameter = parameter;
@@ -820,10 +820,10 @@ namespace Samurai.App.Battle
 
 					for (int index = 0; index < Constants.ENEMY_MAX; ++index)
 					{
-						cEnemy cEnemy2 = m_Enemy[index];
-						if (cEnemy2 == null) { continue; }
-						if (cEnemy2.IsDead) { continue; }
-						if (cEnemy2.IsBoss())
+						cEnemy candidate = m_Enemy[index];
+						if (candidate == null) { continue; }
+						if (candidate.IsDead) { continue; }
+						if (candidate.IsBoss())
 						{
 							indexList.Add(index);
 						}
@@ -855,16 +855,16 @@ namespace Samurai.App.Battle
 				// 指定した敵ID（IDで絞れなかった時は全部だしてランダムにする）
 				case eSelectTarget.EnemyID:
 				{
-					eEnemy enemyID = cEnemyActionData.TargetEnemyID;
+					eEnemy enemyID = actionData.TargetEnemyID;
 					var indexList = m_enemyCommandSelectDict.ClearAndGet("indexList");
 					var allList = m_enemyCommandSelectDict.ClearAndGet("allList");
 
 					for (int index = 0; index < Constants.ENEMY_MAX; ++index)
 					{
-						cEnemy cEnemy2 = m_Enemy[index];
-						if (cEnemy2 == null) { continue; }
-						if (cEnemy2.IsDead) { continue; }
-						if (cEnemy2.ID == enemyID)
+						cEnemy candidate = m_Enemy[index];
+						if (candidate == null) { continue; }
+						if (candidate.IsDead) { continue; }
+						if (candidate.ID == enemyID)
 						{
 							indexList.Add(index);
 						}
@@ -898,7 +898,7 @@ namespace Samurai.App.Battle
 
 				// Stored only now, so every case above sees m_EnemyActionData as null while it
 				// runs.
-				m_EnemyActionData = cEnemyActionData;
+				m_EnemyActionData = actionData;
 			}
 
 			// デバッグ機能：侍の順番を指定
@@ -912,11 +912,11 @@ namespace Samurai.App.Battle
 					{
 						int samuraiIndex = m_ActorTurnArray[index];
 
-						cSamurai cSamurai = m_Player.Deck.getSamurai(samuraiIndex);
+						cSamurai samurai = m_Player.Deck.getSamurai(samuraiIndex);
 						// 侍が空きの場合はデバッグ機能が効かないので抜ける
-						if (cSamurai == null) { return; }
+						if (samurai == null) { return; }
 						// 侍が死んでいたら待っても無駄なので抜ける
-						if (cSamurai.IsDead) { return; }
+						if (samurai.IsDead) { return; }
 
 						m_TargetIndex = m_ActorTurnArray[index];
 						break;
@@ -928,7 +928,7 @@ namespace Samurai.App.Battle
 			if (m_EnemyActionData != null)
 			{
 				// The cost is paid only once an action with a target is committed.
-				cEnemy.PayActionCost(m_EnemyActionData);
+				enemy.PayActionCost(m_EnemyActionData);
 			}
 
 			// HP、CP再描画
@@ -940,7 +940,7 @@ namespace Samurai.App.Battle
 
 			// 敵のHP描画
 			cPrefabControllerBattleUIEnemyStatus uiEnemyStatus = m_UIMain.GetEnemyStatus(m_ActorIndex);
-			uiEnemyStatus.SetHP(cEnemy.HP, cEnemy.HPMax);
+			uiEnemyStatus.SetHP(enemy.HP, enemy.HPMax);
 		}
 
 		/// <summary>
@@ -954,14 +954,14 @@ namespace Samurai.App.Battle
 				return false;
 			}
 
-			int find = System.Array.FindIndex<int>(m_ActorTurnArray, x => x == index);
-			if (find < 0)
+			int turnPosition = System.Array.FindIndex<int>(m_ActorTurnArray, x => x == index);
+			if (turnPosition < 0)
 			{
 				return false;
 			}
 			// True only when the previous actor in the order is an enemy and this samurai's first
 			// place in the order is the current slot.
-			return m_ActorTurnArray[m_ActorTurn - 1] >= Constants.DECK_MAX_MAIN && find == m_ActorTurn;
+			return m_ActorTurnArray[m_ActorTurn - 1] >= Constants.DECK_MAX_MAIN && turnPosition == m_ActorTurn;
 		}
 
 		/// <summary>
@@ -1185,8 +1185,8 @@ namespace Samurai.App.Battle
 			// Random.Range with int arguments excludes the upper bound, so the roll is 1 to 99. A
 			// rate of 0 never passes and a rate of 99 or more always passes. With a rate of 30,
 			// rolls 1 to 30 pass, which is 30 of 99 outcomes.
-			int result = UnityEngine.Random.Range(1, 100);
-			return result <= rate;
+			int roll = UnityEngine.Random.Range(1, 100);
+			return roll <= rate;
 		}
 		/// <summary>
 		/// 共闘Aが発生するかどうか。
@@ -1385,8 +1385,8 @@ namespace Samurai.App.Battle
 			{
 				// Runs only on the enemy's turn, when calcCooperation set A as enabled.
 				int targetIndex = m_CooperationAResult.target;
-				cSamurai cSamurai = m_GameParamManager.Player.Deck.getSamurai(targetIndex);
-				recoveryDown(cSamurai, false);
+				cSamurai samurai = m_GameParamManager.Player.Deck.getSamurai(targetIndex);
+				recoveryDown(samurai, false);
 				// This runs after the down recovery so that a smaller down value from the enemy's
 				// action is not applied again afterwards.
 				clearDownThisAction();	// 敵からの行動と値が小さくなっても反映しないようにするため

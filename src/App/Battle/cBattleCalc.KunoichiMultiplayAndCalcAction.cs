@@ -184,8 +184,8 @@ namespace Samurai.App.Battle
             {
                 case Samurai.App.Common.eKunoichiCommandEffect.ReGenerateHp:
                     {
-                        var add = new Samurai.App.Common.cKunoichiCommand(m_KunoichiCommandData);
-                        m_KunoichiCommandArray.Add(add);
+                        var command = new Samurai.App.Common.cKunoichiCommand(m_KunoichiCommandData);
+                        m_KunoichiCommandArray.Add(command);
                         feedbackKunoichiCommandRegenerate();
                     }
                     break;
@@ -236,24 +236,24 @@ namespace Samurai.App.Battle
         private void feedbackKunoichiCommandStatusBuff()
         {
             for( int i=0; i<m_BattleStatus.Count; i++ ) {
-                var bs = (Samurai.App.Common.cBattleStatus)m_BattleStatus[i];
+                var status = (Samurai.App.Common.cBattleStatus)m_BattleStatus[i];
 
                 switch (m_KunoichiCommandData.Range)
                 {
                     case Samurai.App.Common.eAttackRange.EnemySingle:
-                        feedbackKunoichiCommandStatusBuffEnemy(m_TargetIndex, bs);
+                        feedbackKunoichiCommandStatusBuffEnemy(m_TargetIndex, status);
                         break;
 
                     case Samurai.App.Common.eAttackRange.EnemyAll:
-                        feedbackKunoichiCommandStatusBuffEnemyAll(bs);
+                        feedbackKunoichiCommandStatusBuffEnemyAll(status);
                         break;
 
                     case Samurai.App.Common.eAttackRange.PartySingle:
-                        feedbackKunoichiCommandStatusBuffParty(m_TargetIndex, bs);
+                        feedbackKunoichiCommandStatusBuffParty(m_TargetIndex, status);
                         break;
 
                     case Samurai.App.Common.eAttackRange.PartyAll:
-                        feedbackKunoichiCommandStatusBuffPartyAll(bs);
+                        feedbackKunoichiCommandStatusBuffPartyAll(status);
                         break;
                 }
             }
@@ -932,9 +932,9 @@ namespace Samurai.App.Battle
 				m_ReflexDamageType = eDamageType.Normal;
 				if(reflexDamage > 0){
 					int weakRate;
-					Samurai.App.Common.eBattleWeakType weakTupe = actor.evalWeakType(ActionCommonData, actor, out weakRate );
+					Samurai.App.Common.eBattleWeakType weakType = actor.evalWeakType(ActionCommonData, actor, out weakRate );
 					// typeは吸収^反射
-					m_ReflexDamageType = cBattleCalcCommon.convertWeakToDamage(weakTupe);
+					m_ReflexDamageType = cBattleCalcCommon.convertWeakToDamage(weakType);
 					if(m_ReflexDamageType == eDamageType.Reflex){
 						reflexDamageRef = reflexDamage;
 					}
@@ -1057,8 +1057,8 @@ namespace Samurai.App.Battle
 			if( m_Hit[targetIndex] ) {
 				int weakRate;
 				// typeは吸収^反射
-				Samurai.App.Common.eBattleWeakType weakTupe = target.evalWeakType(ActionCommonData, formulaParams, out weakRate );
-				m_DamageType[targetIndex] = cBattleCalcCommon.convertWeakToDamage(weakTupe);
+				Samurai.App.Common.eBattleWeakType weakType = target.evalWeakType(ActionCommonData, formulaParams, out weakRate );
+				m_DamageType[targetIndex] = cBattleCalcCommon.convertWeakToDamage(weakType);
 				if( m_Critical[targetIndex] ) {
 					m_DamageType[targetIndex] = eDamageType.Critical;
 				}

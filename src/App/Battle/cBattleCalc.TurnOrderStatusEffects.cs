@@ -361,10 +361,10 @@ namespace Samurai.App.Battle
 		{
 			for( int id = 0; id < m_Performed.Length; id++ )
 			{
-				bool samurai = id < Constants.DECK_MAX_MAIN;
+				bool isSamurai = id < Constants.DECK_MAX_MAIN;
 				bool performed = !isActorAlive( id );
-				if( m_Advantage == eAdvantage.Player && !samurai )		performed = true;
-				if( m_Advantage == eAdvantage.Enemy && samurai )		performed = true;
+				if( m_Advantage == eAdvantage.Player && !isSamurai )		performed = true;
+				if( m_Advantage == eAdvantage.Enemy && isSamurai )		performed = true;
 				m_Performed[id] = performed;
 			}
 			m_QuickActorIndex = -1;
@@ -1727,11 +1727,11 @@ namespace Samurai.App.Battle
 		public void calcAllAttack()
 		{
 			int lead;
-			ArrayList list = m_Player.Deck.getSamuraiListEnableAllAttack( out lead );
+			ArrayList attackers = m_Player.Deck.getSamuraiListEnableAllAttack( out lead );
 			cSamurai main = m_Player.Deck.getSamurai( lead );
 
 			int subAtk = 0, subMAtk = 0, subWeapon = 0;
-			foreach( cSamurai samurai in list )
+			foreach( cSamurai samurai in attackers )
 			{
 				if( samurai == main )
 				{

@@ -297,9 +297,9 @@ namespace Samurai.App.Battle
 			if(false == PvpFlag){
 				// 隊長侍のボーナス率補正
 				{
-					cSamurai LeaderSamurai = m_Player.Deck.getLeaderSamurai();
-					if(null != LeaderSamurai){
-						m_BonusRate += (uint)LeaderSamurai.SamuraiLuck;
+					cSamurai leaderSamurai = m_Player.Deck.getLeaderSamurai();
+					if(null != leaderSamurai){
+						m_BonusRate += (uint)leaderSamurai.SamuraiLuck;
 					}
 				}
 				// 共鳴侍のボーナス率補正

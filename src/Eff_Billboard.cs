@@ -23,44 +23,44 @@ public class Eff_Billboard : MonoBehaviour {
         float[] w = { m1.x - m2.y - m3.z + 1f, -m1.x + m2.y - m3.z + 1f, -m1.x - m2.y + m3.z + 1f, m1.x + m2.y + m3.z + 1f };
         // The largest term is picked so the square root and the later divide work on the biggest
         // component, which keeps precision.
-        int num = 0;
+        int largestIndex = 0;
         for (int i = 1; i < 4; i++)
         {
-            if (w[i] > w[num])
-                num = i;
+            if (w[i] > w[largestIndex])
+                largestIndex = i;
         }
         // A negative maximum means the axes do not form a rotation, so identity is returned.
-        if (w[num] < 0f)
+        if (w[largestIndex] < 0f)
             return ret;
-        // Example: w[3] = 4 for an identity matrix gives num2 = 1 and num3 = 0.25, so the result
+        // Example: w[3] = 4 for an identity matrix gives largestValue = 1 and scale = 0.25, so the result
         // is (0,0,0,1).
-        float num2 = Mathf.Sqrt(w[num]) * 0.5f;
-        float num3 = 0.25f / num2;
-        switch (num)
+        float largestValue = Mathf.Sqrt(w[largestIndex]) * 0.5f;
+        float scale = 0.25f / largestValue;
+        switch (largestIndex)
         {
             case 0:
-                ret.x = num2;
-                ret.y = (m1.y + m2.x) * num3;
-                ret.z = (m3.x + m1.z) * num3;
-                ret.w = (m2.z - m3.y) * num3;
+                ret.x = largestValue;
+                ret.y = (m1.y + m2.x) * scale;
+                ret.z = (m3.x + m1.z) * scale;
+                ret.w = (m2.z - m3.y) * scale;
                 break;
             case 1:
-                ret.x = (m1.y + m2.x) * num3;
-                ret.y = num2;
-                ret.z = (m2.z + m3.y) * num3;
-                ret.w = (m3.x - m1.z) * num3;
+                ret.x = (m1.y + m2.x) * scale;
+                ret.y = largestValue;
+                ret.z = (m2.z + m3.y) * scale;
+                ret.w = (m3.x - m1.z) * scale;
                 break;
             case 2:
-                ret.x = (m3.x + m1.z) * num3;
-                ret.y = (m2.z + m3.y) * num3;
-                ret.z = num2;
-                ret.w = (m1.y - m2.x) * num3;
+                ret.x = (m3.x + m1.z) * scale;
+                ret.y = (m2.z + m3.y) * scale;
+                ret.z = largestValue;
+                ret.w = (m1.y - m2.x) * scale;
                 break;
             case 3:
-                ret.x = (m2.z - m3.y) * num3;
-                ret.y = (m3.x - m1.z) * num3;
-                ret.z = (m1.y - m2.x) * num3;
-                ret.w = num2;
+                ret.x = (m2.z - m3.y) * scale;
+                ret.y = (m3.x - m1.z) * scale;
+                ret.z = (m1.y - m2.x) * scale;
+                ret.w = largestValue;
                 break;
         }
         return ret;

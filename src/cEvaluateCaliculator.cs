@@ -147,7 +147,7 @@ namespace Samurai
 			/// </summary>
 			public char[] ToCharArray()
 			{
-				int num = 0;
+				int length = 0;
 				for (int i = 0; i < this.m_arr.Length; i++)
 				{
 					char c = this.m_arr[i];
@@ -155,10 +155,10 @@ namespace Samurai
 					{
 						break;
 					}
-					num++;
+					length++;
 				}
-				char[] array = new char[num];
-				for (int j = 0; j < num; j++)
+				char[] array = new char[length];
+				for (int j = 0; j < length; j++)
 				{
 					array[j] = this.m_arr[j];
 				}
@@ -214,20 +214,20 @@ namespace Samurai
 					cToken cToken = array[i];
 					if (cToken != null)
 					{
-						string text2 = string.Empty;
+						string sign = string.Empty;
 						switch (cToken.code)
 						{
 						case Code_Plus:
 						case Code_Minus:
 							// Indexing c_code by code depends on c_code[0] being '+' and c_code[1]
 							// being '-', which match Code_Plus = 0 and Code_Minus = 1.
-							text2 = new string(cEvaluateCaliculator.c_code[(int)cToken.code], 1);
+							sign = new string(cEvaluateCaliculator.c_code[(int)cToken.code], 1);
 							break; 
 						}
 						text = string.Concat(new string[]
 						{
 							text,
-							text2,
+							sign,
 							new string(cToken.ToCharArray()),
 							" "
 						});
@@ -286,9 +286,9 @@ namespace Samurai
 				{
 					this.tokens[this.m_token_position] = new cToken();
 				}
-				bool flag;
+				bool reverse;
 				byte code = this.tokens[this.m_token_position].code;
-				this.tokens[this.m_token_position].code = cEvaluateCaliculator.getCode(c, code, out flag);
+				this.tokens[this.m_token_position].code = cEvaluateCaliculator.getCode(c, code, out reverse);
 			}
 			public void setCodeDirect(byte code)
 			{
@@ -459,13 +459,13 @@ namespace Samurai
 				try
 				{
 					array = new decimal[cFunction.dimension];
-					int num = cFunction.dimension;
+					int argIndex = cFunction.dimension;
 					// Fills the arguments from the last one backwards, so array[0] is the first
 					// argument written in the formula. A dimension of 0 pops nothing.
-					while (--num >= 0)
+					while (--argIndex >= 0)
 					{
 						st--;
-						array[num] = (decimal)stack[st];
+						array[argIndex] = (decimal)stack[st];
 					}
 				}
 				catch (Exception)
@@ -515,37 +515,37 @@ namespace Samurai
 			char c;
 			cInputStream cInputStream = new cInputStream(input);
 			cRPN cRPN = new cRPN();
-			char[] array = new char[STACK_SIZE];
-			byte[] array3 = new byte[STACK_SIZE];
-			char[] array2 = new char[BUFF_SIZE];
-			uint num = 0u;
-			char c2;
+			char[] opStack = new char[STACK_SIZE];
+			byte[] signStack = new byte[STACK_SIZE];
+			char[] funcName = new char[BUFF_SIZE];
+			uint depth = 0u;
+			char top;
 			byte next_code = Code_None;
 			byte func_code = Code_None;
 			// True while a '+' or '-' would be a sign rather than an operator: at the start, after
 			// '(' and ',', and after a binary operator.
-			bool flag = true;
-			bool flag2 = false;
+			bool signAllowed = true;
+			bool reverse = false;
 			// Holds the "sign may follow" state for the next character. Each branch overwrites it,
-			// and it is committed to flag only for non-space characters, so spaces keep the
+			// and it is committed to signAllowed only for non-space characters, so spaces keep the
 			// previous state.
-			bool flag3 = true;
+			bool isFirstChar = true;
 			while (!cInputStream.end)
 			{
-				bool flag4 = flag3;
-				flag3 = false;
+				bool nextSignAllowed = isFirstChar;
+				isFirstChar = false;
 				c = cInputStream.read();
 				if (c != ' ')
 				{
 					
 					if (cEvaluateCaliculator.isIdent(c))
 					{
-						flag4 = false;
+						nextSignAllowed = false;
 						// A pending sign is attached to the number token being built. "-3" becomes
 						// a number token 3 with Code_Minus.
 						if (next_code != Code_None)
 						{
-							flag2 = false;
+							reverse = false;
 							cRPN.setCodeDirect(next_code);
 							next_code = Code_None;
 						}
@@ -555,7 +555,7 @@ namespace Samurai
 					{
 						if (cEvaluateCaliculator.isFunction(c))
 						{
-							flag4 = false;
+							nextSignAllowed = false;
 							// A pending sign before a function name is kept in func_code until its
 							// '(' stores it, and the function token takes it at the matching ')'. It
 							// then negates the function result, so "-max(1,2)" gives -2.
@@ -564,10 +564,10 @@ namespace Samurai
 								func_code = next_code;
 								next_code = Code_None;
 							}
-							array[num++] = c;
-							if (num >= array.Length)
+							opStack[depth++] = c;
+							if (depth >= opStack.Length)
 							{
-								throw new ArgumentOutOfRangeException("cEvaluateCalculator.convertRPN ... stack over flow ! sizemax=" + array.Length);
+								throw new ArgumentOutOfRangeException("cEvaluateCalculator.convertRPN ... stack over flow ! sizemax=" + opStack.Length);
 							}
 						}
 						else
@@ -577,29 +577,29 @@ namespace Samurai
 							// separator is outside any parentheses, and that throws.
 							if (c == ',')
 							{
-								flag4 = true;
+								nextSignAllowed = true;
 								this.Next(cRPN, ref next_code);
-								bool flag5 = false;
-								while (num > 0u)
+								bool foundParen = false;
+								while (depth > 0u)
 								{
-									c2 = array[num - 1u];
-									if (c2 == '(')
+									top = opStack[depth - 1u];
+									if (top == '(')
 									{
-										flag5 = true;
+										foundParen = true;
 										break;
 									}
 									this.Next(cRPN, ref next_code);
-									cRPN += c2;
+									cRPN += top;
 									this.Next(cRPN, ref next_code);
-									num -= 1u;
-									// num is unsigned, so this test never fires; the loop
-									// condition num > 0 is what prevents underflow.
-									if (num < 0u)
+									depth -= 1u;
+									// depth is unsigned, so this test never fires; the loop
+									// condition depth > 0 is what prevents underflow.
+									if (depth < 0u)
 									{
-										throw new ArgumentOutOfRangeException("cEvaluateCalculator.convertRPN ... stack over run! sl=" + num);
+										throw new ArgumentOutOfRangeException("cEvaluateCalculator.convertRPN ... stack over run! sl=" + depth);
 									}
 								}
-								if (!flag5)
+								if (!foundParen)
 								{
 									throw new ArgumentException("cEvaluateCaliculator[error]:セパレータか括弧の不一致");
 								}
@@ -611,33 +611,33 @@ namespace Samurai
 									this.Next(cRPN, ref next_code);
 									// In a sign position, '+' or '-' becomes a pending sign
 									// instead of an operator. "2*-3" reads as 2 * (-3).
-									if (cEvaluateCaliculator.isCode(c) && flag)
+									if (cEvaluateCaliculator.isCode(c) && signAllowed)
 									{
-										next_code = cEvaluateCaliculator.getCode(c, next_code, out flag2);
-										flag4 = false;
+										next_code = cEvaluateCaliculator.getCode(c, next_code, out reverse);
+										nextSignAllowed = false;
 									}
 									else
 									{
 										// After a binary operator a sign may follow. After the
 										// unary '!', a following '-' is subtraction.
-										flag4 = (!this.getOpSolo(c));
-										while (num > 0u)
+										nextSignAllowed = (!this.getOpSolo(c));
+										while (depth > 0u)
 										{
-											c2 = array[num - 1u];
+											top = opStack[depth - 1u];
 											// Pops stacked operators of equal or higher
 											// precedence, so operators of the same level group
 											// left to right: "8-3-2" is 3 and "2^3^2" is 64. '('
 											// and function letters have precedence 0 and stop the
 											// loop.
-											if (((cEvaluateCaliculator.isOperator(c2) && this.getOpPreced(c) <= this.getOpPreced(c2)) || this.getOpPreced(c) < this.getOpPreced(c2)))
+											if (((cEvaluateCaliculator.isOperator(top) && this.getOpPreced(c) <= this.getOpPreced(top)) || this.getOpPreced(c) < this.getOpPreced(top)))
 											{
 												this.Next(cRPN, ref next_code);
-												cRPN += c2;
+												cRPN += top;
 												this.Next(cRPN, ref next_code);
-												num -= 1u;
-												if (num < 0u)
+												depth -= 1u;
+												if (depth < 0u)
 												{
-													throw new ArgumentOutOfRangeException("cEvaluateCalculator.convertRPN ... stack over run! sl=" + num);
+													throw new ArgumentOutOfRangeException("cEvaluateCalculator.convertRPN ... stack over run! sl=" + depth);
 												}
 											}
 											else
@@ -645,10 +645,10 @@ namespace Samurai
 												break;
 											}
 										}
-										array[num++] = c;
-										if (num >= array.Length)
+										opStack[depth++] = c;
+										if (depth >= opStack.Length)
 										{
-											throw new ArgumentOutOfRangeException("cEvaluateCalculator.convertRPN ... stack over flow ! sizemax=" + array.Length);
+											throw new ArgumentOutOfRangeException("cEvaluateCalculator.convertRPN ... stack over flow ! sizemax=" + opStack.Length);
 										}
 									}
 								}
@@ -656,24 +656,24 @@ namespace Samurai
 								{
 									if (c == '(')
 									{
-										flag4 = true;
+										nextSignAllowed = true;
 										// '(' starts a new sign position, so "(-2)" is read as a
 										// signed number.
 										this.Next(cRPN, ref next_code);
-										if (num > 0u && cEvaluateCaliculator.isFunction(array[num - 1u]))
+										if (depth > 0u && cEvaluateCaliculator.isFunction(opStack[depth - 1u]))
 										{
-											array3[num] = func_code;
+											signStack[depth] = func_code;
 											func_code = Code_None;
 										}
 										else
 										{
-											array3[num] = next_code;
+											signStack[depth] = next_code;
 											next_code = Code_None;
 										}
-										array[num++] = c;
-										if (num >= array.Length)
+										opStack[depth++] = c;
+										if (depth >= opStack.Length)
 										{
-											throw new ArgumentOutOfRangeException("cEvaluateCalculator.convertRPN ... stack over flow ! sizemax=" + array.Length);
+											throw new ArgumentOutOfRangeException("cEvaluateCalculator.convertRPN ... stack over flow ! sizemax=" + opStack.Length);
 										}
 									}
 									else
@@ -682,29 +682,29 @@ namespace Samurai
 										{
 											// After ')' a '+' or '-' is binary: "(1)-2" is a
 											// subtraction.
-											flag4 = false;
+											nextSignAllowed = false;
 											this.Next(cRPN, ref next_code);
-											bool flag6 = false;
-											while (num > 0u)
+											bool foundParen = false;
+											while (depth > 0u)
 											{
-												c2 = array[--num];
-												if (c2 == '(')
+												top = opStack[--depth];
+												if (top == '(')
 												{
-													flag6 = true;
+													foundParen = true;
 													break;
 												}
 												this.Next(cRPN, ref next_code);
-												cRPN += c2;
+												cRPN += top;
 												this.Next(cRPN, ref next_code);
 											}
-											if (!flag6)
+											if (!foundParen)
 											{
 												throw new ArgumentException("cEvaluateCaliculator[error]:括弧の不一致");
 											}
 											// A minus sign stored with a plain '(' negates the last
 											// token of the group, which yields the group's value.
-											byte code3 = array3[num];
-											if (code3 == Code_Minus && !(num > 0u && cEvaluateCaliculator.isFunction(array[num - 1u])))
+											byte groupSign = signStack[depth];
+											if (groupSign == Code_Minus && !(depth > 0u && cEvaluateCaliculator.isFunction(opStack[depth - 1u])))
 											{
 												cToken last = cRPN.tokens[cRPN.activeTokenCount - 2];
 												last.code = (last.code == Code_Minus) ? Code_Plus : Code_Minus;
@@ -713,28 +713,28 @@ namespace Samurai
 											// function name. They are popped until a non-letter or
 											// the bottom of the stack and emitted as one function
 											// token carrying the sign stored with the '('.
-											if (num > 0u)
+											if (depth > 0u)
 											{
-												c2 = array[num - 1u];
-												if (cEvaluateCaliculator.isFunction(c2))
+												top = opStack[depth - 1u];
+												if (cEvaluateCaliculator.isFunction(top))
 												{
-													int num2 = 0;
-													while (cEvaluateCaliculator.isFunction(c2))
+													int nameLength = 0;
+													while (cEvaluateCaliculator.isFunction(top))
 													{
-														array2[num2++] = c2;
-														num -= 1u;
-														// Stops at the bottom of the stack so that num - 1
+														funcName[nameLength++] = top;
+														depth -= 1u;
+														// Stops at the bottom of the stack so that depth - 1
 														// is never read as an unsigned wrap-around.
-														if (num <= 0u)
+														if (depth <= 0u)
 														{
 															break;
 														}
-														c2 = array[num - 1u];
+														top = opStack[depth - 1u];
 													}
 													this.Next(cRPN, ref next_code);
-													cRPN.setCodeDirect(code3);
+													cRPN.setCodeDirect(groupSign);
 													func_code = Code_None;
-													cRPN.append_array(array2, num2);
+													cRPN.append_array(funcName, nameLength);
 													this.Next(cRPN, ref next_code);
 												}
 											}
@@ -748,21 +748,21 @@ namespace Samurai
 							}
 						}
 					}
-					flag = flag4;
+					signAllowed = nextSignAllowed;
 				}
 			}
 			// Moves the remaining operators to the output. A leftover '(' means an unclosed
 			// parenthesis and throws. Letters left here, such as a name with no '(' after it, are
 			// emitted one character at a time.
-			while (num > 0u)
+			while (depth > 0u)
 			{
-				c2 = array[--num];
-				if (c2 == '(' || c2 == ')')
+				top = opStack[--depth];
+				if (top == '(' || top == ')')
 				{
 					throw new ArgumentException("cEvaluateCaliculator[error]:括弧の不一致");
 				}
 				this.Next(cRPN, ref next_code);
-				cRPN += c2;
+				cRPN += top;
 				this.Next(cRPN, ref next_code);
 			}
 			output = cRPN;
@@ -788,8 +788,8 @@ namespace Samurai
 					if (rpn_callback!=null){ rpn_callback(cRPN.ToString()); }
 					if (cRPN.tokens.Length > 0)
 					{
-						object[] array = new object[cRPN.activeTokenCount];
-						int num = 0;
+						object[] stack = new object[cRPN.activeTokenCount];
+						int stackCount = 0;
 						for (int i = 0; i < cRPN.tokens.Length; i++)
 						{
 							cToken cToken = cRPN.tokens[i];
@@ -799,14 +799,14 @@ namespace Samurai
 							}
 							if (cToken.len > 0)
 							{
-								char[] array2 = cToken.ToCharArray();
-								string text = new string(array2);
+								char[] chars = cToken.ToCharArray();
+								string text = new string(chars);
 								// Every number, operator result and function result is multiplied
 								// by -1 when its token has Code_Minus.
 								decimal code = (decimal)((cToken.code != Code_Minus) ? 1 : -1);
 								if (cToken.type == TokenType_Function)
 								{
-									if (!this.function(code, text, floor_callback, array, ref num))
+									if (!this.function(code, text, floor_callback, stack, ref stackCount))
 									{
 										throw new ArgumentException("cEvaluateCaliculator[error]:関数計算の不備 = " + text);
 									}
@@ -815,13 +815,13 @@ namespace Samurai
 								{
 									if (cToken.type == TokenType_Operator)
 									{
-										if (getOpSolo(array2[0]))
+										if (getOpSolo(chars[0]))
 										{
-											this.operateSolo(code, array2[0], floor_callback, array, ref num);
+											this.operateSolo(code, chars[0], floor_callback, stack, ref stackCount);
 										}
 										else
 										{
-											this.operate(code, array2[0], floor_callback, array, ref num);
+											this.operate(code, chars[0], floor_callback, stack, ref stackCount);
 										}
 									}
 									else
@@ -831,8 +831,8 @@ namespace Samurai
 											// Numbers are parsed with decimal.Parse under the
 											// invariant culture and passed through the rounding
 											// callback. In integer mode "2.7" pushes 2.
-											array[num] = (decimal)(code * floor_callback(decimal.Parse(text.Trim(), System.Globalization.CultureInfo.InvariantCulture)));
-											num++;
+											stack[stackCount] = (decimal)(code * floor_callback(decimal.Parse(text.Trim(), System.Globalization.CultureInfo.InvariantCulture)));
+											stackCount++;
 										}
 										catch (Exception ex)
 										{
@@ -844,8 +844,8 @@ namespace Samurai
 						}
 						// The result is the top of the stack. Operands left beneath it are
 						// ignored, so "1 2" returns 2.
-						num--;
-						return (decimal)array[num];
+						stackCount--;
+						return (decimal)stack[stackCount];
 
 					}
 				}
@@ -905,15 +905,15 @@ namespace Samurai
 		/// </summary>
 		public int EvaluateInteger(string formula, Action<string> rpn_callback=null)
 		{
-			decimal num = default(decimal);
+			decimal parsed = default(decimal);
 			if (formula.Length >= 1)
 			{
 				if ((formula[0] >= '0' && formula[0] <= '9') || (formula[0] == '-' || formula[0] == '+'))
 				{
-					if (decimal.TryParse(formula, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out num))
+					if (decimal.TryParse(formula, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out parsed))
 					{
 						// The cast to int truncates after flooring, so "-2.5" returns -3.
-						return (int)decimal.Floor(num);
+						return (int)decimal.Floor(parsed);
 					}
 				}
 			}
@@ -926,12 +926,12 @@ namespace Samurai
 			string specifiedFormula = formula;
 			// The final decimal is cast to int. Values outside the int range throw
 			// OverflowException here, outside the try block in _Evaluate.
-			int num2 = (int)this._Evaluate(specifiedFormula, (decimal x) => { return decimal.Floor(x); }, rpn_callback);
+			int result = (int)this._Evaluate(specifiedFormula, (decimal x) => { return decimal.Floor(x); }, rpn_callback);
 			if (isCacheEnabled)
 			{
-				EvalIntCache[formula] = new sAnswer<int>(){awnser = num2, count = 1};
+				EvalIntCache[formula] = new sAnswer<int>(){awnser = result, count = 1};
 			}
-			return num2;
+			return result;
 		}
 
 		public bool isNoErrorOut { get; set; }
@@ -1324,12 +1324,12 @@ namespace Samurai
 			{
 				throw new ArgumentException(string.Format("cEvaluateCaliculator._choose{0}() is argument Exception!", dimension));
 			}
-			int num = (int)fc(param[0]);
-			if (param.Length - 1 >= num && num < 0)
+			int index = (int)fc(param[0]);
+			if (param.Length - 1 >= index && index < 0)
 			{
 				throw new ArgumentOutOfRangeException("cEvaluateCaliculator._choose() is argument Exception!:index out of range!");
 			}
-			return param[num + 1];
+			return param[index + 1];
 		}
 		private static decimal _min(int dimension, decimal[] param, Func<decimal, decimal> fc)
 		{
@@ -1502,9 +1502,9 @@ namespace Samurai
 			}
 			double a = (double)fc(param[0]);
 			double b = (double)fc(param[1]);
-			double num = (double)fc(param[2]);
-			double num2 = (double)fc(param[3]);
-			return (decimal)(a * (num - b) / num2 + b);
+			double x = (double)fc(param[2]);
+			double d = (double)fc(param[3]);
+			return (decimal)(a * (x - b) / d + b);
 		}
 	}
 }

@@ -1271,12 +1271,12 @@ namespace Samurai.App {
 			m_Reader.open("Kunoichi");
 			// The first int in the file is the row count, and every row after it is read in order.
 			// A count that does not match the file shifts every later row.
-			int num = m_Reader.getInt();
+			int count = m_Reader.getInt();
 			// The static Count is set before any row is loaded, so the row loaders can rely on the
 			// final table size.
-			cKunoichiData.Count = num;
-			m_KunoichiData = new cKunoichiData[num];
-			for(int i=0;i<num;i++){
+			cKunoichiData.Count = count;
+			m_KunoichiData = new cKunoichiData[count];
+			for(int i=0;i<count;i++){
 				m_KunoichiData[i] = new cKunoichiData();
 				m_KunoichiData[i].load((eKunoichi)i,m_Reader);
 			}
@@ -1288,10 +1288,10 @@ namespace Samurai.App {
 		/// </summary>
 		void loadSamuraiData(){
 			m_Reader.open("Samurai");
-			int num = m_Reader.getInt();
-			cSamuraiData.Count = num;
-			m_SamuraiData = new cSamuraiData[num];
-			for(int i=0;i<num;i++){
+			int count = m_Reader.getInt();
+			cSamuraiData.Count = count;
+			m_SamuraiData = new cSamuraiData[count];
+			for(int i=0;i<count;i++){
 				m_SamuraiData[i] = new cSamuraiData();
 				m_SamuraiData[i].load((eSamurai)i,m_Reader);
 			}
@@ -1314,9 +1314,9 @@ namespace Samurai.App {
 		/// </summary>
 		void loadCommandActionData(){
 			m_Reader.open("CommandAction");
-			int num = m_Reader.getInt();
-			m_CommandActionData = new cCommandActionData[num];
-			for(int i=0;i<num;i++){
+			int count = m_Reader.getInt();
+			m_CommandActionData = new cCommandActionData[count];
+			for(int i=0;i<count;i++){
 				m_CommandActionData[i] = new cCommandActionData();
 				m_CommandActionData[i].load((eCommandAction)i,m_Reader);
 			}
@@ -1328,9 +1328,9 @@ namespace Samurai.App {
 		/// </summary>
 		void loadSkillLearnConditionData(){
 			m_Reader.open("SkillLearnConditionOut");
-			int num = m_Reader.getInt();
-			m_SkillLearnConditionData = new cSkillLearnConditionData[num];
-			for(int i=0;i<num;i++){
+			int count = m_Reader.getInt();
+			m_SkillLearnConditionData = new cSkillLearnConditionData[count];
+			for(int i=0;i<count;i++){
 				m_SkillLearnConditionData[i] = new cSkillLearnConditionData();
 				m_SkillLearnConditionData[i].load(i,m_Reader);
 			}
@@ -1342,9 +1342,9 @@ namespace Samurai.App {
 		/// </summary>
 		void loadKunoichiSkillData(){
 			m_Reader.open("KunoichiSkill");
-			int num = m_Reader.getInt();
-			m_KunoichiSkillData = new cKunoichiSkillData[num];
-			for(int i=0;i<num;i++){
+			int count = m_Reader.getInt();
+			m_KunoichiSkillData = new cKunoichiSkillData[count];
+			for(int i=0;i<count;i++){
 				m_KunoichiSkillData[i] = new cKunoichiSkillData();
 				m_KunoichiSkillData[i].load((eKunoichiSkill)i,m_Reader);
 			}
@@ -1356,9 +1356,9 @@ namespace Samurai.App {
 		/// </summary>
 		void loadKunoichiCommandData(){
 			m_Reader.open("KunoichiCommand");
-			int num = m_Reader.getInt();
-			m_KunoichiCommandData = new cKunoichiCommandData[num];
-			for(int i=0;i<num;i++){
+			int count = m_Reader.getInt();
+			m_KunoichiCommandData = new cKunoichiCommandData[count];
+			for(int i=0;i<count;i++){
 				// The grade and intimate rows are built with a null argument and filled entirely
 				// by load.
 				m_KunoichiCommandData[i] = new cKunoichiCommandData(null);
@@ -1372,9 +1372,9 @@ namespace Samurai.App {
 		/// </summary>
 		void loadKunoichiGradeData(){
 			m_Reader.open("KunoichiGrade");
-			int num = m_Reader.getInt();
-			m_KunoichiGradeData = new cKunoichiGradeData[num];
-			for(int i=0;i<num;i++){
+			int count = m_Reader.getInt();
+			m_KunoichiGradeData = new cKunoichiGradeData[count];
+			for(int i=0;i<count;i++){
 				m_KunoichiGradeData[i] = new cKunoichiGradeData(null);
 				m_KunoichiGradeData[i].load((eKunoichiGrade)i,m_Reader);
 			}
@@ -1386,9 +1386,9 @@ namespace Samurai.App {
 		/// </summary>
 		void loadIntimateData(){
 			m_Reader.open("Intimate");
-			int num = m_Reader.getInt();
-			m_IntimateData = new cIntimateData[num];
-			for(int i=0;i<num;i++){
+			int count = m_Reader.getInt();
+			m_IntimateData = new cIntimateData[count];
+			for(int i=0;i<count;i++){
 				m_IntimateData[i] = new cIntimateData(null);
 				m_IntimateData[i].load((eIntimate)i,m_Reader);
 			}
@@ -1400,9 +1400,9 @@ namespace Samurai.App {
 		/// </summary>
 		void loadSamuraiSkillData(){
 			m_Reader.open("SamuraiSkill2");
-			int num = m_Reader.getInt();
-			m_SamuraiSkillData = new cSamuraiSkillData[num];
-			for(int i=0;i<num;i++){
+			int count = m_Reader.getInt();
+			m_SamuraiSkillData = new cSamuraiSkillData[count];
+			for(int i=0;i<count;i++){
 				m_SamuraiSkillData[i] = new cSamuraiSkillData();
 				m_SamuraiSkillData[i].load((eSamuraiSkill)i,m_Reader);
 			}
@@ -1414,9 +1414,9 @@ namespace Samurai.App {
 		/// </summary>
 		void loadLeaderSkillData(){
 			m_Reader.open("LeaderSkill2");
-			int num = m_Reader.getInt();
-			m_LeaderSkillData = new cLeaderSkillData[num];
-			for(int i=0;i<num;i++){
+			int count = m_Reader.getInt();
+			m_LeaderSkillData = new cLeaderSkillData[count];
+			for(int i=0;i<count;i++){
 				m_LeaderSkillData[i] = new cLeaderSkillData();
 				m_LeaderSkillData[i].load((eLeaderSkill)i,m_Reader);
 			}
@@ -1428,10 +1428,10 @@ namespace Samurai.App {
 		/// </summary>
 		void loadEnemyData(){
 			m_Reader.open("Enemy");
-			int num = m_Reader.getInt();
-			cEnemyData.Count = num;
-			m_EnemyData = new cEnemyData[num];
-			for(int i=0;i<num;i++){
+			int count = m_Reader.getInt();
+			cEnemyData.Count = count;
+			m_EnemyData = new cEnemyData[count];
+			for(int i=0;i<count;i++){
 				m_EnemyData[i] = new cEnemyData();
 				m_EnemyData[i].load((eEnemy)i,m_Reader);
 			}
@@ -1443,9 +1443,9 @@ namespace Samurai.App {
 		/// </summary>
 		void loadEnemyActionData(){
 			m_Reader.open("EnemyAction");
-			int num = m_Reader.getInt();
-			m_EnemyActionData = new cEnemyActionData[num];
-			for(int i=0;i<num;i++){
+			int count = m_Reader.getInt();
+			m_EnemyActionData = new cEnemyActionData[count];
+			for(int i=0;i<count;i++){
 				m_EnemyActionData[i] = new cEnemyActionData();
 				m_EnemyActionData[i].load((eEnemyAction)i,m_Reader);
 			}
@@ -1457,9 +1457,9 @@ namespace Samurai.App {
 		/// </summary>
 		void loadEnemySkillData(){
 			m_Reader.open("EnemySkill2");
-			int num = m_Reader.getInt();
-			m_EnemySkillData = new cEnemySkillData[num];
-			for(int i=0;i<num;i++){
+			int count = m_Reader.getInt();
+			m_EnemySkillData = new cEnemySkillData[count];
+			for(int i=0;i<count;i++){
 				m_EnemySkillData[i] = new cEnemySkillData();
 				m_EnemySkillData[i].load((eEnemySkill)i,m_Reader);
 			}
@@ -1471,9 +1471,9 @@ namespace Samurai.App {
 		/// </summary>
 		void loadEnemyFigureData(){
 			m_Reader.open("EnemyFigure");
-			int num = m_Reader.getInt();
-			m_EnemyFigureData = new cEnemyFigureData[num];
-			for(int i=0;i<num;i++){
+			int count = m_Reader.getInt();
+			m_EnemyFigureData = new cEnemyFigureData[count];
+			for(int i=0;i<count;i++){
 				m_EnemyFigureData[i] = new cEnemyFigureData();
 				m_EnemyFigureData[i].load((eEnemyFigure)i,m_Reader);
 			}
@@ -1485,9 +1485,9 @@ namespace Samurai.App {
 		/// </summary>
 		void loadBattleStatusData(){
 			m_Reader.open("BattleStatus");
-			int num = m_Reader.getInt();
-			m_BattleStatusData = new cBattleStatusData[num];
-			for(int i=0;i<num;i++){
+			int count = m_Reader.getInt();
+			m_BattleStatusData = new cBattleStatusData[count];
+			for(int i=0;i<count;i++){
 				m_BattleStatusData[i] = new cBattleStatusData();
 				m_BattleStatusData[i].load((eBattleStatus)i,m_Reader);
 			}
@@ -1499,9 +1499,9 @@ namespace Samurai.App {
 		/// </summary>
 		void loadSkillEffectData(){
 			m_Reader.open("SkillEffect");
-			int num = m_Reader.getInt();
-			m_SkillEffectData = new cSkillEffectData[num];
-			for(int i=0;i<num;i++){
+			int count = m_Reader.getInt();
+			m_SkillEffectData = new cSkillEffectData[count];
+			for(int i=0;i<count;i++){
 				m_SkillEffectData[i] = new cSkillEffectData();
 				m_SkillEffectData[i].load((eSkillEffect)i,m_Reader);
 			}
@@ -1515,15 +1515,15 @@ namespace Samurai.App {
 			m_Reader.open("EnemyThinkOut");
 			// This table's row count is stored as an unsigned short, unlike the int counts used
 			// elsewhere, so at most 65535 think rows can be read.
-			int num = m_Reader.getUShort();
+			int count = m_Reader.getUShort();
 			// The pattern table always has 1000 slots, and every slot is created up front so that
 			// add never meets null. A think row whose ID is 1000 or more throws during loading.
 			m_EnemyThinkPatternData = new cEnemyThinkPatternData[1000];
 			for(int j=0;j<m_EnemyThinkPatternData.Length;j++){
 				m_EnemyThinkPatternData[j] = new cEnemyThinkPatternData();
 			}
-			m_EnemyThinkData = new cEnemyThinkData[num];
-			for(int i=0;i<num;i++){
+			m_EnemyThinkData = new cEnemyThinkData[count];
+			for(int i=0;i<count;i++){
 				cEnemyThinkData data = new cEnemyThinkData();
 				data.load(i,m_Reader);
 				m_EnemyThinkData[i] = data;
@@ -1545,111 +1545,111 @@ namespace Samurai.App {
 			// later category is misread.
 			m_Reader.open("Item");
 			//刀
-			int num = m_Reader.getInt();
-			cWeaponData.Count = num;
-			m_WeaponData = new cWeaponData[num];
-			for(int i=0;i<num;i++){
+			int count = m_Reader.getInt();
+			cWeaponData.Count = count;
+			m_WeaponData = new cWeaponData[count];
+			for(int i=0;i<count;i++){
 				m_WeaponData[i] = new cWeaponData();
 				m_WeaponData[i].load((eWeapon)i,m_Reader);
 			}
 			
 			// 刀進化素材
-			num = m_Reader.getInt();
+			count = m_Reader.getInt();
 			// Here the array is allocated before the static Count is set, the reverse of the other
 			// blocks. Both happen before any row is loaded, so the result is the same.
-			m_WeaponProgressItemData = new cWeaponProgressItemData[num];
-			cWeaponProgressItemData.Count = num;
-			for(int i=0; i<num; ++i){
+			m_WeaponProgressItemData = new cWeaponProgressItemData[count];
+			cWeaponProgressItemData.Count = count;
+			for(int i=0; i<count; ++i){
 				m_WeaponProgressItemData[i] = new cWeaponProgressItemData();
 				m_WeaponProgressItemData[i].load((eWeaponProgressItem)i, m_Reader);
 			}
 
 			//ブーストアイテム
-			num = m_Reader.getInt();
-			cBoostItemData.Count = num;
-			m_BoostItemData = new cBoostItemData[num];
-			for(int i=0;i<num;i++){
+			count = m_Reader.getInt();
+			cBoostItemData.Count = count;
+			m_BoostItemData = new cBoostItemData[count];
+			for(int i=0;i<count;i++){
 				m_BoostItemData[i] = new cBoostItemData();
 				m_BoostItemData[i].load((eBoostItem)i,m_Reader);
 			}
 			
 			//携帯アイテム
-			num = m_Reader.getInt();
-			cMobileItemData.Count = num;
-			m_MobileItemData = new cMobileItemData[num];
-			for(int i=0;i<num;i++){
+			count = m_Reader.getInt();
+			cMobileItemData.Count = count;
+			m_MobileItemData = new cMobileItemData[count];
+			for(int i=0;i<count;i++){
 				m_MobileItemData[i] = new cMobileItemData();
 				m_MobileItemData[i].load((eMobileItem)i,m_Reader);
 			}
 			
 			//服装備アイテム
-			num = m_Reader.getInt();
-			cEquipItemData.Count = num;
-			m_EquipItemData = new cEquipItemData[num];
-			for(int i=0;i<num;i++){
+			count = m_Reader.getInt();
+			cEquipItemData.Count = count;
+			m_EquipItemData = new cEquipItemData[count];
+			for(int i=0;i<count;i++){
 				m_EquipItemData[i] = new cEquipItemData();
 				m_EquipItemData[i].load((eEquipItem)i,m_Reader);
 			}
 			
 			//素材アイテム
-			num = m_Reader.getInt();
-			cMaterialItemData.Count = num;
-			m_MaterialItemData = new cMaterialItemData[num];
-			for(int i=0;i<num;i++){
+			count = m_Reader.getInt();
+			cMaterialItemData.Count = count;
+			m_MaterialItemData = new cMaterialItemData[count];
+			for(int i=0;i<count;i++){
 				m_MaterialItemData[i] = new cMaterialItemData();
 				m_MaterialItemData[i].load((eMaterialItem)i,m_Reader);
 			}
 			
 			//侍パーツ
-			num = m_Reader.getInt();
-			cSamuraiPartsData.Count = num;
-			m_SamuraiPartsData = new cSamuraiPartsData[num];
-			for(int i=0;i<num;i++){
+			count = m_Reader.getInt();
+			cSamuraiPartsData.Count = count;
+			m_SamuraiPartsData = new cSamuraiPartsData[count];
+			for(int i=0;i<count;i++){
 				m_SamuraiPartsData[i] = new cSamuraiPartsData();
 				m_SamuraiPartsData[i].load((eSamuraiParts)i,m_Reader);
 			}
 			
 			//ガチャ券
-			num = m_Reader.getInt();
-			cGachaTicketData.Count = num;
-			m_GachaTicketData = new cGachaTicketData[num];
-			for(int i=0;i<num;i++){
+			count = m_Reader.getInt();
+			cGachaTicketData.Count = count;
+			m_GachaTicketData = new cGachaTicketData[count];
+			for(int i=0;i<count;i++){
 				m_GachaTicketData[i] = new cGachaTicketData();
 				m_GachaTicketData[i].load((eGachaTicket)i,m_Reader);
 			}
 			
 			//イベントアイテム
-			num = m_Reader.getInt();
-			cEventItemData.Count = num;
-			m_EventItemData = new cEventItemData[num];
-			for(int i=0;i<num;i++){
+			count = m_Reader.getInt();
+			cEventItemData.Count = count;
+			m_EventItemData = new cEventItemData[count];
+			for(int i=0;i<count;i++){
 				m_EventItemData[i] = new cEventItemData();
 				m_EventItemData[i].load((eEventItem)i,m_Reader);
 			}
 			
 			//刻印
-			num = m_Reader.getInt();
-			cMarkItemData.Count = num;
-			m_MarkItemData = new cMarkItemData[num];
-			for(int i=0;i<num;i++){
+			count = m_Reader.getInt();
+			cMarkItemData.Count = count;
+			m_MarkItemData = new cMarkItemData[count];
+			for(int i=0;i<count;i++){
 				m_MarkItemData[i] = new cMarkItemData();
 				m_MarkItemData[i].load((eMarkItem)i,m_Reader);
 			}
 			
 			//鍵
-			num = m_Reader.getInt();
-			cKeyItemData.Count = num;
-			m_KeyItemData = new cKeyItemData[num];
-			for(int i=0;i<num;i++){
+			count = m_Reader.getInt();
+			cKeyItemData.Count = count;
+			m_KeyItemData = new cKeyItemData[count];
+			for(int i=0;i<count;i++){
 				m_KeyItemData[i] = new cKeyItemData();
 				m_KeyItemData[i].load((eKeyItem)i,m_Reader);
 			}
 			
 			//アイテムパック
-			num = m_Reader.getInt();
-			cItemPackItemData.Count = num;
-			m_ItemPackItemData = new cItemPackItemData[num];
-			for(int i=0;i<num;i++){
+			count = m_Reader.getInt();
+			cItemPackItemData.Count = count;
+			m_ItemPackItemData = new cItemPackItemData[count];
+			for(int i=0;i<count;i++){
 				m_ItemPackItemData[i] = new cItemPackItemData();
 				// Item packs are keyed by a plain int index, matching getItemPackItemData, which
 				// takes a uint and bounds-checks it instead of going through an enum.
@@ -1657,36 +1657,36 @@ namespace Samurai.App {
 			}
 			
 			//戦闘中回復アイテム
-			num = m_Reader.getInt();
-			cBattleCureItemData.Count = num;
-			m_BattleCureItemData = new cBattleCureItemData[num];
-			for(int i=0;i<num;i++){
+			count = m_Reader.getInt();
+			cBattleCureItemData.Count = count;
+			m_BattleCureItemData = new cBattleCureItemData[count];
+			for(int i=0;i<count;i++){
 				m_BattleCureItemData[i] = new cBattleCureItemData();
 				m_BattleCureItemData[i].load((eBattleCure)i,m_Reader);
 			}
 			
 			//スキップ券
-			num = m_Reader.getInt();
-			cSkipTicketData.Count = num;
-			m_SkipTicketData = new cSkipTicketData[num];
-			for(int i=0;i<num;i++){
+			count = m_Reader.getInt();
+			cSkipTicketData.Count = count;
+			m_SkipTicketData = new cSkipTicketData[count];
+			for(int i=0;i<count;i++){
 				m_SkipTicketData[i] = new cSkipTicketData();
 				m_SkipTicketData[i].load((eSkipTicket)i,m_Reader);
 			}
 			
 			//くのいちスキンアイテム
-			num = m_Reader.getInt();
-			cKunoichiSkinItemData.Count = num;
-			m_KunoichiSkinItemData = new cKunoichiSkinItemData[num];
-			for(int i=0;i<num;i++){
+			count = m_Reader.getInt();
+			cKunoichiSkinItemData.Count = count;
+			m_KunoichiSkinItemData = new cKunoichiSkinItemData[count];
+			for(int i=0;i<count;i++){
 				m_KunoichiSkinItemData[i] = new cKunoichiSkinItemData();
 				m_KunoichiSkinItemData[i].load((eKunoichiSkinItem)i,m_Reader);
 			}
 			
 			//侍パーツ変化率
-			num = m_Reader.getInt();
-			m_SamuraiPartsChangeRate = new cSamuraiPartsChangeRate[num];
-			for(int i=0;i<num;i++){
+			count = m_Reader.getInt();
+			m_SamuraiPartsChangeRate = new cSamuraiPartsChangeRate[count];
+			for(int i=0;i<count;i++){
 				m_SamuraiPartsChangeRate[i] = new cSamuraiPartsChangeRate();
 				m_SamuraiPartsChangeRate[i].load(i,m_Reader);
 			}
@@ -1711,9 +1711,9 @@ namespace Samurai.App {
 		/// </summary>
 		void loadEquipCompData(){
 			m_Reader.open("EquipComp");
-			int num = m_Reader.getInt();
-			m_EquipCompData = new cEquipCompData[num];
-			for(int i=0;i<num;i++){
+			int count = m_Reader.getInt();
+			m_EquipCompData = new cEquipCompData[count];
+			for(int i=0;i<count;i++){
 				m_EquipCompData[i] = new cEquipCompData();
 				m_EquipCompData[i].load((eEquipComp)i,m_Reader);
 			}
@@ -2086,9 +2086,9 @@ namespace Samurai.App {
 		void loadResistanceDamageData()
 		{
 			m_Reader.open("ResistanceDamage");
-			int num = m_Reader.getInt();
-			m_ResistanceDamageData = new cResistanceDamageData[num];
-			for(int i=0; i < num; i++)
+			int count = m_Reader.getInt();
+			m_ResistanceDamageData = new cResistanceDamageData[count];
+			for(int i=0; i < count; i++)
 			{
 				m_ResistanceDamageData[i] = new cResistanceDamageData();
 				m_ResistanceDamageData[i].load(m_Reader);
@@ -2102,9 +2102,9 @@ namespace Samurai.App {
 		void loadResistanceConditionData()
 		{
 			m_Reader.open("ResistanceCondition");
-			int num = m_Reader.getInt();
-			m_ResistanceConditionData = new cResistanceConditionData[num];
-			for(int i=0; i < num; i++)
+			int count = m_Reader.getInt();
+			m_ResistanceConditionData = new cResistanceConditionData[count];
+			for(int i=0; i < count; i++)
 			{
 				m_ResistanceConditionData[i] = new cResistanceConditionData();
 				m_ResistanceConditionData[i].load(m_Reader);
@@ -2118,9 +2118,9 @@ namespace Samurai.App {
 		void loadResistanceDownData()
 		{
 			m_Reader.open("ResistanceDown");
-			int num = m_Reader.getInt();
-			m_ResistanceDownData = new cResistanceDownData[num];
-			for(int i=0; i < num; i++){
+			int count = m_Reader.getInt();
+			m_ResistanceDownData = new cResistanceDownData[count];
+			for(int i=0; i < count; i++){
 				m_ResistanceDownData[i] = new cResistanceDownData();
 				m_ResistanceDownData[i].load(m_Reader);
 			}
@@ -2142,9 +2142,9 @@ namespace Samurai.App {
 		void loadBattleStatusTargetData()
 		{
 			m_Reader.open("BattleStatusTarget");
-			int num = m_Reader.getInt();
-			m_BattleStatusTargetData = new cBattleStatusTargetData[num];
-			for(int i=0; i < num; i++)
+			int count = m_Reader.getInt();
+			m_BattleStatusTargetData = new cBattleStatusTargetData[count];
+			for(int i=0; i < count; i++)
 			{
 				m_BattleStatusTargetData[i] = new cBattleStatusTargetData();
 				m_BattleStatusTargetData[i].load(m_Reader);
@@ -3400,11 +3400,11 @@ namespace Samurai.App {
 		/// </summary>
 		void loadMatrixElementTableData(){
 			m_Reader.open("MatrixElementTable");
-			int num = m_Reader.getInt();
+			int count = m_Reader.getInt();
 			// The matrix tables are indexed by the eMatrix* enums, so each file's rows must be
 			// stored in enum order.
-			m_MatrixElementTableData = new cMatrixElementTableData[num];
-			for(int i=0;i<num;i++){
+			m_MatrixElementTableData = new cMatrixElementTableData[count];
+			for(int i=0;i<count;i++){
 				m_MatrixElementTableData[i] = new cMatrixElementTableData();
 				m_MatrixElementTableData[i].load(m_Reader);
 			}
@@ -3416,9 +3416,9 @@ namespace Samurai.App {
 		/// </summary>
 		void loadMatrixElement8TableData(){
 			m_Reader.open("MatrixElement8Table");
-			int num = m_Reader.getInt();
-			m_MatrixElement8TableData = new cMatrixElement8TableData[num];
-			for(int i=0;i<num;i++){
+			int count = m_Reader.getInt();
+			m_MatrixElement8TableData = new cMatrixElement8TableData[count];
+			for(int i=0;i<count;i++){
 				m_MatrixElement8TableData[i] = new cMatrixElement8TableData();
 				m_MatrixElement8TableData[i].load(m_Reader);
 			}
@@ -3430,9 +3430,9 @@ namespace Samurai.App {
 		/// </summary>
 		void loadMatrixWeaponTypeTableData(){
 			m_Reader.open("MatrixWeaponTypeTable");
-			int num = m_Reader.getInt();
-			m_MatrixWeaponTypeTableData = new cMatrixWeaponTypeTableData[num];
-			for(int i=0;i<num;i++){
+			int count = m_Reader.getInt();
+			m_MatrixWeaponTypeTableData = new cMatrixWeaponTypeTableData[count];
+			for(int i=0;i<count;i++){
 				m_MatrixWeaponTypeTableData[i] = new cMatrixWeaponTypeTableData();
 				m_MatrixWeaponTypeTableData[i].load(m_Reader);
 			}
@@ -3444,9 +3444,9 @@ namespace Samurai.App {
 		/// </summary>
 		void loadMatrixDispSamuraiTypeTableData(){
 			m_Reader.open("MatrixDispSamuraiTypeTable");
-			int num = m_Reader.getInt();
-			m_MatrixDispSamuraiTypeTableData = new cMatrixDispSamuraiTypeTableData[num];
-			for(int i=0;i<num;i++){
+			int count = m_Reader.getInt();
+			m_MatrixDispSamuraiTypeTableData = new cMatrixDispSamuraiTypeTableData[count];
+			for(int i=0;i<count;i++){
 				m_MatrixDispSamuraiTypeTableData[i] = new cMatrixDispSamuraiTypeTableData();
 				m_MatrixDispSamuraiTypeTableData[i].load(m_Reader);
 			}
@@ -3458,9 +3458,9 @@ namespace Samurai.App {
 		/// </summary>
 		void loadMatrixBadStatusTableData(){
 			m_Reader.open("MatrixBadStatusTable");
-			int num = m_Reader.getInt();
-			m_MatrixBadStatusTableData = new cMatrixBadStatusTableData[num];
-			for(int i=0;i<num;i++){
+			int count = m_Reader.getInt();
+			m_MatrixBadStatusTableData = new cMatrixBadStatusTableData[count];
+			for(int i=0;i<count;i++){
 				m_MatrixBadStatusTableData[i] = new cMatrixBadStatusTableData();
 				m_MatrixBadStatusTableData[i].load(m_Reader);
 			}

@@ -1125,15 +1125,15 @@ namespace RpcClient
             {
                 return new T[] { };
             }
-            // readLength has already ensured count × num fits in an int, so the multiplication
+            // readLength has already ensured count × length fits in an int, so the multiplication
             // below cannot overflow.
-            int num = this.readLength(count);
-            T[] array = new T[num];
-            byte[] array2 = this.readBytes(count * num);
-            for (int i = 0; i < num; i++)
+            int length = this.readLength(count);
+            T[] array = new T[length];
+            byte[] bytes = this.readBytes(count * length);
+            for (int i = 0; i < length; i++)
             {
                 // Converts straight from the shared buffer, before any other read can reuse it.
-                array[i] = conv(array2, i * count);
+                array[i] = conv(bytes, i * count);
             }
             return array;
         }

@@ -2661,11 +2661,11 @@ public class cFieldData
 			int maxBox=m_TreasureChestList.Count;
 			for(int i=0 ; i< maxBox ; i++)
 			{
-				bool flag=((value & (1<<i)) == 0) ? false : true ;
-				m_TreasureChestList[i].Got=flag;
+				bool got=((value & (1<<i)) == 0) ? false : true ;
+				m_TreasureChestList[i].Got=got;
 				// Marking a chest taken also removes it from the map. Clearing the bit does not
 				// put it back.
-				if(flag){
+				if(got){
 					cleanFloor(m_TreasureChestList[i].X,m_TreasureChestList[i].Y);
 				}
 			}
@@ -2691,9 +2691,9 @@ public class cFieldData
 			int maxBox=m_LockedTreasureChestList.Count;
 			for(int i=0 ; i< maxBox ; i++)
 			{
-				bool flag=((value & (1<<i)) == 0) ? false : true ;
-				m_LockedTreasureChestList[i].Got=flag;
-				if(flag){
+				bool got=((value & (1<<i)) == 0) ? false : true ;
+				m_LockedTreasureChestList[i].Got=got;
+				if(got){
 					cleanFloor(m_LockedTreasureChestList[i].X,m_LockedTreasureChestList[i].Y);
 				}
 			}
@@ -2743,9 +2743,9 @@ public class cFieldData
 			int maxBox=m_MoneyChestList.Count;
 			for(int i=0 ; i< maxBox ; i++)
 			{
-				bool flag=((value & (1<<i)) == 0) ? false : true ;
-				m_MoneyChestList[i].Got=flag;
-				if(flag){
+				bool got=((value & (1<<i)) == 0) ? false : true ;
+				m_MoneyChestList[i].Got=got;
+				if(got){
 					cleanFloor(m_MoneyChestList[i].X,m_MoneyChestList[i].Y);
 				}
 			}

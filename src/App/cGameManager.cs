@@ -637,7 +637,7 @@ namespace Samurai.App
                 return 0;
             }
 
-            int num = 0;
+            int sameCount = 0;
 
             for( int i = g_gameManager.m_coroutineList.Count - 1; i >= 0; i-- )
             {
@@ -645,7 +645,7 @@ namespace Samurai.App
 
                 if( generateCount == coroutine.generateCount )
                 {
-                    num++;
+                    sameCount++;
                 }
                 else
                 {
@@ -653,7 +653,7 @@ namespace Samurai.App
                 }
             }
 
-            return num;
+            return sameCount;
         }
 
         public static   int             NowCoroutineSameGenerateCount()

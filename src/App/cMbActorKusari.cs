@@ -188,19 +188,19 @@ namespace Samurai.App
                 }
             }
 
-            // Spacing measured along the whole chain, shared out over num-1 gaps plus the
+            // Spacing measured along the whole chain, shared out over unitCount-1 gaps plus the
             // exception slots.
-            int num = m_KusariUnit.Count;
+            int unitCount = m_KusariUnit.Count;
             float baseLength = 0f;
-            for (int i = 0; i < num - 1; ++i)
+            for (int i = 0; i < unitCount - 1; ++i)
             {
                 baseLength += (work[i + 1].m_position - work[i].m_position).magnitude;
             }
-            float interval = baseLength / (num-1 + m_jointExceptionNumber.Length);
+            float interval = baseLength / (unitCount-1 + m_jointExceptionNumber.Length);
 
             // Working outward from the middle, each unit is placed exactly interval away from its
             // inner neighbor, so the endpoints may move off their joints.
-            int half = num / 2;
+            int half = unitCount / 2;
             // 中央から両端に向かって、間隔を揃えて向きを補正する
             for (int i = 0; i < half - 1; ++i)
             {

@@ -777,15 +777,15 @@ namespace Samurai.App
 		 */
 		public static int getEquipMaterialsNum(Common.eEquipItem id)
 		{
-			int num =0;
+			int filledCount =0;
 
 			Common.cCompositeMaterials data = getEquipMaterials(id);
 			for(int i=0; i<(int)Common.cCompositeMaterials.MAXNUM; i++){
 				if(data.getItem(i) != Common.eMaterialItem.None){
-					num++;
+					filledCount++;
 				}
 			}
-			return num;
+			return filledCount;
 		}
 
 		/**
@@ -997,11 +997,11 @@ namespace Samurai.App
 				// Only the first four material entries are checked and consumed here.
 				foreach(int slot in Enumerable.Range(0, 4)){
 					Common.eMaterialItem materialItem = pair.Value.materials.getItem(slot);
-					int num = pair.Value.materials.getCount(slot);
+					int requiredCount = pair.Value.materials.getCount(slot);
 					if(materialItem == Common.eMaterialItem.None){
 						continue;
 					}
-					materialCount[materialItem] -= num;
+					materialCount[materialItem] -= requiredCount;
 					if(materialCount[materialItem]<0){
 						// 在庫不足（トランザクション失敗）
 						return false;

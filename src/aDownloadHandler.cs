@@ -123,8 +123,8 @@ namespace Samurai
 		/// </summary>
 		public override int Release()
 		{
-			int num = base.Release();
-			if (num <= 0)
+			int refCount = base.Release();
+			if (refCount <= 0)
 			{
 				this.m_dependenciesAssetBundle = null;
 				this.m_assetloader = null;
@@ -133,7 +133,7 @@ namespace Samurai
 					this.mng.RemoveDownloadHanlderList(this);
 				}
 			}
-			return num;
+			return refCount;
 		}
 
 		// 依存関係が存在するかどうか

@@ -961,9 +961,9 @@ namespace Samurai
 
         public static bool isDownloadUsed()
         {
-            bool flag = true;
+            bool isUsed = true;
 
-            return flag;
+            return isUsed;
         }
 
         public IEnumerator LoadAsync()

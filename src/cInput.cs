@@ -137,9 +137,9 @@ namespace Samurai
         {
             get
             {
-                int num = Input.touchCount;
+                int touchCount = Input.touchCount;
                 
-                return num;
+                return touchCount;
             }
         }
         

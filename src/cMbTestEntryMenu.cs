@@ -420,11 +420,11 @@ namespace Samurai
 					r.width = 128;
 					r.height = 24;
 
-					Rect r2 = r;
-					r2.width = 64;
-					r2.height = 80;
-					r2.x = viewRect.width - 100;
-					if( GUI.Button( r2, "server\nsetting\nreset" ) ){
+					Rect resetRect = r;
+					resetRect.width = 64;
+					resetRect.height = 80;
+					resetRect.x = viewRect.width - 100;
+					if( GUI.Button( resetRect, "server\nsetting\nreset" ) ){
 						Reset();
 					}
 					
@@ -442,16 +442,16 @@ namespace Samurai
 
 					r.y += 10;
 					GUI.color = Color.red;
-					Rect r3 = r;
-					r3.width = 180;
-					r3.height = 64;
-					r3.x = viewRect.width - 170;
-					m_accountReset = GUI.Toggle(r3, m_accountReset, "account\nclear");
-					r3.width = 64;
-					r3.height = 80;
-					r3.x = viewRect.width - 100;
+					Rect accountRect = r;
+					accountRect.width = 180;
+					accountRect.height = 64;
+					accountRect.x = viewRect.width - 170;
+					m_accountReset = GUI.Toggle(accountRect, m_accountReset, "account\nclear");
+					accountRect.width = 64;
+					accountRect.height = 80;
+					accountRect.x = viewRect.width - 100;
 					if (m_accountReset) {
-						if( GUI.Button( r3, "clear\ndone" ) ){
+						if( GUI.Button( accountRect, "clear\ndone" ) ){
 							AccountClear();
 							clearPlayerIDs();
 							ArrayList game = TryGetValueFromArrayList(m_settings.serverlist, "game");
@@ -462,7 +462,7 @@ namespace Samurai
 						}
 					}
 					else {
-						GUI.Box(r3, "\n\ninvalid");
+						GUI.Box(accountRect, "\n\ninvalid");
 					}
 					GUI.color = m_defaultColor;
 
@@ -605,9 +605,9 @@ namespace Samurai
 						if( select ) {
 							GUI.color = Color.cyan;		//! GUI.backgroundColor だとうまくいかない(toggleが変化しない)
 						}
-						bool flag = GUI.Toggle( new Rect( 12, y, cx3 - rightWidth, 24 ), select, item );
+						bool selected = GUI.Toggle( new Rect( 12, y, cx3 - rightWidth, 24 ), select, item );
 						GUI.color = m_defaultColor;
-						if( flag != select ) {
+						if( selected != select ) {
 							serverIndex = i;
 						}
 						if (null != extraCallback) {

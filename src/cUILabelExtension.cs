@@ -312,9 +312,9 @@ public static class cUILabelExtension
     static private bool SearchEndLineProhibitionCharacter(string text, ref int index)
     {
         --index;
-        bool flag = SearchCharacters(text, ref index, lastInterdictionTextJP);
+        bool isFound = SearchCharacters(text, ref index, lastInterdictionTextJP);
         ++index;
-        return flag;
+        return isFound;
     }
 
     /// <summary>
@@ -344,9 +344,9 @@ public static class cUILabelExtension
     /// </summary>
     static private int SkipSymbol(string text, int index)
     {
-        bool flag = true;
+        bool searching = true;
 
-        while (flag)
+        while (searching)
         {
             if (text[index] == ']')
             {
@@ -364,14 +364,14 @@ public static class cUILabelExtension
                     {
                         if (i == 9)
                         {
-                            flag = false;
+                            searching = false;
                         }
                     }
                 }
             }
             else
             {
-                flag = false;
+                searching = false;
             }
         }
 

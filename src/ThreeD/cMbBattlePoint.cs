@@ -633,11 +633,11 @@ namespace Samurai.ThreeD
                     // A digit above 4 would overrun t.
                     if (o.name.StartsWith("Samurai") || o.name == "Kunoichi")
                     {
-                        int num;
+                        int slot;
                         string numstr = o.name.Substring(o.name.Length - 1);
-                        if (int.TryParse(numstr, out num))
+                        if (int.TryParse(numstr, out slot))
                         {
-                            m_DefaultPositionListPlayer[t[num]] = o.transform.position;
+                            m_DefaultPositionListPlayer[t[slot]] = o.transform.position;
                         }
                     }
                 });

@@ -12,10 +12,10 @@ namespace Samurai.UI {
             // other time the text is left unchanged.
             if (UIProgressBar.current != null) {
                 // ぜったい四捨五入しないといかんよね…
-                int num = UnityEngine.Mathf.RoundToInt(UIProgressBar.current.numberOfSteps * UIProgressBar.current.value);
+                int currentStep = UnityEngine.Mathf.RoundToInt(UIProgressBar.current.numberOfSteps * UIProgressBar.current.value);
                 // Rounding rather than truncating, for example 5 steps times 0.6 gives 3 and not 2
                 // when the float product is 2.9999.
-                text = string.Empty + num;
+                text = string.Empty + currentStep;
             }
         }
 

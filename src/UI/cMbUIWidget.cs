@@ -46,10 +46,10 @@ namespace Samurai.UI
 				// only this object's copies.
 				if( m_Materials == null && GetComponent<Renderer>() != null ) {
 					m_Renderer = GetComponent<Renderer>();
-					int num = m_Renderer.sharedMaterials.Length;
-					if( num > 0 ) {
-						m_Materials = new Material[num];
-						for( int i = 0; i < num; i++ ) {
+					int materialCount = m_Renderer.sharedMaterials.Length;
+					if( materialCount > 0 ) {
+						m_Materials = new Material[materialCount];
+						for( int i = 0; i < materialCount; i++ ) {
 							m_Materials[i] = new Material( m_Renderer.sharedMaterials[i] );
 							m_Materials[i].name = m_Materials[i].name + "(Copy)";
 						}

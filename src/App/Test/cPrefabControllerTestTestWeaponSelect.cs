@@ -392,13 +392,13 @@ namespace Samurai.App.Test
 
 			if( m_listenerNumberCharacter != null && m_listenerNumberCharacter.isChanged() )
 			{
-				int num = m_listenerNumberCharacter.value;
+				int characterNumber = m_listenerNumberCharacter.value;
 				// Only 1 to 999 build a path. For example 12 gives "samurai_0012", so the path is
 				// "Samurai/samurai_0012/samurai_0012". Other numbers fall through to the last
 				// built item.
-				if( 0 < num && num < 1000 )
+				if( 0 < characterNumber && characterNumber < 1000 )
 				{
-					string id = string.Format( "samurai_{0:D4}", num );
+					string id = string.Format( "samurai_{0:D4}", characterNumber );
 					m_CharacterItemBackup = new cCharacterItem( 
 						"正規Actor",
 						"Samurai/" + id + "/" + id,
@@ -426,15 +426,15 @@ namespace Samurai.App.Test
 			
 			if( m_listenerNumberWeapon != null && m_listenerNumberWeapon.isChanged() )
 			{
-				int num = m_listenerNumberWeapon.value;
+				int weaponNumber = m_listenerNumberWeapon.value;
 				// Accepts 1 to 2000. For example 35 gives "weapon_0035". The number is also cast
 				// to eWeapon to read the weapon's table data.
-				if( 0 < num && num < 2001 )
+				if( 0 < weaponNumber && weaponNumber < 2001 )
 				{
-					string id = string.Format( "weapon_{0:D4}", num );
+					string id = string.Format( "weapon_{0:D4}", weaponNumber );
 					string action = null;
 					
-					cWeaponData wdata = m_GameParamManager.getWeaponData( (eWeapon)num );
+					cWeaponData wdata = m_GameParamManager.getWeaponData( (eWeapon)weaponNumber );
 					// An action path is set only when the table marks the weapon as having motion.
 					// Otherwise it stays null, like the list entries that have no animation.
 					if( wdata.Motion == true )

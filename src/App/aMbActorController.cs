@@ -969,8 +969,8 @@ namespace Samurai.App
     public void DisplayRendererWithPrefix( string prefix, bool flag )
     {
         // Only renderers under active objects are found here, so inactive parts keep their state.
-        MeshRenderer[] pRenderers1 = Object.GetComponentsInChildren<MeshRenderer>();
-        foreach( MeshRenderer p in pRenderers1 )
+        MeshRenderer[] pMeshRenderers = Object.GetComponentsInChildren<MeshRenderer>();
+        foreach( MeshRenderer p in pMeshRenderers )
         {
             if (p.gameObject.name.StartsWith(prefix))
             {
@@ -978,8 +978,8 @@ namespace Samurai.App
             }
         }
 
-        SkinnedMeshRenderer[] pRenderers2 = Object.GetComponentsInChildren<SkinnedMeshRenderer>();
-        foreach( SkinnedMeshRenderer p in pRenderers2 )
+        SkinnedMeshRenderer[] pSkinnedRenderers = Object.GetComponentsInChildren<SkinnedMeshRenderer>();
+        foreach( SkinnedMeshRenderer p in pSkinnedRenderers )
         {
             if (p.gameObject.name.StartsWith(prefix))
             {

@@ -371,10 +371,10 @@ namespace Samurai.App
 			}
 
 			// mesh used by Renderer
-			Renderer[] rendererList2 = gameObject.GetComponentsInChildren<Renderer> (true);
+			Renderer[] allRendererList = gameObject.GetComponentsInChildren<Renderer> (true);
 			// Renderer also finds SkinnedMeshRenderer, so skinned meshes are registered twice
 			// here.
-			foreach (Renderer r in rendererList2)
+			foreach (Renderer r in allRendererList)
 			{
 				cRenderer renderer = new cRenderer(r.gameObject.transform);
 				addMaterialInfo(renderer);

@@ -1578,27 +1578,27 @@ namespace Samurai.App
 
 			// シーンごとのアニメーションリストを使用する場合と制限をかけられないモデルは
 			// RuntimeAnimatorController型で指定する
-			RuntimeAnimatorController runtimeAnimatorController2 = null;
+			RuntimeAnimatorController settingsAnimatorController = null;
 
 			if (mbActorSettings != null)
 			{
 				switch (actor_scene)
 				{
-				case eActorScene.Battle: runtimeAnimatorController2 = mbActorSettings.AniCon; break;
-				case eActorScene.Field: runtimeAnimatorController2 = mbActorSettings.AniConField; break;
+				case eActorScene.Battle: settingsAnimatorController = mbActorSettings.AniCon; break;
+				case eActorScene.Field: settingsAnimatorController = mbActorSettings.AniConField; break;
 				case eActorScene.Home:
-					runtimeAnimatorController2 = mbActorSettings.AniConHome;
+					settingsAnimatorController = mbActorSettings.AniConHome;
 					// ホーム用が無ければバトル用を使う
-					if (runtimeAnimatorController2 == null) runtimeAnimatorController2 = mbActorSettings.AniCon;
+					if (settingsAnimatorController == null) settingsAnimatorController = mbActorSettings.AniCon;
 					break;
 				}
 			}
 
 			RuntimeAnimatorController runtimeAnimatorController = null;
 
-			if (runtimeAnimatorController2 != null)
+			if (settingsAnimatorController != null)
 			{
-				runtimeAnimatorController = runtimeAnimatorController2;
+				runtimeAnimatorController = settingsAnimatorController;
 			}
 			else
 			{
@@ -1607,7 +1607,7 @@ namespace Samurai.App
 				runtimeAnimatorController = (anicon as RuntimeAnimatorController);
 			}
 
-			runtimeAnimatorController2 = null;
+			settingsAnimatorController = null;
 
 			Animator anim = null;
 
@@ -1834,19 +1834,19 @@ namespace Samurai.App
 
 			// シーンごとのアニメーションリストを使用する場合と制限をかけられないモデルは
 			// RuntimeAnimatorController型で指定する
-			RuntimeAnimatorController runtimeAnimatorController2 = null;
+			RuntimeAnimatorController settingsAnimatorController = null;
 
 			if (mbActorSettings != null)
 			{
 				switch (actor_scene)
 				{
-				case eActorScene.Battle: runtimeAnimatorController2 = mbActorSettings.AniCon; break;
-				case eActorScene.Field: runtimeAnimatorController2 = mbActorSettings.AniConField; break;
-				case eActorScene.Home: runtimeAnimatorController2 = mbActorSettings.AniConHome; break;
+				case eActorScene.Battle: settingsAnimatorController = mbActorSettings.AniCon; break;
+				case eActorScene.Field: settingsAnimatorController = mbActorSettings.AniConField; break;
+				case eActorScene.Home: settingsAnimatorController = mbActorSettings.AniConHome; break;
 				}
 			}
 
-			return runtimeAnimatorController2 != null;
+			return settingsAnimatorController != null;
 		}
 #endregion
 	}

@@ -164,9 +164,9 @@ namespace Samurai.App.ActorSettings
                 Shader shader = Shader.Find(mat.shader.name);
                 if (shader != null)
                 {
-                    Material mat2 = m_MaterialsProxy.Get(material_index);
-                    mat2.shader = shader;
-                    return mat2;
+                    Material instanceMaterial = m_MaterialsProxy.Get(material_index);
+                    instanceMaterial.shader = shader;
+                    return instanceMaterial;
                 }
             }
             return null;

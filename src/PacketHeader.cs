@@ -33,10 +33,10 @@ public class PacketHeader {
   public static int Pack( bool response, int methodId, int packetId ) {
     // Example: Pack(false, 3, 7) is 0x00030007. The fields are added, so packetId must fit in 16
     // bits or it spills into methodId.
-    int r1 = response ? ( 1 << 31 ) : 0;
-    int r2 = methodId << 16;
-    int r3 = packetId;
-    return r1 + r2 + r3;
+    int responsePart = response ? ( 1 << 31 ) : 0;
+    int methodPart = methodId << 16;
+    int packetPart = packetId;
+    return responsePart + methodPart + packetPart;
   }
   public static PacketHeader Unpack( int binary ) {
     return new PacketHeader( binary );

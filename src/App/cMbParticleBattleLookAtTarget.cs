@@ -41,8 +41,8 @@ namespace Samurai.App {
             if( cam != null ) {
                 target = cam.transform;
             } else if( cUtility.GetRootCamera( (eLayer)this.gameObject.layer, true ) != null ) {
-                Camera cam2 = cUtility.GetRootCamera( (eLayer)this.gameObject.layer, true );
-                target = cam2.transform;
+                Camera rootCamera = cUtility.GetRootCamera( (eLayer)this.gameObject.layer, true );
+                target = rootCamera.transform;
             }
             // The facing is applied right after a camera change, without waiting for the next
             // LateUpdate.

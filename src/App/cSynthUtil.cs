@@ -1305,12 +1305,12 @@ namespace Samurai.App
 				if(feedSamurai.Data.FeedType == App.Common.eFeedType.None) {
 					// このクラスの計算式によって素材経験値計算
 					// 素材の経験値計算
-					int exp2 = feedSamurai.Exp;
+					int feedExp = feedSamurai.Exp;
 					float elementBonus = ConstData.getElementBonus(samurai.Element == feedSamurai.Element);
 					float weaponBonus = ConstData.getWeaponBonus(samurai.WeaponType == feedSamurai.WeaponType);
 					string expression = ConstData.ExpExpression;
 					expression = expression.Replace("ST_BaseExp", feedSamurai.Data.BaseExp.ToString());
-					expression = expression.Replace("ST_Exp", exp2.ToString());
+					expression = expression.Replace("ST_Exp", feedExp.ToString());
 					expression = expression.Replace("SC_ElementBonus", elementBonus.ToString(System.Globalization.CultureInfo.InvariantCulture));
 					expression = expression.Replace("SC_WeaponBonus", weaponBonus.ToString(System.Globalization.CultureInfo.InvariantCulture));
 					return cMath.EvaluateInteger(expression);

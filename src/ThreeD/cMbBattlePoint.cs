@@ -1765,10 +1765,10 @@ namespace Samurai.ThreeD
                 }
             }
             //　小
-            var kunoichi2 = GameObject.Find("Enemy0/Kunoichi");
-            if (kunoichi2 != null)
+            var enemyKunoichi = GameObject.Find("Enemy0/Kunoichi");
+            if (enemyKunoichi != null)
             {
-                temp_list.Add(kunoichi2);
+                temp_list.Add(enemyKunoichi);
             }
             foreach (GameObject obj in temp_list)
             {

@@ -92,21 +92,21 @@ namespace Online.RPC
         }
         System.Threading.Interlocked.Increment( ref this.writeCount );
         // get current position of buffer
-        var p = writeBuffer.Position;
+        var startPosition = writeBuffer.Position;
         // proceed 4 for store packet length
         writeBuffer.Position += PacketHeader.HeaderLength;
         write( writeBuffer );
         // mark end of packet
-        var p2 = writeBuffer.Position;
-        var length = ( int )( p2 - p );
+        var endPosition = writeBuffer.Position;
+        var length = ( int )( endPosition - startPosition );
         // The length excludes the four header bytes themselves.
         var size = length - PacketHeader.HeaderLength;
-        var size2 = System.Net.IPAddress.HostToNetworkOrder( size );
-        var lengthBuffer = BitConverter.GetBytes( size2 );
-        writeBuffer.Position = p;
+        var networkSize = System.Net.IPAddress.HostToNetworkOrder( size );
+        var lengthBuffer = BitConverter.GetBytes( networkSize );
+        writeBuffer.Position = startPosition;
         writeBuffer.Write( lengthBuffer, 0, lengthBuffer.Length );
         // Moves back to the end so the next frame follows this one.
-        writeBuffer.Position = p2;
+        writeBuffer.Position = endPosition;
         var flushLength = flush();
         if ( flushLength == 0 )
         {

@@ -81,9 +81,9 @@ namespace Galnovo.Demo.SceneWeaponGacha
 		private int GetRandomIndex(int[] weightTable)
 		{
 			int allWeight = 0;
-			foreach (int num in weightTable)
+			foreach (int weight in weightTable)
 			{
-				allWeight += num;
+				allWeight += weight;
 			}
 
 			// Range with int bounds excludes the upper bound, so this picks 1..allWeight. Example:

@@ -362,14 +362,14 @@ namespace Samurai
 		/// </summary>
 		private void operate(decimal code, char _c, Func<decimal, decimal> floor_callback, object[] stack, ref int st)
 		{
-			decimal value;
-			decimal value2;
+			decimal right;
+			decimal left;
 			try
 			{
 				st--;
 				// floor_callback is identity for decimal evaluation and decimal.Floor for integer
 				// evaluation. It is applied to each operand and again to the result.
-				value = floor_callback((decimal)stack[st]);
+				right = floor_callback((decimal)stack[st]);
 			}
 			catch (Exception)
 			{
@@ -378,16 +378,16 @@ namespace Samurai
 			try
 			{
 				st--;
-				value2 = floor_callback((decimal)stack[st]);
+				left = floor_callback((decimal)stack[st]);
 			}
 			catch (Exception)
 			{
 				throw new Exception("cEvaluateCaliculator.operate ... a" + _c + "b -> 第１引数 a 不正");
 			}
-			decimal value3;
+			decimal computed;
 			try
 			{
-				value3 = (cEvaluateCaliculator.c_operator.ContainsKey(_c) ? cEvaluateCaliculator.c_operator[_c].proc(value2, value) : (default(decimal)));
+				computed = (cEvaluateCaliculator.c_operator.ContainsKey(_c) ? cEvaluateCaliculator.c_operator[_c].proc(left, right) : (default(decimal)));
 			}
 			catch (Exception)
 			{
@@ -396,8 +396,8 @@ namespace Samurai
 			try
 			{
 				// code is -1 when the operator token carries a minus sign, otherwise 1.
-				decimal value4 = code * floor_callback(value3);
-				stack[st] = value4;
+				decimal signedResult = code * floor_callback(computed);
+				stack[st] = signedResult;
 				st++;
 			}
 			catch (Exception)
@@ -411,20 +411,20 @@ namespace Samurai
 		/// </summary>
 		private void operateSolo(decimal code, char _c, Func<decimal, decimal> floor_callback, object[] stack, ref int st)
 		{
-			decimal value;
+			decimal operand;
 			try
 			{
 				st--;
-				value = floor_callback((decimal)stack[st]);
+				operand = floor_callback((decimal)stack[st]);
 			}
 			catch (Exception)
 			{
 				throw new Exception("cEvaluateCaliculator.operateSolo ... a" + _c + " -> 第１引数 a 不正");
 			}
-			decimal value2;
+			decimal computed;
 			try
 			{
-				value2 = (cEvaluateCaliculator.c_operator.ContainsKey(_c) ? cEvaluateCaliculator.c_operator[_c].proc(value, default(decimal)) : (default(decimal)));
+				computed = (cEvaluateCaliculator.c_operator.ContainsKey(_c) ? cEvaluateCaliculator.c_operator[_c].proc(operand, default(decimal)) : (default(decimal)));
 			}
 			catch (Exception)
 			{
@@ -432,8 +432,8 @@ namespace Samurai
 			}
 			try
 			{
-				decimal value3 = code * floor_callback(value2);
-				stack[st] = value3;
+				decimal signedResult = code * floor_callback(computed);
+				stack[st] = signedResult;
 				st++;
 			}
 			catch (Exception)
@@ -478,8 +478,8 @@ namespace Samurai
 				decimal value = cFunction.proc(cFunction.dimension, array, floor_callback);
 				try
 				{
-					decimal value2 = code * value;
-					stack[st] = value2;
+					decimal signedResult = code * value;
+					stack[st] = signedResult;
 					st++;
 				}
 				catch (Exception)

@@ -468,9 +468,9 @@ public class cMbUIVirtualGrid : MonoBehaviour
 			float x = (float)(n % m_Column) * m_GridX;
 			float y = -(float)(n / m_Column) * m_GridY;
 
-			Transform x0 = t.GetChild (i);
-			if(x0.gameObject.activeSelf){
-				x0.localPosition = (Vector2)new Vector2(x, y);
+			Transform child = t.GetChild (i);
+			if(child.gameObject.activeSelf){
+				child.localPosition = (Vector2)new Vector2(x, y);
 				n++;
 			}
 		}

@@ -133,10 +133,10 @@ namespace Samurai
 				case 8:
 				case 10:
 					for (int i2 = index + 1; i2 < (index + length - 1); ++i2){
-						char c1 = text[i2];
-						if (c1 < '0' || c1 > '9'){
-							if (c1 < 'a' || c1 > 'f'){
-								if (c1 < 'A' || c1 > 'F')
+						char hexChar = text[i2];
+						if (hexChar < '0' || hexChar > '9'){
+							if (hexChar < 'a' || hexChar > 'f'){
+								if (hexChar < 'A' || hexChar > 'F')
 									return 0;
 							}
 						}

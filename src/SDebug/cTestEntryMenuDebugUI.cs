@@ -354,10 +354,10 @@ namespace Samurai.SDebug {
 					statusTextField = new TextFieldStatus();
 					statusTextField.val = val_int2.ToString();
 					statusTextField.label = prefsBattleEnumKeyDescription[enumKey];
-					var val2 = textFieldCallback.Invoke(statusTextField);
+					var inputText = textFieldCallback.Invoke(statusTextField);
 					// Saves only when the text parses as an int and differs from the stored value;
 					// any other input is ignored.
-					if(int.TryParse(val2,out val_int) && val_int != val_int2) {
+					if(int.TryParse(inputText,out val_int) && val_int != val_int2) {
 						PlayerPrefs.SetInt(enumKey,val_int);
 					}
 				}

@@ -592,16 +592,16 @@ public class cFieldControllerMultiplay : aFieldController, iMultiplayFieldContro
     {
         // Chooses the boss nearest to the player by squared distance. When there is no boss,
         // m_Boss stays null.
-        int num = 65535;
+        int nearestSqrDistance = 65535;
         this.m_Boss = null;
         foreach(aMbFieldActorEnemy current in this.m_resourceController.Enemy) {
             if(current.Boss) {
-                int num2 = this.m_Player.X - current.X;
-                int num3 = this.m_Player.Y - current.Y;
-                int num4 = num2 * num2 + num3 * num3;
-                if(this.m_Boss == null || num4 < num) {
+                int dx = this.m_Player.X - current.X;
+                int dy = this.m_Player.Y - current.Y;
+                int sqrDistance = dx * dx + dy * dy;
+                if(this.m_Boss == null || sqrDistance < nearestSqrDistance) {
                     this.m_Boss = current;
-                    num = num4;
+                    nearestSqrDistance = sqrDistance;
                 }
             }
         }
@@ -749,12 +749,12 @@ public class cFieldControllerMultiplay : aFieldController, iMultiplayFieldContro
 
     private void releaseKunoichi(cFieldControllerMultiplay.cFieldKunoichi k)
     {
-        int num = k.gmId;
+        int gmId = k.gmId;
         // -1 means no slot is held. The gmId is reset here so that releasing the same entry twice
         // does nothing.
-        if(num != -1) {
-            m_Logic.UI.popMultiPlayerName(m_resourceController.Kunoichi[num] as cMbFieldActorMultiplay);
-            m_resourceController.releaseKunoichi(num);
+        if(gmId != -1) {
+            m_Logic.UI.popMultiPlayerName(m_resourceController.Kunoichi[gmId] as cMbFieldActorMultiplay);
+            m_resourceController.releaseKunoichi(gmId);
             k.gmId = -1;
         }
     }

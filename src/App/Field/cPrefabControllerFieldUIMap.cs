@@ -507,15 +507,15 @@ namespace Samurai.App.Field {
             m_InfoTitle.text = Text.Get("FieldSingleClear");
 
             for(int i = 0; i < TermCount; ++i) {
-                bool flag1 = fieldData.checkMission(i);
-                // flag1 is the mission met in this run; flag2 is the mission already cleared on
+                bool isMissionMet = fieldData.checkMission(i);
+                // isMissionMet is the mission met in this run; isMissionCleared is the mission already cleared on
                 // this difficulty before.
-                bool flag2 = info.checkMissionClear(fieldData.Difficulty, i);
+                bool isMissionCleared = info.checkMissionClear(fieldData.Difficulty, i);
 
-                showMark(i, flag1, flag2);
+                showMark(i, isMissionMet, isMissionCleared);
                 
                 // A mission counts as done for the progress text if either flag holds.
-                m_TermLabel[i].text = fieldData.getMissionProgress(i, flag1 ? true : flag2);
+                m_TermLabel[i].text = fieldData.getMissionProgress(i, isMissionMet ? true : isMissionCleared);
             }
 
             // Only terms 1 and 2 are forced visible here; term 0 keeps whatever active state the

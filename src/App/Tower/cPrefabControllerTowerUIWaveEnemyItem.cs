@@ -175,18 +175,18 @@ namespace Samurai.App.Tower
         public void SetGaugeDamage(int[] v)
         {
             int[] damageNums = this.m_EnemyParty.BattleIndexes;
-            int num = Mathf.Min(v.Length, this.m_EnemyThumb.Length, damageNums.Length);
-            for (int i = 0; i < num; i++)
+            int count = Mathf.Min(v.Length, this.m_EnemyThumb.Length, damageNums.Length);
+            for (int i = 0; i < count; i++)
             {
                 if (this.m_EnemyThumb[i].Enemy != null)
                 {
                     this.m_EnemyThumb[i].Enemy.HP = this.m_EnemyThumb[i].Enemy.HPMax - v[damageNums[i]];
                     // HP over HPMax gives the gauge fraction. For example 1000 - 250 damage over
                     // 1000 gives 0.75, and a fraction at or below zero disables the button.
-                    float num3 = ((float) this.m_EnemyThumb[i].Enemy.HP) / ((float) this.m_EnemyThumb[i].Enemy.HPMax);
-                    eBtnInputMode mode = (num3 > 0f) ? eBtnInputMode.Normal : eBtnInputMode.Disable;
+                    float hpRate = ((float) this.m_EnemyThumb[i].Enemy.HP) / ((float) this.m_EnemyThumb[i].Enemy.HPMax);
+                    eBtnInputMode mode = (hpRate > 0f) ? eBtnInputMode.Normal : eBtnInputMode.Disable;
                     this.m_EnemyThumb[i].setButtonMode(mode);
-                    this.m_EnemyStatusThumb[i].SetGauge(num3);
+                    this.m_EnemyStatusThumb[i].SetGauge(hpRate);
                 }
             }
         }

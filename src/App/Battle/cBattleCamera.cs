@@ -55,8 +55,8 @@ namespace Samurai.App.Battle
 		//侍を対象にした基礎位置に設定
 		public void changeSamuraiEntireCamera( int index )
 		{
-			int num = getSamuraiEntireIndex(index);
-			changeEntireCamera(num);
+			int entireIndex = getSamuraiEntireIndex(index);
+			changeEntireCamera(entireIndex);
 		}
 
 		//基礎カメラを最後の位置に設定させる
@@ -123,7 +123,7 @@ namespace Samurai.App.Battle
 			
 			cMbActorControllerCommonEnemy[] enemy = m_BattleDemo.Enemy;
 			Vector3 avg = Vector3.zero;
-			int num = 0;
+			int enemyCount = 0;
 			for( int i=0; i < enemy.Length; ++i ){
 				// Enemies dead at the start of the action still count for the centre until this
 				// flag changes, which keeps the camera steady while they die.
@@ -134,13 +134,13 @@ namespace Samurai.App.Battle
 					continue;
 				}
 				avg += enemy[i].transform.position;
-				++num;
+				++enemyCount;
 			}
-			if( num == 0 ){
+			if( enemyCount == 0 ){
 				avg = m_PreEnemyPosAvg;
 			}else{
 				// Mean position; for example enemies at x=2 and x=4 give x=3.
-				avg *= 1.0f/num;
+				avg *= 1.0f/enemyCount;
 				m_PreEnemyPosAvg = avg;
 			}
 			
@@ -181,8 +181,8 @@ namespace Samurai.App.Battle
 		
 		//侍を対象に基礎位置にカメラを移動させる
 		public void moveGlobalCameraToSamuraiEntire( int index, float sec = 0.0f, float dist = 0.0f, bool isEnemyAttack = false, bool isRateControl = false ){
-			int num = getSamuraiEntireIndex( index );
-			moveGlobalCameraToEnemyEntire( num, sec, dist, isEnemyAttack, isRateControl );
+			int entireIndex = getSamuraiEntireIndex( index );
+			moveGlobalCameraToEnemyEntire( entireIndex, sec, dist, isEnemyAttack, isRateControl );
 		}
 		
 		//アクターの侍を対象にした基礎位置にカメラを移動させる
@@ -288,8 +288,8 @@ namespace Samurai.App.Battle
 		///基礎位置範囲を指定する強制侍
 		public void setLastSamuraiEntireCameraIndex(int index)
 		{
-			int num = getSamuraiEntireIndex(index);
-			setLastEntireCameraIndex(num);
+			int entireIndex = getSamuraiEntireIndex(index);
+			setLastEntireCameraIndex(entireIndex);
 		}
         		
 		//---------------------------------------------------------------------
@@ -301,8 +301,8 @@ namespace Samurai.App.Battle
 		private int getSamuraiEntireIndex( int index )
 		{
 			// Samurai points start at entry 6, so node 0 maps to 6, node 1 to 7, and so on.
-			int num = m_BattleDemo.getSamuraiNodeIndex(index) + 6;
-			return num;
+			int entireIndex = m_BattleDemo.getSamuraiNodeIndex(index) + 6;
+			return entireIndex;
 		}
 		
 		public bool isGlobalCameraMoving(){

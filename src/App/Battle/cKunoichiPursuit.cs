@@ -266,16 +266,16 @@ namespace Samurai.App.Battle
 				}
 				indexList.Add(i);
 			}
-			int num = 0;
+			int pursuitIndex = 0;
 			while (indexList.Count > 0)
 			{
-				// The targets are visited in random order, because num selects the hit rate from
+				// The targets are visited in random order, because pursuitIndex selects the hit rate from
 				// PursuitHitRateAttackForAll, so each later target can use a different rate.
 				int randomIndex = Random.Next(indexList.Count);
 				int index = indexList[randomIndex];
-				calcPursuitSingle(index, damage, num);
+				calcPursuitSingle(index, damage, pursuitIndex);
 				indexList.RemoveAt(randomIndex);
-				num++;
+				pursuitIndex++;
 			}
 		}
 

@@ -155,19 +155,19 @@ namespace Samurai.App.Battle
 			int maxNumber = 0;
 			for (int i = 0; i < 9; i++)
 			{
-				int num = OrderItem[i].Order;
+				int order = OrderItem[i].Order;
 				// Items whose order is outside 0 to 8, or whose unit is dead, are hidden and take
 				// no slot.
-				if (num >= 0 && num < 9)
+				if (order >= 0 && order < 9)
 				{
 					if( OrderItem[i].Dead == false )
 					{
 						ShowItem( i );
 						// Two items with the same order overwrite each other here; only the later
 						// one gets a slot, while the earlier one stays shown.
-						parentItems[num] = OrderItem[i];
+						parentItems[order] = OrderItem[i];
 						CSTransform.SetSafeActive( OrderItem[ i ].Object, true );
-						itemIndex[num] = i;
+						itemIndex[order] = i;
 					}
 					else
 					{
@@ -190,7 +190,7 @@ namespace Samurai.App.Battle
 			{
 				if(parentItems[i]!= null )
 				{
-					int num = parentItems[i].Order;
+					int order = parentItems[i].Order;
 					// The slot is recorded per item, not per order, so m_OrderPositionIndex is
 					// indexed by the item's array position.
 					m_OrderPositionIndex[itemIndex[i]] = setOrderCount;
@@ -199,13 +199,13 @@ namespace Samurai.App.Battle
 					parentItems[i].Object.transform.localScale = new Vector3(1, 1);
 					parentItems[i].setDepth( panel.depth + 10 );
 
-					if (maxNumber < num)
+					if (maxNumber < order)
 					{
-						maxNumber = num;
+						maxNumber = order;
 					}
 					// The cursor goes to the slot of the item whose order equals the index passed
 					// in. If no live item matches, the cursor stays where it was.
-					if( num == m_OrderIndex )
+					if( order == m_OrderIndex )
 					{
 						Cursor.Show( 0 );
 						Cursor.setRootObject( m_OrderPosition[setOrderCount], false, true );

@@ -324,9 +324,9 @@ namespace Samurai.App.Field
 		{
 			// Reading the flag also clears it, so only the first caller after an encounter sees
 			// true.
-			bool flag = m_RandomEncount;
+			bool randomEncount = m_RandomEncount;
 			m_RandomEncount = false;
-			return flag;
+			return randomEncount;
 		}
 
 		// 隠密具を使う

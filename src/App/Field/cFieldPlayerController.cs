@@ -408,11 +408,11 @@ namespace Samurai.App.Field
 			cFieldObjectController[,] objects = m_resourceController.FieldObjects;
 			for( int y = 0; y < cFieldData.FieldSize; y++ ) {
 				for( int x = 0; x < cFieldData.FieldSize; x++ ) {
-					bool flag = inClip( x - m_X, y - m_Y );
-					if( objects[x, y].getDisplay() != flag ) {
-						objects[x, y].setDisplay( flag );
+					bool isInClip = inClip( x - m_X, y - m_Y );
+					if( objects[x, y].getDisplay() != isInClip ) {
+						objects[x, y].setDisplay( isInClip );
 						if( OnUpdateFieldObjectDisplayCallback != null ) {
-							OnUpdateFieldObjectDisplayCallback( flag, x, y );
+							OnUpdateFieldObjectDisplayCallback( isInClip, x, y );
 						}
 					}
 				}

@@ -76,8 +76,8 @@ namespace Samurai.App.Field {
                 if (enemy != null) {
                     // An enemy is shown only when the tile under it has an object and that object
                     // is displayed, so hidden tiles hide their enemies too.
-                    bool flag = (m_Object[enemy.X, enemy.Y] != null) && m_Object[enemy.X, enemy.Y].getDisplay() ? true : false;
-                    enemy.setDisplay(flag);
+                    bool isTileShown = (m_Object[enemy.X, enemy.Y] != null) && m_Object[enemy.X, enemy.Y].getDisplay() ? true : false;
+                    enemy.setDisplay(isTileShown);
                 }
             }
         }
@@ -267,9 +267,9 @@ namespace Samurai.App.Field {
                 eFieldObject gate = (eFieldObject)((int)sw - (int)eFieldObject.Switch1 + (int)eFieldObject.Gate1);
 
                 //通行許可を取得し許可の逆を渡す。
-                bool flag = !m_Data.GetGateState(gate);
+                bool permit = !m_Data.GetGateState(gate);
                 //設定
-                switchGate(gate, sw, flag);
+                switchGate(gate, sw, permit);
             }
         }
 
@@ -314,9 +314,9 @@ namespace Samurai.App.Field {
                 eFieldObject gate = (eFieldObject)((int)sw - (int)eFieldObject.SwitchB1 + (int)eFieldObject.GateB1);
 
                 //通行許可を取得し許可の逆を渡す。
-                bool flag = !m_Data.GetBarrierState(gate);
+                bool permit = !m_Data.GetBarrierState(gate);
                 //設定
-                switchBarrier(gate, sw, flag);
+                switchBarrier(gate, sw, permit);
             }
         }
 

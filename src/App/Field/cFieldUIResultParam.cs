@@ -71,10 +71,10 @@ namespace Samurai.App.Field
             // stored as the same object, so merging raises the Count on param's own item too.
             foreach (var allFromData in param.RewardAll)
             {
-                var flag = false;
+                var isHandled = false;
                 if (allFromData.Category == eItemCategory.Money)
                 {
-                    flag = true;
+                    isHandled = true;
                 }
                 else
                 {
@@ -84,11 +84,11 @@ namespace Samurai.App.Field
                             allFromData.ID == all.ID)
                         {
                             all.Count += allFromData.Count;
-                            flag = true;
+                            isHandled = true;
                         }
                     }
                 }
-                if (!flag)
+                if (!isHandled)
                     RewardAll_Collect.Add(allFromData);
             }
         }

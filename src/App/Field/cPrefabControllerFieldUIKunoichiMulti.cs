@@ -501,27 +501,27 @@ public class cPrefabControllerFieldUIKunoichiMulti : aPrefabController{
                     }
                     
                     // カスタム. 
-                    var index2 = index + FIELD_SKILL_MAX;
+                    var iconIndex = index + FIELD_SKILL_MAX;
                     commandaction = samurai.getCommandActionMultiCustom(false);
                     mixintype = samurai.getCommandActionMultiCustomIndex();
                     ms = GameManager.ParamManager.getCommandActionData(commandaction);
-                    m_UICommandIcon[index2].SetCommandData(samurai, ms, mixintype, -1, false, false, true, false);
+                    m_UICommandIcon[iconIndex].SetCommandData(samurai, ms, mixintype, -1, false, false, true, false);
                     
                     if (commandaction != eCommandAction.None)
                     {
                         var level = samurai.Command[mixintype].Level;
-                        CSTransform.SetSafeActive(m_Command[index2].Level.gameObject, true);
-                        m_Command[index2].Level.text = string.Format(lvTextBase, level);
-                        m_Command[index2].Samurai = samurai;
-                        m_Command[index2].CommandIndex = mixintype;
+                        CSTransform.SetSafeActive(m_Command[iconIndex].Level.gameObject, true);
+                        m_Command[iconIndex].Level.text = string.Format(lvTextBase, level);
+                        m_Command[iconIndex].Samurai = samurai;
+                        m_Command[iconIndex].CommandIndex = mixintype;
                     }
                     else
                     {
-                        CSTransform.SetSafeActive(m_Command[index2].Level.gameObject, false);
+                        CSTransform.SetSafeActive(m_Command[iconIndex].Level.gameObject, false);
                     }
                     
                     // 特殊. CommandLv5.
-                    index2 += FIELD_SKILL_MAX;
+                    iconIndex += FIELD_SKILL_MAX;
                     // The level-5 slot always reads Command[5] and getCommandAction(5).
                     mixintype = 5; // CommandLv.
                     var commandaction_c = samurai.getCommandActionMultiCustom(false);
@@ -530,19 +530,19 @@ public class cPrefabControllerFieldUIKunoichiMulti : aPrefabController{
                     // otherwise the slot is empty.
                     commandaction = (commandaction_c != commandaction_4) ? eCommandAction.None : samurai.getCommandAction(5, false);
                     ms = GameManager.ParamManager.getCommandActionData(commandaction);
-                    m_UICommandIcon[index2].SetCommandData(samurai, ms, mixintype, -1, false, false, true, false);
+                    m_UICommandIcon[iconIndex].SetCommandData(samurai, ms, mixintype, -1, false, false, true, false);
                     
                     if (commandaction != eCommandAction.None)
                     {
                         var level = samurai.Command[mixintype].Level;
-                        CSTransform.SetSafeActive(m_Command[index2].Level.gameObject, true);
-                        m_Command[index2].Level.text = string.Format(lvTextBase, level);
-                        m_Command[index2].Samurai = samurai;
-                        m_Command[index2].CommandIndex = mixintype;
+                        CSTransform.SetSafeActive(m_Command[iconIndex].Level.gameObject, true);
+                        m_Command[iconIndex].Level.text = string.Format(lvTextBase, level);
+                        m_Command[iconIndex].Samurai = samurai;
+                        m_Command[iconIndex].CommandIndex = mixintype;
                     }
                     else
                     {
-                        CSTransform.SetSafeActive(m_Command[index2].Level.gameObject, false);
+                        CSTransform.SetSafeActive(m_Command[iconIndex].Level.gameObject, false);
                     }
                 }else{
                     // An empty slot blanks only the normal and custom icons; the level-5 icon

@@ -495,9 +495,9 @@ namespace Samurai.App.Tower {
         {
             this.m_LabelSelectCount.text = this.m_SelectCount.ToString();
             this.m_LabelSelectCount.color = (this.m_SelectCount != this.MaxSelectSamurai) ? Color.white : Color.red;
-            bool flag = this.m_SelectCount != 0;
-            this.m_Ok.Mode = flag ? eBtnInputMode.Normal : eBtnInputMode.Disable;
-            this.m_Clear.Mode = flag ? eBtnInputMode.Normal : eBtnInputMode.Disable;
+            bool hasSelection = this.m_SelectCount != 0;
+            this.m_Ok.Mode = hasSelection ? eBtnInputMode.Normal : eBtnInputMode.Disable;
+            this.m_Clear.Mode = hasSelection ? eBtnInputMode.Normal : eBtnInputMode.Disable;
         }
 
         private void UpdateThumb()

@@ -75,10 +75,10 @@ namespace Samurai.App.Battle
 			// The copy is set up in this order: indexed children are turned on first, then the
 			// root is hidden, then layer 0 is applied to the whole tree. Items reached through the
 			// indexer are active under an inactive root until something shows the root.
-			GameObject tmp = (GameObject)GameObject.Instantiate(obj);
-			setObject(tmp);
-			tmp.SetActive(false);
-			CSTransform.ChangeLayerWithChildren(tmp, 0);
+			GameObject copy = (GameObject)GameObject.Instantiate(obj);
+			setObject(copy);
+			copy.SetActive(false);
+			CSTransform.ChangeLayerWithChildren(copy, 0);
 		}
 
 		public aSceneController ParentScene
@@ -123,18 +123,18 @@ namespace Samurai.App.Battle
 		/// </summary>
 		public void createGameObjectUIOrderItem(Object obj)
 		{
-			GameObject tmp = (GameObject)GameObject.Instantiate(obj);
-			tmp.SetActive(false);
-			CSTransform.ChangeLayerWithChildren(tmp, 0);
-			m_ObjOrderItem = tmp;
+			GameObject copy = (GameObject)GameObject.Instantiate(obj);
+			copy.SetActive(false);
+			CSTransform.ChangeLayerWithChildren(copy, 0);
+			m_ObjOrderItem = copy;
 		}
 
 		public void createGameObjectUIHexIcon(Object obj)
 		{
-			GameObject tmp = (GameObject)GameObject.Instantiate(obj);
-			tmp.SetActive(false);
-			CSTransform.ChangeLayerWithChildren(tmp, 0);
-			m_ObjHexIcon = tmp;
+			GameObject copy = (GameObject)GameObject.Instantiate(obj);
+			copy.SetActive(false);
+			CSTransform.ChangeLayerWithChildren(copy, 0);
+			m_ObjHexIcon = copy;
 		}
 
 		//指定した名前の文字列のobjeceのローカル変数m_Objにあるインデックスド配列からみつけます

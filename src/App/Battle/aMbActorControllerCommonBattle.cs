@@ -1026,7 +1026,7 @@ namespace Samurai.App.Battle
 				GameObject bone = null;
 				if (m_Nodes.TryGetValue("Bip001 Pelvis", out bone))
 				{
-					cMbParticleController p00 = ui.CreateUIParticleFromWorld("UE_CKG01", bone.transform.position);
+					cMbParticleController chakraParticle = ui.CreateUIParticleFromWorld("UE_CKG01", bone.transform.position);
 					// One particle monitor is created per living team slot. Monitors for slots 0
 					// to 3 start at delays of 0, 0.1, 0.2 and 0.3 seconds, so the particles arrive
 					// one after another.
@@ -1045,7 +1045,7 @@ namespace Samurai.App.Battle
 						{
 							GameObject partObject = new GameObject("ChakraParticleMonitor" + (index));
 							cMbChakraParticleMonitor partMonitor = partObject.AddComponent<cMbChakraParticleMonitor>();
-							partMonitor.m_From = p00.transform.position;
+							partMonitor.m_From = chakraParticle.transform.position;
 							partMonitor.m_To = item.Object.transform.position;
 							partMonitor.m_delay = VALUE_FLASH_WAIT * index;
 							partMonitor.main = ui;

@@ -359,11 +359,11 @@ namespace Samurai.App.Battle
             }
             else
             {
-                cSamurai samurai2 = pvpMain.RivalDeck.getSamurai(this.m_BattleCalc.ActorIndex);
-                string commandDemoNamePvpRival = samurai2.getCommandDemoNamePvpRival(this.m_BattleCalc.CommandActionData.ID);
+                cSamurai rivalSamurai = pvpMain.RivalDeck.getSamurai(this.m_BattleCalc.ActorIndex);
+                string commandDemoNamePvpRival = rivalSamurai.getCommandDemoNamePvpRival(this.m_BattleCalc.CommandActionData.ID);
                 if (this.m_BattleCalc.AttackSeriesCount > 1)
                 {
-                    commandDemoNamePvpRival = samurai2.getCommandDemoNamePvpRivalSeries(this.m_BattleCalc.CommandActionData.ID);
+                    commandDemoNamePvpRival = rivalSamurai.getCommandDemoNamePvpRivalSeries(this.m_BattleCalc.CommandActionData.ID);
                 }
                 if (commandDemoNamePvpRival != string.Empty)
                 {

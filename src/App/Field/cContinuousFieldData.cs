@@ -210,19 +210,19 @@ namespace Samurai.App.Field
 		{
 
 			// どのフラグに格納するか難易度から取得する
-			eQuestClearFlag	flag;
+			eQuestClearFlag	clearFlag;
 			// Hard and VeryHard choose levels 2 and 3; every other difficulty uses level 1.
 			switch(difficulty){
 			case eQuestDifficulty.Hard:
-				flag = eQuestClearFlag.ResumePointLv2;
+				clearFlag = eQuestClearFlag.ResumePointLv2;
 				break;
 				
 			case eQuestDifficulty.VeryHard:
-				flag = eQuestClearFlag.ResumePointLv3;
+				clearFlag = eQuestClearFlag.ResumePointLv3;
 				break;
 				
 			default:
-				flag = eQuestClearFlag.ResumePointLv1;
+				clearFlag = eQuestClearFlag.ResumePointLv1;
 				break;
 			}
 
@@ -239,12 +239,12 @@ namespace Samurai.App.Field
 				// a flag is set.
 				if(q.Story == quest_info.Story && q.Part == quest_info.Part && m_StageInfo[stage_idx].Initialized){
 					// 該当ステージがデータ有りなら
-					QuestTable.setQuestFlag(q.ID, flag);
+					QuestTable.setQuestFlag(q.ID, clearFlag);
 				}
 			}
 
 			// このステージのフラグもセットしておく
-			QuestTable.setQuestFlag(quest_id, flag);
+			QuestTable.setQuestFlag(quest_id, clearFlag);
 		}
 
 		//==============================

@@ -592,16 +592,16 @@ public class cFieldControllerMultiplay : aFieldController, iMultiplayFieldContro
     {
         // Chooses the boss nearest to the player by squared distance. When there is no boss,
         // m_Boss stays null.
-        int nearestSqrDistance = 65535;
+        int minDist = 65535;
         this.m_Boss = null;
-        foreach(aMbFieldActorEnemy current in this.m_resourceController.Enemy) {
-            if(current.Boss) {
-                int dx = this.m_Player.X - current.X;
-                int dy = this.m_Player.Y - current.Y;
-                int sqrDistance = dx * dx + dy * dy;
-                if(this.m_Boss == null || sqrDistance < nearestSqrDistance) {
-                    this.m_Boss = current;
-                    nearestSqrDistance = sqrDistance;
+        foreach(aMbFieldActorEnemy enemy in this.m_resourceController.Enemy) {
+            if(enemy.Boss) {
+                int vx = this.m_Player.X - enemy.X;
+                int vy = this.m_Player.Y - enemy.Y;
+                int dist = vx * vx + vy * vy;
+                if(this.m_Boss == null || dist < minDist) {
+                    this.m_Boss = enemy;
+                    minDist = dist;
                 }
             }
         }

@@ -280,7 +280,7 @@ namespace Samurai.App.Field
 			eItemCategory category;
 			uint itemID;
 			int itemValue;
-			ushort temp;
+			ushort missionBits;
 
 			m_Clear = (eQuestClear)Reader.getUShort();
 			m_TimeLimit = Reader.getUShort();
@@ -316,20 +316,20 @@ namespace Samurai.App.Field
 				{
 					m_DifficultyParam[i].Mission[j] = new sMissionParam();
 
-					temp = Reader.getUShort();
+					missionBits = Reader.getUShort();
 					// The low 12 bits hold the term and bit 0x1000 marks a secret mission. Bits
 					// 0x2000 and 0x4000 scale X, so all four must stay out of the term mask.
-					m_DifficultyParam[i].Mission[j].Term = (eMissionTerm)(temp & 0x0FFF);
-					m_DifficultyParam[i].Mission[j].Secret = ((temp & 0x1000) != 0) ? true : false;
+					m_DifficultyParam[i].Mission[j].Term = (eMissionTerm)(missionBits & 0x0FFF);
+					m_DifficultyParam[i].Mission[j].Secret = ((missionBits & 0x1000) != 0) ? true : false;
 
 					m_DifficultyParam[i].Mission[j].X = Reader.getUShort();
 					// 0x4000 wins over 0x2000 when both are set. For example, a stored 25 with
 					// 0x4000 gives X = 250000, and with only 0x2000 it gives 2500.
-					if((temp & 0x4000) != 0)
+					if((missionBits & 0x4000) != 0)
 					{
 						m_DifficultyParam[i].Mission[j].X *= 10000;
 					}
-					else if ((temp & 0x2000) != 0)
+					else if ((missionBits & 0x2000) != 0)
 					{
 						m_DifficultyParam[i].Mission[j].X *= 100;
 					}

@@ -153,19 +153,19 @@ namespace Samurai.App.Tower {
         {
             this.m_PM = cGameManager.GetInstance().ParamManager;
             this.m_Player = this.m_PM.Player;
-            cMbUIControlIndexer component = base.Object.GetComponent<cMbUIControlIndexer>();
-            this.m_Ok = component.getComponent<cMbUIControlButton>("Ok");
-            this.m_Clear = component.getComponent<cMbUIControlButton>("Clear");
-            this.m_Power = component.getComponent<cMbUIControlButton>("Power");
-            this.m_Sort = component.getComponent<cMbUIControlButton>("Sort");
-            this.m_Menu = component.getComponent<cMbUIControlButton>("Menu");
-            this.m_Back = component.getComponent<cMbUIControlButton>("Back");
-            this.m_LabelSort = component.getComponent<UILabel>("SortLabel");
-            this.m_LabelSelectCount = component.getComponent<UILabel>("SelectCount");
-            this.m_ScrollView = component.getComponent<UIScrollView>("ScrollView");
-            this.m_VGrid = component.getComponent<cMbUIVirtualGrid>("VGrid");
-            CSTransform.SetSafeActive(component.getGameObject("TitleListUp"), this.m_Type == Type.ListUp);
-            CSTransform.SetSafeActive(component.getGameObject("TitleListView"), this.m_Type == Type.ListView);
+            cMbUIControlIndexer indexer = base.Object.GetComponent<cMbUIControlIndexer>();
+            this.m_Ok = indexer.getComponent<cMbUIControlButton>("Ok");
+            this.m_Clear = indexer.getComponent<cMbUIControlButton>("Clear");
+            this.m_Power = indexer.getComponent<cMbUIControlButton>("Power");
+            this.m_Sort = indexer.getComponent<cMbUIControlButton>("Sort");
+            this.m_Menu = indexer.getComponent<cMbUIControlButton>("Menu");
+            this.m_Back = indexer.getComponent<cMbUIControlButton>("Back");
+            this.m_LabelSort = indexer.getComponent<UILabel>("SortLabel");
+            this.m_LabelSelectCount = indexer.getComponent<UILabel>("SelectCount");
+            this.m_ScrollView = indexer.getComponent<UIScrollView>("ScrollView");
+            this.m_VGrid = indexer.getComponent<cMbUIVirtualGrid>("VGrid");
+            CSTransform.SetSafeActive(indexer.getGameObject("TitleListUp"), this.m_Type == Type.ListUp);
+            CSTransform.SetSafeActive(indexer.getGameObject("TitleListView"), this.m_Type == Type.ListView);
             if ((this.m_Type == Type.ListView) || (this.m_Type == Type.EditBg))
             {
                 CSTransform.SetSafeActive(this.m_Ok.transform.parent.gameObject, false);
@@ -177,8 +177,8 @@ namespace Samurai.App.Tower {
                     CSTransform.SetSafeActive(this.m_LabelSelectCount.transform.parent.gameObject, false);
                 }
             }
-            component.getComponent<UILabel>("SelectLimit").text = string.Format("/{0}", this.MaxSelectSamurai);
-            CSTransform.SetSafeActive(component.getGameObject("Warning"), this.m_Type == Type.ListUp);
+            indexer.getComponent<UILabel>("SelectLimit").text = string.Format("/{0}", this.MaxSelectSamurai);
+            CSTransform.SetSafeActive(indexer.getGameObject("Warning"), this.m_Type == Type.ListUp);
             this.ChangeSort();
             base.ShowInit();
         }

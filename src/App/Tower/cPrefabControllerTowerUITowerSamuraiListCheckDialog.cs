@@ -30,13 +30,13 @@ namespace Samurai.App.Tower {
 
         public override void Awake()
         {
-            cMbUIControlIndexer component = base.Object.GetComponent<cMbUIControlIndexer>();
-            this.m_Yes = component.getComponent<cMbUIControlButton>("Yes");
-            this.m_No = component.getComponent<cMbUIControlButton>("No");
-            this.m_Label = component.getComponent<UILabel>("Label");
-            this.m_Grid = component.getComponent<UIGrid>("Grid");
-            this.m_ScrollView = component.getComponent<UIScrollView>("ScrollView");
-            this.m_ThumbDrag = component.getGameObject("Collider").GetComponent<BoxCollider>();
+            cMbUIControlIndexer indexer = base.Object.GetComponent<cMbUIControlIndexer>();
+            this.m_Yes = indexer.getComponent<cMbUIControlButton>("Yes");
+            this.m_No = indexer.getComponent<cMbUIControlButton>("No");
+            this.m_Label = indexer.getComponent<UILabel>("Label");
+            this.m_Grid = indexer.getComponent<UIGrid>("Grid");
+            this.m_ScrollView = indexer.getComponent<UIScrollView>("ScrollView");
+            this.m_ThumbDrag = indexer.getGameObject("Collider").GetComponent<BoxCollider>();
             base.ShowInit();
         }
 

@@ -223,8 +223,8 @@ namespace Samurai.App.Tower
 
         public override void Awake()
         {
-            cMbUIControlIndexer component = base.Object.GetComponent<cMbUIControlIndexer>();
-            this.m_Grid = component.getComponent<UIGrid>("Grid");
+            cMbUIControlIndexer indexer = base.Object.GetComponent<cMbUIControlIndexer>();
+            this.m_Grid = indexer.getComponent<UIGrid>("Grid");
             this.ShowInit();
         }
 

@@ -45,22 +45,22 @@ namespace Samurai.App.Battle
 		{
 			for (int i = 0; i < this.m_Treasure.Length; i++)
 			{
-				GameObject gameObject = this.m_Treasure[i];
-				if (gameObject != null)
+				GameObject treasure = this.m_Treasure[i];
+				if (treasure != null)
 				{
-					CSTransform.SetSafeActive(gameObject, false);
+					CSTransform.SetSafeActive(treasure, false);
 				}
 				// Money and cure overlays are looked up by name each time and hidden only if they
 				// exist in the prefab.
-				gameObject = m_Indexer.getGameObject(string.Format("Treasure_M_{0}", i));
-				if (gameObject != null)
+				treasure = m_Indexer.getGameObject(string.Format("Treasure_M_{0}", i));
+				if (treasure != null)
 				{
-					CSTransform.SetSafeActive(gameObject, false);
+					CSTransform.SetSafeActive(treasure, false);
 				}
-				gameObject = m_Indexer.getGameObject(string.Format("Treasure_C_{0}", i));
-				if (gameObject != null)
+				treasure = m_Indexer.getGameObject(string.Format("Treasure_C_{0}", i));
+				if (treasure != null)
 				{
-					CSTransform.SetSafeActive(gameObject, false);
+					CSTransform.SetSafeActive(treasure, false);
 				}
 			}
 			CSTransform.SetSafeActive(this.m_ItemNameObj, false);
@@ -210,8 +210,8 @@ namespace Samurai.App.Battle
 			int activeCount = 0;
 			for (int i = 0; i < treasureCount; i++)
 			{
-				GameObject gameObject = this.m_Treasure[treasureCount - 1 - i];
-				if (gameObject.activeSelf)
+				GameObject treasure = this.m_Treasure[treasureCount - 1 - i];
+				if (treasure.activeSelf)
 				{
 					activeCount = treasureCount - i;
 					break;

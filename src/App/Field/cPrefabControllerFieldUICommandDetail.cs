@@ -60,31 +60,31 @@ namespace Samurai.App.Field
 
 		public override void Awake()
 		{
-			cMbUIControlIndexer component = base.Object.GetComponent<cMbUIControlIndexer>();
+			cMbUIControlIndexer indexer = base.Object.GetComponent<cMbUIControlIndexer>();
 			// Arrow children are named "Arrow1" to "Arrow7". Index i maps to name i + 1.
 			for (int i = 0; i < cPrefabControllerFieldUICommandDetail.ArrowMax; i++)
 			{
-				this.m_Arrow[i] = component.getGameObject("Arrow" + (i + 1));
+				this.m_Arrow[i] = indexer.getGameObject("Arrow" + (i + 1));
 			}
-			this.m_Offset = component.getGameObject("Offset");
-			this.m_Level = component.getGameObject("Level").GetComponent<UILabel>();
-			this.m_Name = component.getGameObject("Name").GetComponent<UILabel>();
-			this.m_Text = component.getGameObject("Text").GetComponent<UILabel>();
-			this.m_Element = component.getGameObject("Element").GetComponent<UISprite>();
-			this.m_Arrow_Multi = component.getGameObject("Arrow_Multi");
-			this.m_CancelButton = component.getComponent<cMbUIControlButton>("Cancel");
-			this.m_SkillParent = component.getGameObject("SkillParent");
-			this.m_CostRoot = component.getGameObject("CostRoot");
-			this.m_CostTitle = component.getComponent<UILabel>("CostTitle");
-			this.m_Cost = component.getComponent<UILabel>("Cost");
-			this.m_LimitRoot = component.getGameObject("LimitRoot");
-			this.m_Limit = component.getComponent<UILabel>("Limit");
-			this.m_LevelRoot = component.getGameObject("LevelRoot");
-			this.m_LevelGauge = component.getComponent<cMbUIParallelogramSprite>("LevelGauge");
-			this.m_LevelMax = component.getComponent<UILabel>("LevelMax");
+			this.m_Offset = indexer.getGameObject("Offset");
+			this.m_Level = indexer.getGameObject("Level").GetComponent<UILabel>();
+			this.m_Name = indexer.getGameObject("Name").GetComponent<UILabel>();
+			this.m_Text = indexer.getGameObject("Text").GetComponent<UILabel>();
+			this.m_Element = indexer.getGameObject("Element").GetComponent<UISprite>();
+			this.m_Arrow_Multi = indexer.getGameObject("Arrow_Multi");
+			this.m_CancelButton = indexer.getComponent<cMbUIControlButton>("Cancel");
+			this.m_SkillParent = indexer.getGameObject("SkillParent");
+			this.m_CostRoot = indexer.getGameObject("CostRoot");
+			this.m_CostTitle = indexer.getComponent<UILabel>("CostTitle");
+			this.m_Cost = indexer.getComponent<UILabel>("Cost");
+			this.m_LimitRoot = indexer.getGameObject("LimitRoot");
+			this.m_Limit = indexer.getComponent<UILabel>("Limit");
+			this.m_LevelRoot = indexer.getGameObject("LevelRoot");
+			this.m_LevelGauge = indexer.getComponent<cMbUIParallelogramSprite>("LevelGauge");
+			this.m_LevelMax = indexer.getComponent<UILabel>("LevelMax");
 			// This reassigns m_Level through getComponent. It overrides the GetComponent lookup a
 			// few lines above.
-			this.m_Level = component.getComponent<UILabel>("Level");
+			this.m_Level = indexer.getComponent<UILabel>("Level");
 			base.ShowInit();
 		}
 

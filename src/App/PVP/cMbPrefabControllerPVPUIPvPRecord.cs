@@ -176,8 +176,8 @@ namespace Samurai.App.PVP
                 string text = cache.LoadText();
                 if(!string.IsNullOrEmpty(text))
                 {
-                    string[] array = text.Split(',');
-                    foreach (string id in array)
+                    string[] ids = text.Split(',');
+                    foreach (string id in ids)
                     {
                         dummy.Add(id);
                     }

@@ -235,8 +235,8 @@ namespace Samurai.App.PVP {
 		}
 
 		void FirstShow() {
-			foreach (var a in m_resultSamurai) {
-				a.Show(0.0f);
+			foreach (var resultSamurai in m_resultSamurai) {
+				resultSamurai.Show(0.0f);
 			}
 		}
 

@@ -102,9 +102,9 @@ namespace Samurai.App.PVP {
 			m_IsMenu = false;
 			m_ClickScrollItemId = -1;
 
-			foreach (var a in m_ScrollItems) {
-				a.Show(0.0f);
-				a.ShowThumb();
+			foreach (var item in m_ScrollItems) {
+				item.Show(0.0f);
+				item.ShowThumb();
 			}
 			base.Begin();
 		}
@@ -161,13 +161,13 @@ namespace Samurai.App.PVP {
 		}
 
 		private cMbPrefabControllerPVPUIPvPRewardItem CreateAndGetScrollItemComponent(bool clone) {
-			var o = m_ListObject;
+			var listObject = m_ListObject;
 			if (clone) {
-				o = Instantiate(m_ListObject) as GameObject;
+				listObject = Instantiate(m_ListObject) as GameObject;
 			}
-			CSTransform.SetParentNoChangeLocalTransform(o, m_Grid.gameObject, true);
-			o.SetSafeActive(true);
-			return o.GetComponent<cMbPrefabControllerPVPUIPvPRewardItem>();
+			CSTransform.SetParentNoChangeLocalTransform(listObject, m_Grid.gameObject, true);
+			listObject.SetSafeActive(true);
+			return listObject.GetComponent<cMbPrefabControllerPVPUIPvPRewardItem>();
 		}
 
 		private IEnumerator ExecRewardDialog() {

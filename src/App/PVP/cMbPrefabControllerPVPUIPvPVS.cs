@@ -980,11 +980,11 @@ namespace Samurai.App.PVP{
         /// </summary>
         /// <param name="index"></param>
         private void CreateOpponentObject(int index) {
-            GameObject obj = Instantiate(m_OpponentBase) as GameObject;
-            m_Grid.AddChild(obj.transform);
-            obj.transform.localPosition = Vector3.zero;
-            obj.transform.localScale = Vector3.one;
-            cMbPrefabControllerPVPUIPvPVSItem item = obj.GetComponent<cMbPrefabControllerPVPUIPvPVSItem>();
+            GameObject opponent = Instantiate(m_OpponentBase) as GameObject;
+            m_Grid.AddChild(opponent.transform);
+            opponent.transform.localPosition = Vector3.zero;
+            opponent.transform.localScale = Vector3.one;
+            cMbPrefabControllerPVPUIPvPVSItem item = opponent.GetComponent<cMbPrefabControllerPVPUIPvPVSItem>();
             item.SetThumb(m_OpponentThumbArray, index * MaxSamurai);
         }
 
@@ -1013,13 +1013,13 @@ namespace Samurai.App.PVP{
         /// <returns></returns>
         private cMbUIControlButton GetButton(string name)
         {
-            Transform obj = m_SelectSamuraiButton.Object.transform.FindChild(name);
-            if(obj == null){
+            Transform child = m_SelectSamuraiButton.Object.transform.FindChild(name);
+            if(child == null){
                 return null;
             }
             // This takes the first button under the found child, including inactive ones. It needs
             // m_SelectSamuraiButton to be set before Load runs.
-            return obj.GetComponentsInChildren<cMbUIControlButton>(true)[0];
+            return child.GetComponentsInChildren<cMbUIControlButton>(true)[0];
         }
 
 #region サムライ選択中.

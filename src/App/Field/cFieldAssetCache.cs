@@ -101,9 +101,9 @@ namespace Samurai.App.Field {
 				if (m_BattleDemo == null) {return false;}
 				// Example: with 2 fighters in the demo dictionary the threshold is 2 + 4 - 1 = 5.
 				// With 6 fighters it would be 9, which the cap lowers to 7.
-				int phase1 = m_BattleDemo.samuraiDictCount + 4 - 1;
-				int phase2 = 7;
-				return ((int)m_loadDemoPhase >= Mathf.Min(phase1, phase2));
+				int samuraiPhase = m_BattleDemo.samuraiDictCount + 4 - 1;
+				int phaseCap = 7;
+				return ((int)m_loadDemoPhase >= Mathf.Min(samuraiPhase, phaseCap));
 			}}
 		/// <summary> ロード処理（デモ部分）が終った状態. </summary>
 		public bool										loadDemoEnd				{get{return (m_loadDemoPhase == cBattleDemoResource.eLoadSoloPhase.Finish);}}

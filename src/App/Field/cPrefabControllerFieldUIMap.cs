@@ -379,9 +379,9 @@ namespace Samurai.App.Field {
 
             // Grid cell 16,16 is the map centre and screen Y grows upward, so a player at 20,10
             // lands at (96, 144) with 24-pixel chips.
-            float x2 = (controller.Player.X - 16) * ChipSize;
-            float y2 = (16 - controller.Player.Y) * ChipSize;
-            m_Player.transform.localPosition = new Vector3(x2, y2, 0.0f);
+            float posX = (controller.Player.X - 16) * ChipSize;
+            float posY = (16 - controller.Player.Y) * ChipSize;
+            m_Player.transform.localPosition = new Vector3(posX, posY, 0.0f);
             // Each step of Dir turns the marker 90 degrees about Z.
             m_Player.transform.localRotation = Quaternion.Euler(0.0f, 0.0f, (int)controller.Player.Dir * 90.0f);
 
@@ -423,13 +423,13 @@ namespace Samurai.App.Field {
             GameObject gameObj = GameObject.Instantiate(origin) as GameObject;
 
             // 地点取得
-            float x2 = x - 16;
+            float chipX = x - 16;
             // Same centring as the player marker: cell 0,0 maps to (-16, 16) chips, the top-left
             // corner.
-            float y2 = 16 - y;
+            float chipY = 16 - y;
 
             // 位置
-            Vector3 pos = new Vector3(x2 * ChipSize, y2 * ChipSize, 0.0f);
+            Vector3 pos = new Vector3(chipX * ChipSize, chipY * ChipSize, 0.0f);
 
             // セットアップ
             Transform tm = gameObj.transform;

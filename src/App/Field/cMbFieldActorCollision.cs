@@ -23,12 +23,12 @@ namespace Samurai.App.Field
 		public void updateCollision() {
 			// Index 0 is skipped; only entries from 1 on are compared against this actor's centre.
 			for( int i = 1; i < m_resourceController.Kunoichi.Length; i++ ) {
-				cMbFieldActorMultiplay  f = m_resourceController.Kunoichi[i] as cMbFieldActorMultiplay;
-				if( f == null ) {
+				cMbFieldActorMultiplay  kunoichi = m_resourceController.Kunoichi[i] as cMbFieldActorMultiplay;
+				if( kunoichi == null ) {
 					continue;
 				}
 
-				Vector3 collisionDistance = m_actor.CenterObject.transform.position -  f.transform.position;
+				Vector3 collisionDistance = m_actor.CenterObject.transform.position -  kunoichi.transform.position;
 
 				float magnitude;
 				float angle;
@@ -47,7 +47,7 @@ namespace Samurai.App.Field
 					
 					collisionDistance = ( Quaternion.Euler( 0, angle, 0 ) * collisionDistance ).normalized;
 					
-					f.transform.position = ( f.transform.position - ( new Vector3( collisionDistance.x, 0 , collisionDistance.z ) ) * magnitude );
+					kunoichi.transform.position = ( kunoichi.transform.position - ( new Vector3( collisionDistance.x, 0 , collisionDistance.z ) ) * magnitude );
 				}
 			}
 		}

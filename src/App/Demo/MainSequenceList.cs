@@ -159,14 +159,14 @@ namespace Samurai.App.Demo
 				return true;
 			}
 			this.SkipState = MainSequenceList.eSkip.Standby;
-			UIButton component = controlButton.GetComponent<UIButton>();
-			if (component == null)
+			UIButton button = controlButton.GetComponent<UIButton>();
+			if (button == null)
 			{
 				return false;
 			}
-			component.defaultColor = new Color(1f, 1f, 1f, 1f);
-			component.hover = new Color(1f, 1f, 1f, 1f);
-			component.pressed = new Color(1f, 1f, 1f, 1f);
+			button.defaultColor = new Color(1f, 1f, 1f, 1f);
+			button.hover = new Color(1f, 1f, 1f, 1f);
+			button.pressed = new Color(1f, 1f, 1f, 1f);
 			return false;
 		}
 
@@ -174,13 +174,13 @@ namespace Samurai.App.Demo
 		{
 			// GameObject.Find only sees active objects, so an inactive SkipRoot or UI Root leaves
 			// the button where it is.
-			GameObject gameObject = GameObject.Find(MainSequenceList.SKIP_ROOT);
-			if (gameObject == null)
+			GameObject skipRootObject = GameObject.Find(MainSequenceList.SKIP_ROOT);
+			if (skipRootObject == null)
 			{
 				return;
 			}
-			GameObject gameObject2 = GameObject.Find("UI Root");
-			if (gameObject2 == null)
+			GameObject uiRootObject = GameObject.Find("UI Root");
+			if (uiRootObject == null)
 			{
 				return;
 			}
@@ -188,17 +188,17 @@ namespace Samurai.App.Demo
 			{
 				return;
 			}
-			GameObject gameObject3 = new GameObject();
-			gameObject3.name = "SkipWrap";
-			gameObject3.transform.parent = gameObject.transform;
-			gameObject3.transform.localPosition = Vector3.zero;
-			gameObject3.transform.localScale = Vector3.one;
+			GameObject skipWrap = new GameObject();
+			skipWrap.name = "SkipWrap";
+			skipWrap.transform.parent = skipRootObject.transform;
+			skipWrap.transform.localPosition = Vector3.zero;
+			skipWrap.transform.localScale = Vector3.one;
 			// The wrapper is anchored to the top-right of UI Root, and the button sits at (-69,
 			// -70) from that corner.
-			UIAnchor uIAnchor = gameObject3.AddComponent<UIAnchor>();
-			uIAnchor.side = UIAnchor.Side.TopRight;
-			uIAnchor.container = gameObject2;
-			this.skipButtonDemo3d.transform.parent = gameObject3.transform;
+			UIAnchor anchor = skipWrap.AddComponent<UIAnchor>();
+			anchor.side = UIAnchor.Side.TopRight;
+			anchor.container = uiRootObject;
+			this.skipButtonDemo3d.transform.parent = skipWrap.transform;
 			float x = -69f;
 			float y = -70f;
 			this.skipButtonDemo3d.transform.localPosition = new Vector3(x, y, 0f);

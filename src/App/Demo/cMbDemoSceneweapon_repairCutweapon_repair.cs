@@ -212,15 +212,15 @@ namespace Samurai.App.Demo
 			cWeapon[] weaponList = new cWeapon[weaponMax];;
 			if(m_DemoSceneDebug == null || m_DemoSceneDebug.WeaponCount > weaponMax){
 				// Debug
-				cWeapon cWeapon0 = CreateDummyWeapon(eWeapon.Axe001,0);
-				weaponList.SetValue(cWeapon0,0);
+				cWeapon dummyWeapon = CreateDummyWeapon(eWeapon.Axe001,0);
+				weaponList.SetValue(dummyWeapon,0);
 				return weaponList;
 			}
 
 			for (var i = 0; i < m_DemoSceneDebug.WeaponCount; ++i) {
 				// Dummy IDs run from eWeapon value 35 upward, one per requested weapon.
-				cWeapon cWeapon0 = CreateDummyWeapon((eWeapon)(35+i),i);
-				weaponList.SetValue(cWeapon0,i);
+				cWeapon dummyWeapon = CreateDummyWeapon((eWeapon)(35+i),i);
+				weaponList.SetValue(dummyWeapon,i);
 			}
 			return weaponList;
 		}

@@ -462,9 +462,9 @@ namespace Samurai.App.Common
 			}
 
 			// くノ一ストーリーのパラメータ
-			int num = reader.getInt();
-			this.m_KunoichiStoryParam = new sKunoichiStoryParam[num];
-			for (int i = 0; i < num; i++) {
+			int count = reader.getInt();
+			this.m_KunoichiStoryParam = new sKunoichiStoryParam[count];
+			for (int i = 0; i < count; i++) {
 				this.m_KunoichiStoryParam[i].ID = new eKunoichi[sKunoichiStoryParam.KunoichiCount];
 				for (int j = 0; j < sKunoichiStoryParam.KunoichiCount; j++) {
 					this.m_KunoichiStoryParam[i].ID[j] = (eKunoichi)reader.getByte();
@@ -474,8 +474,8 @@ namespace Samurai.App.Common
 			}
 
 			// くノ一ストーリークエストテーブルの特殊設定
-			num = reader.getInt();
-			for (int i = 0; i < num; i++) {
+			count = reader.getInt();
+			for (int i = 0; i < count; i++) {
 				int id = reader.getUShort();
 				// ID 0 is rejected as well as IDs past the end. The record is not read on
 				// rejection, so later reads stay aligned only if no bad IDs appear.
@@ -486,9 +486,9 @@ namespace Samurai.App.Common
 			}
 
 			// シナリオパートの情報
-			num = reader.getInt();
-			this.m_ScenarioPart = new sScenarioPart[num];
-			for (int i = 0; i < num; ++i) {
+			count = reader.getInt();
+			this.m_ScenarioPart = new sScenarioPart[count];
+			for (int i = 0; i < count; ++i) {
 				this.m_ScenarioPart[i].ModuleRelease = (eModuleRelease)reader.getShort();
 				this.m_ScenarioPart[i].Story         = reader.getShort();
 				this.m_ScenarioPart[i].Episode       = reader.getShort();
@@ -497,30 +497,30 @@ namespace Samurai.App.Common
 			}
 
 			// 特別クエストのデータ
-			num = reader.getInt();
-			this.m_KeyQuestData = new cKeyQuestData[num];
-			for (int i = 0; i < num; ++i) {
+			count = reader.getInt();
+			this.m_KeyQuestData = new cKeyQuestData[count];
+			for (int i = 0; i < count; ++i) {
 				this.m_KeyQuestData[i] = new cKeyQuestData();
 				this.m_KeyQuestData[i].load( reader );
 			}
 
 			// イベントフォルダデータ
-			num = reader.getInt();
-			this.m_EventFolderData = new cEventFolderData[num];
-			for (int i = 0; i < num; ++i) {
+			count = reader.getInt();
+			this.m_EventFolderData = new cEventFolderData[count];
+			for (int i = 0; i < count; ++i) {
 				this.m_EventFolderData[i] = new cEventFolderData();
 				this.m_EventFolderData[i].load( reader );
 			}
 
 			// クノ一出撃制限
-			num = reader.getInt();
+			count = reader.getInt();
 			// With zero entries the array is null. checkKunoichiEntry treats null as no limits.
-			if (num > 0) {
-				this.m_KunoichiEntryLimit = new cKunoichiEntryLimit[num];
+			if (count > 0) {
+				this.m_KunoichiEntryLimit = new cKunoichiEntryLimit[count];
 			} else {
 				this.m_KunoichiEntryLimit = null;
 			}
-			for (int i = 0; i < num; ++i) {
+			for (int i = 0; i < count; ++i) {
 				this.m_KunoichiEntryLimit[i] = new cKunoichiEntryLimit();
 				this.m_KunoichiEntryLimit[i].Kunoichi = (eKunoichi)reader.getUShort();
 				this.m_KunoichiEntryLimit[i].Start    = reader.getUShort();
@@ -1462,34 +1462,34 @@ namespace Samurai.App.Common
 				sQuestEvent[] eventStart = info.checkEvent ( eQuestEventTerm.QuestStart );
 				sQuestEvent[] eventEnd = info.checkEvent ( eQuestEventTerm.QuestClear );
 				// クエスト
-				int num = 1;
+				int entryCount = 1;
 				if (eventStart != null) {
-					num += eventStart.Length;
+					entryCount += eventStart.Length;
 				}
 				if (eventEnd != null) {
-					num += eventEnd.Length;
+					entryCount += eventEnd.Length;
 				}
-				this.m_Sequence = new sQuestEvent[num];
-				num = 0;
+				this.m_Sequence = new sQuestEvent[entryCount];
+				entryCount = 0;
 				if (eventStart != null) {
 					Array.Copy (eventStart, this.m_Sequence, eventStart.Length);
-					num += eventStart.Length;
+					entryCount += eventStart.Length;
 				}
-				this.m_Sequence [num].Type = wave ? eQuestEventType.Wave : eQuestEventType.Field;
-				this.m_Sequence [num].ID = (uint)id;	// Targetに指定したクエストIDを登録しておく
-				num ++;
+				this.m_Sequence [entryCount].Type = wave ? eQuestEventType.Wave : eQuestEventType.Field;
+				this.m_Sequence [entryCount].ID = (uint)id;	// Targetに指定したクエストIDを登録しておく
+				entryCount ++;
 				//クエスト再開時クエストの間にイベントデモが再生されるようにする
 				if(resumequest)
 				{
 					// When resuming, playback starts at the first clear event. For example, with 2
 					// start and 1 clear event, the quest sits at index 2 and playback starts at
 					// index 3.
-					m_SequenceNo = num;
+					m_SequenceNo = entryCount;
 				}
 
 				if (eventEnd != null) {
-					Array.Copy (eventEnd, 0, this.m_Sequence, num, eventEnd.Length);
-					num += eventEnd.Length;
+					Array.Copy (eventEnd, 0, this.m_Sequence, entryCount, eventEnd.Length);
+					entryCount += eventEnd.Length;
 				}
 			}
 		}
@@ -1857,15 +1857,15 @@ namespace Samurai.App.Common
 			} else if (info.Genre == eQuestGenre.Chara) {
 				if (cleared) {
 					cQuestInfomation next = this.get(quest_id+1);
-					bool flag = false;
+					bool endOfPart = false;
 					if (next == null) {
-						flag = true;
+						endOfPart = true;
 					} else if (next.Genre != info.Genre || !next.checkPlayable(difficulty, true)) {
-						flag = true;
+						endOfPart = true;
 					} else if(next.Story != info.Story || next.Part != info.Part) {
-						flag = true;
+						endOfPart = true;
 					}
-					if (flag) {
+					if (endOfPart) {
 						//育成(強化)詳細シーンの場合はそのシーンにもどる
 						if (cSceneControllerHomeUnitGrowthDetail.CheckFromGrowthDetail()) {
 							return(cSceneControllerHomeUnitGrowthDetail.SceneName);
@@ -1932,8 +1932,8 @@ namespace Samurai.App.Common
 				cQuestInfomation info = this.get( id[i] );
 				if (info != null) {
 					// PlayCount is indexed by difficulty value, starting at 0.
-					int num = count[i].PlayCount.Length;
-					for (int j = 0; j < num; j++) {
+					int difficultyCount = count[i].PlayCount.Length;
+					for (int j = 0; j < difficultyCount; j++) {
 						info.setEntryCount( (eQuestDifficulty)j, count[i].PlayCount[j] );
 					}
 				}
@@ -2012,9 +2012,9 @@ namespace Samurai.App.Common
 		// 特別クエストの配列を更新する
 		public void updateKeyQuestData( int[] story, string[] endtime )
 		{
-			int num = story.Length;
+			int storyCount = story.Length;
 			// story and endtime are parallel arrays. Unknown stories are skipped.
-			for (int i = 0; i < num; i++) {
+			for (int i = 0; i < storyCount; i++) {
 				this.openKeyQuestData( story[i], endtime[i] );
 			}
 		}

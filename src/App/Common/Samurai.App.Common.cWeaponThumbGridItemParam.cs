@@ -33,9 +33,9 @@ namespace Samurai.App.Common
 
 			int System.Collections.IComparer.Compare(object x, object y)
 			{
-				cWeaponThumbGridItemParam param = (cWeaponThumbGridItemParam) x;
-				cWeaponThumbGridItemParam param2 = (cWeaponThumbGridItemParam) y;
-				return this.m_Sort.Compare(param.Weapon, param2.Weapon);
+				cWeaponThumbGridItemParam paramX = (cWeaponThumbGridItemParam) x;
+				cWeaponThumbGridItemParam paramY = (cWeaponThumbGridItemParam) y;
+				return this.m_Sort.Compare(paramX.Weapon, paramY.Weapon);
 			}
 		}
 	}

@@ -1271,7 +1271,7 @@ namespace Samurai.App.Common
 
 		public int getNumberOfExistSamurai()
 		{
-			int num = 0;
+			int count = 0;
 			for(int i=0;i<RegularMax;++i)
 			{
 				cSamurai sam = getSamurai(i);
@@ -1283,14 +1283,14 @@ namespace Samurai.App.Common
 				{
 					continue;
 				}
-				++num;
+				++count;
 			}
-			return num;
+			return count;
 		}
 
 		public int getNumberOfSamurai()
 		{
-			int num = 0;
+			int count = 0;
 			for(int i=0;i<RegularMax;++i)
 			{
 				cSamurai sam = getSamurai(i);
@@ -1298,9 +1298,9 @@ namespace Samurai.App.Common
 				{
 					continue;
 				}
-				++num;
+				++count;
 			}
-			return num;
+			return count;
 		}
 
 		public ArrayList getExistSamuraiList()
@@ -1429,8 +1429,8 @@ namespace Samurai.App.Common
 			}
 			// This is the ratio of summed HP to summed max HP over regular slots, not a per-unit
 			// check. For example, 300/1000 and 900/1000 give 0.6.
-			float rate2 = (float)hp / (float)hpmax;
-			if(rate2 < rate)
+			float hpRate = (float)hp / (float)hpmax;
+			if(hpRate < rate)
 			{
 				return true;
 			}
@@ -1706,21 +1706,21 @@ namespace Samurai.App.Common
 		public cSamurai getRandomSamurai()
 		{
 			cSamurai[] list = new cSamurai[SamuraiMax];
-			int num = 0;
+			int count = 0;
 			for( int i = 0; i < SamuraiMax; ++i )
 			{
 				if( m_Samurai[i] != null )
 				{
-					list[num] = m_Samurai[i];
-					++num;
+					list[count] = m_Samurai[i];
+					++count;
 				}
 			}
 
-			if( num > 0 )
+			if( count > 0 )
 			{
 				// Picks uniformly among the occupied slots, reserves included. It returns null
 				// only when the deck is empty.
-				return list[ UnityEngine.Random.Range(0, num) ];
+				return list[ UnityEngine.Random.Range(0, count) ];
 			}
 			return null;
 		}

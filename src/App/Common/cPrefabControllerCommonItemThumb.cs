@@ -859,16 +859,16 @@ namespace Samurai.App.Common
 		public void checkMobileItem(int index = 0, int value = 0)
 		{
 			m_CheckValueIndex = index;
-			bool flag = m_CheckValueIndex > 0;
+			bool isChecked = m_CheckValueIndex > 0;
 
-			Color color = flag ? UnityEngine.Color.gray : Color.white;
-			CSTransform.SetSafeActive(m_CheckValue, flag);
+			Color color = isChecked ? UnityEngine.Color.gray : Color.white;
+			CSTransform.SetSafeActive(m_CheckValue, isChecked);
 			this.setCountColor(color);
 			// The count is redrawn from the item, so this must only be called after an item has
 			// been set; it also greys the count while the thumb is selected.
 			this.setCount(this.Item.Count);
 
-			if(flag)
+			if(isChecked)
 			{
 				// The counter has three digit sprites, so the value is clamped to 0–999; for
 				// example, 257 shows as n2, n5, n7 and 1200 shows as 999.

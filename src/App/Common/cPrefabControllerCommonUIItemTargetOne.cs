@@ -159,14 +159,14 @@ namespace Samurai.App.Common
 			// Releases any previous samurai's atlas reference first, so each slot holds at most
 			// one reference.
 			ResetSamurai();
-			bool flag = sam != null;
-			CSTransform.SetSafeActive(m_Thumbnail, flag);
-			CSTransform.SetSafeActive(m_Blank, !flag);
-			CSTransform.SetSafeActive(m_HPMP, flag);
+			bool show = sam != null;
+			CSTransform.SetSafeActive(m_Thumbnail, show);
+			CSTransform.SetSafeActive(m_Blank, !show);
+			CSTransform.SetSafeActive(m_HPMP, show);
 			m_Sub = sub;
 			// An empty slot is drawn gray and has no leader badge; its button stays disabled by
 			// ResetSamurai.
-			if (!flag)
+			if (!show)
 			{
 				CSTransform.SetSafeActive(m_Leader.gameObject, false);
 				m_Base.spriteName = "base_samurai_gray";
@@ -180,7 +180,7 @@ namespace Samurai.App.Common
 			m_Figure.atlas = m_Samurai.getThumbAtlas();
 			m_Figure.spriteName = "thumbnail";
 			UpdateParam();
-			flag = true;
+			show = true;
 			// Guest takes priority over friend, and friend over leader; only one badge is shown.
 			if (sam.Guest)
 			{
@@ -196,9 +196,9 @@ namespace Samurai.App.Common
 			}
 			else
 			{
-				flag = false;
+				show = false;
 			}
-			CSTransform.SetSafeActive(m_Leader.gameObject, flag);
+			CSTransform.SetSafeActive(m_Leader.gameObject, show);
 			m_Base.spriteName = ((!m_Sub) ? "base_samurai" : "base_samurai_gray");
 			m_Base.color = Color.white;
 		}

@@ -119,9 +119,9 @@ namespace Samurai.App.Common
                 cGameManager manager = cGameManager.GetInstance();
                 // Fade-in and no-wait atlas loading are used only in high-spec mode and never on
                 // Android.
-                bool flag = manager.HighSpecMode && (Application.platform != RuntimePlatform.Android);
-                thumb.fadeInUsed = flag;
-                thumb.loadAtlasNoWaitReference = flag;
+                bool useHighSpec = manager.HighSpecMode && (Application.platform != RuntimePlatform.Android);
+                thumb.fadeInUsed = useHighSpec;
+                thumb.loadAtlasNoWaitReference = useHighSpec;
                 this.m_ListItemRoot = thumb.Object.GetComponent<cMbUIListItemRoot>();
                 if (this.m_ListItemRoot != null)
                 {
@@ -137,24 +137,24 @@ namespace Samurai.App.Common
             iPrefabControllerCommonThumb thumb = this.m_ThumbController;
             if (thumb != null)
             {
-                bool flag = thumb.Atlas != null;
-                // The thumbnail state bits are opaque flags. Nothing is done while bit 8 or 0x80
-                // is set.
-                bool flag2 = thumb.checkState(8) | thumb.checkState(0x80);
-                bool flag3 = thumb.checkState(0x10);
-                bool flag4 = thumb.checkState(0x60);
-                if (!flag2)
+                bool hasAtlas = thumb.Atlas != null;
+                // Nothing is done while the thumbnail is locked or its load or release coroutine
+                // runs.
+                bool isBusy = thumb.checkState(iPrefabControllerCommonThumb.State_Lock) | thumb.checkState(iPrefabControllerCommonThumb.State_RequestCoroutine);
+                bool isLoadRequested = thumb.checkState(iPrefabControllerCommonThumb.State_RequestLoad);
+                bool isReleaseRequested = thumb.checkState(iPrefabControllerCommonThumb.State_RequestRelease | iPrefabControllerCommonThumb.State_RequestForceRelease);
+                if (!isBusy)
                 {
                     if (this.m_RqThumbClear)
                     {
-                        if (flag3)
+                        if (isLoadRequested)
                         {
-                            thumb.offState(0x10);
+                            thumb.offState(iPrefabControllerCommonThumb.State_RequestLoad);
                         }
                         // While an atlas is still present on a clear, a forced release is
                         // requested. The pending update then waits for a later frame with no
                         // atlas.
-                        if (flag)
+                        if (hasAtlas)
                         {
                             thumb.requestForceRelease();
                         }
@@ -174,14 +174,14 @@ namespace Samurai.App.Common
                         }
                         this.m_RqThumbClear = false;
                     }
-                    else if (this.m_RqThumbUpdate && !flag4)
+                    else if (this.m_RqThumbUpdate && !isReleaseRequested)
                     {
                         if (this.m_ListItemRoot != null)
                         {
                             CSTransform.SetSafeActive(this.m_ListItemRoot.GetListItemObject(), true);
                         }
                         this.applyListItemParam();
-                        if (flag)
+                        if (hasAtlas)
                         {
                             Debug.Log("err.");
                             this.m_RqThumbUpdate = false;

@@ -184,18 +184,18 @@ public class cPrefabControllerCommonKunoichiThumb : iPrefabControllerCommonThumb
 	}
 	
 	public override System.Collections.IEnumerator loadAtlas() {
-		onState( 128 );
+		onState( State_RequestCoroutine );
 		
-		// With no character the flags are still cleared, so a caller waiting on bit 8 or 128 is
+		// With no character the flags are still cleared, so a caller waiting on State_Lock or State_RequestCoroutine is
 		// never left waiting.
-		if( m_Kunoichi == null ){ offState( 8 ); offState( 128 ); yield break; }
+		if( m_Kunoichi == null ){ offState( State_Lock ); offState( State_RequestCoroutine ); yield break; }
 		
-		// Bit 8 marks an atlas load or release in progress; waiting here keeps a load and a
+		// State_Lock marks an atlas load or release in progress; waiting here keeps a load and a
 		// release of the same thumb from running at once.
-		while( checkState( 8 ) ){ yield return null; } // タッチ管理に参加してたら終わるの待ち
+		while( checkState( State_Lock ) ){ yield return null; } // タッチ管理に参加してたら終わるの待ち
 		
 		if( Atlas == null ){
-			onState( 8 );
+			onState( State_Lock );
 			
 			if( m_Kunoichi != null ){
 				// When the atlas is already loaded and the reference count was added, loading is
@@ -232,22 +232,22 @@ public class cPrefabControllerCommonKunoichiThumb : iPrefabControllerCommonThumb
 		
 		// Both flags are cleared on every path that reaches the end, including when the atlas was
 		// already set.
-		offState( 8 );
-		offState( 128 );
+		offState( State_Lock );
+		offState( State_RequestCoroutine );
 	}
 	
 	public override System.Collections.IEnumerator releaseAtlas() {
-		onState( 128 );
+		onState( State_RequestCoroutine );
 		
-		if( m_Kunoichi == null ){ offState( 8 ); offState( 128 ); yield break; }
+		if( m_Kunoichi == null ){ offState( State_Lock ); offState( State_RequestCoroutine ); yield break; }
 		
-		// Clearing bit 32 first means nothing waiting on it has to wait for this release.
-		offState( 32 ); // これがわかってたら待つ必要ない
+		// Clearing State_RequestRelease first means nothing waiting on it has to wait for this release.
+		offState( State_RequestRelease ); // これがわかってたら待つ必要ない
 		
-		while( checkState( 8 ) ){ yield return null; } // タッチ管理に参加してたら終わるの待ち
+		while( checkState( State_Lock ) ){ yield return null; } // タッチ管理に参加してたら終わるの待ち
 		
 		if( Atlas != null ){
-			onState( 8 );
+			onState( State_Lock );
 			
 			if( m_Kunoichi != null ){
 				// The sprite drops the atlas before the reference is released, so it never draws
@@ -258,14 +258,14 @@ public class cPrefabControllerCommonKunoichiThumb : iPrefabControllerCommonThumb
 			}
 		}
 		
-		offState( 8 );
-		offState( 128 );
+		offState( State_Lock );
+		offState( State_RequestCoroutine );
 	}
 	
 	public System.Collections.IEnumerator tryNoWaitReleaseAtlasAndGetCoroutine() {
 		// While another load or release is running, the caller gets a coroutine to run that waits
 		// for it; otherwise the release happens at once and null is returned.
-		if( checkState( 8 ) ){
+		if( checkState( State_Lock ) ){
 			// タッチ管理に参加してたら終わるの待つコルーチン返す
 			return releaseAtlas();
 		}

@@ -27,7 +27,7 @@ namespace Samurai.App.UICommon
 		{
 			// The coroutine starts only when the list was empty. Widgets added during a fade join
 			// it at the current alpha from the next frame.
-			bool flag = this.m_sprites.Count == 0;
+			bool wasEmpty = this.m_sprites.Count == 0;
 			if (!this.m_sprites.Contains(sprite))
 			{
 				this.m_sprites.Add(sprite);
@@ -38,7 +38,7 @@ namespace Samurai.App.UICommon
 			}
 			// A duplicate is not added again but is still reset to transparent.
 			sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, 0f);
-			if (flag)
+			if (wasEmpty)
 			{
 				cGameManager.StartCoroutine(this.UpdateSprite());
 			}

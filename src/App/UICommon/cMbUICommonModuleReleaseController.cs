@@ -33,13 +33,13 @@ namespace Samurai.App.UICommon
         {
             // Stays false when no module is set or the game manager is missing, so the object is
             // hidden in both cases.
-            bool flag = false;
+            bool released = false;
             if (m_ModuleID != eModuleRelease.None)
             {
                 var main = cGameManager.GetInstance();
                 if (main != null)
                 {
-                    flag = main.ParamManager.ManagementData.checkModuleRelease(m_ModuleID);
+                    released = main.ParamManager.ManagementData.checkModuleRelease(m_ModuleID);
                 }
             }
 
@@ -49,12 +49,12 @@ namespace Samurai.App.UICommon
                     {
                         // Alpha hiding keeps the object active, so layout and scripts continue to
                         // run while it is invisible.
-                        this.getUIRect().alpha = (!(flag)) ? 0f : 1f;
+                        this.getUIRect().alpha = (!(released)) ? 0f : 1f;
                     }
                     break;
                 case eHideType.Deactivate:
                     {
-                        CSTransform.SetSafeActive(base.gameObject, flag);
+                        CSTransform.SetSafeActive(base.gameObject, released);
                     }
                     break;
             }

@@ -625,10 +625,10 @@ namespace Samurai.App.UICommon
 			{
 				return;
 			}
-			int num = default(int);
+			int exp = default(int);
 			int max = default(int);
-			cGameManager.GetInstance().ParamManager.Smith.getNowlevelExp(weapon, out num, out max);
-			m_ExpGauge.SetParam(num, max);
+			cGameManager.GetInstance().ParamManager.Smith.getNowlevelExp(weapon, out exp, out max);
+			m_ExpGauge.SetParam(exp, max);
 		}
 
 		/// <summary>

@@ -62,21 +62,21 @@ namespace Samurai.App.Common
 
 			// Picks one gem weighted by count: with Fire 2 and Water 3, values 0 to 1 give Fire
 			// and 2 to 4 give Water. An empty pool returns None.
-			int num = UnityEngine.Random.Range( 0, m_Total );
+			int roll = UnityEngine.Random.Range( 0, m_Total );
 
 			for( int index = 0 ; index < 6 ; index ++ )
 			{
-				if( num < m_Pool[index] )
+				if( roll < m_Pool[index] )
 				{
-					// index plus 1 assumes Fire is element 1, matching the offset used in add.
-					gem = (eElement)(index+1);
+					// The offset from Fire matches the one used in add.
+					gem = (eElement)(index+(int)eElement.Fire);
 					m_Pool[index]--;
 					m_Total--;
 					break;
 				}
 				else
 				{
-					num -= m_Pool[index];
+					roll -= m_Pool[index];
 				}
 			}
 

@@ -26,9 +26,9 @@ namespace Samurai.App.Common
         /// </summary>
         public void Load(cBinaryReader reader)
         {
-            int num = reader.getInt();
-            this.m_Data = new sMissionData[num];
-            for (int i = 0; i < num; i++)
+            int count = reader.getInt();
+            this.m_Data = new sMissionData[count];
+            for (int i = 0; i < count; i++)
             {
                 this.m_Data[i].ID = reader.getUShort();
                 this.m_Data[i].No = reader.getUShort();
@@ -149,8 +149,8 @@ namespace Samurai.App.Common
                     return false;
                 }
             }
-            bool flag = this.Notice(clearMission.ID);
-            if (flag)
+            bool noticed = this.Notice(clearMission.ID);
+            if (noticed)
             {
                 fdata.missionData.ID = clearMission.ID;
                 fdata.missionData.Count = clearMission.Count;
@@ -159,7 +159,7 @@ namespace Samurai.App.Common
                 fdata.missionData.Category = clearMission.Category;
                 fdata.ParentID = ParentID;
             }
-            return flag;
+            return noticed;
         }
 
         /// <summary>

@@ -717,8 +717,8 @@ namespace Samurai.App.Common
 		public virtual int UpdateBattleStatusPoison(int care = 0)
 		{
 			int index = 0;
-			int damageMH = 0;
-			int damageMH2 = 0;
+			int poisonDamage = 0;
+			int heavyPoisonDamage = 0;
 
 			while ( index < m_BattleStatus.Count )
 			{
@@ -733,10 +733,10 @@ namespace Samurai.App.Common
 				switch ( st.ID )
 				{
 					case eBattleStatus.Poison:
-						damageMH = m_Constants.PoisonDamage1;
+						poisonDamage = m_Constants.PoisonDamage1;
 						break;
 					case eBattleStatus.HeavyPoison:
-						damageMH2 = m_Constants.PoisonDamage2;
+						heavyPoisonDamage = m_Constants.PoisonDamage2;
 						break;
 					default:
 						index++;
@@ -754,7 +754,7 @@ namespace Samurai.App.Common
 				}
 			}
 			
-			return (damageMH + damageMH2);
+			return (poisonDamage + heavyPoisonDamage);
 		}
 		
 		/// <summary>
@@ -2017,7 +2017,7 @@ namespace Samurai.App.Common
 		{
 			if (Down || Stun) { return false; }
 
-			bool flag = false;
+			bool willDown = false;
 			switch (DownType)
 			{
 			case eBattleDownType.CumulativeDamage:
@@ -2025,7 +2025,7 @@ namespace Samurai.App.Common
 				int downparam = DownParam + damage;
 				if (downparam >= DownParamLimit)
 				{
-					flag = true;
+					willDown = true;
 				}
 				break;
 			case eBattleDownType.CumulativeCritical:
@@ -2033,14 +2033,14 @@ namespace Samurai.App.Common
 				int criticalnum = DownParam + 1;
 				if (criticalnum >= DownParamLimit)
 				{
-					flag = true;
+					willDown = true;
 				}
 				break;
 			default:
-				flag = true;
+				willDown = true;
 				break;
 			}
-			return flag;
+			return willDown;
 		}
 
 		/// <summary>

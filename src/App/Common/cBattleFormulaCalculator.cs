@@ -257,25 +257,25 @@ namespace Samurai.App.Common
 			}
 			else if(this.MyRegex.isParam(label) == true)
 			{
-				int num;
+				int paramIndex;
 
 				// The parsed index is cached per label; a label that fails to parse caches 0 and
 				// reads Numbers[0].
 				if(m_ParamDict.ContainsKey(label) == true)
 				{
-					num = m_ParamDict[label];
+					paramIndex = m_ParamDict[label];
 				}
 				else
 				{
-					int.TryParse(this.MyRegex.trimParam(label), out num);
-					m_ParamDict[label] = num;
+					int.TryParse(this.MyRegex.trimParam(label), out paramIndex);
+					m_ParamDict[label] = paramIndex;
 				}
 
 				// A missing Numbers array or an index past its end yields an empty string, which
 				// the caller turns into "0".
-				if(param.Numbers != null && num < param.Numbers.Length)
+				if(param.Numbers != null && paramIndex < param.Numbers.Length)
 				{
-					return formatFloat(param.Numbers[num]);
+					return formatFloat(param.Numbers[paramIndex]);
 				}
 			}
 			else

@@ -65,8 +65,8 @@ namespace Samurai.App.Common
 			// 0x04.
 			if( 0 < sortNo && sortNo < m_EnemyFlag.Length )
 			{
-				byte flag = (byte)( 1 << (int)buff.Element );
-				return ( ( m_EnemyFlag[sortNo] & flag ) == 0 )? null : buff;
+				byte elementBit = (byte)( 1 << (int)buff.Element );
+				return ( ( m_EnemyFlag[sortNo] & elementBit ) == 0 )? null : buff;
 			}
 
 			return null;

@@ -319,9 +319,9 @@ namespace Samurai.App.Common
 		/// </summary>
 		public void setCount( int count )
 		{
-			int num = m_List.Count;
+			int currentCount = m_List.Count;
 
-			for( int index = num ; index < count ; index++ )
+			for( int index = currentCount ; index < count ; index++ )
 			{
 				// The literal 0 is boxed as int, so checkFriend with a uint ID never matches these
 				// padding entries.
@@ -331,9 +331,9 @@ namespace Samurai.App.Common
 
 		public void setRequestedCount( int count )
 		{
-			int num = m_RequestedList.Count;
+			int currentCount = m_RequestedList.Count;
 
-			for( int index = num ; index < count ; index++ )
+			for( int index = currentCount ; index < count ; index++ )
 			{
 				m_RequestedList.Add(0);
 			}

@@ -358,9 +358,9 @@ namespace Samurai.App.Common
 
         public void loadCampaign(cBinaryReader reader)
         {
-            int num = reader.getInt();
-            m_CampaignData = new cCampaignData[num];
-            for (int i = 0; i < num; i++)
+            int count = reader.getInt();
+            m_CampaignData = new cCampaignData[count];
+            for (int i = 0; i < count; i++)
             {
                 m_CampaignData[i] = new cCampaignData();
                 m_CampaignData[i].load(i, reader);

@@ -603,7 +603,7 @@ namespace Samurai.App.Common
         /// </summary>
         public bool charge() 
 		{
-			bool flag = false;
+			bool changed = false;
 
 			for (int i = 0; i < SlotMax; i++) {
 				//セットされているアイテムの取得.
@@ -619,18 +619,18 @@ namespace Samurai.App.Common
                     else
                     {
 						//最大数を超えてたら上限値にする.
-						int num = mm;
+						int slotCount = mm;
 						// e.g. slot 2 and stock 6 with MobileMax 5 give slot 5 and stock 3.
-						if(num >= item.MobileMax)num = item.MobileMax;
+						if(slotCount >= item.MobileMax)slotCount = item.MobileMax;
 						
                         //今充填されている数を比べて違ったら更新.
-                        if (m_Slot[i].Count != num)
+                        if (m_Slot[i].Count != slotCount)
                         {
-							m_Slot[i].Count = num;
-							item.Count      = mm - num;
+							m_Slot[i].Count = slotCount;
+							item.Count      = mm - slotCount;
 
                             //充填するものが変わっていたので保存が必要.
-                            flag = true;
+                            changed = true;
                         }
                     }
 				} else {
@@ -643,7 +643,7 @@ namespace Samurai.App.Common
 				}
 			}
 			// True when any slot count changed, meaning the slot state has to be saved.
-			return flag;
+			return changed;
 		}
         
         /// <summary>

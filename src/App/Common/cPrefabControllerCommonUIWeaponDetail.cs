@@ -958,9 +958,9 @@ namespace Samurai.App.Common
         {
             this.m_EvoluButton.Mode = ((!this.isPossibleEvol()) ? eBtnInputMode.None : eBtnInputMode.Always);
             this.m_UpgreadButton.Mode = ((!this.isPossibleUpgread()) ? eBtnInputMode.None : eBtnInputMode.Always);
-            bool flag = !simple_mode && this.m_SmithOpen;
-            CSTransform.SetSafeActive(CSTransform.GetParent(this.m_EvoluButton.gameObject), flag);
-            CSTransform.SetSafeActive(CSTransform.GetParent(this.m_UpgreadButton.gameObject), flag);
+            bool showSmithButtons = !simple_mode && this.m_SmithOpen;
+            CSTransform.SetSafeActive(CSTransform.GetParent(this.m_EvoluButton.gameObject), showSmithButtons);
+            CSTransform.SetSafeActive(CSTransform.GetParent(this.m_UpgreadButton.gameObject), showSmithButtons);
         }
 
         private bool isPossibleUpgread()

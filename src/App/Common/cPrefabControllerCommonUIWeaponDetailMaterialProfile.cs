@@ -69,8 +69,8 @@ namespace Samurai.App.Common
 
             // Owned count is looked up by weapon ID, not by this instance, so it counts every copy
             // the player holds.
-            int num = ParamManager.Player.GetHaveCount(eItemCategory.Weapon, (uint)m_Weapon.ID);
-            m_Possess.text = "" + num;
+            int haveCount = ParamManager.Player.GetHaveCount(eItemCategory.Weapon, (uint)m_Weapon.ID);
+            m_Possess.text = "" + haveCount;
 
             m_IntroInfo.text = m_Weapon.Data.Flavor;
         }

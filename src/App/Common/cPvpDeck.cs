@@ -335,14 +335,14 @@ namespace Samurai.App.Common
 		}
 		public int getNumberOfSamurai()
 		{
-			int num = 0;
+			int count = 0;
 			foreach( cSamurai samurai in m_Samurai )
 			{
 				if( samurai == null )
 					continue;
-				num++;
+				count++;
 			}
-			return num;
+			return count;
 		}
 		public ArrayList getExistSamuraiList()
 		{
@@ -516,15 +516,15 @@ namespace Samurai.App.Common
 		 */
 		public int getAliveSamuraiNum()
 		{
-			int num = 0;
+			int count = 0;
 			for( int i = 0; i < this.SamuraiMax; ++i )
 			{
 				cSamurai battler = this.getSamurai( i );
 				if ( battler == null ) continue;
 				if ( battler.IsDead == true ) continue;
-				num++;
+				count++;
 			}
-			return num;
+			return count;
 		}
 
 		public void updateBuffValue()

@@ -1060,8 +1060,8 @@ namespace Samurai.App.Common {
             {
                 // When the key has never been written, the -1 default makes this true for every ID
                 // in the block.
-                int flag = PlayerPrefs.GetInt(NewLabel, -1);
-                return (flag & NewFlag) != 0;
+                int storedFlags = PlayerPrefs.GetInt(NewLabel, -1);
+                return (storedFlags & NewFlag) != 0;
             }
         }
 
@@ -1294,8 +1294,8 @@ namespace Samurai.App.Common {
                 // must be below 32 times the array length, because nothing here checks blockIndex.
                 int blockIndex = (int)m_ID >> 5;
                 int bitIndex = (int)m_ID & 31;
-                uint flag = 1U << bitIndex;
-                return (m_GotFlag[blockIndex] & flag) != 0;
+                uint bit = 1U << bitIndex;
+                return (m_GotFlag[blockIndex] & bit) != 0;
             }
             set
             {
@@ -1306,14 +1306,14 @@ namespace Samurai.App.Common {
                 }
                 int blockIndex = (int)m_ID >> 5;
                 int bitIndex = (int)m_ID & 31;
-                uint flag = 1U << bitIndex;
+                uint bit = 1U << bitIndex;
                 if (value)
                 {
-                    m_GotFlag[blockIndex] |= flag;
+                    m_GotFlag[blockIndex] |= bit;
                 }
                 else
                 {
-                    m_GotFlag[blockIndex] &= ~flag;
+                    m_GotFlag[blockIndex] &= ~bit;
                 }
             }
         }

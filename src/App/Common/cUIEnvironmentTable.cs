@@ -25,9 +25,9 @@ namespace Samurai.App.Common
 		public void load(cBinaryReader reader)
         {
 			// The count comes from the data; entries are read one after another in order.
-			int	num	= reader.getInt();
-			m_Table	= new cUIEnvironment[num];
-			for (int i = 0; i < num; i++)
+			int	count	= reader.getInt();
+			m_Table	= new cUIEnvironment[count];
+			for (int i = 0; i < count; i++)
 			{
 				m_Table[i]	= new cUIEnvironment();
 				m_Table[i].load(reader);

@@ -28,7 +28,7 @@ namespace Samurai.App.Common
         }
         public override int category
         {
-            get { return 3; }
+            get { return (int)eItemCategory.Equip; }
         }
         public override int IDMaxThumb
         {

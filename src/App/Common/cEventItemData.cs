@@ -25,7 +25,7 @@ namespace Samurai.App.Common
         }
         public override int category
         {
-            get { return 7; }
+            get { return (int)eItemCategory.Event; }
         }
         public override int IDMaxThumb
         {

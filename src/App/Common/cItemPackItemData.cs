@@ -72,7 +72,7 @@ namespace Samurai.App.Common {
 
 		public override int category {
 			get {
-				return 24;
+				return (int)eItemCategory.ItemPack;
 			}
 		} // public override int category {
 

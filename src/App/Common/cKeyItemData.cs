@@ -46,7 +46,7 @@ namespace Samurai.App.Common {
 
 		public override int category {
 			get {
-				return 21;
+				return (int)eItemCategory.Key;
 			}
 		}
 

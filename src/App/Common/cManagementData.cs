@@ -667,7 +667,7 @@ namespace Samurai.App.Common
 
 		public override int ThumbFrac { get { return 10; } }
 		public override int IDtoIntThumb { get { return (int)m_Kunoichi; } }
-		public override int category { get { return 9; } }
+		public override int category { get { return (int)eItemCategory.Mark; } }
 		public override int IDMaxThumb {  get { return Count; } }
 
 		public eMarkItem ID { get { return m_ID; } }

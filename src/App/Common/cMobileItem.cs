@@ -77,7 +77,7 @@ namespace Samurai.App.Common
         /// </summary>
         public override int category
         {
-            get { return 2; }
+            get { return (int)eItemCategory.Mobile; }
         }
 
         /// <summary>
@@ -741,18 +741,18 @@ namespace Samurai.App.Common
             {
                 // Always sends SlotMax entries, with empty slots as ID None and count 0, so slot
                 // positions are kept.
-                Samurai.Network.cItemParam[] array = new Samurai.Network.cItemParam[SlotMax];
+                Samurai.Network.cItemParam[] slotParams = new Samurai.Network.cItemParam[SlotMax];
 
                 for (int i = 0; i < SlotMax; i++)
                 {
-                    array[i] = new Samurai.Network.cItemParam();
-                    // Category 2 matches the category value reported by cMobileItemData.
-                    array[i].Category = 2;
-                    array[i].ID = (uint)m_Slot[i].ID;
-                    array[i].Count = (uint)m_Slot[i].Count;
+                    slotParams[i] = new Samurai.Network.cItemParam();
+                    // The same category as cMobileItemData reports.
+                    slotParams[i].Category = (int)eItemCategory.Mobile;
+                    slotParams[i].ID = (uint)m_Slot[i].ID;
+                    slotParams[i].Count = (uint)m_Slot[i].Count;
                 }
 
-                return array;
+                return slotParams;
             }
         }
         

@@ -45,9 +45,9 @@ namespace Samurai.App.Common
 		/// </summary>
 		public override int IDtoIntThumb { get { return RuneEffectType - 1; } }									//!< タイプに当てはまる場所.
 		/// <summary>
-		/// 25 is the item category number this rune uses for the shared item data.
+		/// The item category this rune uses for the shared item data.
 		/// </summary>
-		public override int category	{ get { return 25; } }													//!< アイテムタイプ.
+		public override int category	{ get { return (int)eItemCategory.Rune; } }													//!< アイテムタイプ.
 		/// <summary>
 		/// The thumbnail range comes from the table's RuneEffectTypeMax instead of a constant.
 		/// </summary>

@@ -25,7 +25,7 @@ namespace Samurai.App.Common
         protected override string ThumbAssetBundleName { get { return string.Format("No{0:000}", (int)m_ID / ThumbFrac * ThumbFrac); } }
         public override int ThumbFrac{ get { return 100; } }
         public override int IDtoIntThumb { get { return (int)m_ID; } }
-        public override int category { get { return 5; } }
+        public override int category { get { return (int)eItemCategory.Parts; } }
         public override int IDMaxThumb { get { return Count; } }
 
 		private eSamuraiParts m_ID = 0;

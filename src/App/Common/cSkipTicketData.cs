@@ -42,7 +42,7 @@ namespace Samurai.App.Common {
         int m_Price;
         public int Price { get { return m_Price;} }
 
-        public override int category { get { return 27; } }
+        public override int category { get { return (int)eItemCategory.SkipTicket; } }
 
         public override int IDMaxThumb { get { return cSkipTicketData.Count; } }
 

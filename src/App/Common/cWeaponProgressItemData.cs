@@ -35,7 +35,7 @@ namespace Samurai.App.Common
 		
 		// 派生したクラスでオーバーライド
 		public override int IDtoIntThumb			{ get { return (int)ID; } }
-		public override int category				{ get { return 16; } }
+		public override int category				{ get { return (int)eItemCategory.WeaponProgress; } }
 		
 		// override property
 		public override int		IDMaxThumb					{ get { return Count; } }

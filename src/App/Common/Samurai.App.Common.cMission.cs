@@ -112,9 +112,9 @@ namespace Samurai.App.Common
             {
                 if ((data.ID == activeMission.ID) && (this.m_ActiveMissionData.Any<cActiveMission>(x => x.missionData.ID == activeMission.ID) == false))
                 {
-                    // Outside category 4, a mission whose scene fails IsSceneJump is left out.
+                    // Outside the Game category, a mission whose scene fails IsSceneJump is left out.
                     // Because of that, later lookups by its ID return null or defaults.
-                    if ((activeMission.Category != 4) && (cUtility.IsSceneJump(data.Scene) == false))
+                    if ((activeMission.Category != (int)eMissionCategory.Game) && (cUtility.IsSceneJump(data.Scene) == false))
                     {
                         // Master IDs are assumed unique, so the loop stops at the first skipped
                         // match.
@@ -198,8 +198,8 @@ namespace Samurai.App.Common
 
         public List<int> GetGroupIdList()
         {
-            // Category 4 parents are left out of the group list.
-            return this.m_Parents.Where<sMissionParentData>(x => x.Category != 4).Select<sMissionParentData, int>(x => (int)x.ID).ToList<int>();
+            // Game category parents are left out of the group list.
+            return this.m_Parents.Where<sMissionParentData>(x => x.Category != (int)eMissionCategory.Game).Select<sMissionParentData, int>(x => (int)x.ID).ToList<int>();
         }
 
         public int GetPriorityByGroupId(int group)
@@ -234,7 +234,7 @@ namespace Samurai.App.Common
         /// </summary>
         public List<sMissionParentData> GetMissionPaerntData(eMissionCategory category = eMissionCategory.None)
         {
-            return ((int)category == 0) ? this.m_Parents : this.m_Parents.Where<sMissionParentData>(x => x.Category == (int)category).ToList<sMissionParentData>();
+            return (category == eMissionCategory.None) ? this.m_Parents : this.m_Parents.Where<sMissionParentData>(x => x.Category == (int)category).ToList<sMissionParentData>();
         }
 
         public bool GetAcquisition(uint id)

@@ -89,7 +89,7 @@ namespace Samurai.App.Common
         private void convertAndAddItem(List<cItem> items, cChest chest)
         {
             if (chest == null) return;
-            if ((int)chest.Category == 0) return;
+            if (chest.Category == eItemCategory.None) return;
             if (chest.ID == 0) return;
             cItem item = new cItem(chest.Category, chest.ID);
             item.Count = chest.Count;

@@ -14,10 +14,10 @@ namespace Samurai.App.Common
 		/// </summary>
 		public static cMbUICommonWeaponThumbGridItem AddComponentToItemThumb(cPrefabControllerCommonItemThumb thumb, bool catalog = false)
 		{
-			cMbUICommonWeaponThumbGridItem component = thumb.Object.AddComponent<cMbUICommonWeaponThumbGridItem>();
-			component.SetThumbController(thumb);
-			component.CatalogMode = catalog;
-			return component;
+			cMbUICommonWeaponThumbGridItem gridItem = thumb.Object.AddComponent<cMbUICommonWeaponThumbGridItem>();
+			gridItem.SetThumbController(thumb);
+			gridItem.CatalogMode = catalog;
+			return gridItem;
 		}
 
 		/// <summary>

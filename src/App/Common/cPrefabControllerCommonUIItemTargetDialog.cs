@@ -47,17 +47,17 @@ namespace Samurai.App.Common
 
 		public override void Awake()
 		{
-			cMbUIControlIndexer component = base.Object.GetComponent<cMbUIControlIndexer>();
-			m_ButtonAllField = component.getGameObject("ButtonAllField").GetComponent<cMbUIControlButton>();
-			m_ButtonAllBattle = component.getGameObject("ButtonAllBattle").GetComponent<cMbUIControlButton>();
+			cMbUIControlIndexer indexer = base.Object.GetComponent<cMbUIControlIndexer>();
+			m_ButtonAllField = indexer.getGameObject("ButtonAllField").GetComponent<cMbUIControlButton>();
+			m_ButtonAllBattle = indexer.getGameObject("ButtonAllBattle").GetComponent<cMbUIControlButton>();
 			// Seven slots; slots 4 to 6 are built as sub members in Create.
 			m_MemberRoot = new GameObject[7];
 			for (int i = 0; i < 7; i++)
 			{
-				m_MemberRoot[i] = component.getGameObject("Member" + (i + 1));
+				m_MemberRoot[i] = indexer.getGameObject("Member" + (i + 1));
 			}
-			m_Members = component.getGameObject("Members");
-			m_Blocker = component.getGameObject("Blocker");
+			m_Members = indexer.getGameObject("Members");
+			m_Blocker = indexer.getGameObject("Blocker");
 			ShowInit();
 		}
 

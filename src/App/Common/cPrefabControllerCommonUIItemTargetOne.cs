@@ -105,21 +105,21 @@ namespace Samurai.App.Common
 
 		public override void Awake()
 		{
-			cMbUIControlIndexer component = base.Object.GetComponent<cMbUIControlIndexer>();
-			m_Button = component.getGameObject("Button").GetComponent<cMbUIControlButton>();
-			m_Cursor = component.getGameObject("Cursor").GetComponent<cMbUIControlButton>();
-			m_Figure = component.getGameObject("Figure").GetComponent<UISprite>();
-			m_Leader = component.getGameObject("Leader").GetComponent<UISprite>();
-			m_Element = component.getGameObject("Element").GetComponent<UISprite>();
-			m_Base = component.getGameObject("Base").GetComponent<UISprite>();
-			m_Thumbnail = component.getGameObject("Thumbnail");
-			m_Blank = component.getGameObject("Blank");
-			m_HPMP = component.getGameObject("HPMP");
-			m_Effect = component.getGameObject("Effect");
-			m_HPNow = component.getGameObject("HPNow").GetComponent<UILabel>();
-			m_MPNow = component.getGameObject("MPNow").GetComponent<UILabel>();
-			m_HPMax = component.getGameObject("HPMax").GetComponent<UILabel>();
-			m_MPMax = component.getGameObject("MPMax").GetComponent<UILabel>();
+			cMbUIControlIndexer indexer = base.Object.GetComponent<cMbUIControlIndexer>();
+			m_Button = indexer.getGameObject("Button").GetComponent<cMbUIControlButton>();
+			m_Cursor = indexer.getGameObject("Cursor").GetComponent<cMbUIControlButton>();
+			m_Figure = indexer.getGameObject("Figure").GetComponent<UISprite>();
+			m_Leader = indexer.getGameObject("Leader").GetComponent<UISprite>();
+			m_Element = indexer.getGameObject("Element").GetComponent<UISprite>();
+			m_Base = indexer.getGameObject("Base").GetComponent<UISprite>();
+			m_Thumbnail = indexer.getGameObject("Thumbnail");
+			m_Blank = indexer.getGameObject("Blank");
+			m_HPMP = indexer.getGameObject("HPMP");
+			m_Effect = indexer.getGameObject("Effect");
+			m_HPNow = indexer.getGameObject("HPNow").GetComponent<UILabel>();
+			m_MPNow = indexer.getGameObject("MPNow").GetComponent<UILabel>();
+			m_HPMax = indexer.getGameObject("HPMax").GetComponent<UILabel>();
+			m_MPMax = indexer.getGameObject("MPMax").GetComponent<UILabel>();
 			ShowInit();
 		}
 

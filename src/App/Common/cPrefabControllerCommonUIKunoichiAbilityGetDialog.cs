@@ -35,13 +35,13 @@ namespace Samurai.App.Common
 
 		public override void Awake()
 		{
-			cMbUIControlIndexer component = base.Object.GetComponent<cMbUIControlIndexer>();
-			m_IconParent = component.getGameObject("IconParent");
-			m_Name = component.getComponent<UILabel>("Name");
-			m_Detail = component.getComponent<UILabel>("Detail");
-			m_CommandGet = component.getGameObject("CommandGet");
-			m_SkillGet = component.getGameObject("SkillGet");
-			m_BgButton = component.getComponent<cMbUIControlButton>("BgButton");
+			cMbUIControlIndexer indexer = base.Object.GetComponent<cMbUIControlIndexer>();
+			m_IconParent = indexer.getGameObject("IconParent");
+			m_Name = indexer.getComponent<UILabel>("Name");
+			m_Detail = indexer.getComponent<UILabel>("Detail");
+			m_CommandGet = indexer.getGameObject("CommandGet");
+			m_SkillGet = indexer.getGameObject("SkillGet");
+			m_BgButton = indexer.getComponent<cMbUIControlButton>("BgButton");
 			ShowInit();
 		}
 

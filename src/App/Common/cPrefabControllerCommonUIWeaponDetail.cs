@@ -535,8 +535,8 @@ namespace Samurai.App.Common
         /// </summary>
         private void reposition()
         {
-            UIGrid component = this.m_Indexer.getComponent<UIGrid>("Grid");
-            float cellHeight = component.cellHeight;
+            UIGrid grid = this.m_Indexer.getComponent<UIGrid>("Grid");
+            float cellHeight = grid.cellHeight;
             aPrefabController[] windowPrefabArray = this.getWindowPrefabArray();
             int visibleCount = 0;
             for (int i = 0; i < windowPrefabArray.Length; i++)

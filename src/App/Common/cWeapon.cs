@@ -845,7 +845,7 @@ namespace Samurai.App.Common
 		{
 			// Deletes keys 0 through 62, which covers IDs up to 2015. That is enough for Count
 			// 2001.
-			for( int i = 0, num = 62; i <= num; i++ ) {
+			for( int i = 0, lastKey = 62; i <= lastKey; i++ ) {
 				string newLabel = "NEW_WPN" + i.ToString();
 				PlayerPrefs.DeleteKey( newLabel );
 			}

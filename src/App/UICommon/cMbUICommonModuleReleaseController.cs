@@ -64,13 +64,13 @@ namespace Samurai.App.UICommon
         {
             if (m_UIRect == null)
             {
-                UIRect component = base.GetComponent<UIRect>();
-                if (component == null)
+                UIRect rect = base.GetComponent<UIRect>();
+                if (rect == null)
                 {
                     // Adds a UIRect when none exists so the alpha mode works on a bare object.
-                    component = base.gameObject.AddComponent<UIRect>();
+                    rect = base.gameObject.AddComponent<UIRect>();
                 }
-                m_UIRect = component;
+                m_UIRect = rect;
             }
             return m_UIRect;
         }

@@ -1035,9 +1035,9 @@ namespace Samurai.App.Common
                 int hi = -1;
                 for (int i = 0; i < m_TargetList.Count; i++) {
                     int t = (int)m_TargetList[i];
-                    int tmp = hateArray[t];
-                    if (h == -1 || h < tmp) {
-                        h = tmp;
+                    int hate = hateArray[t];
+                    if (h == -1 || h < hate) {
+                        h = hate;
                         hi = t;
                     }
                 }
@@ -1059,46 +1059,46 @@ namespace Samurai.App.Common
                         continue;
                     }
 
-                    int tmp = -1;
+                    int stat = -1;
                     switch (thinkData.TargetStrengths) {
                         case eEnemyThinkTargetStrengths.HP:
-                            tmp = sa.HP;
+                            stat = sa.HP;
                             break;
                         case eEnemyThinkTargetStrengths.CP:
-                            tmp = sa.MP;
+                            stat = sa.MP;
                             break;
                         case eEnemyThinkTargetStrengths.Atk:
-                            tmp = sa.Atk;
+                            stat = sa.Atk;
                             break;
                         case eEnemyThinkTargetStrengths.Def:
-                            tmp = sa.Def;
+                            stat = sa.Def;
                             break;
                         case eEnemyThinkTargetStrengths.MAtk:
-                            tmp = sa.MAtk;
+                            stat = sa.MAtk;
                             break;
                         case eEnemyThinkTargetStrengths.MDef:
-                            tmp = sa.MDef;
+                            stat = sa.MDef;
                             break;
                         case eEnemyThinkTargetStrengths.Agi:
-                            tmp = sa.Agi;
+                            stat = sa.Agi;
                             break;
                         case eEnemyThinkTargetStrengths.Luck:
-                            tmp = sa.Luck;
+                            stat = sa.Luck;
                             break;
                         case eEnemyThinkTargetStrengths.Care:
-                            tmp = sa.Care;
+                            stat = sa.Care;
                             break;
                         case eEnemyThinkTargetStrengths.Sp_Atk:
-                            tmp = sa.Sp_Atk;
+                            stat = sa.Sp_Atk;
                             break;
                         case eEnemyThinkTargetStrengths.Sp_Def:
-                            tmp = sa.Sp_Def;
+                            stat = sa.Sp_Def;
                             break;
                         default:
                             return false;
                     }
-                    if (s == -1 || s < tmp) {
-                        s = tmp;
+                    if (s == -1 || s < stat) {
+                        s = stat;
                         si = t;
                     }
                 }
@@ -1119,46 +1119,46 @@ namespace Samurai.App.Common
                         continue;
                     }
 
-                    int tmp = -1;
+                    int stat = -1;
                     switch (thinkData.TargetWeakness) {
                         case eEnemyThinkTargetWeakness.HP:
-                            tmp = sa.HP;
+                            stat = sa.HP;
                             break;
                         case eEnemyThinkTargetWeakness.CP:
-                            tmp = sa.MP;
+                            stat = sa.MP;
                             break;
                         case eEnemyThinkTargetWeakness.Atk:
-                            tmp = sa.Atk;
+                            stat = sa.Atk;
                             break;
                         case eEnemyThinkTargetWeakness.Def:
-                            tmp = sa.Def;
+                            stat = sa.Def;
                             break;
                         case eEnemyThinkTargetWeakness.MAtk:
-                            tmp = sa.MAtk;
+                            stat = sa.MAtk;
                             break;
                         case eEnemyThinkTargetWeakness.MDef:
-                            tmp = sa.MDef;
+                            stat = sa.MDef;
                             break;
                         case eEnemyThinkTargetWeakness.Agi:
-                            tmp = sa.Agi;
+                            stat = sa.Agi;
                             break;
                         case eEnemyThinkTargetWeakness.Luck:
-                            tmp = sa.Luck;
+                            stat = sa.Luck;
                             break;
                         case eEnemyThinkTargetWeakness.Care:
-                            tmp = sa.Care;
+                            stat = sa.Care;
                             break;
                         case eEnemyThinkTargetWeakness.Sp_Atk:
-                            tmp = sa.Sp_Atk;
+                            stat = sa.Sp_Atk;
                             break;
                         case eEnemyThinkTargetWeakness.Sp_Def:
-                            tmp = sa.Sp_Def;
+                            stat = sa.Sp_Def;
                             break;
                         default:
                             return false;
                     }
-                    if (s == -1 || s > tmp) {
-                        s = tmp;
+                    if (s == -1 || s > stat) {
+                        s = stat;
                         si = t;
                     }
                 }
@@ -1285,46 +1285,46 @@ namespace Samurai.App.Common
                         continue;
                     }
 
-                    int tmp = -1;
+                    int stat = -1;
                     switch (thinkData.TargetStrengths) {
                         case eEnemyThinkTargetStrengths.HP:
-                            tmp = e.HP;
+                            stat = e.HP;
                             break;
                         case eEnemyThinkTargetStrengths.CP:
-                            tmp = e.CP;
+                            stat = e.CP;
                             break;
                         case eEnemyThinkTargetStrengths.Atk:
-                            tmp = e.Atk;
+                            stat = e.Atk;
                             break;
                         case eEnemyThinkTargetStrengths.Def:
-                            tmp = e.Def;
+                            stat = e.Def;
                             break;
                         case eEnemyThinkTargetStrengths.MAtk:
-                            tmp = e.MAtk;
+                            stat = e.MAtk;
                             break;
                         case eEnemyThinkTargetStrengths.MDef:
-                            tmp = e.MDef;
+                            stat = e.MDef;
                             break;
                         case eEnemyThinkTargetStrengths.Agi:
-                            tmp = e.Agi;
+                            stat = e.Agi;
                             break;
                         case eEnemyThinkTargetStrengths.Luck:
-                            tmp = e.Luck;
+                            stat = e.Luck;
                             break;
                         case eEnemyThinkTargetStrengths.Care:
-                            tmp = e.Care;
+                            stat = e.Care;
                             break;
                         case eEnemyThinkTargetStrengths.Sp_Atk:
-                            tmp = e.Sp_Atk;
+                            stat = e.Sp_Atk;
                             break;
                         case eEnemyThinkTargetStrengths.Sp_Def:
-                            tmp = e.Sp_Def;
+                            stat = e.Sp_Def;
                             break;
                         default:
                             return false;
                     }
-                    if (s == -1 || s < tmp) {
-                        s = tmp;
+                    if (s == -1 || s < stat) {
+                        s = stat;
                         si = t;
                     }
                 }
@@ -1344,46 +1344,46 @@ namespace Samurai.App.Common
                         continue;
                     }
 
-                    int tmp = -1;
+                    int stat = -1;
                     switch (thinkData.TargetWeakness) {
                         case eEnemyThinkTargetWeakness.HP:
-                            tmp = e.HP;
+                            stat = e.HP;
                             break;
                         case eEnemyThinkTargetWeakness.CP:
-                            tmp = e.CP;
+                            stat = e.CP;
                             break;
                         case eEnemyThinkTargetWeakness.Atk:
-                            tmp = e.Atk;
+                            stat = e.Atk;
                             break;
                         case eEnemyThinkTargetWeakness.Def:
-                            tmp = e.Def;
+                            stat = e.Def;
                             break;
                         case eEnemyThinkTargetWeakness.MAtk:
-                            tmp = e.MAtk;
+                            stat = e.MAtk;
                             break;
                         case eEnemyThinkTargetWeakness.MDef:
-                            tmp = e.MDef;
+                            stat = e.MDef;
                             break;
                         case eEnemyThinkTargetWeakness.Agi:
-                            tmp = e.Agi;
+                            stat = e.Agi;
                             break;
                         case eEnemyThinkTargetWeakness.Luck:
-                            tmp = e.Luck;
+                            stat = e.Luck;
                             break;
                         case eEnemyThinkTargetWeakness.Care:
-                            tmp = e.Care;
+                            stat = e.Care;
                             break;
                         case eEnemyThinkTargetWeakness.Sp_Atk:
-                            tmp = e.Sp_Atk;
+                            stat = e.Sp_Atk;
                             break;
                         case eEnemyThinkTargetWeakness.Sp_Def:
-                            tmp = e.Sp_Def;
+                            stat = e.Sp_Def;
                             break;
                         default:
                             return false;
                     }
-                    if (s == -1 || s > tmp) {
-                        s = tmp;
+                    if (s == -1 || s > stat) {
+                        s = stat;
                         si = t;
                     }
                 }

@@ -1932,8 +1932,8 @@ namespace Samurai.App.Common
 					{
 						continue;
 					}
-					float tmp = ((float)st.Param) * ((float)khActor.MAtk) * 0.01f;
-					hp += (int)tmp;
+					float regen = ((float)st.Param) * ((float)khActor.MAtk) * 0.01f;
+					hp += (int)regen;
 				}
 			}
 

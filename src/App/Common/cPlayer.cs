@@ -534,15 +534,15 @@ namespace Samurai.App.Common
 
 		public void removeWeaponSerial(uint serial)
 		{
-			cWeapon obj = findWeapon(serial);
+			cWeapon weapon = findWeapon(serial);
 
-			if (obj != null)
+			if (weapon != null)
 			{
-				if (!obj.Equip)
+				if (!weapon.Equip)
 				{
-					if ((--obj.Count) <= 0)
+					if ((--weapon.Count) <= 0)
 					{
-						m_WeaponList.Remove(obj);
+						m_WeaponList.Remove(weapon);
 					}
 				}
 			}

@@ -586,10 +586,10 @@ namespace Samurai.App.Common {
 					continue;
 				}
 
-				bool b = isEffectiveSelectItem(targetOne.Samurai);
-				targetOne.SetSelectable(b && flag);
-				targetOne.SetCursor(b);
-				m_isShow_UseEffect[i] = b;
+				bool isEffective = isEffectiveSelectItem(targetOne.Samurai);
+				targetOne.SetSelectable(isEffective && flag);
+				targetOne.SetCursor(isEffective);
+				m_isShow_UseEffect[i] = isEffective;
 			}
 		}
 

@@ -310,7 +310,7 @@ namespace Samurai.App.Demo
 		public void RepositionItem(GameObject[] moveSet)
 		{
 			
-			GameObject[] tmp = new GameObject[m_NumRepairWeapon];
+			GameObject[] weaponSlots = new GameObject[m_NumRepairWeapon];
 			GameObject moveSetParent = moveSet[(m_NumRepairWeapon -1)];
 
 			for(int i = 0;i < moveSet.Length;i++){
@@ -324,13 +324,13 @@ namespace Samurai.App.Demo
 			// 指定した数の親を作り その親にアイテムを配置
 			for (int i = 0; i < m_NumRepairWeapon; ++i) {
 				string weaponName = "weapon_" + (i+1); //0スタートではない
-				tmp[i] = moveSetParent.transform.FindChild(weaponName).gameObject;
+				weaponSlots[i] = moveSetParent.transform.FindChild(weaponName).gameObject;
 			}
 			
 			for (int i = 0; i < m_NumRepairWeapon; ++i) {
 				
 				//アイテムを親に移動
-				CSTransform.SetParentNoChangeLocalTransform(m_ThumbList[i].Object, tmp[i]);
+				CSTransform.SetParentNoChangeLocalTransform(m_ThumbList[i].Object, weaponSlots[i]);
 
 			}
 		}

@@ -3,7 +3,7 @@ using UnityEngine;
 using Samurai;
 
 /**
- * @file   Define.cs
+ * @file   Define.App.cs
  * @brief  ゲーム用の定義集
  */
 

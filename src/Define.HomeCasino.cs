@@ -2,7 +2,7 @@ using UnityEngine;
 using Samurai;
 
 /**
- * @file   Define.cs
+ * @file   Define.HomeCasino.cs
  * @brief  ゲーム用の定義集
  */
 

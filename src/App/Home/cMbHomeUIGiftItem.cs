@@ -234,16 +234,16 @@ namespace Samurai.App.Home {
         {
             CSTransform.SetSafeActive(m_DateObj, ! isSelectGacha) ;
             CSTransform.SetSafeActive(m_SelectGachaDateObj, isSelectGacha) ;
-            var text = (! isSelectGacha) ? m_Day : m_SelectGachaDay ;
+            var day_text = (! isSelectGacha) ? m_Day : m_SelectGachaDay ;
 
             CSTransform.SetSafeActive(m_SelectGachaTextObj, isSelectGacha) ;
             // HomeGiftDay takes month then day; HomeGiftTime takes hour then minute.
-            text.text = string.Format(Text.Get("HomeGiftDay"), t.Month, t.Day);
+            day_text.text = string.Format(Text.Get("HomeGiftDay"), t.Month, t.Day);
 
-            var text2 = (! isSelectGacha) ? m_Time : m_SelectGachaTime ;
+            var time_text = (! isSelectGacha) ? m_Time : m_SelectGachaTime ;
 
             CSTransform.SetSafeActive(m_SelectGachaTextObj, isSelectGacha) ;
-            text2.text = string.Format(Text.Get("HomeGiftTime"), t.Hour, t.Minute);
+            time_text.text = string.Format(Text.Get("HomeGiftTime"), t.Hour, t.Minute);
             }
 
         private void SetSummonButton(bool isSelectGacha)

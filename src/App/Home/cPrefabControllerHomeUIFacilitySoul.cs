@@ -242,18 +242,18 @@ namespace Samurai.App.Home
 
 		public override void Awake ()
 		{
-			cMbUIControlIndexer component = this.Object.GetComponent<cMbUIControlIndexer> ();
-			this.m_VGrid = component.getComponent<cMbUIVirtualGrid> ("Grid");
-			this.m_ScrollView = component.getGameObject ("ScrollView").GetComponent<UIScrollView> ();
-			this.m_MenuButton = component.getGameObject ("Menu").GetComponent<cMbUIControlButton> ();
-			this.m_BackButton = component.getGameObject ("Back").GetComponent<cMbUIControlButton> ();
-			this.m_SortButton = component.getGameObject ("Sort").GetComponent<cMbUIControlButton> ();
-			this.m_SortName = component.getGameObject ("Sort/Label").GetComponent<UILabel> ();
+			cMbUIControlIndexer indexer = this.Object.GetComponent<cMbUIControlIndexer> ();
+			this.m_VGrid = indexer.getComponent<cMbUIVirtualGrid> ("Grid");
+			this.m_ScrollView = indexer.getGameObject ("ScrollView").GetComponent<UIScrollView> ();
+			this.m_MenuButton = indexer.getGameObject ("Menu").GetComponent<cMbUIControlButton> ();
+			this.m_BackButton = indexer.getGameObject ("Back").GetComponent<cMbUIControlButton> ();
+			this.m_SortButton = indexer.getGameObject ("Sort").GetComponent<cMbUIControlButton> ();
+			this.m_SortName = indexer.getGameObject ("Sort/Label").GetComponent<UILabel> ();
 			this.m_SortName.text = Text.Get ("HomeInventrySort0");
 			this.m_Sort = 0;
-			this.m_NoItemObj = component.getGameObject ("NoItem");
-			this.m_NoItemText = component.getComponent<UILabel> ("NoItemText");
-			this.m_TopSoulCoin = component.getComponent<UILabel> ("TopSoulCoinValue");
+			this.m_NoItemObj = indexer.getGameObject ("NoItem");
+			this.m_NoItemText = indexer.getComponent<UILabel> ("NoItemText");
+			this.m_TopSoulCoin = indexer.getComponent<UILabel> ("TopSoulCoinValue");
 			this.m_SoulChangeSelected = new List<cSelectSoulChangeInfo> ();
 			this.applyTopText ();
 			this.ShowInit ();
@@ -297,23 +297,23 @@ namespace Samurai.App.Home
 		/// </summary>
 		public int sortCustomCategory (Transform a, Transform b)
 		{
-			int num1 = int.Parse (((Object)a).name);
-			int num2 = int.Parse (((Object)b).name);
-			return num1 - num2;
+			int indexA = int.Parse (((Object)a).name);
+			int indexB = int.Parse (((Object)b).name);
+			return indexA - indexB;
 		}
 
 		public int sortCustomRarity (Transform a, Transform b)
 		{
-			cItem item1 = this.m_Thumb[int.Parse (((Object)a).name)].Item;
-			cItem item2 = this.m_Thumb[int.Parse (((Object)b).name)].Item;
-			return (int)item2.Rare - (int)item1.Rare;
+			cItem itemA = this.m_Thumb[int.Parse (((Object)a).name)].Item;
+			cItem itemB = this.m_Thumb[int.Parse (((Object)b).name)].Item;
+			return (int)itemB.Rare - (int)itemA.Rare;
 		}
 
 		public int sortCustomPrice (Transform a, Transform b)
 		{
-			cItem item1 = this.m_Thumb[int.Parse (((Object)a).name)].Item;
-			cItem item2 = this.m_Thumb[int.Parse (((Object)b).name)].Item;
-			return item2.Price - item1.Price;
+			cItem itemA = this.m_Thumb[int.Parse (((Object)a).name)].Item;
+			cItem itemB = this.m_Thumb[int.Parse (((Object)b).name)].Item;
+			return itemB.Price - itemA.Price;
 		}
 
 		/// <summary>
@@ -686,15 +686,15 @@ namespace Samurai.App.Home
 
 			public override void Awake ()
 			{
-				cMbUIControlIndexer component = this.Object.GetComponent<cMbUIControlIndexer> ();
-				this.m_BtnSell = component.getComponent<cMbUIControlButton> ("BtnSell");
-				this.m_BtnExec = component.getComponent<cMbUIControlButton> ("BtnExec");
-				this.m_BtnClear = component.getComponent<cMbUIControlButton> ("BtnClear");
-				this.m_Main = component.getGameObject ("Main");
-				this.m_Sub = component.getGameObject ("Sub");
-				this.m_Price = component.getGameObject ("Price");
-				this.m_Money = component.getComponent<UILabel> ("Money");
-				this.m_Count = component.getComponent<UILabel> ("Count");
+				cMbUIControlIndexer indexer = this.Object.GetComponent<cMbUIControlIndexer> ();
+				this.m_BtnSell = indexer.getComponent<cMbUIControlButton> ("BtnSell");
+				this.m_BtnExec = indexer.getComponent<cMbUIControlButton> ("BtnExec");
+				this.m_BtnClear = indexer.getComponent<cMbUIControlButton> ("BtnClear");
+				this.m_Main = indexer.getGameObject ("Main");
+				this.m_Sub = indexer.getGameObject ("Sub");
+				this.m_Price = indexer.getGameObject ("Price");
+				this.m_Money = indexer.getComponent<UILabel> ("Money");
+				this.m_Count = indexer.getComponent<UILabel> ("Count");
 				CSTransform.SetSafeActive (this.m_Main, false);
 				CSTransform.SetSafeActive (this.m_Sub, false);
 				this.Money = 0;

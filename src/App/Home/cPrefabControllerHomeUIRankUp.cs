@@ -119,13 +119,13 @@ namespace Samurai.App.Home
 
         public override void Awake()
         {
-            cMbUIControlIndexer component = base.Object.GetComponent<cMbUIControlIndexer>();
-            this.m_Before = component.getComponent<UISprite>("RankBefore");
-            this.m_After = component.getComponent<UISprite>("RankAfter");
-            this.m_FigBlur = component.getComponent<UISprite>("CharaBlur");
-            this.m_Fig = component.getComponent<UISprite>("Chara");
-            this.m_FigBlack = component.getComponent<UISprite>("CharaBlack");
-            this.m_FigYellow = component.getComponent<UISprite>("CharaYellow");
+            cMbUIControlIndexer indexer = base.Object.GetComponent<cMbUIControlIndexer>();
+            this.m_Before = indexer.getComponent<UISprite>("RankBefore");
+            this.m_After = indexer.getComponent<UISprite>("RankAfter");
+            this.m_FigBlur = indexer.getComponent<UISprite>("CharaBlur");
+            this.m_Fig = indexer.getComponent<UISprite>("Chara");
+            this.m_FigBlack = indexer.getComponent<UISprite>("CharaBlack");
+            this.m_FigYellow = indexer.getComponent<UISprite>("CharaYellow");
             base.ShowInit();
         }
 
@@ -176,9 +176,9 @@ namespace Samurai.App.Home
         private void SetNumber()
         {
             int samuraiPartsLevel = this.m_Samurai.SamuraiPartsLevel;
-            int num2 = samuraiPartsLevel - 1;
+            int previousLevel = samuraiPartsLevel - 1;
             this.m_After.spriteName = "no_pp" + samuraiPartsLevel;
-            this.m_Before.spriteName = "no_p" + num2;
+            this.m_Before.spriteName = "no_p" + previousLevel;
             this.m_After.MakePixelPerfect();
             this.m_Before.MakePixelPerfect();
         }

@@ -1386,12 +1386,12 @@ namespace Samurai.App.Home
 			{
 				eKunoichi kunoichi = samurai.Data.QuestData.CollaboQuestKunoichi;
 				cKunoichi kunoichiData = ParamManager.Player.findKunoichi(kunoichi); // 解放条件はプレイヤーのくのいち
-				string param1 = kunoichiData == null ? string.Empty : kunoichiData.Name;
-				string param2 = Text.Get("KunoichiIntimacyLevel" + cSamuraiQuestData.CollaboQuestKunoichiLevel);
+				string kunoichiName = kunoichiData == null ? string.Empty : kunoichiData.Name;
+				string intimacyLevel = Text.Get("KunoichiIntimacyLevel" + cSamuraiQuestData.CollaboQuestKunoichiLevel);
 				show_btn = true;
 				is_open = false;
 				// With no matching kunoichi owned, no hint is built, so tapping shows nothing.
-				open_condition = kunoichiData == null ? null : string.Format(Text.Get("HomeGrowthDetail_CharaQuestOpen_Collabo"), param1, param2);
+				open_condition = kunoichiData == null ? null : string.Format(Text.Get("HomeGrowthDetail_CharaQuestOpen_Collabo"), kunoichiName, intimacyLevel);
 			}
 			// どちらか
 			else if ((specialquestcondition != null && specialquestcondition.checkPlayable(eQuestDifficulty.Normal)) ||

@@ -32,15 +32,15 @@ namespace Samurai.App.Home
 
         public override void Awake()
         {
-            Samurai.UI.cMbUIControlIndexer component = base.Object.GetComponent<Samurai.UI.cMbUIControlIndexer>();
-            this.m_Yes = component.getComponent<Samurai.UI.cMbUIControlButton>("Yes");
-            this.m_No = component.getComponent<Samurai.UI.cMbUIControlButton>("No");
-            this.m_Title = component.getComponent<UILabel>("Title");
-            this.m_Label = component.getComponent<UILabel>("Label");
-            this.m_PriceValue = component.getGameObject("Value").GetComponent<UILabel>();
-            this.m_Grid = component.getComponent<UIGrid>("Grid");
-            this.m_ScrollView = component.getComponent<UIScrollView>("ScrollView");
-            this.m_GridItem = component.getComponent<cMbHomeUIUnitSamuraiDisassemblyGridItem>("GridItem");
+            Samurai.UI.cMbUIControlIndexer indexer = base.Object.GetComponent<Samurai.UI.cMbUIControlIndexer>();
+            this.m_Yes = indexer.getComponent<Samurai.UI.cMbUIControlButton>("Yes");
+            this.m_No = indexer.getComponent<Samurai.UI.cMbUIControlButton>("No");
+            this.m_Title = indexer.getComponent<UILabel>("Title");
+            this.m_Label = indexer.getComponent<UILabel>("Label");
+            this.m_PriceValue = indexer.getGameObject("Value").GetComponent<UILabel>();
+            this.m_Grid = indexer.getComponent<UIGrid>("Grid");
+            this.m_ScrollView = indexer.getComponent<UIScrollView>("ScrollView");
+            this.m_GridItem = indexer.getComponent<cMbHomeUIUnitSamuraiDisassemblyGridItem>("GridItem");
             this.ShowInit();
         }
 
@@ -79,12 +79,12 @@ namespace Samurai.App.Home
                 // Each row is a clone of the template GridItem, which is activated here because
                 // the template itself stays as it is in the prefab.
                 this.m_GridItems.Add(UnityEngine.Object.Instantiate<cMbHomeUIUnitSamuraiDisassemblyGridItem>(this.m_GridItem));
-                cMbHomeUIUnitSamuraiDisassemblyGridItem obj2 = this.m_GridItems.Last<cMbHomeUIUnitSamuraiDisassemblyGridItem>();
-                CSTransform.SetSafeActive(obj2.gameObject, true);
-                obj2.Set(x.Name, (uint) x.Count);
-                CSTransform.SetParentAndResetTransform(obj2.gameObject, this.m_Grid.gameObject, true);
+                cMbHomeUIUnitSamuraiDisassemblyGridItem gridItem = this.m_GridItems.Last<cMbHomeUIUnitSamuraiDisassemblyGridItem>();
+                CSTransform.SetSafeActive(gridItem.gameObject, true);
+                gridItem.Set(x.Name, (uint) x.Count);
+                CSTransform.SetParentAndResetTransform(gridItem.gameObject, this.m_Grid.gameObject, true);
                 // Item icons load asynchronously, so rows can appear before their icons do.
-                cGameManager.StartCoroutine(obj2.SetItem(x, base.ParentScene));
+                cGameManager.StartCoroutine(gridItem.SetItem(x, base.ParentScene));
             });
             this.m_Grid.Reposition();
             // When the rows fit without vertical scrolling, the content is centred instead of

@@ -25,12 +25,12 @@ namespace Samurai.App.Home
 
         public override void Awake()
         {
-            Samurai.UI.cMbUIControlIndexer component = base.Object.GetComponent<Samurai.UI.cMbUIControlIndexer>();
-            this.m_Yes = component.getComponent<Samurai.UI.cMbUIControlButton>("Yes");
-            this.m_Grid = component.getComponent<UIGrid>("Grid");
-            this.m_ScrollView = component.getComponent<UIScrollView>("ScrollView");
-            this.m_GridItem = component.getComponent<cMbHomeUIUnitSamuraiDisassemblyGridItem>("GridItem");
-            this.m_PriceValue = component.getComponent<UILabel>("Value");
+            Samurai.UI.cMbUIControlIndexer indexer = base.Object.GetComponent<Samurai.UI.cMbUIControlIndexer>();
+            this.m_Yes = indexer.getComponent<Samurai.UI.cMbUIControlButton>("Yes");
+            this.m_Grid = indexer.getComponent<UIGrid>("Grid");
+            this.m_ScrollView = indexer.getComponent<UIScrollView>("ScrollView");
+            this.m_GridItem = indexer.getComponent<cMbHomeUIUnitSamuraiDisassemblyGridItem>("GridItem");
+            this.m_PriceValue = indexer.getComponent<UILabel>("Value");
             this.ShowInit();
         }
 

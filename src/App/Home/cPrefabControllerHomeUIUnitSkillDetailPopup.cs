@@ -28,12 +28,12 @@ namespace Samurai.App.Home
 
         public override void Awake()
         {
-            Samurai.UI.cMbUIControlIndexer component = base.Object.GetComponent<Samurai.UI.cMbUIControlIndexer>();
-            this.m_Name = component.getComponent<UILabel>("SkillName");
-            this.m_Info = component.getComponent<UILabel>("SkillInfo");
-            this.m_Arrow = component.getComponent<UISprite>("SkillArrow");
-            this.m_SkillParent = component.getGameObject("SkillParent");
-            this.m_Window = component.getComponent<UIWidget>("Window");
+            Samurai.UI.cMbUIControlIndexer indexer = base.Object.GetComponent<Samurai.UI.cMbUIControlIndexer>();
+            this.m_Name = indexer.getComponent<UILabel>("SkillName");
+            this.m_Info = indexer.getComponent<UILabel>("SkillInfo");
+            this.m_Arrow = indexer.getComponent<UISprite>("SkillArrow");
+            this.m_SkillParent = indexer.getGameObject("SkillParent");
+            this.m_Window = indexer.getComponent<UIWidget>("Window");
             this.ShowInit();
         }
 
@@ -90,16 +90,16 @@ namespace Samurai.App.Home
         /// </summary>
         public bool checkEnableOpen(int index)
         {
-            int num;
+            int canOpen;
             if (this.IsShow && (this.m_SkillIndex == index))
             {
-                num = 0;
+                canOpen = 0;
             }
             else
             {
-                num = 1;
+                canOpen = 1;
             }
-            return (num != 0);
+            return (canOpen != 0);
         }
 
         public override void OnDestroy()
@@ -166,10 +166,10 @@ namespace Samurai.App.Home
                     }
                     // This is the horizontal half-extent of the screen used for clamping. A window
                     // 400 wide keeps its centre within -368 to 368.
-                    float num = 568f;
-                    int num2 = this.m_Window.width / 2;
+                    float halfScreenWidth = 568f;
+                    int halfWindowWidth = this.m_Window.width / 2;
                     float x = position.x;
-                    position.x = Mathf.Clamp(position.x, -num + num2, num - num2);
+                    position.x = Mathf.Clamp(position.x, -halfScreenWidth + halfWindowWidth, halfScreenWidth - halfWindowWidth);
                     // The arrow shifts by however far the window was clamped, so it still points
                     // at the icon.
                     localPosition.x = x - position.x;

@@ -230,8 +230,8 @@ namespace Samurai.App.Home
 			CSTransform.SetLocalY(info.transform, FIRSTPOSITION_Y1);
 			CSTransform.SetSafeActive(info, false);
 			
-			int num = (int)m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
-			for (int i = 0; i < num; i++)
+			int materialCount = (int)m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
+			for (int i = 0; i < materialCount; i++)
 			{
 				m_MaterialThumb[i].SetHighLight(true);
 			}
@@ -245,16 +245,16 @@ namespace Samurai.App.Home
 		{
 			m_ItemThumb_L.RepositionStar();
 			m_ItemThumb_R.RepositionStar();
-			int num = 0;
+			int materialCount = 0;
 			cCompositeMaterials composit = m_Pharmacy.getMaterials((eMobileItem)(int)m_Item.ID);
 			for (int i = 0; i < MATERIALS_MAX; i++)
 			{
 				if ( composit.getItem(i) != 0 )
 				{
-					num++;
+					materialCount++;
 				}
 			}
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < materialCount; i++)
 			{
 				m_MaterialThumb[i].RepositionStar();
 			}
@@ -287,8 +287,8 @@ namespace Samurai.App.Home
 			
 			// 素材アイテム
 			cCompositeMaterials composit = m_Pharmacy.getMaterials((eMobileItem)(int)m_Item.ID);
-			int num = (int)m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
-			for ( int i = 0; i < num; i++ )
+			int materialCount = (int)m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
+			for ( int i = 0; i < materialCount; i++ )
 			{
 				cItem item = new cItem(eItemCategory.Material, (uint)(int)composit.getItem(i));
 				SetThumb(m_MaterialThumb[i], item, "mThumb"+(i+1), 0.8f);
@@ -454,8 +454,8 @@ namespace Samurai.App.Home
 			CSTransform.SetSafeActive(m_ExecButtonObj, false);
 			
 			// 素材アイテム
-			int num = (int)m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
-			for (int i = 0; i < num; i++)
+			int materialCount = (int)m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
+			for (int i = 0; i < materialCount; i++)
 			{
 				// The -1 guard keeps every material dimmed when no slot is selected.
 				if ( i == m_StageInfoSlot && m_StageInfoSlot != -1 )
@@ -488,8 +488,8 @@ namespace Samurai.App.Home
 			
 			CSTransform.SetSafeActive(m_ExecButtonObj, true);
 			
-			int num = (int)m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
-			for (int i = 0; i < num; i++)
+			int materialCount = (int)m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
+			for (int i = 0; i < materialCount; i++)
 			{
 				m_MaterialThumb[i].SetHighLight(true);
 			}
@@ -509,8 +509,8 @@ namespace Samurai.App.Home
 		{
 			CSTransform.SetSafeActive(m_Indexer.getGameObject("NoGetPlace"), false);
 			// 素材アイテム
-			int num = (int)m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
-			for (int i = 0; i < num; i++)
+			int materialCount = (int)m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
+			for (int i = 0; i < materialCount; i++)
 			{
 				// With m_StageInfoSlot at -1 every thumbnail is dimmed.
 				if ( i == m_StageInfoSlot )
@@ -668,8 +668,8 @@ namespace Samurai.App.Home
 		// アイテムアイコンを押したかどうか
 		public int PressMaterials()
 		{
-			int num = (int)m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
-			for (int i = 0; i < num; i++)
+			int materialCount = (int)m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
+			for (int i = 0; i < materialCount; i++)
 			{
 				// Pressing the already-selected slot returns -1, so the same stage list is not
 				// rebuilt.
@@ -703,8 +703,8 @@ namespace Samurai.App.Home
 		{
 			m_ItemThumb_L.releaseIcon();
 			m_ItemThumb_R.releaseIcon();
-			int num = (int)m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
-			for (int i = 0; i < num; i++)
+			int materialCount = (int)m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
+			for (int i = 0; i < materialCount; i++)
 			{
 				m_MaterialThumb[i].releaseIcon();
 			}

@@ -353,10 +353,10 @@ namespace Samurai.App.Home
         {
             // Only changes the sprite when the selected state flips, so the button is not restyled
             // every frame.
-            bool flag = m_SelectPage == m_Page;
-            if( m_IsSelected == flag ) return;
+            bool isSelected = m_SelectPage == m_Page;
+            if( m_IsSelected == isSelected ) return;
 
-            m_IsSelected = flag;
+            m_IsSelected = isSelected;
             if( m_IsSelected == true ){ m_Button.button.normalSprite = "page_control02";}
             else{ m_Button.button.normalSprite = "page_control01"; }
         }

@@ -392,15 +392,15 @@ namespace Samurai.App.Home.MyPageStore
 				return -1;
 			}
 			if(dat.ItemCategory==Samurai.App.Common.eItemCategory.Weapon){
-				int				num=0;
+				int				weaponCount=0;
 				var weapons=m_Player.WeaponList;
 				// Counts one per owned weapon whose ID matches.
 				foreach(var wp in weapons){
 					if((uint)wp.ID==dat.ItemID){
-						num++;
+						weaponCount++;
 					}
 				}
-				return num;
+				return weaponCount;
 			}
 			if(dat.ItemCategory==Samurai.App.Common.eItemCategory.MultiContinue){
 				return (int)m_Player.MultiPlayContinueItem;
@@ -432,7 +432,7 @@ namespace Samurai.App.Home.MyPageStore
 		{
 			// Adds Unit to the current count, e.g. 5 owned plus Unit 3 gives 8. Other
 			// uncategorised entries return getCount's value unchanged.
-			int				num		=getCount(idx);
+			int				afterCount		=getCount(idx);
 			if(idx==0){
 				return 0;
 			}
@@ -442,17 +442,17 @@ namespace Samurai.App.Home.MyPageStore
 			Samurai.App.Common.cShopItemData	dat=m_ItemData[idx];
 			if(dat.ItemCategory == Samurai.App.Common.eItemCategory.None){
 				if(isSamuraiSlotItem(idx)){
-					num+=(int)dat.Unit;
+					afterCount+=(int)dat.Unit;
 				}else if(isWeaponSlotItem(idx)){
-					num+=(int)dat.Unit;
+					afterCount+=(int)dat.Unit;
 				}else if(isItemSlotItem(idx)){
 					return 123; // スロット拡張の場合
 				}
 			}else{
-				num+=(int)dat.Unit;
+				afterCount+=(int)dat.Unit;
 			}
 
-			return num;
+			return afterCount;
 		}
 		public int getAfterCount(Samurai.App.Common.cShopItemData itm)
 		{

@@ -276,8 +276,8 @@ namespace Samurai.App.Home
 			get{
 				// Example: with a limit of 3 and a count of 1 this gives index 2; once the count
 				// reaches 3 the index stays at 3.
-				int num = (m_DrumUpCount >= DrumUpLimit) ? (int)DrumUpLimit : (int)m_DrumUpCount + 1;
-				return m_CostList[ num ];
+				int costIndex = (m_DrumUpCount >= DrumUpLimit) ? (int)DrumUpLimit : (int)m_DrumUpCount + 1;
+				return m_CostList[ costIndex ];
 			}
 		}
 
@@ -380,10 +380,10 @@ namespace Samurai.App.Home
 
 			// Each entry holds its index as a short, the slot count as a ushort, and the cost as
 			// an int; a wrong index is only logged.
-			int num = (int)reader.getInt();	// 上げのコスト. N+1個.
-			m_DrumUpSlot    = new byte[num];
-			m_CostList      = new int[num];
-			for( int i=0; i<num; ++i ){
+			int costCount = (int)reader.getInt();	// 上げのコスト. N+1個.
+			m_DrumUpSlot    = new byte[costCount];
+			m_CostList      = new int[costCount];
+			for( int i=0; i<costCount; ++i ){
 				// 番号が順番通りか確認する.
 				if( i != reader.getShort() ){ UnityEngine.Debug.Log( "BAD !!" ); }
 				m_DrumUpSlot[i]         = (byte)reader.getUShort();

@@ -226,11 +226,11 @@ namespace Samurai.App.Home
 		public void setStock( Samurai.Network.cItemStockParam[] item, string tm, Samurai.Network.cMarketItemsUpdateParam param ){
 
 			//全部入らんよ.
-			int num = item.Length;
+			int itemCount = item.Length;
 			// Items past StockMax are dropped; missing entries are cleared to null so old stock
 			// does not remain.
 			for( int i=0; i<StockMax; ++i ){
-				if( i < num ){
+				if( i < itemCount ){
 					//あれば書き換える.
 					m_ItemStockParam[ i ] = item[ i ];
 					m_ItemStock[ i ] = new Samurai.App.Common.cItem( (Samurai.App.Common.eItemCategory)(int)item[ i ].Category, (uint)item[ i ].ID, (int)item[ i ].Count );

@@ -125,13 +125,13 @@ namespace Samurai.App.Home
 
 		public int getMaterialsNum( Samurai.App.Common.eMobileItem id ){
 
-			int num = 0;
+			int materialCount = 0;
 			Samurai.App.Common.cCompositeMaterials materials = getMaterials( id );
 			// Counts the non-zero entries in a fixed set of four material slots.
 			for( int i=0; i<4; ++i ){
-				if( (int)materials.getItem( i ) != 0 ){ ++num; }
+				if( (int)materials.getItem( i ) != 0 ){ ++materialCount; }
 			}
-			return num;
+			return materialCount;
 		}
 
 		public override void load( cBinaryReader reader )

@@ -230,9 +230,9 @@ namespace Samurai.App.Home
             for (int i = 0; i < FilterMax; ++i)
             {
                 // Tab objects are named from 1, so index 0 maps to "Tab1" and index 4 to "Tab5".
-                int num = i + 1;
-                m_FilterButton[i] = indexer.getGameObject("Tab" + num).GetComponent<cMbUIControlButton>();
-                m_FilterButtonEffect[i] = indexer.getGameObject("Tab" + num).GetComponent<cMbUICommonTabEffect>();
+                int tabNo = i + 1;
+                m_FilterButton[i] = indexer.getGameObject("Tab" + tabNo).GetComponent<cMbUIControlButton>();
+                m_FilterButtonEffect[i] = indexer.getGameObject("Tab" + tabNo).GetComponent<cMbUICommonTabEffect>();
                 m_FilterButtonEffect[i].SetEnable(false);
             }
 

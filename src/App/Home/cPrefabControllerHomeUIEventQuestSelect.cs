@@ -591,11 +591,11 @@ namespace Samurai.App.Home
 				// Drag scrolling is enabled only when the rows are taller than the clip area; e.g.
 				// 8 rows of cellHeight 100 against a 600 high clip gives 800 > 600, so dragging is
 				// on.
-				bool flag = this.m_ScrollView.panel.baseClipRegion.w < this.m_Grid.GetChildList().Count * this.m_Grid.cellHeight;
+				bool canDrag = this.m_ScrollView.panel.baseClipRegion.w < this.m_Grid.GetChildList().Count * this.m_Grid.cellHeight;
 				foreach (Transform transform in this.m_Grid.GetChildList()) {
 					UIDragScrollView dsv = transform.GetComponentInChildren<UIDragScrollView>(true);
 					if (dsv != null) {
-						dsv.enabled = flag;
+						dsv.enabled = canDrag;
 					}
 				}
 			}

@@ -68,14 +68,14 @@ namespace Samurai.App.Home
 				}) ;
 
 			cCompositeMaterials mat = Pharmacy.getMaterials( (eMobileItem)m_Item.ID ) ;
-			bool flag = false ;
+			bool isShortage = false ;
 			// The Shortage mark is shown when the required materials fail check().
 			if( !mat.check() )
 			{
-				flag = true ;
+				isShortage = true ;
 			}
 
-			CSTransform.SetSafeActive( m_Indexer.getGameObject( "Shortage" ), flag );
+			CSTransform.SetSafeActive( m_Indexer.getGameObject( "Shortage" ), isShortage );
 
 			// The icon loads asynchronously, so it may appear after SetUp returns.
 			cGameManager.StartCoroutine( LoadIcon() );
@@ -118,13 +118,13 @@ namespace Samurai.App.Home
 				}) ;
 
 			cCompositeMaterials mat = Pharmacy.getMaterials( (eMobileItem)m_Item.ID ) ;
-			bool flag = false ;
+			bool isShortage = false ;
 			if( !mat.check() )
 			{
-				flag = true ;
+				isShortage = true ;
 			}
 
-			CSTransform.SetSafeActive( m_Indexer.getGameObject( "Shortage" ), flag );
+			CSTransform.SetSafeActive( m_Indexer.getGameObject( "Shortage" ), isShortage );
 		}
 
 		//==============================
@@ -155,16 +155,16 @@ namespace Samurai.App.Home
 		/// </summary>
 		public bool PressButton()
 		{
-			bool flag = false ;
+			bool isPressed = false ;
 			if( m_press || m_pressThumb )
 			{
-				flag = true ;
+				isPressed = true ;
 			}
 
 			m_press = false ;
 			m_pressThumb = false ;
 
-			return flag ;
+			return isPressed ;
 		}
 		
 

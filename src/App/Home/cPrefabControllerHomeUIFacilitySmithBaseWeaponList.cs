@@ -336,7 +336,7 @@ namespace Samurai.App.Home
 			for (int i = 0; i < m_ThumbListParam.Count; ++i)
 			{
                 EQUIP_COMM_API param = ((EQUIP_COMM_API)m_ThumbListParam[i]);
-				bool flag = true;
+				bool isSelectable = true;
 
 				switch(mode)
 				{
@@ -344,26 +344,26 @@ namespace Samurai.App.Home
 						// Upgrade base: broken weapons and materials cannot be picked.
 						if (param.Weapon.Break || param.Weapon.Data.IsMaterial)
 						{
-							flag = false;
+							isSelectable = false;
 						}
 						break;
 					case eSmithIconMode.StreMaterial:
 						// Upgrade material: equipped and favorite weapons cannot be picked.
 						if (param.Weapon.Equip || param.Weapon.Favo)
 						{
-							flag = false;
+							isSelectable = false;
 						}
 						break;
 					case eSmithIconMode.EvolBase:
 						// Evolve base: the weapon must have an evolution and must not be broken.
 						if (param.Weapon.Data.ProgressWeapon == eWeapon.None || param.Weapon.Break)
 						{
-							flag = false;
+							isSelectable = false;
 						}
 						break;
 				}
 
-				if (flag)
+				if (isSelectable)
 				{
                     param.ButtonMode = eBtnInputMode.Enable;
 				}

@@ -171,7 +171,7 @@ namespace Samurai.App.Home
 		/// </summary>
 		public void SetPossession(int index, bool enough)
 		{
-			int num = 0;
+			int possessionCount = 0;
 			//所持数の取得
 			cPlayer player =GameManager.ParamManager.Player;
 			cItemList playerItem = player.ItemList;
@@ -181,13 +181,13 @@ namespace Samurai.App.Home
 			// If the player holds none of the item, the count shown is 0.
 			if (item != null)
 			{
-				num = item.Count;
+				possessionCount = item.Count;
 			}
 
 			//不足しているときは不足用の書式
 			string format = enough ? "CommonPossessionFormatSimple" : "CommonPossessionFormatSimpleShortage";
 
-			m_PossessionNum[index].text = string.Format(Text.Get(format), num);
+			m_PossessionNum[index].text = string.Format(Text.Get(format), possessionCount);
 		}
 
 		/// <summary>

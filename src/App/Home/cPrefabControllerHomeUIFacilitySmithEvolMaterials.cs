@@ -311,19 +311,19 @@ namespace Samurai.App.Home
 		/// </summary>
 		public void SetPossession(int index, bool enough)
 		{
-			int num = 0;
+			int possessionCount = 0;
 			//所持数の取得
 			cPlayer player =GameManager.ParamManager.Player;
 			cItemList playerItem = player.ItemList;
 			cItem item = playerItem.find(eItemCategory.WeaponProgress, m_Material[index].ID);
 			if (item != null)
 			{
-				num = item.Count;
+				possessionCount = item.Count;
 			}
 
 			//不足しているときは不足用の書式
 			string format = enough ? "CommonPossessionFormatSimple" : "CommonPossessionFormatSimpleShortage";
-			m_PossessionNum[index].text = string.Format(Text.Get(format), num);
+			m_PossessionNum[index].text = string.Format(Text.Get(format), possessionCount);
 		}
 
 		/// <summary>

@@ -758,10 +758,10 @@ namespace Samurai.App.Home
 			/// </summary>
 			public bool BtnExec {
 				get {
-					bool flag = false;
+					bool isDialogOpen = false;
 					if (this.m_UIUnitList != null)
-						flag = this.m_UIUnitList.IsDialogPhase ();
-					return this.isPress (this.m_BtnExec) && !flag;
+						isDialogOpen = this.m_UIUnitList.IsDialogPhase ();
+					return this.isPress (this.m_BtnExec) && !isDialogOpen;
 				}
 			}
 

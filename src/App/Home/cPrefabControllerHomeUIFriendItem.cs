@@ -93,8 +93,8 @@ namespace Samurai.App.Home
             SearchUILabelAndSetText("Date", Text.Get("CommonUnknown"));
             GameObject badge = SearchObjectFromName("Badge");
             // The badge shows whenever this ID is already in the player's friend list.
-            bool flag = GameManager.ParamManager.Player.FriendList.checkFriend(info.ID);
-            CSTransform.SetSafeActive(badge, flag);
+            bool isFriend = GameManager.ParamManager.Player.FriendList.checkFriend(info.ID);
+            CSTransform.SetSafeActive(badge, isFriend);
         }
 
         /// <summary>

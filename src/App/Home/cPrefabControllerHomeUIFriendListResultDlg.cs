@@ -74,9 +74,9 @@ namespace Samurai.App.Home
 						{
 							// The player's friend count and slot count fill the two placeholders
 							// of the limit message.
-							int num = GameManager.ParamManager.Player.FriendList.Count;
+							int friendCount = GameManager.ParamManager.Player.FriendList.Count;
 							int friendSlotCount = GameManager.ParamManager.Player.FriendSlotCount;
-							mes = string.Format( Text.Get("FriendListSearchErrorOwnUpperLimit"), num, friendSlotCount );
+							mes = string.Format( Text.Get("FriendListSearchErrorOwnUpperLimit"), friendCount, friendSlotCount );
 						}
 					}
 					break;
@@ -96,9 +96,9 @@ namespace Samurai.App.Home
 					else if(rError == eRequestFriendError.OwnUpperLimit)
 					{
 						title = Text.Get("FriendListDlgTitleRequestError");
-						int num = GameManager.ParamManager.Player.FriendList.Count;
+						int friendCount = GameManager.ParamManager.Player.FriendList.Count;
 						int friendSlotCount = GameManager.ParamManager.Player.FriendSlotCount;
-						mes = string.Format( Text.Get("FriendListSearchErrorOwnUpperLimit"), num, friendSlotCount );
+						mes = string.Format( Text.Get("FriendListSearchErrorOwnUpperLimit"), friendCount, friendSlotCount );
 					}
 					break;
 				case eHomeFriendListResultDlgMode.NotFound:

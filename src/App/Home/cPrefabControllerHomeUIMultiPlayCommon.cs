@@ -131,8 +131,8 @@ namespace Samurai.App.Home {
 		}
 
 		private void SetContinueItem() {
-			int num = GameManager.ParamManager.Player.MultiPlayContinueItem;
-			m_ContinueItem.text = num.ToString();
+			int continueItemCount = GameManager.ParamManager.Player.MultiPlayContinueItem;
+			m_ContinueItem.text = continueItemCount.ToString();
 		}
 
 		public void ShowTitle() {

@@ -432,16 +432,16 @@ namespace Samurai.App.Home
         /// </summary>
         public static int calcTotalPower(cDeck deck)
         {
-            int num = 0;
+            int totalPower = 0;
             for (int i = 0; i < 6; i++)
             {
                 cSamurai samurai = deck.getSamurai(i);
                 if (samurai != null)
                 {
-                    num += samurai.TotalPower;
+                    totalPower += samurai.TotalPower;
                 }
             }
-            return num;
+            return totalPower;
         }
 
         /// <summary>

@@ -259,20 +259,20 @@ namespace Samurai.App.Home
         private string GetEffectText(int ID, bool is_Sub)
         {
             eRuneParamType type = eRuneParamType.HP_PLUS;
-            int num = 0;
+            int initValue = 0;
             if (is_Sub)
             {
                 cRuneSubEffectData data = ParamManager.getRuneSubEffectData(ID);
                 type = data.ParamID;
-                num = data.InitVal;
+                initValue = data.InitVal;
             }
             else
             {
                 cRuneEffectData data = ParamManager.getRuneEffectData(ID);
                 type = data.ParamID;
-                num = data.InitVal; 
+                initValue = data.InitVal; 
             }
-            return cRune.GetEffectTextByType(type, num);
+            return cRune.GetEffectTextByType(type, initValue);
         }
 
         /// <summary>

@@ -167,35 +167,35 @@ namespace Samurai.App.Home
 		}
 		public bool checkBathing()
 		{
-			bool flag = false;
+			bool isPressed = false;
 			// The first pressed cell wins; the target fields keep their old values when nothing is
 			// pressed.
 			foreach (cPrefabControllerHomeUISpaItemKunoichi kunoichi in m_CellItem)
 			{
 				if (kunoichi.isPressBathing())
 				{
-					flag = true;
+					isPressed = true;
 					m_TargetKunoichi = kunoichi.Kunoichi;
 					m_TargetKunoichiItem = kunoichi;
 					break;
 				}
 			}
-			return flag;
+			return isPressed;
 		}
 		public bool checkCancel()
 		{
-			bool flag = false;
+			bool isPressed = false;
 			foreach (cPrefabControllerHomeUISpaItemKunoichi kunoichi in m_CellItem)
 			{
 				if (kunoichi.isPressCancel())
 				{
-					flag = true;
+					isPressed = true;
 					m_TargetKunoichi = kunoichi.Kunoichi;
 					m_TargetKunoichiItem = kunoichi;
 					break;
 				}
 			}
-			return flag;
+			return isPressed;
 		}
 
 		public IEnumerator updateKunoichiList()

@@ -619,8 +619,8 @@ namespace Samurai.App.Home
             CSTransform.SetSafeActive(this.m_MaterialInfo, false);
 
             // 文字を緑に 
-            var num = cSynthUtil.getEquipMaterialsNum((eEquipItem)this.m_Item.ID);
-            for (var i = 0; i < num; i++)
+            var materialCount = cSynthUtil.getEquipMaterialsNum((eEquipItem)this.m_Item.ID);
+            for (var i = 0; i < materialCount; i++)
             {
                 this.m_MaterialThumb[i].SetHighLight(true);
             }
@@ -700,14 +700,14 @@ namespace Samurai.App.Home
         {
             cItem item = GameManager.ParamManager.Player.ItemList.find(this.m_Item.EquipItem.ID);
 
-            int num = 0;
+            int possessionCount = 0;
 
             if (item != null)
             {
-                num = item.Count;
+                possessionCount = item.Count;
             }
 
-            this.m_NumL.text = num.ToString();
+            this.m_NumL.text = possessionCount.ToString();
             // The denominator is always the fixed cap of 999, whatever the count actually held.
             this.m_NumMaxL.text = string.Format(Text.Get("CommonDenominator"), ITEM_MAX);
         }

@@ -139,10 +139,10 @@ namespace Samurai.App.Home {
 		/// Simple mode hides only the menu button; the exit button is left as it is.
 		/// </summary>
 		public void SetSimpleMode(bool isSimpleMode) {
-			var flag = !isSimpleMode;
+			var showMenu = !isSimpleMode;
 
 			if(m_MenuObj != null) {
-				CSTransform.SetSafeActive(m_MenuObj, flag);
+				CSTransform.SetSafeActive(m_MenuObj, showMenu);
 			}
 		}
 

@@ -1315,10 +1315,10 @@ namespace Samurai.App.Home
 		// 絲目タイプのボタンを表示更新
 		private void SelectTypeButton( eSelectType type, bool first = false ){
 			for( int i = 0; i < m_SelectTypeButton.Length; i++ ){
-				var flag = ( i == (int)type );
-				m_SelectTypeButton[ i ].m_Button				.GetComponent<UnityEngine.BoxCollider>().enabled = !flag;
-				CSTransform.SetSafeActive( m_SelectTypeButton[ i ].m_Select.gameObject, flag );
-				m_SelectTypeButton[ i ].m_Effect.SetEnable( flag );
+				var isSelected = ( i == (int)type );
+				m_SelectTypeButton[ i ].m_Button				.GetComponent<UnityEngine.BoxCollider>().enabled = !isSelected;
+				CSTransform.SetSafeActive( m_SelectTypeButton[ i ].m_Select.gameObject, isSelected );
+				m_SelectTypeButton[ i ].m_Effect.SetEnable( isSelected );
 			}
 			// m_ListItemParam is a reference to one of the two per-type lists, not a copy, so
 			// later sorts and rebuilds of that list show up through it.
@@ -1345,10 +1345,10 @@ namespace Samurai.App.Home
 		// サムライタイプのボタンを表示更新
 		private void SelectTypeButtonEnable( bool enable ){
 			for( int i = 0; i < m_SelectTypeButton.Length; i++ ){
-				var flag = ( i == (int)GameManager.ParamManager.UnitSelectType );
+				var isSelected = ( i == (int)GameManager.ParamManager.UnitSelectType );
 				// The tab that is already active never gets its collider enabled, so it cannot be
 				// pressed again; while a sell or dismantle mode is running both tabs are disabled.
-				m_SelectTypeButton[ i ].m_Button				.GetComponent<UnityEngine.BoxCollider>().enabled = enable && !flag;
+				m_SelectTypeButton[ i ].m_Button				.GetComponent<UnityEngine.BoxCollider>().enabled = enable && !isSelected;
 				m_SelectTypeButton[ i ].m_Sprite.color			= ( enable == false ? UnityEngine.Color.gray : UnityEngine.Color.white );
 				m_SelectTypeButton[ i ].m_Select.color          = ( enable == false ? UnityEngine.Color.gray : UnityEngine.Color.white );
 				m_SelectTypeButton[ i ].m_SelectLabel.color		= ( enable == false ? SelectLabelGrayColor : SelectLabelColor );

@@ -176,12 +176,12 @@ namespace Samurai.App.Home
         {
             get
             {
-                bool flag = false;
+                bool isDialogOpen = false;
                 if (this.m_UIUnitList != null)
                 {
-                    flag = this.m_UIUnitList.IsDialogPhase();
+                    isDialogOpen = this.m_UIUnitList.IsDialogPhase();
                 }
-                return (this.isPress(this.m_BtnExec) && !flag);
+                return (this.isPress(this.m_BtnExec) && !isDialogOpen);
             }
         }
 
@@ -197,12 +197,12 @@ namespace Samurai.App.Home
         {
             get
             {
-                bool flag = false;
+                bool isDialogOpen = false;
                 if (this.m_UIUnitList != null)
                 {
-                    flag = this.m_UIUnitList.IsDialogPhase();
+                    isDialogOpen = this.m_UIUnitList.IsDialogPhase();
                 }
-                return (this.isPress(this.m_BtnExec) && !flag);
+                return (this.isPress(this.m_BtnExec) && !isDialogOpen);
             }
         }
 

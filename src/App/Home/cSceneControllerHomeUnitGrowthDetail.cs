@@ -1217,13 +1217,13 @@ namespace Samurai.App.Home
 			GalnovoDemoDataPool.SamuraiPowerup_IsLevelMax = this.m_SynthUtil.checkUpgradeLimit( sav.BaseSamurai );
 			
 			// この時点で使用した素材を退避しておく
-			int num = 0;
+			int feedCount = 0;
 			// This count of filled feed slots is not used by anything that follows in this method.
 			for( int i=0; i<sav.FeedData.Count; i++ )
 			{
 				if( sav.FeedData[i] != null && sav.FeedData[i].ID != 0 )
 				{
-					num++;
+					feedCount++;
 				}
 			}
 			// The demo always receives exactly 10 material slots; FeedData entries beyond the

@@ -326,10 +326,10 @@ namespace Samurai.App.Home
 			{
 				m_Items[i] = reward.Items[i];
 				bool numeric = cItem.checkNumerical(m_Items[i].Category);
-				int width2 = numeric ? NUMERICAL_WIDTH : OTHERS_WIDTH;
+				int itemWidth = numeric ? NUMERICAL_WIDTH : OTHERS_WIDTH;
 				// The template sprite and count label are changed first, so each clone made after
 				// them inherits that item's width and text.
-				m_RewardSprite.width = width2;
+				m_RewardSprite.width = itemWidth;
 				int count = (m_Items[i].IsCountable) ? m_Items[i].Count : 1;
 				m_RewardCount.text = (numeric) ? count.ToString() : string.Format(format, count);
 
@@ -338,7 +338,7 @@ namespace Samurai.App.Home
 				m_RewardItems[i].transform.localPosition = new Vector3(left, 0, 0);
 				m_RewardItems[i].transform.localScale = Vector3.one;
 				// Clones are laid out from left to right with a 10-unit gap between them.
-				left += width2 + 10;
+				left += itemWidth + 10;
 			}
 			
 			// ドット.

@@ -159,8 +159,8 @@ namespace Samurai.App.Home
 		public void setTitle( eTitle tit = eTitle.None )
 		{
 			int index = ( int )tit;
-			string str1 = string.Empty;
-			string str2 = string.Empty;
+			string title1 = string.Empty;
+			string title2 = string.Empty;
 			// None, Max and any out-of-range value leave both titles empty.
 			if( index < ( int )eTitle.Max && index > ( int )eTitle.None )
 			{
@@ -171,11 +171,11 @@ namespace Samurai.App.Home
 					{ null, "HomeCommonNameMain1", "HomeCommonNameTown1", "HomeCommonNamePartyOrganization1" },
 					{ null, "HomeCommonNameMain2", "HomeCommonNameTown2", "HomeCommonNamePartyOrganization2" },
 				};
-				str1 = Text.Get( titlekeys[ 0, index ] );
-				str2 = Text.Get( titlekeys[ 1, index ] );
+				title1 = Text.Get( titlekeys[ 0, index ] );
+				title2 = Text.Get( titlekeys[ 1, index ] );
 				
 			}
-			setTitle( str1, str2 );
+			setTitle( title1, title2 );
 		}
 		
 		/** タイトルの設定 */

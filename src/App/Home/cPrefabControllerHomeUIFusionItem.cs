@@ -319,8 +319,8 @@ namespace Samurai.App.Home
             m_mbCommandList.SetParam(samurai, noUpdateIcon, false, false);
 
     		// アクションコマンドのみ変化したコマンドを残す
-    		int i2 = 0;
-    		// Command indices 2 to 6 map to the five COM_COUNT slots. i2 moves forward for every
+    		int slotIndex = 0;
+    		// Command indices 2 to 6 map to the five COM_COUNT slots. slotIndex moves forward for every
     		// non-zero action, so slots for changed actions are left as they were.
     		for (int i = 2; i < 7; i++)
     		{
@@ -331,12 +331,12 @@ namespace Samurai.App.Home
 
     				if (isLocal)
     				{
-    					this.m_SamuraiCommand[i2] = samurai.Command[i];
-    					++i2;
+    					this.m_SamuraiCommand[slotIndex] = samurai.Command[i];
+    					++slotIndex;
     				}
     				else
     				{
-    					++i2;
+    					++slotIndex;
     				}
     			}
     		}

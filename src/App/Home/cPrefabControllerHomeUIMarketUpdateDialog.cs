@@ -221,7 +221,7 @@ namespace Samurai.App.Home
         private void SetBody( Samurai.App.Common.eCurrency currency, int cost )
         {
             string body = string.Empty;
-            string body2 = string.Empty;
+            string notEnoughBody = string.Empty;
             switch ( currency ) {
                 case Common.eCurrency.PaidGem:
                     body = "HomeFacilityItemUpdateDialogBodyPaidGem";
@@ -244,12 +244,12 @@ namespace Samurai.App.Home
                     // The shortfall line is added only for SoulCoin and SkillCoin. These are the
                     // currencies whose update button is disabled rather than replaced by a buy
                     // button.
-                    body2 = ( this.GameManager.ParamManager.Player.SoulCoin < cost ) ? "HomeFacilityItemUpdateDialogBodyNotEnoughSoulCoin" : string.Empty;
+                    notEnoughBody = ( this.GameManager.ParamManager.Player.SoulCoin < cost ) ? "HomeFacilityItemUpdateDialogBodyNotEnoughSoulCoin" : string.Empty;
                     break;
 
                 case Common.eCurrency.SkillCoin:
                     body = "HomeFacilityItemUpdateDialogBodySkillCoin";
-                    body2 = ( this.GameManager.ParamManager.Player.SkillCoin < cost ) ? "HomeFacilityItemUpdateDialogBodyNotEnoughSkillCoin" : string.Empty;
+                    notEnoughBody = ( this.GameManager.ParamManager.Player.SkillCoin < cost ) ? "HomeFacilityItemUpdateDialogBodyNotEnoughSkillCoin" : string.Empty;
                     break;
 
                 default:
@@ -263,8 +263,8 @@ namespace Samurai.App.Home
             // the cost.
             this.m_Body.text = string.Format( Text.Get( body ), cost );
 
-            if ( string.IsNullOrEmpty( body2 ) == false ) {
-                this.m_Body.text += "\n" + Text.Get( body2 );
+            if ( string.IsNullOrEmpty( notEnoughBody ) == false ) {
+                this.m_Body.text += "\n" + Text.Get( notEnoughBody );
             }
         }
 

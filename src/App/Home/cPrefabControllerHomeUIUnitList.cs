@@ -370,15 +370,15 @@ namespace Samurai.App.Home
 			// A short release selects the unit; a long press is only used when no release was
 			// found, and opens the status detail instead. Both calls reset the button they hit, so
 			// the order matters.
-			int targetIdx1 = checkInputThumbs( false );
-			int targetIdx2 = checkInputThumbs( true );
+			int releaseIdx = checkInputThumbs( false );
+			int holdIdx = checkInputThumbs( true );
 			m_TargetIndex	   = -1;
 			bool isSelect = false;
-			if( targetIdx1 >= 0 ){
-				m_TargetIndex = targetIdx1;
+			if( releaseIdx >= 0 ){
+				m_TargetIndex = releaseIdx;
 				isSelect      = true;
-			}else if( targetIdx2 >= 0 ){
-				m_TargetIndex = targetIdx2;
+			}else if( holdIdx >= 0 ){
+				m_TargetIndex = holdIdx;
 				isSelect      = false;
 			}
 			

@@ -194,9 +194,9 @@ namespace Samurai.App.Home
 
         public override void Awake()
         {
-            cMbUIControlIndexer component = base.Object.GetComponent<cMbUIControlIndexer>();
-            this.m_Grid = component.getGameObject("Grid").GetComponent<UIGrid>();
-            this.m_ScrollView = component.getGameObject("ScrollView").GetComponent<UIScrollView>();
+            cMbUIControlIndexer indexer = base.Object.GetComponent<cMbUIControlIndexer>();
+            this.m_Grid = indexer.getGameObject("Grid").GetComponent<UIGrid>();
+            this.m_ScrollView = indexer.getGameObject("ScrollView").GetComponent<UIScrollView>();
             base.ShowInit();
         }
 

@@ -164,11 +164,11 @@ namespace Samurai.App.Home
 
         public override void Awake()
         {
-            cMbUIControlIndexer component = base.Object.GetComponent<cMbUIControlIndexer>();
-            this.m_CancelButton = component.getComponent<cMbUIControlButton>("Cancel");
-            this.m_NoGetParts = component.getGameObject("NoGetParts");
-            this.m_Grid = component.getComponent<UIGrid>("Grid");
-            this.m_Title = component.getComponent<UILabel>("Title");
+            cMbUIControlIndexer indexer = base.Object.GetComponent<cMbUIControlIndexer>();
+            this.m_CancelButton = indexer.getComponent<cMbUIControlButton>("Cancel");
+            this.m_NoGetParts = indexer.getGameObject("NoGetParts");
+            this.m_Grid = indexer.getComponent<UIGrid>("Grid");
+            this.m_Title = indexer.getComponent<UILabel>("Title");
             this.ShowInit();
         }
 

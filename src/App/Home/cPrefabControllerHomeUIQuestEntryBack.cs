@@ -14,8 +14,8 @@ namespace Samurai.App.Home
 
         public override void Awake()
         {
-            cMbUIControlIndexer component = base.Object.GetComponent<cMbUIControlIndexer>();
-            this.m_Number = component.getGameObject("Number").GetComponent<UISprite>();
+            cMbUIControlIndexer indexer = base.Object.GetComponent<cMbUIControlIndexer>();
+            this.m_Number = indexer.getGameObject("Number").GetComponent<UISprite>();
             base.ShowInit();
         }
 

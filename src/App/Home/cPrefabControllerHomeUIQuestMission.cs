@@ -188,25 +188,25 @@ namespace Samurai.App.Home
 
         public override void Awake()
         {
-            cMbUIControlIndexer component = base.Object.GetComponent<cMbUIControlIndexer>();
-            this.m_Grid = component.getGameObject("Grid").GetComponent<UIGrid>();
-            this.m_mbEnemyInfo = component.getComponent<cMbHomeUIQuestSelectEnemyInfo>("mbEnemyInfo");
-            this.m_Cleared.Icon = component.getGameObject("Icon0");
-            this.m_Cleared.Name = component.getGameObject("Name0").GetComponent<UILabel>();
-            this.m_Cleared.Text = component.getGameObject("Text0").GetComponent<UILabel>();
-            this.m_Cleared.Base = component.getGameObject("Item0");
+            cMbUIControlIndexer indexer = base.Object.GetComponent<cMbUIControlIndexer>();
+            this.m_Grid = indexer.getGameObject("Grid").GetComponent<UIGrid>();
+            this.m_mbEnemyInfo = indexer.getComponent<cMbHomeUIQuestSelectEnemyInfo>("mbEnemyInfo");
+            this.m_Cleared.Icon = indexer.getGameObject("Icon0");
+            this.m_Cleared.Name = indexer.getGameObject("Name0").GetComponent<UILabel>();
+            this.m_Cleared.Text = indexer.getGameObject("Text0").GetComponent<UILabel>();
+            this.m_Cleared.Base = indexer.getGameObject("Item0");
             // Prefab names are one-based for missions, so mission i uses Icon(i+1), Name(i+1) and
             // so on, while index 0 is the clear-reward row.
             for (int i = 0; i < this.MissionMax; i++)
             {
                 int j = i + 1;
-                this.m_Mission[i].Icon = component.getGameObject("Icon" + j);
-                this.m_Mission[i].Name = component.getGameObject("Name" + j).GetComponent<UILabel>();
-                this.m_Mission[i].Text = component.getGameObject("Text" + j).GetComponent<UILabel>();
-                this.m_Mission[i].Finish = component.getGameObject("Comp" + j).GetComponent<UISprite>();
-                this.m_Mission[i].Base = component.getGameObject("Item" + j);
+                this.m_Mission[i].Icon = indexer.getGameObject("Icon" + j);
+                this.m_Mission[i].Name = indexer.getGameObject("Name" + j).GetComponent<UILabel>();
+                this.m_Mission[i].Text = indexer.getGameObject("Text" + j).GetComponent<UILabel>();
+                this.m_Mission[i].Finish = indexer.getGameObject("Comp" + j).GetComponent<UISprite>();
+                this.m_Mission[i].Base = indexer.getGameObject("Item" + j);
             }
-            this.m_Button = component.getGameObject("Back").GetComponent<cMbUIControlButton>();
+            this.m_Button = indexer.getGameObject("Back").GetComponent<cMbUIControlButton>();
             base.ShowInit();
         }
 

@@ -45,20 +45,20 @@ namespace Samurai.App.Home
 
         public override void Awake()
         {
-            Samurai.UI.cMbUIControlIndexer component = base.Object.GetComponent<Samurai.UI.cMbUIControlIndexer>();
-            this.m_BtnSell = component.getComponent<Samurai.UI.cMbUIControlButton>("BtnSell");
-            this.m_BtnDisassembly = component.getComponent<Samurai.UI.cMbUIControlButton>("BtnDisassembly");
-            this.m_BtnExec = component.getComponent<Samurai.UI.cMbUIControlButton>("BtnExec");
-            this.m_BtnClear = component.getComponent<Samurai.UI.cMbUIControlButton>("BtnClear");
-            this.m_Main = component.getGameObject("Main");
-            this.m_Sub = component.getGameObject("Sub");
-            this.m_Disassembly = component.getGameObject("Disassembly");
-            this.m_Money = component.getComponent<UILabel>("Money");
-            this.m_Count = component.getComponent<UILabel>("Count");
-            this.m_CurrencyName = component.getComponent<UILabel>("CurrencyLabelName");
-            this.m_CurrencySprite = component.getComponent<UISprite>("CurrencySprite");
-            this.m_CurrencySpriteBg = component.getComponent<UISprite>("CurrencySpriteBg");
-            this.m_SpriteDisassembly = component.getComponent<UISprite>("SpriteDisassembly");
+            Samurai.UI.cMbUIControlIndexer indexer = base.Object.GetComponent<Samurai.UI.cMbUIControlIndexer>();
+            this.m_BtnSell = indexer.getComponent<Samurai.UI.cMbUIControlButton>("BtnSell");
+            this.m_BtnDisassembly = indexer.getComponent<Samurai.UI.cMbUIControlButton>("BtnDisassembly");
+            this.m_BtnExec = indexer.getComponent<Samurai.UI.cMbUIControlButton>("BtnExec");
+            this.m_BtnClear = indexer.getComponent<Samurai.UI.cMbUIControlButton>("BtnClear");
+            this.m_Main = indexer.getGameObject("Main");
+            this.m_Sub = indexer.getGameObject("Sub");
+            this.m_Disassembly = indexer.getGameObject("Disassembly");
+            this.m_Money = indexer.getComponent<UILabel>("Money");
+            this.m_Count = indexer.getComponent<UILabel>("Count");
+            this.m_CurrencyName = indexer.getComponent<UILabel>("CurrencyLabelName");
+            this.m_CurrencySprite = indexer.getComponent<UISprite>("CurrencySprite");
+            this.m_CurrencySpriteBg = indexer.getComponent<UISprite>("CurrencySpriteBg");
+            this.m_SpriteDisassembly = indexer.getComponent<UISprite>("SpriteDisassembly");
             // All three groups start hidden; SetSellMode decides which one is shown.
             CSTransform.SetSafeActive(this.m_Main, false);
             CSTransform.SetSafeActive(this.m_Sub, false);

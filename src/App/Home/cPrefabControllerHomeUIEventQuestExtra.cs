@@ -29,9 +29,9 @@ namespace Samurai.App.Home
         {
             // The indexer must have both "Event" and "Chara" entries, or the calls below throw on
             // null.
-            var list = Object.GetComponent<cMbUIControlIndexer>();
-            var eventObject = list.getGameObject("Event");
-            var charaObject = list.getGameObject("Chara");
+            var indexer = Object.GetComponent<cMbUIControlIndexer>();
+            var eventObject = indexer.getGameObject("Event");
+            var charaObject = indexer.getGameObject("Chara");
             // Only the object matching the type stays active, and this runs before ShowInit so
             // only enabled animations are collected.
             eventObject.SetActive(m_Type == Type.Event);

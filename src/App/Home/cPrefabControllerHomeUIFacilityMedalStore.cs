@@ -283,8 +283,8 @@ namespace Samurai.App.Home
 		/// <param name="isActive">If set to <c>true</c> is active.</param>
 		public void SetActiveBlockScrollView(bool isActive)
 		{
-			GameObject gameObject = m_Indexer.getGameObject("BlockScrollView");
-			gameObject.SetActive(isActive); 
+			GameObject blockScrollView = m_Indexer.getGameObject("BlockScrollView");
+			blockScrollView.SetActive(isActive); 
 		}
 
 		public IEnumerator ShowBanner(bool isInit = false)

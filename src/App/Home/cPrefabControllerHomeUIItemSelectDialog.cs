@@ -433,32 +433,32 @@ namespace Samurai.App.Home
         {
             // Each list thumb shows its slot number (slot index + 1) and count when picked, or 0
             // when not. Items are matched by Serial.
-            foreach (var a in m_UIListItems)
+            foreach (var listItem in m_UIListItems)
             {
-                var b = m_MobileItemList.getItems();
-                uint c = a.Item.Serial;
+                var slotItems = m_MobileItemList.getItems();
+                uint serial = listItem.Item.Serial;
 
                 bool isBoostItem = false;
-                bool result = false;
-                for (int d = 0; d < b.Length; d++)
+                bool isPicked = false;
+                for (int d = 0; d < slotItems.Length; d++)
                 {
-					if (b[d] == null)
+					if (slotItems[d] == null)
 					{
 						continue;
 					}
 					
-                    uint f = b[d].Serial;
-                    if (c == f)
+                    uint slotSerial = slotItems[d].Serial;
+                    if (serial == slotSerial)
                     {
-                        a.checkMobileItem(d + 1, (int)b[d].Count);
-                        result = true;
+                        listItem.checkMobileItem(d + 1, (int)slotItems[d].Count);
+                        isPicked = true;
                         break;
                     }
                 }
                 
-                if (!result)
+                if (!isPicked)
                 {
-                    a.checkMobileItem(0, 0);
+                    listItem.checkMobileItem(0, 0);
                 }
 
 				// Under five picks, picked thumbs are grayed and the rest stay enabled. At five,
@@ -466,29 +466,29 @@ namespace Samurai.App.Home
 				if (m_SelectSlot < 5)
 				{
 					// ダイアログ開いた初期時トグルボタンの色
-					if(result == true)
+					if(isPicked == true)
 					{
-						a.setButtonMode(eBtnInputMode.Grayout);
+						listItem.setButtonMode(eBtnInputMode.Grayout);
 					}
 					else if (isBoostItem)
 					{
-						a.setButtonMode(eBtnInputMode.TapDisable);
+						listItem.setButtonMode(eBtnInputMode.TapDisable);
 					}
 					else
 					{
-						a.setButtonMode(eBtnInputMode.Enable);
+						listItem.setButtonMode(eBtnInputMode.Enable);
 					}
 				}
 				else
 				{
 					// 選択限界値までいったときのそれ以外のボタン色
-					if (result)
+					if (isPicked)
 					{
-						a.setButtonMode(eBtnInputMode.Enable);
+						listItem.setButtonMode(eBtnInputMode.Enable);
 					}
 					else
 					{
-						a.setButtonMode(eBtnInputMode.TapDisable);
+						listItem.setButtonMode(eBtnInputMode.TapDisable);
 					}
 				}
 				m_ClearButton.Mode = (m_SelectSlot != 0) ? eBtnInputMode.Enable : eBtnInputMode.TapDisable;

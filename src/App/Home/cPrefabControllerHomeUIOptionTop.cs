@@ -76,10 +76,10 @@ namespace Samurai.App.Home
             // reports Hide.
             CSTransform.SetSafeActive(this.m_Buttons[0x12].transform.parent.gameObject, this.fggid.Status() != FgGIDStatus.Hide);
             CSTransform.SetSafeActive(this.m_Buttons[5].transform.parent.gameObject, true);
-            GameObject gameObject = this.m_Indexer.getGameObject("DebugObject");
-            if (gameObject != null)
+            GameObject debugObject = this.m_Indexer.getGameObject("DebugObject");
+            if (debugObject != null)
             {
-                UnityEngine.Object.Destroy(gameObject);
+                UnityEngine.Object.Destroy(debugObject);
             }
             base.ShowInit();
             this.UpdateFriendCount();

@@ -586,16 +586,16 @@ namespace Samurai.App.Home
             for (int j = 0; j < this.m_PM.DeckMax; j++)
             {
                 string name = $"Page{j + 1:D2}";
-                UISprite component = this.m_indexer.getComponent<UISprite>(name);
-                if (component != null)
+                UISprite pageSprite = this.m_indexer.getComponent<UISprite>(name);
+                if (pageSprite != null)
                 {
                     if (this.m_CurrentParty == j)
                     {
-                        component.spriteName = "page_control02";
+                        pageSprite.spriteName = "page_control02";
                     }
                     else
                     {
-                        component.spriteName = "page_control01";
+                        pageSprite.spriteName = "page_control01";
                     }
                 }
             }

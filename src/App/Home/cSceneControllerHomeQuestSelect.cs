@@ -774,9 +774,9 @@ namespace Samurai.App.Home {
 		}
 
 		private void gotoStory() {
-			string	prm1 = "Story=" + m_LocalData.Story.ToString();
-			string	prm2 = "Difficulty=" + ( (int)m_LocalData.Difficulty ).ToString();
-			SceneManager.NextScene( "HomeScenarioSelect", new string[]{ prm1, prm2 } );
+			string	storyParam = "Story=" + m_LocalData.Story.ToString();
+			string	difficultyParam = "Difficulty=" + ( (int)m_LocalData.Difficulty ).ToString();
+			SceneManager.NextScene( "HomeScenarioSelect", new string[]{ storyParam, difficultyParam } );
 		}
 
 		private void gotoPartyEdit() {

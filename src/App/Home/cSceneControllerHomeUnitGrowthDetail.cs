@@ -1246,8 +1246,8 @@ namespace Samurai.App.Home
 			sav.ClearMaterials();
 			
 			// シーン遷移
-			string w1 = "Compose_unit";
-			string w2 = "Compose_unit01";
+			string demoScene = "Compose_unit";
+			string demoCut = "Compose_unit01";
 			string next = "HomeUnitGrowthDetail";
 			if( sav.BaseSamurai != null )
 			{
@@ -1276,7 +1276,7 @@ namespace Samurai.App.Home
 			
 			// The demo scenes are followed by this same scene, which reads PhaseRequest and
 			// TargetSamurai back in executePhaseInit.
-			SceneManager.NextDemoScene( w1, w2, next );
+			SceneManager.NextDemoScene( demoScene, demoCut, next );
 		}
 	}
 }

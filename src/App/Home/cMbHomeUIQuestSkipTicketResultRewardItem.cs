@@ -171,9 +171,9 @@ namespace Samurai.App.Home {
 			m_Time += Time.deltaTime;
 			bool isplaying = false;
 			for (int i = 0; i < m_ChildList.Count; i++) {
-				GameObject obj = m_ChildList[i];
+				GameObject child = m_ChildList[i];
 				// Shown items are skipped. Playback ends only once no item is left hidden.
-				if(obj.activeSelf){
+				if(child.activeSelf){
 					continue;
 				}
 				float intervalTime = m_Skip ? m_SkipIntervalTime : m_IntervalTime;

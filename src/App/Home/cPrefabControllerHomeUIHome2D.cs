@@ -176,8 +176,8 @@ namespace Samurai.App.Home {
 		{
 			if (count == 0)
 			{
-				var obj = m_Indexer.getGameObject(objStr + "Fram");
-				CSTransform.SetSafeActive(obj, false);
+				var frame = m_Indexer.getGameObject(objStr + "Fram");
+				CSTransform.SetSafeActive(frame, false);
 				return;
 			}
 

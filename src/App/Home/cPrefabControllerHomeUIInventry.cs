@@ -451,9 +451,9 @@ namespace Samurai.App.Home {
 			// フィルタボタンを取得
 			for (int index = 0; index < FilterMax; ++index) {
 				var i = index + 1;
-				var obj = indexer.getGameObject("Filter" + i);
-				this.m_FilterButton[index] = obj.GetComponent<cMbUIControlButton>();
-				this.m_FilterButtonEffect[index] = obj.GetComponent<cMbUICommonTabEffect>();
+				var filter = indexer.getGameObject("Filter" + i);
+				this.m_FilterButton[index] = filter.GetComponent<cMbUIControlButton>();
+				this.m_FilterButtonEffect[index] = filter.GetComponent<cMbUICommonTabEffect>();
 				// タブの選択表示をオフ
 				this.m_FilterButtonEffect[index].SetEnable(false);
 			}

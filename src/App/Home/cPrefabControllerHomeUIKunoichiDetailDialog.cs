@@ -122,8 +122,8 @@ namespace Samurai.App.Home
 
 			// Close button is found as an object and then fetched with a safe lookup, while the
 			// back button is fetched as a component directly.
-			GameObject obj = m_Indexer.getGameObject("CloseButton");
-			m_CloseButton	= CSTransform.GetSafeComponent<Samurai.UI.cMbUIControlButton>(obj);
+			GameObject closeButtonObj = m_Indexer.getGameObject("CloseButton");
+			m_CloseButton	= CSTransform.GetSafeComponent<Samurai.UI.cMbUIControlButton>(closeButtonObj);
 
 			m_BackButon = m_Indexer.getComponent<Samurai.UI.cMbUIControlButton>("BackButton");
 

@@ -762,13 +762,13 @@ namespace Samurai.App.Home
 				val.SortType = m_SortManager.SortType;
 			}
 			
-			GameObject obj = m_indexer.getGameObject("SortLabel");
-			if( obj == null )
+			GameObject sortLabel = m_indexer.getGameObject("SortLabel");
+			if( sortLabel == null )
 			{
 				return;
 			}
 			
-			obj.GetComponent<UILabel>().text = m_SortManager.SortText;
+			sortLabel.GetComponent<UILabel>().text = m_SortManager.SortText;
 			
 			// Re-sorting moves entries between grid positions, so the grid is refreshed and the
 			// scroll goes back to the top.

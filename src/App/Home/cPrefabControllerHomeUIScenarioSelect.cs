@@ -189,13 +189,13 @@ public class cPrefabControllerHomeUIScenarioSelect : aPrefabController {
 		//
 		int i = 0;
 		while (true) {
-			GameObject obj = ui.getGameObject("Point" + (i + 1));
-			if (obj == null) {
+			GameObject point = ui.getGameObject("Point" + (i + 1));
+			if (point == null) {
 				break;
 			}
-			CSTransform.SetSafeActive(obj, false);
+			CSTransform.SetSafeActive(point, false);
 			if (i < m_Point.Length) {
-				m_Point[i] = obj;
+				m_Point[i] = point;
 			}
 			i++;
 		}

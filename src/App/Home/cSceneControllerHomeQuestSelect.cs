@@ -976,11 +976,11 @@ namespace Samurai.App.Home {
 			// The light is created only once per Detail3D root, so m_Env is set only on that first
 			// call and the rim and outline settings in LoadKunoichi rely on it.
 			if( tr == null ) {
-				GameObject obj = new GameObject( "light" );
-				Light light = obj.AddComponent< Light >();
+				GameObject lightObject = new GameObject( "light" );
+				Light light = lightObject.AddComponent< Light >();
 
-				obj.name = "light";
-				CSTransform.SetParentNoChangeLocalTransform( obj, root, true );
+				lightObject.name = "light";
+				CSTransform.SetParentNoChangeLocalTransform( lightObject, root, true );
 				light.type = LightType.Directional;
 				// The light's culling mask is the Detail3D layer only, so it lights the actor
 				// without touching the UI layers.

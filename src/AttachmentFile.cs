@@ -20,7 +20,7 @@ public class AttachmentFile
     public void LoadFile(string filePath) {
         FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
         this.ByteArray = new byte[fileStream.Length];
-        fileStream.Read(this.ByteArray, 0, (int)this.ByteArray.Length);
+        fileStream.Read(this.ByteArray, 0, this.ByteArray.Length);
         fileStream.Close();
     }
 }

@@ -435,7 +435,7 @@ public class TapRecorder : MonoBehaviour
 			if (tapRecord == null) {
 				try {
 					// An empty queue throws here, and that ends the replay loop.
-					tapRecord = (TapRecord)tapRecordsQueue.Dequeue();
+					tapRecord = tapRecordsQueue.Dequeue();
 				} catch (InvalidOperationException) {
 					break;
 				}

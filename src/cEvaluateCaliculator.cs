@@ -313,7 +313,7 @@ namespace Samurai
 			byte result;
 			// Maps '+' to Code_Plus, '-' to Code_Minus and any other character to Code_None.
 			// prev_code is ignored, and reverse is always false.
-			result = (byte)((c_code[0] != c) ? ((c_code[1] != c) ? Code_None : Code_Minus) : Code_Plus);
+			result = (c_code[0] != c) ? ((c_code[1] != c) ? Code_None : Code_Minus) : Code_Plus;
 			reverse = false;
 			return result;
 		}

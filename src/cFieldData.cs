@@ -508,13 +508,13 @@ public class cFieldData
 				}
 				else if( obj1>=(int)eFieldObject.TreasureB1 && obj1<=(int)eFieldObject.TreasureB4 ){
 					//-------------------
-					int uniqueID=(int)obj1-(int)eFieldObject.TreasureB1+(int)0;
+					int uniqueID=(int)obj1-(int)eFieldObject.TreasureB1+0;
 					sReward item=m_UniqueTreasureList[type].Get( uniqueID );
 					cChest chest=new cChest();
 					chest.setPosition((byte)j,(byte)i);
 					chest.set(
-						(eItemCategory)item.Category,
-						(uint)item.ID,
+						item.Category,
+						item.ID,
 						item.Count,
 						true
 					);
@@ -625,8 +625,8 @@ public class cFieldData
 			int value=list[i]%RewardCount;
 			sReward reward=TreasureList.Get(value);
 			m_TreasureChestList[i].set(
-				(eItemCategory)reward.Category,
-				(uint)reward.ID,
+				reward.Category,
+				reward.ID,
 				reward.Count,
 				reward.Rare
 			);
@@ -645,8 +645,8 @@ public class cFieldData
 			int value=list[i]%RewardCount;
 			sReward reward=LockedTreasureList.Get(value);
 			m_LockedTreasureChestList[i].set(
-				(eItemCategory)reward.Category,
-				(uint)reward.ID,
+				reward.Category,
+				reward.ID,
 				reward.Count,
 				reward.Rare
 			);
@@ -697,8 +697,8 @@ public class cFieldData
 			int value=list[i];
 			sReward reward=m_MoneyList.Get(value);
 			m_MoneyChestList[i].set(
-				(eItemCategory)reward.Category,
-				(uint)reward.ID,
+				reward.Category,
+				reward.ID,
 				reward.Count,
 				value>=6
 			);
@@ -2059,7 +2059,7 @@ public class cFieldData
 				continue;
 			}
 			// A friend samurai is stored with serial 0; on restore, 0 means the friend samurai.
-			localsaveData.SamuraiSerial[i] =(uint)(hero.Friend?0:hero.Serial);
+			localsaveData.SamuraiSerial[i] =hero.Friend?0:hero.Serial;
 			localsaveData.SamuraiHP[i]=hero.HP;
 			localsaveData.SamuraiMP[i]=hero.MP;
 			//------------------------------------------------------

@@ -29,7 +29,7 @@ public class cTestMbUIComponent : MonoBehaviour
 					listitem.ChangeNum(50+ index * 3);
 				};
 				
-				item.OnChangeParam = (cMbUIVirtualGridItem.CallBackOnChange)onchange;
+				item.OnChangeParam = onchange;
 				item.OnClear = (cMbUIVirtualGridItem.CallBackOnClear)listitem.OnClear;
 				
 				m_Grid.AddItem(item);

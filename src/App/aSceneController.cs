@@ -217,7 +217,7 @@ namespace Samurai.App
             // Awake Wait
             for( int i = 0; i < this.m_arrPrefab.Count; ++i )
             {
-                aPrefabController prefab = (aPrefabController)this.m_arrPrefab[i];
+                aPrefabController prefab = this.m_arrPrefab[i];
                 while( !prefab.AwakeEnd ){
                     yield return null;
                 }
@@ -273,7 +273,7 @@ namespace Samurai.App
 			
             for( int i = 0; i < this.m_arrPrefab.Count; ++i )
             {
-                aPrefabController prefab = (aPrefabController)this.m_arrPrefab[i];
+                aPrefabController prefab = this.m_arrPrefab[i];
 				if( !prefab.AwakeEnd ){
 					continue;
 				}

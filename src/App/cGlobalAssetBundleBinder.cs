@@ -557,7 +557,7 @@ namespace Samurai.App {
             int thumbFrac=data.ThumbFrac;
             // When ThumbFrac is positive, that many IDs share a page; for example, with ThumbFrac
             // 20, ID 45 maps to page 2. Zero or a negative value gives one page per ID.
-            int page=(thumbFrac>0 ? data.IDtoIntThumb/(int)thumbFrac : data.IDtoIntThumb);
+            int page=(thumbFrac>0 ? data.IDtoIntThumb/thumbFrac : data.IDtoIntThumb);
             return m_ItemThumb[data.category][page]!=null;
         }
         /// <summary>
@@ -568,7 +568,7 @@ namespace Samurai.App {
             if(HighSpecMode){
                 if(!hasItemThumb(data)){
                     int thumbFrac=data.ThumbFrac;
-                    int page=(thumbFrac>0 ? data.IDtoIntThumb/(int)thumbFrac : data.IDtoIntThumb);
+                    int page=(thumbFrac>0 ? data.IDtoIntThumb/thumbFrac : data.IDtoIntThumb);
                     string dir=Path.GetDirectoryName(data.GetThumbAtlasPath());
                     bool load=false;
                     m_ItemThumb[data.category][page]=ResourceManager.MakeBinder(delegate(cAssetBundleBinder abb){
@@ -609,7 +609,7 @@ namespace Samurai.App {
                 m_Item[data.category]=new cAssetBundleBinder[data.IDMax];
             }
             int atlasFrac=data.AtlasFrac;
-            int page=(atlasFrac>0 ? data.IDtoInt/(int)atlasFrac : data.IDtoInt);
+            int page=(atlasFrac>0 ? data.IDtoInt/atlasFrac : data.IDtoInt);
             return m_Item[data.category][page]!=null;
         }
         public IEnumerator loadItem(iItemData data)
@@ -617,7 +617,7 @@ namespace Samurai.App {
             if(HighSpecMode){
                 if(!hasItem(data)){
                     int atlasFrac=data.AtlasFrac;
-                    int page=(atlasFrac>0 ? data.IDtoInt/(int)atlasFrac : data.IDtoInt);
+                    int page=(atlasFrac>0 ? data.IDtoInt/atlasFrac : data.IDtoInt);
                     string dir=Path.GetDirectoryName(data.GetAtlasPath());
                     bool load=false;
                     m_Item[data.category][page]=ResourceManager.MakeBinder(delegate(cAssetBundleBinder abb){

@@ -469,7 +469,7 @@ namespace Samurai.App
 			if(m_isNegaPosi != m_isPreNegaPosi){
 				// This overrides any fade mode chosen above, and alpha jumps straight to its
 				// target so no fade runs in the inverted shader.
-				m_ShaderMode = (eShaderMode)(m_isNegaPosi?eShaderMode.NegaPosi:eShaderMode.Default);
+				m_ShaderMode = m_isNegaPosi?eShaderMode.NegaPosi:eShaderMode.Default;
 				m_isUpdateShader = true;
 				m_alpha = m_alpha_target;
 			}

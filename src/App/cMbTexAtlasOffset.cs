@@ -95,7 +95,7 @@ namespace Samurai.App
 				m_ScaleInside_Y = 1.0f / (float)m_Partition_Y ;
 				// Row index. With a square grid, e.g. 4x4 and ID 6, this gives 2*4 + 1 = 9, which
 				// wraps to row 1. Other grids can give other rows.
-				m_Tex_ID_y      = (float)( ( m_Tex_ID % m_Partition_Y) * m_Partition_Y + (int)( m_Tex_ID / m_Partition_X ) );
+				m_Tex_ID_y      = (float)( ( m_Tex_ID % m_Partition_Y) * m_Partition_Y + ( m_Tex_ID / m_Partition_X ) );
 				m_division.y    = m_Tex_ID_y / (float)m_Partition_Y;
 				m_offset_Y_ID   = m_Tex_ID_y - (float)m_Partition_Y * Mathf.Floor( m_division.y );
 				// UV origin is bottom-left, so row 0 maps to the top strip: 1 - (row+1)/rows.
@@ -139,7 +139,7 @@ namespace Samurai.App
 				m_offset_pos_X = m_offset_X_ID * m_ScaleInside_X;
 
 				m_ScaleInside_Y = 1.0f / (float)m_Partition_Y ;
-				m_Tex_ID_y      = (float)( ( m_Tex_ID % m_Partition_Y) * m_Partition_Y + (int)( m_Tex_ID / m_Partition_X ) );
+				m_Tex_ID_y      = (float)( ( m_Tex_ID % m_Partition_Y) * m_Partition_Y + ( m_Tex_ID / m_Partition_X ) );
 				m_division.y    = m_Tex_ID_y / (float)m_Partition_Y;
 				m_offset_Y_ID   = m_Tex_ID_y - (float)m_Partition_Y * Mathf.Floor( m_division.y );
 				m_offset_pos_Y  = ( 1.0f - ( m_offset_Y_ID * m_ScaleInside_Y + m_ScaleInside_Y ) );
@@ -169,7 +169,7 @@ namespace Samurai.App
 				m_Alpha_offset_pos_X = m_Alpha_offset_X_ID * m_Alpha_ScaleInside_X;
 
 				m_Alpha_ScaleInside_Y  = 1.0f / (float)m_Alpha_Partition_Y ;
-				m_Alpha_Tex_ID_y       = (float)( ( m_Alpha_Tex_ID % m_Alpha_Partition_Y) * m_Alpha_Partition_Y + (int)( m_Alpha_Tex_ID / m_Alpha_Partition_X ) );
+				m_Alpha_Tex_ID_y       = (float)( ( m_Alpha_Tex_ID % m_Alpha_Partition_Y) * m_Alpha_Partition_Y + ( m_Alpha_Tex_ID / m_Alpha_Partition_X ) );
 				m_Alpha_division.y     = m_Alpha_Tex_ID_y / (float)m_Alpha_Partition_Y;
 				m_Alpha_offset_Y_ID    = m_Alpha_Tex_ID_y - (float)m_Alpha_Partition_Y * Mathf.Floor( m_Alpha_division.y );
 				m_Alpha_offset_pos_Y   = ( 1.0f - ( m_Alpha_offset_Y_ID * m_Alpha_ScaleInside_Y + m_Alpha_ScaleInside_Y ) );

@@ -101,7 +101,7 @@ namespace Samurai.App
 
 				// スキル経験値
 				// 特殊スキルを除外
-				for(int i=(int)App.Common.cSamurai.eSamuraiCommand.NormalAttack; i<(int)App.Common.cSamurai.SAMURAI_COMMAND_MAX; ++i){
+				for(int i=(int)App.Common.cSamurai.eSamuraiCommand.NormalAttack; i<App.Common.cSamurai.SAMURAI_COMMAND_MAX; ++i){
 					// Skills absent from the data or not currently held get no experience. The
 					// special skill is always excluded.
 					App.Common.cCommandActionData commandActionData = m_manager.getCommandActionData(mySamuraiData.getCommandAction(i));
@@ -123,7 +123,7 @@ namespace Samurai.App
 
 					// When the feed is a feed-only type, only skills up to Command0 are compared.
 					// Otherwise all skill slots are compared.
-					int count = (int)App.Common.cSamurai.SAMURAI_COMMAND_MAX;
+					int count = App.Common.cSamurai.SAMURAI_COMMAND_MAX;
 					if(feedSamurai.Data.FeedType != App.Common.eFeedType.None){
 						// 片方でも養分用の侍か？
 						count = (int)App.Common.cSamurai.eSamuraiCommand.Wish + 1;
@@ -361,7 +361,7 @@ namespace Samurai.App
 			afterData = new App.Common.cSamurai(mySamurai, false, false);
 
 			int add_exp = 0;
-			int[] add_command_exp = new int[(int)App.Common.cSamurai.SAMURAI_COMMAND_MAX];
+			int[] add_command_exp = new int[App.Common.cSamurai.SAMURAI_COMMAND_MAX];
 			App.Common.cSamuraiAdditiveParam add_additiveparam = new App.Common.cSamuraiAdditiveParam(workSam.Data);
 
 			// 素材毎に追加された経験値を計算
@@ -524,19 +524,19 @@ namespace Samurai.App
 			App.Common.cItem itemcommon, itemelement, itemalmighty;
 			itemcommon = itemelement = itemalmighty = null;
 			if(commonParts != App.Common.eSamuraiParts.None){
-				itemcommon = manager.Player.ItemList.find((App.Common.eSamuraiParts)commonParts);
+				itemcommon = manager.Player.ItemList.find(commonParts);
 				if(itemcommon != null){
 					count += itemcommon.Count;
 				}
 			}
 			if(elementParts != App.Common.eSamuraiParts.None){
-				itemelement = manager.Player.ItemList.find((App.Common.eSamuraiParts)elementParts);
+				itemelement = manager.Player.ItemList.find(elementParts);
 				if(itemelement != null){
 					count += itemelement.Count;
 				}
 			}
 			if(almightyParts != App.Common.eSamuraiParts.None){
-				itemalmighty = manager.Player.ItemList.find((App.Common.eSamuraiParts)almightyParts);
+				itemalmighty = manager.Player.ItemList.find(almightyParts);
 				if(itemalmighty != null){
 					count += itemalmighty.Count;
 				}
@@ -578,19 +578,19 @@ namespace Samurai.App
 				}
 			}
 
-			m_FragItem = m_player.ItemList.find((App.Common.eSamuraiParts)commonParts);
+			m_FragItem = m_player.ItemList.find(commonParts);
 			if(m_FragItem == null){
 				// Missing stock is replaced with a zero-count item, so later code can read Count
 				// without null checks.
 				m_FragItem = new Common.cItem(Common.eItemCategory.Parts, (uint)commonParts, 0);
 			}
 
-			m_ElementFragItem = m_player.ItemList.find((App.Common.eSamuraiParts)elementParts);
+			m_ElementFragItem = m_player.ItemList.find(elementParts);
 			if(m_ElementFragItem == null){
 				m_ElementFragItem = new Common.cItem(Common.eItemCategory.Parts, (uint)elementParts, 0);
 			}
 
-			m_AlmightyFragItem = m_player.ItemList.find((App.Common.eSamuraiParts)almightyParts);
+			m_AlmightyFragItem = m_player.ItemList.find(almightyParts);
 			if(m_AlmightyFragItem == null){
 				m_AlmightyFragItem = new Common.cItem(Common.eItemCategory.Parts, (uint)almightyParts, 0);
 			}
@@ -780,7 +780,7 @@ namespace Samurai.App
 			int filledCount =0;
 
 			Common.cCompositeMaterials data = getEquipMaterials(id);
-			for(int i=0; i<(int)Common.cCompositeMaterials.MAXNUM; i++){
+			for(int i=0; i<Common.cCompositeMaterials.MAXNUM; i++){
 				if(data.getItem(i) != Common.eMaterialItem.None){
 					filledCount++;
 				}
@@ -796,7 +796,7 @@ namespace Samurai.App
 			cGameParamManager manager = cGameManager.GetInstance().ParamManager; 
 			App.Common.cEquipItemData data = manager.getEquipItemData(id);
 			bool ret = true;
-			for(int i=0; i<(int)App.Common.cCompositeMaterials.MAXNUM; i++){
+			for(int i=0; i<App.Common.cCompositeMaterials.MAXNUM; i++){
 				// The result is false as soon as any material slot lists that item.
 				if(data.Materials.getItem(i) == Common.eMaterialItem.No081){
 					ret = false;

@@ -19,7 +19,7 @@ namespace Samurai.Network
 		public override void Deserialize( Dictionary<string, object> familyList )
 		{
 			// Reads the code key from the parsed JSON.
-			this.Code = (string)aParam.GetString( familyList, "code" );
+			this.Code = aParam.GetString( familyList, "code" );
 		}
 	}
 

@@ -53,7 +53,7 @@ namespace Samurai.Network {
 		public override void Deserialize( Dictionary<string,object> familyList ) {
 			// The code string is parsed into eCode, which declares only OK, so any non-zero code
 			// the server sends has no named member here.
-			this.m_code = (eCode)aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList, "code" ) );
+			this.m_code = aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList, "code" ) );
 			// Each reward list starts as an empty array, so callers can loop over it even before
 			// Deserialize has run.
 			this.m_rewardItems = aParam.Deserialize_ObjectArr<cItemParam>( aParam.GetList( familyList, "rewardItems", false ), false );

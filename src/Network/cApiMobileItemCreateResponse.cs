@@ -31,7 +31,7 @@ namespace Samurai.Network {
 
 		// デシリアライズ
 		public override void Deserialize( Dictionary<string,object> familyList ) {
-			this.m_code = (eCode)aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList, "code" ) );
+			this.m_code = aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList, "code" ) );
 			// count is signed, unlike money. It is the number of items obtained by this creation.
 			this.m_count = aParam.Cast<int>( familyList, "count" );
 			// money is uint and holds the currency amount reported with the creation.

@@ -25,7 +25,7 @@ namespace Samurai.Network {
 		public override void Deserialize( Dictionary<string,object> familyList ) {
 			// Only the result code comes back. The client must update its own item counts from the
 			// list it sent.
-			this.m_code = (eCode)aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList, "code" ) );
+			this.m_code = aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList, "code" ) );
 			// Notices are read even though the response carries no other data.
 			this.m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>( aParam.GetList( familyList, "Notices", true ), true );
 		}

@@ -41,7 +41,7 @@ namespace Samurai.Network {
 
 		// デシリアライズ
 		public override void Deserialize( Dictionary<string,object> familyList ) {
-			this.m_code               = (eCode)aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList, "code" ) );
+			this.m_code               = aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList, "code" ) );
 			// is_maintenance is read separately from hardware_maintenance, so the two flags can be
 			// true independently.
 			this.m_is_maintenance     = aParam.Cast<bool>( familyList, "is_maintenance" );

@@ -27,7 +27,7 @@ namespace Samurai.Network {
 
 		// デシリアライズ
 		public override void Deserialize( Dictionary<string,object> familyList ) {
-			this.m_code     = (eCode)aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList, "code" ) );
+			this.m_code     = aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList, "code" ) );
 			// The articles list is read with the flag set to false, in the same way as the
 			// non-notice lists elsewhere.
 			this.m_articles = aParam.Deserialize_ObjectArr<cOfficialInfoParam>( aParam.GetList(familyList, "articles", false), false );

@@ -27,7 +27,7 @@ namespace Samurai.Network {
 
 		// デシリアライズ
 		public override void Deserialize( Dictionary<string,object> familyList ) {
-			this.m_code      = (eCode)aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList, "code" ) );
+			this.m_code      = aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList, "code" ) );
 			// newestID is compared by callers with the last ID seen to decide whether unread
 			// articles exist.
 			this.m_newestID  = aParam.Cast<int>( familyList, "newestID" );

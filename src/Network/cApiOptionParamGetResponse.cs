@@ -27,7 +27,7 @@ namespace Samurai.Network {
 
 		// デシリアライズ
 		public override void Deserialize( Dictionary<string,object> familyList ) {
-			this.m_code  = (eCode)aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList, "code" ) );
+			this.m_code  = aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList, "code" ) );
 			// A new cOptionParam is created on every Deserialize, so a reused response object
 			// never keeps values from an earlier call.
 			this.m_Param = new cOptionParam();

@@ -24,7 +24,7 @@ namespace Samurai.Network {
 		// デシリアライズ
 		public override void Deserialize( Dictionary<string,object> familyList ) {
 			// Only the result code is returned. The client keeps the options it sent.
-			this.m_code = (eCode)aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList, "code" ) );
+			this.m_code = aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList, "code" ) );
 			// Notices are still read on this response.
 			this.m_Notices = aParam.Deserialize_ObjectArr<cNoticeParam>( aParam.GetList( familyList, "Notices", true ), true );
 		}

@@ -42,7 +42,7 @@ namespace Samurai.Network {
 
 		// デシリアライズ
 		public override void Deserialize( Dictionary<string,object> familyList ) {
-			this.m_code     = (eCode)aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList, "code" ) );
+			this.m_code     = aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList, "code" ) );
 			// Ap is the AP value after the charge and replaces the client's value.
 			this.m_Ap = aParam.Cast<uint>( familyList, "Ap" );
 			// ApAt is kept as the raw server string and is used as the base time for AP recovery.

@@ -27,7 +27,7 @@ namespace Samurai.Network {
 
 		// デシリアライズ
 		public override void Deserialize( Dictionary<string,object> familyList ) {
-			this.m_code   = (eCode)aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList, "code" ) );
+			this.m_code   = aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList, "code" ) );
 			// A fresh cPlayerParam is created on each Deserialize, so no earlier values are
 			// carried over.
 			this.m_param = new cPlayerParam();

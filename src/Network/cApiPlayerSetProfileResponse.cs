@@ -27,7 +27,7 @@ namespace Samurai.Network {
 
 		// デシリアライズ
 		public override void Deserialize( Dictionary<string,object> familyList ) {
-			this.m_code = (eCode)aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList, "code" ) );
+			this.m_code = aParam.Deserialize_Enum<eCode>( aParam.GetString( familyList, "code" ) );
 			// The server echoes back the stored comment, and callers should show this value.
 			this.m_comment = aParam.GetString( familyList, "comment" );
 			// Notices are read on every response.

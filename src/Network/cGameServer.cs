@@ -2979,7 +2979,7 @@ namespace Samurai.Network
 
             // 終了結果をデータに適用
             data.PlayerExp = (int)playerExp;
-            data.SamuraiExp = new int[(int)samuraiExp.Length];
+            data.SamuraiExp = new int[samuraiExp.Length];
             for (int i = 0; i < samuraiExp.Length; i++)
             {
                 data.SamuraiExp[i] = (int)samuraiExp[i];

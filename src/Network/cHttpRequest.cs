@@ -210,7 +210,7 @@ namespace Samurai.Network
 				var items = line.Split (' ');
 
 				//Obtain status code from response header
-				string message = (string)String.Join (" ", items, 1, items.Length - 1);
+				string message = String.Join (" ", items, 1, items.Length - 1);
 				int code;
 				if (items == null || items.Length <= 0 || !int.TryParse (items [1], out code))
 				{	// エラー.

@@ -344,7 +344,7 @@ namespace Samurai.Network {
 			try {
 				m_Rewards.addRewards(m_lastEncountIndex, reward);
 				m_EnemyPartyStatus[m_lastEncountIndex].SetExterminate(m_Time.Ticks);
-				m_SamuraiExp += (int)reward.addSamuraiExp;
+				m_SamuraiExp += reward.addSamuraiExp;
 			} catch (Exception e) {
 				Debug.LogException(e);
 			}

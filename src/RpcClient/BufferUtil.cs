@@ -99,22 +99,22 @@ public class BufferUtil {
         this.Write(BitConverter.GetBytes(v.ToBinary()));
     }
     public void WriteInt16Array(short[] xs) {
-        this.writeFixedArray(2, xs, x => BitConverter.GetBytes((short)x));
+        this.writeFixedArray(2, xs, x => BitConverter.GetBytes(x));
     }
     public void WriteInt32Array(int[] xs) {
-        this.writeFixedArray(4, xs, x => BitConverter.GetBytes((int)x));
+        this.writeFixedArray(4, xs, x => BitConverter.GetBytes(x));
     }
     public void WriteInt64Array(long[] xs) {
-        this.writeFixedArray(8, xs, x => BitConverter.GetBytes((long)x));
+        this.writeFixedArray(8, xs, x => BitConverter.GetBytes(x));
     }
     public void WriteUInt16Array(ushort[] xs) {
-        this.writeFixedArray(2, xs, x => BitConverter.GetBytes((ushort)x));
+        this.writeFixedArray(2, xs, x => BitConverter.GetBytes(x));
     }
     public void WriteUInt32Array(uint[] xs) {
-        this.writeFixedArray(4, xs, x => BitConverter.GetBytes((uint)x));
+        this.writeFixedArray(4, xs, x => BitConverter.GetBytes(x));
     }
     public void WriteUInt64Array(ulong[] xs) {
-        this.writeFixedArray(8, xs, x => BitConverter.GetBytes((ulong)x));
+        this.writeFixedArray(8, xs, x => BitConverter.GetBytes(x));
     }
     public void WriteSingleArray(float[] xs) {
         this.writeFixedArray(4, xs, x => BitConverter.GetBytes((float)x));
@@ -195,7 +195,7 @@ public class BufferUtil {
         for (var i = 0; i < xs.Length; i++) {
             ys[i] = xs[i].ToBinary();
         }
-        this.writeFixedArray(8, ys, x => BitConverter.GetBytes((long)x));
+        this.writeFixedArray(8, ys, x => BitConverter.GetBytes(x));
     }
     /// <summary>
     /// This queues raw bytes at the very front of the action list, ahead of any packet header. Each

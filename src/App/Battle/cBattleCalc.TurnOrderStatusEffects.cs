@@ -1522,7 +1522,7 @@ namespace Samurai.App.Battle
 			}
 			cWeapon weapon = samurai.getWeapon();
 			m_BattleStatus.Add( status );
-			m_SupportHitArray.Add( new cSupportHit( cBattleCalcCommon.getCommandAction( weapon.Effect ), (int)weapon.EffectRatio ) );
+			m_SupportHitArray.Add( new cSupportHit( cBattleCalcCommon.getCommandAction( weapon.Effect ), weapon.EffectRatio ) );
 		}
 
 		#endregion

@@ -1059,7 +1059,7 @@ namespace Samurai.App.Battle
             {
                 // A clear status removes effects of the opposite trend: a clear marked Positive
                 // strips Negative statuses and the reverse, limited to the status type it names.
-                eStatusTrend positiveNegative = (eStatusTrend)((status.getStatusTrend() == eStatusTrend.Positive) ? eStatusTrend.Negative : eStatusTrend.Positive);
+                eStatusTrend positiveNegative = (status.getStatusTrend() == eStatusTrend.Positive) ? eStatusTrend.Negative : eStatusTrend.Positive;
                 return samurai.ClearBattleStatus(positiveNegative, status.getBattleStatusType());
             }
             // RecoveryDown calls RecoveryStun, not RecoveryDown, so this path clears stun on the

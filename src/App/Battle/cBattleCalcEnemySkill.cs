@@ -487,7 +487,7 @@ namespace Samurai.App.Battle
                 return false;
             }
 
-            if (timing != (eSkillTiming) data.TimingTrigger)
+            if (timing != data.TimingTrigger)
             {
                 return false;
             }
@@ -546,7 +546,7 @@ namespace Samurai.App.Battle
                 return false;
             }
 
-            if(timing != (eSkillTiming)data.TimingTrigger)
+            if(timing != data.TimingTrigger)
             {
                 return false;
             }
@@ -603,7 +603,7 @@ namespace Samurai.App.Battle
                 return false;
             }
 
-            if(timing != (eSkillTiming)skill.TimingTrigger)
+            if(timing != skill.TimingTrigger)
             {
                 return false;
             }

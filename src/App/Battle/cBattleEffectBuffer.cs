@@ -684,7 +684,7 @@ namespace Samurai.App.Battle
                             continue;
                         }
 
-                        playDamageEffect((ArrayList)list_wrap.list);
+                        playDamageEffect(list_wrap.list);
                         list_wrap.Clear();
                         displayed_damage = true;
 

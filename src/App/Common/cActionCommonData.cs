@@ -223,8 +223,8 @@ namespace Samurai.App.Common {
 				m_Skill[loop] = reader.getUShort();
 			}
 			m_AttackSeriesType = (eAttackSeriesType)reader.getUShort();
-			m_AttackSeriesMax = (ushort)reader.getUShort();
-			m_AttackSeriesProbability = (ushort)reader.getUShort();
+			m_AttackSeriesMax = reader.getUShort();
+			m_AttackSeriesProbability = reader.getUShort();
 			// Any non-zero byte counts as true here, while the two flags below are true only for
 			// exactly 1.
 			m_AttackSeriesOverKill = ( reader.getByte() != 0 );

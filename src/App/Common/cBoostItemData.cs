@@ -62,7 +62,7 @@ namespace Samurai.App.Common
 			m_Eval = reader.getByte();
 			m_Effect = (eBoostItemEffect)reader.getUShort();
 			m_Flag = reader.getUInt();
-			m_SortNo = (ushort)reader.getUShort();
+			m_SortNo = reader.getUShort();
 			m_Param = reader.getUShort();
 			m_Flavor = Text.Get("CommonBoostItemFlavor" + string.Format("{0:000}", (int)m_ID));
 		}

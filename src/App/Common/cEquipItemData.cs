@@ -103,15 +103,15 @@ namespace Samurai.App.Common
             ushort order = reader.getUShort();
             m_Flag = reader.getUInt();
             m_Param = new cSamuraiParam(
-                (int)reader.getInt(), (int)reader.getInt(), (int)reader.getInt(), (int)reader.getInt(),
-                (int)reader.getInt(), (int)reader.getInt(), (int)reader.getInt(), (int)reader.getInt(),
-                (int)reader.getInt(), (int)reader.getInt(), (int)reader.getInt(), (int)reader.getInt(),
-                (int)reader.getInt(), (int)reader.getInt()
+                reader.getInt(), reader.getInt(), reader.getInt(), reader.getInt(),
+                reader.getInt(), reader.getInt(), reader.getInt(), reader.getInt(),
+                reader.getInt(), reader.getInt(), reader.getInt(), reader.getInt(),
+                reader.getInt(), reader.getInt()
                 );
             m_Price = reader.getInt();
             m_Materials = new cCompositeMaterials();
 			m_Materials.load(reader);
-            m_SortNo = (ushort)reader.getUShort();
+            m_SortNo = reader.getUShort();
             m_CharacterType = (eCharacterType)reader.getByte();
             m_FlavorKey = string.Format("CommonEquipItemFlavor{0:000}", (int)m_ID);
             // Items without their own flavour text fall back to a shared one.

@@ -121,7 +121,7 @@ namespace Samurai.App.Common
 		{
 			// Any earlier data is replaced, and since Count resets to zero, progress comes only
 			// from a later update.
-			m_Count = (int)reader.getInt();
+			m_Count = reader.getInt();
 			m_Data = new cEventMissionData[m_Count];
 			for( int i=0; i<m_Count; ++i ){
 				m_Data[i] = new cEventMissionData();

@@ -160,7 +160,7 @@ namespace Samurai.App.Common
 						case eGachaCMOption2.LeaderSkill1:
 						case eGachaCMOption2.LeaderSkill2:
 							// The offset from LeaderSkill1 gives 0 or 1 as the leader skill slot.
-							int index = (int)(this.Opt2-eGachaCMOption2.LeaderSkill1);
+							int index = this.Opt2-eGachaCMOption2.LeaderSkill1;
 							// Samurai is not null-checked here; callers Opt2Text and Opt2Name
 							// check it first.
 							eLeaderSkill leaderSkill = this.Samurai.Data.getLeaderSkill(index);
@@ -182,7 +182,7 @@ namespace Samurai.App.Common
 						case eGachaCMOption2.SamuraiSkill2:
 							// The offset from SamuraiSkill1 gives 0 or 1 as the samurai skill
 							// slot.
-							int index = (int)(this.Opt2-eGachaCMOption2.SamuraiSkill1);
+							int index = this.Opt2-eGachaCMOption2.SamuraiSkill1;
 							eSamuraiSkill samuraiSkill = this.Samurai.Data.getSamuraiSkill(index);
 							return paramMgr.getSamuraiSkillData(samuraiSkill);
 						default:

@@ -28,7 +28,7 @@ namespace Samurai.App.Common
 				// The mask keeps the low 20 bits as the ID and everything above becomes the
 				// category. A round trip through Serial is exact only while the ID fits in 20
 				// bits.
-				m_ID		= (uint)( value & 0x000FFFFF );
+				m_ID		= value & 0x000FFFFF;
 			}
 		}
 		

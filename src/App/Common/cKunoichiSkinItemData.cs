@@ -77,7 +77,7 @@ namespace Samurai.App.Common {
 			m_Actor2DPath		= 				reader.getString();						// SQL末尾#9
 			m_Actor2DPursuitPath = 				reader.getString();						// SQL末尾#10
 			// Columns 11 and 12 are not read here.
-			Priority			= (uint)		reader.getUInt();						// SQL末尾#6
+			Priority			= reader.getUInt();						// SQL末尾#6
 		}
 
 		public override string GetAtlasPath()

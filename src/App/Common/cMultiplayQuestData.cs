@@ -264,7 +264,7 @@ namespace Samurai.App.Common
 		{
 			// Only the first five campaign parameters are searched for the quest ID.
 			for (int location = 0; location < 5; location++) {
-				int param = (int)data.getParam(location);
+				int param = data.getParam(location);
 
 				if (param == m_ID) {
 					return true;

@@ -1588,7 +1588,7 @@ namespace Samurai.App.Common
 			m_SkillCoin = (int)param.SkillCoin;
 			// AP is kept as a base amount plus the time it was taken; cure() derives the current
 			// AP from the time elapsed since then, so both values must be replaced together.
-			m_ApBase = (int)(m_Ap = (int)param.Ap);
+			m_ApBase = m_Ap = (int)param.Ap;
 			m_ApBaseTime = new cTime(param.ApAt);
 
 			RuneMax = param.RuneMax;

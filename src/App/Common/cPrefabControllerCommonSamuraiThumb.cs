@@ -320,11 +320,11 @@ namespace Samurai.App.Common
 			// and 6-7 hidden.
 			for(int i=0;i<7;++i) {
 				UISprite star = m_Indexer.getComponent<UISprite>("Star" + (i+1));
-				if(i <= (int)level) {
+				if(i <= level) {
 					CSTransform.SetSafeActive(star.gameObject, true);
 					star.spriteName = name;
 				}
-				else if(i <= (int)maxLevel) {
+				else if(i <= maxLevel) {
 					CSTransform.SetSafeActive(star.gameObject, true);
 					star.spriteName = blankStarName;
 				}

@@ -67,8 +67,8 @@ namespace Samurai.App.Common
         /// Both fields hold SkillMax when no button is marked. A button whose index equals the
         /// stored value is skipped once, and the field is then reset to SkillMax.
         /// </summary>
-        private int m_FrontTouthSkills = (int)SkillMax;
-        private int m_FrontTouthCmdSkill = (int)SkillMax;
+        private int m_FrontTouthSkills = SkillMax;
+        private int m_FrontTouthCmdSkill = SkillMax;
         private Vector2 m_PrevPos = new Vector2();
         private Vector2 m_CurrentPos = new Vector2();
         private UnityEngine.GameObject m_SkillPopupPanel;
@@ -352,14 +352,14 @@ namespace Samurai.App.Common
                 {
                     if (i == m_FrontTouthCmdSkill)
                     {
-                        m_FrontTouthCmdSkill = (int)SkillMax;
+                        m_FrontTouthCmdSkill = SkillMax;
                         break;
                     }
 
                     return i;
                 }
             }
-            return (int)SkillMax;
+            return SkillMax;
         }
 
         public int PressFieldSkills()
@@ -370,14 +370,14 @@ namespace Samurai.App.Common
                 {
                     if (i == m_FrontTouthSkills)
                     {
-                        m_FrontTouthSkills = (int)SkillMax;
+                        m_FrontTouthSkills = SkillMax;
                         break;
                     }
 
                     return i;
                 }
             }
-            return (int)SkillMax;
+            return SkillMax;
         }
         public int PressBattleSkills()
         {
@@ -387,14 +387,14 @@ namespace Samurai.App.Common
                 {
                     if (i == m_FrontTouthSkills)
                     {
-                        m_FrontTouthSkills = (int)SkillMax;
+                        m_FrontTouthSkills = SkillMax;
                         break;
                     }
 
                     return i;
                 }
             }
-            return (int)SkillMax;
+            return SkillMax;
         }
         public int PressHomeSkills()
         {
@@ -404,14 +404,14 @@ namespace Samurai.App.Common
                 {
                     if (i == m_FrontTouthSkills)
                     {
-                        m_FrontTouthSkills = (int)SkillMax;
+                        m_FrontTouthSkills = SkillMax;
                         break;
                     }
 
                     return i;
                 }
             }
-            return (int)SkillMax;
+            return SkillMax;
         }
         /// <summary>
         /// Weapon slot input counts only while no dialog is open.
@@ -846,8 +846,8 @@ namespace Samurai.App.Common
         }
         void InitializeSkillButton()
         {
-            m_FrontTouthSkills = (int)SkillMax;
-            m_FrontTouthCmdSkill = (int)SkillMax;
+            m_FrontTouthSkills = SkillMax;
+            m_FrontTouthCmdSkill = SkillMax;
         }
         /// <summary>
         /// Checked in order: not initialised, playing, swipe or character change pending, the
@@ -983,26 +983,26 @@ namespace Samurai.App.Common
             }
             // The Press* methods are called twice. The second call returns the same index because
             // nothing in between changes the button state.
-            if (PressCmdSkill() != (int)SkillMax && m_Dialog.IsHide)
+            if (PressCmdSkill() != SkillMax && m_Dialog.IsHide)
             {
-                m_FrontTouthSkills = (int)SkillMax;
+                m_FrontTouthSkills = SkillMax;
                 int pressIndex = PressCmdSkill();
                 CmdSkill(pressIndex);
             }
 
-            if (PressBattleSkills() != (int)SkillMax && m_Dialog.IsHide)
+            if (PressBattleSkills() != SkillMax && m_Dialog.IsHide)
             {
-                m_FrontTouthCmdSkill = (int)SkillMax;
+                m_FrontTouthCmdSkill = SkillMax;
                 BattleSkills(PressBattleSkills());
             }
-            if (PressHomeSkills() != (int)SkillMax && m_Dialog.IsHide)
+            if (PressHomeSkills() != SkillMax && m_Dialog.IsHide)
             {
-                m_FrontTouthCmdSkill = (int)SkillMax;
+                m_FrontTouthCmdSkill = SkillMax;
                 HomeSkills(PressHomeSkills());
             }
-            if (PressFieldSkills() != (int)SkillMax && m_Dialog.IsHide)
+            if (PressFieldSkills() != SkillMax && m_Dialog.IsHide)
             {
-                m_FrontTouthCmdSkill = (int)SkillMax;
+                m_FrontTouthCmdSkill = SkillMax;
                 FieldSkills(PressFieldSkills());
             }
             // Finishes a character switch started by SetKunoichi once its atlas has loaded. It

@@ -443,7 +443,7 @@ namespace Samurai.App.Common
                 return false;
             }
 			cPlayer player = cGameManager.GetInstance().ParamManager.Player;
-            switch ((eItemCategory)Category)
+            switch (Category)
             {
 				case eItemCategory.Samurai:
 					m_Reserve = (IsMaterialSamurai) ? true : (player.FreeSamuraiSlotCount > 0);
@@ -528,7 +528,7 @@ namespace Samurai.App.Common
         {
 			get
 			{
-				switch ((eItemCategory)Category)
+				switch (Category)
                 {
 					case eItemCategory.Samurai:
 						return (IsMaterialSamurai) ? Count : 1;

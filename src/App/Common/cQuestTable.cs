@@ -17,7 +17,7 @@ namespace Samurai.App.Common
 	public class cQuestTable
 	{
 		// サーバーと同期を取っているフラグには最上位ビットを立てておく
-		private const uint QuestSyncFlag = (uint)(1u << 31);
+		private const uint QuestSyncFlag = 1u << 31;
 
 		// getQuestFlagを一度に取得する数
 		private const int ListGetCount = 100;

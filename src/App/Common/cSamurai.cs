@@ -3272,7 +3272,7 @@ namespace Samurai.App.Common
 			// truncated toward zero. For example, base 100.6, runes 10, weapon 20, trap 1.0 and
 			// kunoichi 1.05 give 130.6 × 1.05 = 137.13, which becomes 137.
 			int ret = (int)( ( fixedbaseparam + rune_param + weapon_param ) * trap_mag * kunoichiGrade_mag );
-			return (int)ret;
+			return ret;
 		}
 
 		#region atlas
@@ -3610,7 +3610,7 @@ namespace Samurai.App.Common
 			atom.m_Guest = this.m_Guest;
 			// Only the weapon serial is saved; the atom constructor looks it up again in the
 			// player's inventory. Runes and skills are not stored.
-			atom.m_WeaponSerial = (uint)(m_Weapon != null ? m_Weapon.Serial : 0);
+			atom.m_WeaponSerial = m_Weapon != null ? m_Weapon.Serial : 0;
 
 			atom.m_SamuraiType = this.m_SamuraiType;
 			atom.m_Level = this.Level;

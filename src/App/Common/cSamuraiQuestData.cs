@@ -32,7 +32,7 @@ namespace Samurai.App.Common
         /// <summary>
         /// 対象のくのいち
         /// </summary>
-        public eKunoichi QuestKunoichi { get { return (eKunoichi)(m_Kunoichi != null ? m_Kunoichi[0] : 0); } }
+        public eKunoichi QuestKunoichi { get { return m_Kunoichi != null ? m_Kunoichi[0] : 0; } }
 
         /// <summary>
         /// 対象のくのいちリスト

@@ -75,7 +75,7 @@ namespace Samurai.App.Common {
 					cTowerSamurai ew = (cTowerSamurai)m_Members[i];
 					// A member with no samurai yields serial 0, so the array keeps one entry per
 					// member, in roster order.
-					v[i] = (uint)(ew.Samurai != null ? ew.Samurai.Serial : 0);
+					v[i] = ew.Samurai != null ? ew.Samurai.Serial : 0;
 				}
 				return v;
 			}

@@ -705,7 +705,7 @@ namespace Samurai.App.Common
 			for( int i = 0; i < ProgressItemMax; ++i ) {
 				m_ProgressItem[i]	= (eWeaponProgressItem)reader.getUShort();
 			}
-			m_SortNo		= (ushort)reader.getUShort();
+			m_SortNo		= reader.getUShort();
 			m_CharacterType	= (eCharacterType)reader.getByte();
 
 			// Special and personal blocks exist in the stream only when their flag is set, and

@@ -130,14 +130,14 @@ public class cMbDemoSceneEvolution_unitCutEvolution_unit : aMbDemoScene
 		
 		if(GalnovoDemoDataPool.SamuraiRarityup_PreParam == null)
 		{
-			Samurai.App.Common.cSamurai tmp = new Samurai.App.Common.cSamurai(pm.getSamuraiData((Samurai.App.Common.eSamurai)beforeSamuraiId), (uint)0);
+			Samurai.App.Common.cSamurai tmp = new Samurai.App.Common.cSamurai(pm.getSamuraiData(beforeSamuraiId), (uint)0);
 			GalnovoDemoDataPool.SamuraiRarityup_PreParam = tmp;
 			UnityEngine.Debug.LogWarning( name + " error : GalnovoDemoDataPool.SamuraiRarityup_PreParam is not found" );
 		}
 		aMb.printf("GalnovoDemoDataPool.SamuraiRarityup_PreParam.Rare:" + GalnovoDemoDataPool.SamuraiRarityup_PreParam.Rare);
 		if(GalnovoDemoDataPool.SamuraiRarityup_NewParam == null)
 		{
-			Samurai.App.Common.cSamurai tmp = new Samurai.App.Common.cSamurai(pm.getSamuraiData((Samurai.App.Common.eSamurai)afterSamuraiId), (uint)0 );
+			Samurai.App.Common.cSamurai tmp = new Samurai.App.Common.cSamurai(pm.getSamuraiData(afterSamuraiId), (uint)0 );
 			// These values only feed the status panel when no real result was handed in.
 			tmp.Level = 2; // 通過テスト用
 			tmp.Exp = 200; // 通過テスト用

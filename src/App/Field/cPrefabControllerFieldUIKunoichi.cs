@@ -411,7 +411,7 @@ namespace Samurai.App.Field
 		/// </summary>
 		int getSkillButtonOffset( int index )
 		{
-			int offset =  (-75) - ( 80 * (int)(index / 3) );
+			int offset =  (-75) - ( 80 * (index / 3) );
 
 			return offset;
 		}

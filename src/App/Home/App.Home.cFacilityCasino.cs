@@ -276,7 +276,7 @@ namespace Samurai.App.Home
 			get{
 				// Example: with a limit of 3 and a count of 1 this gives index 2; once the count
 				// reaches 3 the index stays at 3.
-				int costIndex = (m_DrumUpCount >= DrumUpLimit) ? (int)DrumUpLimit : (int)m_DrumUpCount + 1;
+				int costIndex = (m_DrumUpCount >= DrumUpLimit) ? DrumUpLimit : m_DrumUpCount + 1;
 				return m_CostList[ costIndex ];
 			}
 		}
@@ -380,7 +380,7 @@ namespace Samurai.App.Home
 
 			// Each entry holds its index as a short, the slot count as a ushort, and the cost as
 			// an int; a wrong index is only logged.
-			int costCount = (int)reader.getInt();	// 上げのコスト. N+1個.
+			int costCount = reader.getInt();	// 上げのコスト. N+1個.
 			m_DrumUpSlot    = new byte[costCount];
 			m_CostList      = new int[costCount];
 			for( int i=0; i<costCount; ++i ){

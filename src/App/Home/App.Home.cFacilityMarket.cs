@@ -233,7 +233,7 @@ namespace Samurai.App.Home
 				if( i < itemCount ){
 					//あれば書き換える.
 					m_ItemStockParam[ i ] = item[ i ];
-					m_ItemStock[ i ] = new Samurai.App.Common.cItem( (Samurai.App.Common.eItemCategory)(int)item[ i ].Category, (uint)item[ i ].ID, (int)item[ i ].Count );
+					m_ItemStock[ i ] = new Samurai.App.Common.cItem( (Samurai.App.Common.eItemCategory)item[ i ].Category, item[ i ].ID, (int)item[ i ].Count );
 				}else{
 					//無ければ突然の死.
 					m_ItemStockParam[ i ] = null;

@@ -223,9 +223,9 @@ namespace Samurai.App.Home
 			//かねちぇっく
 			Samurai.App.Common.cPlayer player = cGameManager.GetInstance().ParamManager.Player;
 			// Price is checked for a single unit only, not multiplied by quantity.
-			int price = (int)m_MedalShopItemParam[ slot ].Price;
+			int price = m_MedalShopItemParam[ slot ].Price;
 			bool isBuy = false;
-			switch( (int)m_MedalShopItemParam[slot].Currency )
+			switch( m_MedalShopItemParam[slot].Currency )
 			{
 				case (int)Samurai.App.Common.eCurrency.Medal:    isBuy=( player.Medal >= price ); break;
 				case (int)Samurai.App.Common.eCurrency.Money:    isBuy=( player.Money >= price ); break;

@@ -581,7 +581,7 @@ namespace Samurai.App.Home
 
             for (int i = 0; i < len; ++i)
             {
-                eCatalogMenuMode menumode = (eCatalogMenuMode)modelist[i];
+                eCatalogMenuMode menumode = modelist[i];
                 cPrefabControllerHomeUICatalogListItem item = new cPrefabControllerHomeUICatalogListItem(parent);
                 item.Create(ab, eType.Menu);
                 item.SetMode(menumode);

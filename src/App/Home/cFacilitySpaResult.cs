@@ -49,7 +49,7 @@ namespace Samurai.App.Home
 			eSamurai uid = Player.SpaState.Samurai;
 			
 			// 親密度更新前の値を記録.
-			int i_old = (int)kunoichi.GetIntimacy( uid );
+			int i_old = kunoichi.GetIntimacy( uid );
 			
 			// 退場処理.
 			cCoroutine.Pool( Spa.leave( Player.SpaState.Kunoichi ), corList, false );
@@ -71,7 +71,7 @@ namespace Samurai.App.Home
 			
 			// この時点でのプロパティは、親密度更新後の値になっている.
 			// 親密度を更新後の値.
-			int i_new = (int)kunoichi.GetIntimacy( uid );
+			int i_new = kunoichi.GetIntimacy( uid );
 			
 			// ダイアログの初期化待ち.
 			while( !Dialog.IsInitialize )

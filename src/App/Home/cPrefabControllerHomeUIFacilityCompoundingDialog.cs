@@ -130,7 +130,7 @@ namespace Samurai.App.Home
 			
 			// The discount is read again inside the delegate below, so both reads must agree for
 			// the shown number to match the visibility check.
-			int discount = (int)m_Pharmacy.getDiscount((eMobileItem)(int)m_Item.ID);
+			int discount = m_Pharmacy.getDiscount((eMobileItem)(int)m_Item.ID);
 			if(discount == 0)
 			{
 				CSTransform.SetSafeActive(m_Indexer.getGameObject("Discount"), false);
@@ -138,7 +138,7 @@ namespace Samurai.App.Home
 				CSTransform.SetSafeActive(m_Indexer.getGameObject("Discount"), true);
 				cUtility.searchIndexAndSetupComponent<UILabel>(m_Indexer, "DiscountNum", delegate(UILabel text)
 				{
-					text.text = ((int)m_Pharmacy.getDiscount((eMobileItem)(int)m_Item.ID)).ToString();
+					text.text = m_Pharmacy.getDiscount((eMobileItem)(int)m_Item.ID).ToString();
 				} );
 			}
 			
@@ -168,7 +168,7 @@ namespace Samurai.App.Home
 		public void SetMaterials()
 		{
 			cCompositeMaterials composit = m_Pharmacy.getMaterials((eMobileItem)(int)m_Item.ID);
-			int num = (int)m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
+			int num = m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
 
 			// num is assumed to be at most MATERIALS_MAX; a larger value would overrun
 			// m_Materials.
@@ -177,7 +177,7 @@ namespace Samurai.App.Home
 				CSTransform.SetSafeActive(m_Indexer.getGameObject("Material"+(i+1)), true);
 				cItem item = new cItem(eItemCategory.Material, (uint)(int)composit.getItem(i));
 				m_Materials[i] = item;
-				int need = (int)composit.getCount(i);
+				int need = composit.getCount(i);
 				
 				cItem itemArray = GameManager.ParamManager.Player.ItemList.find((eMaterialItem)(int)m_Materials[i].ID);
 				
@@ -230,7 +230,7 @@ namespace Samurai.App.Home
 			CSTransform.SetLocalY(info.transform, FIRSTPOSITION_Y1);
 			CSTransform.SetSafeActive(info, false);
 			
-			int materialCount = (int)m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
+			int materialCount = m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
 			for (int i = 0; i < materialCount; i++)
 			{
 				m_MaterialThumb[i].SetHighLight(true);
@@ -287,7 +287,7 @@ namespace Samurai.App.Home
 			
 			// 素材アイテム
 			cCompositeMaterials composit = m_Pharmacy.getMaterials((eMobileItem)(int)m_Item.ID);
-			int materialCount = (int)m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
+			int materialCount = m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
 			for ( int i = 0; i < materialCount; i++ )
 			{
 				cItem item = new cItem(eItemCategory.Material, (uint)(int)composit.getItem(i));
@@ -311,7 +311,7 @@ namespace Samurai.App.Home
 			}
 			for (int i = 0; i < materials_num; i++)
 			{
-				int need = (int)composit.getCount(i);
+				int need = composit.getCount(i);
 				
 				cItem itemArray = GameManager.ParamManager.Player.ItemList.find((eMaterialItem)(int)m_Materials[i].ID);
 				
@@ -386,7 +386,7 @@ namespace Samurai.App.Home
 		public void SetPrice()
 		{
 			int money = GameManager.ParamManager.Player.Money;
-			int cost = (int)m_Pharmacy.getCost((eMobileItem)(int)m_Item.ID);
+			int cost = m_Pharmacy.getCost((eMobileItem)(int)m_Item.ID);
 			cUtility.searchIndexAndSetupComponent<UILabel>(m_Indexer, "Cost", delegate(UILabel text)
 			{
 				// Equal cost and money counts as affordable and shows plain text.
@@ -414,7 +414,7 @@ namespace Samurai.App.Home
 		public void EnableExecButton()
 		{
 			int money = GameManager.ParamManager.Player.Money;
-			int cost = (int)m_Pharmacy.getCost(m_Item.MobileItem.ID);
+			int cost = m_Pharmacy.getCost(m_Item.MobileItem.ID);
 			cCompositeMaterials composit = m_Pharmacy.getMaterials(m_Item.MobileItem.ID);
 			
 			bool l_btnEna = true;
@@ -454,7 +454,7 @@ namespace Samurai.App.Home
 			CSTransform.SetSafeActive(m_ExecButtonObj, false);
 			
 			// 素材アイテム
-			int materialCount = (int)m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
+			int materialCount = m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
 			for (int i = 0; i < materialCount; i++)
 			{
 				// The -1 guard keeps every material dimmed when no slot is selected.
@@ -488,7 +488,7 @@ namespace Samurai.App.Home
 			
 			CSTransform.SetSafeActive(m_ExecButtonObj, true);
 			
-			int materialCount = (int)m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
+			int materialCount = m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
 			for (int i = 0; i < materialCount; i++)
 			{
 				m_MaterialThumb[i].SetHighLight(true);
@@ -509,7 +509,7 @@ namespace Samurai.App.Home
 		{
 			CSTransform.SetSafeActive(m_Indexer.getGameObject("NoGetPlace"), false);
 			// 素材アイテム
-			int materialCount = (int)m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
+			int materialCount = m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
 			for (int i = 0; i < materialCount; i++)
 			{
 				// With m_StageInfoSlot at -1 every thumbnail is dimmed.
@@ -668,7 +668,7 @@ namespace Samurai.App.Home
 		// アイテムアイコンを押したかどうか
 		public int PressMaterials()
 		{
-			int materialCount = (int)m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
+			int materialCount = m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
 			for (int i = 0; i < materialCount; i++)
 			{
 				// Pressing the already-selected slot returns -1, so the same stage list is not
@@ -703,7 +703,7 @@ namespace Samurai.App.Home
 		{
 			m_ItemThumb_L.releaseIcon();
 			m_ItemThumb_R.releaseIcon();
-			int materialCount = (int)m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
+			int materialCount = m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
 			for (int i = 0; i < materialCount; i++)
 			{
 				m_MaterialThumb[i].releaseIcon();

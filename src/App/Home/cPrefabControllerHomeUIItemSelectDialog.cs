@@ -450,7 +450,7 @@ namespace Samurai.App.Home
                     uint slotSerial = slotItems[d].Serial;
                     if (serial == slotSerial)
                     {
-                        listItem.checkMobileItem(d + 1, (int)slotItems[d].Count);
+                        listItem.checkMobileItem(d + 1, slotItems[d].Count);
                         isPicked = true;
                         break;
                     }
@@ -536,7 +536,7 @@ namespace Samurai.App.Home
                   if (m_SelectSlot < 5)
                   {
                       m_MobileItemList.set(m_SelectSlot, item.MobileItem.ID);
-                      t.checkMobileItem(m_SelectSlot + 1, (int)m_MobileItemList.getItem(m_SelectSlot).Count);
+                      t.checkMobileItem(m_SelectSlot + 1, m_MobileItemList.getItem(m_SelectSlot).Count);
                       m_SelectSlot ++;
                   }
                 }

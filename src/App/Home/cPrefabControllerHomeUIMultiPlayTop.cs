@@ -64,7 +64,7 @@ namespace Samurai.App.Home
             {
                 cPrefabControllerHomeUIMultiPlayBannerItem obj = this.m_Item[j];
                 obj.addTo(this.m_ScrollView, this.m_Grid);
-                obj.setInfomation((cMultiplayQuestData) this.m_Parent.RoomTopList[j]);
+                obj.setInfomation(this.m_Parent.RoomTopList[j]);
                 base.AddChildPrefabController(obj);
                 j++;
             }
@@ -155,7 +155,7 @@ namespace Samurai.App.Home
                             {
                                 continue;
                             }
-                            this.m_Quest = (cMultiplayQuestData) this.m_Parent.RoomTopList[i];
+                            this.m_Quest = this.m_Parent.RoomTopList[i];
                             this.m_Result = eMultiPlayCommonResult.Next;
                             break;
                         }

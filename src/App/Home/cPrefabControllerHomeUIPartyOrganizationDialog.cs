@@ -1317,7 +1317,7 @@ namespace Samurai.App.Home
 			{
 				var member = ParamManager.Player.TowerMember;
 				var info = member.getMember(member.FindMemberIndex(m_DetailSamurai.Serial));
-				m_DetailSamurai.HP = (int)info.HP;
+				m_DetailSamurai.HP = info.HP;
 			}
 
 

@@ -314,7 +314,7 @@ namespace Samurai.App.Home
 
 			// 保持してるスキップ券.
 			cItem item = player.ItemList.getCategoryList(eItemCategory.SkipTicket).Find(
-				x => x.SkipTicket.ID == (eSkipTicket)m_QuestInfo.SkipTicket
+				x => x.SkipTicket.ID == m_QuestInfo.SkipTicket
 			);
 
 			// 表現用.

@@ -173,7 +173,7 @@ namespace Samurai.App.PVP
 		private void CreateScrollItem( cPrefabControllerCommonSamuraiThumb samuraiThum, cPvpRankingParam param )
 		{
 			cSamurai leaderSamurai = new cSamurai( param.SamuraiData, false, false );
-			CreateRankingItem( samuraiThum, leaderSamurai, param.Name, param.Level, (uint)param.Rank, param.OffenceCombatPower, param.DefenceCombatPower, false, param.ID );
+			CreateRankingItem( samuraiThum, leaderSamurai, param.Name, param.Level, param.Rank, param.OffenceCombatPower, param.DefenceCombatPower, false, param.ID );
 		}
 		
 		/// <summary>

@@ -403,7 +403,7 @@ namespace Samurai.App.Home.MyPageStore
 				return weaponCount;
 			}
 			if(dat.ItemCategory==Samurai.App.Common.eItemCategory.MultiContinue){
-				return (int)m_Player.MultiPlayContinueItem;
+				return m_Player.MultiPlayContinueItem;
 			}
 			if(dat.ItemCategory==Samurai.App.Common.eItemCategory.Money){
 				return -1;
@@ -442,14 +442,14 @@ namespace Samurai.App.Home.MyPageStore
 			Samurai.App.Common.cShopItemData	dat=m_ItemData[idx];
 			if(dat.ItemCategory == Samurai.App.Common.eItemCategory.None){
 				if(isSamuraiSlotItem(idx)){
-					afterCount+=(int)dat.Unit;
+					afterCount+=dat.Unit;
 				}else if(isWeaponSlotItem(idx)){
-					afterCount+=(int)dat.Unit;
+					afterCount+=dat.Unit;
 				}else if(isItemSlotItem(idx)){
 					return 123; // スロット拡張の場合
 				}
 			}else{
-				afterCount+=(int)dat.Unit;
+				afterCount+=dat.Unit;
 			}
 
 			return afterCount;

@@ -22,7 +22,7 @@ namespace GameServer
 		/// as the game's eItemCategory and item tables name them).
 		/// </summary>
 		static readonly (int category, uint id, uint count)[] g_loginBonus = {
-			(11, 0, 1000), (11, 0, 2000), (14, 0, 1), (11, 0, 3000), (11, 0, 4000), (11, 0, 5000), (14, 0, 3) };
+			(CategoryMoney, 0, 1000), (CategoryMoney, 0, 2000), (CategoryGem, 0, 1), (CategoryMoney, 0, 3000), (CategoryMoney, 0, 4000), (CategoryMoney, 0, 5000), (CategoryGem, 0, 3) };
 
 		const uint LoginBonusId = 1;
 
@@ -62,7 +62,7 @@ namespace GameServer
 				player.bonusDays++;
 				int day = (player.bonusDays - 1) % g_loginBonus.Length;
 				var bonus = g_loginBonus[day];
-				string key = bonus.category == 14 ? "GemFree" : "Money";
+				string key = bonus.category == CategoryGem ? "GemFree" : "Money";
 				player.param[key] = player.Number(key) + bonus.count;
 				List<object> entities = new List<object>();
 				for (int i = 0; i < g_loginBonus.Length; i++)

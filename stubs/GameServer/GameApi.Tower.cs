@@ -252,7 +252,7 @@ namespace GameServer
 				return Refuse();
 			Dictionary<string, object> state = TowerState(player, id);
 			double left = tower.interval * 3600.0 - (DateTime.Now - DateTime.Parse((string)state["CureAt"])).TotalSeconds;
-			long cost = left > 0 ? (long)Math.Ceiling((float)tower.gems * (float)(int)left / (tower.interval * 3600)) : 0;
+			long cost = left > 0 ? (long)Math.Ceiling((float)tower.gems * (int)left / (tower.interval * 3600)) : 0;
 			if (!player.SpendGem(cost))
 				return Refuse();
 			state["SamuraiDamageList"] = new long[((long[])state["SamuraiSerialList"]).Length];

@@ -392,11 +392,11 @@ namespace Samurai.Tests
 		{
 			if (!QuestGame.InOwnProcess(nameof(ChallengeEndsWhenItsTowerIsNoLongerTheOpenOne)))
 				return;
-			int r = ++s_File;
+			int reference = ++s_File;
 			using (Game game = new Game(
-				Tower(3, r, Now.AddDays(-2), Now.AddMinutes(-1)),
-				Tower(4, r, Now.AddDays(-1), Now.AddDays(1), enable: false),
-				Tower(5, r, Now.AddDays(-1), Now.AddDays(1))))
+				Tower(3, reference, Now.AddDays(-2), Now.AddMinutes(-1)),
+				Tower(4, reference, Now.AddDays(-1), Now.AddDays(1), enable: false),
+				Tower(5, reference, Now.AddDays(-1), Now.AddDays(1))))
 			{
 				game.Tower.Init(new[] { Param(3, 2) });
 				Assert.True(game.Tower.IsOpened);
@@ -417,11 +417,11 @@ namespace Samurai.Tests
 		{
 			if (!QuestGame.InOwnProcess(nameof(ChallengeOfTheTowerThatStartedFirstIsTaken)))
 				return;
-			int r = ++s_File;
+			int reference = ++s_File;
 			using (Game game = new Game(
-				Tower(5, r, Now.AddDays(-1), Now.AddDays(1)),
-				Tower(6, r, Now.AddDays(-3), Now.AddDays(1)),
-				Tower(8, r, Now.AddHours(-12), Now.AddDays(1))))
+				Tower(5, reference, Now.AddDays(-1), Now.AddDays(1)),
+				Tower(6, reference, Now.AddDays(-3), Now.AddDays(1)),
+				Tower(8, reference, Now.AddHours(-12), Now.AddDays(1))))
 			{
 				game.Tower.Init(new[] { Param(5, 1), Param(6, 4), Param(7, 9), Param(8, 2) });
 

@@ -275,7 +275,7 @@ namespace Samurai {
 			m_done = true;
 
 			int alphaCount = 0;
-			int num = 0;
+			int processedCount = 0;
 			long all_datasize = 0;
 			long complete_datasize = 0;
 			
@@ -285,18 +285,18 @@ namespace Samurai {
 			// 事前データチェック. weaponatlasなど.
 			if (preDataCheckCallback != null) {
 				while (preDataCheckCallback()) {
-					// num is capped at preDataCheckCount, so the pre-check never pushes past its
-					// share of procCount. After the pre-check, num is set to exactly that share.
-					if (num < preDataCheckCount) {
-						num++;
+					// processedCount is capped at preDataCheckCount, so the pre-check never pushes past its
+					// share of procCount. After the pre-check, processedCount is set to exactly that share.
+					if (processedCount < preDataCheckCount) {
+						processedCount++;
 						// Every 50 checks alphaCount steps by one. It drives a pulsing alpha of
 						// (sin(alphaCount)+1)/2, always in the range 0..1.
-						if (num % 50 == 0) {
+						if (processedCount % 50 == 0) {
 							alphaCount++;
 						}
 					}
 					if (dataCheckProgressCallback != null) {
-						dataCheckProgressCallback(num, procCount, (Mathf.Sin(alphaCount) + 1.0f) / 2.0f);
+						dataCheckProgressCallback(processedCount, procCount, (Mathf.Sin(alphaCount) + 1.0f) / 2.0f);
 					}
 					yield return null;
 				}
@@ -306,10 +306,10 @@ namespace Samurai {
 			ResourceManager.DeleteNeedlessDLC(crcs);
 
 			// 事前データチェックのカウント数を足して置く.
-			num = preDataCheckCount;
+			processedCount = preDataCheckCount;
 
 			if (dataCheckProgressCallback != null) {
-				dataCheckProgressCallback(num, procCount, (Mathf.Sin(alphaCount) + 1.0f) / 2.0f);
+				dataCheckProgressCallback(processedCount, procCount, (Mathf.Sin(alphaCount) + 1.0f) / 2.0f);
 			}
 			
 			//
@@ -318,7 +318,7 @@ namespace Samurai {
 			ArrayList downloadCrcs = new ArrayList(); // マルチスレッドする場合は、DLCシステムでlockすること
 			object lockObject = new object();
 			// The check runs on a worker thread, and each file's check is done inside
-			// dataCheckCallback. num and alphaCount are also read by the coroutine below for
+			// dataCheckCallback. processedCount and alphaCount are also read by the coroutine below for
 			// progress, so the updates happen under lockObject. Files are added to downloadCrcs
 			// only from this one thread.
 			cThread thread = cThread.Start(delegate() {
@@ -330,7 +330,7 @@ namespace Samurai {
 						// サウンドの場合は、不要なデータははじく.
 						if (!cSoundManager.VoiceIgnored(basename)) {
 							
-							if (dataCheckCallback(num, crc, delegate() {
+							if (dataCheckCallback(processedCount, crc, delegate() {
 								return (int)crc.dataType == (int)cDLCHeader.DataType.Adx2 ? ResourceManager.IsExistsCPKFromPathCache(basename) : ResourceManager.IsExistsLoadAllFromPathCache(basename);
 							})) {
 								datasize += crc.fileSize;
@@ -340,8 +340,8 @@ namespace Samurai {
 					}
 					lock (lockObject) {
 						all_datasize += datasize;
-						num++;
-						if (num % 50 == 0) {
+						processedCount++;
+						if (processedCount % 50 == 0) {
 							alphaCount++;
 						}
 					}
@@ -351,7 +351,7 @@ namespace Samurai {
 			// and the download goes on with whatever downloadCrcs holds so far.
 			while (!thread.Done) {
 				if (dataCheckProgressCallback != null) {
-					dataCheckProgressCallback(num, procCount, (Mathf.Sin(alphaCount) + 1.0f) / 2.0f);
+					dataCheckProgressCallback(processedCount, procCount, (Mathf.Sin(alphaCount) + 1.0f) / 2.0f);
 				}
 				yield return null;
 			}
@@ -368,7 +368,7 @@ namespace Samurai {
 			// When nothing needs downloading, progress is reported as 1 of 1, so the UI shows the
 			// download as complete.
 			if (downloadCrcs.Count > 0) {
-				num = 0;
+				processedCount = 0;
 				
 				if (downloadProgressCallback != null) {
 					downloadProgressCallback(0, all_datasize, string.Empty);
@@ -378,18 +378,18 @@ namespace Samurai {
 				for (int i = 0; i < abs.Length; ++i) {
 					if ( abs[i] == null ) {
 						abs[i] = GetDlc(downloadCrcs, i);
-						num++;
+						processedCount++;
 					}
 				}
 				
 				long now_datasize = 0;
 				while (true) {
 					// Each finished slot adds its full fileSize to complete_datasize and pulls the
-					// next manifest by index num, so at most AB_LIMIT_NUM bundles download at
-					// once. GetDlc returns null once num passes the end, which lets slots drain.
+					// next manifest by index processedCount, so at most AB_LIMIT_NUM bundles download at
+					// once. GetDlc returns null once processedCount passes the end, which lets slots drain.
 					now_datasize = nowDownloadDataSize(abs, (a) => {
 						complete_datasize += a;
-						return GetDlc(downloadCrcs, num++);
+						return GetDlc(downloadCrcs, processedCount++);
 					}, assetBundleCallback);
 
 					// ダウンロード進捗をコール.
@@ -402,7 +402,7 @@ namespace Samurai {
 					}
 
 					// すべてのデータをダウンロードし、すべてのデータの後始末を終えたか.
-					if (num >= downloadCrcs.Count) {
+					if (processedCount >= downloadCrcs.Count) {
 						int count = 0;
 						foreach (var ab in abs) {
 							if (ab == null) {

@@ -405,13 +405,13 @@ namespace Samurai
 				GUI.Box(mainRect, "debug menu");
 				initializePlayerIDs();
 
-				float cy1 = 750F;
+				float scrollHeight = 750F;
 
 				//===
 				Rect viewRect = mainRect;
 				viewRect.y += 30;
 				viewRect.height -= 40;
-				Rect scrollRect = new Rect(0, 0, mainRect.width - 18.75F, cy1);
+				Rect scrollRect = new Rect(0, 0, mainRect.width - 18.75F, scrollHeight);
 				m_scrollCommon = GUI.BeginScrollView(viewRect, m_scrollCommon, scrollRect);
 
 				{
@@ -586,16 +586,16 @@ namespace Samurai
 				}
 
 				//===
-				float cx2 = ScreenW - 18.75F;
-				float cx3 = cx2 - 75;
-				float cy2 = list.Count * 24;
+				float innerWidth = ScreenW - 18.75F;
+				float rowWidth = innerWidth - 75;
+				float scrollHeight = list.Count * 24;
 				int i = 0;
 				float rightWidth = mainBox.width * 0.3f;
 				//************
 				Rect viewRect = mainBox;
 				viewRect.y += 30;
 				viewRect.height -= 40;
-				Rect scrollRect = new Rect(0, 0, mainBox.width - rightWidth, cy2);
+				Rect scrollRect = new Rect(0, 0, mainBox.width - rightWidth, scrollHeight);
 				m_scrollCommon = GUI.BeginScrollView(viewRect, m_scrollCommon, scrollRect);
 
 				{
@@ -605,13 +605,13 @@ namespace Samurai
 						if( select ) {
 							GUI.color = Color.cyan;		//! GUI.backgroundColor だとうまくいかない(toggleが変化しない)
 						}
-						bool selected = GUI.Toggle( new Rect( 12, y, cx3 - rightWidth, 24 ), select, item );
+						bool selected = GUI.Toggle( new Rect( 12, y, rowWidth - rightWidth, 24 ), select, item );
 						GUI.color = m_defaultColor;
 						if( selected != select ) {
 							serverIndex = i;
 						}
 						if (null != extraCallback) {
-							extraCallback(i, new Rect(12 + cx3 - rightWidth, y, rightWidth, 24));
+							extraCallback(i, new Rect(12 + rowWidth - rightWidth, y, rightWidth, 24));
 						}
 						y += 20;
 						i++;
@@ -670,30 +670,30 @@ namespace Samurai
 				}
 
 				//===
-				float cy1 = DebugSettingsHeight;
-				float cx2 = ScreenW - 18.75F;
-				float cx3 = cx2 - 75;
+				float scrollHeight = DebugSettingsHeight;
+				float innerWidth = ScreenW - 18.75F;
+				float rowWidth = innerWidth - 75;
 				Rect viewRect = mainBox;
 				viewRect.y += 30;
 				viewRect.height -= 40;
-				Rect scrollRect = new Rect(0, 0, mainBox.width - 18.75F, cy1);
+				Rect scrollRect = new Rect(0, 0, mainBox.width - 18.75F, scrollHeight);
 				m_scrollCommon = GUI.BeginScrollView(viewRect, m_scrollCommon, scrollRect);
 
 				int x = 5;
 				int y = 5;
 				cTestEntryMenuDebugUI.OnGUI((cTestEntryMenuDebugUI.ToggleStatus t)=>{
-					bool result = GUI.Toggle( new Rect( x, y, cx3, 24 ), t.val, t.label );
+					bool result = GUI.Toggle( new Rect( x, y, rowWidth, 24 ), t.val, t.label );
 					y += 20;
 					return result;
 				}, (cTestEntryMenuDebugUI.SliderStatus s)=>{
 					GUI.Label( new Rect (x, y, 180, 24), s.label );
-					int result = (int)GUI.HorizontalSlider( new Rect (x + 180, y + 5, cx3-180, 24), s.val, s.minVal, s.maxVal );
+					int result = (int)GUI.HorizontalSlider( new Rect (x + 180, y + 5, rowWidth-180, 24), s.val, s.minVal, s.maxVal );
 					y += 20;
 					return result;
 				}, (cTestEntryMenuDebugUI.TextFieldStatus t)=>{
 					GUI.Label( new Rect( x, y, 200, 24 ), t.label );
 					y += 20;
-					string result = GUI.TextField( new Rect( x, y, cx3, 24 ), t.val );
+					string result = GUI.TextField( new Rect( x, y, rowWidth, 24 ), t.val );
 					y += 26;
 					return result;
 				}, (cTestEntryMenuDebugUI.ButtonStatus b)=>{
@@ -701,7 +701,7 @@ namespace Samurai
 					y += 26;
 					return result;
 				}, (cTestEntryMenuDebugUI.SelectionGridStatus sg)=>{
-					int result = GUI.SelectionGrid( new Rect( x, y, cx3, 48 ), sg.select, sg.selections, sg.selections.Length / 2 );
+					int result = GUI.SelectionGrid( new Rect( x, y, rowWidth, 48 ), sg.select, sg.selections, sg.selections.Length / 2 );
 					y += 26;
 					return result;
 				}, (cTestEntryMenuDebugUI.eWrap wrap)=>{
@@ -715,7 +715,7 @@ namespace Samurai
 						break;
 					default:
 						y += 40;
-						GUI.Label( new Rect (x, y, cx3, 24), "■■■　" + wrap.ToString() + "　■■■", GUI.skin.box );
+						GUI.Label( new Rect (x, y, rowWidth, 24), "■■■　" + wrap.ToString() + "　■■■", GUI.skin.box );
 						y += 30;
 						break;
 					}

@@ -336,12 +336,12 @@ namespace Samurai.App
       this.Settings.LoadRelatedResource( mode, this.ParentScene, () => this.generateSpeedingNamePool());
     }
     private IEnumerator generateSpeedingNamePool() {
-      int num = (int)this.m_settings.CommonSettingMode;
+      int modeIndex = (int)this.m_settings.CommonSettingMode;
       // The map is built only when a sheet list exists for the current setting mode. Otherwise it
       // stays empty and every cue takes the slow lookup.
-      if(this.m_settings.SoundQueSheetNames.Count > num) {
+      if(this.m_settings.SoundQueSheetNames.Count > modeIndex) {
         yield return cSoundManager.generateSpeedingNamePool(
-          this.m_settings.SoundQueSheetNames[num].List, x => this.m_SpeedingNamePool = x );
+          this.m_settings.SoundQueSheetNames[modeIndex].List, x => this.m_SpeedingNamePool = x );
       }
     }
     public virtual void Update()

@@ -378,21 +378,21 @@ public class TapRecorder : MonoBehaviour
 	public IEnumerator PreReplayRecords() {
 		var entryManager = GameObject.Find("/EntryManager");
 		if (entryManager) {
-			cMbTestEntryMenu component;
+			cMbTestEntryMenu entryMenu;
 			// Waits frame by frame until the entry menu component is present before driving it.
 			do {
-				component = entryManager.GetComponent<cMbTestEntryMenu>();
+				entryMenu = entryManager.GetComponent<cMbTestEntryMenu>();
 				yield return new WaitForEndOfFrame();
-			} while (component == null);
-			var type = component.GetType();
+			} while (entryMenu == null);
+			var type = entryMenu.GetType();
 			// Clears the account through private members and sends the menu to TitleMain, so
 			// replay starts from a known state.
 			var accountClearProc = type.GetMethod("AccountClear", BindingFlags.Instance|BindingFlags.NonPublic);
-			accountClearProc.Invoke(component, new object[0]);
+			accountClearProc.Invoke(entryMenu, new object[0]);
 			var nextScene = type.GetField("m_nextSceneName", BindingFlags.Instance|BindingFlags.NonPublic|BindingFlags.GetField|BindingFlags.SetField);
-			nextScene.SetValue(component, "TitleMain");
+			nextScene.SetValue(entryMenu, "TitleMain");
 			var changeStateProc = type.GetMethod("ChangeState", BindingFlags.Instance|BindingFlags.NonPublic);
-			changeStateProc.Invoke(component, new object[1]{7});
+			changeStateProc.Invoke(entryMenu, new object[1]{7});
 		}
 	}
 	

@@ -308,8 +308,8 @@ namespace Samurai.App.Generic
             // ヘッダー画像
             if (head.TitleImage != null)
             {
-                GameObject obj = UnityEngine.Object.Instantiate<GameObject>(m_ItemImage);
-                UI2DSprite sprite = obj.GetComponent<UI2DSprite>();
+                GameObject titleImageObj = UnityEngine.Object.Instantiate<GameObject>(m_ItemImage);
+                UI2DSprite sprite = titleImageObj.GetComponent<UI2DSprite>();
                 sprite.sprite2D = null;
                 // The download is awaited so the sprite has its real size before it is scaled and
                 // placed.
@@ -318,14 +318,14 @@ namespace Samurai.App.Generic
                 // fraction of 244.14 and 122.07.
                 sprite.width = (int)(sprite.width * ImageScale);
                 sprite.height = (int)(sprite.height * ImageScale);
-                y = SetItemPosition(obj, y, sprite.height);
+                y = SetItemPosition(titleImageObj, y, sprite.height);
 
                 // アイテムのリストの先頭に追加
                 cBodyItem item = new cBodyItem();
-                item.Object = obj;
+                item.Object = titleImageObj;
 
                 // ボタンは押せなくする
-                obj.GetComponent<cMbUIControlButton>().Mode = eBtnInputMode.NoInput;
+                titleImageObj.GetComponent<cMbUIControlButton>().Mode = eBtnInputMode.NoInput;
 
                 // リストに追加
                 m_ItemList.Add(item);
@@ -337,19 +337,19 @@ namespace Samurai.App.Generic
                 // テキスト
                 if (body.Text != null)
                 {
-                    GameObject obj = UnityEngine.Object.Instantiate<GameObject>(m_ItemText);
-                    UILabel font = obj.GetComponent<UILabel>();
+                    GameObject textObj = UnityEngine.Object.Instantiate<GameObject>(m_ItemText);
+                    UILabel font = textObj.GetComponent<UILabel>();
                     font.autoResizeBoxCollider = true;
-                    obj.AddComponent<BoxCollider>();
-                    obj.AddComponent<UIDragScrollView>();
+                    textObj.AddComponent<BoxCollider>();
+                    textObj.AddComponent<UIDragScrollView>();
                     font.text = body.Text;
 
                     // The label's height after the text is set decides the space below it.
-                    y = SetItemPosition(obj, y, font.height);
+                    y = SetItemPosition(textObj, y, font.height);
 
                     // アイテムのリストに追加
                     cBodyItem item = new cBodyItem();
-                    item.Object = obj;
+                    item.Object = textObj;
 
                     // ブラウザを開く
                     UIEventListener.VoidDelegate func = delegate (GameObject go)
@@ -358,7 +358,7 @@ namespace Samurai.App.Generic
                         // null or empty result, so taps on plain text do nothing.
                         refer(font.GetUrlAtPosition(UICamera.lastWorldPosition));
                     };
-                    UIEventListener.Get(obj).onClick += func;
+                    UIEventListener.Get(textObj).onClick += func;
 
                     // リストに追加
                     m_ItemList.Add(item);
@@ -367,8 +367,8 @@ namespace Samurai.App.Generic
                 // イメージ
                 if (body.Image != null)
                 {
-                    GameObject obj = UnityEngine.Object.Instantiate<GameObject>(m_ItemImage);
-                    UI2DSprite sprite = obj.GetComponent<UI2DSprite>();
+                    GameObject imageObj = UnityEngine.Object.Instantiate<GameObject>(m_ItemImage);
+                    UI2DSprite sprite = imageObj.GetComponent<UI2DSprite>();
                     sprite.sprite2D = null;
                     yield return cGameManager.StartCoroutine(cOfficialInfomation.DownLoadWebImage(sprite, body.Image));
                     sprite.width = (int)(sprite.width * ImageScale);
@@ -388,14 +388,14 @@ namespace Samurai.App.Generic
                         sprite.height = body.ImageHeight;
                     }
 
-                    y = SetItemPosition(obj, y, sprite.height);
+                    y = SetItemPosition(imageObj, y, sprite.height);
 
                     // アイテムのリストに追加
                     cBodyItem item = new cBodyItem();
-                    item.Object = obj;
+                    item.Object = imageObj;
                     item.Body = body;
-                    item.Object = obj;
-                    item.Button = obj.GetComponent<cMbUIControlButton>();
+                    item.Object = imageObj;
+                    item.Button = imageObj.GetComponent<cMbUIControlButton>();
 
                     // ボタンが押せない
                     if (body.Link == null || (buttonoff && !hasExternalLink(body.Link)))

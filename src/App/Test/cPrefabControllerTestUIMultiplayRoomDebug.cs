@@ -123,18 +123,18 @@ namespace Samurai.App.Test {
 			var y = 0.0f;
 
 			for( int i = 0 ; i < rooms.Length ; i++ ) {
-				var list = new cPrefabControllerTestUIMultiplayRoomListDebug( ParentScene );
-				m_Panels.Add( list );
+				var panel = new cPrefabControllerTestUIMultiplayRoomListDebug( ParentScene );
+				m_Panels.Add( panel );
 
-				ResourceManager.InstantiatePrefabUI( m_panelAssetBundle.Object, list, eLayer.UI, string.Empty );
-				list.SetScrollView( m_List );
-				list.SetRoom( rooms[ i ] );
+				ResourceManager.InstantiatePrefabUI( m_panelAssetBundle.Object, panel, eLayer.UI, string.Empty );
+				panel.SetScrollView( m_List );
+				panel.SetRoom( rooms[ i ] );
 				// Waiting one frame lets the new entry's Awake run before Show and positioning use
 				// its object.
 				yield return null;
 
-				list.Show( 0.0f );
-				list.Object.transform.localPosition = new UnityEngine.Vector3( 0.0f, y, 0.0f );
+				panel.Show( 0.0f );
+				panel.Object.transform.localPosition = new UnityEngine.Vector3( 0.0f, y, 0.0f );
 				// Entries are stacked downward 96 units apart, so the third one sits at y = -192.
 				y -= 96.0f;
 			}

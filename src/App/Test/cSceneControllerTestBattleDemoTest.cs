@@ -43,15 +43,15 @@ namespace Samurai.App.Test
 
             cAssetBundle ab = ResourceManager.Load("Actor/Test/to15_010/to15_010");
             while (ab.IsLoading) yield return null;
-            cAssetBundle ab2 = ResourceManager.Load("AnimatorController/Test/to15_010");
-            while (ab2.IsLoading) yield return null;
+            cAssetBundle abAnimator = ResourceManager.Load("AnimatorController/Test/to15_010");
+            while (abAnimator.IsLoading) yield return null;
             cMbActorControllerTestto15_010 actor_controller
-                = ResourceManager.InstantiatePrefabActor(ab.Object, cResourceManager.eActorScene.Battle, ab2.Object, controller_name, this, eLayer.Action3D) as cMbActorControllerTestto15_010;
+                = ResourceManager.InstantiatePrefabActor(ab.Object, cResourceManager.eActorScene.Battle, abAnimator.Object, controller_name, this, eLayer.Action3D) as cMbActorControllerTestto15_010;
             cMbBattlePointNode node = m_BattlePointInstance.GetTargetNode(node_label);
             node.AttachActor(actor_controller);
             // Enemies get a random scale from 1.0 to 2.0; players stay at 1.0.
             node.SetScale(!random_scale ? 1.0f : UnityEngine.Random.Range(1.0f, 2.0f));
-            ab2.Unload(false);
+            abAnimator.Unload(false);
             ab.Unload(false);
 
             // サウンドキューシートの読み込み

@@ -172,18 +172,18 @@ namespace Samurai.App.Test
 						continue;
 					}
 
-					ArrayList array = new ArrayList();
-					cCoroutine.Pool(kunoichi.loadAtlas(eKunoichiSkinMode.NoUsed, false), array);
-					cCoroutine.Pool(kunoichi.loadThumbAtlas(false), array);
-					cCoroutine.Pool(kunoichi.loadMarkAddAtlas(false), array);
-					cCoroutine.Pool(kunoichi.loadMarkAtlas(false), array);
-					cCoroutine.Pool(kunoichi.loadMarkBlurAtlas(false), array);
-					cCoroutine.Pool(kunoichi.loadSpaAtlas(false), array);
-					cCoroutine.Pool(m_KunoichiMarker.change((eKunoichi)i), array);
+					ArrayList corList = new ArrayList();
+					cCoroutine.Pool(kunoichi.loadAtlas(eKunoichiSkinMode.NoUsed, false), corList);
+					cCoroutine.Pool(kunoichi.loadThumbAtlas(false), corList);
+					cCoroutine.Pool(kunoichi.loadMarkAddAtlas(false), corList);
+					cCoroutine.Pool(kunoichi.loadMarkAtlas(false), corList);
+					cCoroutine.Pool(kunoichi.loadMarkBlurAtlas(false), corList);
+					cCoroutine.Pool(kunoichi.loadSpaAtlas(false), corList);
+					cCoroutine.Pool(m_KunoichiMarker.change((eKunoichi)i), corList);
 
 					// Runs the pooled coroutines until all are done, yielding a frame between
 					// rounds. The 50 is passed unchanged to cCoroutine.Run.
-					while (cCoroutine.Run(array, 50))
+					while (cCoroutine.Run(corList, 50))
 					{
 						yield return null;
 					}
@@ -229,12 +229,12 @@ namespace Samurai.App.Test
 					// アクターを使ったらくのいちは終了
 					////////////////////////////////////////////////////////////
 
-					cCoroutine.Pool(LoadActorCommon(0, "Battle.cMbActorControllerCommonKunoichi", cResourceManager.eActorScene.Battle, kunoichi.ActorPath), array);
-					cCoroutine.Pool(LoadActorCommon(1, "Field.cMbFieldActor", cResourceManager.eActorScene.Field, kunoichi.ActorPath), array);
-					cCoroutine.Pool(LoadActorCommon(2, "Home.cMbActorControllerHomeKunoichi", cResourceManager.eActorScene.Home, kunoichi.ActorPath), array);
-					cCoroutine.Pool(LoadActorCommon(3, "Home.cMbActorControllerOnsenKunoichi", cResourceManager.eActorScene.Home, kunoichi.ActorSpaPath), array);
+					cCoroutine.Pool(LoadActorCommon(0, "Battle.cMbActorControllerCommonKunoichi", cResourceManager.eActorScene.Battle, kunoichi.ActorPath), corList);
+					cCoroutine.Pool(LoadActorCommon(1, "Field.cMbFieldActor", cResourceManager.eActorScene.Field, kunoichi.ActorPath), corList);
+					cCoroutine.Pool(LoadActorCommon(2, "Home.cMbActorControllerHomeKunoichi", cResourceManager.eActorScene.Home, kunoichi.ActorPath), corList);
+					cCoroutine.Pool(LoadActorCommon(3, "Home.cMbActorControllerOnsenKunoichi", cResourceManager.eActorScene.Home, kunoichi.ActorSpaPath), corList);
 
-					while (cCoroutine.Run(array, 50))
+					while (cCoroutine.Run(corList, 50))
 					{
 						yield return null;
 					}
@@ -286,11 +286,11 @@ namespace Samurai.App.Test
 						continue;
 					}
 
-					ArrayList array = new ArrayList();
-					cCoroutine.Pool(samurai.loadAtlas(false), array);
-					cCoroutine.Pool(samurai.loadThumbAtlas(false), array);
+					ArrayList corList = new ArrayList();
+					cCoroutine.Pool(samurai.loadAtlas(false), corList);
+					cCoroutine.Pool(samurai.loadThumbAtlas(false), corList);
 
-					while (cCoroutine.Run(array, 50))
+					while (cCoroutine.Run(corList, 50))
 					{
 						yield return null;
 					}
@@ -308,12 +308,12 @@ namespace Samurai.App.Test
 						// アクターを使ったら武将は終了
 						////////////////////////////////////////////////////////////
 
-						array = new ArrayList();
+						corList = new ArrayList();
 
-						cCoroutine.Pool(LoadActorCommon(0, "Battle.cMbActorControllerCommonSamurai", cResourceManager.eActorScene.Battle, samurai.ActorPath), array);
-						cCoroutine.Pool(LoadActorCommon(1, "Home.cMbActorControllerHomeTown", cResourceManager.eActorScene.Home, samurai.ActorPath), array);
+						cCoroutine.Pool(LoadActorCommon(0, "Battle.cMbActorControllerCommonSamurai", cResourceManager.eActorScene.Battle, samurai.ActorPath), corList);
+						cCoroutine.Pool(LoadActorCommon(1, "Home.cMbActorControllerHomeTown", cResourceManager.eActorScene.Home, samurai.ActorPath), corList);
 
-						while (cCoroutine.Run(array, 50))
+						while (cCoroutine.Run(corList, 50))
 						{
 							yield return null;
 						}
@@ -356,11 +356,11 @@ namespace Samurai.App.Test
 						continue;
 					}
 
-					ArrayList array = new ArrayList();
-					cCoroutine.Pool(weapon.loadAtlas(false), array);
-					cCoroutine.Pool(weapon.loadThumbAtlas(false), array);
+					ArrayList corList = new ArrayList();
+					cCoroutine.Pool(weapon.loadAtlas(false), corList);
+					cCoroutine.Pool(weapon.loadThumbAtlas(false), corList);
 
-					while (cCoroutine.Run(array, 50))
+					while (cCoroutine.Run(corList, 50))
 					{
 						yield return null;
 					}
@@ -389,12 +389,12 @@ namespace Samurai.App.Test
 
 					if (controller_name != null)
 					{
-						array = new ArrayList();
+						corList = new ArrayList();
 
-						cCoroutine.Pool(LoadActorCommon(0, controller_name, cResourceManager.eActorScene.Battle, weapon.ActorPath), array);
-						cCoroutine.Pool(LoadActorCommon(1, "Field.cMbFieldActorWeapon", cResourceManager.eActorScene.Field, weapon.ActorPath), array);
+						cCoroutine.Pool(LoadActorCommon(0, controller_name, cResourceManager.eActorScene.Battle, weapon.ActorPath), corList);
+						cCoroutine.Pool(LoadActorCommon(1, "Field.cMbFieldActorWeapon", cResourceManager.eActorScene.Field, weapon.ActorPath), corList);
 
-						while (cCoroutine.Run(array, 50))
+						while (cCoroutine.Run(corList, 50))
 						{
 							yield return null;
 						}

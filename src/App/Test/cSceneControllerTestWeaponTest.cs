@@ -136,26 +136,26 @@ namespace Samurai.App.Test
 					action = item.m_action;
 				}
 
-				cAssetBundle   ab2 = null;
+				cAssetBundle   abAnimator = null;
 				if( action != null )
 				{
-					ab2 = ResourceManager.Load( "AnimatorController/" + action, false );
-					while ( ab2.IsLoading == true )
+					abAnimator = ResourceManager.Load( "AnimatorController/" + action, false );
+					while ( abAnimator.IsLoading == true )
 					{
 						yield return null;
 					}
 				}
 
-				if ( ab2 != null && ab2.Object == null )
+				if ( abAnimator != null && abAnimator.Object == null )
 				{
-					ab2.Unload( false );
+					abAnimator.Unload( false );
 					yield break;
 				}
 
 				m_ActorControllerSamurai[i] =  ( cMbActorControllerCommonSamurai )ResourceManager.InstantiatePrefabActor(
 				ab.Object,
 				cResourceManager.eActorScene.Battle,
-					ab2 == null ? null : ab2.Object,
+					abAnimator == null ? null : abAnimator.Object,
 					controller_name,
 					this,
 					eLayer.Action3D,
@@ -181,12 +181,12 @@ namespace Samurai.App.Test
 				// for it to finish.
 				yield return GameManager.Mb.StartCoroutine( LoadWeaponActor( weapon, i ) );
 			
-				if( ab2 != null )
+				if( abAnimator != null )
 				{
-					ab2.Unload( false );
+					abAnimator.Unload( false );
 				}
 				ab.Unload( false );
-				ab2 = null;
+				abAnimator = null;
 				ab = null;
 			}
 			m_load_counter --;
@@ -252,11 +252,11 @@ namespace Samurai.App.Test
 				yield return null;
 			}
 
-			cAssetBundle   ab2 = null;
+			cAssetBundle   abAnimator = null;
 			if ( item.m_action != null )
 			{
-				ab2 = ResourceManager.Load( "AnimatorController/" + item.m_action, false );
-				while ( ab2.IsLoading == true )
+				abAnimator = ResourceManager.Load( "AnimatorController/" + item.m_action, false );
+				while ( abAnimator.IsLoading == true )
 				{
 					yield return null;
 				}
@@ -268,7 +268,7 @@ namespace Samurai.App.Test
 				aMbActorControllerCommonWeapon actor_controller =  ( aMbActorControllerCommonWeapon )ResourceManager.InstantiatePrefabActor(
 					ab.Object,
 					cResourceManager.eActorScene.Battle,
-					ab2 == null ? null : ab2.Object,
+					abAnimator == null ? null : abAnimator.Object,
 					controller_name,
 					this,
 					eLayer.Action3D,
@@ -291,7 +291,7 @@ namespace Samurai.App.Test
 				aMbActorControllerCommonWeapon actor_controller =  ( aMbActorControllerCommonWeapon )ResourceManager.InstantiatePrefabActor(
 					ab.Object,
 					cResourceManager.eActorScene.Battle,
-					ab2 == null ? null : ab2.Object,
+					abAnimator == null ? null : abAnimator.Object,
 					controller_name,
 					this,
 					eLayer.Action3D,
@@ -301,9 +301,9 @@ namespace Samurai.App.Test
 
 				actor_controller.AttachToRight( m_ActorControllerSamurai[i] );
 			}
-			if( ab2 != null )
+			if( abAnimator != null )
 			{
-				ab2.Unload( false );
+				abAnimator.Unload( false );
 			}
 			ab.Unload( false );
 

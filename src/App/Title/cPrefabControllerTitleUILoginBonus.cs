@@ -221,8 +221,8 @@ namespace Samurai.App.Title
             ArrayList coroutineList = new ArrayList();
             // Shifts the page base. Day 10 without change gives (10-1)/10*10=0, card days 1-10;
             // with change it gives 10, card days 11-20.
-            int b = isChange ? 0 : 1; // 右端のサムネイルが変更するかに従ってシフトする
-            int firstNum = (int)( lb.CurrentNumber - b );
+            int shift = isChange ? 0 : 1; // 右端のサムネイルが変更するかに従ってシフトする
+            int firstNum = (int)( lb.CurrentNumber - shift );
             // Integer division rounds down to a multiple of 10, e.g. 23 becomes 20.
             firstNum = firstNum / ThumbSetMax*ThumbSetMax; // 10の単位で算出
             for( int i=0; i<ThumbSetMax; i++ )

@@ -318,7 +318,7 @@ namespace Samurai
 						{
 							cMemoryUsedChecker checker = new cMemoryUsedChecker();
 
-							cWWW www2 = cWWWFactory.Create(checker);
+							cWWW cacheWww = cWWWFactory.Create(checker);
 
 							// DLCバージョンチェック .. 繰り返し
 							while (true)
@@ -330,7 +330,7 @@ namespace Samurai
 
 								if (currentDlcVersion != null)
 								{
-									yield return www2.LoadFromCache(m_url, currentDlcVersion);
+									yield return cacheWww.LoadFromCache(m_url, currentDlcVersion);
 								}
 
 								checker.check("assetbundle2:" + m_url);
@@ -340,7 +340,7 @@ namespace Samurai
 								}
 
 								// 全エラー大ダイアログ
-								if (www2.error != null)
+								if (cacheWww.error != null)
 								{
 									if (cScriptReferences.GetNetworkStatusManager() != null)
 									{
@@ -364,33 +364,33 @@ namespace Samurai
 							 * フォールバック付キャッシュ対応時の中途データ矛盾対応用阻止壁。
 							 */ 
 							string erroMsg = "";
-							if (www2.texture == null)
+							if (cacheWww.texture == null)
 							{
 								erroMsg += "texture is null";
 							}
-							if (www2.assetBundle == null)
+							if (cacheWww.assetBundle == null)
 							{
 								erroMsg += "・assetbundle is null";
 							}
-							if (www2.error != null)
+							if (cacheWww.error != null)
 							{
-								erroMsg += "・error:" + www2.error;
+								erroMsg += "・error:" + cacheWww.error;
 							}
 							Debug.LogWarning("■アセット取得：" + erroMsg);
 
 							// Retries when a texture is present, when the bundle is missing, or
 							// when there is an error.
 							bool isCacheLoadFailed = true;
-							if ( www2.texture != null ||  www2.assetBundle == null || www2.error != null ) 
+							if ( cacheWww.texture != null ||  cacheWww.assetBundle == null || cacheWww.error != null ) 
 							{	// リトライ処理
 								Debug.LogWarning("■補填データを作成・強制リトライがはいります。");
-								www2.errorDialogMode = cDlcErrorHandler.eDialogMode.SilentOne;
-								cAssetBundle fileLoad = new cAssetBundle(loader, fileName, eLoadType.Catch, www2);
+								cacheWww.errorDialogMode = cDlcErrorHandler.eDialogMode.SilentOne;
+								cAssetBundle fileLoad = new cAssetBundle(loader, fileName, eLoadType.Catch, cacheWww);
 							}
 							else
 							{
 								isCacheLoadFailed = false;
-								www2.Permanently = permanentlyCallback();
+								cacheWww.Permanently = permanentlyCallback();
 								cGameManager gameMgr = cScriptReferences.GetGameManager(0);
 								if (gameMgr != null)
 								{
@@ -401,7 +401,7 @@ namespace Samurai
 								}
 							// <<<< 2016/04/12 現在 トラブル回避のためキャッシュからのロードはここに限定しています。
 
-								cAssetBundle ab = new cAssetBundle(loader, m_assetloader.DLCManifest.fileName, eLoadType.Manifest, www2, background);
+								cAssetBundle ab = new cAssetBundle(loader, m_assetloader.DLCManifest.fileName, eLoadType.Manifest, cacheWww, background);
 								IEnumerator ien = ab.LoadAsync();
 								while (ien.MoveNext())
 								{

@@ -230,10 +230,10 @@ namespace Samurai
 
             if (ab != null && ab.Object != null)
             {
-                UnityEngine.GameObject obj = (UnityEngine.GameObject)(UnityEngine.Object.Instantiate(ab.Object));
-                obj.name = ab.Object.name;
-                CSTransform.SetParent(obj, cResourceManager.GetLoader().gameObject, true);
-                m_UIAtlas = new cUIAtlas(obj.GetComponent<UIAtlas>());
+                UnityEngine.GameObject atlasObj = (UnityEngine.GameObject)(UnityEngine.Object.Instantiate(ab.Object));
+                atlasObj.name = ab.Object.name;
+                CSTransform.SetParent(atlasObj, cResourceManager.GetLoader().gameObject, true);
+                m_UIAtlas = new cUIAtlas(atlasObj.GetComponent<UIAtlas>());
                 m_UIAtlas.DetermineName = path;
                 for (int i = 0; i < ReferenceCount; i++)
                 {
@@ -241,7 +241,7 @@ namespace Samurai
                 }
                 ab.Release();
                 // The checker component ties the created atlas back to its instance, for tracking.
-                cMbResourceChecker resCheck = obj.AddComponent<cMbResourceChecker>();
+                cMbResourceChecker resCheck = atlasObj.AddComponent<cMbResourceChecker>();
 
                 resCheck.Initialize(eResourceChecker.UIAtlas, m_UIAtlas);
             }

@@ -423,10 +423,10 @@ namespace Samurai.Network
                 case eErrorCode.AppVersion:
                     string app_url = null;
                     Dictionary<string, object> json = Json.Deserialize(m_json) as Dictionary<string, object>;
-                    object obj;
-                    if (json != null && json.TryGetValue("app_url", out obj))
+                    object appUrlObj;
+                    if (json != null && json.TryGetValue("app_url", out appUrlObj))
                     {
-                        app_url = obj as string;
+                        app_url = appUrlObj as string;
                         if (app_url != null)
                         {
                             Application.OpenURL(app_url);

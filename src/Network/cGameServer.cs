@@ -2500,10 +2500,10 @@ namespace Samurai.Network
 				Common.cPlayer player=m_GameParamManager.Player;
 				foreach(uint serial in serials)
 				{
-					Common.cWeapon obj=player.findWeapon(serial);
-					if (obj!=null)
+					Common.cWeapon weapon=player.findWeapon(serial);
+					if (weapon!=null)
 					{
-						player.removeWeapon(obj);
+						player.removeWeapon(weapon);
 					}
 				}
 			}
@@ -3556,7 +3556,7 @@ namespace Samurai.Network
 				}
 				if(count>0)
 				{
-					Common.cItem []list=new Common.cItem[count];
+					Common.cItem []rewardItems=new Common.cItem[count];
 					int slot=0;
 					for(int i=0;i<res.reward.Length;i++)
 					{
@@ -3564,10 +3564,10 @@ namespace Samurai.Network
 						{
 							continue;
 						}
-						list[slot]=new Common.cItem(res.reward[i]);
+						rewardItems[slot]=new Common.cItem(res.reward[i]);
 						slot++;
 					}
-					info.Reward=list;
+					info.Reward=rewardItems;
 				}
 				count=0;
 				for(int i=0;i<res.bonus.Length;i++)
@@ -3580,7 +3580,7 @@ namespace Samurai.Network
 				}
 				if(count>0)
 				{
-					Common.cItem []list=new Common.cItem[count];
+					Common.cItem []bonusItems=new Common.cItem[count];
 					int slot=0;
 					for(int i=0;i<res.bonus.Length;i++)
 					{
@@ -3588,10 +3588,10 @@ namespace Samurai.Network
 						{
 							continue;
 						}
-						list[slot]=new Common.cItem(res.bonus[i]);
+						bonusItems[slot]=new Common.cItem(res.bonus[i]);
 						slot++;
 					}
-					info.BonusReward=list;
+					info.BonusReward=bonusItems;
 				}
 				// Cleared only on OK, so on failure isProcessing_endBattle stays true.
 				m_isProcessing_endBattle=false;// 戦闘終了HTTPリクエスト信号のキャンセル

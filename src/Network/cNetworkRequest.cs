@@ -145,7 +145,7 @@ namespace Samurai.Network
 
 				cApiErrorHandler handler = new cApiErrorHandler(this, NotAbort, unauthorizedOfAccessTokenCallback);
 				bool error = handler.errorCheck(www);
-				string text = www.text;
+				string responseText = www.text;
 				Dictionary<string, string> responseHeaders = www.responseHeaders;
 				www.Release();
 
@@ -164,7 +164,7 @@ namespace Samurai.Network
 
 				if (!error)
 				{
-					readResponse(text, responseHeaders);
+					readResponse(responseText, responseHeaders);
 					break;
 				}
 

@@ -290,22 +290,22 @@ namespace Samurai
 			/// </summary>
 			public override IEnumerator loadAtlas(){
 				
-				// Flag 128 marks an atlas load or release in progress; flag 8 is held while the
+				// State_RequestCoroutine marks an atlas load or release in progress; State_Lock is held while the
 				// atlas is being set or cleared, so a second load or release waits for the first.
-				onState(128);
+				onState(State_RequestCoroutine);
 				
 				// データがない
 				if(m_Enemy == null){
 
 				}
 				else{
-					while(checkState(8)){
+					while(checkState(State_Lock)){
 						yield return null;
 					}
 
 					if(this.Atlas == null)
 					{	
-						onState(8);
+						onState(State_Lock);
 
 						// アトラスが設定さえされていない
 						if(m_Enemy != null)
@@ -335,8 +335,8 @@ namespace Samurai
 					}
 				}
 
-				offState(8);
-				offState(128);
+				offState(State_Lock);
+				offState(State_RequestCoroutine);
 			}
 
 			/// <summary>
@@ -344,22 +344,22 @@ namespace Samurai
 			/// </summary>
 			public override IEnumerator releaseAtlas(){
 
-				onState(128);
+				onState(State_RequestCoroutine);
 
 				// データがない
 				if(m_Enemy == null){}
 				else{
 				// Outを待たず参照を解除する
-					offState(32);
+					offState(State_RequestRelease);
 					
-					while(checkState(8)){
+					while(checkState(State_Lock)){
 						yield return null;
 					}
 					
 					// アトラスが設定されていたら
 					if(this.Atlas != null)
 					{
-						onState(8);
+						onState(State_Lock);
 						
 						if(m_Enemy != null)
 						{
@@ -373,8 +373,8 @@ namespace Samurai
 					}
 				}
 				
-				offState(8);
-				offState(128);
+				offState(State_Lock);
+				offState(State_RequestCoroutine);
 			}
 
 			/// <summary>

@@ -2979,13 +2979,13 @@ namespace Samurai.App {
 		/// <param name="noticeParams"></param>
 		void CheckMissionClear( cNoticeParam[] noticeParams )
 		{
-			// The notices are handled in order. Type 2 carries six values: ID, count, clear flag,
+			// The notices are handled in order. A MissionClear notice carries six values: ID, count, clear flag,
 			// acquisition flag, category and mission type, so ValuesA must have at least six
 			// entries.
 			foreach( cNoticeParam noticeParam in noticeParams )
 			{
 				// ミッションのNoticeか
-				if( noticeParam.NoticeType == 2 )
+				if( noticeParam.NoticeType == (uint)eNoticeType.MissionClear )
 				{
 					// ミッションの達成条件が満たされたか
 					bool isAchieved = false;
@@ -3045,10 +3045,10 @@ namespace Samurai.App {
 		{
 			foreach( var noticeParam in noticeParams)
 			{
-				// Type 3 carries the kunoichi ID, the samurai ID and the new intimacy value.
+				// An Intimate notice carries the kunoichi ID, the samurai ID and the new intimacy value.
 				if(noticeParam == null){ continue; }
 				// 亲密度のNoticeか
-				if( noticeParam.NoticeType == 3 )
+				if( noticeParam.NoticeType == (uint)eNoticeType.Intimate )
 				{
 					int kunoichiID = noticeParam.ValuesA[0];
 					int uniqueID = noticeParam.ValuesA[1];
@@ -3176,9 +3176,9 @@ namespace Samurai.App {
 		{
 			foreach( var noticeParam in noticeParams )
 			{
-				if (noticeParam.NoticeType == 4)
+				if (noticeParam.NoticeType == (uint)eNoticeType.CampaignFlagUpdate)
 				{
-					// Type 4 turns the campaign on when its first value is non-zero. A later
+					// A CampaignFlagUpdate notice turns the campaign on when its first value is non-zero. A later
 					// notice in the same batch overrides an earlier one, and the campaign-off
 					// callback resets the flag to false.
 					m_GemBuyCampain = (noticeParam.ValuesA[0] != 0);
@@ -3194,7 +3194,7 @@ namespace Samurai.App {
 		{
 			foreach( var noticeParam in noticeParams )
 			{
-				if (noticeParam.NoticeType == 5)
+				if (noticeParam.NoticeType == (uint)eNoticeType.GachaButtonUpdate)
 				{
 					if(noticeParam.ValuesA[0] != 0){
 						// A non-zero ID becomes a zero-padded file name. For example, 12 gives
@@ -3216,7 +3216,7 @@ namespace Samurai.App {
 		{
 			foreach( var noticeParam in noticeParams )
 			{
-				if (noticeParam.NoticeType == 6)
+				if (noticeParam.NoticeType == (uint)eNoticeType.GachaBalloonUpdate)
 				{
 					if(noticeParam.ValuesA[0] != 0){
 						// This uses the same scheme as the button. For example, 12 gives

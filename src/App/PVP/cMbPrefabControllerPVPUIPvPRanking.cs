@@ -155,9 +155,9 @@ namespace Samurai.App.PVP
 		}
 
 		private IEnumerator OpenDetailDialog(cMbPrefabControllerPVPUIPvPRankingItem item) {
-			GameObject obj = Instantiate(m_DetailDialog) as GameObject;
-			CSTransform.SetParentNoChangeLocalTransform(obj, cUtility.GetRoot(eLayer.UI_Over, true), true);
-			var dialog = obj.GetComponent<cMbPrefabControllerPVPUIPvPRankingDialog>();
+			GameObject dialogObject = Instantiate(m_DetailDialog) as GameObject;
+			CSTransform.SetParentNoChangeLocalTransform(dialogObject, cUtility.GetRoot(eLayer.UI_Over, true), true);
+			var dialog = dialogObject.GetComponent<cMbPrefabControllerPVPUIPvPRankingDialog>();
 
 			cApiPvpRankingDetailResponse param = null;
 			yield return ParamManager.GameServer.PvpRankingDetail(item.PressID, x => param = x);

@@ -311,8 +311,8 @@ namespace Samurai.App.PVP {
 		}
 
 		IEnumerator ShowRankUpDialog(string rank, cPrefabControllerCommonItemThumb[] items) {
-			GameObject obj = Instantiate(m_rankUpDialog) as GameObject;
-			var ruDialog = obj.GetComponent<cMbPrefabControllerPVPUIPvPRankUpDialog>();
+			GameObject dialogObject = Instantiate(m_rankUpDialog) as GameObject;
+			var ruDialog = dialogObject.GetComponent<cMbPrefabControllerPVPUIPvPRankUpDialog>();
 
 			// タッチ制御用
 			Action<bool> TouchBlock = (bool enable) => { this.SetGenericActive(GenericItem.FullTouch, enable); };
@@ -331,11 +331,11 @@ namespace Samurai.App.PVP {
 
 		IEnumerator UnitExpAnimation() {
 			m_skip = false;
-			List<cSamurai> m_resultSamuraiOld = new List<cSamurai>();
-			foreach (var obj in m_resultSamurai) {
+			List<cSamurai> resultSamuraiOld = new List<cSamurai>();
+			foreach (var resultSamurai in m_resultSamurai) {
 				// The pre-animation copies are built but never read after this point.
-				m_resultSamuraiOld.Add(new cSamurai(obj.Samurai, false, false));
-				StartCoroutine(obj.up());
+				resultSamuraiOld.Add(new cSamurai(resultSamurai.Samurai, false, false));
+				StartCoroutine(resultSamurai.up());
 			}
 
 			m_skip = false;
@@ -344,10 +344,10 @@ namespace Samurai.App.PVP {
 			// end, then leaves the loop at once.
 			while (true) {
 				bool wait = false;
-				foreach (var obj in m_resultSamurai) {
-					wait |= obj.Wait;
+				foreach (var resultSamurai in m_resultSamurai) {
+					wait |= resultSamurai.Wait;
 					if (m_skip) {
-						obj.Skip = true;
+						resultSamurai.Skip = true;
 					}
 				}
 				if ((m_skip) || (!wait)) {
@@ -380,9 +380,9 @@ namespace Samurai.App.PVP {
 		}
 
 		IEnumerator ExecResultSamuraiDialog() {
-			GameObject obj = Instantiate(m_ResultSamuraiDialog) as GameObject;
-			CSTransform.SetParentNoChangeLocalTransform(obj, cUtility.GetRoot(eLayer.UI_Over), true);
-			var dialog = obj.GetComponent<cMBPrefabControllerPVPUIPvPResultSamuraiDialog>();
+			GameObject dialogObject = Instantiate(m_ResultSamuraiDialog) as GameObject;
+			CSTransform.SetParentNoChangeLocalTransform(dialogObject, cUtility.GetRoot(eLayer.UI_Over), true);
+			var dialog = dialogObject.GetComponent<cMBPrefabControllerPVPUIPvPResultSamuraiDialog>();
 			yield return this.StartCoroutine(dialog.Create(ApiInfo, m_ParentScene));
 			yield return this.StartCoroutine(dialog.Execute());
 		}

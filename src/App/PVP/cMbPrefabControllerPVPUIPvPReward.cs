@@ -171,9 +171,9 @@ namespace Samurai.App.PVP {
 		}
 
 		private IEnumerator ExecRewardDialog() {
-			GameObject obj = Instantiate(m_RewardDialogPrefab) as GameObject;
-			CSTransform.SetParentNoChangeLocalTransform(obj, cUtility.GetRoot(eLayer.UI_Over), true);
-			var rewardDialog = obj.GetComponent<cMBPrefabControllerPVPUIPvPRewardDialog>();
+			GameObject dialogObject = Instantiate(m_RewardDialogPrefab) as GameObject;
+			CSTransform.SetParentNoChangeLocalTransform(dialogObject, cUtility.GetRoot(eLayer.UI_Over), true);
+			var rewardDialog = dialogObject.GetComponent<cMBPrefabControllerPVPUIPvPRewardDialog>();
 			yield return StartCoroutine(rewardDialog.Create(ApiInfo.RankUpRewardList[m_ClickScrollItemId], m_ParentScene));
 			yield return StartCoroutine(rewardDialog.Execute());
 		}

@@ -608,9 +608,9 @@ namespace Samurai.App.PVP
 		/// <summary>直近の対戦記録を表示する</summary>
 		public IEnumerator ExecRecordDialog()
 		{
-			GameObject obj = GameObject.Instantiate(m_RecordDialogPrefab) as GameObject;
-			CSTransform.SetParentNoChangeLocalTransform(obj, cUtility.GetRoot(eLayer.UI_Over, true), true);
-			var recordDialog = obj.GetComponent<cMbPrefabControllerPVPUIPvPRecord>();
+			GameObject dialogObject = GameObject.Instantiate(m_RecordDialogPrefab) as GameObject;
+			CSTransform.SetParentNoChangeLocalTransform(dialogObject, cUtility.GetRoot(eLayer.UI_Over, true), true);
+			var recordDialog = dialogObject.GetComponent<cMbPrefabControllerPVPUIPvPRecord>();
 			yield return recordDialog.Create(ApiInfo, m_Scene);
 			yield return recordDialog.Execute();
 		}

@@ -739,18 +739,18 @@ namespace Samurai.App.PVP{
                 // 足りない分をつくる.
                 if (m_OpponentThumbArray.Length < ApiInfo.OpponentPlayers.Length * MaxSamurai) {
                     // 上書きして再登録
-                    List<cPrefabControllerCommonSamuraiThumb> temp = new List<cPrefabControllerCommonSamuraiThumb>();
+                    List<cPrefabControllerCommonSamuraiThumb> thumbList = new List<cPrefabControllerCommonSamuraiThumb>();
                     // Only the missing thumbs are created; e.g. 5 opponents with 12 existing
                     // thumbs gives 20 - 12 = 8 new thumbs.
-                    cPrefabControllerCommonSamuraiThumb[] temp2 = new cPrefabControllerCommonSamuraiThumb[MaxSamurai * ApiInfo.OpponentPlayers.Length - m_OpponentThumbArray.Length];
-                    yield return cPrefabControllerCommonSamuraiThumb.createArray(m_ParentScene, temp2, eLayer.UI, 1.0f);
+                    cPrefabControllerCommonSamuraiThumb[] newThumbs = new cPrefabControllerCommonSamuraiThumb[MaxSamurai * ApiInfo.OpponentPlayers.Length - m_OpponentThumbArray.Length];
+                    yield return cPrefabControllerCommonSamuraiThumb.createArray(m_ParentScene, newThumbs, eLayer.UI, 1.0f);
                     // The start index counts opponents that already have a panel, four thumbs
                     // each; e.g. 12 existing thumbs means panels 0 to 2 already exist and new
                     // panels begin at index 3.
                     int start = (m_OpponentThumbArray.Length) / 4;
-                    temp.AddRange(m_OpponentThumbArray);
-                    temp.AddRange(temp2);
-                    m_OpponentThumbArray = temp.ToArray();
+                    thumbList.AddRange(m_OpponentThumbArray);
+                    thumbList.AddRange(newThumbs);
+                    m_OpponentThumbArray = thumbList.ToArray();
                     int end = m_OpponentThumbArray.Length / 4;
                     for (int i = start; i < end; i++) {
                         // オブジェクト設定

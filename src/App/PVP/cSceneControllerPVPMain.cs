@@ -103,13 +103,13 @@ namespace Samurai.App.PVP {
 
             foreach( string uiName in uiList ) {
                 GameObject prefab = ab.GetObjectFromName( uiName ) as GameObject;
-                GameObject work = GameObject.Instantiate( prefab ) as GameObject;
-                work.name = prefab.name; // (Clone) をとる
+                GameObject uiObject = GameObject.Instantiate( prefab ) as GameObject;
+                uiObject.name = prefab.name; // (Clone) をとる
                 CSTransform.SetParentNoChangeLocalTransform(
-                    work,
+                    uiObject,
                     cUtility.GetRoot( ( uiName == this.GetUIName( State.Generic ) ) ? eLayer.UI_Over : eLayer.UI, true ),
                     true );
-                cMbPrefabControllerPvPBase pcp = work.GetComponent<cMbPrefabControllerPvPBase>();
+                cMbPrefabControllerPvPBase pcp = uiObject.GetComponent<cMbPrefabControllerPvPBase>();
                 pcp.SetParam( this.GetUIState( uiName ), info );
                 this.m_prefab_list.Add( pcp );
                 log.TimeLog( "create : " + uiName );

@@ -248,16 +248,16 @@ namespace Samurai.App.Tower {
                     thumb.setNew(true, true);
                     base.AddChildPrefabController(thumb);
                     cListPanelUtility.Initialize(this.m_ScrollView.gameObject, thumb.Object);
-                    cMbUICommonSamuraiThumbGridItem component = cMbUICommonSamuraiThumbGridItem.AddComponentToSamuraiThumb(thumb);
+                    cMbUICommonSamuraiThumbGridItem gridItem = cMbUICommonSamuraiThumbGridItem.AddComponentToSamuraiThumb(thumb);
                     Action<cSamurai, cPrefabControllerCommonSamuraiThumb> action = new Action<cSamurai, cPrefabControllerCommonSamuraiThumb>(this.UpdateThumb);
-                    component.SetApplyCallback(action);
-                    this.m_VGrid.AddItem(component);
+                    gridItem.SetApplyCallback(action);
+                    this.m_VGrid.AddItem(gridItem);
                     if (this.m_Type == Type.ListView)
                     {
-                        Transform transform = this.m_HpGaugeThumb[i].Object.transform;
-                        transform.parent = thumb.Object.transform;
-                        transform.localPosition = new Vector3(0f, (float) this.HpGaugeY, 0f);
-                        transform.localScale = new Vector3(this.HpThumbScale, this.HpThumbScale, 1f);
+                        Transform gaugeTransform = this.m_HpGaugeThumb[i].Object.transform;
+                        gaugeTransform.parent = thumb.Object.transform;
+                        gaugeTransform.localPosition = new Vector3(0f, (float) this.HpGaugeY, 0f);
+                        gaugeTransform.localScale = new Vector3(this.HpThumbScale, this.HpThumbScale, 1f);
                         // Maps each thumb to its HP gauge so UpdateThumb(samurai, thumb) can find
                         // the gauge when the grid rebinds a thumb to another samurai.
                         this.m_ThumbDic.Add(thumb, this.m_HpGaugeThumb[i]);

@@ -178,8 +178,8 @@ namespace Samurai.App.Tower
                     {
                         while (enumerator.MoveNext())
                         {
-                            aPrefabController pre = enumerator.Current;
-                            if (!pre.IsInitialize)
+                            aPrefabController prefabController = enumerator.Current;
+                            if (!prefabController.IsInitialize)
                             {
                                 end = false;
                             }

@@ -690,10 +690,10 @@ namespace Samurai.App.Field
                     m_FieldController.playerStop();
                     bool result = false;
                     int qid = this.m_FieldData.GetStairQuest(m_FieldController.Player.getCurrentFloor());
-                    cQuestInfomation iq = this.ParamManager.QuestTable.get(this.m_FieldData.ID);
-                    cQuestInfomation iq2 = this.ParamManager.QuestTable.get(qid);
+                    cQuestInfomation currentQuest = this.ParamManager.QuestTable.get(this.m_FieldData.ID);
+                    cQuestInfomation stairQuest = this.ParamManager.QuestTable.get(qid);
                     // The dialog shows the current stage and the stage the stair leads to.
-                    string msg = string.Format(Text.Get("FieldJumpMain"), iq.Stage, iq2.Stage);
+                    string msg = string.Format(Text.Get("FieldJumpMain"), currentQuest.Stage, stairQuest.Stage);
                     this.GenericUI.ShowYesNoDialog(Text.Get("FieldJumpTitle"), msg, (bool ok) =>
                     {
                         result = ok;

@@ -93,18 +93,18 @@ namespace Samurai.App.Field {
 		}
 
 		private void AddRendererToSamurai(aMbFieldActorEnemy actor, GameObject dummy_node, string buki_label) {
-			int num = 1;
+			int rendererNumber = 1;
 			cUtility.GameObjectRecursiveProcessFromParent(dummy_node, delegate(GameObject obj) {
 				Renderer renderer = obj.GetComponent<Renderer>();
 				if (renderer != null) {
 					// For example, with label Buki_R the first renderer object is renamed
 					// "<name>_Buki_R_001".
-					obj.name = obj.name + string.Format("_{1}_{0:D3}", num, buki_label);
+					obj.name = obj.name + string.Format("_{1}_{0:D3}", rendererNumber, buki_label);
 					cRenderer weaponRenderer = new cRenderer(obj.transform);
-					weaponRenderer.Label = buki_label + string.Format("_{0:D3}", num);
+					weaponRenderer.Label = buki_label + string.Format("_{0:D3}", rendererNumber);
 					weaponRenderer.Parent = actor.Settings;
 					actor.Settings.RendererListRuntime.Add(weaponRenderer);
-					num++;
+					rendererNumber++;
 					if (appearance != null) {
 						cRenderer materialRenderer = new cRenderer(renderer.transform);
 						appearance.AddWeaponMaterialInfo(materialRenderer);

@@ -119,8 +119,8 @@ namespace Samurai.App.Field {
 						currentcommand = m_OpenCommandDetail;
 						switch (m_sendMode) {
 							case cPrefabControllerCommonUIItemInfoPopupSamurai.SendPopupStatus.Skill:
-								UnityEngine.Vector2 temp = cPrefabControllerCommonUIItemInfoPopupSamurai.DialogSkillOffset;
-								UnityEngine.Vector2 offset = new UnityEngine.Vector2(temp.x, cPrefabControllerCommonUIItemInfoPopupSamurai.DialogSkillOffset.y);
+								UnityEngine.Vector2 skillOffset = cPrefabControllerCommonUIItemInfoPopupSamurai.DialogSkillOffset;
+								UnityEngine.Vector2 offset = new UnityEngine.Vector2(skillOffset.x, cPrefabControllerCommonUIItemInfoPopupSamurai.DialogSkillOffset.y);
 								
 								m_UICommandSkillPopUp.setSkill(m_Samurai, m_OpenCommandDetail, offset);
 								break;

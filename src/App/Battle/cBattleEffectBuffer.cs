@@ -470,8 +470,8 @@ namespace Samurai.App.Battle
                     {
                         // カットイン再生
                         samurai_id = searchSamuraiTeamOrderNumber(samurai);
-                        Transform transform = m_UIMain.GetSamuraiTeamOrder(samurai_id).Object.transform;
-                        parentTransform = transform;
+                        Transform orderTransform = m_UIMain.GetSamuraiTeamOrder(samurai_id).Object.transform;
+                        parentTransform = orderTransform;
                     }
                     break;
                 case eMode.Simple:
@@ -481,16 +481,16 @@ namespace Samurai.App.Battle
                         // Simple mode rotates through five anchor slots, 0 to 4, regardless of
                         // which samurai is shown.
                         m_IndexCutInSamuraiSimple = (m_IndexCutInSamuraiSimple + 1) % 5;
-                        Transform transform = m_UIMain.GetSamuraiAnchorSimple(samurai_id).transform;
-                        parentTransform = transform; ;
+                        Transform anchorTransform = m_UIMain.GetSamuraiAnchorSimple(samurai_id).transform;
+                        parentTransform = anchorTransform; ;
                     }
                     break;
                 default:
                     {
                         // Any mode other than Simple uses the same team-order slot as Full.
                         samurai_id = searchSamuraiTeamOrderNumber(samurai);
-                        Transform transform = m_UIMain.GetSamuraiTeamOrder(samurai_id).Object.transform;
-                        parentTransform = transform;
+                        Transform orderTransform = m_UIMain.GetSamuraiTeamOrder(samurai_id).Object.transform;
+                        parentTransform = orderTransform;
                     }
                     break;
             }

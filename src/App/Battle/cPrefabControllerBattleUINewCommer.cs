@@ -88,8 +88,8 @@ namespace Samurai.App.Battle
 			{
 				yield return null;
 			}
-			var obj = ParentScene.ResourceManager.InstantiatePrefabUI( ab.GetObjectFromName("UINewCommer"), this, eLayer.UI );
-			var indexer = obj.GetComponent<cMbUIControlIndexer>();
+			var banner = ParentScene.ResourceManager.InstantiatePrefabUI( ab.GetObjectFromName("UINewCommer"), this, eLayer.UI );
+			var indexer = banner.GetComponent<cMbUIControlIndexer>();
 			var pos = indexer.getGameObject("Pos");
 			//位置調整
 			pos.transform.localPosition = new Vector3(0, m_ParentTransform.position.y / m_ParentTransform.lossyScale.y,0);

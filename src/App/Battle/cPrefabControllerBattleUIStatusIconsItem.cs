@@ -40,15 +40,15 @@ namespace Samurai.App.Battle
 			}
 			// One hidden template is cloned for every item and then destroyed; items created from
 			// it start inactive until shown.
-			GameObject gb = (GameObject)GameObject.Instantiate( ab.Object );
-			CSTransform.SetSafeActive( gb, false );
+			GameObject template = (GameObject)GameObject.Instantiate( ab.Object );
+			CSTransform.SetSafeActive( template, false );
 			for( int index = 0; index < array.Length; index++ )
 			{
 				array[index] = new cPrefabControllerBattleUIStatusIconsItem( parentScene );
-				rm.InstantiatePrefabUI( gb, array[index], eLayer.UI );
+				rm.InstantiatePrefabUI( template, array[index], eLayer.UI );
 			}
 			ab.Unload();
-			UnityEngine.Object.Destroy( gb );
+			UnityEngine.Object.Destroy( template );
 		}
 
 		public void

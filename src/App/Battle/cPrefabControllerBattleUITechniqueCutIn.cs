@@ -35,9 +35,9 @@ namespace Samurai.App.Battle
 			m_Samurai	= samurai;
 			m_Text		= text;
 
-			GameObject obj = GameObject.Instantiate( src ) as GameObject;
-			CSTransform.SetParentNoChangeLocalTransform( obj, cUtility.GetRoot( eLayer.UI ) );
-			ParentScene.ResourceManager.AttachPrefabUI( obj, this, eLayer.UI );
+			GameObject cutInObject = GameObject.Instantiate( src ) as GameObject;
+			CSTransform.SetParentNoChangeLocalTransform( cutInObject, cUtility.GetRoot( eLayer.UI ) );
+			ParentScene.ResourceManager.AttachPrefabUI( cutInObject, this, eLayer.UI );
 			yield break;
 		}
 

@@ -81,7 +81,7 @@ namespace Samurai.App.Battle {
 
                     //  対象がプレイヤー側で単体
                     if (queue.ForAll) {
-                        for (int i = 0; i < 4; i++) {
+                        for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                             //  対象のサムライが居るか確認する
                             cSamurai targetSamurai = targetDeck.getSamurai(i);
                             if (targetSamurai == null) {
@@ -125,7 +125,7 @@ namespace Samurai.App.Battle {
 
                     //  対象がライバル側で単体
                     if (queue.ForAll) {
-                        for (int i = 0; i < 4; i++) {
+                        for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                             //  対象のサムライが居るか確認する
                             cSamurai targetSamurai = targetDeck.getSamurai(i);
                             if (targetSamurai == null) {
@@ -188,13 +188,13 @@ namespace Samurai.App.Battle {
             // Checks all eight slots independently of any action. Each skill is recorded with type
             // None and no queue, so it is later applied through Feedback(deck, deck, queue, info)
             // by slot.
-            for (int i = 0; i < 8; i++) {
+            for (int i = 0; i < Constants.c_PvpActorMax; i++) {
                 cPvpDeck deck;
                 cPvpDeck rivalDeck2;
                 cSamurai actor;
                 eActorSide side;
                 int index;
-                if (i < 4) {
+                if (i < cPvpDeck.MAX_SAMURAI_NUM) {
                     deck = playerDeck;
                     rivalDeck2 = rivalDeck;
                     actor = deck.getSamurai(i);
@@ -203,9 +203,9 @@ namespace Samurai.App.Battle {
                 } else {
                     deck = rivalDeck;
                     rivalDeck2 = playerDeck;
-                    actor = deck.getSamurai(i - 4);
+                    actor = deck.getSamurai(i - cPvpDeck.MAX_SAMURAI_NUM);
                     side = eActorSide.Enemy;
-                    index = i - 4;
+                    index = i - cPvpDeck.MAX_SAMURAI_NUM;
                 }
 
                 if (actor == null) {
@@ -217,7 +217,7 @@ namespace Samurai.App.Battle {
                     continue;
                 }
 
-                for (int k = 0; k < 3; k++) {
+                for (int k = 0; k < cSamuraiData.SamuraiSkillMax; k++) {
                     eSamuraiSkill skill = actor.getSamuraiSkill(k);
                     if (skill == eSamuraiSkill.Empty) {
                         continue;
@@ -311,12 +311,12 @@ namespace Samurai.App.Battle {
 
         public static cPvpActionQueue CalcBeforeAction(cPvpDeck playerDeck, cPvpDeck rivalDeck, int[] actorTurnArray, int actorTurn, int turn, ArrayList skillInfoList) {
             eSkillTiming timing = eSkillTiming.StartAction;
-            for (int i = 0; i < 8; i++) {
+            for (int i = 0; i < Constants.c_PvpActorMax; i++) {
                 cSamurai actor;
-                if (i < 4) {
+                if (i < cPvpDeck.MAX_SAMURAI_NUM) {
                     actor = playerDeck.getSamurai(i);
                 } else {
-                    actor = rivalDeck.getSamurai(i - 4);
+                    actor = rivalDeck.getSamurai(i - cPvpDeck.MAX_SAMURAI_NUM);
                 }
                 if (actor == null) {
                     continue;
@@ -332,7 +332,7 @@ namespace Samurai.App.Battle {
                     continue;
                 }
 
-                for (int k = 0; k < 3; k++) {
+                for (int k = 0; k < cSamuraiData.SamuraiSkillMax; k++) {
                     eSamuraiSkill skill = actor.getSamuraiSkill(k);
                     if (skill == eSamuraiSkill.Empty) {
                         continue;
@@ -370,10 +370,10 @@ namespace Samurai.App.Battle {
                     // Slots 0-3 map to the player deck and slots 4-7 to the rival deck. The same
                     // split is used in CalcAll, the timing loop of Feedback and turn-order
                     // indexing.
-                    if (i < 4) {
+                    if (i < cPvpDeck.MAX_SAMURAI_NUM) {
                         ret = new cPvpActionQueue(eActorSide.Player, i);
                     } else {
-                        ret = new cPvpActionQueue(eActorSide.Enemy, i - 4);
+                        ret = new cPvpActionQueue(eActorSide.Enemy, i - cPvpDeck.MAX_SAMURAI_NUM);
                     }
                     ret.ActorCondition = new cSamuraiActionCondition(actor.HP);
                     ret.ActorCondition.addSamuraiSkill(skill);
@@ -408,7 +408,7 @@ namespace Samurai.App.Battle {
             bool enable = false;
 
             //  侍スキルを検証する
-            for (int i = 0; i < 3; i++) {
+            for (int i = 0; i < cSamuraiData.SamuraiSkillMax; i++) {
                 eSamuraiSkill skill = samurai.getSamuraiSkill(i);
                 if (skill == eSamuraiSkill.Empty) {
                     continue;
@@ -834,7 +834,7 @@ namespace Samurai.App.Battle {
         }
 
         private static bool checkActivateSkillTermPartyConfuse(cPvpDeck deck) {
-            for (int i = 0; i < 4; i++) {
+            for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                 cSamurai actor = deck.getSamurai(i);
                 if (actor == null) {
                     continue;
@@ -1553,7 +1553,7 @@ namespace Samurai.App.Battle {
                         switch (unit.Range) {
                             //  味方全体
                             case eAttackRange.PartyAll:
-                                for (int i = 0; i < 4; i++) {
+                                for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                                     cSamurai subject = actorDeck.getSamurai(i);
                                     if (subject == null) {
                                         continue;
@@ -1580,7 +1580,7 @@ namespace Samurai.App.Battle {
                                 break;
                             //  味方全体（自分を除く）
                             case eAttackRange.PartyWithoutMyself:
-                                for (int i = 0; i < 4; i++) {
+                                for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                                     cSamurai subject = actorDeck.getSamurai(i);
                                     if (subject == null) {
                                         continue;
@@ -1614,7 +1614,7 @@ namespace Samurai.App.Battle {
                                 //  ForAllの場合は見に行く
                                 if (queue.ForAll) {
                                     //  味方全体
-                                    for (int i = 0; i < 4; i++) {
+                                    for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                                         cSamurai subject = actorDeck.getSamurai(i);
                                         if (subject == null) {
                                             continue;
@@ -1675,7 +1675,7 @@ namespace Samurai.App.Battle {
                                 break;
                             //  敵全体
                             case eAttackRange.EnemyAll:
-                                for (int i = 0; i < 4; i++) {
+                                for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                                     cSamurai subject = rivalDeck.getSamurai(i);
                                     if (subject == null) {
                                         continue;
@@ -1796,7 +1796,7 @@ namespace Samurai.App.Battle {
             // Party-single is treated the same as party-all here, so every living member of the
             // deck is cured.
             if (data.TargetUnit.Range == eAttackRange.PartyAll || data.TargetUnit.Range == eAttackRange.PartySingle) {
-                for (int i = 0; i < 4; i++) {
+                for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                     cSamurai tmpSamurai = deck.getSamurai(i);
                     if (tmpSamurai == null) {
                         continue;
@@ -1812,7 +1812,7 @@ namespace Samurai.App.Battle {
             } else if (data.TargetUnit.Range == eAttackRange.Myself) {
                 actor.clearBattleStatusConfuse();
             } else if (data.TargetUnit.Range == eAttackRange.PartyWithoutMyself) {
-                for (int i = 0; i < 4; i++) {
+                for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                     cSamurai tmpSamurai = deck.getSamurai(i);
                     if (tmpSamurai == null) {
                         continue;
@@ -1842,7 +1842,7 @@ namespace Samurai.App.Battle {
         /// <param name="deck"></param>
         private static void cureAllNegativeStatus(cSamuraiSkillData data, cSamurai actor, cPvpDeck deck) {
             if (data.TargetUnit.Range == eAttackRange.PartyAll || data.TargetUnit.Range == eAttackRange.PartySingle) {
-                for (int i = 0; i < 4; i++) {
+                for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                     cSamurai tmpSamurai = deck.getSamurai(i);
                     if (tmpSamurai == null) {
                         continue;
@@ -1858,7 +1858,7 @@ namespace Samurai.App.Battle {
             } else if (data.TargetUnit.Range == eAttackRange.Myself) {
                 actor.clearBattleStatusNegative();
             } else if (data.TargetUnit.Range == eAttackRange.PartyWithoutMyself) {
-                for (int i = 0; i < 4; i++) {
+                for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                     cSamurai tmpSamurai = deck.getSamurai(i);
                     if (tmpSamurai == null) {
                         continue;
@@ -2180,7 +2180,7 @@ namespace Samurai.App.Battle {
             }
 
             //  行動アクターサイドのサポート侍スキルを評価する
-            for (int i = 0; i < 4; i++) {
+            for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                 //  行動アクターは除外
                 if (i == queue.ActorIndex) {
                     continue;
@@ -2194,7 +2194,7 @@ namespace Samurai.App.Battle {
 
             //  対象がいる場合は、対象アクターサイドのサポート能力を評価する
             if (targetSamurai != null) {
-                for (int i = 0; i < 4; i++) {
+                for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                     //  対象アクターは除外
                     if (i == queue.TargetIndex) {
                         continue;
@@ -2227,7 +2227,7 @@ namespace Samurai.App.Battle {
             }
 
             //  スキルチェック
-            for (int i = 0; i < 3; i++) {
+            for (int i = 0; i < cSamuraiData.SamuraiSkillMax; i++) {
                 eSamuraiSkill skill = supporter.getSamuraiSkill(i);
                 if (skill == eSamuraiSkill.Empty) {
                     continue;
@@ -2347,7 +2347,7 @@ namespace Samurai.App.Battle {
                     targetRivalConditionList.Add(targetCondition);
                 }
             } else if (queue.ForAll) {
-                for (int i = 0; i < 4; i++) {
+                for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                     if (queue.TargetSide == eActorSide.Player) {
                         cSamurai sam = playerDeck.getSamurai(i);
                         if (sam == null) {
@@ -2418,7 +2418,7 @@ namespace Samurai.App.Battle {
                     switch (unit.Range) {
                         //  味方全体
                         case eAttackRange.PartyAll:
-                            for (int i = 0; i < 4; i++) {
+                            for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                                 cSamurai subject = actorDeck.getSamurai(i);
                                 if (subject == null) {
                                     continue;
@@ -2445,7 +2445,7 @@ namespace Samurai.App.Battle {
                             break;
                         //  味方全体（自分を除く）
                         case eAttackRange.PartyWithoutMyself:
-                            for (int i = 0; i < 4; i++) {
+                            for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                                 cSamurai subject = actorDeck.getSamurai(i);
                                 if (subject == null) {
                                     continue;
@@ -2507,7 +2507,7 @@ namespace Samurai.App.Battle {
                             break;
                         //  敵全体
                         case eAttackRange.EnemyAll:
-                            for (int i = 0; i < 4; i++) {
+                            for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                                 cSamurai subject = rivalDeck.getSamurai(i);
                                 if (subject == null) {
                                     continue;
@@ -2570,7 +2570,7 @@ namespace Samurai.App.Battle {
                 // choice is made by the callers' Contains checks.
                 case eAttackRange.PartySingle:
                 case eAttackRange.PartyAll:
-                    for (int i = 0; i < 4; i++) {
+                    for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                         cSamurai tmp = deck.getSamurai(i);
                         if (tmp == null) {
                             continue;
@@ -2592,7 +2592,7 @@ namespace Samurai.App.Battle {
                     break;
 
                 case eAttackRange.PartyWithoutMyself:
-                    for (int i = 0; i < 4; i++) {
+                    for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                         cSamurai tmp = deck.getSamurai(i);
                         if (tmp == null) {
                             continue;
@@ -2609,7 +2609,7 @@ namespace Samurai.App.Battle {
                     break;
                 case eAttackRange.EnemySingle:
                 case eAttackRange.EnemyAll:
-                    for (int i = 0; i < 4; i++) {
+                    for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                         cSamurai tmp = rivalDeck.getSamurai(i);
                         if (tmp == null) {
                             continue;
@@ -2644,7 +2644,7 @@ namespace Samurai.App.Battle {
             switch (range) {
                 case eAttackRange.PartySingle:
                 case eAttackRange.PartyAll:
-                    for (int i = 0; i < 4; i++) {
+                    for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                         cSamurai tmp = deck.getSamurai(i);
                         if (tmp == null) {
                             continue;
@@ -2664,7 +2664,7 @@ namespace Samurai.App.Battle {
                     break;
 
                 case eAttackRange.PartyWithoutMyself:
-                    for (int i = 0; i < 4; i++) {
+                    for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                         cSamurai tmp = deck.getSamurai(i);
                         if (tmp == null) {
                             continue;
@@ -2681,7 +2681,7 @@ namespace Samurai.App.Battle {
                     break;
                 case eAttackRange.EnemySingle:
                 case eAttackRange.EnemyAll:
-                    for (int i = 0; i < 4; i++) {
+                    for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                         cSamurai tmp = rivalDeck.getSamurai(i);
                         if (tmp == null) {
                             continue;
@@ -2770,14 +2770,14 @@ namespace Samurai.App.Battle {
             bool feedback = false;
             //  判定処理
 
-            for (int i = 0; i < 8; i++) {
+            for (int i = 0; i < Constants.c_PvpActorMax; i++) {
                 bool isActorSide = false;
                 cPvpDeck targetDeck;
                 cPvpDeck targetRivalDeck;
                 cSamurai target;
                 cSamuraiActionCondition targetCondition = null;
                 int targetIndex;
-                if (i < 4) {
+                if (i < cPvpDeck.MAX_SAMURAI_NUM) {
                     isActorSide = true;
                     targetDeck = playerDeck;
                     targetRivalDeck = rivalDeck;
@@ -2787,9 +2787,9 @@ namespace Samurai.App.Battle {
                 } else {
                     targetDeck = rivalDeck;
                     targetRivalDeck = playerDeck;
-                    target = targetDeck.getSamurai(i - 4);
-                    targetCondition = queue.RivalCondition[i - 4];
-                    targetIndex = i - 4;
+                    target = targetDeck.getSamurai(i - cPvpDeck.MAX_SAMURAI_NUM);
+                    targetCondition = queue.RivalCondition[i - cPvpDeck.MAX_SAMURAI_NUM];
+                    targetIndex = i - cPvpDeck.MAX_SAMURAI_NUM;
                 }
 
                 //  対象が居ない場合は除外
@@ -2832,7 +2832,7 @@ namespace Samurai.App.Battle {
                 List<int> indexList = new List<int>(); indexList.Clear();
                 if (isActorSide == false) {
                     cPvpDeck enemyDeck = playerDeck;
-                    for (int j = 0; j < 4; j++) {
+                    for (int j = 0; j < cPvpDeck.MAX_SAMURAI_NUM; j++) {
                         cSamurai tmp = enemyDeck.getSamurai(j);
                         if (tmp == null) {
                             continue;
@@ -2862,7 +2862,7 @@ namespace Samurai.App.Battle {
                     }
                 } else {
                     cPvpDeck enemyDeck = rivalDeck;
-                    for (int j = 0; j < 4; j++) {
+                    for (int j = 0; j < cPvpDeck.MAX_SAMURAI_NUM; j++) {
                         cSamurai tmp = enemyDeck.getSamurai(j);
                         if (tmp == null) {
                             continue;
@@ -2894,7 +2894,7 @@ namespace Samurai.App.Battle {
                 //  この状態で上で発動された侍スキルの状態が付与されていないと
                 //  判断がおかしくなる
                 if (targetCondition != null) {
-                    if (i < 4) {
+                    if (i < cPvpDeck.MAX_SAMURAI_NUM) {
                         //  サポート処理は入らない
                         Feedback(target, target, targetDeck, targetCondition, anotherActor, targetRivalDeck, samuraiList, conditionList, queue, false);
                         // Writes the condition back because it may have been created fresh above.
@@ -2902,7 +2902,7 @@ namespace Samurai.App.Battle {
                     } else {
                         //  サポート処理は入らない
                         Feedback(target, target, targetDeck, targetCondition, anotherActor, targetRivalDeck, samuraiList, conditionList, queue, false);
-                        queue.RivalCondition[i - 4] = targetCondition;
+                        queue.RivalCondition[i - cPvpDeck.MAX_SAMURAI_NUM] = targetCondition;
                     }
                 }
 
@@ -2987,7 +2987,7 @@ namespace Samurai.App.Battle {
 
                     //  対象がプレイヤー側
                     if (queue.ForAll) {
-                        for (int i = 0; i < 4; i++) {
+                        for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                             //  対象のサムライが居るか確認する
                             cSamurai targetSamurai = targetDeck.getSamurai(i);
                             if (targetSamurai == null) {
@@ -3027,7 +3027,7 @@ namespace Samurai.App.Battle {
 
                     //  対象がライバル側
                     if (queue.ForAll) {
-                        for (int i = 0; i < 4; i++) {
+                        for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                             //  対象のサムライが居るか確認する
                             cSamurai targetSamurai = targetDeck.getSamurai(i);
                             if (targetSamurai == null) {
@@ -3091,7 +3091,7 @@ namespace Samurai.App.Battle {
                 //  誰の効果かわからなくて、指定した全パーティに状態が入っていたバグの修正
                 List<cSamurai> tmpActorList = new List<cSamurai>(); tmpActorList.Clear();
                 List<cSamuraiActionCondition> tmpActorConditionList = new List<cSamuraiActionCondition>(); tmpActorConditionList.Clear();
-                for (int i = 0; i < 4; i++) {
+                for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
                     cSamurai tmp = actorDeck.getSamurai(i);
                     if (tmp == null) {
                         continue;

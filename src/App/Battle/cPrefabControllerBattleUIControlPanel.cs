@@ -184,8 +184,8 @@ namespace Samurai.App.Battle
 		{
 			// The turn number is capped at 99 and always shows two digits, for example 7 becomes
 			// "07" and 150 becomes "99".
-			if (turn > 99)
-				turn = 99;
+			if (turn > Constants.c_TurnMax)
+				turn = Constants.c_TurnMax;
 			m_TurnNumber.text = string.Format("{0:00}",turn);
 		}
 		

@@ -216,7 +216,7 @@ namespace Samurai.App.Battle
 
 			int turnCount = m_turn;
 			// The label only has room for two digits, so turn 150 is shown as "99".
-			if (turnCount > 99) turnCount = 99;
+			if (turnCount > Constants.c_TurnMax) turnCount = Constants.c_TurnMax;
 			m_TurnLabel.text = string.Format("{0:00}", turnCount);
 			// Limiting one grid line to the number of filled slots keeps all live items in a
 			// single row when Reposition runs in Exec.

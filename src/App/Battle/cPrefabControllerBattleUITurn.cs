@@ -96,8 +96,8 @@ namespace Samurai.App.Battle
 
 				int _num = num;
 				// The label shows two digits, so 123 displays as "99" and 7 as "07".
-				if(99 < _num){
-					_num = 99;
+				if(Constants.c_TurnMax < _num){
+					_num = Constants.c_TurnMax;
 				}
 
 				m_TurnLabel.text = string.Format("{0:D2}",_num);

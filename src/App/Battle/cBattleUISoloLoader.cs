@@ -52,13 +52,13 @@ namespace Samurai.App.Battle
 		/// Fixed at 5 here rather than cBattleUIUtility.EnemyMax; createPrefab and Destroy loop to
 		/// the literal 5, so all three must change together.
 		/// </summary>
-		private cPrefabControllerBattleUIEnemyStatus[] m_EnemyStatus = new cPrefabControllerBattleUIEnemyStatus[5];
-		private cPrefabControllerBattleUITargetOne[] m_TargetOne = new cPrefabControllerBattleUITargetOne[5];
+		private cPrefabControllerBattleUIEnemyStatus[] m_EnemyStatus = new cPrefabControllerBattleUIEnemyStatus[cBattleUIUtility.EnemyMax];
+		private cPrefabControllerBattleUITargetOne[] m_TargetOne = new cPrefabControllerBattleUITargetOne[cBattleUIUtility.EnemyMax];
 		/// <summary>
 		/// Four samurai order items; the loops in createPrefab and Destroy use the literal 4 to
 		/// match.
 		/// </summary>
-		private cPrefabControllerBattleUIOrderItem[] m_SamuraiItem = new cPrefabControllerBattleUIOrderItem[4];
+		private cPrefabControllerBattleUIOrderItem[] m_SamuraiItem = new cPrefabControllerBattleUIOrderItem[cBattleUIUtility.SamuraiMax];
 		private cPrefabControllerBattleUIEnemySkillActivate m_EnemySkillActivate;
 		private cPrefabControllerBattleUICommandInfo m_CommandInfo;
 		private cPrefabControllerBattleUICommandMenu3 m_Command3;
@@ -206,7 +206,7 @@ namespace Samurai.App.Battle
 			resource_manager.AttachPrefabUI(getCopyObject("UITeamOrderEnemy"), m_TeamOrderEnemy, eLayer.UI);
 
 			// 敵の詳細情報
-			for (int i = 0; i < 5; ++i)
+			for (int i = 0; i < cBattleUIUtility.EnemyMax; ++i)
 			{
 				m_EnemyStatus[i] = new cPrefabControllerBattleUIEnemyStatus(m_ParentScene);
 				resource_manager.AttachPrefabUI(getCopyObject("UIEnemyStatus"), m_EnemyStatus[i], eLayer.UI);
@@ -214,7 +214,7 @@ namespace Samurai.App.Battle
 			}
 
 			// 攻撃対象の選択
-			for (int i = 0; i < 5; ++i)
+			for (int i = 0; i < cBattleUIUtility.EnemyMax; ++i)
 			{
 				m_TargetOne[i] = new cPrefabControllerBattleUITargetOne(m_ParentScene);
 				resource_manager.AttachPrefabUI(getCopyObject("UITargetOne"), m_TargetOne[i], eLayer.UI);
@@ -222,7 +222,7 @@ namespace Samurai.App.Battle
 			}
 
 			// サムライのオーダーアイテム
-			for (int i = 0; i < 4; ++i)
+			for (int i = 0; i < cBattleUIUtility.SamuraiMax; ++i)
 			{
 				// These samurai items pass false, false, while the turn order items below pass
 				// false, true.
@@ -325,7 +325,7 @@ namespace Samurai.App.Battle
 			}
 
 			// 敵の詳細情報
-			for (int i = 0; i < 5; ++i)
+			for (int i = 0; i < cBattleUIUtility.EnemyMax; ++i)
 			{
 				if (m_EnemyStatus[i] != null)
 				{
@@ -345,7 +345,7 @@ namespace Samurai.App.Battle
 			}
 
 			// 攻撃対象の選択
-			for (int i = 0; i < 5; ++i)
+			for (int i = 0; i < cBattleUIUtility.EnemyMax; ++i)
 			{
 				if (m_TargetOne[i] != null)
 				{
@@ -355,7 +355,7 @@ namespace Samurai.App.Battle
 			}
 
 			// サムライのオーダーアイテム
-			for (int i = 0; i < 4; ++i)
+			for (int i = 0; i < cBattleUIUtility.SamuraiMax; ++i)
 			{
 				if (m_SamuraiItem[i] != null)
 				{

@@ -31,16 +31,16 @@ namespace Samurai.App.Battle
 		private int m_OrderIndex;
 
 		//行動順アイテムのポジション
-		private GameObject[] m_OrderPosition = new GameObject[9];
+		private GameObject[] m_OrderPosition = new GameObject[cBattleUIUtility.CharaMax];
 
 		//行動順アイテムが入っているポジションの番号
-		private int[] m_OrderPositionIndex = new int[9];
+		private int[] m_OrderPositionIndex = new int[cBattleUIUtility.CharaMax];
 
 		private const float ENEMY_Y_OFFSET = -10;
 
 		private UIGrid m_Grid;
 
-		private UIWidget[] m_enemyStatusPoint = new UIWidget[5];
+		private UIWidget[] m_enemyStatusPoint = new UIWidget[cBattleUIUtility.EnemyMax];
 
 		public cPrefabControllerBattleUIMainOrderMenu( aSceneController parentScene )
 			: base( parentScene )
@@ -52,7 +52,7 @@ namespace Samurai.App.Battle
 			m_SoloLoader = loader;
 
 			// Exactly five enemy status entries are expected; a shorter array throws here.
-			for (int i = 0; i < 5; i++)
+			for (int i = 0; i < cBattleUIUtility.EnemyMax; i++)
 			{
 				cPrefabControllerBattleUIEnemyStatus item = _enemyStatus[i];
 				cMbUIControlIndexer item_index = item.Object.GetComponent<cMbUIControlIndexer>();
@@ -60,7 +60,7 @@ namespace Samurai.App.Battle
 			}
 
 			//チャクラは一時非表示
-			for (int i = 0; i < 9; i++)
+			for (int i = 0; i < cBattleUIUtility.CharaMax; i++)
 			{
 				OrderItem[i].hideChakra();
 				OrderItem[i].ButtonInputMode = eBtnInputMode.NoInput;
@@ -71,13 +71,13 @@ namespace Samurai.App.Battle
 			var control_index = Object.GetComponent<cMbUIControlIndexer>();
 			TweenAlpha blink, normal;
 			cPrefabControllerBattleUIOrderItem.CreateGaugeBlinkTween(Object, out blink, out normal);
-			for (int i = 0; i < 9; i++)
+			for (int i = 0; i < cBattleUIUtility.CharaMax; i++)
 			{
 				m_OrderPosition[i] = control_index.getGameObject("Order" + i);
 			}
 
 			//カーソルを行動順の先頭にセット
-			for (int i = 0; i < 9; i++)
+			for (int i = 0; i < cBattleUIUtility.CharaMax; i++)
 			{
 				this.OrderItem[i].Object.transform.parent = m_OrderPosition[i].transform;
 				this.OrderItem[i].Object.transform.localPosition = new Vector3(0, 0);
@@ -150,15 +150,15 @@ namespace Samurai.App.Battle
 		{
 			var panel = Object.GetComponent<UIPanel>();
 			m_OrderIndex = index;
-            cPrefabControllerBattleUIOrderItem[] parentItems = new cPrefabControllerBattleUIOrderItem[9];
-			int[] itemIndex = new int[9];
+            cPrefabControllerBattleUIOrderItem[] parentItems = new cPrefabControllerBattleUIOrderItem[cBattleUIUtility.CharaMax];
+			int[] itemIndex = new int[cBattleUIUtility.CharaMax];
 			int maxNumber = 0;
-			for (int i = 0; i < 9; i++)
+			for (int i = 0; i < cBattleUIUtility.CharaMax; i++)
 			{
 				int order = OrderItem[i].Order;
 				// Items whose order is outside 0 to 8, or whose unit is dead, are hidden and take
 				// no slot.
-				if (order >= 0 && order < 9)
+				if (order >= 0 && order < cBattleUIUtility.CharaMax)
 				{
 					if( OrderItem[i].Dead == false )
 					{
@@ -186,7 +186,7 @@ namespace Samurai.App.Battle
 			// Walking parentItems by order number packs the live items into consecutive slots with
 			// no gaps. For example, living orders 0, 2 and 5 land in slots 0, 1 and 2, and
 			// setOrderCount ends at 3.
-			for (int i = 0; i < 9; i++)
+			for (int i = 0; i < cBattleUIUtility.CharaMax; i++)
 			{
 				if(parentItems[i]!= null )
 				{

@@ -72,11 +72,11 @@ namespace Samurai.App.Demo
 				if (this.skipButtonDemo3d != null)
 				{
 					// The sprites stay hidden until exec() has placed the button.
-					UISprite[] componentsInChildren = this.skipButtonDemo3d.GetComponentsInChildren<UISprite>();
-					for (int i = 0; i < componentsInChildren.Length; i++)
+					UISprite[] sprites = this.skipButtonDemo3d.GetComponentsInChildren<UISprite>();
+					for (int i = 0; i < sprites.Length; i++)
 					{
-						UISprite uISprite = componentsInChildren[i];
-						uISprite.enabled = false;
+						UISprite sprite = sprites[i];
+						sprite.enabled = false;
 					}
 				}
 			}
@@ -85,11 +85,11 @@ namespace Samurai.App.Demo
 			cMbUIControlButton skipButton = Enumerable.FirstOrDefault<cMbUIControlButton>(base.GetComponentsInChildren<cMbUIControlButton>(true), (cMbUIControlButton e) => e.name == "SkipButton");
 			if (skipButton != null)
 			{
-				UISprite[] componentsInChildren2 = skipButton.GetComponentsInChildren<UISprite>();
-				for (int j = 0; j < componentsInChildren2.Length; j++)
+				UISprite[] skipButtonSprites = skipButton.GetComponentsInChildren<UISprite>();
+				for (int j = 0; j < skipButtonSprites.Length; j++)
 				{
-					UISprite uISprite = componentsInChildren2[j];
-					uISprite.enabled = false;
+					UISprite sprite = skipButtonSprites[j];
+					sprite.enabled = false;
 				}
 			}
 			this.demo3dSoundManager = new Demo3dSoundManager();
@@ -106,12 +106,12 @@ namespace Samurai.App.Demo
 					this.subSequenceListEnable.Add(this.subSequenceLists[k]);
 				}
 			}
-			List<SubSequenceList>.Enumerator enumerator2 = this.subSequenceListEnable.GetEnumerator();
+			List<SubSequenceList>.Enumerator enumerator = this.subSequenceListEnable.GetEnumerator();
 			try
 			{
-				while (enumerator2.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					SubSequenceList subSequenceList = enumerator2.Current;
+					SubSequenceList subSequenceList = enumerator.Current;
 					// The lists load one after another, and the loading overlay stays up until the
 					// last one finishes.
 					yield return base.StartCoroutine(subSequenceList.load());
@@ -119,7 +119,7 @@ namespace Samurai.App.Demo
 			}
 			finally
 			{
-				((IDisposable)enumerator2)?.Dispose();
+				((IDisposable)enumerator)?.Dispose();
 			}
 			GenericUI.ShowLoading(false);
 			yield break;
@@ -214,11 +214,11 @@ namespace Samurai.App.Demo
 			yield return null;
 			if (this.skipButtonDemo3d != null)
 			{
-				UISprite[] componentsInChildren = this.skipButtonDemo3d.GetComponentsInChildren<UISprite>();
-				for (int i = 0; i < componentsInChildren.Length; i++)
+				UISprite[] sprites = this.skipButtonDemo3d.GetComponentsInChildren<UISprite>();
+				for (int i = 0; i < sprites.Length; i++)
 				{
-					UISprite uISprite = componentsInChildren[i];
-					uISprite.enabled = true;
+					UISprite sprite = sprites[i];
+					sprite.enabled = true;
 				}
 			}
 			cGameManager.StartCoroutine(this.SetSkipButtonDisable(this.skipButtonDemo3d));

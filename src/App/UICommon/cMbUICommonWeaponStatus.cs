@@ -192,40 +192,38 @@ namespace Samurai.App.UICommon
 		{
 			if (!(m_WeaponThumbParent == null))
 			{
-				cPrefabControllerCommonItemThumb item = new cPrefabControllerCommonItemThumb(parent.ParentScene);
-				yield return item.create(layer, 1f);
-				item.setButtonMode(eBtnInputMode.NoInput);
-				parent.AddChildPrefabController(item);
-				CSTransform.SetParentAndResetTransform(item.Object, m_WeaponThumbParent, true);
-				item.setWeapon(m_Weapon, false, m_WeaponThumbType);
-				m_WeaponThumb = item;
+				cPrefabControllerCommonItemThumb weaponThumb = new cPrefabControllerCommonItemThumb(parent.ParentScene);
+				yield return weaponThumb.create(layer, 1f);
+				weaponThumb.setButtonMode(eBtnInputMode.NoInput);
+				parent.AddChildPrefabController(weaponThumb);
+				CSTransform.SetParentAndResetTransform(weaponThumb.Object, m_WeaponThumbParent, true);
+				weaponThumb.setWeapon(m_Weapon, false, m_WeaponThumbType);
+				m_WeaponThumb = weaponThumb;
 			}
 			if (!(m_SpecialEffectThumbParent == null))
 			{
-				cPrefabControllerCommonSamuraiThumb item2 = new cPrefabControllerCommonSamuraiThumb(parent.ParentScene);
-				yield return item2.create(layer, 1f);
-				item2.setButtonMode(eBtnInputMode.NoInput);
-				CSTransform.SetParentAndResetTransform(item2.Object, m_SpecialEffectThumbParent, true);
-				parent.AddChildPrefabController(item2);
+				cPrefabControllerCommonSamuraiThumb samuraiThumb = new cPrefabControllerCommonSamuraiThumb(parent.ParentScene);
+				yield return samuraiThumb.create(layer, 1f);
+				samuraiThumb.setButtonMode(eBtnInputMode.NoInput);
+				CSTransform.SetParentAndResetTransform(samuraiThumb.Object, m_SpecialEffectThumbParent, true);
+				parent.AddChildPrefabController(samuraiThumb);
 				eSamurai id = ((m_Weapon != null && m_Weapon.Data.SpecialData != null) ? m_Weapon.Data.SpecialData.ShowSamuraiID : eSamurai.None);
-				if (id != 0)
+				if (id != eSamurai.None)
 				{
 					cSamuraiData data = parent.ParamManager.getSamuraiData(id);
 					cSamurai samurai = new cSamurai(data, 0u);
-					item2.setSamurai(samurai, eSamuraiThumbType.Simple);
+					samuraiThumb.setSamurai(samurai, eSamuraiThumbType.Simple);
 				}
 				else
 				{
-					item2.setSamurai(null, eSamuraiThumbType.Simple);
+					samuraiThumb.setSamurai(null, eSamuraiThumbType.Simple);
 				}
-				m_SpecialEffectSamuraiThumb = item2;
+				m_SpecialEffectSamuraiThumb = samuraiThumb;
 			}
 			if (m_PersonalSamuraiThumbGrid != null)
 			{
-				// Four thumbs at 0.65 scale, matching PersonalSamuraiThumbMax and
-				// PersonalSamuraiThumbScale.
-				m_PersonalSamuraiThumb = new cPrefabControllerCommonSamuraiThumb[4];
-				yield return cPrefabControllerCommonSamuraiThumb.createArray(parent.ParentScene, m_PersonalSamuraiThumb, layer, 0.65f, true);
+				m_PersonalSamuraiThumb = new cPrefabControllerCommonSamuraiThumb[PersonalSamuraiThumbMax];
+				yield return cPrefabControllerCommonSamuraiThumb.createArray(parent.ParentScene, m_PersonalSamuraiThumb, layer, PersonalSamuraiThumbScale, true);
 				for (int i = 0; i < m_PersonalSamuraiThumb.Length; i++)
 				{
 					CSTransform.SetParentAndResetTransform(m_PersonalSamuraiThumb[i].Object, m_PersonalSamuraiThumbGrid.gameObject, true);
@@ -259,7 +257,7 @@ namespace Samurai.App.UICommon
 				cPrefabControllerCommonSamuraiThumb spThumb = m_SpecialEffectSamuraiThumb;
 				cWeaponSpecialData spdata = m_Weapon.Data.SpecialData;
 				eSamurai id = ((spdata != null) ? spdata.ShowSamuraiID : eSamurai.None);
-				if (id != 0)
+				if (id != eSamurai.None)
 				{
 					cSamuraiData data = cGameManager.GetInstance().ParamManager.getSamuraiData(id);
 					cSamurai samurai = new cSamurai(data, 0u);
@@ -273,22 +271,22 @@ namespace Samurai.App.UICommon
 				{
 					// Holds at most four entries, one per personal thumb slot. Entries are unique
 					// by SortNo, and empty ids are skipped.
-					cSamurai[] psThumbList = new cSamurai[4];
+					cSamurai[] psThumbList = new cSamurai[PersonalSamuraiThumbMax];
 					int count = 0;
 					for (int i = 0; i < m_Weapon.Data.PersonalSamurai.Length; i++)
 					{
-						eSamurai id2 = m_Weapon.Data.PersonalSamurai[i];
-						if (id2 == eSamurai.None)
+						eSamurai samuraiId = m_Weapon.Data.PersonalSamurai[i];
+						if (samuraiId == eSamurai.None)
 						{
 							continue;
 						}
-						cSamuraiData data2 = cGameManager.GetInstance().ParamManager.getSamuraiData(id2);
-						cSamurai samurai2 = new cSamurai(data2, 0u);
-						if (!checkSameCatalogNum(psThumbList, samurai2))
+						cSamuraiData samuraiData = cGameManager.GetInstance().ParamManager.getSamuraiData(samuraiId);
+						cSamurai personalSamurai = new cSamurai(samuraiData, 0u);
+						if (!checkSameCatalogNum(psThumbList, personalSamurai))
 						{
-							psThumbList[count] = samurai2;
+							psThumbList[count] = personalSamurai;
 							count++;
-							if (count >= 4)
+							if (count >= PersonalSamuraiThumbMax)
 							{
 								break;
 							}
@@ -312,10 +310,10 @@ namespace Samurai.App.UICommon
 							m_PersonalSamuraiThumb[j].Hide(0f);
 						}
 					}
-					int cell_size = ((m_PersonalSamuraiThumbGrid != null) ? (int)m_PersonalSamuraiThumbGrid.cellHeight : 84);
+					int cell_size = ((m_PersonalSamuraiThumbGrid != null) ? (int)m_PersonalSamuraiThumbGrid.cellHeight : PersonalSamuraiThumbBackCellSize);
 					// The backing grows with the number of shown thumbs. With a cell height of 84
 					// and 3 thumbs it is 54 + 84 * 3 = 306, and with none it is 54.
-					m_PersonalSamuraiBack.height = 54 + cell_size * count;
+					m_PersonalSamuraiBack.height = PersonalSamuraiThumbBackBaseSize + cell_size * count;
 				}
 				else
 				{
@@ -357,10 +355,10 @@ namespace Samurai.App.UICommon
 					}
 					m_PersonalKunoichiThumb.setButtonMode(eBtnInputMode.NoInput);
 					cCoroutine.Pool(m_PersonalKunoichiThumb.loadAtlas(), list, false);
-					int cell_size = ((m_PersonalSamuraiThumbGrid != null) ? (int)m_PersonalSamuraiThumbGrid.cellHeight : 84);
+					int cell_size = ((m_PersonalSamuraiThumbGrid != null) ? (int)m_PersonalSamuraiThumbGrid.cellHeight : PersonalSamuraiThumbBackCellSize);
 					// This runs after the personal samurai sizing, so for a No001 weapon this
 					// single-cell height (54 + 84 = 138 at the default cell size) is the one kept.
-					m_PersonalSamuraiBack.height = 54 + cell_size * 1;
+					m_PersonalSamuraiBack.height = PersonalSamuraiThumbBackBaseSize + cell_size * 1;
 				}
 				else
 				{
@@ -529,7 +527,7 @@ namespace Samurai.App.UICommon
 			eWeaponEffect effect = weapon.Effect;
 			// A non-zero effect from the special data replaces the weapon's own effect, but only
 			// while special is enabled.
-			if (isSpecialEnable && weapon.Data.SpecialData.Effect != 0)
+			if (isSpecialEnable && weapon.Data.SpecialData.Effect != eWeaponEffect.None)
 			{
 				effect = weapon.Data.SpecialData.Effect;
 			}
@@ -547,7 +545,7 @@ namespace Samurai.App.UICommon
 			}
 			if (m_WeaponEffectBtn != null)
 			{
-				m_WeaponEffectBtn.Mode = ((effect != 0) ? eBtnInputMode.AlwaysEnable : eBtnInputMode.Disable);
+				m_WeaponEffectBtn.Mode = ((effect != eWeaponEffect.None) ? eBtnInputMode.AlwaysEnable : eBtnInputMode.Disable);
 			}
 			if (m_SpecialEffectRoot != null)
 			{
@@ -648,7 +646,7 @@ namespace Samurai.App.UICommon
 					cSamuraiData data = null;
 					for (int i = 0; i < weapon.Data.PersonalSamurai.Length; i++)
 					{
-						if (weapon.Data.PersonalSamurai[i] != 0)
+						if (weapon.Data.PersonalSamurai[i] != eSamurai.None)
 						{
 							data = cGameManager.GetInstance().ParamManager.getSamuraiData(weapon.Data.PersonalSamurai[i]);
 							break;

@@ -130,19 +130,19 @@ public class cMbDemoSceneEvolution_unitCutEvolution_unit : aMbDemoScene
 		
 		if(GalnovoDemoDataPool.SamuraiRarityup_PreParam == null)
 		{
-			Samurai.App.Common.cSamurai tmp = new Samurai.App.Common.cSamurai(pm.getSamuraiData(beforeSamuraiId), (uint)0);
-			GalnovoDemoDataPool.SamuraiRarityup_PreParam = tmp;
+			Samurai.App.Common.cSamurai beforeSamurai = new Samurai.App.Common.cSamurai(pm.getSamuraiData(beforeSamuraiId), (uint)0);
+			GalnovoDemoDataPool.SamuraiRarityup_PreParam = beforeSamurai;
 			UnityEngine.Debug.LogWarning( name + " error : GalnovoDemoDataPool.SamuraiRarityup_PreParam is not found" );
 		}
 		aMb.printf("GalnovoDemoDataPool.SamuraiRarityup_PreParam.Rare:" + GalnovoDemoDataPool.SamuraiRarityup_PreParam.Rare);
 		if(GalnovoDemoDataPool.SamuraiRarityup_NewParam == null)
 		{
-			Samurai.App.Common.cSamurai tmp = new Samurai.App.Common.cSamurai(pm.getSamuraiData(afterSamuraiId), (uint)0 );
+			Samurai.App.Common.cSamurai afterSamurai = new Samurai.App.Common.cSamurai(pm.getSamuraiData(afterSamuraiId), (uint)0 );
 			// These values only feed the status panel when no real result was handed in.
-			tmp.Level = 2; // 通過テスト用
-			tmp.Exp = 200; // 通過テスト用
-			tmp.SamuraiPartsCount = 2; // 装備してる武器
-			GalnovoDemoDataPool.SamuraiRarityup_NewParam = tmp;
+			afterSamurai.Level = 2; // 通過テスト用
+			afterSamurai.Exp = 200; // 通過テスト用
+			afterSamurai.SamuraiPartsCount = 2; // 装備してる武器
+			GalnovoDemoDataPool.SamuraiRarityup_NewParam = afterSamurai;
 			UnityEngine.Debug.LogWarning( name + " error : GalnovoDemoDataPool.SamuraiRarityup_NewParam is not found" );
 		}
 		aMb.printf("GalnovoDemoDataPool.SamuraiRarityup_NewParam.Rare:" + GalnovoDemoDataPool.SamuraiRarityup_NewParam.Rare);
@@ -203,9 +203,9 @@ public class cMbDemoSceneEvolution_unitCutEvolution_unit : aMbDemoScene
 
 		// Animators are added in cut order, so the animator list index matches cut number minus
 		// one in Exec.
-		foreach(GameObject obj in this.cutObjectList)
+		foreach(GameObject cutObject in this.cutObjectList)
 		{
-			cp.animatorList.Add(obj.GetComponent<Animator>());
+			cp.animatorList.Add(cutObject.GetComponent<Animator>());
 		}
 		
 		yield return null;
@@ -337,9 +337,9 @@ public class cMbDemoSceneEvolution_unitCutEvolution_unit : aMbDemoScene
 	/// </summary>
 	private void Start()
 	{
-		foreach(GameObject obj in this.cutObjectList)
+		foreach(GameObject cutObject in this.cutObjectList)
 		{
-			obj.SetActive(false);
+			cutObject.SetActive(false);
 		}
 	}
 	// addアトラス使うやつ時の対処方法

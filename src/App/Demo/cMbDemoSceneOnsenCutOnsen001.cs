@@ -144,10 +144,10 @@ namespace Samurai.App.Demo
 			bool hasAniCon = resourceManager.hasAniConInActor(ab.Object , cResourceManager.eActorScene.Home);
 			// The second bundle is loaded only when the actor bundle has no animator controller of
 			// its own.
-			cAssetBundle ab2 = hasAniCon?null: resourceManager.Load( paths[1] ,false);
-			if (ab2 != null) {while (ab2.IsLoading)yield return null;}
+			cAssetBundle aniConAb = hasAniCon?null: resourceManager.Load( paths[1] ,false);
+			if (aniConAb != null) {while (aniConAb.IsLoading)yield return null;}
 			float scale = 1f;
-			cMbActorControllerOnsenKunoichi actor = (cMbActorControllerOnsenKunoichi)resourceManager.InstantiatePrefabActor(ab.Object , cResourceManager.eActorScene.Home, ab2 == null ? null : ab2.Object , "Home.cMbActorControllerOnsenKunoichi", null, eLayer.Action3D, "Kunoichi", scale);
+			cMbActorControllerOnsenKunoichi actor = (cMbActorControllerOnsenKunoichi)resourceManager.InstantiatePrefabActor(ab.Object , cResourceManager.eActorScene.Home, aniConAb == null ? null : aniConAb.Object , "Home.cMbActorControllerOnsenKunoichi", null, eLayer.Action3D, "Kunoichi", scale);
 
 			actor.Hide();
 			actor.LoadRelatedResource( eActorCommonSetting.Home );
@@ -162,7 +162,7 @@ namespace Samurai.App.Demo
 				actor.gameObject.transform.parent=  defObj.transform.parent;
 				Destroy(defObj);
 				ab.Release();
-				if(ab2 != null) ab2.Release();
+				if(aniConAb != null) aniConAb.Release();
 			}
 
 			SkinnedMeshRenderer mesh = actor.gameObject.GetComponentInChildren<SkinnedMeshRenderer>();

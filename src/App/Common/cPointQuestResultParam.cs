@@ -61,18 +61,18 @@ namespace Samurai.App.Common
 
                 foreach (var reward in RewardsInstant)
                 {
-                    var obj = new cPointQuestReward(reward);
+                    var instantReward = new cPointQuestReward(reward);
 
                     // Matches on Point against any entry already added, including earlier instant
                     // rewards. The null check skips slots not filled yet.
-                    var tmp = Array.Find(m_Rewards, (a) => (a != null && a.Point == obj.Point));
-                    if (tmp != null)
+                    var matchingReward = Array.Find(m_Rewards, (a) => (a != null && a.Point == instantReward.Point));
+                    if (matchingReward != null)
                     {
-                        tmp.Merge(obj);
+                        matchingReward.Merge(instantReward);
                     }
                     else
                     {
-                        m_Rewards[count] = obj;
+                        m_Rewards[count] = instantReward;
                         ++count;
                     }
                 }

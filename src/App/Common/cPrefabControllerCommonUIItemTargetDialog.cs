@@ -51,8 +51,8 @@ namespace Samurai.App.Common
 			m_ButtonAllField = indexer.getGameObject("ButtonAllField").GetComponent<cMbUIControlButton>();
 			m_ButtonAllBattle = indexer.getGameObject("ButtonAllBattle").GetComponent<cMbUIControlButton>();
 			// Seven slots; slots 4 to 6 are built as sub members in Create.
-			m_MemberRoot = new GameObject[7];
-			for (int i = 0; i < 7; i++)
+			m_MemberRoot = new GameObject[cDeck.SamuraiMax];
+			for (int i = 0; i < cDeck.SamuraiMax; i++)
 			{
 				m_MemberRoot[i] = indexer.getGameObject("Member" + (i + 1));
 			}
@@ -121,7 +121,7 @@ namespace Samurai.App.Common
 		public void SetUnselectable()
 		{
 			SetSelectableAll(false);
-			for (int i = 0; i < 7; i++)
+			for (int i = 0; i < cDeck.SamuraiMax; i++)
 			{
 				SetSelectableMember(i, false, false);
 			}
@@ -132,7 +132,7 @@ namespace Samurai.App.Common
 		/// </summary>
 		public int CheckMember()
 		{
-			for (int i = 0; i < 7; i++)
+			for (int i = 0; i < cDeck.SamuraiMax; i++)
 			{
 				if (m_Member[i].Press)
 				{
@@ -148,7 +148,7 @@ namespace Samurai.App.Common
 		/// </summary>
 		public bool CheckDetail()
 		{
-			for (int i = 0; i < 7; i++)
+			for (int i = 0; i < cDeck.SamuraiMax; i++)
 			{
 				if (m_Member[i].Hold)
 				{
@@ -167,7 +167,7 @@ namespace Samurai.App.Common
 		public IEnumerator Create()
 		{
 			cDeck deck = ParamManager.Player.Deck;
-			m_Member = new cPrefabControllerCommonUIItemTargetOne[7];
+			m_Member = new cPrefabControllerCommonUIItemTargetOne[cDeck.SamuraiMax];
 			cResourceManager rm = ParentScene.ResourceManager;
 			// The binder keeps both bundles loaded until Binder.Release at the end, while they are
 			// loaded again individually below.
@@ -181,7 +181,7 @@ namespace Samurai.App.Common
 			{
 				yield return null;
 			}
-			for (int i = 0; i < 7; i++)
+			for (int i = 0; i < cDeck.SamuraiMax; i++)
 			{
 				m_Member[i] = new cPrefabControllerCommonUIItemTargetOne(ParentScene);
 				rm.InstantiatePrefabUI(ab.Object, m_Member[i], eLayer.UI);
@@ -195,7 +195,7 @@ namespace Samurai.App.Common
 			rm.InstantiatePrefabUI(ab.Object, this, eLayer.UI);
 			ab.Unload(false);
 			ArrayList CorList = new ArrayList();
-			for (int i = 0; i < 7; i++)
+			for (int i = 0; i < cDeck.SamuraiMax; i++)
 			{
 				cSamurai sam = deck.getSamurai(i);
 				if (sam != null)
@@ -208,19 +208,19 @@ namespace Samurai.App.Common
 			{
 				yield return null;
 			}
-			for (int i = 0; i < 7; i++)
+			for (int i = 0; i < cDeck.SamuraiMax; i++)
 			{
-				cSamurai sam2 = deck.getSamurai(i);
+				cSamurai sam = deck.getSamurai(i);
 				m_Member[i].Object.transform.parent = m_Members.transform;
 				m_Member[i].Object.transform.position = m_MemberRoot[i].transform.position;
 				m_Member[i].Object.transform.localScale = Vector3.one;
 				// Index 4 and up are marked sub, e.g. slot 5 gets the gray base.
-				m_Member[i].SetSamurai(sam2, 4 <= i);
-				if (sam2 != null)
+				m_Member[i].SetSamurai(sam, cDeck.RegularMax <= i);
+				if (sam != null)
 				{
 					// SetSamurai has added its own atlas reference, so the load reference taken
 					// above is released here.
-					sam2.releaseThumbAtlas();
+					sam.releaseThumbAtlas();
 				}
 				AddChildPrefabController(m_Member[i]);
 			}
@@ -258,7 +258,7 @@ namespace Samurai.App.Common
 		public cPrefabControllerCommonUIItemTargetOne getMember(int idx)
 		{
 			// Out-of-range indices return null instead of throwing.
-			if (idx < 0 || idx >= 7)
+			if (idx < 0 || idx >= cDeck.SamuraiMax)
 			{
 				return null;
 			}
@@ -267,7 +267,7 @@ namespace Samurai.App.Common
 
 		public void UpdateParam()
 		{
-			for (int i = 0; i < 7; i++)
+			for (int i = 0; i < cDeck.SamuraiMax; i++)
 			{
 				m_Member[i].UpdateParam();
 			}

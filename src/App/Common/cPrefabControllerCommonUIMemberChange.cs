@@ -301,7 +301,7 @@ namespace Samurai.App.Common
 			get
 			{
 				cDeck deck = ParamManager.Player.Deck;
-				for ( int i=0; i<7; i++ )
+				for ( int i=0; i<cDeck.SamuraiMax; i++ )
 				{
 					if ( deck.getSamurai(i) != m_Member[i].Samurai )
 					{
@@ -337,8 +337,8 @@ namespace Samurai.App.Common
 			m_ButtonOK = indexer.getGameObject( "OK" ).GetComponent< cMbUIControlButton >();
 			m_ButtonCancel = indexer.getGameObject( "Cancel" ).GetComponent< cMbUIControlButton >();
 			m_ButtonCommandClose = indexer.getGameObject( "CommandClose" ).GetComponent< cMbUIControlButton >();
-			m_MemberRoot = new GameObject[ 7 ];
-			for ( int i=0; i<7; i++ )
+			m_MemberRoot = new GameObject[ cDeck.SamuraiMax ];
+			for ( int i=0; i<cDeck.SamuraiMax; i++ )
 			{
 				m_MemberRoot[i] = indexer.getGameObject( "Member" + (i+1).ToString() );
 			}
@@ -397,7 +397,7 @@ namespace Samurai.App.Common
 		{
 			if ( m_Moving == true ) return false;
 
-			for ( int i=0; i<7; i++ )
+			for ( int i=0; i<cDeck.SamuraiMax; i++ )
 			{
 				if ( m_Member[i].Hold == true )
 				{
@@ -416,7 +416,7 @@ namespace Samurai.App.Common
 		{
 			if (m_Moving == true) return false;
 
-			for (int i = 0; i < 7 ; i++)
+			for (int i = 0; i < cDeck.SamuraiMax ; i++)
 			{
 				// The first member with a command pressed wins; others in the same frame are
 				// ignored.
@@ -450,7 +450,7 @@ namespace Samurai.App.Common
 		{
 			if ( m_Moving == true ) return false;
 
-			for ( int i=0; i<7; i++ )
+			for ( int i=0; i<cDeck.SamuraiMax; i++ )
 			{
 				if ( m_Member[i].Press == true )
 				{
@@ -511,9 +511,9 @@ namespace Samurai.App.Common
 				m_Member[m_After].MoveTarget  = m_Member[m_Before].Object.transform.position;
 
 				//入替えの総入れ替え
-				cPrefabControllerCommonUIMemberChangeOne tmp = m_Member[m_Before];
+				cPrefabControllerCommonUIMemberChangeOne beforeMember = m_Member[m_Before];
 				m_Member[m_Before] = m_Member[m_After];
-				m_Member[m_After]  = tmp;
+				m_Member[m_After]  = beforeMember;
 
 				//演出
 				m_Member[m_Before].MoveDepth( 1 );
@@ -535,8 +535,8 @@ namespace Samurai.App.Common
 				m_Member[m_After].MoveDepth( -2 );
 
 				// Sub status follows the slot the member lands in.
-				m_Member[m_Before].Sub = ( m_Before >= 4 ) ? true : false;
-				m_Member[m_After].Sub  = ( m_After  >= 4 ) ? true : false;
+				m_Member[m_Before].Sub = ( m_Before >= cDeck.RegularMax ) ? true : false;
+				m_Member[m_After].Sub  = ( m_After  >= cDeck.RegularMax ) ? true : false;
 			}
 
 			m_Before = m_After = -1;
@@ -552,8 +552,8 @@ namespace Samurai.App.Common
 			{
 				// A fresh array each time, so callers can keep it without it changing on later
 				// swaps.
-				cSamurai[] sams = new cSamurai[ 7 ];
-				for ( int i=0; i<7; i++ )
+				cSamurai[] sams = new cSamurai[ cDeck.SamuraiMax ];
+				for ( int i=0; i<cDeck.SamuraiMax; i++ )
 				{
 					sams[i] = m_Member[i].Samurai;
 				}
@@ -567,7 +567,7 @@ namespace Samurai.App.Common
 		public IEnumerator Create()
 		{
 			cDeck deck = ParamManager.Player.Deck;
-			m_Member = new cPrefabControllerCommonUIMemberChangeOne[ 7 ];
+			m_Member = new cPrefabControllerCommonUIMemberChangeOne[ cDeck.SamuraiMax ];
 
 			cResourceManager rm = ParentScene.ResourceManager;
 			cAssetBundleBinder Binder = rm.LoadBinder( "UI/Common", new string[]{ 
@@ -583,7 +583,7 @@ namespace Samurai.App.Common
 
 			//手持ちの武将で有効なコマンドを総数カウント
 			int coms = 0;
-			for( int i=0; i<7; i++ )
+			for( int i=0; i<cDeck.SamuraiMax; i++ )
 			{
 				cSamurai sam = deck.getSamurai(i);
 				if ( sam == null ) continue;
@@ -608,7 +608,7 @@ namespace Samurai.App.Common
 			{
 				yield return null;
 			}
-			for ( int i=0; i<7; i++ )
+			for ( int i=0; i<cDeck.SamuraiMax; i++ )
 			{
 				m_Member[i] = new cPrefabControllerCommonUIMemberChangeOne( ParentScene );
 				rm.InstantiatePrefabUI( ab.Object, m_Member[i], eLayer.UI );
@@ -626,7 +626,7 @@ namespace Samurai.App.Common
 
 			//サムライアトラス読み込み
 			System.Collections.ArrayList CorList = new System.Collections.ArrayList();
-			for ( int i=0; i<7; i++ )
+			for ( int i=0; i<cDeck.SamuraiMax; i++ )
 			{
 				cSamurai sam = deck.getSamurai(i);
 				if ( sam == null ) continue;
@@ -639,13 +639,13 @@ namespace Samurai.App.Common
 			}
 			//初期配置設定
 			int icom = 0;
-			for ( int i=0; i<7; i++ )
+			for ( int i=0; i<cDeck.SamuraiMax; i++ )
 			{
 				cSamurai sam = deck.getSamurai(i);
 				m_Member[i].Object.transform.parent = m_Members.transform;
 				m_Member[i].Object.transform.position = m_MemberRoot[i].transform.position;
 				m_Member[i].Object.transform.localScale = Vector3.one;
-				m_Member[i].SetSamurai( sam, ( i >= 4 ) ? true : false );
+				m_Member[i].SetSamurai( sam, ( i >= cDeck.RegularMax ) ? true : false );
 
 				if ( sam != null )
 				{
@@ -656,20 +656,20 @@ namespace Samurai.App.Common
 					//コマンド
 					for( int j=0; j<4; j++ )
 					{
-						eCommandAction id1 = sam.getCommandAction( j+2, false );
-						eCommandAction id2 = sam.Data.getCommandAction( j+2 );
+						eCommandAction samuraiCommand = sam.getCommandAction( j+2, false );
+						eCommandAction dataCommand = sam.Data.getCommandAction( j+2 );
 						// Slots are driven by the data value so the buttons match the count; the
 						// samurai's current value only chooses empty or filled.
-						if ( id2 != eCommandAction.none )
+						if ( dataCommand != eCommandAction.none )
 						{
 							m_Member[i].SetCommand( j, command[icom] );
-							if ( id1 == eCommandAction.none )
+							if ( samuraiCommand == eCommandAction.none )
 							{
 								command[icom].SetCommandEmpty();
 							}
 							else
 							{
-								command[icom].SetCommandData( sam, ParamManager.getCommandActionData( id1 ), j );
+								command[icom].SetCommandData( sam, ParamManager.getCommandActionData( samuraiCommand ), j );
 							}
 							icom++;
 						}

@@ -129,13 +129,13 @@ namespace Samurai.App.Common
             }
             
             // くの一詳細(共通UIPrefab、Uniと一体化しない)
-            cAssetBundleBinder Binder1 = ResourceManager.LoadBinder( "UI/Common" , new string[]{ "UIKunoichiDetail" , "UIHexIcon" , "UISkillIcon" , "UICommandSkillButton" , "UIKunoichiDetailDialog", "Background" } );
+            cAssetBundleBinder commonBinder = ResourceManager.LoadBinder( "UI/Common" , new string[]{ "UIKunoichiDetail" , "UIHexIcon" , "UISkillIcon" , "UICommandSkillButton" , "UIKunoichiDetailDialog", "Background" } );
             
             // ホーム内共有「くの一詳細」
-            cAssetBundleBinder Binder2 = ResourceManager.LoadBinder( "UI/Home" , new string[]{ "UIKunoichiDetailSkillPopup", "UIKunoichiDetailCommon" } );
+            cAssetBundleBinder homeBinder = ResourceManager.LoadBinder( "UI/Home" , new string[]{ "UIKunoichiDetailSkillPopup", "UIKunoichiDetailCommon" } );
             
             // ロード待ち
-            while( Binder1.IsLoading || Binder2.IsLoading)
+            while( commonBinder.IsLoading || homeBinder.IsLoading)
             {
                 yield return null;
             }
@@ -150,8 +150,8 @@ namespace Samurai.App.Common
             
             // The binders are released only after CreateDetail and CreatePrefabNeededResource have
             // finished with them.
-            Binder1.Release();
-            Binder2.Release();
+            commonBinder.Release();
+            homeBinder.Release();
 
             // ホームBGM再生
             if ( false == cSceneControllerHomeMain.IsBgmPlaying )

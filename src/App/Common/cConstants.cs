@@ -1099,9 +1099,8 @@ namespace Samurai.App.Common
 		{
 			// 送達武将ID
 			Samurai.Network.cDeckParam param = new Samurai.Network.cDeckParam();
-			// The sizes match RegularMax and SubMax.
-			param.Samurai = new uint[4];
-			param.Sub = new uint[2];
+			param.Samurai = new uint[RegularMax];
+			param.Sub = new uint[SubMax];
 
 			int count = 0;
 			// Friends are skipped. The first four own units fill Samurai and the next two fill

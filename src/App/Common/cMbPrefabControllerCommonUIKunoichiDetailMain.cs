@@ -161,8 +161,8 @@ namespace Samurai.App.Common
 			ab.Unload(false);
 			
 			//生成
-			GameObject obj = GameObject.Instantiate(objTmp) as GameObject;
-			m_EquipPrefab = obj.GetComponent<cMbPrefabControllerCommonUIKunoichiEquip>();
+			GameObject equipObject = GameObject.Instantiate(objTmp) as GameObject;
+			m_EquipPrefab = equipObject.GetComponent<cMbPrefabControllerCommonUIKunoichiEquip>();
 			m_EquipPrefab.Setting (eLayer.UI);
 			// The same bundle is unloaded a second time after instantiating.
 			ab.Unload(false);

@@ -157,8 +157,8 @@ namespace Samurai.App.Common
             GameObject objTmp = ab.GetObjectFromName("UIKunoichiEquipDialogParent") as GameObject;
             // Unload(false) frees only the bundle, and objTmp is still valid for Instantiate.
             ab.Unload(false);
-            GameObject obj = (GameObject)Instantiate(objTmp);
-            this.m_Dialog = obj.GetComponent<cMbPrefabControllerCommonUIKunoichiEquipDialogParent>();
+            GameObject dialogObject = (GameObject)Instantiate(objTmp);
+            this.m_Dialog = dialogObject.GetComponent<cMbPrefabControllerCommonUIKunoichiEquipDialogParent>();
             this.m_Dialog.Setting(eLayer.UI_Over, this.m_ParentScene);
 
             yield return cGameManager.StartCoroutine(this.CreateWepObj());

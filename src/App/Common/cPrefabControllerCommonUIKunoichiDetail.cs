@@ -430,10 +430,10 @@ namespace Samurai.App.Common
         /// </summary>
         public void CmdSkill(int index)
         {
-            GameObject obj = m_DetailSkill.CommandParents[index];
+            GameObject commandParent = m_DetailSkill.CommandParents[index];
 
-            var local = obj.transform.localPosition;
-            var localShift = obj.transform.parent.transform.localPosition;
+            var local = commandParent.transform.localPosition;
+            var localShift = commandParent.transform.parent.transform.localPosition;
 
             m_SkillPopup.SetCmdSkillPopPos(new Vector3(local.x + localShift.x, local.y + localShift.y), eLayer.UI_Over);
             m_SkillPopup.SetUpCmd(m_Kunoichi, index);
@@ -1601,8 +1601,8 @@ namespace Samurai.App.Common
                     m_Figure.atlas = atlas;
                     m_Figure.width = (int)size.x;
                     m_Figure.height = (int)size.y;
-                    GameObject obj = m_indexer.getGameObject("FigureShadow");
-                    UISprite figureShadow = obj.GetComponent<UISprite>();
+                    GameObject figureShadowObject = m_indexer.getGameObject("FigureShadow");
+                    UISprite figureShadow = figureShadowObject.GetComponent<UISprite>();
                     figureShadow.atlas = m_Figure.atlas;
                     figureShadow.width = m_Figure.width;
                     figureShadow.height = m_Figure.height;

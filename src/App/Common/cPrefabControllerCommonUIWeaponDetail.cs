@@ -350,13 +350,13 @@ namespace Samurai.App.Common
             }
             rm.InstantiatePrefabUI(ab.Object, this, eLayer.UI, string.Empty);
             ab.Unload(false);
-            GameObject obj = this.m_Indexer.getGameObject("Equip");
+            GameObject parentObject = this.m_Indexer.getGameObject("Equip");
             this.m_SamuraiThumb = new cPrefabControllerCommonSamuraiThumb(this.ParentScene);
             yield return cGameManager.StartCoroutine(this.m_SamuraiThumb.create(eLayer.UI, 1f));
-            CSTransform.SetParent(this.m_SamuraiThumb.Object, obj, true);
+            CSTransform.SetParent(this.m_SamuraiThumb.Object, parentObject, true);
             this.m_SamuraiThumb.Object.transform.localPosition = Vector3.zero;
             this.m_SamuraiThumb.Object.transform.localScale = Vector3.one;
-            obj = this.m_Indexer.getGameObject("Grid");
+            parentObject = this.m_Indexer.getGameObject("Grid");
             ab = rm.Load("UI/Home/UIWeaponDetailStatus", false);
             while (ab.IsLoading)
             {
@@ -364,7 +364,7 @@ namespace Samurai.App.Common
             }
             this.m_DetailStatus = new Samurai.App.Home.cPrefabControllerHomeUIWeaponDetailStatus(this.ParentScene);
             yield return cGameManager.StartCoroutine(this.m_DetailStatus.Create(false, Samurai.App.Home.cPrefabControllerHomeUIWeaponDetailStatus.DispMode.Other));
-            CSTransform.SetParentAndResetTransform(this.m_DetailStatus.Object, obj, true);
+            CSTransform.SetParentAndResetTransform(this.m_DetailStatus.Object, parentObject, true);
             ab.Unload(false);
             ab = rm.Load("UI/Home/UIWeaponDetailProfile", false);
             while (ab.IsLoading)
@@ -373,7 +373,7 @@ namespace Samurai.App.Common
             }
             this.m_DetailProfile = new Samurai.App.Home.cPrefabControllerHomeUIWeaponDetailProfile(this.ParentScene);
             yield return cGameManager.StartCoroutine(this.m_DetailProfile.Create());
-            CSTransform.SetParentAndResetTransform(this.m_DetailProfile.Object, obj, true);
+            CSTransform.SetParentAndResetTransform(this.m_DetailProfile.Object, parentObject, true);
             ab.Unload(false);
             ab = rm.Load("UI/Common/UIWeaponDetailMaterialProfile", false);
             while (ab.IsLoading)
@@ -382,7 +382,7 @@ namespace Samurai.App.Common
             }
             this.m_DetailMaterialProfile = new cPrefabControllerCommonUIWeaponDetailMaterialProfile(this.ParentScene);
             yield return cGameManager.StartCoroutine(this.m_DetailMaterialProfile.Create());
-            CSTransform.SetParentAndResetTransform(this.m_DetailMaterialProfile.Object, obj, true);
+            CSTransform.SetParentAndResetTransform(this.m_DetailMaterialProfile.Object, parentObject, true);
             ab.Unload(false);
             if (this.m_UIBackground != null)
             {

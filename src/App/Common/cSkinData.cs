@@ -452,8 +452,8 @@ namespace Samurai.App.Common {
                 foreach(var skinEventData in list) {
                     // The loop variable is copied before the lambda captures it, so each Find sees
                     // the current event.
-                    var val = skinEventData;
-                    cKomainuSkinData data = this.m_KomainuSkinData.Find((cKomainuSkinData x) => x.Event == val.ID);
+                    var skinEvent = skinEventData;
+                    cKomainuSkinData data = this.m_KomainuSkinData.Find((cKomainuSkinData x) => x.Event == skinEvent.ID);
                     if(data != null) {
                         return data;
                     }
@@ -469,8 +469,8 @@ namespace Samurai.App.Common {
             var list = this.GetEnableSkinEvents(time);
             if(list != null) {
                 foreach(var skinEventData in list) {
-                    var val = skinEventData;
-                    cUISkinData data = this.m_UISkinData.Find((cUISkinData x) => x.Event == val.ID && x.Identifier == Identifier);
+                    var skinEvent = skinEventData;
+                    cUISkinData data = this.m_UISkinData.Find((cUISkinData x) => x.Event == skinEvent.ID && x.Identifier == Identifier);
                     if(data != null) {
                         return data;
                     }
@@ -483,8 +483,8 @@ namespace Samurai.App.Common {
             var list = this.GetEnableSkinEvents(time);
             if(list != null) {
                 foreach(var skinEventData in list) {
-                    var val = skinEventData;
-                    cBGMSkinData data = this.m_BGMSkinData.Find((cBGMSkinData x) => x.Event == val.ID && x.Identifier == Identifier);
+                    var skinEvent = skinEventData;
+                    cBGMSkinData data = this.m_BGMSkinData.Find((cBGMSkinData x) => x.Event == skinEvent.ID && x.Identifier == Identifier);
                     if(data != null) {
                         return data;
                     }
@@ -497,8 +497,8 @@ namespace Samurai.App.Common {
             var list = this.GetEnableSkinEvents(time);
             if(list != null) {
                 foreach(var skinEventData in list) {
-                    var val = skinEventData;
-                    cKunoichiVoiceSkinData data = this.m_KunoichiVoiceSkinData.Find((cKunoichiVoiceSkinData x) => x.Event == val.ID && x.Kunoichi == kunoichi && x.Identifier == Identifier);
+                    var skinEvent = skinEventData;
+                    cKunoichiVoiceSkinData data = this.m_KunoichiVoiceSkinData.Find((cKunoichiVoiceSkinData x) => x.Event == skinEvent.ID && x.Kunoichi == kunoichi && x.Identifier == Identifier);
                     if(data != null) {
                         return data;
                     }
@@ -511,9 +511,9 @@ namespace Samurai.App.Common {
             var list = this.GetEnableSkinEvents(time);
             if(list != null) {
                 foreach(var skinEventData in list) {
-                    var val = skinEventData;
+                    var skinEvent = skinEventData;
                     cHomeMainActorSkinData data = this.m_HomeMainActorSkinData.Find(delegate(cHomeMainActorSkinData x) {
-                        bool result = x.Event == val.ID;
+                        bool result = x.Event == skinEvent.ID;
                         return result;
                     });
                     if(data != null) {
@@ -525,12 +525,12 @@ namespace Samurai.App.Common {
         }
 
         public cSkinData.cSpaKunoichiSkinData GetSpaKunoichiSkinDataFromTime(cTime time,eKunoichi kunoichi) {
-            var array = this.GetEnableSkinEvents(time);
-            if(array != null) {
-                foreach(var skinEventData in array) {
-                    var val = skinEventData;
+            var list = this.GetEnableSkinEvents(time);
+            if(list != null) {
+                foreach(var skinEventData in list) {
+                    var skinEvent = skinEventData;
                     cSpaKunoichiSkinData data = this.m_SpaKunoichiSkinData.Find(delegate(cSpaKunoichiSkinData x) {
-                        bool result = x.Event == val.ID && x.Kunoichi == kunoichi;
+                        bool result = x.Event == skinEvent.ID && x.Kunoichi == kunoichi;
                         return result;
                     });
                     if(data != null) {
@@ -545,8 +545,8 @@ namespace Samurai.App.Common {
             var list = this.GetEnableSkinEvents(time);
             if(list != null) {
                 foreach(var skinEventData in list) {
-                    var val = skinEventData;
-                    cSpaDemoSkinData data = this.m_SpaDemoSkinData.Find((cSpaDemoSkinData x) => x.Event == val.ID);
+                    var skinEvent = skinEventData;
+                    cSpaDemoSkinData data = this.m_SpaDemoSkinData.Find((cSpaDemoSkinData x) => x.Event == skinEvent.ID);
                     if(data != null) {
                         return data;
                     }

@@ -1070,17 +1070,17 @@ namespace Samurai.App.Common
 				yield break;
 			}
 			int count = QuestList.Count;
-			int n = 0;
-			while (n < QuestList.Count) {
+			int offset = 0;
+			while (offset < QuestList.Count) {
 				// Each batch is ListGetCount IDs, or the remainder on the last pass.
 				int len = (count >= ListGetCount) ? ListGetCount : count;
 				int[] idlist = new int[len];
 				for (int i = 0; i < len; i++) {
-					idlist[ i ] = (int)QuestList[ n + i ];
+					idlist[ i ] = (int)QuestList[ offset + i ];
 				}
 				yield return cGameManager.StartCoroutine(server.getQuestFlag(idlist));
 				count -= ListGetCount;
-				n += ListGetCount;
+				offset += ListGetCount;
 			}
 			QuestList.Clear();
 			QuestList = null;
@@ -1113,21 +1113,21 @@ namespace Samurai.App.Common
 
 			// 収集した情報を元に同期
 			int count = QuestList.Count;
-			int n = 0;
-			while (n < QuestList.Count) 
+			int offset = 0;
+			while (offset < QuestList.Count) 
 			{
 				int len = (count >= ListGetCount) ? ListGetCount : count;
 				int[] idlist = new int[len];
 
 				for (int i = 0; i < len; i++) 
 				{
-					idlist[ i ] = (int)QuestList[ n + i ];
+					idlist[ i ] = (int)QuestList[ offset + i ];
 				}
 
 				yield return cGameManager.StartCoroutine(server.getQuestFlag(idlist));
 
 				count -= ListGetCount;
-				n += ListGetCount;
+				offset += ListGetCount;
 			}
 
 			QuestList.Clear();
@@ -1641,7 +1641,7 @@ namespace Samurai.App.Common
 		// デモシーケンス演出の数を取得
 		public int getDemoSequenceCount (int id) {
 			cQuestInfomation info = get (id);
-			int n = 0;
+			int demoCount = 0;
 			int i = 0;
 			while (true) {
 				// Counts event groups that hold at least one demo or movie, not the events
@@ -1652,12 +1652,12 @@ namespace Samurai.App.Common
 				}
 				foreach (sQuestEvent evt in events) {
 					if (evt.Type == eQuestEventType.Demo2D || evt.Type == eQuestEventType.Demo3D || evt.Type == eQuestEventType.Movie) {
-						n++;
+						demoCount++;
 						break;
 					}
 				}
 			}
-			return(n);
+			return(demoCount);
 		}
 
 		// プレイするデモシーケンスを登録

@@ -269,8 +269,8 @@ namespace Samurai.App.Common
 			// ボイスキャラ
 			for( int a = 0; a < actList.Count; a ++ )
 			{
-				int[] v = actList[ a ];
-				string baseName = cPrefabControllerCommonDemo2DActor.getBaseCharaName( (eDemo2DCharacter)( v[ 0 ] ), v[ 1 ] );
+				int[] act = actList[ a ];
+				string baseName = cPrefabControllerCommonDemo2DActor.getBaseCharaName( (eDemo2DCharacter)( act[ 0 ] ), act[ 1 ] );
 				cor = cCoroutine.PoolOrStartByLimit( cPrefabControllerCommonDemo2DActor.Load( baseName ), corList , 2 );
 				if( cor != null ){ yield return cor; }
 				gm.GenericUI.SetDownloadTargetRateDirectRise( ( ++ datacount ) * 1.0f / datacountmax );

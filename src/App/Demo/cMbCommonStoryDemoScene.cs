@@ -88,10 +88,10 @@ namespace Samurai.App.Demo
 		
 		public IEnumerator demo2D( int index )
 		{
-			Samurai.App.Common.cMbDemo2DBinary temp = GetComponent<Samurai.App.Common.cMbDemo2DBinary>();
+			Samurai.App.Common.cMbDemo2DBinary demo2DBinary = GetComponent<Samurai.App.Common.cMbDemo2DBinary>();
 			// getData's index selects the 2D demo data; the loop then waits until the 2D demo
 			// stops executing.
-			StartCoroutine( ExecDemo2D( temp.getData(index) ) );
+			StartCoroutine( ExecDemo2D( demo2DBinary.getData(index) ) );
 			while( IsDemo2DExecuting ){
 				yield return null;
 			}

@@ -286,9 +286,9 @@ namespace Samurai.App.Demo {
 			// under the prize slot given by its own index.
 			foreach (var load in loads) {
 				yield return StartCoroutine (load.init ());
-				GameObject param = CSTransform.SearchObjectFromName (uiRoot.gameObject, load.rootName ());
-				param.transform.parent = freePointPrizeThumbList [load.index ()].transform;
-				param.transform.localPosition = new Vector3 (0.0f, 0.0f, 0.0f);
+				GameObject thumbnail = CSTransform.SearchObjectFromName (uiRoot.gameObject, load.rootName ());
+				thumbnail.transform.parent = freePointPrizeThumbList [load.index ()].transform;
+				thumbnail.transform.localPosition = new Vector3 (0.0f, 0.0f, 0.0f);
 			}
 
 			foreach(var go in samuraiPartEffectArray){

@@ -290,7 +290,7 @@ namespace Samurai.App.Common
 
         public bool checkModuleRelease(eModuleRelease id)
         {
-             if ((int)id >= 1 && (int)id < 64)
+             if ((int)id >= (int)eModuleRelease.No001 && (int)id < (int)eModuleRelease.Max)
              {
                  return m_ModuleRelease[(int)id].InService;
              }

@@ -35,7 +35,7 @@ public class cPrefabControllerCommonUIChatLogItem : aPrefabController {
 
 		// A portrait is shown only for other users' entries whose character ID is within 1 to
 		// Count-1; anything else leaves no character data, so no thumbnail is set.
-		if(mylog == false && 1 <= (int)kunoichiID && (int)kunoichiID < cKunoichiData.Count){
+		if(mylog == false && (int)eKunoichi.No001 <= (int)kunoichiID && (int)kunoichiID < cKunoichiData.Count){
 			m_KunoichiData = GameManager.ParamManager.getKunoichiData(kunoichiID);
 		}else{
 			m_KunoichiData = null;

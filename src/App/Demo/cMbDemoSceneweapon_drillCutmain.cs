@@ -556,7 +556,7 @@ namespace Samurai.App.Demo
         private bool EndMaterial(eWeaponProgressItem item)
         {
             // Material value 0 counts as the end.
-            if ((Int32)item == 0)
+            if ((Int32)item == (Int32)eWeaponProgressItem.None)
             {
                 return true;
             }

@@ -633,7 +633,7 @@ namespace Samurai.App.Common {
 			get {
 				// Figure values above zero use an enemy model; zero or less reuse a samurai model
 				// picked by Figure_samurai.
-				if(Figure > 0) {
+				if(Figure > eEnemyFigure.None) {
 					string name = PrefabName;
 					return string.Format("Actor/Enemy/{0}/{0}", name);
 				}else {
@@ -659,7 +659,7 @@ namespace Samurai.App.Common {
 		// アトラスファイル名
 		public string PrefabNameActor2DPath {
 			get {
-				if(Figure > 0) {
+				if(Figure > eEnemyFigure.None) {
 					string name = PrefabName;
 					return string.Format("Enemy/enemy_{0:0000}/{1}", (int)Figure, name);
 				}else {
@@ -673,7 +673,7 @@ namespace Samurai.App.Common {
 		// アトラスファイル名
 		public string PrefabNameActor2DThumbPath {
 			get {
-				if(Figure > 0) {
+				if(Figure > eEnemyFigure.None) {
 					string name = PrefabName + "_s";
 					return string.Format("EnemyThumb/enemy_{0:0000}/{1}", (int)Figure, name);
 				}else {

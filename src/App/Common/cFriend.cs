@@ -89,7 +89,7 @@ namespace Samurai.App.Common
 			m_Comment = atom.m_Comment;
 			m_Samurai = new cSamurai( atom.m_Samurai );
 
-			if( atom.m_Weapon.m_ID != 0 )
+			if( atom.m_Weapon.m_ID != eWeapon.None )
 			{
 				m_Weapon = new cWeapon( atom.m_Weapon );
 			}

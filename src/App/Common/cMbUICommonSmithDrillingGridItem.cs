@@ -148,7 +148,7 @@ namespace Samurai.App.Common
 			m_TimeLabel.transform.localPosition = labelPos;
 
 			// 侍ユニークスキル保持.
-			if( m_Item.WeaponData.SpecialData != null && m_Item.WeaponData.SpecialData.ShowSamuraiID != 0 ){
+			if( m_Item.WeaponData.SpecialData != null && m_Item.WeaponData.SpecialData.ShowSamuraiID != eSamurai.None ){
 				CSTransform.SetSafeActive(m_UniqueSkillLabel.gameObject,true);
 				// Looks up the samurai whose name fills the unique-skill text.
 				cGameParamManager paramManager = cGameManager.GetInstance().ParamManager;

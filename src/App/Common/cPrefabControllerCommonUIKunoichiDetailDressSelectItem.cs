@@ -76,7 +76,7 @@ namespace Samurai.App.Common
             this.m_Kunoichi = kunoichi;
             this.m_SkinData = data;
             // ID 0 is the default costume, which always counts as owned.
-            if (this.m_SkinData.ID == 0)
+            if (this.m_SkinData.ID == eKunoichiSkinItem.None)
             {
                 m_isHave = true;
             }
@@ -95,7 +95,7 @@ namespace Samurai.App.Common
 
 
             //名前
-            m_Name.text = this.m_SkinData.ID != 0 ? this.m_SkinData.Name : Text.Get("CommonKunoichiDressDefaultName");
+            m_Name.text = this.m_SkinData.ID != eKunoichiSkinItem.None ? this.m_SkinData.Name : Text.Get("CommonKunoichiDressDefaultName");
             //セット済みの表示
             CSTransform.SetSafeActive(this.m_SetIcon, this.m_SkinData.ID == this.m_Kunoichi.Skin);
             CSTransform.SetSafeActive(this.m_SelectFrame, this.m_SkinData.ID == this.m_Kunoichi.Skin);
@@ -113,7 +113,7 @@ namespace Samurai.App.Common
 
             // The default costume uses a sprite in the already assigned atlas, so no atlas is
             // loaded for it and none is released for it later.
-            if (this.m_SkinData.ID == 0)
+            if (this.m_SkinData.ID == eKunoichiSkinItem.None)
             {
                 // For example, kunoichi ID 3 gives the sprite name "skin_longthumb_003".
                 m_Thumbnail.spriteName = string.Format("skin_longthumb_{0:000}", (int)this.m_Kunoichi.ID);

@@ -67,12 +67,12 @@ namespace Samurai.App.Common
             m_PersonalData = weapon.Data.PersonalData;
 
             //--- サムライ作成
-            if (m_SpecialData != null && m_SpecialData.Samurai[0] != 0)
+            if (m_SpecialData != null && m_SpecialData.Samurai[0] != eSamurai.None)
             {
                 cSamuraiData d = GameManager.ParamManager.getSamuraiData(m_SpecialData.Samurai[0]);
                 m_SpecialSamurai = new cSamurai(d);
             }
-            if (m_PersonalData != null && m_PersonalData.Samurai[0] != 0)
+            if (m_PersonalData != null && m_PersonalData.Samurai[0] != eSamurai.None)
             {
                 cSamuraiData d = GameManager.ParamManager.getSamuraiData(m_PersonalData.Samurai[0]);
                 m_PersonalSamurai = new cSamurai(d);
@@ -94,7 +94,7 @@ namespace Samurai.App.Common
             // The mode is chosen in priority order: command, then skill, then effect, then none.
             // Only the icon prefabs the chosen mode needs are loaded, so Setup must use the same
             // m_Mode.
-            if (m_SpecialData != null && m_SpecialData.CommandFront != 0)
+            if (m_SpecialData != null && m_SpecialData.CommandFront != eCommandAction.None)
             {
                 m_Mode = eMode.Command;
 
@@ -110,7 +110,7 @@ namespace Samurai.App.Common
                 rm.InstantiatePrefabUI(ab.Object, m_CommandIcon_After, layer, string.Empty);
                 ab.Unload(false);
             }
-            else if (m_SpecialData != null && m_SpecialData.SkillFront != 0)
+            else if (m_SpecialData != null && m_SpecialData.SkillFront != eSamuraiSkill.None)
             {
                 m_Mode = eMode.Skill;
 
@@ -126,7 +126,7 @@ namespace Samurai.App.Common
                 rm.InstantiatePrefabUI(ab.Object, m_SkillIcon_After, layer, string.Empty);
                 ab.Unload(false);
             }
-            else if (m_SpecialData != null && m_SpecialData.Effect != 0)
+            else if (m_SpecialData != null && m_SpecialData.Effect != eWeaponEffect.None)
             {
                 m_Mode = eMode.WeaponEffect;
             }

@@ -1247,7 +1247,7 @@ namespace Samurai.App.Common
             // Above the lowest difficulty, the quest also needs the previous difficulty cleared,
             // or for a continuous quest that is not the last one, the previous difficulty's resume
             // point.
-            if (difficulty > 0)
+            if (difficulty > eQuestDifficulty.Normal)
             {
                 if (Continuous && !isLast)
                 {
@@ -1309,7 +1309,7 @@ namespace Samurai.App.Common
                 cQuestTable qt = gpm.QuestTable;
 
                 // その前の難易度をクリアしているか
-                if (difficulty > 0)
+                if (difficulty > eQuestDifficulty.Normal)
                 {
                     // Works on a local copy, so the caller's difficulty is unchanged.
                     difficulty = difficulty - 1;
@@ -1745,7 +1745,7 @@ namespace Samurai.App.Common
                 // for clearing.
                 if (Continuous && !isLast)
                 {
-                    return checkResumable(0);
+                    return checkResumable(eQuestDifficulty.Normal);
                 }
 
                 return checkQuestClear();
@@ -1762,7 +1762,7 @@ namespace Samurai.App.Common
                 {
                     // The exact opposite of isEventDemoOpen whenever events exist; both are false
                     // when there are none.
-                    return !checkResumable(0);
+                    return !checkResumable(eQuestDifficulty.Normal);
                 }
 
                 return !checkQuestClear();
@@ -1774,7 +1774,7 @@ namespace Samurai.App.Common
         /// </summary>
         public bool checkEntryLimit()
         {
-            for (eQuestDifficulty d = 0; d < eQuestDifficulty.Max; d++)
+            for (eQuestDifficulty d = eQuestDifficulty.Normal; d < eQuestDifficulty.Max; d++)
             {
                 if (m_Param[(int)d].EntryLimit > 0) return true;
             }

@@ -3511,7 +3511,7 @@ namespace Samurai.App.Common
 			// found.
 			while (next != null)
 			{
-				if (next.NextId == 0)
+				if (next.NextId == eSamurai.None)
 				{
 					break; // これ以上進化先がないので終了
 				}

@@ -12,7 +12,7 @@ namespace Samurai.App.Common
 
 		private int m_Level = 0;
 		private int m_Exp = 0;
-        private eExpLimitLevel m_Limit = 0;
+        private eExpLimitLevel m_Limit = eExpLimitLevel.None;
         private float[,] m_Growth = null;
 		private float[] m_AgiGrowth = null;
 		private float[] m_CareGrowth = null;

@@ -28,15 +28,15 @@ namespace Samurai.App.Common
         public override int category { get { return (int)eItemCategory.Parts; } }
         public override int IDMaxThumb { get { return Count; } }
 
-		private eSamuraiParts m_ID = 0;
+		private eSamuraiParts m_ID = eSamuraiParts.None;
 		private string m_Name = null;
 		private eRare m_Rare = 0;
-		private eSamurai m_Samurai = 0;
+		private eSamurai m_Samurai = eSamurai.None;
 		private byte m_Eval = 0;
 		private short m_Need = 0;
 		private ushort m_Flag = 0;
 		private ushort m_SortNo = 0;
-		private eElement m_Element = 0;
+		private eElement m_Element = eElement.None;
 		private string m_FlavorKey = null;
 		private int m_ChangeType = 0;
 

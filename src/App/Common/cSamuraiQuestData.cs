@@ -32,7 +32,7 @@ namespace Samurai.App.Common
         /// <summary>
         /// 対象のくのいち
         /// </summary>
-        public eKunoichi QuestKunoichi { get { return m_Kunoichi != null ? m_Kunoichi[0] : 0; } }
+        public eKunoichi QuestKunoichi { get { return m_Kunoichi != null ? m_Kunoichi[0] : eKunoichi.None; } }
 
         /// <summary>
         /// 対象のくのいちリスト
@@ -90,7 +90,7 @@ namespace Samurai.App.Common
         public bool CheckCollaboQuest(eSamurai sam)
         {
             if (m_CollaboQuestID == 0) { return false; }
-            if (m_CollaboKunoichi == 0) { return false; }
+            if (m_CollaboKunoichi == eKunoichi.None) { return false; }
 
             var manager = cGameManager.GetInstance();
             var player = manager.ParamManager.Player;
@@ -120,7 +120,7 @@ namespace Samurai.App.Common
             while(true)
             {
                 var k = (eKunoichi)reader.getByte();
-                if (k == 0) { break; }
+                if (k == eKunoichi.None) { break; }
                 result.Add(k);
             }
             // An empty list is stored as null, which makes CheckQuest return false.

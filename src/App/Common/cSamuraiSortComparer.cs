@@ -146,7 +146,7 @@ namespace Samurai.App.Common
                         
             // A stored 0 is treated as never having been chosen. It's replaced by a per-scene
             // default and saved at once, so the default is written only once.
-            if (m_SortType == 0)
+            if (m_SortType == eSamuraiSort.None)
             {
                 // 素材リストシーンの初回はソートタイプをデフォルトのソートタイプに変更
                 if (m_SortScene == eSortScene.MaterialSamuraiList)

@@ -107,7 +107,7 @@ namespace Samurai.App.Common
 					m_SortType = (eWeaponSort)cGameManager.GetInstance().ParamManager.Option.SortWeaponDrill;
 					// An unset value on the equip screen becomes rarity order instead of the
 					// general serial default, and is written back so the next load finds it set.
-					if (m_SortType == 0)
+					if (m_SortType == eWeaponSort.None)
 					{
 						m_SortType = DEFAULT_SORT_TYPE_DRILL;
 						Save();
@@ -116,7 +116,7 @@ namespace Samurai.App.Common
 				case eSortScene.ChoiceSelectList:
 					m_SortType = (eWeaponSort)cGameManager.GetInstance().ParamManager.Option.SortWeaponChoiceSelect;
 					// Same handling as the equip screen: 0 becomes rarity order and is saved.
-					if (m_SortType == 0)
+					if (m_SortType == eWeaponSort.None)
 					{
 						m_SortType = DEFAULT_SORT_TYPE_CHOICE_SELECT;
 						Save();
@@ -126,7 +126,7 @@ namespace Samurai.App.Common
 
 			// Any scene still at 0 here, including the two list screens, falls back to serial
 			// order and is saved.
-			if (m_SortType == 0)
+			if (m_SortType == eWeaponSort.None)
 			{
 				m_SortType = DEFAULT_SORT_TYPE;
 				Save();

@@ -161,7 +161,7 @@ namespace Samurai.App.Common
 		private cWeapon m_Weapon;
 
 		// 侍技
-		private cSamuraiCommand[] m_Command = new cSamuraiCommand[7];
+		private cSamuraiCommand[] m_Command = new cSamuraiCommand[SAMURAI_COMMAND_MAX];
 
 		// 特技
 		private eSamuraiSkill[] m_SamuraiSkill = new eSamuraiSkill[3];
@@ -232,7 +232,7 @@ namespace Samurai.App.Common
 			m_DeckRefer = data.m_DeckRefer;
 
 			// 侍技
-			for (int i = 0; i < 7; i++)
+			for (int i = 0; i < SAMURAI_COMMAND_MAX; i++)
 			{
 				// Commands are copied before SamuraiPartsLevel is set below, because that setter
 				// writes to m_Command[5].
@@ -298,7 +298,7 @@ namespace Samurai.App.Common
 			m_Data = data;
 
 			// 侍技
-			for (int i = 0; i < 7; i++)
+			for (int i = 0; i < SAMURAI_COMMAND_MAX; i++)
 			{
 				// Commands must exist before the skills are resolved, since skill and special
 				// checks read them.
@@ -400,7 +400,7 @@ namespace Samurai.App.Common
 			m_Guest = atom.m_Guest;
 			m_Data = cGameManager.GetInstance().ParamManager.getSamuraiData(atom.m_ID);
 			// 侍技
-			for (int i = 0; i < 7; i++)
+			for (int i = 0; i < SAMURAI_COMMAND_MAX; i++)
 			{
 				m_Command[i] = new cSamuraiCommand(m_Data.getCommandAction(i));
 			}
@@ -426,7 +426,7 @@ namespace Samurai.App.Common
 			SamuraiLuck = atom.m_SamuraiLuck;
 
 			m_EquipCompCount = atom.m_EquipCompCount;
-			for (int i = 0; i < 7; i++)
+			for (int i = 0; i < SAMURAI_COMMAND_MAX; i++)
 			{
 				m_Command[i].Level = atom.m_CommandLevel[i];
 				m_Command[i].Exp = atom.m_CommandExp[i];
@@ -1482,7 +1482,7 @@ namespace Samurai.App.Common
 				// Only the upper bound is clamped. After the change, slot 5 is resolved again
 				// because the rank-20 special depends on this level.
 				m_SamuraiPartsLevel = (value >= SamuraiPartsLevelMax) ? SamuraiPartsLevelMax : value;
-				m_Command[5].Action = getOverrideSpecialCommandAction(true);
+				m_Command[Special5].Action = getOverrideSpecialCommandAction(true);
 			}
 		}
 		/// <summary>
@@ -1498,7 +1498,7 @@ namespace Samurai.App.Common
                 {
                     if (m_Weapon.IsSpecial)
                     {
-                        eCommandAction ret = m_Weapon.SpecialData.CommandAction[5];
+                        eCommandAction ret = m_Weapon.SpecialData.CommandAction[Special5];
                         if (ret != eCommandAction.None)
                         {
                             return ret;
@@ -1510,7 +1510,7 @@ namespace Samurai.App.Common
             {
                 return m_Data.Rank20CommandAction;
             }
-            return m_Data.getCommandAction(5);
+            return m_Data.getCommandAction(Special5);
         }
 
         // 侍パーツ個数
@@ -2239,7 +2239,7 @@ namespace Samurai.App.Common
 					{
 						if (m_Command[i] != null)
 						{
-							m_Command[i].Action = (i != 5) ? m_Data.getCommandAction(i) : getOverrideSpecialCommandAction(false);
+							m_Command[i].Action = (i != Special5) ? m_Data.getCommandAction(i) : getOverrideSpecialCommandAction(false);
 						}
 					}
 				}
@@ -2419,7 +2419,7 @@ namespace Samurai.App.Common
 			m_Pvp = pvp;
 			m_Data = cGameManager.GetInstance().ParamManager.getSamuraiData((eSamurai)param.ID);
 			// 侍技
-			for (int i = 0; i < 7; i++)
+			for (int i = 0; i < SAMURAI_COMMAND_MAX; i++)
 			{
 				m_Command[i] = new cSamuraiCommand(m_Data.getCommandAction(i));
 			}
@@ -2458,7 +2458,7 @@ namespace Samurai.App.Common
 				setWeapon(null);
 			}
 
-			for (int i = 0; i < 7; ++i)
+			for (int i = 0; i < SAMURAI_COMMAND_MAX; ++i)
 			{
 				// A short CommandLevel array stops the loop, and the remaining commands keep their
 				// levels.
@@ -2741,7 +2741,7 @@ namespace Samurai.App.Common
 				IsInitialSpecialSkill = SpecialCommandAction != eCommandAction.None;
 			
 				// 対象侍が所持する特技などの鍛錬値を計算
-				for (int i = 0; i < 7; i++)
+				for (int i = 0; i < SAMURAI_COMMAND_MAX; i++)
 				{
 					cSamuraiCommand CalcParam = null;
 					// Only slots 2 to 4 add to SkillExpSum; the special is counted separately, and
@@ -2865,7 +2865,7 @@ namespace Samurai.App.Common
 		// 特定の技に必要なMPを取得
 		public int getCommandMp(int index)
 		{
-			if (index >= 0 && index < 7)
+			if (index >= 0 && index < SAMURAI_COMMAND_MAX)
 			{
 				cGameParamManager manager = cGameManager.GetInstance().ParamManager;
 				// A locked special or empty collabo resolves to None, so its cost is 0.
@@ -3621,7 +3621,7 @@ namespace Samurai.App.Common
 			atom.m_SamuraiLuck = this.SamuraiLuck;
 
 			atom.m_EquipCompCount = this.m_EquipCompCount;
-			for (int i = 0; i < 7; ++i)
+			for (int i = 0; i < SAMURAI_COMMAND_MAX; ++i)
 			{
 				// All seven commands are expected to be non-null here.
 				atom.m_CommandLevel[i] = this.m_Command[i].Level;

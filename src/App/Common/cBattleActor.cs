@@ -966,7 +966,7 @@ namespace Samurai.App.Common
 		/// plus AllParam_Up 120 gives 150, Atk_Down 80 gives -20, and the rate is 1.30. A down
 		/// entry whose Param is over 100 raises the rate.
 		/// </summary>
-		static float getBattleStatusBuffRate(ArrayList BattleStatus, eBattleStatus buff, eBattleStatus debuff, int buffMax = 200, int debuffMax = 200, bool permanentOnly = false)
+		static float getBattleStatusBuffRate(ArrayList BattleStatus, eBattleStatus buff, eBattleStatus debuff, int buffMax = c_BuffLimit, int debuffMax = c_BuffLimit, bool permanentOnly = false)
 		{
 			float rate = 1.0f;			
 			if ( BattleStatus != null )

@@ -561,7 +561,7 @@ namespace Samurai.App.Common
             // Accepts only indexes 0 through 2; anything outside that range reads as None instead
             // of throwing.
             if (( index < 0 ) ||
-            	( index >= 3 )) {
+            	( index >= SkillMax )) {
                 return eSamuraiSkill.None;
             }
 

@@ -580,7 +580,7 @@ namespace Samurai.App.Common
 		/// <summary>スキル取得</summary>
 		public eEnemySkill getEnemySkill(int index)
 		{
-			if (index < 0 || index >= 3)
+			if (index < 0 || index >= SkillMax)
 			{
 				return eEnemySkill.None;
 			}

@@ -184,13 +184,13 @@ namespace Samurai.App.Common
         /// </summary>
         private IEnumerator showText(sLogQueue log)
         {
-            // Rows rotate: the row at m_LogIndex is hidden and the row three ahead (mod 4) gets
+            // Rows rotate: the row at m_LogIndex is hidden and the row three ahead (mod NEWLOG_MAX) gets
             // the new text, e.g. index 0 fills row 3, index 1 fills row 0.
             CSTransform.SetSafeActive(this.m_ChatNewLog[this.m_LogIndex].obj, false);
             int index = this.m_LogIndex + 3;
-            if (index >= 4)
+            if (index >= NEWLOG_MAX)
             {
-                index = index - 4;
+                index = index - NEWLOG_MAX;
             }
             CSTransform.SetSafeActive(this.m_ChatNewLog[index].obj, true);
             this.m_ChatNewLog[index].text.text = string.Format(Text.Get("ChatNewLogText"), log.name, log.text);

@@ -18,7 +18,7 @@ namespace Samurai.App.Common
 		
 		public int SamuraiMax
 		{
-			get{ return 4;}
+			get{ return MAX_SAMURAI_NUM;}
 		}
 
 		public cSamurai[] Samurai

@@ -83,14 +83,14 @@ namespace Samurai.App.Home
 		{
 			var currentTime = 0f;
 			var c = m_ShadowMaterial.color;
-			var v0 = c.a;
-			var v1 = alpha;
+			var startAlpha = c.a;
+			var endAlpha = alpha;
 			// The last step may pass 1 by a small amount, which Lerp clamps, so the final alpha
 			// equals the target.
 			while (duration > currentTime)
 			{
 				currentTime += Time.deltaTime;
-				var a = Mathf.Lerp(v0, v1, currentTime / duration);
+				var a = Mathf.Lerp(startAlpha, endAlpha, currentTime / duration);
 				m_ShadowMaterial.color = new Color(c.r, c.g, c.b, a);
 				yield return null;
 			}

@@ -263,11 +263,11 @@ namespace Samurai.App.Home
 
 		private IEnumerator executeGem()
 		{
-			int gem1 = GameManager.ParamManager.Player.FreeGem;
-			int gem2 = GameManager.ParamManager.Player.PaidGem;
+			int freeGem = GameManager.ParamManager.Player.FreeGem;
+			int paidGem = GameManager.ParamManager.Player.PaidGem;
 			// Paid gems fill the first format slot and free gems the second, so the OptionGemText1
 			// template has to follow that order.
-			string text = string.Format(Text.Get("OptionGemText1"), gem2, gem1);
+			string text = string.Format(Text.Get("OptionGemText1"), paidGem, freeGem);
 			text = text + "\n" + Text.Get("OptionGemText2");
 			GenericUI.ShowCloseDialog( Text.Get("OptionGemTitle") , text );
 			while( GenericUI.IsShowDialog ){ yield return null; }

@@ -168,11 +168,11 @@ namespace Samurai.App.Home
 		public void SetMaterials()
 		{
 			cCompositeMaterials composit = m_Pharmacy.getMaterials((eMobileItem)(int)m_Item.ID);
-			int num = m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
+			int materialCount = m_Pharmacy.getMaterialsNum((eMobileItem)(int)m_Item.ID);
 
-			// num is assumed to be at most MATERIALS_MAX; a larger value would overrun
+			// materialCount is assumed to be at most MATERIALS_MAX; a larger value would overrun
 			// m_Materials.
-			for ( int i = 0; i < num; i++ )
+			for ( int i = 0; i < materialCount; i++ )
 			{
 				CSTransform.SetSafeActive(m_Indexer.getGameObject("Material"+(i+1)), true);
 				cItem item = new cItem(eItemCategory.Material, (uint)(int)composit.getItem(i));
@@ -199,7 +199,7 @@ namespace Samurai.App.Home
 				} );
 			}
 			// Unused slots are hidden so a previous item's materials do not remain visible.
-			for ( int i = num; i < MATERIALS_MAX; i++ )
+			for ( int i = materialCount; i < MATERIALS_MAX; i++ )
 			{
 				CSTransform.SetSafeActive(m_Indexer.getGameObject("Material"+(i+1)), false);
 			}
@@ -208,7 +208,7 @@ namespace Samurai.App.Home
 			cUtility.searchIndexAndSetupComponent<UISprite>(m_Indexer, "HorizontalLine", delegate(UISprite spr)
 			{
 				// The line grows 100 per extra material: 1 material gives 6, 4 give 306.
-				spr.width = 6+((num-1)*100);
+				spr.width = 6+((materialCount-1)*100);
 			} );
 		}
 		

@@ -195,8 +195,8 @@ namespace Samurai.App.Home
 				}
 			}
 			// If there was no previous base, this adds a param wrapping null.
-			cWeaponThumbGridItemParam param2 = new cWeaponThumbGridItemParam( oldBaseWpn );
-			m_ThumbListParam.Add( param2 );
+			cWeaponThumbGridItemParam oldBaseParam = new cWeaponThumbGridItemParam( oldBaseWpn );
+			m_ThumbListParam.Add( oldBaseParam );
 
 			m_VGrid.SetParam( m_ThumbListParam );
 

@@ -96,8 +96,8 @@ namespace Samurai.App.Home
 			while (i < this.m_Thumb.Length) {
 				cPrefabControllerCommonItemThumb thumb = this.m_Thumb[i];
 				this.AddChildPrefabController (thumb);
-				cMbUICommonItemThumbGridItem component = cMbUICommonItemThumbGridItem.AddComponentToItemThumb (thumb, false);
-				this.m_VGrid.AddItem ((cMbUIVirtualGridItem)component);
+				cMbUICommonItemThumbGridItem gridItem = cMbUICommonItemThumbGridItem.AddComponentToItemThumb (thumb, false);
+				this.m_VGrid.AddItem ((cMbUIVirtualGridItem)gridItem);
 				i++;
 			}
 			this.m_VGrid.SetParam (this.m_ThumbParam);
@@ -215,9 +215,9 @@ namespace Samurai.App.Home
 							this.clearSelect ();
 							this.checkSelectableAll ();
 						} else if (this.m_Thumb != null) {
-							foreach (cPrefabControllerCommonItemThumb obj in this.m_Thumb) {
-								if (obj.IsShow && obj.Press) {
-									yield return this.SelectSoulChangeParts (obj);
+							foreach (cPrefabControllerCommonItemThumb thumb in this.m_Thumb) {
+								if (thumb.IsShow && thumb.Press) {
+									yield return this.SelectSoulChangeParts (thumb);
 									// Handles one pressed thumb per frame.
 									break;
 								}

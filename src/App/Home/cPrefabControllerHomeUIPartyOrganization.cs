@@ -196,8 +196,8 @@ namespace Samurai.App.Home
             for (int i = 0; i < 6; i++)
             {
                 this.m_mbMember[i] = this.m_indexer.getComponent<cMbHomeUIPartyOrganizationMember>($"mbMember{i + 1:D2}");
-                cMbHomeUIPartyOrganizationMemberBack component = this.m_indexerBG.getComponent<cMbHomeUIPartyOrganizationMemberBack>($"mbMemberBack{i + 1:D2}");
-                this.m_mbMember[i].SetMemberBack(component);
+                cMbHomeUIPartyOrganizationMemberBack memberBack = this.m_indexerBG.getComponent<cMbHomeUIPartyOrganizationMemberBack>($"mbMemberBack{i + 1:D2}");
+                this.m_mbMember[i].SetMemberBack(memberBack);
                 for (int j = 0; j < 4; j++)
                 {
                     // Flat icon index. Member 1, skill 3 gives 1*4+3 = 7. OpenSkillPopup splits it
@@ -453,8 +453,8 @@ namespace Samurai.App.Home
             {
                 yield return null;
             }
-            int num = this.m_PM.Player.DeckNo;
-            yield return this.showDeckSet(num, false);
+            int deckNo = this.m_PM.Player.DeckNo;
+            yield return this.showDeckSet(deckNo, false);
         }
 
         private void initializeReference()
@@ -781,7 +781,7 @@ namespace Samurai.App.Home
             if (this.m_PM != null)
             {
                 cSamurai samurai;
-                cMbActorControllerCommonSamurai str;
+                cMbActorControllerCommonSamurai actor;
                 this.m_CurrentParty = deckNo;
                 cPlayer player = this.m_PM.Player;
                 cDeck deck = player.getDeck(this.m_CurrentParty);
@@ -839,16 +839,16 @@ namespace Samurai.App.Home
                             yield break;
                         }
                         yield return this.m_SamuraiLoader.Load(samurai, i, null, 1f);
-                        str = this.m_SamuraiLoader.getLastLoadSamuraiActor();
-                        str.OnDemoShowEtc();
-                        str.OnDemoHideHiddenItemAll();
+                        actor = this.m_SamuraiLoader.getLastLoadSamuraiActor();
+                        actor.OnDemoShowEtc();
+                        actor.OnDemoHideHiddenItemAll();
                         // Spreads the six slots evenly along x around slot 2: slot 0 at 3.15, slot
                         // 2 at 0.05, slot 5 at -4.6.
-                        str.transform.position = new Vector3((-1.55f * (i - 2)) + 0.05f, 0f, -1f);
-                        str.setRimLightParam(this.m_Env.RimColor, this.m_Env.RimPower);
-                        str.setOutlineParam(this.m_Env.OutlineColor, this.m_Env.OutlinePower);
-                        str.gameObject.transform.Rotate(new Vector3(0f, (float) samurai.Data.RotateY, 0f));
-                        this.m_Actor[i] = str;
+                        actor.transform.position = new Vector3((-1.55f * (i - 2)) + 0.05f, 0f, -1f);
+                        actor.setRimLightParam(this.m_Env.RimColor, this.m_Env.RimPower);
+                        actor.setOutlineParam(this.m_Env.OutlineColor, this.m_Env.OutlinePower);
+                        actor.gameObject.transform.Rotate(new Vector3(0f, (float) samurai.Data.RotateY, 0f));
+                        this.m_Actor[i] = actor;
                     }
                 }
                 if (this.m_VoiceSamurai != null)

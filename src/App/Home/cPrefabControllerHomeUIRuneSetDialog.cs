@@ -669,10 +669,10 @@ namespace Samurai.App.Home
 
                     AddChildPrefabController(thumb);
 
-                    var component = cMbUICommonRuneThumbGridItem.AddComponentToItemThumb(thumb);
-                    component.SetApplyCallback(ApplyListItem);
+                    var gridItem = cMbUICommonRuneThumbGridItem.AddComponentToItemThumb(thumb);
+                    gridItem.SetApplyCallback(ApplyListItem);
 
-                    m_VGrid.AddItem(component);
+                    m_VGrid.AddItem(gridItem);
                 }
 
                 cGameManager.StartCoroutine(m_VGrid.CoroutineMode());

@@ -64,15 +64,15 @@ namespace Samurai.App.Home
             // SortNo. Two units that map to the same part ID add into one row; for example,
             // bonuses of 5 and 5 show as a single row of 10.
             selectSamurai.ForEach(delegate (cSamurai x) {
-                cItem b = new cItem(eItemCategory.Parts, (uint) x.SamuraiParts, ParamManager.ConstantsSamuraiLevelupData.getPartsBonus(ParamManager.findSamuraiDatas(y => x.Data.SortNo == y.SortNo).Min<cSamuraiData, eRare>(y => y.Rare)));
-                cItem item = items.FirstOrDefault<cItem>(y => y.ID == b.ID);
+                cItem partsItem = new cItem(eItemCategory.Parts, (uint) x.SamuraiParts, ParamManager.ConstantsSamuraiLevelupData.getPartsBonus(ParamManager.findSamuraiDatas(y => x.Data.SortNo == y.SortNo).Min<cSamuraiData, eRare>(y => y.Rare)));
+                cItem item = items.FirstOrDefault<cItem>(y => y.ID == partsItem.ID);
                 if (item == null)
                 {
-                    items.Add(b);
+                    items.Add(partsItem);
                 }
                 else
                 {
-                    item.Count += b.Count;
+                    item.Count += partsItem.Count;
                 }
             });
             items.ForEach(delegate (cItem x) {

@@ -51,11 +51,11 @@ namespace Samurai.App.Home
             while (i < items.Count)
             {
                 this.m_GridItems.Add(UnityEngine.Object.Instantiate<cMbHomeUIUnitSamuraiDisassemblyGridItem>(this.m_GridItem));
-                cMbHomeUIUnitSamuraiDisassemblyGridItem obj2 = this.m_GridItems.Last<cMbHomeUIUnitSamuraiDisassemblyGridItem>();
-                CSTransform.SetSafeActive(obj2.gameObject, true);
-                obj2.Set(items[i].Name, (uint) items[i].Count);
-                CSTransform.SetParentAndResetTransform(obj2.gameObject, this.m_Grid.gameObject, true);
-                cGameManager.StartCoroutine(obj2.SetItem(items[i], base.ParentScene));
+                cMbHomeUIUnitSamuraiDisassemblyGridItem gridItem = this.m_GridItems.Last<cMbHomeUIUnitSamuraiDisassemblyGridItem>();
+                CSTransform.SetSafeActive(gridItem.gameObject, true);
+                gridItem.Set(items[i].Name, (uint) items[i].Count);
+                CSTransform.SetParentAndResetTransform(gridItem.gameObject, this.m_Grid.gameObject, true);
+                cGameManager.StartCoroutine(gridItem.SetItem(items[i], base.ParentScene));
                 i++;
             }
             this.m_Grid.Reposition();

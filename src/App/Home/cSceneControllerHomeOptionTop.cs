@@ -394,12 +394,12 @@ namespace Samurai.App.Home
 
 		private IEnumerator executeGem()
 		{
-			int	gem1 = GameManager.ParamManager.Player.FreeGem;
+			int	freeGem = GameManager.ParamManager.Player.FreeGem;
 			// Gem total includes free gems, so paid gems are the difference; e.g. 120 total with
 			// 20 free gives 100 paid.
-			int	gem2 = GameManager.ParamManager.Player.Gem - gem1;
+			int	paidGem = GameManager.ParamManager.Player.Gem - freeGem;
 
-			string	text = string.Format(Text.Get("OptionGemText1"), gem2, gem1);
+			string	text = string.Format(Text.Get("OptionGemText1"), paidGem, freeGem);
 			text += "\n" + Text.Get("OptionGemText2");
 			GenericUI.ShowCloseDialog (Text.Get ("OptionGemTitle"), text);
 			while (GenericUI.IsShowDialog)

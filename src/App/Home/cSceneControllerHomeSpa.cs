@@ -938,14 +938,14 @@ namespace Samurai.App.Home
 
       // The second bundle in the path array is loaded only when the actor bundle has no animator
       // controller for the Home scene.
-      var ab2 = !hasAniCon ? ResourceManager.Load(abPathArr[1], false) : null;
+      var abAnimator = !hasAniCon ? ResourceManager.Load(abPathArr[1], false) : null;
 
-      if (ab2 != null)
+      if (abAnimator != null)
       {
-        while (ab2.IsLoading) yield return null;
+        while (abAnimator.IsLoading) yield return null;
       }
 
-      cMbActorControllerOnsenKunoichi actor = (cMbActorControllerOnsenKunoichi)ResourceManager.InstantiatePrefabActor(ab.Object, cResourceManager.eActorScene.Home, ab2 == null ? null : ab2.Object, "Home.cMbActorControllerOnsenKunoichi", this, eLayer.Action3D, "Kunoichi", scale);
+      cMbActorControllerOnsenKunoichi actor = (cMbActorControllerOnsenKunoichi)ResourceManager.InstantiatePrefabActor(ab.Object, cResourceManager.eActorScene.Home, abAnimator == null ? null : abAnimator.Object, "Home.cMbActorControllerOnsenKunoichi", this, eLayer.Action3D, "Kunoichi", scale);
       actor.Hide();
       actor.LoadRelatedResource(eActorCommonSetting.Home);
       while (actor.IsLoading) yield return null;
@@ -953,21 +953,21 @@ namespace Samurai.App.Home
       actor.createShadow(shadow_ab);
 
       // 決められた場所に設定
-      GameObject obj = CSTransform.SearchObjectFromName(m_Field.gameObject, "onsen_L_point01");
+      GameObject point = CSTransform.SearchObjectFromName(m_Field.gameObject, "onsen_L_point01");
       if (left)
       {
-        obj = CSTransform.SearchObjectFromName(m_Field.gameObject, "onsen_L_point01");
+        point = CSTransform.SearchObjectFromName(m_Field.gameObject, "onsen_L_point01");
       }
       else
       {
-        obj = CSTransform.SearchObjectFromName(m_Field.gameObject, "onsen_R_point01");
+        point = CSTransform.SearchObjectFromName(m_Field.gameObject, "onsen_R_point01");
       }
 
       // The actor is parented without keeping its world transform, then snapped to the point. Its
       // local position and rotation are reset after Show.
-      CSTransform.SetParentNoChangeLocalTransform(actor.gameObject, obj);
-      actor.transform.position = obj.transform.position;
-      actor.transform.rotation = obj.transform.rotation;
+      CSTransform.SetParentNoChangeLocalTransform(actor.gameObject, point);
+      actor.transform.position = point.transform.position;
+      actor.transform.rotation = point.transform.rotation;
 
       // この時点でshow
       actor.Show();
@@ -994,7 +994,7 @@ namespace Samurai.App.Home
 
       // 解放
       ab.Unload(false);
-      if (ab2 != null) { ab2.Unload(false); }
+      if (abAnimator != null) { abAnimator.Unload(false); }
 
       var friend_name = left ? m_UIFriendName_L : m_UIFriendName_R;
       friend_name.SceneSpa = this;

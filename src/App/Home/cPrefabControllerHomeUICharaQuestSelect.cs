@@ -108,9 +108,9 @@ namespace Samurai.App.Home
 			// finished after the thumbnails are hidden at the end.
 			cGameManager.StartCoroutine( m_ThumbManager.execute() );
 			
-			foreach( App.Common.cPrefabControllerCommonSamuraiThumb obj in m_Thumb )
+			foreach( App.Common.cPrefabControllerCommonSamuraiThumb thumb in m_Thumb )
 			{
-				obj.Show( 0.0f );
+				thumb.Show( 0.0f );
 			}
 			m_Extra.Show( 0.0f );
 			Show( 0.0f );
@@ -178,9 +178,9 @@ namespace Samurai.App.Home
 						// indexed by thumbnail position; the lists must have matching order and
 						// m_QuestTopList at least as many entries.
 						int index = 0;
-						foreach( App.Common.cPrefabControllerCommonSamuraiThumb obj in m_Thumb )
+						foreach( App.Common.cPrefabControllerCommonSamuraiThumb thumb in m_Thumb )
 						{
-							if( obj.Press == true )
+							if( thumb.Press == true )
 							{
 								cQuestInfomation info = m_QuestTopList[ index ];
 								m_Quest = info;
@@ -200,9 +200,9 @@ namespace Samurai.App.Home
 			}
 			m_Extra.Hide( 0.0f );
 			Hide( 0.0f );
-			foreach( App.Common.cPrefabControllerCommonSamuraiThumb obj in m_Thumb )
+			foreach( App.Common.cPrefabControllerCommonSamuraiThumb thumb in m_Thumb )
 			{
-				obj.Hide( 0.0f );
+				thumb.Hide( 0.0f );
 			}
 			yield return( cGameManager.StartCoroutine( m_ThumbManager.finish() ) );
 		}

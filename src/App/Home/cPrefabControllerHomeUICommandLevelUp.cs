@@ -38,10 +38,10 @@ namespace Samurai.App.Home
 		public IEnumerator SetCommandDiff( eLayer layer, cSamurai samurai, cCommandSkillDiffData[] diffData, aSceneController parentScene )
 		{
 			//　取得兵法を一旦すべて削除
-			foreach( Transform obj in m_Grid.gameObject.transform )
+			foreach( Transform child in m_Grid.gameObject.transform )
 			{
 				// Clears earlier rows so that repeated calls never stack old entries in the grid.
-				Destroy( obj.gameObject );
+				Destroy( child.gameObject );
 			}
 
 			// 兵法ボタン

@@ -93,9 +93,9 @@ namespace Samurai.App.Home
 
 
       //--子に含める
-      UnityEngine.GameObject obj = m_Indexer.getGameObject( "Thumbnail" );
+      UnityEngine.GameObject thumbnail = m_Indexer.getGameObject( "Thumbnail" );
       this.AddChildPrefabController( m_UIThumb );
-      m_UIThumb.Object.transform.parent = obj.transform;
+      m_UIThumb.Object.transform.parent = thumbnail.transform;
       m_UIThumb.Object.transform.localPosition = Vector3.zero;
       m_UIThumb.Object.transform.localScale = Vector3.one;
     }

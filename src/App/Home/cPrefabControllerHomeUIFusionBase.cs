@@ -105,9 +105,9 @@ namespace Samurai.App.Home
 			while(ab.IsLoading){
 				yield return null;
 			}
-			GameObject obj = rm.InstantiatePrefabUI( ab.Object, this, eLayer.UI );
+			GameObject instance = rm.InstantiatePrefabUI( ab.Object, this, eLayer.UI );
 			ab.Unload(false);
-			initIndexer( obj );
+			initIndexer( instance );
 			if(m_Money != null)	m_Money.text = m_PM.Player.Money.ToString();
 
 			if(m_Mode == eMode.Evolve)
@@ -120,7 +120,7 @@ namespace Samurai.App.Home
 				ab.Unload(false);
 				// The background is made a child of the base object, so it moves and is destroyed
 				// with it.
-				CSTransform.SetParent( bg, obj, true );
+				CSTransform.SetParent( bg, instance, true );
 			}
 
 			// If the object was destroyed while loading, the remaining setup is skipped.

@@ -266,10 +266,10 @@ namespace Samurai.App.Home
 				yield return null;
 			}
 			
-			GameObject obj = rm.InstantiatePrefabUI( ab.Object, this, eLayer.UI, string.Empty );
+			GameObject instance = rm.InstantiatePrefabUI( ab.Object, this, eLayer.UI, string.Empty );
 			ab.Unload( false );
 			
-			initIndexer( obj );
+			initIndexer( instance );
 			
 			int thumbCreateNum = m_VGrid.GridItemMax;
 			

@@ -158,9 +158,9 @@ namespace Samurai.App.Home
 			//ここからUIプレハブロード
 			ab = rm.Load("UI/Home/UIFusionUpgradeStandby", false);
 			while (ab.IsLoading) { yield return null; }
-			GameObject obj = rm.InstantiatePrefabUI(ab.Object, this, eLayer.UI, string.Empty);
+			GameObject instance = rm.InstantiatePrefabUI(ab.Object, this, eLayer.UI, string.Empty);
 			ab.Unload(false);
-			initIndexer(obj);						// UI-Indexerコンポーネント
+			initIndexer(instance);						// UI-Indexerコンポーネント
 
 			
 			int MyMoney = GameManager.ParamManager.Player.Money;

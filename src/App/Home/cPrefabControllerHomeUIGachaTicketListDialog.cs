@@ -53,8 +53,8 @@ namespace Samurai.App.Home
             while (ab.IsLoading) { yield return null; }
             // Instantiating runs Awake, which fills m_Grid and m_ScrollView, so the grid can only
             // be cleared after this line.
-            UnityEngine.GameObject obj = rm.InstantiatePrefabUI(ab.Object, this, eLayer.UI_Over);
-            obj.transform.localPosition = UnityEngine.Vector3.zero;
+            UnityEngine.GameObject instance = rm.InstantiatePrefabUI(ab.Object, this, eLayer.UI_Over);
+            instance.transform.localPosition = UnityEngine.Vector3.zero;
             ab.Unload(false);
 
             //残ってたら削除

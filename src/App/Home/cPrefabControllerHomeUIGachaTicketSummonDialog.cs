@@ -83,8 +83,8 @@ namespace Samurai.App.Home
             while (binder.IsLoading) { yield return null; }
             cAssetBundle ab = rm.Load("UI/Home/UITicketSummonDialog");
             while (ab.IsLoading) { yield return null; }
-            UnityEngine.GameObject obj = rm.InstantiatePrefabUI(ab.Object, this, eLayer.UI_Over);
-            obj.transform.localPosition = UnityEngine.Vector3.zero;
+            UnityEngine.GameObject instance = rm.InstantiatePrefabUI(ab.Object, this, eLayer.UI_Over);
+            instance.transform.localPosition = UnityEngine.Vector3.zero;
             ab.Unload(false);
             // The binder is released as soon as the single prefab is instantiated; the thumbnail
             // loads its own atlas separately.

@@ -29,7 +29,7 @@ namespace Samurai.App.Home
                 yield return null;
             }
             //生成
-            GameObject obj = rm.InstantiatePrefabUI(ab.Object,this,eLayer.UI);
+            GameObject instance = rm.InstantiatePrefabUI(ab.Object,this,eLayer.UI);
 
             // Unload(false) frees the bundle but keeps the instance created from it.
             ab.Unload(false);

@@ -50,7 +50,7 @@ namespace Samurai.App.Home
                 yield return null;
             }
             //生成
-            GameObject obj = rm.InstantiatePrefabUI(ab.Object,this, eLayer.UI_Over);
+            GameObject instance = rm.InstantiatePrefabUI(ab.Object,this, eLayer.UI_Over);
 
             ab.Unload(false);
         }

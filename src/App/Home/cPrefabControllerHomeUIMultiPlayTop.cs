@@ -62,10 +62,10 @@ namespace Samurai.App.Home
             j = 0;
             while (j < this.m_Item.Length)
             {
-                cPrefabControllerHomeUIMultiPlayBannerItem obj = this.m_Item[j];
-                obj.addTo(this.m_ScrollView, this.m_Grid);
-                obj.setInfomation(this.m_Parent.RoomTopList[j]);
-                base.AddChildPrefabController(obj);
+                cPrefabControllerHomeUIMultiPlayBannerItem banner = this.m_Item[j];
+                banner.addTo(this.m_ScrollView, this.m_Grid);
+                banner.setInfomation(this.m_Parent.RoomTopList[j]);
+                base.AddChildPrefabController(banner);
                 j++;
             }
             // Reposition has to run after all banners are added, and ResetPosition after that, so
@@ -150,8 +150,8 @@ namespace Samurai.App.Home
                         // the outer loop then exits.
                         for (int i = 0; i < this.m_Item.Length; i++)
                         {
-                            cPrefabControllerHomeUIMultiPlayBannerItem obj = this.m_Item[i];
-                            if (!obj.Press)
+                            cPrefabControllerHomeUIMultiPlayBannerItem banner = this.m_Item[i];
+                            if (!banner.Press)
                             {
                                 continue;
                             }
@@ -177,9 +177,9 @@ namespace Samurai.App.Home
             }
             // The fade-out waits until every banner has finished downloading, so none is hidden
             // while its download is still running.
-            foreach (cPrefabControllerHomeUIMultiPlayBannerItem obj in this.m_Item)
+            foreach (cPrefabControllerHomeUIMultiPlayBannerItem banner in this.m_Item)
             {
-                while (obj.DownLoading)
+                while (banner.DownLoading)
                 {
                     yield return null;
                 }

@@ -551,9 +551,9 @@ namespace Samurai.App.Home
 			// from it.
 			ab.Unload (false);
 
-			foreach (var obj in array)
+			foreach (var accessoryItem in array)
 			{
-				while (!obj.LoadOK)
+				while (!accessoryItem.LoadOK)
 				{
 					yield return null;
 				}

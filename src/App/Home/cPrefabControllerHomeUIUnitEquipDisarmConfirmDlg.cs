@@ -157,12 +157,12 @@ public class cPrefabControllerHomeUIUnitEquipDisarmConfirmDlg : aPrefabControlle
 			m_SamuraiThumb[i] = new cPrefabControllerCommonSamuraiThumb( ParentScene );
 			yield return cGameManager.StartCoroutine( m_SamuraiThumb[i].create( eLayer.UI )); 
 
-			GameObject obj = m_SamuraiThumb[i].Object;
-			CSTransform.SetParent( obj, m_Thumb[i]);
+			GameObject thumbObject = m_SamuraiThumb[i].Object;
+			CSTransform.SetParent( thumbObject, m_Thumb[i]);
 			// Scale and position are reset after reparenting so the thumbnail fits its slot
 			// instead of keeping world transforms.
-			obj.transform.localPosition = Vector3.zero;
-			obj.transform.localScale = Vector3.one;
+			thumbObject.transform.localPosition = Vector3.zero;
+			thumbObject.transform.localScale = Vector3.one;
 		}
 
 		m_SamuraiThumb[0].setSamurai(m_SamuraiOld, eSamuraiThumbType.Full);	// 存在表示

@@ -640,10 +640,10 @@ namespace Samurai.App.Home
 			cAssetBundle ab =  null;
 			// Both binders stay loaded until the status prefab is instantiated, and they are
 			// released only after that.
-			cAssetBundleBinder binder = ResourceManager.LoadBinder("UI/Common", new string[] { "UISkillIcon", "UIHexIcon", "UICommandSkillButton" });
-			while (binder.IsLoading) yield return null;
-			cAssetBundleBinder binder2 = ResourceManager.LoadBinder("UI/Home", new string[] { "UIUnitCommandDetailPopup", "UIUnitSkillDetailPopup", "UICatalogDetailSamuraiStatus" });
-			while (binder2.IsLoading) yield return null;
+			cAssetBundleBinder commonBinder = ResourceManager.LoadBinder("UI/Common", new string[] { "UISkillIcon", "UIHexIcon", "UICommandSkillButton" });
+			while (commonBinder.IsLoading) yield return null;
+			cAssetBundleBinder homeBinder = ResourceManager.LoadBinder("UI/Home", new string[] { "UIUnitCommandDetailPopup", "UIUnitSkillDetailPopup", "UICatalogDetailSamuraiStatus" });
+			while (homeBinder.IsLoading) yield return null;
 
 			//コマンド
 			m_ComPopup = new cPrefabControllerHomeUIUnitCommandDetailPopup(ParentScene);
@@ -684,8 +684,8 @@ namespace Samurai.App.Home
 			rm.InstantiatePrefabUI(ab.Object, this, eLayer.UI_Over);
 
 			ab.Unload();
-			binder2.Release();
-			binder.Release();
+			homeBinder.Release();
+			commonBinder.Release();
 
 			// Parenting the popups to this object makes them move and hide with the status view.
 			// The skill popup is offset by SKlPopUpPos_X and SKlPopUpPos_Y.

@@ -742,11 +742,11 @@ namespace Samurai.App.Home
 							}
 							else if (dialog.PressItem > 0)
 							{
-								eBoostItem id2 = (eBoostItem)dialog.PressItem;
+								eBoostItem boostId = (eBoostItem)dialog.PressItem;
 								// The thumb reloads only when a different boost is picked.
-								if (id2 != m_Boostid)
+								if (boostId != m_Boostid)
 								{
-									m_Boostid = id2;
+									m_Boostid = boostId;
 									yield return cGameManager.StartCoroutine(loadBoostItemThumb(m_Boostid));
 								}
 								break;

@@ -224,16 +224,16 @@ namespace Samurai.App.Home
 			
 			// Counts the non-null deck entries again; with more than four members there is a sub
 			// panel to switch to, so the change button only takes input then.
-			int sam_count2 = 0; // 実際に編成した数
+			int member_count = 0; // 実際に編成した数
 			
 			//渡された侍データを格納
 			for( int i = 0; i < Deck.Length; i++ )
 			{
 				if( Deck[i] == null ){ continue; }
-				sam_count2++;
+				member_count++;
 			}
 			
-			m_ChangeButton.Mode = sam_count2 > 4 ? eBtnInputMode.Normal : eBtnInputMode.NoInput;
+			m_ChangeButton.Mode = member_count > 4 ? eBtnInputMode.Normal : eBtnInputMode.NoInput;
 		}
 		
 		

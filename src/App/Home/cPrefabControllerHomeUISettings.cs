@@ -268,8 +268,8 @@ namespace Samurai.App.Home
 						this.GenericUI.FadeIn();
 						// The text names the earlier resolution, opposite to the one picked before
 						// the confirm dialog.
-						string resoText2 = (!highFlag) ? Text.Get("OptionSettingsResolution2") : Text.Get("OptionSettingsResolution3");
-						message = string.Format(Text.Get("OptionSettingsResolution5"), resoText2);
+						string revertedResoText = (!highFlag) ? Text.Get("OptionSettingsResolution2") : Text.Get("OptionSettingsResolution3");
+						message = string.Format(Text.Get("OptionSettingsResolution5"), revertedResoText);
 						GenericUI.ShowCommonDialog(Text.Get("OptionSettingsResolution1"), message, 3, false);
 						while (GenericUI.IsShowDialog)
 						{

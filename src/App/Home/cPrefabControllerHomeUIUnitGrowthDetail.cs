@@ -567,10 +567,10 @@ namespace Samurai.App.Home
 
             // These binders keep the shared UI bundles loaded while every child prefab below is
             // created. They are released only after all of them report IsInitialize.
-            cAssetBundleBinder Binder = rm.LoadBinder("UI/Home", new string[] { "UIUnitGrowthDetail", "UIUnitGrowthDetailProfile", "UIUnitGrowthDetailSkill", "UIUnitGrowthDetailStatus", "UIUnitGrowthDetailAccessory", "UIUnitAccessoryItem", "UIUnitGrowthDetailOver" });
-            cCoroutine.Pool(cCoroutine.IsLoading(Binder, false), corList, false);
-            cAssetBundleBinder Binder2 = rm.LoadBinder("UI/Common", new string[] { "UIBackgroundSamurai", "SamuraiThumb", "ItemThumb", "UICommandSkillButton", "UIHexIcon", "UISkillIcon" });
-            cCoroutine.Pool(cCoroutine.IsLoading(Binder2, false), corList, false);
+            cAssetBundleBinder homeBinder = rm.LoadBinder("UI/Home", new string[] { "UIUnitGrowthDetail", "UIUnitGrowthDetailProfile", "UIUnitGrowthDetailSkill", "UIUnitGrowthDetailStatus", "UIUnitGrowthDetailAccessory", "UIUnitAccessoryItem", "UIUnitGrowthDetailOver" });
+            cCoroutine.Pool(cCoroutine.IsLoading(homeBinder, false), corList, false);
+            cAssetBundleBinder commonBinder = rm.LoadBinder("UI/Common", new string[] { "UIBackgroundSamurai", "SamuraiThumb", "ItemThumb", "UICommandSkillButton", "UIHexIcon", "UISkillIcon" });
+            cCoroutine.Pool(cCoroutine.IsLoading(commonBinder, false), corList, false);
             while (cCoroutine.Run(corList, 50))
             {
                 yield return null;
@@ -690,8 +690,8 @@ namespace Samurai.App.Home
                 m_DetailBase.SetSimpleMode(m_isSimple);
             }
 
-            Binder2.Release();
-            Binder.Release();
+            commonBinder.Release();
+            homeBinder.Release();
 
             applyFullView();
             // The atlas and actor are queued rather than awaited. Create returns as soon as the UI
@@ -1817,9 +1817,9 @@ namespace Samurai.App.Home
                 yield break;
             }
             int remain = m_GrowthDetailScene.SynthUtil.FragRemain;
-            cItem item1 = m_GrowthDetailScene.SynthUtil.FragItem;
-            cItem item2 = m_GrowthDetailScene.SynthUtil.ElementFragItem;
-            cItem item3 = m_GrowthDetailScene.SynthUtil.AlmightyFragItem;
+            cItem fragItem = m_GrowthDetailScene.SynthUtil.FragItem;
+            cItem elementFragItem = m_GrowthDetailScene.SynthUtil.ElementFragItem;
+            cItem almightyFragItem = m_GrowthDetailScene.SynthUtil.AlmightyFragItem;
 
             cSamurai sam_before;
             cSamurai sam_after;
@@ -1830,7 +1830,7 @@ namespace Samurai.App.Home
             m_Status.SetSamurai(sam_after);
             m_Status.ReqApply(true);
             cPrefabControllerHomeUIRankUpConfirmDlg dialog = new cPrefabControllerHomeUIRankUpConfirmDlg(ParentScene);
-            yield return cGameManager.StartCoroutine(dialog.Create(remain, item1, item2, item3, sam_before));
+            yield return cGameManager.StartCoroutine(dialog.Create(remain, fragItem, elementFragItem, almightyFragItem, sam_before));
             yield return cGameManager.StartCoroutine(dialog.Execute());
 
             m_GrowthDetailScene.SynthUtil.FragAddConfirmYes = dialog.Yes;
@@ -2671,10 +2671,10 @@ namespace Samurai.App.Home
 
             if (m_EquipAllDialog.PressOK)
             {
-                // Two copies: old is the before-state for the status diff, and old2 is turned into
+                // Two copies: old is the before-state for the status diff, and oldEquipped is turned into
                 // an equipped-but-not-graded view for the intermediate step.
                 cSamurai old = new cSamurai(m_Samurai, false, false);
-                cSamurai old2 = new cSamurai(m_Samurai, false, false);
+                cSamurai oldEquipped = new cSamurai(m_Samurai, false, false);
                 SetSamuraiOld(old);
                 bool[] beforeEquip = Enumerable.Range(0, 6).Select(x => m_Samurai.getEquipItem(x, true) != eEquipItem.None).ToArray();
                 yield return cGameManager.StartCoroutine(m_GrowthDetailScene.SynthUtil.setEquipAllAndGradeUp(m_Samurai, false, m_Accessory.NeedZeny));
@@ -2684,10 +2684,10 @@ namespace Samurai.App.Home
                     // everything equipped at the old grade.
                     Enumerable.Range(0, 6).ForEach(slot =>
                     {
-                        old2.setEquipItem(slot, true, true);
+                        oldEquipped.setEquipItem(slot, true, true);
                     });
                     cSamurai resSamurai = m_Samurai;
-                    UpdateSamurai(old2, true);
+                    UpdateSamurai(oldEquipped, true);
                     ApplyStatus(false, false);
 
                     yield return new WaitForSeconds(0.2f);

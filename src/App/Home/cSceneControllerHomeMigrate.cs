@@ -35,17 +35,17 @@ namespace Samurai.App.Home
 				yield return null;
 
 			// アセットバンドルのロード
-			cAssetBundleBinder Binder = ResourceManager.LoadBinder("UI/Home", new string[]
+			cAssetBundleBinder homeBinder = ResourceManager.LoadBinder("UI/Home", new string[]
 				{
 					"UIMigrateCode"
 				});
-			while (Binder.IsLoading)
+			while (homeBinder.IsLoading)
 				yield return null;
-			cAssetBundleBinder Binder2 = ResourceManager.LoadBinder("UI/Common", new string[]
+			cAssetBundleBinder commonBinder = ResourceManager.LoadBinder("UI/Common", new string[]
 				{
 					"Background"
 				});
-			while (Binder2.IsLoading)
+			while (commonBinder.IsLoading)
 				yield return null;
 
 			// モジュールの生成
@@ -55,8 +55,8 @@ namespace Samurai.App.Home
 			yield return cGameManager.StartCoroutine(m_UIBackground.create());
 
 			//　アセットバンドル破棄
-			Binder.Release();
-			Binder2.Release();
+			homeBinder.Release();
+			commonBinder.Release();
 
 			// Home BGM carries on from the home main scene; it is only started when not already
 			// playing.

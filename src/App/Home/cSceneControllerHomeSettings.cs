@@ -189,8 +189,8 @@ namespace Samurai.App.Home
 						m_UISettings.ResetResolution();
 						GenericUI.FadeIn (0.0f);
 
-						string	reso2 = (!bHigh)?Text.Get("OptionSettingsResolution2"):Text.Get("OptionSettingsResolution3");
-						message = string.Format(Text.Get("OptionSettingsResolution5"), reso2);
+						string	revertedReso = (!bHigh)?Text.Get("OptionSettingsResolution2"):Text.Get("OptionSettingsResolution3");
+						message = string.Format(Text.Get("OptionSettingsResolution5"), revertedReso);
 						GenericUI.ShowCommonDialog(Text.Get("OptionSettingsResolution1"), message, 3, false);
 						while (GenericUI.IsShowDialog)
 							yield return null;

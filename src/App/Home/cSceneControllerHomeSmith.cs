@@ -799,11 +799,11 @@ namespace Samurai.App.Home
             }
 
 			//クエストへ遷移するときの待機中処理
-			cQuestEntryResultParam resultParam2 = ParamManager.QuestEntryResult;
+			cQuestEntryResultParam questEntryResult = ParamManager.QuestEntryResult;
 			// GotoField runs only after the standby UI has been released, so the quest transition
 			// starts from a torn-down screen.
-			if (resultParam2.GotoQuest) {
-				yield return cQuestEntryUtil.GotoField(resultParam2.QuestID, resultParam2.Difficulty, resultParam2.Friend, resultParam2.WaveMode);
+			if (questEntryResult.GotoQuest) {
+				yield return cQuestEntryUtil.GotoField(questEntryResult.QuestID, questEntryResult.Difficulty, questEntryResult.Friend, questEntryResult.WaveMode);
 			}
 		}
 
@@ -1021,9 +1021,9 @@ namespace Samurai.App.Home
             }
 
 			//クエストへ遷移するときの待機中処理
-			cQuestEntryResultParam resultParam2 = ParamManager.QuestEntryResult;
-			if (resultParam2.GotoQuest) {
-				yield return cQuestEntryUtil.GotoField(resultParam2.QuestID, resultParam2.Difficulty, resultParam2.Friend, resultParam2.WaveMode);
+			cQuestEntryResultParam questEntryResult = ParamManager.QuestEntryResult;
+			if (questEntryResult.GotoQuest) {
+				yield return cQuestEntryUtil.GotoField(questEntryResult.QuestID, questEntryResult.Difficulty, questEntryResult.Friend, questEntryResult.WaveMode);
 			}
 		}
 

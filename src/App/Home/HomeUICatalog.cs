@@ -915,10 +915,10 @@ namespace Samurai.App.Home
 
                     foreach (iPrefabControllerCommonThumb thm in m_Thumbs)
                     {
-                        // Waits while each thumb still reports state 8 after its atlas release was
+                        // Waits while each thumb still reports State_Lock after its atlas release was
                         // started, and only then destroys it, so no thumb is destroyed while its
                         // release coroutine is still running.
-                        while(thm.checkState(8) == true)
+                        while(thm.checkState(iPrefabControllerCommonThumb.State_Lock) == true)
                         { 
                             yield return null;
                         }

@@ -274,9 +274,9 @@ namespace Samurai.App.Home
                     cPrefabControllerCommonItemThumb thumb = item.Thumb;
                     if (thumb == null) continue;
                     Boolean check_atlas = thumb.Atlas != null;
-                    Boolean check_hidden = thumb.checkState(8);
-                    Boolean check_change = thumb.checkState(16);
-                    Boolean check_block = thumb.checkState(96);
+                    Boolean check_hidden = thumb.checkState(iPrefabControllerCommonThumb.State_Lock);
+                    Boolean check_change = thumb.checkState(iPrefabControllerCommonThumb.State_RequestLoad);
+                    Boolean check_block = thumb.checkState(iPrefabControllerCommonThumb.State_RequestRelease | iPrefabControllerCommonThumb.State_RequestForceRelease);
 
                     if (check_hidden) continue;
 
@@ -287,7 +287,7 @@ namespace Samurai.App.Home
                         // 削除予定であるが、変更中フラグが立っている場合下ろす
                         if (check_change)
                         {
-                            thumb.offState(16);
+                            thumb.offState(iPrefabControllerCommonThumb.State_RequestLoad);
                         }
                         // アトラスが存在するならば解放リクエスト
                         if (check_atlas)

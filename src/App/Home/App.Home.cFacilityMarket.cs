@@ -271,8 +271,8 @@ namespace Samurai.App.Home
 				m_TimeFlag = reader.getByte();
 			}
 
-			// Sized 5 to match ItemCountMax; both must change together.
-			m_GemCost = new int[5];
+			// Sized ItemCountMax, one cost per probability step.
+			m_GemCost = new int[ItemCountMax];
 			for( int i=0; i<ItemCountMax; ++i ){
 				// Nステップ毎のゲーム内通貨→ジェム変換のコスト.
 				m_GemCost[ i ] = reader.getInt();

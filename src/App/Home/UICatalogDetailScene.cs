@@ -416,7 +416,7 @@ namespace Samurai.App.Home
 		/// </summary>
 		private GameObject[] m_ComBase = new GameObject[2];
 		private Samurai.App.Common.cPrefabControllerCommonUICommandSkillButton[] m_CommandIcon = new App.Common.cPrefabControllerCommonUICommandSkillButton[ComUIMax];
-		private Samurai.App.Common.cPrefabControllerCommonUISkillIcon[] m_SkillIcon = new App.Common.cPrefabControllerCommonUISkillIcon[3];
+		private Samurai.App.Common.cPrefabControllerCommonUISkillIcon[] m_SkillIcon = new App.Common.cPrefabControllerCommonUISkillIcon[SkillMax];
 
 
 		private cGameParamManager m_PM;
@@ -859,7 +859,7 @@ namespace Samurai.App.Home
 			int counter = 0;
 			// Reads command indices 2 to 6, which is five entries and equal to ComUIMax. LockOn
 			// entries take no slot.
-			for ( int i_command = 2; i_command < 7; ++i_command)
+			for ( int i_command = 2; i_command < ComMax; ++i_command)
 			{
 				int idx = counter;
 				var act = m_Samurai.getCommandAction(i_command, true);

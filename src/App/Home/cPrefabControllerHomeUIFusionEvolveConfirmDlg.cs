@@ -32,12 +32,12 @@ namespace Samurai.App.Home
 		/// Five slots each for material data, icons and owned-count labels, matching MATERIALS_MAX
 		/// and the "Possession0".."Possession4" names.
 		/// </summary>
-		cSamurai[]				m_Material = new cSamurai[5];
+		cSamurai[]				m_Material = new cSamurai[MATERIALS_MAX];
 
-		cPrefabControllerCommonSamuraiThumb[]	m_MaterialIcon = new cPrefabControllerCommonSamuraiThumb[5];
+		cPrefabControllerCommonSamuraiThumb[]	m_MaterialIcon = new cPrefabControllerCommonSamuraiThumb[MATERIALS_MAX];
 
-		GameObject[]			m_Possession = new GameObject[5];
-		UILabel[]				m_PossessionNum = new UILabel[5];
+		GameObject[]			m_Possession = new GameObject[MATERIALS_MAX];
+		UILabel[]				m_PossessionNum = new UILabel[MATERIALS_MAX];
 
 
 		const int MATERIALS_MAX = 5;

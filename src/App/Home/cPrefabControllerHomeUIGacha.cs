@@ -2325,7 +2325,7 @@ namespace Samurai.App.Home
 			dialog.Destroy(true);
 		}
 
-		private int GetMultiplePlayCountOfGachaPoint(int singleCost, int maxGachaPlay = 10)
+		private int GetMultiplePlayCountOfGachaPoint(int singleCost, int maxGachaPlay = MaxGachaPlay)
 		{
 			if (singleCost <= 0)
 				return maxGachaPlay;

@@ -267,8 +267,8 @@ namespace Samurai.App.Home
 		//---------------------------------------------------------------------
 		public void SetSkillsPopPos( Common.eSkillType type ,Vector3 parent ,eLayer dispLyaer =eLayer.UI_Over)
 		{
-			// Base skills place the window 150 above the anchor with the bottom arrow showing;
-			// Battle and Quest place it 150 below with the top arrow showing. Any other type
+			// Base skills place the window ICON_OFFSET_Y above the anchor with the bottom arrow showing;
+			// Battle and Quest place it ICON_OFFSET_Y below with the top arrow showing. Any other type
 			// leaves the window at the origin.
 			float x = 0f;
 			float y = 0f;
@@ -277,17 +277,17 @@ namespace Samurai.App.Home
 			{
 			case Common.eSkillType.Base:
 				x=parent.x;
-				y=parent.y + 150;
+				y=parent.y + ICON_OFFSET_Y;
 				buttom_arrow_disp = false;
 				break;
 			case Common.eSkillType.Battle:
 				x=parent.x;
-				y=parent.y -150 ;
+				y=parent.y -ICON_OFFSET_Y ;
 				buttom_arrow_disp = true;
 				break;
 			case Common.eSkillType.Quest:
 				x=parent.x;
-				y=parent.y -150 ;
+				y=parent.y -ICON_OFFSET_Y ;
 				buttom_arrow_disp = true;
 				break;
 			}
@@ -308,7 +308,7 @@ namespace Samurai.App.Home
 		public void SetCmdSkillPopPos( Vector3 t ,eLayer dispLyaer =eLayer.UI_Over)
 		{
 			float x = t.x;
-			float y = t.y + 150;
+			float y = t.y + ICON_OFFSET_Y;
 
 			m_Window.transform.localPosition = new Vector3( x, y, 0 );
 

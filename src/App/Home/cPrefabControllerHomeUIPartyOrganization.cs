@@ -17,7 +17,7 @@ namespace Samurai.App.Home
         private int m_SelectedIndex;
         private cPrefabControllerHomeUIPartyOrganizationDialog m_Dlg;
         private cPrefabControllerHomeUIPartyOrganizationBG m_Background;
-        private cMbHomeUIPartyOrganizationMember[] m_mbMember = new cMbHomeUIPartyOrganizationMember[6];
+        private cMbHomeUIPartyOrganizationMember[] m_mbMember = new cMbHomeUIPartyOrganizationMember[MaxMember];
         private cMbUIControlButton m_BtnBack;
         private cMbUIControlButton m_BtnMenu;
         private cMbUIControlButton m_BtnPrev;
@@ -32,7 +32,7 @@ namespace Samurai.App.Home
         private cMbUIControlIndexer m_indexerBG;
         private GameObject m_PvPObject;
         private GameObject m_MultiObject;
-        private cMbActorControllerCommonSamurai[] m_Actor = new cMbActorControllerCommonSamurai[6];
+        private cMbActorControllerCommonSamurai[] m_Actor = new cMbActorControllerCommonSamurai[MaxMember];
         private static readonly Vector3 ActorCameraPosition = new Vector3(-0.79f, -0.12f, 344.11f);
         private static readonly Vector3 ActorCameraEulerAngle = new Vector3(0f, 180f, 0f);
         private static readonly Vector3 ActorLightPosition = new Vector3(0.5f, 1.5f, 2f);
@@ -49,7 +49,7 @@ namespace Samurai.App.Home
         private const float ActorCameraFarClip = 400f;
         private string m_NextScene;
         private const int MaxDeckSet = 10;
-        private bool[] m_CheckEdit = new bool[10];
+        private bool[] m_CheckEdit = new bool[MaxDeckSet];
         private string m_CueSheetName = string.Empty;
         private string m_Cue = "samurai_kyara_0006";
         private cCriticalSection m_CriticalSection = new cCriticalSection();
@@ -70,7 +70,7 @@ namespace Samurai.App.Home
 
         public override void Awake()
         {
-            if (this.m_PM.DeckMax > 10)
+            if (this.m_PM.DeckMax > MaxDeckSet)
             {
                 Debug.LogWarning("Constants.xlsに記載されているデッキ数が多すぎます");
             }
@@ -193,16 +193,16 @@ namespace Samurai.App.Home
             this.m_CommandIcon = new cPrefabControllerCommonUICommandSkillButton[0x18];
             yield return cPrefabControllerCommonUICommandSkillButton.createArray(base.ParentScene, this.m_CommandIcon, true, 0.46f, eLayer.UI);
             this.initializeReference();
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < MaxMember; i++)
             {
                 this.m_mbMember[i] = this.m_indexer.getComponent<cMbHomeUIPartyOrganizationMember>($"mbMember{i + 1:D2}");
                 cMbHomeUIPartyOrganizationMemberBack memberBack = this.m_indexerBG.getComponent<cMbHomeUIPartyOrganizationMemberBack>($"mbMemberBack{i + 1:D2}");
                 this.m_mbMember[i].SetMemberBack(memberBack);
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < MaxSkill; j++)
                 {
                     // Flat icon index. Member 1, skill 3 gives 1*4+3 = 7. OpenSkillPopup splits it
                     // back with / and %.
-                    int index = (i * 4) + j;
+                    int index = (i * MaxSkill) + j;
                     cPrefabControllerCommonUICommandSkillButton skillButton = this.m_CommandIcon[index];
                     base.AddChildPrefabController(skillButton);
                     this.m_mbMember[i].SetCommandIconPrefab(skillButton, j);
@@ -244,7 +244,7 @@ namespace Samurai.App.Home
         /// </summary>
         public IEnumerator Execute()
         {
-            // m_CheckEdit has only 10 entries, so a DeckMax above 10 runs past the array; Awake
+            // m_CheckEdit has only MaxDeckSet entries, so a DeckMax above that runs past the array; Awake
             // only logs a warning about it.
             for (int i = 0; i < this.m_PM.DeckMax; i++)
             {
@@ -433,7 +433,7 @@ namespace Samurai.App.Home
         public static int calcTotalPower(cDeck deck)
         {
             int totalPower = 0;
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < MaxMember; i++)
             {
                 cSamurai samurai = deck.getSamurai(i);
                 if (samurai != null)
@@ -552,7 +552,7 @@ namespace Samurai.App.Home
             // Only the first empty slot gets the "add" style (true); every later empty slot gets
             // false.
             bool hasOneEmpty = true;
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < MaxMember; i++)
             {
                 cSamurai samurai = deck.getSamurai(i);
                 if (samurai == null)
@@ -662,8 +662,8 @@ namespace Samurai.App.Home
                         yield return null;
                     }
                 }
-                int samuraiIndex = index / 4;
-                int skillIndex = index % 4;
+                int samuraiIndex = index / MaxSkill;
+                int skillIndex = index % MaxSkill;
                 cDeck deck = this.m_PM.Player.getDeck(this.m_CurrentParty);
                 cSamurai samurai = deck.getSamurai(samuraiIndex);
                 SoundManager.PlaySE("se002", false, string.Empty, string.Empty);
@@ -725,7 +725,7 @@ namespace Samurai.App.Home
             }
             if (id < 0)
             {
-                for (int i = 0; i < 6; i++)
+                for (int i = 0; i < MaxMember; i++)
                 {
                     if (this.m_Actor[i] != null)
                     {
@@ -734,7 +734,7 @@ namespace Samurai.App.Home
                     }
                 }
             }
-            else if ((id < 6) && (this.m_Actor[id] != null))
+            else if ((id < MaxMember) && (this.m_Actor[id] != null))
             {
                 UnityEngine.Object.Destroy(this.m_Actor[id].gameObject);
                 this.m_Actor[id] = null;
@@ -766,9 +766,9 @@ namespace Samurai.App.Home
                 detailCamera.transform.position = ActorCameraPosition;
                 detailCamera.transform.rotation = Quaternion.identity;
                 detailCamera.transform.Rotate(ActorCameraEulerAngle);
-                detailCamera.gameObject.GetComponent<cMb3DAdjustVerticalAspect>().BaseFieldOfView = 1f;
-                detailCamera.nearClipPlane = 300f;
-                detailCamera.farClipPlane = 400f;
+                detailCamera.gameObject.GetComponent<cMb3DAdjustVerticalAspect>().BaseFieldOfView = ActorCameraFieldOfView;
+                detailCamera.nearClipPlane = ActorCameraNearClip;
+                detailCamera.farClipPlane = ActorCameraFarClip;
             }
             if (this.m_Light != null)
             {
@@ -790,7 +790,7 @@ namespace Samurai.App.Home
                 deck.clearFriendSamurai();
                 ArrayList pools = new ArrayList();
                 int idx = 0;
-                while (idx < 6)
+                while (idx < MaxMember)
                 {
                     // Starts one release per slot in a pool and runs them together. Each one waits
                     // on the same critical section.
@@ -821,7 +821,7 @@ namespace Samurai.App.Home
                     yield break;
                 }
                 this.m_CriticalSection.lockSection(serial);
-                for (int i = 0; i < 6; i++)
+                for (int i = 0; i < MaxMember; i++)
                 {
                     samurai = deck.getSamurai(i);
                     if (samurai != null)

@@ -118,7 +118,7 @@ namespace Samurai.App.Home
         {
             // ThumbMax must be MissionMax + 1, because thumbnails 0 to 2 go to the missions and
             // index 3 goes to the clear reward.
-            yield return cGameManager.StartCoroutine(cPrefabControllerCommonItemThumb.createArray(base.ParentScene, this.m_Thumb, eLayer.UI, 0.75f, 0, true));
+            yield return cGameManager.StartCoroutine(cPrefabControllerCommonItemThumb.createArray(base.ParentScene, this.m_Thumb, eLayer.UI, THUMB_SCALE, 0, true));
             cResourceManager resourceManager = base.ParentScene.ResourceManager;
             cAssetBundle ab = resourceManager.Load("UI/Home/UIQuestMission", false);
             while (ab.IsLoading)

@@ -17,7 +17,7 @@ namespace Samurai.App.Home
 		private const int TICKET_COST_MAX = 10;
 		private const int SKIP_COUNT_MAX = 10;
 		private const int SKIP_COUNT_MULTI_SKIP_MIN = 2;
-		private int m_MultiSkipCount = 10;
+		private int m_MultiSkipCount = SKIP_COUNT_MAX;
 
 		private Common.cPrefabControllerCommonItemThumb m_ItemThumb;
 		private Common.cPrefabControllerCommonUIStaminaGauge m_UIStaminaGauge;

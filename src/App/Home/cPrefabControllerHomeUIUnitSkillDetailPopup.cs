@@ -155,13 +155,13 @@ namespace Samurai.App.Home
                     if (position.y < 0f)
                     {
                         position.y += ((icon_height + this.m_Window.height) / 2) + this.m_Arrow.width;
-                        localPosition.y = -99f;
+                        localPosition.y = -ArrowPosY;
                         this.m_Arrow.flip = UIBasicSprite.Flip.Horizontally;
                     }
                     else
                     {
                         position.y -= ((icon_height + this.m_Window.height) / 2) + this.m_Arrow.width;
-                        localPosition.y = 99f;
+                        localPosition.y = ArrowPosY;
                         this.m_Arrow.flip = UIBasicSprite.Flip.Nothing;
                     }
                     // This is the horizontal half-extent of the screen used for clamping. A window

@@ -223,9 +223,9 @@ namespace Samurai.App.Home
 					{
 						if (m_ItemList[b].MobileItem.ID == m_Record[a])
 						{
-							cItem tmp = m_ItemList[b];
+							cItem pickedItem = m_ItemList[b];
 							m_ItemList.RemoveAt(b);
-							m_ItemList.Insert(0, tmp);
+							m_ItemList.Insert(0, pickedItem);
 						}
 					}
 				}

@@ -1080,10 +1080,10 @@ namespace Samurai.App.Home
 			cGameManager gm = cGameManager.GetInstance();
 			cGameParamManager pm = gm.ParamManager;
 			cSkinData.cKomainuSkinData skin = pm.GetKomainuSkinDataFromTime();
-			string str = ( skin != null ) ? skin.ActorPath : string.Format("Actor/Public/{0}/{0}", "komainu_001");
+			string actorPath = ( skin != null ) ? skin.ActorPath : string.Format("Actor/Public/{0}/{0}", "komainu_001");
 			
             cAssetBundle ab = null;
-            ab = ResourceManager.Load(str);
+            ab = ResourceManager.Load(actorPath);
             while (ab.IsLoading) yield return null;
 
             cMbActorControllerHomeHarikoinu actor = (cMbActorControllerHomeHarikoinu)ResourceManager.InstantiatePrefabActor(ab.Object,
@@ -1137,15 +1137,15 @@ namespace Samurai.App.Home
             DeleteHomeMain3DActor();
 
             // リソース読み込み
-			String str = "Actor/Public/HomeMain/HomeMain";
+			String actorPath = "Actor/Public/HomeMain/HomeMain";
 			cSkinData.cHomeMainActorSkinData skin = ParamManager.GetHomeMainActorSkinDataFromTime();
 			if(skin != null)
 			{
-                str = skin.ActorPath;
+                actorPath = skin.ActorPath;
 			}
 			
             cAssetBundle ab = null;
-            ab = ResourceManager.Load(str);
+            ab = ResourceManager.Load(actorPath);
             while (ab.IsLoading) yield return null;
 
             cMbActorControllerHomeHomeMain actor = (cMbActorControllerHomeHomeMain)ResourceManager.InstantiatePrefabActor(ab.Object,

@@ -1087,10 +1087,10 @@ namespace Samurai.App.Home
 			{
 				// The warrior is moved into the quest-return slot so CheckFromGrowthDetail and
 				// executePhaseInit can restore it afterwards.
-				cSamurai tmp = m_LocalData.m_Samurai;
+				cSamurai samurai = m_LocalData.m_Samurai;
 				m_LocalData.reset();
 				m_LocalData.m_Samurai = null;
-				m_LocalData.m_SamuraiForReturnFromQuest = tmp;
+				m_LocalData.m_SamuraiForReturnFromQuest = samurai;
 				
 				yield return cQuestEntryUtil.GotoField( resultParam.QuestID, resultParam.Difficulty, resultParam.Friend, resultParam.WaveMode );
 				
@@ -1099,10 +1099,10 @@ namespace Samurai.App.Home
 			}
 			else if ( resultParam.NextScene != string.Empty )
 			{
-				cSamurai tmp = m_LocalData.m_Samurai;
+				cSamurai samurai = m_LocalData.m_Samurai;
 				m_LocalData.reset();
 				m_LocalData.m_Samurai = null;
-				m_LocalData.m_SamuraiForReturnFromQuest = tmp;
+				m_LocalData.m_SamuraiForReturnFromQuest = samurai;
 
 				m_NextScene = resultParam.NextScene;
 				// The pending scene name is consumed so it is not used again on a later exit.
@@ -1112,10 +1112,10 @@ namespace Samurai.App.Home
 			}
 			else if ( m_QuestId != 0 )
 			{
-				cSamurai tmp = m_LocalData.m_Samurai;
+				cSamurai samurai = m_LocalData.m_Samurai;
 				m_LocalData.reset();
 				m_LocalData.m_Samurai = null;
-				m_LocalData.m_SamuraiForReturnFromQuest = tmp;
+				m_LocalData.m_SamuraiForReturnFromQuest = samurai;
 				
 				// The quest id is passed as both questID and stageQuestID.
 				m_NextScene = string.Format( "HomeQuestSelect?Argument=1&questID={0}&stageQuestID={1}", m_QuestId, m_QuestId );

@@ -262,8 +262,8 @@ namespace Samurai.App.Home
 
 
         /// <summary>
-        /// Works through the queued releases and loads once per frame for each thumbnail. Hidden
-        /// thumbnails wait until they are visible again.
+        /// Works through the queued releases and loads once per frame for each thumbnail. A
+        /// thumbnail whose atlas load or release is still in progress waits until it ends.
         /// </summary>
         public void Update()
         {
@@ -274,11 +274,11 @@ namespace Samurai.App.Home
                     cPrefabControllerCommonItemThumb thumb = item.Thumb;
                     if (thumb == null) continue;
                     Boolean check_atlas = thumb.Atlas != null;
-                    Boolean check_hidden = thumb.checkState(iPrefabControllerCommonThumb.State_Lock);
+                    Boolean check_locked = thumb.checkState(iPrefabControllerCommonThumb.State_Lock);
                     Boolean check_change = thumb.checkState(iPrefabControllerCommonThumb.State_RequestLoad);
                     Boolean check_block = thumb.checkState(iPrefabControllerCommonThumb.State_RequestRelease | iPrefabControllerCommonThumb.State_RequestForceRelease);
 
-                    if (check_hidden) continue;
+                    if (check_locked) continue;
 
                     // A queued release wins over a load. A load is tried only when no atlas is
                     // present, and the release entry is removed either way.

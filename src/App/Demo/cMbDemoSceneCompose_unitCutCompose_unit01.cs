@@ -572,7 +572,7 @@ public class cMbDemoSceneCompose_unitCutCompose_unit01 : aMbDemoScene
 		m_CommandDiffList = new List<cCommandSkillDiffData>();
 		// Checks command slots 2 through 6. A command missing on either side, or with an unchanged
 		// level, adds no diff entry.
-		for( int i = 2; i < 7; ++i )
+		for( int i = cSamurai.Command2; i < cSamurai.SAMURAI_COMMAND_MAX; ++i )
 		{
 			eCommandAction action = GalnovoDemoDataPool.SamuraiPowerup_NewParam.getCommandAction(i,true);
 

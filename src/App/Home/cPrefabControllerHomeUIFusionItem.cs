@@ -322,7 +322,7 @@ namespace Samurai.App.Home
     		int slotIndex = 0;
     		// Command indices 2 to 6 map to the five COM_COUNT slots. slotIndex moves forward for every
     		// non-zero action, so slots for changed actions are left as they were.
-    		for (int i = 2; i < 7; i++)
+    		for (int i = cSamurai.Command2; i < cSamurai.SAMURAI_COMMAND_MAX; i++)
     		{
     			eCommandAction action = samurai.getCommandAction(i, true);
     			if(action != 0)

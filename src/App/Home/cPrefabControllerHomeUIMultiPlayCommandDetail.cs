@@ -120,7 +120,7 @@ namespace Samurai.App.Home
                 index=1;
             }
             // When no fixed command exists, index starts at 0, so custom commands begin in slot 0.
-            for(int i=2;i<7;i++){
+            for(int i=cSamurai.Command2;i<cSamurai.SAMURAI_COMMAND_MAX;i++){
                 if(fix_index!=i){
                     // When special commands are enabled, Special4 and Special5 share one bundled
                     // slot. Filling then stops, so nothing after Special4 is listed.

@@ -1002,7 +1002,7 @@ namespace Samurai.App.Home
             }
             string text = "EXP:" + m_Samurai.Exp;
             // Lists the Exp of Command entries 2 through 6 and stops at the first null.
-            for (int i = 2; i < 7; i++)
+            for (int i = cSamurai.Command2; i < cSamurai.SAMURAI_COMMAND_MAX; i++)
             {
                 if (m_Samurai.Command[i] == null)
                 {

@@ -906,7 +906,7 @@ namespace Samurai.App.Home
 			// ones; for example, if slot 3 is empty, slots 2, 4, 5, 6 fill indices 0 to 3. Entries
 			// past the packed count keep values from the previous samurai, because the array is
 			// never cleared.
-			for (int i = 2; i < 7; i++)
+			for (int i = cSamurai.Command2; i < cSamurai.SAMURAI_COMMAND_MAX; i++)
 			{
 				if (m_Samurai.getCommandAction(i, true) != eCommandAction.None)
 				{
@@ -1009,7 +1009,7 @@ namespace Samurai.App.Home
 			if (!m_Samurai.isLevelMax) return false;
 			// Command slots 2 to 6 are checked. Empty slots are skipped, so only learned commands
 			// must be at max level.
-			for (int i = 2; i < 7; i++)
+			for (int i = cSamurai.Command2; i < cSamurai.SAMURAI_COMMAND_MAX; i++)
 			{
 				cSamuraiCommand command = m_Samurai.getCommand(i);
 				if (command == null) continue;

@@ -856,7 +856,7 @@ namespace Samurai.App.Home
 			}
 			// Command slots 2 to 6 are scanned, keeping only those with an action, packed into at
 			// most CommandSkillMax entries in order.
-			for (int i = 2; i < 7; ++i)
+			for (int i = cSamurai.Command2; i < cSamurai.SAMURAI_COMMAND_MAX; ++i)
 			{
 				if(m_BaseSamurai.getCommandAction(i) != eCommandAction.None)
 				{

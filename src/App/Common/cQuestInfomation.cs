@@ -1473,7 +1473,7 @@ namespace Samurai.App.Common
 
                 // Checks deck slots 0 to 6, skipping empty slots and friend guests; one failing
                 // member is enough to disable entry.
-                for (int i = 0; i < 7; ++i)
+                for (int i = 0; i < cDeck.SamuraiMax; ++i)
                 {
                     cSamurai samurai = deck.getSamurai(i);
                     if (samurai == null) continue;

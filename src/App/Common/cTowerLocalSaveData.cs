@@ -26,9 +26,9 @@ namespace Samurai.App.Common {
 		/// Seven deck slots, each with up to seven command usage counts; copyPlayerParam and
 		/// writePlayerParam use the same fixed sizes.
 		/// </summary>
-		public int[] SamuraiHP = new int[7];
-		public int[] SamuraiMP = new int[7];
-		public int[,] SamuraiCommandUsageCount = new int[7, 7];	// [番号 ][コマンド]
+		public int[] SamuraiHP = new int[cDeck.SamuraiMax];
+		public int[] SamuraiMP = new int[cDeck.SamuraiMax];
+		public int[,] SamuraiCommandUsageCount = new int[cDeck.SamuraiMax, cSamurai.SAMURAI_COMMAND_MAX];	// [番号 ][コマンド]
 		public bool m_Enable = true;
 		private string version = currentVersion;
 
@@ -65,12 +65,12 @@ namespace Samurai.App.Common {
 			CurrentDeckNo = player.TowerCurrentDeckNo;
 
 			// An empty slot keeps whatever values were stored there before.
-			for(int i=0; i<7; ++i) {
+			for(int i=0; i<cDeck.SamuraiMax; ++i) {
 				cSamurai sam = deck.getSamurai(i);
 				if(sam != null) {
 					SamuraiHP[i] = sam.HP;
 					SamuraiMP[i] = sam.MP;
-					for(int j=0; j<7; ++j) {
+					for(int j=0; j<cSamurai.SAMURAI_COMMAND_MAX; ++j) {
 						if(sam.Command[j] != null) {
 							SamuraiCommandUsageCount[i, j] = sam.Command[j].getUsageCount();
 						}
@@ -95,7 +95,7 @@ namespace Samurai.App.Common {
 
 			cDeck deck = player.TowerDeck;
 
-			for(int i=0; i<7; ++i) {
+			for(int i=0; i<cDeck.SamuraiMax; ++i) {
 				cSamurai sam = deck.getSamurai(i);
 				if(sam == null) {
 					continue;
@@ -104,7 +104,7 @@ namespace Samurai.App.Common {
 				sam.HP = SamuraiHP[i];
 				sam.MP = SamuraiMP[i];
 
-				for(int j=0; j<7; ++j) {
+				for(int j=0; j<cSamurai.SAMURAI_COMMAND_MAX; ++j) {
 					if(sam.Command[j] != null) {
 						sam.Command[j].setUsageCount(SamuraiCommandUsageCount[i, j]);
 					}

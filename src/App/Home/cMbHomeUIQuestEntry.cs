@@ -718,13 +718,13 @@ namespace Samurai.App.Home
 
             if (m_BonusUnits == null || m_BonusUnits.Length <= 0) return;
 
-            for (var i = 0; i < 7; i++)
+            for (var i = 0; i < cDeck.SamuraiMax; i++)
             {
                 var sam = m_Deck.getMember(i);                
                 if (sam == null) continue;
 
                 // A marker is lit when the member's ID appears in m_BonusUnits. This needs at
-                // least 7 entries in m_BonusUnitSprites.
+                // least cDeck.SamuraiMax entries in m_BonusUnitSprites.
                 CSTransform.SetSafeActive(m_BonusUnitSprites[i], m_BonusUnits.Any(x => x == (int)sam.ID));
             }
         }

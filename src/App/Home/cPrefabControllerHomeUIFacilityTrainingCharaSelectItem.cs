@@ -109,7 +109,7 @@ namespace Samurai.App.Home
 			}
 			for (int i = 0; i < decks.Length; ++i )
 			{
-				for (int j = 0; j < 7; ++j)
+				for (int j = 0; j < cDeck.SamuraiMax; ++j)
 				{
 					if( m_Samurai == decks[i].getSamurai( j ) )
 					{

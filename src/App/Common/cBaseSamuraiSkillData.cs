@@ -71,7 +71,7 @@ namespace Samurai.App.Common
 		/// Only slots 1..7 are filled by load, so element values index this array directly and slot
 		/// 0 keeps its default.
 		/// </summary>
-		protected bool[] m_ReflexWallElement = new bool[8];
+		protected bool[] m_ReflexWallElement = new bool[(int)eElement.Max];
 		protected int m_ReflexWallCount;
 		protected int m_ReflexWallRate;
 
@@ -422,7 +422,7 @@ namespace Samurai.App.Common
 			m_ValidElement = (eElement)reader.getByte();
 
 			// Seven bytes map to slots 1..7, matching element values, and slot 0 is skipped.
-			for( int i = 1 ; i <= 7 ; i++ )
+			for( int i = (int)eElement.Fire ; i <= (int)eElement.Almighty ; i++ )
 			{
 				m_ReflexWallElement[i] = ( reader.getByte() == 1 ) ? true : false;
 			}

@@ -52,7 +52,7 @@ namespace Samurai.App.Common
 		/// <summary>このステータスが有効な属性</summary>
 		eElement m_ValidElement;
 		/// <summary>反射スキルの属性指定</summary>
-		bool[] m_ReflexWallElement = new bool[8];
+		bool[] m_ReflexWallElement = new bool[(int)eElement.Max];
 		/// <summary>反射する数</summary>
         int m_ReflexWallCount;
 		/// <summary>反射する可能性</summary>
@@ -102,8 +102,8 @@ namespace Samurai.App.Common
 
 				// The reflect/wall element flags are copied element by element into this
 				// instance's own array, so later edits to the source array do not reach the copy;
-				// the source array must hold at least 8 entries.
-				for( int i = 0; i < 8; i++ ) {
+				// the source array must hold at least eElement.Max entries.
+				for( int i = 0; i < (int)eElement.Max; i++ ) {
 					m_ReflexWallElement[i] = status.ReflexWallElement[i];
 				}
 				m_ReflexWallCount = status.ReflexWallCount;
@@ -138,12 +138,12 @@ namespace Samurai.App.Common
 			m_ValidElement = validElement;
 
 			// A null element array means no element is selected; a non-null one must hold at least
-			// 8 entries or the copy below throws.
+			// eElement.Max entries or the copy below throws.
 			if( reflexWallElement == null ) {
-				reflexWallElement = new bool[8];
+				reflexWallElement = new bool[(int)eElement.Max];
 			}
 
-			for( int i = 0; i < 8; i++ ) {
+			for( int i = 0; i < (int)eElement.Max; i++ ) {
 				m_ReflexWallElement[i] = reflexWallElement[i];
 			}
 			m_ReflexWallCount = reflexWallCount;
@@ -200,7 +200,7 @@ namespace Samurai.App.Common
 			m_SkillActor = null;
 			m_AttackType = eAttackType.None;
 			m_ValidElement = eElement.None;
-			m_ReflexWallElement = new bool[8];
+			m_ReflexWallElement = new bool[(int)eElement.Max];
 			m_ReflexWallCount = 0;
 			m_ReflexWallRate = 0;
 		}
@@ -689,7 +689,7 @@ namespace Samurai.App.Common
 			}
 			// The clear succeeds only if it covers every element the shield protects. Example: a
 			// shield on fire and water is not removed by a clear that covers only fire.
-			for( int i = 0; i < 8; i++ ) {
+			for( int i = 0; i < (int)eElement.Max; i++ ) {
 				if( checkReflexWallElement( (eElement)i ) ) {
 					Debug.Log( eTTY.Battle, string.Format( "element:{0},m_ReflexWallElement:{1},elementArray:{2}", (eElement)i, m_ReflexWallElement[i], elementArray[i] ) );
 					if( !elementArray[i] ) {

@@ -80,7 +80,7 @@ namespace Samurai.App.Common
         private int m_ReflexWallRate;
 
         // 弾けるバリアの属性毎の有効/無効
-        private bool[] m_ReflexWallElement = new bool[8];
+        private bool[] m_ReflexWallElement = new bool[(int)eElement.Max];
         
         ///<summary>
         /// コンストラクタ
@@ -791,7 +791,7 @@ namespace Samurai.App.Common
             m_SpecialData.loadHitRate( reader );
             
             // Only indexes 1 through 7 are read; index 0 stays false.
-            for ( int i = 1; i <= 7; i++ ) {
+            for ( int i = (int)eElement.Fire; i <= (int)eElement.Almighty; i++ ) {
                 m_ReflexWallElement[ i ] = ( reader.getByte() == 1 )? true: false;
             }
             

@@ -128,7 +128,7 @@ namespace Samurai.App.Common
 		public eSelectTarget[] SelectTarget { get { return this.m_SelectTarget; } }
 
 		/// <summary>プロパティ:属性反射壁にする属性</summary>
-		private bool[] m_ReflexWallElement = new bool[8];
+		private bool[] m_ReflexWallElement = new bool[(int)eElement.Max];
 		/// <summary>プロパティ:属性反射壁にする属性</summary>
 		public bool[] ReflexWallElement { get { return this.m_ReflexWallElement; } }
 
@@ -619,7 +619,7 @@ namespace Samurai.App.Common
 			this.m_TargetBattleParameter = (eBattleParameter)reader.getByte();
 			this.m_TargetEnemyID = (eEnemy)reader.getUShort();
 
-			for (int i = 1; i <= 7; ++i)
+			for (int i = (int)eElement.Fire; i <= (int)eElement.Almighty; ++i)
 			{
 				this.m_ReflexWallElement[i] = (reader.getByte() == 1);
 			}

@@ -164,7 +164,7 @@ namespace Samurai.App.Common
 		private cSamuraiCommand[] m_Command = new cSamuraiCommand[SAMURAI_COMMAND_MAX];
 
 		// 特技
-		private eSamuraiSkill[] m_SamuraiSkill = new eSamuraiSkill[3];
+		private eSamuraiSkill[] m_SamuraiSkill = new eSamuraiSkill[cSamuraiData.SamuraiSkillMax];
 
 		// 小隊
 		private int m_Team;
@@ -1825,7 +1825,7 @@ namespace Samurai.App.Common
 		{
 			// Scans retention slots 0 to 4 and returns the first match, so a skill found in two
 			// slots maps to the lower index. -1 means not found.
-			for (int i = 0; i < 5; i++)
+			for (int i = 0; i < cSamuraiData.SamuraiSkillRetentionMax; i++)
 			{
 				var s = getSamuraiSkillRetention(i);
 				if (s == skill)

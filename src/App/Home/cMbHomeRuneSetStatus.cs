@@ -45,7 +45,7 @@ namespace Samurai.App.Home
 			// The copy has every rune slot cleared so its stats are the no-rune baseline.
 			cSamurai baseLv1Samurai = new cSamurai(newSamurai,false,false);
 			// Slots 0 to 5 are cleared, six in all.
-			for(int i=0;i<6;i++){ baseLv1Samurai.setRune(null, (eRuneSlot)i); }
+			for(int i=0;i<cSamurai.RuneSlotMax;i++){ baseLv1Samurai.setRune(null, (eRuneSlot)i); }
 
 			SetLabel(m_Hp, baseLv1Samurai.HPMax, oldSamurai.HPMax, newSamurai.HPMax);
 			SetLabel(m_Cp, baseLv1Samurai.MPMax, oldSamurai.MPMax, newSamurai.MPMax);

@@ -28,13 +28,13 @@ namespace Samurai.App.Common
 
 		public cGameMission()
 		{
-			// The mission table has a fixed size of 124 slots, indexed by the eGameMission value;
+			// The mission table has a fixed size of eGameMission.Max slots, indexed by the eGameMission value;
 			// load, reserve and send all loop to the same bound.
-			m_Data=new sGameMission[124];
+			m_Data=new sGameMission[(int)eGameMission.Max];
 			// Complete flags hold the server-side state and are replaced wholesale by update().
 			// Reserve flags are local marks that wait for send().
-			m_CompleteFlag=new cFlag(124);
-			m_ReserveFlag=new cFlag(124);
+			m_CompleteFlag=new cFlag((int)eGameMission.Max);
+			m_ReserveFlag=new cFlag((int)eGameMission.Max);
 		}
 
 		private cGameParamManager ParamManager
@@ -94,7 +94,7 @@ namespace Samurai.App.Common
 		/// </summary>
 		public void load(cBinaryReader reader)
 		{
-			for(int i=0;i<124;i++){
+			for(int i=0;i<(int)eGameMission.Max;i++){
 				m_Data[i].Type=(eGameMissionType)reader.getUShort();
 				// Param is read as a signed short, so it can be negative. getProgress treats a
 				// negative Param as a target of 1 once the mission is complete.

@@ -557,10 +557,10 @@ namespace Samurai.App.Home
             int money = GameManager.ParamManager.Player.Money;
             var drill = m_CenterObject[(int)m_ScrollState].ItemData;
             var materialItems = drill.MaterialItems;
-            // Category 11 entries in the material list are charged from the player's money as
+            // Money category entries in the material list are charged from the player's money as
             // well, so they are taken off before comparing with Cost; a recipe may pass the
             // material check yet still lack money for cost plus this amount.
-            var moneyItem = materialItems.FirstOrDefault( x => x.Category == 11 );
+            var moneyItem = materialItems.FirstOrDefault( x => x.Category == (int)eItemCategory.Money );
             if( moneyItem != null )
             {
                 money -= (int)moneyItem.Count;

@@ -85,15 +85,15 @@ namespace Samurai.App.Common
 			m_SellEquipCompParamExpression = reader.getString(1024);
 			m_SellLuckParamExpression = reader.getString(1024);
 
-			// The data stores its own count of rarity factors, but the array is always eight long,
+			// The data stores its own count of rarity factors, but the array is always eRare.Max long,
 			// so callers can index 0..7 without a bounds check.
 			int lvn = reader.getInt();
-			m_RareFactor = new int[8];
-			// Counts above eight are clamped, so only the first eight factors are read into the
+			m_RareFactor = new int[(int)eRare.Max];
+			// Counts above eRare.Max are clamped, so only the first eRare.Max factors are read into the
 			// array.
-			if(lvn > 8)
+			if(lvn > (int)eRare.Max)
 			{
-				lvn = 8;
+				lvn = (int)eRare.Max;
 			}
 			for(int i=0; i < lvn; i++)
 			{
@@ -101,7 +101,7 @@ namespace Samurai.App.Common
 			}
 			// Slots past the stored count repeat the last value read. For example, a count of 5
 			// with values a..e gives the factors [a, b, c, d, e, e, e, e].
-			for(int i=lvn; i < 8; i++)
+			for(int i=lvn; i < (int)eRare.Max; i++)
 			{
 				this.m_RareFactor[i] = m_RareFactor[lvn-1];
 			}

@@ -92,7 +92,7 @@ namespace Samurai.App.Common {
         ///<summary>
         /// クノイチレベル系スケール補正
         ///</summary>
-        private int[] m_CommandExpRarityBonus = new int[ 8 ];
+        private int[] m_CommandExpRarityBonus = new int[ (int)eRare.Max ];
         ///<summary>
         /// クノイチレベル補正
         ///</summary>
@@ -436,7 +436,7 @@ namespace Samurai.App.Common {
 
             // クノイチレベル系スケール補正
             //
-            for ( int i = 0; i < 8; i++ ) {
+            for ( int i = 0; i < (int)eRare.Max; i++ ) {
                 m_CommandExpRarityBonus[ i ] = reader.getInt();
             }
 

@@ -123,7 +123,7 @@ namespace Samurai.App.Common {
         /// getter
         ///</summary>
         public int getSkillCoinSamuraiRare(eRare rare) {
-            // The array is resized to 8 in load(), but only indexes 0 through 4 are filled; higher
+            // The array is resized to eRare.Max in load(), but only indexes 0 through 4 are filled; higher
             // rarities read 0.
             return m_SkillCoinSamuraiRare[(int)rare];
         }
@@ -140,7 +140,7 @@ namespace Samurai.App.Common {
             
             // The loop reads 5 ints (0 through 4 inclusive), and the record has to supply exactly
             // that many.
-            m_SkillCoinSamuraiRare     = new int[8];
+            m_SkillCoinSamuraiRare     = new int[(int)eRare.Max];
             for(int i = 0; i <= 4; i++) {
                 m_SkillCoinSamuraiRare[i] = reader.getInt();
             }
@@ -149,7 +149,7 @@ namespace Samurai.App.Common {
             m_SkillCoinOugiFalse       = reader.getInt();
             
             m_SkillCoinSkillBase       = reader.getInt();
-            m_SkillCoinSkillRare       = new int[8];
+            m_SkillCoinSkillRare       = new int[(int)eRare.Max];
             for(int i = 0; i <= 4; i++) {
                 m_SkillCoinSkillRare[i] = reader.getInt();
             }

@@ -34,7 +34,7 @@ namespace Samurai.App.Common {
 		private cPrefabControllerCommonItemThumb[] m_Thumb;
 		private GameObject[] m_SlotArray = new GameObject[c_ItemSlotMax];
 		private GameObject[] m_ItemUseEff = new GameObject[c_ItemSlotMax];
-			private bool[] m_isShow_UseEffect = new bool[7];
+			private bool[] m_isShow_UseEffect = new bool[cDeck.SamuraiMax];
 		private GameObject[] m_SelectObj = new GameObject[c_ItemSlotMax];
 
 		private eMobileItemEffectRange[] m_itemEffectRanges = new eMobileItemEffectRange[c_ItemSlotMax];
@@ -566,14 +566,14 @@ namespace Samurai.App.Common {
 		private void setActiveSamurai(bool flag) {
 			int loopCount;
 			if(m_Calc.Situation == eUseMobileItemSituation.Field){
-				loopCount = 7;
+				loopCount = cDeck.SamuraiMax;
 			}
 			else{
-				loopCount = 4;
+				loopCount = cDeck.RegularMax;
 			}
 			// Runs over all 7 members even in battle so that members 4 to 6 are explicitly turned
 			// off instead of keeping an earlier field state.
-			for (int i = 0; i < 7; i++) {
+			for (int i = 0; i < cDeck.SamuraiMax; i++) {
 				cPrefabControllerCommonUIItemTargetOne targetOne = m_Dialog.getMember(i);
 
 				// Slots at or past the situation limit (7 in the field, 4 in battle), empty slots

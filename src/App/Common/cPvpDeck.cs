@@ -10,7 +10,7 @@ namespace Samurai.App.Common
 	{
 		public const int MAX_SAMURAI_NUM = 4;
 
-		private cSamurai[] m_Samurai = new cSamurai[4];
+		private cSamurai[] m_Samurai = new cSamurai[MAX_SAMURAI_NUM];
 		
 		public cPvpDeck()
 		{

@@ -38,11 +38,11 @@ namespace Samurai.App.Common
         public bool m_SpecialCommandEnable;
 
         // 武者コマンド専用
-        public int[] m_CommandLevel = new int[7];
+        public int[] m_CommandLevel = new int[cSamurai.SAMURAI_COMMAND_MAX];
         /// <summary>
         /// Both arrays have seven entries, one per command slot; lengths must stay matched.
         /// </summary>
-        public int[] m_CommandExp = new int[7];
+        public int[] m_CommandExp = new int[cSamurai.SAMURAI_COMMAND_MAX];
 
         public eCommandAction m_CustomCommand;
         public bool m_CooperateAction;

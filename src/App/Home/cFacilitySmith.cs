@@ -218,8 +218,8 @@ namespace Samurai.App.Home
 		// 進化必要素材取得
 		public void GetEvolutionMaterials( Common.cWeapon w, Common.eWeaponProgressItem[] item )
 		{
-			// Always six progress item slots; item must hold at least six entries.
-			for( int i = 0; i < 6; ++i )
+			// Always ProgressItemMax progress item slots; item must hold at least ProgressItemMax entries.
+			for( int i = 0; i < Common.cWeaponData.ProgressItemMax; ++i )
 			{
 				item[i] = w.Data.getProgressItem( i );
 			}
@@ -227,7 +227,7 @@ namespace Samurai.App.Home
 		// 所持している進化素材が足りているかを判定
 		public bool CheckEvolMaterials( Common.cWeapon w )
 		{
-			Common.eWeaponProgressItem[] wpitem = new Common.eWeaponProgressItem[6];
+			Common.eWeaponProgressItem[] wpitem = new Common.eWeaponProgressItem[Common.cWeaponData.ProgressItemMax];
 			GetEvolutionMaterials( w, wpitem );
 			
 			// アイテムリストを取得
@@ -235,7 +235,7 @@ namespace Samurai.App.Home
 			
 			// 所持している進化素材を数える
 			Common.cItem find;
-			for( int i = 0; i < 6; i++ )
+			for( int i = 0; i < Common.cWeaponData.ProgressItemMax; i++ )
 			{
 				// 必要数を１レコードで記載しているので数え上げる
 				if( wpitem[i] == 0 ) continue;
@@ -275,7 +275,7 @@ namespace Samurai.App.Home
 		// 所持している進化素材が足りているかを判定（壊し方判定）
 		public void CheckEvolutionMaterials( Common.cWeapon w, bool[] enough )
 		{
-			Common.eWeaponProgressItem[] wpitem = new Common.eWeaponProgressItem[6];
+			Common.eWeaponProgressItem[] wpitem = new Common.eWeaponProgressItem[Common.cWeaponData.ProgressItemMax];
 			GetEvolutionMaterials( w, wpitem );
 
 			// アイテムリストを取得
@@ -283,7 +283,7 @@ namespace Samurai.App.Home
 			
 			// 所持している進化素材を数える
 			Common.cItem find;
-			for( int i = 0; i < 6; i++ )
+			for( int i = 0; i < Common.cWeaponData.ProgressItemMax; i++ )
 			{
 				// 必要数を１レコードで記載しているので数え上げる
 				if( wpitem[i] == 0 ) continue;
@@ -382,7 +382,7 @@ namespace Samurai.App.Home
 		public override void load( cBinaryReader reader )
 		{
 			// The read order is fixed by the binary data: amount table, 20 make-max bytes,
-			// CalcExpRateMax exp-rate ints, then 8 progress-cost ints.
+			// CalcExpRateMax exp-rate ints, then eRare.Max progress-cost ints.
 			loadAmountTable( reader );
 			
 			m_MakeMax = new byte[20];
@@ -397,8 +397,8 @@ namespace Samurai.App.Home
 				m_WeaponCalcExpRate[i]	= reader.getInt();
 			}
 
-			m_WeaponProgressCost = new int[8];
-			for( int i = 0; i < 8; i++ )
+			m_WeaponProgressCost = new int[(int)Common.eRare.Max];
+			for( int i = 0; i < (int)Common.eRare.Max; i++ )
 			{
 				m_WeaponProgressCost[i]	= reader.getInt();
 			}

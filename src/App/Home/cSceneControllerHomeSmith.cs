@@ -1128,10 +1128,10 @@ namespace Samurai.App.Home
 
 		private void SetUpEvolutionDemoScene_Pre()
 		{
-			// The evolution demo always takes six material slots, filled from the base weapon's
+			// The evolution demo always takes ProgressItemMax material slots, filled from the base weapon's
 			// progress data.
-			GalnovoDemoDataPool.WeaponProgress_Materials = new eWeaponProgressItem[6];
-			for( int i = 0; i < 6; i++ )
+			GalnovoDemoDataPool.WeaponProgress_Materials = new eWeaponProgressItem[cWeaponData.ProgressItemMax];
+			for( int i = 0; i < cWeaponData.ProgressItemMax; i++ )
 			{
 				GalnovoDemoDataPool.WeaponProgress_Materials[i]   = m_BaseWeapon.Data.getProgressItem(i);
 			}

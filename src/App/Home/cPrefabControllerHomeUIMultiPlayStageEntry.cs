@@ -106,7 +106,7 @@ namespace Samurai.App.Home
 										// action is set to the one from command slot 3 and every
 										// derived value is read again, so the level and icon match
 										// the new choice.
-										sam.setCommandActionCustom(sam.getCommandAction(3));
+										sam.setCommandActionCustom(sam.getCommandAction(cSamurai.Command3));
 										actionIndex = sam.getCommandActionMultiCustomIndex();
 										a = sam.getCommandActionMultiCustom();
 										ad = paramManager.getCommandActionData(a);
@@ -434,7 +434,7 @@ namespace Samurai.App.Home
 		private void SetLeaderSkill(cDeck deck)
 		{
 			// An empty leader slot leaves the previous deck's skill text on screen.
-			cSamurai samurai = deck.getSamurai(0);
+			cSamurai samurai = deck.getSamurai(cDeck.LeaderIndex);
 			if (samurai == null)
 			{
 				return;
@@ -574,7 +574,7 @@ namespace Samurai.App.Home
 						int nRole = m_HeroDetail.KunoichiPotential;
 
 						//	出撃条件
-						if (m_Player.Deck.getSamurai(0) == null)
+						if (m_Player.Deck.getSamurai(cDeck.LeaderIndex) == null)
 						{
 							//	隊長が設定されていない場合はダメ
 							GenericUI.ShowCommonDialog(Text.Get("QuestNoSamuraiTitle"), Text.Get("QuestNoSamuraiMain"));

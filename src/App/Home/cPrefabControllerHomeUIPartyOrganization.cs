@@ -565,7 +565,7 @@ namespace Samurai.App.Home
                     this.m_mbMember[i].SetSamurai(samurai, i);
                 }
             }
-            cSamurai leaderSamurai = deck.getSamurai(0);
+            cSamurai leaderSamurai = deck.getSamurai(cDeck.LeaderIndex);
             this.m_Label[0].text = Text.Get("CommonSamuraiLeaderSkillFormatNone");
             this.m_Label[1].text = string.Empty;
             if (leaderSamurai != null)

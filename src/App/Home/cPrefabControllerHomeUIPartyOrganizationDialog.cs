@@ -1111,7 +1111,7 @@ namespace Samurai.App.Home
 				// Ok needs a samurai in the lead slot and a budget that is not negative. Clear
 				// needs a samurai in the lead slot.
 				bool isOver = (lastCost < 0);
-				bool isSlot = (m_CurrentDeck.getSamurai(0) != null);
+				bool isSlot = (m_CurrentDeck.getSamurai(cDeck.LeaderIndex) != null);
 				if( isSlot == true )
 				{
 					m_Button[(int)eButton.Ok].Mode = (isOver == false)?(eBtnInputMode.Enable):(eBtnInputMode.Disable);

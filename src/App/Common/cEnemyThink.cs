@@ -955,9 +955,9 @@ namespace Samurai.App.Common
         /// so checkAction must have succeeded first.
         /// </summary>
         private bool checkSituationSamuraiSingle(cEnemyThinkData thinkData, cDeck deck, int[] hateArray) {
-            int[] weightArray = new int[4];
+            int[] weightArray = new int[cDeck.RegularMax];
 
-            for (int i = 0; i < 4; i++) {
+            for (int i = 0; i < cDeck.RegularMax; i++) {
                 cSamurai s = deck.getSamurai(i);
                 if (s == null) {
                     continue;
@@ -1169,7 +1169,7 @@ namespace Samurai.App.Common
             // slots 1 and 3, and one of them is then picked at random.
             int max = -1;
             m_TargetList.Clear();
-            for (int i = 0; i < 4; i++) {
+            for (int i = 0; i < cDeck.RegularMax; i++) {
                 if (weightArray[i] <= 0) {
                     continue;
                 }
@@ -1425,7 +1425,7 @@ namespace Samurai.App.Common
         private void randomTargetSamurai(cDeck deck) {
             m_TargetList.Clear();
 
-            for (int i = 0; i < 4; i++) {
+            for (int i = 0; i < cDeck.RegularMax; i++) {
                 cSamurai s = deck.getSamurai(i);
                 if (s == null) {
                     continue;

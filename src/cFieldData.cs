@@ -176,11 +176,11 @@ public class cFieldData
 	//------------------------------------------------------
 	public cFieldData(){
         m_Floor = new sFloorData[FieldSize , FieldSize];
-        m_EnemyParty=new Common.cEnemyParty[3,EnemyMax];
+        m_EnemyParty=new Common.cEnemyParty[DifficultyMax,EnemyMax];
         m_StartPoint=new sPoint2[RewardCount];
-        m_TreasureList=new cRewardList[3];
-        m_LockedTreasureList=new cRewardList[3];
-        m_UniqueTreasureList=new cRewardList[3];
+        m_TreasureList=new cRewardList[DifficultyMax];
+        m_LockedTreasureList=new cRewardList[DifficultyMax];
+        m_UniqueTreasureList=new cRewardList[DifficultyMax];
         m_TreasureChestList=new List<cChest>();
         m_LockedTreasureChestList=new List<cChest>();
         m_UniqueTreasureChestList=new List<cChest>();
@@ -390,15 +390,15 @@ public class cFieldData
 		//------------------------------------------------------
 		m_QuestData.load(Reader);
 		//------------------------------------------------------
-		for( int i=0;i<3;i++){
+		for( int i=0;i<DifficultyMax;i++){
 			m_TreasureList[i]=new cRewardList(RewardCount);
 			m_TreasureList[i].loadItem(Reader);
 		}
-		for( int i=0;i<3;i++){
+		for( int i=0;i<DifficultyMax;i++){
 			m_LockedTreasureList[i]=new cRewardList(RewardCount);
 			m_LockedTreasureList[i].loadItem(Reader);
 		}
-		for( int i=0;i<3;i++){
+		for( int i=0;i<DifficultyMax;i++){
 			m_UniqueTreasureList[i]=new cRewardList(UniqueTresureCount);
 			m_UniqueTreasureList[i].loadItem(Reader);
 		}
@@ -406,20 +406,20 @@ public class cFieldData
 		m_MoneyList=new cRewardList(RewardCount);
 		m_MoneyList.loadMoney(Reader);
 		//------------------------------------------------------
-		for( int i=0;i<8;i++){
+		for( int i=0;i<WarpMax;i++){
 			m_WarpData[i]=new sPoint2();
 			m_WarpData[i].x=Reader.getByte();
 			m_WarpData[i].y=Reader.getByte();
 		}
-		for( int i=0;i<8;i++ ){
+		for( int i=0;i<StairMax;i++ ){
 			m_StairData[i]=Reader.getUShort();
 		}
-		for( int i=0;i<8;i++){
+		for( int i=0;i<GateMax;i++){
 			m_GateState[i]=(Reader.getByte()!=0);
 		}
 		// Layout is [difficulty, slot]. Slot 0 is built with the flag set (true only for j==0);
 		// slots 9 to 12 hold the random-encounter parties.
-		for( int i=0;i<3;i++){
+		for( int i=0;i<DifficultyMax;i++){
 			for( int j=0;j<EnemyMax ;j++ ){
 				m_EnemyParty[i,j]=new Common.cEnemyParty(j==0);
 				m_EnemyParty[i,j].load(Reader);
@@ -431,7 +431,7 @@ public class cFieldData
 		// first empty one. With parties in 9 and 10 but not 11, the count is 2, and slot 12 is
 		// ignored even if it is filled.
 		m_RandomEnemyCount=0;
-		for( int i=9 ; i<EnemyMax ;i++){
+		for( int i=RandomEnemyID ; i<EnemyMax ;i++){
 			if( m_EnemyParty[0,i].getEnemyID(0)==0 ){
 				break;
 			}
@@ -863,7 +863,7 @@ public class cFieldData
 	public cEnemyParty getRandomEnemyParty( int index )
 	{
 		// Same encoding as GetRandomEnemyIndex: index 0 resolves to party slot 9.
-		return getEnemyParty(1024+9+index);
+		return getEnemyParty(RandomEnemyIndex+RandomEnemyID+index);
 	}
 	//------------------------------------------------------
 	public cEnemyParty getEnemyPartyByID( int id )
@@ -1156,9 +1156,9 @@ public class cFieldData
 	//------------------------------------------------------
 	public int GetRandomEnemyIndex()
 	{
-		// Encodes a random party as RandomEnemyIndex + 9 + k. getEnemyParty subtracts 1024 to get
+		// Encodes a random party as RandomEnemyIndex + RandomEnemyID + k. getEnemyParty subtracts RandomEnemyIndex to get
 		// slot 9+k, so k=2 gives 1035 and then slot 11.
-		return 1024+9+UnityEngine.Random.Range(0,m_RandomEnemyCount);
+		return RandomEnemyIndex+RandomEnemyID+UnityEngine.Random.Range(0,m_RandomEnemyCount);
 	}
 	//------------------------------------------------------
 	public cQuestData QuestData
@@ -1577,8 +1577,8 @@ public class cFieldData
 			//------------------------------------------------------
 			if( m_MissionClear==null ){
 				//------------------------------------------------------
-				m_MissionClear=new bool[3];
-				for(int i=0;i<3;i++){
+				m_MissionClear=new bool[cQuestData.MissionCount];
+				for(int i=0;i<cQuestData.MissionCount;i++){
 					m_MissionClear[i]=checkMission(i);
 				}
 			}
@@ -1596,7 +1596,7 @@ public class cFieldData
 		//------------------------------------------------------
 		int point=m_PointQuestResultParam.SubTotalPoint;
 		//------------------------------------------------------
-		for(int i=0;i<3;i++){
+		for(int i=0;i<cQuestData.MissionCount;i++){
 			//------------------------------------------------------
 			cQuestInfomation info=Infomation;
 			if( !info.checkMissionClear(m_Difficulty,i) )
@@ -1620,7 +1620,7 @@ public class cFieldData
 	public void ignoreMissionClear()
 	{
 		// Gives all-false results and stops MissionResult from evaluating.
-		m_MissionClear=new bool[3];
+		m_MissionClear=new bool[cQuestData.MissionCount];
 	}
 	//------------------------------------------------------
 	public int getFootStampRatio()
@@ -2037,7 +2037,7 @@ public class cFieldData
 			if(paramMgr.Player.QuestFriend!=null && paramMgr.Player.QuestFriend.ID!=localsaveData.friend.ID)
 				localsaveData.friend=paramMgr.Player.QuestFriend.convertToAtom();
 			//------------------------------------------------------
-			max=7;
+			max=cDeck.SamuraiMax;
 			for(int i=0;i<max;i++)
 			{
 				hero=deck.getSamurai(i);
@@ -2051,7 +2051,7 @@ public class cFieldData
 		//------------------------------------------------------罠を回避していたら回避の経験地が付く余地があるのでセーブする
 		localsaveData.TrapStatus=deck.TrapStatus;
 		//------------------------------------------------------
-		max=7;
+		max=cDeck.SamuraiMax;
 		for(int i=0;i<max;i++){
 			hero=deck.getSamurai(i);
 			//------------------------------------------------------
@@ -2063,7 +2063,7 @@ public class cFieldData
 			localsaveData.SamuraiHP[i]=hero.HP;
 			localsaveData.SamuraiMP[i]=hero.MP;
 			//------------------------------------------------------
-			for(int j=0;j<7;j++){
+			for(int j=0;j<cSamurai.SAMURAI_COMMAND_MAX;j++){
 				if(hero.Command[j]!=null){
 					localsaveData.SamuraiCommandUsageCount[i,j]=hero.Command[j].getUsageCount();
 				}
@@ -2255,7 +2255,7 @@ public class cFieldData
 					hero.HP=result.SamuraiHP[i];
 					hero.MP=result.SamuraiMP[i];
 					//------------------------------------------------------
-					for(int j=0 ; j<7; j++ ){
+					for(int j=0 ; j<cSamurai.SAMURAI_COMMAND_MAX; j++ ){
 						if(hero.Command[j]!=null){
 							hero.Command[j].setUsageCount(result.SamuraiCommandUsageCount[i,j]);
 						}

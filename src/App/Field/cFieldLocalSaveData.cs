@@ -108,11 +108,11 @@ public class cFieldLocalSaveData
     public bool									SamuraiDead;
     public int									BattleTurnTotal;
     //武士の状態
-    public uint[]								SamuraiSerial = new uint[7];
-    public int[]								SamuraiHP = new int[7];
-    public int[]								SamuraiMP = new int[7];
-    public int[,]								SamuraiCommandUsageCount = new int[7, 7];
-    public eCommandAction[]						CustomCommand = new eCommandAction[7];
+    public uint[]								SamuraiSerial = new uint[cDeck.SamuraiMax];
+    public int[]								SamuraiHP = new int[cDeck.SamuraiMax];
+    public int[]								SamuraiMP = new int[cDeck.SamuraiMax];
+    public int[,]								SamuraiCommandUsageCount = new int[cDeck.SamuraiMax, cSamurai.SAMURAI_COMMAND_MAX];
+    public eCommandAction[]						CustomCommand = new eCommandAction[cDeck.SamuraiMax];
     //控えの武士
     public int									ReserveSamuraiIndex = -1;
     //アイテム使用回数

@@ -3037,7 +3037,7 @@ namespace Samurai.Network
 			}
 
 			// フレンドの絆ここで発生
-			for (int i = 0; i < 7; i++)
+			for (int i = 0; i < Common.cDeck.SamuraiMax; i++)
 			{
 				var sam=player.Deck.getSamurai(i);
 				if (sam == null)

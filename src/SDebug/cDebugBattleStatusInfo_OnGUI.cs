@@ -116,7 +116,7 @@ namespace Samurai.SDebug
 			GUILayout.BeginHorizontal();
 
 			// Always shows seven deck slots; empty ones are drawn as disabled placeholders.
-			for ( int i = 0; i < 7; ++i ) {
+			for ( int i = 0; i < cDeck.SamuraiMax; ++i ) {
 				cSamurai smr = paramMan.Player.Deck.getSamurai(i);
 				// Yellow marks the actor currently shown; a click changes only this frame's
 				// display.

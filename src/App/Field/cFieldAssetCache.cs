@@ -95,14 +95,14 @@ namespace Samurai.App.Field {
 		private bool									m_loadProcessEnd		= false;
 		public bool										loadProcessEnd			{get{return m_loadProcessEnd;}}
 		/// <summary> ロード処理（デモ部分）が終った状態. </summary>
-		public bool										loadDemoCommonEnd		{get{return ((int)m_loadDemoPhase >= 3);}}
+		public bool										loadDemoCommonEnd		{get{return ((int)m_loadDemoPhase >= (int)cBattleDemoResource.eLoadSoloPhase.CommonEnd);}}
 		/// <summary> ロード処理（デモ部分）が終った状態. </summary>
 		public bool										loadDemoMainSamuraiEnd	{get{
 				if (m_BattleDemo == null) {return false;}
 				// Example: with 2 fighters in the demo dictionary the threshold is 2 + 4 - 1 = 5.
 				// With 6 fighters it would be 9, which the cap lowers to 7.
 				int samuraiPhase = m_BattleDemo.samuraiDictCount + 4 - 1;
-				int phaseCap = 7;
+				int phaseCap = (int)cBattleDemoResource.eLoadSoloPhase.SamuraiLoadEnd4;
 				return ((int)m_loadDemoPhase >= Mathf.Min(samuraiPhase, phaseCap));
 			}}
 		/// <summary> ロード処理（デモ部分）が終った状態. </summary>
@@ -175,10 +175,10 @@ namespace Samurai.App.Field {
 			var battledemoThread = cThread.Start(()=>{
 				if (fielddata != null) {
 					ArrayList idlist = new ArrayList();
-					for (int i = 0; i < 13; i++) {
+					for (int i = 0; i < cFieldData.EnemyMax; i++) {
 						cEnemyParty party = fielddata.getEnemyPartyByID(i);
 						if (party != null) {
-							for (int j = 0; j < 5; j++) {
+							for (int j = 0; j < cEnemyParty.MemberMax; j++) {
 								eEnemy enemyId = party.getEnemyID(j);
 								var dupl = true;
 								foreach (eEnemy id in idlist) {
@@ -247,10 +247,10 @@ namespace Samurai.App.Field {
 			// and kunoichi atlases under the same condition, so the two must stay matched.
 			if (highSpeckMode) {
 				// 武将アトラス.
-				for (int i = 0; i < 7; i++) {
+				for (int i = 0; i < cDeck.SamuraiMax; i++) {
 					var samurai = deck.getSamurai(i);
 					if (samurai != null) {
-						for (int j = 0; j < 3; j++) {
+						for (int j = 0; j < cSamuraiData.SamuraiSkillMax; j++) {
 							var skillID = samurai.getSamuraiSkill(j);
 							if (skillID != eSamuraiSkill.NULL) {
 								var skillData	 = pm.getSamuraiSkillData(skillID);
@@ -472,10 +472,10 @@ namespace Samurai.App.Field {
 
 			var battledemoThread = cThread.Start(()=>{
 				ArrayList idlist = new ArrayList();
-				for (int i = 0; i < 13; i++) {
+				for (int i = 0; i < cFieldData.EnemyMax; i++) {
 					cEnemyParty party = fielddata.getEnemyPartyByID(i);
 					if (party != null) {
-						for (int j = 0; j < 5; j++) {
+						for (int j = 0; j < cEnemyParty.MemberMax; j++) {
 							eEnemy enemyId = party.getEnemyID(j);
 							var dupl = true;
 							foreach (eEnemy id in idlist) {
@@ -574,7 +574,7 @@ namespace Samurai.App.Field {
 				var pm = mng.ParamManager;
 				// 武者シルエットアトラス
 				var deck				= pm.Player.Deck;
-				for (int samuraiTypesIndex = 0; samuraiTypesIndex < 7; samuraiTypesIndex++) {
+				for (int samuraiTypesIndex = 0; samuraiTypesIndex < cDeck.SamuraiMax; samuraiTypesIndex++) {
 					var samurai		= deck.getSamurai(samuraiTypesIndex);
 					if (samurai == null) {
 						continue;

@@ -100,7 +100,7 @@ namespace Samurai.App.Field {
 			cCoroutine.Pool(kunoichi.loadMarkBlurAtlas(false), corList);
 
 			// 武者のサムネ
-			for (int i = 0; i < 7; i++) {
+			for (int i = 0; i < cDeck.SamuraiMax; i++) {
 				cSamurai load_samurai = deck.getSamurai(i);
 				if (load_samurai == null) {
 					continue;
@@ -130,7 +130,7 @@ namespace Samurai.App.Field {
 			kunoichi.releaseThumbAtlas();
 			kunoichi.releaseMarkAtlas();
 			kunoichi.releaseMarkBlurAtlas();
-			for (int i = 0; i < 7; i++) {
+			for (int i = 0; i < cDeck.SamuraiMax; i++) {
 				cSamurai load_samurai = deck.getSamurai(i);
 				if (load_samurai == null) {
 					continue;

@@ -166,7 +166,7 @@ public class cFieldKunoichiSkill
 		bool	ret	= true;
 		// Only the first three terms are read. Every term must pass, and the loop stops at the
 		// first one that fails. A NoticeAtOnce term placed after a failing term never sets atonce.
-		for (int i = 0; i < 3; i++) {
+		for (int i = 0; i < cKunoichiSkillData.TermMax; i++) {
 			switch (data.getTerm (i)) {
 			case eKunoichiSkillTerm.LessThanLife:		// HP0~50%未満
 				// The term value is a percentage and LifeRate is a 0..1 ratio. With a value of 50,
@@ -685,7 +685,7 @@ public class cFieldKunoichiSkill
                 st.ActiveTurn = -1; // 無制限用は -1 固定
             }
             //戦闘ステータスを登録する。
-            for (int i = 0; i < 7; i++)
+            for (int i = 0; i < cDeck.SamuraiMax; i++)
             {
                 cSamurai s = Player.Deck.getSamurai(i);
                 if (s != null)
@@ -705,7 +705,7 @@ public class cFieldKunoichiSkill
 		cKunoichiSkillData	data = getActiveSkillEffectData( eKunoichiSkillEffect.GainSamuraiHp);
 		if( data != null) {
 			// The deck has seven slots, which matches the arrays of seven in cFieldLocalSaveData.
-			for (int i = 0; i < 7; i++){
+			for (int i = 0; i < cDeck.SamuraiMax; i++){
 				// 死んでいる武士
 				cSamurai samurai = Player.Deck.getSamurai (i);
 				if( samurai == null)	continue;

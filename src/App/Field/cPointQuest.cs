@@ -95,7 +95,7 @@ public class cPointQuest
 		m_Point.ReceivedDamage = 0;
 		m_Point.KilledCount = 0;
 		// Looks at deck slots 0 to 6; empty slots are skipped.
-		for (int i=0;i<7;i++)
+		for (int i=0;i<cDeck.SamuraiMax;i++)
 		{
 			cSamurai player = deck.getSamurai(i);
 			if (player != null) {

@@ -414,7 +414,7 @@ namespace Samurai.App.Field {
       // Four unit slots, yet seven deck positions are scanned: every samurai found gets a
       // thumbnail atlas, but only positions 0 to 3 get a unit item.
       Unit = new cPrefabControllerFieldUIUnit[ 4 ];
-      for ( int i = 0; i < 7 ; i++ ) {
+      for ( int i = 0; i < cDeck.SamuraiMax; i++ ) {
         cSamurai samurai = m_Player.Deck.getSamurai( i );
         if ( samurai == null ) {
           continue;

@@ -31,7 +31,7 @@ namespace Samurai.App.Field
 				{
 					continue;
 				}
-				for (int j = 0; j < 5; j++)
+				for (int j = 0; j < cEnemyParty.MemberMax; j++)
 				{
 					eEnemy id = party.getEnemyID(j);
 					if (id != eEnemy.NULL)

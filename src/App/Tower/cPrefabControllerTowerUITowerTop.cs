@@ -464,7 +464,7 @@ namespace Samurai.App.Tower {
 					var deck = player.TowerMember.Deck[i];
 					// Only slots 0 to 6 of each deck are read and restored; any slot beyond that
 					// is left as the list screen set it.
-					for (int j = 0; j < 7; j++) {
+					for (int j = 0; j < cDeck.SamuraiMax; j++) {
 						samuraiList.Add(deck.getSamurai(j));
 					}
 					backupSamurais.Add(samuraiList);
@@ -505,7 +505,7 @@ namespace Samurai.App.Tower {
 				for (int i = 0; i < cTowerDeck.DeckMax; i++) {
 					var deck = player.TowerMember.Deck[i];
 					samurais.Clear();
-					for (int j = 0; j < 7; j++) {
+					for (int j = 0; j < cDeck.SamuraiMax; j++) {
 						var samurai = backupSamurais[i][j];
 						if (samurai == null) continue;
 						if (samurai.Friend) continue;

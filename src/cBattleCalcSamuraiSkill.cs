@@ -329,7 +329,7 @@ namespace Samurai {
 						return false;
 					}
 					// Each member has three skill slots; an empty slot holds None.
-					for( int skilNo = 0 ; skilNo < 3 ; ++skilNo ) {
+					for( int skilNo = 0 ; skilNo < Common.cSamuraiData.SamuraiSkillMax ; ++skilNo ) {
 						Common.eSamuraiSkill skillID = samurai.getSamuraiSkill( skilNo );
 						if( skillID == Common.eSamuraiSkill.None ) {
 							continue;
@@ -420,7 +420,7 @@ namespace Samurai {
 					if( !samurai.checkEnableSkillAllowDead() ) {
 						return false;
 					}
-					for( int skilNo = 0 ; skilNo < 3 ; ++skilNo ) {
+					for( int skilNo = 0 ; skilNo < Common.cSamuraiData.SamuraiSkillMax ; ++skilNo ) {
 						Common.eSamuraiSkill skillID = samurai.getSamuraiSkill( skilNo );
 						if( skillID == Common.eSamuraiSkill.None ) {
 							continue;
@@ -451,7 +451,7 @@ namespace Samurai {
 					}
 					//攻撃道具の場合、道具からスキル発動
 					if( m_BattleCalc.CommandActionData != null && isSupport == false ) {
-						for( int skillNo = 0 ; skillNo < 3 ; ++skillNo ) {
+						for( int skillNo = 0 ; skillNo < Common.cActionCommonData.SkillMax ; ++skillNo ) {
 							Common.eSamuraiSkill skillID = m_BattleCalc.CommandActionData.getSamuraiSkill( skillNo );
 							if( skillID == Common.eSamuraiSkill.None ) {
 								continue;
@@ -612,7 +612,7 @@ namespace Samurai {
 					// Only the first four deck slots are the active party; the checks here never
 					// look at reserve members.
 					Common.cDeck deck = m_Player.Deck;
-					for( int i = 0 ; i < 4 ; ++i ) {
+					for( int i = 0 ; i < Common.cDeck.RegularMax ; ++i ) {
 						Common.cSamurai samurai = deck.getSamurai( i );
 						if( samurai == null ) {
 							continue;
@@ -667,7 +667,7 @@ namespace Samurai {
 						return false;
 					}
 					Common.cDeck deck = m_Player.Deck;
-					for( int i = 0 ; i < 4 ; ++i ) {
+					for( int i = 0 ; i < Common.cDeck.RegularMax ; ++i ) {
 						Common.cSamurai samurai = deck.getSamurai( i );
 						if( samurai == null ) {
 							continue;
@@ -1056,7 +1056,7 @@ namespace Samurai {
 				bool checkActivateSkillTermSamuraiElement( Common.eElement element ) {
 					// Seven slots are scanned, so reserve members count here as well as the active
 					// four.
-					for( int idx = 0 ; idx < 7 ; ++idx ) {
+					for( int idx = 0 ; idx < Common.cDeck.SamuraiMax ; ++idx ) {
 						Common.cSamurai samurai = m_Player.Deck.getSamurai( idx );
 						if( samurai == null ) {
 							continue;
@@ -1147,7 +1147,7 @@ namespace Samurai {
 				bool checkActivateSkillTermConfuseSamurai() {
 					// Only the four active slots are scanned, and confused members who are down
 					// are ignored.
-					for( int idx = 0 ; idx < 4 ; ++idx ) {
+					for( int idx = 0 ; idx < Common.cDeck.RegularMax ; ++idx ) {
 						Common.cSamurai samurai = m_Player.Deck.getSamurai( idx );
 						if( samurai == null ) {
 							continue;
@@ -2243,7 +2243,7 @@ namespace Samurai {
 					case Common.eAttackRange.None:
 					case Common.eAttackRange.PartySingle:
 					case Common.eAttackRange.PartyAll:
-						for( int i = 0 ; i < 4 ; ++i ) {
+						for( int i = 0 ; i < Common.cDeck.RegularMax ; ++i ) {
 							Common.cSamurai samurai = m_Player.Deck.getSamurai( i );
 							if( samurai == null ) {
 								continue;
@@ -2260,7 +2260,7 @@ namespace Samurai {
 						list.Add( skillActor );
 						break;
 					case Common.eAttackRange.PartyWithoutMyself:
-						for( int i = 0 ; i < 4 ; ++i ) {
+						for( int i = 0 ; i < Common.cDeck.RegularMax ; ++i ) {
 							Common.cSamurai samurai = m_Player.Deck.getSamurai( i );
 							if( samurai == null ) {
 								continue;
@@ -2304,7 +2304,7 @@ namespace Samurai {
 					case Common.eAttackRange.EnemyAll:
 						// Covers the five enemy slots; empty slots are skipped. Dead enemies are
 						// kept unless check rejects them.
-						for( int i = 0 ; i < 5 ; ++i ) {
+						for( int i = 0 ; i < Constants.c_EnemyMax ; ++i ) {
 							cEnemy target = m_BattleCalc.Enemy[i];
 							if( target == null ) {
 								continue;
@@ -2341,7 +2341,7 @@ namespace Samurai {
 					case Common.eAttackRange.None:
 					case Common.eAttackRange.PartySingle:
 					case Common.eAttackRange.PartyAll:
-						for( int i = 0 ; i < 4 ; ++i ) {
+						for( int i = 0 ; i < Common.cDeck.RegularMax ; ++i ) {
 							Common.cSamurai samurai = m_Player.Deck.getSamurai( i );
 							if( samurai == null ) {
 								continue;
@@ -2356,7 +2356,7 @@ namespace Samurai {
 						list.Add( skillActor );
 						break;
 					case Common.eAttackRange.PartyWithoutMyself:
-						for( int i = 0 ; i < 4 ; ++i ) {
+						for( int i = 0 ; i < Common.cDeck.RegularMax ; ++i ) {
 							Common.cSamurai samurai = m_Player.Deck.getSamurai( i );
 							if( samurai == null ) {
 								continue;
@@ -2393,7 +2393,7 @@ namespace Samurai {
 					case Common.eAttackRange.None:
 					case Common.eAttackRange.EnemySingle:
 					case Common.eAttackRange.EnemyAll:
-						for( int i = 0 ; i < 5 ; ++i ) {
+						for( int i = 0 ; i < Constants.c_EnemyMax ; ++i ) {
 							cEnemy target = m_BattleCalc.Enemy[i];
 							if( target == null ) {
 								continue;

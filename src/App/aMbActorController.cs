@@ -841,14 +841,14 @@ namespace Samurai.App
     public virtual void OnChangeLayerAction3D()
     {
         cUtility.GameObjectRecursiveProcessFromParent(gameObject, delegate(GameObject obj) {
-            obj.layer = 10;
+            obj.layer = (int)eLayer.Action3D;
         });
     }
 
     public virtual void OnChangeLayerAction3D2nd()
     {
         cUtility.GameObjectRecursiveProcessFromParent(gameObject, delegate(GameObject obj) {
-            obj.layer = 16;
+            obj.layer = (int)eLayer.Action3D2nd;
         });
     }
 

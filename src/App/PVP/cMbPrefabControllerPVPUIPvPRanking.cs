@@ -189,7 +189,7 @@ namespace Samurai.App.PVP
 			cSamurai leaderSamurai = ddeck.getSamurai(0);
 			uint ocombat = 0;
 			uint dcombat = 0;
-			for(int i = 0; i < 4; ++i){
+			for(int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; ++i){
 				cSamurai offenceSamurai = deck.getSamurai(i);
 				cSamurai defenceSamurai = ddeck.getSamurai(i);
 				if(offenceSamurai != null){

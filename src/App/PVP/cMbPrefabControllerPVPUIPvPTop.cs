@@ -95,9 +95,9 @@ namespace Samurai.App.PVP
 			m_RecordDialogPrefab = ab.GetObjectFromName(RecordDialogPrefabName) as GameObject;
 			
 			// 武将のサムネ
-			m_ThumbArray = new cPrefabControllerCommonSamuraiThumb[4];
+			m_ThumbArray = new cPrefabControllerCommonSamuraiThumb[cPvpDeck.MAX_SAMURAI_NUM];
 			yield return cPrefabControllerCommonSamuraiThumb.createArray(sc, m_ThumbArray, eLayer.UI, 1f, true);
-			for(int i = 0; i < 4; i++)
+			for(int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++)
 			{
 				var thumb = m_ThumbArray[i];
 				CSTransform.SetParent(thumb.Object, m_Thumbs[i], true);
@@ -146,7 +146,7 @@ namespace Samurai.App.PVP
 			cDeck deck = LastDeck;
 			
 			// 解放
-			for(int i = 0; i < 4; i++)
+			for(int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++)
 			{
 				var thumb = m_ThumbArray[i];
 				var newSamurai = deck.getSamurai(i);
@@ -175,7 +175,7 @@ namespace Samurai.App.PVP
 			cSamurai leaderSamurai = null;
 			
 			// ロード
-			for(int i = 0; i < 4; i++)
+			for(int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++)
 			{
 				var thumb	 = m_ThumbArray[i];
 				var newSamurai = deck.getSamurai(i);
@@ -227,7 +227,7 @@ namespace Samurai.App.PVP
 			var coroutineList = new System.Collections.ArrayList();
 
 			// 侍一人立ち絵のアトラスを解放
-			for(int i = 0; i < 4; i++)
+			for(int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++)
 			{
 				cPrefabControllerCommonSamuraiThumb thumb = m_ThumbArray[i];
 				
@@ -248,7 +248,7 @@ namespace Samurai.App.PVP
 			
 			while(cCoroutine.Run(coroutineList, 50)) yield return null;
 			
-			for(int i = 0; i < 4; i++)
+			for(int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++)
 			{
 				cPrefabControllerCommonSamuraiThumb thumb = m_ThumbArray[i];
 				thumb.setBlank(false);
@@ -533,7 +533,7 @@ namespace Samurai.App.PVP
 			m_SelectSamuraiButton.Hide(0f);
 			
 			//編成予約NPCの解除タイミング
-			bool isUpdate = Enumerable.Range(0,4).Any(v => (deck.getSamurai(v) != null && !deck.getSamurai(v).Friend && deck.getSamurai(v).Serial != 0));
+			bool isUpdate = Enumerable.Range(0,cPvpDeck.MAX_SAMURAI_NUM).Any(v => (deck.getSamurai(v) != null && !deck.getSamurai(v).Friend && deck.getSamurai(v).Serial != 0));
 			if(isUpdate) yield return GameManager.ParamManager.GameServer.setPvPDeck(m_LastSelectDeck != DeckType.Defence);
 			
 			NextScene = m_SelectSamurai.NextScene;
@@ -582,7 +582,7 @@ namespace Samurai.App.PVP
 			m_SelectSamuraiButton.Hide(0f);
 			
 			//編成予約NPCの解除タイミング
-			bool isUpdate = Enumerable.Range(0,4).Any(v => (deck.getSamurai(v) != null && !deck.getSamurai(v).Friend && deck.getSamurai(v).Serial != 0));
+			bool isUpdate = Enumerable.Range(0,cPvpDeck.MAX_SAMURAI_NUM).Any(v => (deck.getSamurai(v) != null && !deck.getSamurai(v).Friend && deck.getSamurai(v).Serial != 0));
 			if(isUpdate) yield return GameManager.ParamManager.GameServer.setPvPDeck(m_LastSelectDeck != DeckType.Defence);
 			
 			NextScene = m_SelectSamurai.NextScene;
@@ -740,7 +740,7 @@ namespace Samurai.App.PVP
 				var leaderSkill = deck.getLeaderSamurai().getLeaderSkill();
 				// Combat power counts only the player's own samurai and leaves out friends; if
 				// there is no leader, it is shown as 0.
-				var totalPower = Enumerable.Range(0,4).Select(i => deck.getSamurai(i)).Where(v => v != null && !v.Friend).Sum(v => v.TotalPower);
+				var totalPower = Enumerable.Range(0,cPvpDeck.MAX_SAMURAI_NUM).Select(i => deck.getSamurai(i)).Where(v => v != null && !v.Friend).Sum(v => v.TotalPower);
 				
 				string text = string.Empty;
 				// This leader skill shows no description text, and no skill data is looked up for

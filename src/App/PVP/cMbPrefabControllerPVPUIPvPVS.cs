@@ -330,7 +330,7 @@ namespace Samurai.App.PVP{
             cDeck deck = GameManager.ParamManager.Player.PvPAttackDeck;
             // Shown power adds up TotalPower of own samurai in the four slots and leaves out
             // friends and empty slots.
-            int combat = Enumerable.Range(0, 4)
+            int combat = Enumerable.Range(0, cPvpDeck.MAX_SAMURAI_NUM)
                 .Select(i => deck.getSamurai(i))
                 .Where(v => v != null && !v.Friend)
                 .Sum(v => v.TotalPower);
@@ -503,12 +503,12 @@ namespace Samurai.App.PVP{
                         cDeck defenceDeck = GameManager.ParamManager.Player.PvPDefenceDeck;
                         // Power counts only own samurai in the four slots and skips friends and
                         // empty slots, the same rule Begin uses.
-                        int attackPower = Enumerable.Range(0, 4)
+                        int attackPower = Enumerable.Range(0, cPvpDeck.MAX_SAMURAI_NUM)
                             .Select(i => deck.getSamurai(i))
                             .Where(v => v != null && !v.Friend)
                             .Sum(v => v.TotalPower);
 
-                        int defencePower = Enumerable.Range(0, 4)
+                        int defencePower = Enumerable.Range(0, cPvpDeck.MAX_SAMURAI_NUM)
                             .Select(i => defenceDeck.getSamurai(i))
                             .Where(v => v != null && !v.Friend)
                             .Sum(v => v.TotalPower);
@@ -845,7 +845,7 @@ namespace Samurai.App.PVP{
             cDeck deck = GameManager.ParamManager.Player.PvPAttackDeck;
             // バトルパラメータ作成.
             cPvpSrcInfo srcInfo = PvPData.SrcInfo;
-            for (int i = 0; i < 4; ++i) {
+            for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; ++i) {
                 srcInfo.setSamurai(i, deck.getSamurai(i));
             }
             // Rival slots after the returned samurai are cleared so values from an earlier battle
@@ -853,7 +853,7 @@ namespace Samurai.App.PVP{
             for (int i = 0; i < rival_samurais.Length; ++i) {
                 srcInfo.setRival(i, rival_samurais[i]);
             }
-            for (int i = rival_samurais.Length; i < 4; ++i) {
+            for (int i = rival_samurais.Length; i < cPvpDeck.MAX_SAMURAI_NUM; ++i) {
                 srcInfo.setRival(i, null);
             }
             // The struct-like SrcInfo is written back after editing so the calculation reads the
@@ -1044,7 +1044,7 @@ namespace Samurai.App.PVP{
             
             m_SelectSamuraiButton.Hide();
             // トップへ戻る
-            bool isUpdate = Enumerable.Range(0, 4).Any(v => deck.getSamurai(v) != null && !deck.getSamurai(v).Friend && deck.getSamurai(v).Serial != 0);
+            bool isUpdate = Enumerable.Range(0, cPvpDeck.MAX_SAMURAI_NUM).Any(v => deck.getSamurai(v) != null && !deck.getSamurai(v).Friend && deck.getSamurai(v).Serial != 0);
             // キャンセルした場合は情報は変更されていないので再取得を行わない
             if(isUpdate)
             {

@@ -7,8 +7,8 @@ namespace Samurai.App.Pvp
 	/// </summary>
 	public class cPvpSrcInfo
     {
-		private cSamurai[]			m_Samurai = new cSamurai[ 4 ];
-		private cSamurai[]			m_Rival = new cSamurai[ 4 ];
+		private cSamurai[]			m_Samurai = new cSamurai[ cPvpDeck.MAX_SAMURAI_NUM ];
+		private cSamurai[]			m_Rival = new cSamurai[ cPvpDeck.MAX_SAMURAI_NUM ];
 
         public cSamurai[] Samurai {
             get { return m_Samurai; }
@@ -21,7 +21,7 @@ namespace Samurai.App.Pvp
         public void setSamurai(int index, cSamurai samurai)
         {
             // Indexes outside 0 to 3 are ignored without error.
-            if (index < 0 || index >= 4)
+            if (index < 0 || index >= cPvpDeck.MAX_SAMURAI_NUM)
             {
                 return;
             }
@@ -30,7 +30,7 @@ namespace Samurai.App.Pvp
 
         public void setRival(int index, cSamurai rival)
         {
-            if (index < 0 || index >= 4)
+            if (index < 0 || index >= cPvpDeck.MAX_SAMURAI_NUM)
             {
                 return;
             }

@@ -421,7 +421,7 @@ namespace Samurai.App.Test
             }).ToArray();
 
             //		 自分 
-            for (int i = 0; i < 4; ++i) result.setSamurai(i, AttckDeck.getSamurai(i));
+            for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; ++i) result.setSamurai(i, AttckDeck.getSamurai(i));
             //		 相手 
             for (int i = 0; i < rival_array.Length; ++i) result.setRival(i, rival_array[i]);
             // Unused rival slots are cleared, so with 2 rivals, slots 2 and 3 are null.

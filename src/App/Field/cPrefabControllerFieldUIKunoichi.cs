@@ -348,7 +348,7 @@ namespace Samurai.App.Field
 		{
 			// Starts at HOME_SKILL_MAX, so skill index numbering matches the offset used in
 			// Update.
-			int skill_index = 3;
+			int skill_index = HOME_SKILL_MAX;
 			for( int i = 0; i < m_UISkillIcon.Length; ++i, ++skill_index )						
 			{
 				m_UISkillIcon[i].SetSkillData(m_Kunoichi, skill_index, false, true);

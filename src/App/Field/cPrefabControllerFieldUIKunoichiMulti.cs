@@ -474,8 +474,8 @@ public class cPrefabControllerFieldUIKunoichiMulti : aPrefabController{
                 this.m_SamuraiThumb[ index ].setRootObject( this.m_SamuraiRoot[ index ], false );
             }
             
-            // Fixed at 6 slots, matching FIELD_SKILL_MAX; three icons are filled per slot.
-            for( int index = 0; index < 6; ++index ){
+            // Fixed at FIELD_SKILL_MAX slots; three icons are filled per slot.
+            for( int index = 0; index < FIELD_SKILL_MAX; ++index ){
                 cSamurai samurai = pm.Player.Deck.getSamurai(index);
                 if( samurai != null ){
 

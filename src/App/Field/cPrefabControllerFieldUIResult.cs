@@ -205,7 +205,7 @@ namespace Samurai.App.Field
 				{
 					// Mission rows are only built when FieldData exists. Later code that touches
 					// m_Mission uses the same check, because otherwise the slots are null.
-					for (int i = 0; i < 3; ++i )
+					for (int i = 0; i < MissionCount; ++i )
 					{
 						m_Mission[i] = new cPrefabControllerFieldUIResultMission( ParentScene );
 						cCoroutine.Pool(m_Mission[i].create(ab, m_ResultParam.FieldData, i), corList, false);
@@ -271,7 +271,7 @@ namespace Samurai.App.Field
 			
 			if(m_ResultParam.FieldData != null)
 			{
-				for(int i = 0; i < 3; ++i){
+				for(int i = 0; i < MissionCount; ++i){
 					m_Mission[i].Object.transform.localPosition = Vector3.zero;
 					m_Grid.AddChild( m_Mission[i].Object.transform );
 					AddChildPrefabController( m_Mission[i] );

@@ -513,7 +513,7 @@ namespace Samurai.App.Title
         private IEnumerator showItems()
         {
             // Stamps are cleared because the new page has no days claimed yet.
-            for( int i=0; i<10; i++ )
+            for( int i=0; i<ThumbSetMax; i++ )
             {
                 CSTransform.SetSafeActive( m_StampObj[i], false );
             }

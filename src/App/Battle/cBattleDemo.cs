@@ -37,15 +37,15 @@ namespace Samurai.App.Battle
         private bool                                    m_FF;
         private cMbBattlePoint                          m_BattlePoint;              // 戦場
         private cBattleCamera                           m_BattleCamera;             // カメラ
-        private cMbActorControllerCommonSamurai[]       m_Samurai = new cMbActorControllerCommonSamurai[4]; // アクター
+        private cMbActorControllerCommonSamurai[]       m_Samurai = new cMbActorControllerCommonSamurai[Constants.c_SamuraiMax]; // アクター
 	    /// <summary>
 	    /// Reserve samurai; getSamurai reaches them with indexes 4 to 6.
 	    /// </summary>
 	    private cMbActorControllerCommonSamurai[]       m_ReserveActorSamurai = new cMbActorControllerCommonSamurai[3]; // 控えアクター
         private cMbActorControllerCommonKunoichi        m_Kunoichi;                 // アクター
-        private cMbActorControllerCommonEnemy[]         m_EnemyActor = new cMbActorControllerCommonEnemy[5];       // アクター
+        private cMbActorControllerCommonEnemy[]         m_EnemyActor = new cMbActorControllerCommonEnemy[Constants.c_EnemyMax];       // アクター
         private cMbActorControllerCommonKunoichi        m_EnemyKunoichi;           // アクター
-        private cMbActorControllerCommonSamurai[]       m_RivalSamurai = new cMbActorControllerCommonSamurai[4];       // アクター
+        private cMbActorControllerCommonSamurai[]       m_RivalSamurai = new cMbActorControllerCommonSamurai[cPvpDeck.MAX_SAMURAI_NUM];       // アクター
         private cMbFieldSettings                        m_Field;                    // 背景
         private cMbBattleEnvironment                    m_BattleEnvironment;        // 環境
 
@@ -580,7 +580,7 @@ namespace Samurai.App.Battle
             
             // Puts every living samurai that has an interrupt set back into the guard pose, marks
             // it as intercepting and starts its blink.
-            for(int i=0; i<4; ++i)
+            for(int i=0; i<Constants.c_SamuraiMax; ++i)
             {
                 if(m_Samurai[i]==null)
                 {
@@ -614,7 +614,7 @@ namespace Samurai.App.Battle
             
             // Only living samurai whose guard flag is set go back to the guard pose. Empty slots,
             // missing deck entries and dead samurai are skipped.
-            for(int i=0; i<4; ++i)
+            for(int i=0; i<Constants.c_SamuraiMax; ++i)
             {
                 if(m_Samurai[i]==null)
                 {
@@ -645,7 +645,7 @@ namespace Samurai.App.Battle
         public void DownSamurai(int index)
         {
             // Samurai slots are 0..3. Out-of-range indexes are ignored rather than thrown.
-            if(index<0 || index>=4)
+            if(index<0 || index>=Constants.c_SamuraiMax)
             {
                 return;
             }
@@ -663,7 +663,7 @@ namespace Samurai.App.Battle
         //サムライダウンからの復帰
         public void resetDownSamurai(int index)
         {
-            if(index<0 || index>=4)
+            if(index<0 || index>=Constants.c_SamuraiMax)
             {
                 return;
             }
@@ -682,7 +682,7 @@ namespace Samurai.App.Battle
         //サムライスタン
         public void StunSamurai(int index)
         {
-            if(index<0 || index>=4)
+            if(index<0 || index>=Constants.c_SamuraiMax)
             {
                 return;
             }
@@ -698,7 +698,7 @@ namespace Samurai.App.Battle
         //サムライスタンからの復帰
         public void resetStunSamurai(int index)
         {
-            if(index<0 || index>=4)
+            if(index<0 || index>=Constants.c_SamuraiMax)
             {
                 return;
             }
@@ -715,7 +715,7 @@ namespace Samurai.App.Battle
         //サムライアイドル状態へ
         public void resetToIdle(int index)
         {
-            if(index<0 || index>=4)
+            if(index<0 || index>=Constants.c_SamuraiMax)
             {
                 return;
             }
@@ -731,7 +731,7 @@ namespace Samurai.App.Battle
         public void resetToIdleEnemy(int index)
         {
             // Enemy slots are 0..4, one more than the samurai slots.
-            if(index < 0 || index >= 5)
+            if(index < 0 || index >= Constants.c_EnemyMax)
             {
                 return;
             }
@@ -747,7 +747,7 @@ namespace Samurai.App.Battle
         public void DownEnemy(int index)
         {
 
-            if(index < 0 || index >= 5)
+            if(index < 0 || index >= Constants.c_EnemyMax)
             {
                 return;
             }
@@ -773,7 +773,7 @@ namespace Samurai.App.Battle
         public void resetDownEnemy(int index)
         {
 
-            if(index < 0 || index >= 5)
+            if(index < 0 || index >= Constants.c_EnemyMax)
             {
                 return;
             }
@@ -798,7 +798,7 @@ namespace Samurai.App.Battle
         public void StunEnemy(int index)
         {
 
-            if(index < 0 || index >= 5)
+            if(index < 0 || index >= Constants.c_EnemyMax)
             {
                 return;
             }
@@ -822,7 +822,7 @@ namespace Samurai.App.Battle
         public void resetStunEnemy(int index)
         {
 
-            if(index < 0 || index >= 5)
+            if(index < 0 || index >= Constants.c_EnemyMax)
             {
                 return;
             }
@@ -869,7 +869,7 @@ namespace Samurai.App.Battle
         public void backToRivalSamuraiInterrupt(cPvpDeck pvpDeck)
         {
             
-            for(int i=0; i<4; ++i)
+            for(int i=0; i<cPvpDeck.MAX_SAMURAI_NUM; ++i)
             {
                 if(m_RivalSamurai[i]==null)
                 {
@@ -900,7 +900,7 @@ namespace Samurai.App.Battle
         //対戦相手サムライダウン
         public void DownRivalSamurai(int index)
         {
-            if(index<0 || index>=4)
+            if(index<0 || index>=cPvpDeck.MAX_SAMURAI_NUM)
             {
                 return;
             }
@@ -916,7 +916,7 @@ namespace Samurai.App.Battle
         //対戦相手サムライダウンからの復帰
         public void resetDownRivalSamurai(int index)
         {
-            if(index<0 || index>=4)
+            if(index<0 || index>=cPvpDeck.MAX_SAMURAI_NUM)
             {
                 return;
             }
@@ -933,7 +933,7 @@ namespace Samurai.App.Battle
         //対戦相手サムライスタン
         public void StunRivalSamurai(int index)
         {
-            if(index<0 || index>=4)
+            if(index<0 || index>=cPvpDeck.MAX_SAMURAI_NUM)
             {
                 return;
             }
@@ -949,7 +949,7 @@ namespace Samurai.App.Battle
         //対戦相手サムライスタンからの復帰
         public void resetStunRivalSamurai(int index)
         {
-            if(index<0 || index>=4)
+            if(index<0 || index>=cPvpDeck.MAX_SAMURAI_NUM)
             {
                 return;
             }
@@ -965,7 +965,7 @@ namespace Samurai.App.Battle
         //対戦相手サムライアイドル状態へ
         public void resetRivalToIdle(int index)
         {
-            if(index<0 || index>=4)
+            if(index<0 || index>=cPvpDeck.MAX_SAMURAI_NUM)
             {
                 return;
             }
@@ -980,7 +980,7 @@ namespace Samurai.App.Battle
         //サムライ爆発
         public void BurstSamurai(int index)
         {
-            if(index<0 || index>=4)
+            if(index<0 || index>=Constants.c_SamuraiMax)
             {
                 return;
             }
@@ -994,7 +994,7 @@ namespace Samurai.App.Battle
         //サムライ爆発からの復帰
         public void resetBurstSamurai(int index)
         {
-            if(index<0 || index>=4)
+            if(index<0 || index>=Constants.c_SamuraiMax)
             {
                 return;
             }
@@ -1009,7 +1009,7 @@ namespace Samurai.App.Battle
         // サムライ混乱エフェクト
         public void ConfusionEffectForSamurai(int index)
         {
-            if(index < 0 || index >= 4)
+            if(index < 0 || index >= Constants.c_SamuraiMax)
             {
                 return;
             }
@@ -1023,7 +1023,7 @@ namespace Samurai.App.Battle
         // サムライ激昂エフェクト
         public void FuryEffectForSamurai(int index)
         {
-            if(index < 0 || index >= 4)
+            if(index < 0 || index >= Constants.c_SamuraiMax)
             {
                 return;
             }
@@ -1037,7 +1037,7 @@ namespace Samurai.App.Battle
         // 敵混乱エフェクト
         public void ConfusionEffectForEnemy(int index)
         {
-            if(index < 0 || index >= 5)
+            if(index < 0 || index >= Constants.c_EnemyMax)
             {
                 return;
             }
@@ -1051,7 +1051,7 @@ namespace Samurai.App.Battle
         // 敵激昂エフェクト
         public void FuryEffectForEnemy(int index)
         {
-            if(index < 0 || index >= 5)
+            if(index < 0 || index >= Constants.c_EnemyMax)
             {
                 return;
             }
@@ -1064,7 +1064,7 @@ namespace Samurai.App.Battle
         // 体力回復エフェクト
         public void HealHPEffectForSamurai(int index, int level)
         {
-            if(index < 0 || index >= 4)
+            if(index < 0 || index >= Constants.c_SamuraiMax)
             {
                 return;
             }
@@ -1078,7 +1078,7 @@ namespace Samurai.App.Battle
         // 敵アクターからチャクラアウトのエフェクトを表示させる
         public void ChakraOutEffectFromEnemy(int index, eElement element)
         {
-            if(index < 0 || index >= 5)
+            if(index < 0 || index >= Constants.c_EnemyMax)
             {
                 return;
             }
@@ -1092,7 +1092,7 @@ namespace Samurai.App.Battle
         // 味方サムライアクターからチャクラアウトのエフェクトを表示させる
         public void ChakraOutEffectFromSamurai(int index, eElement element)
         {
-            if(index < 0 || index >= 4)
+            if(index < 0 || index >= Constants.c_SamuraiMax)
             {
                 return;
             }
@@ -1123,7 +1123,7 @@ namespace Samurai.App.Battle
                 m_Kunoichi.DisplayChakraGetEffect(elements);
             }
             
-            for(int ii = 0; ii < 4; ++ii)
+            for(int ii = 0; ii < Constants.c_SamuraiMax; ++ii)
             {
                 if(m_Samurai[ii] != null)
                 {
@@ -1135,7 +1135,7 @@ namespace Samurai.App.Battle
         // サムライアクターのチャクラゲットエフェクト
         public void ChakraGetEffectForSamurai(int index, eElement element)
         {
-            if(index < 0 || index >= 4)
+            if(index < 0 || index >= Constants.c_SamuraiMax)
             {
                 return;
             }
@@ -1149,7 +1149,7 @@ namespace Samurai.App.Battle
         // 敵状態異常回復エフェクト
         public void CureNegativeStatusEffectForEnemy(int index)
         {
-            if(index < 0 || index >= 5 || m_EnemyActor[index] == null)
+            if(index < 0 || index >= Constants.c_EnemyMax || m_EnemyActor[index] == null)
             {
                 return;
             }
@@ -1160,7 +1160,7 @@ namespace Samurai.App.Battle
         // サムライ状態異常回復エフェクト
         public void CureNegativeStatusEffectForSamurai(int index)
         {
-            if(index < 0 || index >= 4 || m_Samurai[index] == null)
+            if(index < 0 || index >= Constants.c_SamuraiMax || m_Samurai[index] == null)
             {
                 return;
             }
@@ -1603,11 +1603,11 @@ namespace Samurai.App.Battle
         private void attackAllListProcess(string label, aMbBattleDemoCameraAnimationListener demo)
         {
             // エネミーアクターのインデックスを詰めたリスト
-            int[] enemy_index_list = new int[5];
+            int[] enemy_index_list = new int[Constants.c_EnemyMax];
             // Compacts the indexes of present enemy actors. Example: actors in slots 1 and 4 give
             // list {1,4} and size 2.
             int list_size = 0;
-            for(int i = 0; i < 5; i++)
+            for(int i = 0; i < Constants.c_EnemyMax; i++)
             {
                 if(m_EnemyActor[i] != null)
                 {
@@ -2526,7 +2526,7 @@ namespace Samurai.App.Battle
             // Slots 0 to 3 hold player elements and 4 to 7 hold rival elements, each packed from
             // the front of its half. Each entry is "0" plus the element number, e.g. 3 gives "03".
             // Missing samurai leave null slots at the end of their half.
-            string[] addtiveStrings = new string[8];
+            string[] addtiveStrings = new string[Constants.c_PvpActorMax];
             foreach (cMbActorControllerCommonSamurai samurai in this.m_Samurai)
             {
                 if (samurai != null)
@@ -2536,7 +2536,7 @@ namespace Samurai.App.Battle
                 }
             }
 
-            index = 4;
+            index = Constants.c_PvpSamuraiMax;
             foreach (cMbActorControllerCommonSamurai samurai in this.m_RivalSamurai)
             {
                 if (samurai != null)
@@ -2832,7 +2832,7 @@ namespace Samurai.App.Battle
                 return;
             }
             
-            for(int index = 0; index < 4; ++index)
+            for(int index = 0; index < Constants.c_SamuraiMax; ++index)
             {
                 // サムライのノード
                 cMbBattlePointNode node = m_BattlePoint.GetTargetNode( getSamuraiNodeName(index));
@@ -2895,7 +2895,7 @@ namespace Samurai.App.Battle
                 return;
             }
             
-            for(int index = 0; index < 4; ++index)
+            for(int index = 0; index < Constants.c_SamuraiMax; ++index)
             {
                 // サムライのノード
                 cMbBattlePointNode node = m_BattlePoint.GetTargetNode( getSamuraiNodeName(index));
@@ -3032,7 +3032,7 @@ namespace Samurai.App.Battle
             bool pvp = (m_Parent.Mode == cSceneControllerBattleMain.eMode.PVPStandard);
             // Versus loops up to the deck maximum, other modes over the four slots. Dead or
             // missing samurai are left out.
-            int samuraiLength = pvp ? m_Parent.PvpMain.PlayerDeck.SamuraiMax : 4;
+            int samuraiLength = pvp ? m_Parent.PvpMain.PlayerDeck.SamuraiMax : Constants.DECK_MAX_MAIN;
             
             // データ制作ツールでの編集とサム4テ予定数が整合性取れていないとダメ
 		    for(int i = 0; i < samuraiLength; i++)
@@ -3193,7 +3193,7 @@ namespace Samurai.App.Battle
 
                 // Rival targets come from rival actor slots, mapped to nodes through the rival
                 // deck.
-                for (int index = 0; index < 4; index++)
+                for (int index = 0; index < cPvpDeck.MAX_SAMURAI_NUM; index++)
                 {
                     if (this.m_RivalSamurai[index] != null)
                     {
@@ -3638,7 +3638,7 @@ namespace Samurai.App.Battle
             }
             
             // 見込みの無い差分を削ることで入力値を控えリスト用インデックスに変更する
-            index = index - 4;
+            index = index - Constants.DECK_MAX_MAIN;
             
             // 控えリストにインデックスが含まれている場合
             if(index < m_ReserveActorSamurai.Length)

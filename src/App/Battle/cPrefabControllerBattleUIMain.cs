@@ -114,12 +114,12 @@ namespace Samurai.App.Battle
 		private UnityEngine.GameObject								m_TechniqueCutInSrc				= null;
 		private cPrefabControllerBattleUITechniqueCutIn				m_TechniqueCutIn				= null;		// スキルカットイン
 
-		private cPrefabControllerBattleUISkillCutIn[]				m_CutIn4 = new cPrefabControllerBattleUISkillCutIn[4];	// スキルカットイン用
-		private int[]												m_CutIn4Ref = new int[4];
-		private Samurai.App.Common.cPrefabControllerCommonUISkillIcon[]	m_SkillIcon = new Samurai.App.Common.cPrefabControllerCommonUISkillIcon[4];
-		private cPrefabControllerBattlecommand_CutIn[]				m_CutIn5 = new cPrefabControllerBattlecommand_CutIn[4];	// コマンドカットイン用
+		private cPrefabControllerBattleUISkillCutIn[]				m_CutIn4 = new cPrefabControllerBattleUISkillCutIn[cBattleUIUtility.SamuraiMax];	// スキルカットイン用
+		private int[]												m_CutIn4Ref = new int[cBattleUIUtility.SamuraiMax];
+		private Samurai.App.Common.cPrefabControllerCommonUISkillIcon[]	m_SkillIcon = new Samurai.App.Common.cPrefabControllerCommonUISkillIcon[cBattleUIUtility.SamuraiMax];
+		private cPrefabControllerBattlecommand_CutIn[]				m_CutIn5 = new cPrefabControllerBattlecommand_CutIn[cBattleUIUtility.SamuraiMax];	// コマンドカットイン用
 
-		private cPrefabControllerBattleUINewCommer[]				m_NewCommer = new cPrefabControllerBattleUINewCommer[ 4 ];	// くのいち入れ替える用
+		private cPrefabControllerBattleUINewCommer[]				m_NewCommer = new cPrefabControllerBattleUINewCommer[ cBattleUIUtility.SamuraiMax ];	// くのいち入れ替える用
 
 		private Samurai.App.Common.cPrefabControllerCommonUIMemberChange m_MemberChange = null;			// メンバー変更UI
 		private bool					m_MemberChangeExecuted	= false;					// 公開用：メンバー変更終了チェック
@@ -129,7 +129,7 @@ namespace Samurai.App.Battle
 		private cSoCommonSettings									m_UIParticlesKunoichi;
 		private cPrefabControllerBattleUIOnemore					m_Onemore		= null;
 
-		private cPrefabControllerBattleUISkillCutInEnemy[]		m_SkillCutInEnemy = new cPrefabControllerBattleUISkillCutInEnemy[5];
+		private cPrefabControllerBattleUISkillCutInEnemy[]		m_SkillCutInEnemy = new cPrefabControllerBattleUISkillCutInEnemy[cBattleUIUtility.SkillCutInEnemyMax];
 
 		private cMbUIInOutAnimationTween		m_tween;			// 全体をスライドさせるためのTweenアニメ
 		private Camera[]						m_CameraArray = null;
@@ -165,9 +165,9 @@ namespace Samurai.App.Battle
 		private bool m_isShowingEnemyStatusDetail	= false;
 
 		private Samurai.App.Common.cKunoichiData[]	m_thumbKunoichiData = new Samurai.App.Common.cKunoichiData[ Samurai.App.Common.cKunoichiData.Count ];	// サムネイル参照
-		private Samurai.App.Common.cSamuraiData[]	m_thumbSamuraiData = new Samurai.App.Common.cSamuraiData[ 7 ];	// サムネイル参照
+		private Samurai.App.Common.cSamuraiData[]	m_thumbSamuraiData = new Samurai.App.Common.cSamuraiData[ cDeck.SamuraiMax ];	// サムネイル参照
 		private Samurai.App.Common.cSamuraiData[]	m_thumbRivalSamuraiData = new Samurai.App.Common.cSamuraiData[ 7 ];	// サムネイル参照
-		private Samurai.App.Common.cEnemyData[]		m_thumbEnemyData = new Samurai.App.Common.cEnemyData[ 5 ];	// サムネイル参照
+		private Samurai.App.Common.cEnemyData[]		m_thumbEnemyData = new Samurai.App.Common.cEnemyData[ cBattleUIUtility.EnemyMax ];	// サムネイル参照
 
 		// 敵をタッチしてターゲットが切り替わる
 		private bool	m_isTargetEnemySide = false;	// 敵にすべきかどうか
@@ -243,7 +243,7 @@ namespace Samurai.App.Battle
 				m_EnemyDetail = null;
 			}
 
-			for( int i = 0; i < 5; i++ )
+			for( int i = 0; i < cBattleUIUtility.SkillCutInEnemyMax; i++ )
 			{
 				if( m_SkillCutInEnemy[i] != null )
 				{
@@ -427,7 +427,7 @@ namespace Samurai.App.Battle
 			rm.InstantiatePrefabUI( battle_ab.GetObjectFromName( "UIOnemore" ), m_Onemore, eLayer.UI, string.Empty );
 			m_Onemore.Show( 0.0f );
 
-			for( int i = 0; i < 5; i++ )
+			for( int i = 0; i < cBattleUIUtility.SkillCutInEnemyMax; i++ )
 			{
 				m_SkillCutInEnemy[i] = new cPrefabControllerBattleUISkillCutInEnemy( ParentScene );
 				rm.InstantiatePrefabUI( battle_ab.GetObjectFromName( "UISkillCutInEnemy" ), m_SkillCutInEnemy[i], eLayer.UI, string.Empty );
@@ -528,13 +528,13 @@ namespace Samurai.App.Battle
 				EnemySkillActivate.Hide( 0.0f );
 
 				// 敵
-				for( int i = 0; i < 5; i++ )
+				for( int i = 0; i < cBattleUIUtility.EnemyMax; i++ )
 				{
 					EnemyStatus[i].setRootObject( Object, false, ( EnemyStatus[i].Object.layer != Object.layer ) );
 				}
 
 				// 自分たち
-				for( int i = 0; i < 4; i++ )
+				for( int i = 0; i < cBattleUIUtility.SamuraiMax; i++ )
 				{
 					// Parented to the team order root rather than the main UI so the samurai icons
 					// stay selectable.
@@ -544,7 +544,7 @@ namespace Samurai.App.Battle
 				}
 
 				// 敵スキルカットインの位置を設定する
-				for( int i = 0; i < 5; i++ )
+				for( int i = 0; i < cBattleUIUtility.SkillCutInEnemyMax; i++ )
 				{
 					m_SkillCutInEnemy[i].setParent( TeamOrderEnemy.GetEnemyPosition( i ) );
 				}
@@ -556,7 +556,7 @@ namespace Samurai.App.Battle
 				OrderCursor.SetSafeActive( true );
 
 				// 単体
-				for( int i = 0; i < 5; i++ )
+				for( int i = 0; i < cBattleUIUtility.EnemyMax; i++ )
 				{
 					UITargetOne[i].setRootObject( Object, false, ( UITargetOne[i].Object.layer != Object.layer ) );
 				}
@@ -719,7 +719,7 @@ namespace Samurai.App.Battle
 		{
 			if( m_SoloLoader == null ) { return null; }
 
-			if( index >= 0 && index < 5 )
+			if( index >= 0 && index < cBattleUIUtility.EnemyMax )
 			{
 				return EnemyStatus[index];
 			}
@@ -852,7 +852,7 @@ namespace Samurai.App.Battle
 		/* ---- 単体選択 ------------------------------------------------------------ */
 		public void TargetOne( int index, GameObject node, GameObject mark, bool enemy, bool weak )
 		{
-			if( index >= 0 && index < 5 )
+			if( index >= 0 && index < cBattleUIUtility.EnemyMax )
 			{
 				cPrefabControllerBattleUITargetOne	mark_target = UITargetOne[index];
 				mark_target.Target	= node;
@@ -870,7 +870,7 @@ namespace Samurai.App.Battle
 		/* ---- 単体選択 ------------------------------------------------------------ */
 		public int GetTargetOne()
 		{
-			for( int i = 0; i < 5; i++ )
+			for( int i = 0; i < cBattleUIUtility.EnemyMax; i++ )
 			{
 				if( UITargetOne[i].IsShow && UITargetOne[i].Press )
 				{
@@ -889,7 +889,7 @@ namespace Samurai.App.Battle
 			int	press = -1;
 			int	on = -1;
 			int	mark = -1;
-			for( int i = 0; i < 5; i++ )
+			for( int i = 0; i < cBattleUIUtility.EnemyMax; i++ )
 			{
 				if( UITargetOne[i].IsShow )
 				{
@@ -918,7 +918,7 @@ namespace Samurai.App.Battle
 			}
 			else
 			{
-				for( int i = 0; i < 5; i++ )
+				for( int i = 0; i < cBattleUIUtility.EnemyMax; i++ )
 				{
 					UITargetOne[i].enableSprite = ( i == press );
 				}
@@ -971,7 +971,7 @@ namespace Samurai.App.Battle
 			// shown after the current one.
 			int	index = TransTarget2OneIndex( m_TargetIndex );
 		
-			for( int i = ( index + 1 ); i < 5; i++ )
+			for( int i = ( index + 1 ); i < cBattleUIUtility.EnemyMax; i++ )
 			{
 				int	newtarget = TransOneIndex2Target( i );
 
@@ -1051,7 +1051,7 @@ namespace Samurai.App.Battle
 		{
 			m_isShowTargetAll = true;
 
-			for( int index = 0; index < 4; index++ )
+			for( int index = 0; index < Constants.c_SamuraiMax; index++ )
 			{
 				cMbActorControllerCommonSamurai actor = battleDemo.Samurai[ index ];
 
@@ -1070,7 +1070,7 @@ namespace Samurai.App.Battle
 				CSTransform.SetSafeActive( node, activeTargetSamurai[ index ] );
 			}
 
-			for( int index = 0; index < 5; index ++ )
+			for( int index = 0; index < Constants.c_EnemyMax; index ++ )
 			{
 				var actor = battleDemo.Enemy[index];
 
@@ -1132,7 +1132,7 @@ namespace Samurai.App.Battle
 
 		public void disableTarget()
 		{
-			for( int i = 0; i < 5; i ++ )
+			for( int i = 0; i < cBattleUIUtility.EnemyMax; i ++ )
 			{
 				if( UITargetOne[i] == null )
 				{
@@ -1666,7 +1666,7 @@ namespace Samurai.App.Battle
 		/* ---- 敵スキルのカットイン生成 -------------------------------------------- */
 		public void playSkillCutInEnemy( int index, eEnemySkill skill, cEnemy enemy)
 		{
-			if( index < 0 || 5 <= index )
+			if( index < 0 || cBattleUIUtility.SkillCutInEnemyMax <= index )
 			{
 				return;
 			}
@@ -2511,10 +2511,10 @@ namespace Samurai.App.Battle
 				return null;
 			}
 
-			if( 0 <= index && index < 5 )
+			if( 0 <= index && index < cBattleUIUtility.EnemyMax )
 			{
-				// OrderItem holds 4 samurai followed by 5 enemies, so enemy n is found at n + 4.
-				return OrderMenu.OrderItem[index + 4];
+				// OrderItem holds 4 samurai followed by 5 enemies, so enemy n is found at n + SamuraiMax.
+				return OrderMenu.OrderItem[index + cBattleUIUtility.SamuraiMax];
 			}
 			else
 			{
@@ -2528,11 +2528,11 @@ namespace Samurai.App.Battle
 				return null;
 			}
 
-			if( 0 <= index && index < 5 )
+			if( 0 <= index && index < cBattleUIUtility.EnemyMax )
 			{
 				// The null check above tests OrderItem but reads StatusItem here, using the same 4
 				// + 5 layout.
-				return OrderMenu.StatusItem[index + 4];
+				return OrderMenu.StatusItem[index + cBattleUIUtility.SamuraiMax];
 			}
 			else
 			{
@@ -2548,7 +2548,7 @@ namespace Samurai.App.Battle
 				return null;
 			}
 
-			if( 0 <= index && index < 4 )
+			if( 0 <= index && index < cBattleUIUtility.SamuraiMax )
 			{
 				return SamuraiItem[index];
 			}
@@ -2566,7 +2566,7 @@ namespace Samurai.App.Battle
 				return null;
 			}
 
-			if( 0 <= index && index < 4 )
+			if( 0 <= index && index < cBattleUIUtility.SamuraiMax )
 			{
 				return OrderMenu.OrderItem[index];
 			}
@@ -2588,14 +2588,14 @@ namespace Samurai.App.Battle
 			{
 				return null;
 			}
-			else if( index < 4 )
+			else if( index < cBattleUIUtility.PvpSamuraiMax )
 			{
 				// Slots 0..3 are the player team and 4..8 are the rival team.
 				return UIPvp.SamuraiItemPlayer[ index ];
 			}
 			else if( index < 9 )
 			{
-				return UIPvp.SamuraiItemEnemy[ index - 4 ];
+				return UIPvp.SamuraiItemEnemy[ index - cBattleUIUtility.PvpSamuraiMax ];
 			}
 			else
 			{
@@ -2611,7 +2611,7 @@ namespace Samurai.App.Battle
 				return null;
 			}
 
-			if( 0 <= index && index < 4 )
+			if( 0 <= index && index < cBattleUIUtility.SamuraiMax )
 			{
 				return OrderMenu.StatusItem[index];
 			}
@@ -2629,7 +2629,7 @@ namespace Samurai.App.Battle
 				return null;
 			}
 
-			if( 0 <= index && index < 4 )
+			if( 0 <= index && index < cBattleUIUtility.SamuraiMax )
 			{
 				return TeamOrder.GetOrderSimplePosition( index );
 			}
@@ -2665,7 +2665,7 @@ namespace Samurai.App.Battle
 		public void ResetActorOrder()
 		{
 			// Clears all 9 order slots, 4 samurai and 5 enemies, using -1 to mean no order.
-			for( int i = 0; i < 9; i ++ )
+			for( int i = 0; i < cBattleUIUtility.CharaMax; i ++ )
 			{
 				SetActorOrder( i, -1, false );
 			}
@@ -2674,7 +2674,7 @@ namespace Samurai.App.Battle
 		// HP/MPの表示更新
 		public void UpdateMPHP()
 		{
-			for( int i = 0; i < 4; i++ )
+			for( int i = 0; i < cBattleUIUtility.SamuraiMax; i++ )
 			{
 				cPrefabControllerBattleUIOrderItem	item = GetSamuraiTeamOrder( i );
 				if( item != null )
@@ -2692,7 +2692,7 @@ namespace Samurai.App.Battle
 				return null;
 			}
 
-			if( 0 <= index && index < 9 )
+			if( 0 <= index && index < cBattleUIUtility.CharaMax )
 			{
 				return OrderMenu.OrderItem[index];
 			}
@@ -2708,7 +2708,7 @@ namespace Samurai.App.Battle
 		{
 			m_OrderIndex = index;
 
-			for( int i = 0; i < 4; i++ )
+			for( int i = 0; i < cBattleUIUtility.SamuraiMax; i++ )
 			{
 				int	order = SamuraiItem[i].Order;
 				if( order == index && SamuraiItem[i].Dead == false )
@@ -2721,7 +2721,7 @@ namespace Samurai.App.Battle
 			}
 
 			// 先制攻撃情報はそのままにして、暗転だけ取る
-			for( int i = 0; i < 4; i++ )
+			for( int i = 0; i < cBattleUIUtility.SamuraiMax; i++ )
 			{
 				// Slots that have already acted, or every slot after a failed escape, are dimmed.
 				// Dead slots keep their own look.
@@ -2737,7 +2737,7 @@ namespace Samurai.App.Battle
 			// orderMenuは　侍4, 敵5 計9
 			if (OrderMenu != null)
 			{
-				for (int i = 0; i < 9; i++)
+				for (int i = 0; i < cBattleUIUtility.CharaMax; i++)
 				{
 					if (OrderMenu.OrderItem[i].Order < index || escape_failed_flag == true)
                     {
@@ -2758,7 +2758,7 @@ namespace Samurai.App.Battle
 			OrderCursor.SetSafeActive( true );
 
 			// 侍 暗転情報初期化
-			for( int i = 0; i < 4; i++ )
+			for( int i = 0; i < cBattleUIUtility.SamuraiMax; i++ )
 			{
 				if( SamuraiItem[ i ].Dead == false )
 				{
@@ -2768,7 +2768,7 @@ namespace Samurai.App.Battle
 			// OrderMenuは　侍4, 敵5 計9
 			if( OrderMenu!= null )
 			{
-				for (int i = 0; i < 9; i++)
+				for (int i = 0; i < cBattleUIUtility.CharaMax; i++)
                 {
 					if( OrderMenu.OrderItem[i].Dead == false )
 					{
@@ -3286,7 +3286,7 @@ namespace Samurai.App.Battle
 
 			UIPvp.Show( 0f );	// 画面遷移中に表示されてしまう不具合を制御する
 
-			for( int index = 0; index < 8; index++ )
+			for( int index = 0; index < Constants.c_PvpActorMax; index++ )
 			{
 				cPrefabControllerBattleUIOrderItem	orderItem = null;
 
@@ -3367,7 +3367,7 @@ namespace Samurai.App.Battle
 		// 侍/敵 情報更新
 		public void updateOrderItemPvp()
 		{
-			for( int index = 0; index < 8; index++ )
+			for( int index = 0; index < Constants.c_PvpActorMax; index++ )
 			{
 				cPrefabControllerBattleUIOrderItem	orderItem = null;
 
@@ -3406,7 +3406,7 @@ namespace Samurai.App.Battle
 		// 暗転情報をクリア
 		public void ClearShadeOrderItemPvp()
 		{
-			for( int index = 0; index < 8; index++ )
+			for( int index = 0; index < Constants.c_PvpActorMax; index++ )
 			{
 				cPrefabControllerBattleUIOrderItem	orderItem = null;
 
@@ -3502,7 +3502,7 @@ namespace Samurai.App.Battle
 		public System.Collections.IEnumerator loadDeckSamuraiThumbAtlas( Samurai.App.Common.cDeck deck )
 		{
 			System.Collections.ArrayList	corList = new System.Collections.ArrayList();
-			for( int i = 0; i < 7; i++ )
+			for( int i = 0; i < cDeck.SamuraiMax; i++ )
 			{
 				cSamurai	samurai = deck.getSamurai( i );
 
@@ -3570,7 +3570,7 @@ namespace Samurai.App.Battle
 		public System.Collections.IEnumerator loadRivalDeckSamuraiThumbAtlas( cPvpDeck deck )
 		{
 			System.Collections.ArrayList	corList = new System.Collections.ArrayList();
-			for( int i = 0; i < 4; i ++ )
+			for( int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i ++ )
 			{
 				cSamurai	samurai = deck.getSamurai( i );
 

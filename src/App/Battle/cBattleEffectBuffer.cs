@@ -480,7 +480,7 @@ namespace Samurai.App.Battle
                         samurai_id = m_IndexCutInSamuraiSimple;
                         // Simple mode rotates through five anchor slots, 0 to 4, regardless of
                         // which samurai is shown.
-                        m_IndexCutInSamuraiSimple = (m_IndexCutInSamuraiSimple + 1) % 5;
+                        m_IndexCutInSamuraiSimple = (m_IndexCutInSamuraiSimple + 1) % cBattleUIUtility.SkillCutInSamuraiSimpleMax;
                         Transform anchorTransform = m_UIMain.GetSamuraiAnchorSimple(samurai_id).transform;
                         parentTransform = anchorTransform; ;
                     }
@@ -551,12 +551,12 @@ namespace Samurai.App.Battle
                             samurai_id = m_IndexCutInEnemy;
                             // Simple mode gives enemy and player sides separate rotating slot
                             // counters, each cycling 0 to 4.
-                            m_IndexCutInEnemy = (m_IndexCutInEnemy + 1) % 5;
+                            m_IndexCutInEnemy = (m_IndexCutInEnemy + 1) % cBattleUIUtility.SkillCutInEnemyMax;
                         }
                         else
                         {
                             samurai_id = m_IndexCutInSamuraiSimple;
-                            m_IndexCutInSamuraiSimple = (m_IndexCutInSamuraiSimple + 1) % 5;
+                            m_IndexCutInSamuraiSimple = (m_IndexCutInSamuraiSimple + 1) % cBattleUIUtility.SkillCutInSamuraiSimpleMax;
                         }
                         isSimple = true;
                     }
@@ -595,7 +595,7 @@ namespace Samurai.App.Battle
             // Enemy cut-ins only start playback and do not wait for it. The slot advances
             // cyclically through 0 to 4.
             m_UIMain.playSkillCutInEnemy(m_IndexCutInEnemy,cutin.m_Skill,cutin.m_Enemy);
-            m_IndexCutInEnemy = (m_IndexCutInEnemy + 1) % 5;
+            m_IndexCutInEnemy = (m_IndexCutInEnemy + 1) % cBattleUIUtility.SkillCutInEnemyMax;
             
 			yield return null;
         }
@@ -1030,7 +1030,7 @@ namespace Samurai.App.Battle
         {
             // Only the four deck slots 0 to 3 are checked. Returns -1 when the samurai is not in
             // the player's deck.
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < Constants.DECK_MAX_MAIN; i++)
             {
                 if (samurai == cGameManager.GetInstance().ParamManager.Player.Deck.getSamurai(i))
                 {
@@ -1050,7 +1050,7 @@ namespace Samurai.App.Battle
                 return -1;
             }
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++)
             {
                 if (samurai == controller.PvpMain.PlayerDeck.getSamurai(i))
                 {
@@ -1069,7 +1069,7 @@ namespace Samurai.App.Battle
                 return -1;
             }
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++)
             {
                 if (samurai == controller.PvpMain.RivalDeck.getSamurai(i))
                 {

@@ -20,8 +20,8 @@ namespace Samurai.App.Battle
 
         private cPrefabControllerBattleUIPvpMain m_UIPvp;
         private cMbUIControlButton m_TouchObject;
-        private cPrefabControllerBattleUIOrderItem[]	m_SamuraiItemPlayer = new cPrefabControllerBattleUIOrderItem[4];
-        private cPrefabControllerBattleUIOrderItem[]	m_SamuraiItemEnemy	= new cPrefabControllerBattleUIOrderItem[4];
+        private cPrefabControllerBattleUIOrderItem[]	m_SamuraiItemPlayer = new cPrefabControllerBattleUIOrderItem[cBattleUIUtility.PvpSamuraiMax];
+        private cPrefabControllerBattleUIOrderItem[]	m_SamuraiItemEnemy	= new cPrefabControllerBattleUIOrderItem[cBattleUIUtility.PvpSamuraiMax];
         #endregion
 
         #region Property
@@ -110,12 +110,12 @@ namespace Samurai.App.Battle
         {
             m_UISkillIconBaseObject = UISkillIconBaseObject;
 
-            SkillCutInPlayer = new cPrefabControllerBattleUIPvPBattleSkillCutIn[4];
-            SkillCutInEnemy = new cPrefabControllerBattleUIPvPBattleSkillCutIn[4];
+            SkillCutInPlayer = new cPrefabControllerBattleUIPvPBattleSkillCutIn[cBattleUIUtility.PvpSamuraiMax];
+            SkillCutInEnemy = new cPrefabControllerBattleUIPvPBattleSkillCutIn[cBattleUIUtility.PvpSamuraiMax];
             // The simple skill cut-ins have one extra slot over the four regular ones; the loops
             // in createPrefab fill every slot.
-            SkillCutInPlayerSimple = new cPrefabControllerBattleUIPvPBattleSkillCutIn[4 + 1];
-            SkillCutInEnemySimple = new cPrefabControllerBattleUIPvPBattleSkillCutIn[4 + 1];
+            SkillCutInPlayerSimple = new cPrefabControllerBattleUIPvPBattleSkillCutIn[cBattleUIUtility.PvpSamuraiMax + 1];
+            SkillCutInEnemySimple = new cPrefabControllerBattleUIPvPBattleSkillCutIn[cBattleUIUtility.PvpSamuraiMax + 1];
         }
 
         /// <summary>
@@ -152,14 +152,14 @@ namespace Samurai.App.Battle
             // Every player cut-in is a copy of one template; the enemy cut-ins reuse the variable
             // with their own template.
             GameObject baseSkill = getGameObject("UIPvPBattleSkillCutInPlayer");
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < cBattleUIUtility.PvpSamuraiMax; i++)
             {
                 SkillCutInPlayer[i] = new cPrefabControllerBattleUIPvPBattleSkillCutIn(ParentScene);
                 RM.AttachPrefabUI(getCopyObject(baseSkill), SkillCutInPlayer[i], eLayer.UI);
                 SkillCutInPlayer[i].Create(false, m_UISkillIconBaseObject);
             }
 
-            for (int i = 0; i < 4 + 1; i++)
+            for (int i = 0; i < cBattleUIUtility.PvpSamuraiMax + 1; i++)
             {
                 SkillCutInPlayerSimple[i] = new cPrefabControllerBattleUIPvPBattleSkillCutIn(ParentScene);
                 RM.AttachPrefabUI(getCopyObject(baseSkill), SkillCutInPlayerSimple[i], eLayer.UI);
@@ -169,14 +169,14 @@ namespace Samurai.App.Battle
 
 
             baseSkill = getGameObject("UIPvPBattleSkillCutInEnemy");
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < cBattleUIUtility.PvpSamuraiMax; i++)
             {
                 SkillCutInEnemy[i] = new cPrefabControllerBattleUIPvPBattleSkillCutIn(ParentScene);
                 RM.AttachPrefabUI(getCopyObject(baseSkill), SkillCutInEnemy[i], eLayer.UI);
                 SkillCutInEnemy[i].Create(true, m_UISkillIconBaseObject);
             }
 
-            for (int i = 0; i < 4 + 1; i++)
+            for (int i = 0; i < cBattleUIUtility.PvpSamuraiMax + 1; i++)
             {
                 SkillCutInEnemySimple[i] = new cPrefabControllerBattleUIPvPBattleSkillCutIn(ParentScene);
                 RM.AttachPrefabUI(getCopyObject(baseSkill), SkillCutInEnemySimple[i], eLayer.UI);
@@ -184,7 +184,7 @@ namespace Samurai.App.Battle
             }
 
             
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < cBattleUIUtility.PvpSamuraiMax; i++)
             {
                 // Each order item gets its own copy of the status icon, so four player and four
                 // enemy slots need eight copies.
@@ -192,7 +192,7 @@ namespace Samurai.App.Battle
                 RM.AttachPrefabUI(getCopyObject(m_ObjOrderItem), m_SamuraiItemPlayer[i], eLayer.UI);
                 m_SamuraiItemPlayer[i].attachBattleStatusIcon(getCopyObject("SamuraiStatus"));
             }
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < cBattleUIUtility.PvpSamuraiMax; i++)
             {
                 m_SamuraiItemEnemy[i] = new cPrefabControllerBattleUIOrderItem(m_ParentScene, false, false);
 				RM.AttachPrefabUI(getCopyObject(m_ObjOrderItem), m_SamuraiItemEnemy[i], eLayer.UI);

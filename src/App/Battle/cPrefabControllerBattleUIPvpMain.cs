@@ -56,7 +56,7 @@ namespace Samurai.App.Battle
 			cPrefabControllerBattleUIOrderItem.CreateGaugeBlinkTween( this.MbUIMain.gameObject, out m_HPGaugeBlinkTween_Fast, out m_HPGaugeBlinkTween_Slow );
 
 			// プレイヤーサイドのオブジェクトを配置
-			for ( int i = 0 ; i < 4 ; i++ )
+			for ( int i = 0 ; i < cBattleUIUtility.PvpSamuraiMax ; i++ )
 			{
 				CSTransform.SetParentAndResetTransform( this.SamuraiItemPlayer[i].Object, this.MbUIMain.PlayerObj[i], true );
 				this.SamuraiItemPlayer[i].SetHPBlinkTween( m_HPGaugeBlinkTween_Fast, m_HPGaugeBlinkTween_Slow );
@@ -67,7 +67,7 @@ namespace Samurai.App.Battle
 				CSTransform.SetParent( this.SkillCutInPlayerSimple[i].Object, cUtility.GetRoot( eLayer.UI ), true );
 			}
 			// エネミーサイドのオブジェクトを配置
-			for ( int i = 0 ; i < 4 ; i++ )
+			for ( int i = 0 ; i < cBattleUIUtility.PvpSamuraiMax ; i++ )
 			{
 				CSTransform.SetParentAndResetTransform( this.SamuraiItemEnemy[i].Object, this.MbUIMain.EnemyObj[i], true );
 				this.SamuraiItemEnemy[i].SetHPBlinkTween( m_HPGaugeBlinkTween_Fast, m_HPGaugeBlinkTween_Slow );
@@ -87,7 +87,7 @@ namespace Samurai.App.Battle
 			this.CommandCutInPlayer.Object.transform.localPosition = new UnityEngine.Vector3(0f,COMMAND_CUTIN_PLAYER_OFFSET);
 			this.CommandCutInEnemy.Object.transform.localPosition = new UnityEngine.Vector3(0f,COMMAND_CUTIN_ENEMY_OFFSET);
 
-			for ( int i = 0 ; i < 4 ; i++ )
+			for ( int i = 0 ; i < cBattleUIUtility.PvpSamuraiMax ; i++ )
 			{
 				// Unit rows here only display state; taps are handled by the status popup through
 				// their Press and Drag flags.
@@ -171,7 +171,7 @@ namespace Samurai.App.Battle
 		public System.Collections.IEnumerator SamuraiSkillCutIn( int index, cSamuraiSkillData data, bool is_enemy, eElement element, bool isSimple )
 		{
 			// 範囲外のインデックスは演出一切なしでスルー
-			if ( index < 0 || 4 <= index ) yield break;
+			if ( index < 0 || cBattleUIUtility.PvpSamuraiMax <= index ) yield break;
 
 			// SkillData
 			cPrefabControllerBattleUIPvPBattleSkillCutIn skill_cutin;

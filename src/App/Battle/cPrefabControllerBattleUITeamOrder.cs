@@ -8,8 +8,8 @@ namespace Samurai.App.Battle
 	/// </summary>
 	public class cPrefabControllerBattleUITeamOrder : aPrefabController
 	{
-		private GameObject[]		m_OrderPosition = new GameObject[4];
-		private GameObject[]		m_OrderSimplePosition = new GameObject[4];
+		private GameObject[]		m_OrderPosition = new GameObject[cBattleUIUtility.SamuraiMax];
+		private GameObject[]		m_OrderSimplePosition = new GameObject[cBattleUIUtility.SamuraiMax];
 		private GameObject			m_TargetAll;
 		private cMbUIControlButton	m_TargetAllButton;
 		private TweenAlpha			m_HPGaugeBlinkTween_Fast;
@@ -23,7 +23,7 @@ namespace Samurai.App.Battle
 		{
 			cMbUIControlIndexer indexer = Object.GetComponent<cMbUIControlIndexer>();
 
-			for( int i = 0; i < 4; i++ )
+			for( int i = 0; i < cBattleUIUtility.SamuraiMax; i++ )
 			{
 				m_OrderPosition[i]			= indexer.getGameObject( "Order0" + ( i + 1 ) );
 				m_OrderSimplePosition[i]	= indexer.getGameObject( "OrderSimple0" + ( i + 1 ) );

@@ -54,7 +54,7 @@ namespace Samurai.App.Battle
 			/// One slot per possible target index; five covers up to five enemies and up to four
 			/// party members.
 			/// </summary>
-			public bool[] Hit = new bool[5];
+			public bool[] Hit = new bool[Constants.ENEMY_MAX];
 
 			public cSupportHit()
 			{
@@ -247,7 +247,7 @@ namespace Samurai.App.Battle
 		private void calcActionSamuraiEnemyAll()
 		{
 			// Loops over all five enemy slots, skipping empty and dead ones.
-			for( int ei=0; ei<5; ++ei )
+			for( int ei=0; ei<Constants.ENEMY_MAX; ++ei )
 			{
 				cEnemy enemy = m_Enemy[ei];
 
@@ -309,7 +309,7 @@ namespace Samurai.App.Battle
 		private void calcActionSamuraiPartyAll()
 		{
 			// The party has four slots; empty or dead members are not processed.
-			for( int pi=0; pi<4; ++pi )
+			for( int pi=0; pi<Constants.DECK_MAX_MAIN; ++pi )
 			{
 				cSamurai player = m_Player.Deck.getSamurai( pi );
 
@@ -366,7 +366,7 @@ namespace Samurai.App.Battle
 		//----------------------------------------------------------------------------------------------------
 		private void calcActionEnemySamuraiAll()
 		{
-			for( int pi=0; pi<4; ++pi )
+			for( int pi=0; pi<Constants.DECK_MAX_MAIN; ++pi )
 			{
 				cSamurai player = m_Player.Deck.getSamurai( pi );
 
@@ -438,7 +438,7 @@ namespace Samurai.App.Battle
 		{
 			// Covers all five enemy slots and passes each living one on, which routes confused
 			// casters into attacks on their own side.
-			for( int pi=0; pi<5; ++pi )
+			for( int pi=0; pi<Constants.ENEMY_MAX; ++pi )
 			{
 				cEnemy enemy = m_Enemy[pi];
 
@@ -514,7 +514,7 @@ namespace Samurai.App.Battle
 		//----------------------------------------------------------------------------------------------------
 		private void calcSupportActionSamuraiEnemyAll()
 		{
-			for( int ei=0; ei<5; ++ei )
+			for( int ei=0; ei<Constants.ENEMY_MAX; ++ei )
 			{
 				cEnemy enemy = m_Enemy[ei];
 
@@ -545,7 +545,7 @@ namespace Samurai.App.Battle
 		//----------------------------------------------------------------------------------------------------
 		private void calcSupportActionSamuraiPartyAll()
 		{
-			for( int pi=0; pi<4; ++pi )
+			for( int pi=0; pi<Constants.DECK_MAX_MAIN; ++pi )
 			{
 				cSamurai player = m_Player.Deck.getSamurai( pi );
 
@@ -616,7 +616,7 @@ namespace Samurai.App.Battle
 		//----------------------------------------------------------------------------------------------------
 		private void calcSupportActionEnemySamuraiAll()
 		{
-			for( int pi=0; pi<4; ++pi )
+			for( int pi=0; pi<Constants.DECK_MAX_MAIN; ++pi )
 			{
 				cSamurai player = m_Player.Deck.getSamurai( pi );
 
@@ -648,7 +648,7 @@ namespace Samurai.App.Battle
 		//----------------------------------------------------------------------------------------------------
 		private void calcSupportActionEnemyPartyAll()
 		{
-			for( int ei=0; ei<5; ++ei )
+			for( int ei=0; ei<Constants.ENEMY_MAX; ++ei )
 			{
 				cEnemy enemy = m_Enemy[ei];
 

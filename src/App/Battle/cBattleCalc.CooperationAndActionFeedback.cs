@@ -143,7 +143,7 @@ namespace Samurai.App.Battle
             this.initCooperationBeforeEnd();
 
             // HP
-            for (int samuraiIndex = 0; samuraiIndex < 4; samuraiIndex++)
+            for (int samuraiIndex = 0; samuraiIndex < Constants.DECK_MAX_MAIN; samuraiIndex++)
             {
                 // 死亡していたら判定しない
                 if (m_SamuraiDead[samuraiIndex])
@@ -176,7 +176,7 @@ namespace Samurai.App.Battle
             result = result || (this.m_CooperationHPResult.Count != 0);
 
             // CP
-            for (int samuraiIndex = 0; samuraiIndex < 4; samuraiIndex++)
+            for (int samuraiIndex = 0; samuraiIndex < Constants.DECK_MAX_MAIN; samuraiIndex++)
             {
                 // 死亡していたら判定しない
                 if (m_SamuraiDead[samuraiIndex])
@@ -377,7 +377,7 @@ namespace Samurai.App.Battle
             }
 
             //サムライ毎にバフ
-            for (int samuraiIndex = 0; samuraiIndex < 4; samuraiIndex++)
+            for (int samuraiIndex = 0; samuraiIndex < Constants.DECK_MAX_MAIN; samuraiIndex++)
             {
                 // 死亡していたら判定しない
                 if (m_SamuraiDead[samuraiIndex])
@@ -699,7 +699,7 @@ namespace Samurai.App.Battle
                                 // Five slots are scanned for damage, one per enemy position; only
                                 // positive totals count, each flagged by whether it hit a
                                 // weakness.
-                                for (int i = 0; i < 5; i++)
+                                for (int i = 0; i < Constants.ENEMY_MAX; i++)
                                 {
                                     if (m_TotalDamage[i] <= 0)
                                     {
@@ -827,7 +827,7 @@ namespace Samurai.App.Battle
                     calcHateControl();
                 }
                 
-                for (int i = 0; i < 5; i++)
+                for (int i = 0; i < Constants.ENEMY_MAX; i++)
                 {
                     // Down flags gather across the actions of a turn; once set in the total they
                     // stay set here.
@@ -899,7 +899,7 @@ namespace Samurai.App.Battle
                             case eAttackRange.EnemyAll:
                                 // Player multi-hit attacks add totals for all five enemy slots;
                                 // enemy attacks use the four samurai slots.
-                                for (int i = 0; i < 5; i++)
+                                for (int i = 0; i < Constants.ENEMY_MAX; i++)
                                 {
                                     this.addDamageEffectForEnemyTotal(i);
                                 }
@@ -912,7 +912,7 @@ namespace Samurai.App.Battle
                         {
                             case eAttackRange.EnemySingle:
                             case eAttackRange.EnemyAll:
-                                for (int i = 0; i < 4; i++)
+                                for (int i = 0; i < Constants.DECK_MAX_MAIN; i++)
                                 {
                                     this.addDamageEffectForSamuraiTotal(i);
                                 }
@@ -966,7 +966,7 @@ namespace Samurai.App.Battle
                         //連撃オーバーキル時のエフェクトを消さない
                         if (this.m_EnemyActionData.AttackSeriesOverKill && this.m_EnemyActionData.AttackSeriesType == eAttackSeriesType.Loose)
                         {
-                            for (int i = 0; i < 4; i++)
+                            for (int i = 0; i < Constants.DECK_MAX_MAIN; i++)
                             {
                                 cSamurai samurai = this.m_Player.Deck.getSamurai(i);
                                 if (samurai == null)
@@ -1003,7 +1003,7 @@ namespace Samurai.App.Battle
                     actionFeedbackDeadEnemy(i);
                 }
             }
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < Constants.DECK_MAX_MAIN; i++)
             {
                 cSamurai samurai = m_Player.Deck.getSamurai(i);
                 if (samurai == null)

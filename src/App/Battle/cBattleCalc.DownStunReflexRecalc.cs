@@ -940,7 +940,7 @@ namespace Samurai.App.Battle
             int current_turn_index_ = m_ActorTurn;
             int actor_target_index_ = -1;
 
-            for (int i = 0; i < 9; i++)
+            for (int i = 0; i < Constants.c_ActorMax; i++)
             {
                 if (index == m_ActorTurnArray[i])
                 {
@@ -1219,7 +1219,7 @@ namespace Samurai.App.Battle
         {
             // Per-target arrays are cleared only for indices 0–4; any other index, including -1
             // from a failed lookup, leaves them untouched.
-            if (index < 0 || index >= 5)
+            if (index < 0 || index >= Constants.ENEMY_MAX)
                 return;
             
             foreach (cSupportHit support_ in m_SupportHitArray)

@@ -462,7 +462,7 @@ namespace Samurai.App.Battle
 					// has HP above 0. Ties keep the lowest index.
 					int targetIndex = 0;
 					int targetHP = 0;
-					for (int index = 0; index < 4; ++index)
+					for (int index = 0; index < Constants.DECK_MAX_MAIN; ++index)
 					{
 						cSamurai samurai = m_Player.Deck.getSamurai(index);
 						if (samurai == null) { continue; }
@@ -484,7 +484,7 @@ namespace Samurai.App.Battle
 					// Starting at 0, a living samurai with hate 0 ties and is collected. Ties are
 					// broken at random.
 					int hateMax = 0;
-					for (int index = 0; index < 4; ++index)
+					for (int index = 0; index < Constants.DECK_MAX_MAIN; ++index)
 					{
 						cSamurai samurai = m_Player.Deck.getSamurai(index);
 						if (samurai == null) { continue; }
@@ -530,7 +530,7 @@ namespace Samurai.App.Battle
 					int hpMin = -1;
 					int minIndex = -1;
 
-					for (int index = 0; index < 4; ++index)
+					for (int index = 0; index < Constants.DECK_MAX_MAIN; ++index)
 					{
 						cSamurai samurai = m_Player.Deck.getSamurai(index);
 						if (samurai == null) { continue; }
@@ -604,7 +604,7 @@ namespace Samurai.App.Battle
 					eElement element = actionData.Element;
 					var targetList = m_enemyCommandSelectDict.ClearAndGet("targetList");
 					var allList = m_enemyCommandSelectDict.ClearAndGet("allList");
-					for (int index = 0; index < 4; ++index)
+					for (int index = 0; index < Constants.DECK_MAX_MAIN; ++index)
 					{
 						cSamurai samurai = m_Player.Deck.getSamurai(index);
 						if (samurai == null) { continue; }
@@ -649,7 +649,7 @@ namespace Samurai.App.Battle
 					eDispSamuraiType type = actionData.TargetSamuraiType;
 					var targetList = m_enemyCommandSelectDict.ClearAndGet("targetList");
 					var allList = m_enemyCommandSelectDict.ClearAndGet("allList");
-					for (int index = 0; index < 4; ++index)
+					for (int index = 0; index < Constants.DECK_MAX_MAIN; ++index)
 					{
 						cSamurai samurai = m_Player.Deck.getSamurai(index);
 						if (samurai == null) { continue; }
@@ -693,7 +693,7 @@ namespace Samurai.App.Battle
 					eWeaponType type = actionData.TargetWeaponType;
 					var targetList = m_enemyCommandSelectDict.ClearAndGet("targetList");
 					var allList = m_enemyCommandSelectDict.ClearAndGet("allList");
-					for (int index = 0; index < 4; ++index)
+					for (int index = 0; index < Constants.DECK_MAX_MAIN; ++index)
 					{
 						cSamurai samurai = m_Player.Deck.getSamurai(index);
 						if (samurai == null) { continue; }
@@ -740,7 +740,7 @@ namespace Samurai.App.Battle
 					// -1 marks "nothing seen yet". Equal values are collected and one of them is
 					// picked at random.
 					int hightParameter = -1;
-					for (int index = 0; index < 4; ++index)
+					for (int index = 0; index < Constants.DECK_MAX_MAIN; ++index)
 					{
 						cSamurai samurai = m_Player.Deck.getSamurai(index);
 						if (samurai == null) { continue; }
@@ -780,7 +780,7 @@ namespace Samurai.App.Battle
 					// -1 marks "nothing seen yet", so even a value of 0 becomes the first minimum.
 					// Ties are collected and picked at random.
 					int lowParameter = -1;
-					for (int index = 0; index < 4; ++index)
+					for (int index = 0; index < Constants.DECK_MAX_MAIN; ++index)
 					{
 						cSamurai samurai = m_Player.Deck.getSamurai(index);
 						if (samurai == null) { continue; }
@@ -1307,7 +1307,7 @@ namespace Samurai.App.Battle
 			if (ActorSide == eActorSide.Enemy)
 			{// 敵行動中は共闘：A or Cチェック
 				// 共闘A
-				for (int index = 0; index < 4; ++index)
+				for (int index = 0; index < Constants.DECK_MAX_MAIN; ++index)
 				{
 					// A is only rolled for living samurai that are down in this action.
 					if (m_SamuraiDead[index]) { continue; }
@@ -1332,8 +1332,8 @@ namespace Samurai.App.Battle
 						// This merges, per samurai, whether a Confuse, Fear or Angry status from
 						// this action hit them. m_BattleStatus and m_SupportHitArray are read with
 						// the same index, so they must stay parallel and equal in length.
-						bool[] supportHit = new bool[4];
-						for (int index = 0; index < 4; ++index)
+						bool[] supportHit = new bool[Constants.DECK_MAX_MAIN];
+						for (int index = 0; index < Constants.DECK_MAX_MAIN; ++index)
 						{
 							supportHit[index] = false;
 						}
@@ -1346,13 +1346,13 @@ namespace Samurai.App.Battle
 								battleStatus.ID != eBattleStatus.Angry) { continue; }
 
 							cSupportHit supportHitItem = (cSupportHit)m_SupportHitArray[index];
-							for (int samuraiIndex = 0; samuraiIndex < 4; ++samuraiIndex)
+							for (int samuraiIndex = 0; samuraiIndex < Constants.DECK_MAX_MAIN; ++samuraiIndex)
 							{
 								supportHit[samuraiIndex] |= supportHitItem.Hit[samuraiIndex];
 							}
 						}
 
-						for (int index = 0; index < 4; ++index)
+						for (int index = 0; index < Constants.DECK_MAX_MAIN; ++index)
 						{
 							// C needs the samurai to be alive and either stunned or hit by one of
 							// those statuses.

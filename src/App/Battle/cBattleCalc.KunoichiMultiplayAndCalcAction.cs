@@ -223,7 +223,7 @@ namespace Samurai.App.Battle
         {
             if (m_MPGain == 0 || m_MPElement == Samurai.App.Common.eElement.None) return;
 
-            for (int i = 0; i < 4; ++i)
+            for (int i = 0; i < Constants.DECK_MAX_MAIN; ++i)
             {
                 var samurai = m_Player.Deck.getSamurai(i);
                 if (samurai == null) continue;
@@ -263,7 +263,7 @@ namespace Samurai.App.Battle
         // ヒーリング
         private void feedbackKunoichiCommandRegenerate()
         {
-            for (int i = 0; i < 4; ++i)
+            for (int i = 0; i < Constants.DECK_MAX_MAIN; ++i)
             {
                 regenerateEffect(i);
             }
@@ -280,7 +280,7 @@ namespace Samurai.App.Battle
                     break;
 
                 case Samurai.App.Common.eAttackRange.PartyAll:
-                    for (int i = 0; i < 4; ++i)
+                    for (int i = 0; i < Constants.DECK_MAX_MAIN; ++i)
                         cureAllNegativeStatus(i);
                     break;
             }
@@ -320,7 +320,7 @@ namespace Samurai.App.Battle
         }
         private void feedbackKunoichiCommandStatusBuffPartyAll(Samurai.App.Common.cBattleStatus status)
         {
-            for (int i = 0; i < 4; ++i)
+            for (int i = 0; i < Constants.DECK_MAX_MAIN; ++i)
             {
                 feedbackKunoichiCommandStatusBuffParty(i, status);
             }
@@ -348,7 +348,7 @@ namespace Samurai.App.Battle
 
         private bool actionFeedbackSamuraiHealAllMulti()
         {
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < Constants.DECK_MAX_MAIN; i++)
             {
                 actionFeedbackSamuraiHealMulti(i);
             }
@@ -410,7 +410,7 @@ namespace Samurai.App.Battle
 
         private bool actionFeedbackEnemySamuraiAllMulti()
         {
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < Constants.DECK_MAX_MAIN; i++)
             {
                 actionFeedbackEnemySamuraiSingleMulti(i);
             }
@@ -592,7 +592,7 @@ namespace Samurai.App.Battle
         private bool supportActionFeedbackSamuraiPartyAllMulti()
         {
             bool down = false;
-            for (int i = 0; i < 4; ++i)
+            for (int i = 0; i < Constants.DECK_MAX_MAIN; ++i)
             {
                 bool singleDown = supportActionFeedbackSamuraiPartySingleMulti(i);
                 if (singleDown)
@@ -695,8 +695,8 @@ namespace Samurai.App.Battle
                     m_SpecialAction.isPvp = false;
                     m_SpecialAction.SamuraiDeck = m_Player.Deck;
                     m_SpecialAction.Enemy = Enemy;
-                    m_SpecialAction.SamuraiMax = 4;
-                    m_SpecialAction.EnemyMax = 5;
+                    m_SpecialAction.SamuraiMax = Constants.DECK_MAX_MAIN;
+                    m_SpecialAction.EnemyMax = Constants.ENEMY_MAX;
                     m_SpecialAction.calcAction(CommandActionData.SpecialData, CommandActionData.Range,
                         CommandActionData.Name, ActorIndex, TargetIndex, getCommandLevel(), this );
                 }

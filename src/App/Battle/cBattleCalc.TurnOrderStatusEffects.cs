@@ -19,7 +19,7 @@ namespace Samurai.App.Battle
 		private const int AllAttackCountMax = 7;
 
 		int					m_AllAttackCount;		// 全体攻撃の本数
-		bool[]				m_BurstReserve = new bool[4];	// 次の行動判定で必殺（おかわり）にする侍
+		bool[]				m_BurstReserve = new bool[Constants.DECK_MAX_MAIN];	// 次の行動判定で必殺（おかわり）にする侍
 		cBattleCalcSamuraiAutoCommand	m_AutoCommand;	// 自動コマンド選択
 
 		#region 攻撃結果の参照（デモ側から呼ばれる）

@@ -195,35 +195,35 @@ namespace Samurai.App.Battle
 			// 速攻対象を初期化
 			m_QuickActorIndex	 = -1;				// 未発動状態にしておく
 			// 行動済みフラグ初期化
-			m_Performed			 = new bool[9];		// 最大9人分
+			m_Performed			 = new bool[Constants.c_ActorMax];		// 最大9人分
 			// 行動者行動順配列初期化
-			m_ActorTurnArray	 = new int[9];
+			m_ActorTurnArray	 = new int[Constants.c_ActorMax];
 
 			m_FirstAction		 = true;
-			m_Enemy				 = new cEnemy[5];
-			m_EnemyResult		 = new uint[5];		// 敵の演出結果
+			m_Enemy				 = new cEnemy[Constants.ENEMY_MAX];
+			m_EnemyResult		 = new uint[Constants.ENEMY_MAX];		// 敵の演出結果
 
-			m_Hit				 = new bool[5];
-			m_DamageType		 = new eDamageType[5];
+			m_Hit				 = new bool[Constants.ENEMY_MAX];
+			m_DamageType		 = new eDamageType[Constants.ENEMY_MAX];
 			m_SupportHitArray	 = new ArrayList();
-			m_Damage			 = new int[5];
-			m_DamageAbsorption	 = new int[5];
-			m_DamageReflex		 = new int[5];
-			m_DamageReflexAbs	 = new int[5];
-			m_DamageReflexRef	 = new int[5];
-			m_TotalDamage		 = new int[5];
-			m_Critical			 = new bool[5];
-			m_ElementCritical	 = new bool[5];
-			m_ResistElementRate	 = new float[5];
-			m_AbsorptionRate	 = new float[5];
-			m_Absorption		 = new int[5];
-			m_ReflexRate		 = new float[5];
+			m_Damage			 = new int[Constants.ENEMY_MAX];
+			m_DamageAbsorption	 = new int[Constants.ENEMY_MAX];
+			m_DamageReflex		 = new int[Constants.ENEMY_MAX];
+			m_DamageReflexAbs	 = new int[Constants.ENEMY_MAX];
+			m_DamageReflexRef	 = new int[Constants.ENEMY_MAX];
+			m_TotalDamage		 = new int[Constants.ENEMY_MAX];
+			m_Critical			 = new bool[Constants.ENEMY_MAX];
+			m_ElementCritical	 = new bool[Constants.ENEMY_MAX];
+			m_ResistElementRate	 = new float[Constants.ENEMY_MAX];
+			m_AbsorptionRate	 = new float[Constants.ENEMY_MAX];
+			m_Absorption		 = new int[Constants.ENEMY_MAX];
+			m_ReflexRate		 = new float[Constants.ENEMY_MAX];
 
-			m_WallRate			 = new float[5];
+			m_WallRate			 = new float[Constants.ENEMY_MAX];
 
-			m_Down				 = new bool[5];
-			m_DownTotal			 = new bool[5];
-			m_Stun				 = new bool[5];
+			m_Down				 = new bool[Constants.ENEMY_MAX];
+			m_DownTotal			 = new bool[Constants.ENEMY_MAX];
+			m_Stun				 = new bool[Constants.ENEMY_MAX];
 
 			// A rate of 1.0 leaves interrupt damage unscaled until an element resistance is
 			// applied.
@@ -231,13 +231,13 @@ namespace Samurai.App.Battle
 
 			m_BattleStatus		 = new ArrayList();
 			m_ActCycle			 = 1;
-			m_AllAttackDamage	 = new int[5];
-			m_AllAttackDamageType= new eDamageType[5];
+			m_AllAttackDamage	 = new int[Constants.ENEMY_MAX];
+			m_AllAttackDamageType= new eDamageType[Constants.ENEMY_MAX];
 			m_KunoichiCommandArray	= new ArrayList();
-			m_SamuraiDead		 = new bool[4];
-			m_SamuraiHate		 = new int[4];
+			m_SamuraiDead		 = new bool[Constants.DECK_MAX_MAIN];
+			m_SamuraiHate		 = new int[Constants.DECK_MAX_MAIN];
 
-			m_isEnemyDeadOnStart = new bool[5];
+			m_isEnemyDeadOnStart = new bool[Constants.ENEMY_MAX];
 
 			// Starts at -1 so that no actor is marked for skipping until one is set.
 			m_actorSkipIndex	 = -1;
@@ -263,7 +263,7 @@ namespace Samurai.App.Battle
 
 			// Four samurai slots are checked, matching the size of m_SamuraiDead and
 			// m_SamuraiHate.
-			for( int i = 0; i < 4; i++ )
+			for( int i = 0; i < Constants.DECK_MAX_MAIN; i++ )
 			{
 				cSamurai samurai = m_Player.Deck.getSamurai( i );
 
@@ -325,47 +325,47 @@ namespace Samurai.App.Battle
 			// 速攻対象を初期化
 			m_QuickActorIndex	 = -1;				// 未発動状態にしておく
 			// 行動済みフラグ初期化
-			m_Performed			 = new bool[9];		// 最大9人分
+			m_Performed			 = new bool[Constants.c_ActorMax];		// 最大9人分
 			// 行動者行動順配列初期化
-			m_ActorTurnArray	 = new int[9];
+			m_ActorTurnArray	 = new int[Constants.c_ActorMax];
 
 			m_FirstAction		 = true;
-			m_Enemy				 = new cEnemy[5];
-			m_EnemyResult		 = new uint[5];		// 敵の演出結果
+			m_Enemy				 = new cEnemy[Constants.ENEMY_MAX];
+			m_EnemyResult		 = new uint[Constants.ENEMY_MAX];		// 敵の演出結果
 
-			m_Hit				 = new bool[5];
-			m_DamageType		 = new eDamageType[5];
+			m_Hit				 = new bool[Constants.ENEMY_MAX];
+			m_DamageType		 = new eDamageType[Constants.ENEMY_MAX];
 			m_SupportHitArray	 = new ArrayList();
-			m_Damage			 = new int[5];
-			m_DamageAbsorption	 = new int[5];
-			m_DamageReflex		 = new int[5];
-			m_DamageReflexAbs	 = new int[5];
-			m_DamageReflexRef	 = new int[5];
-			m_TotalDamage		 = new int[5];
-			m_Critical			 = new bool[5];
-			m_ElementCritical	 = new bool[5];
-			m_ResistElementRate	 = new float[5];
-			m_AbsorptionRate	 = new float[5];
-			m_Absorption		 = new int[5];
-			m_ReflexRate		 = new float[5];
+			m_Damage			 = new int[Constants.ENEMY_MAX];
+			m_DamageAbsorption	 = new int[Constants.ENEMY_MAX];
+			m_DamageReflex		 = new int[Constants.ENEMY_MAX];
+			m_DamageReflexAbs	 = new int[Constants.ENEMY_MAX];
+			m_DamageReflexRef	 = new int[Constants.ENEMY_MAX];
+			m_TotalDamage		 = new int[Constants.ENEMY_MAX];
+			m_Critical			 = new bool[Constants.ENEMY_MAX];
+			m_ElementCritical	 = new bool[Constants.ENEMY_MAX];
+			m_ResistElementRate	 = new float[Constants.ENEMY_MAX];
+			m_AbsorptionRate	 = new float[Constants.ENEMY_MAX];
+			m_Absorption		 = new int[Constants.ENEMY_MAX];
+			m_ReflexRate		 = new float[Constants.ENEMY_MAX];
 
-			m_WallRate			 = new float[5];
+			m_WallRate			 = new float[Constants.ENEMY_MAX];
 
-			m_Down				 = new bool[5];
-			m_DownTotal			 = new bool[5];
-			m_Stun				 = new bool[5];
+			m_Down				 = new bool[Constants.ENEMY_MAX];
+			m_DownTotal			 = new bool[Constants.ENEMY_MAX];
+			m_Stun				 = new bool[Constants.ENEMY_MAX];
 
 			m_ResistInterruptElementRate	= 1.0f;
 
 			m_BattleStatus		 = new ArrayList();
 			m_ActCycle			 = 1;
-			m_AllAttackDamage	 = new int[5];
-			m_AllAttackDamageType= new eDamageType[5];
+			m_AllAttackDamage	 = new int[Constants.ENEMY_MAX];
+			m_AllAttackDamageType= new eDamageType[Constants.ENEMY_MAX];
 			m_KunoichiCommandArray	= new ArrayList();
-			m_SamuraiDead		 = new bool[4];
-			m_SamuraiHate		 = new int[4];
+			m_SamuraiDead		 = new bool[Constants.DECK_MAX_MAIN];
+			m_SamuraiHate		 = new int[Constants.DECK_MAX_MAIN];
 
-			m_isEnemyDeadOnStart  = new bool[5];
+			m_isEnemyDeadOnStart  = new bool[Constants.ENEMY_MAX];
 
 			m_actorSkipIndex	 = -1;
 
@@ -416,7 +416,7 @@ namespace Samurai.App.Battle
 
 			// Five enemy slots are copied. The copy refers to the same enemy objects as the
 			// source.
-			for( int i = 0; i < 5; i++ )
+			for( int i = 0; i < Constants.ENEMY_MAX; i++ )
 			{
 				m_Enemy[i]			= src.m_Enemy[i];
 				m_EnemyResult[i]	= src.m_EnemyResult[i];
@@ -428,7 +428,7 @@ namespace Samurai.App.Battle
 
 			// Enemy-side arrays have five slots but the samurai arrays have only four, so the
 			// samurai copy is guarded inside the same loop.
-			for( int i = 0; i < 5; i++ )
+			for( int i = 0; i < Constants.ENEMY_MAX; i++ )
 				{
 				m_Hit[i]				= src.m_Hit[i];
 				m_DamageType[i]			= src.m_DamageType[i];
@@ -1007,7 +1007,7 @@ namespace Samurai.App.Battle
 			m_KunoichiCommandData	= null;
 			m_LastActionHero	= false;
 
-			for( int i = 0; i < 5; i++ )
+			for( int i = 0; i < Constants.ENEMY_MAX; i++ )
 			{
 				m_Hit[i]			=	false;
 				m_DamageType[i]		=	eDamageType.Normal;
@@ -1140,7 +1140,7 @@ namespace Samurai.App.Battle
 				case eAttackSeriesType.Loose:		// ばらけている
 				case eAttackSeriesType.Series:		// ～連突き
 					// Only the four deck slots are checked, matching the deck size used elsewhere.
-					for( int i = 0; i < 4; i++ )
+					for( int i = 0; i < Constants.DECK_MAX_MAIN; i++ )
 					{
 						samurai			= m_Player.Deck.getSamurai( i );
 						if( samurai == null )				continue;

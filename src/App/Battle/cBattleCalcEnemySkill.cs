@@ -415,7 +415,7 @@ namespace Samurai.App.Battle
                 return false;
             }
 
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < Constants.ENEMY_MAX; i++)
             {
                 cEnemy enemy = m_BattleCalc.Enemy[i];
                 if (enemy == null)
@@ -452,7 +452,7 @@ namespace Samurai.App.Battle
                 return false;
             }
 
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < Constants.ENEMY_MAX; i++)
             {
                 cEnemy enemy = m_BattleCalc.Enemy[i];
                 if (enemy == null)
@@ -902,7 +902,7 @@ namespace Samurai.App.Battle
         //敵が攻撃できない状態かどうか
         private bool checkActivateSkillTermConfuseEnemy()
         {
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < Constants.ENEMY_MAX; i++)
             {
                 cEnemy enemy = m_BattleCalc.Enemy[i];
                 if (enemy == null)
@@ -2031,7 +2031,7 @@ namespace Samurai.App.Battle
                 case eAttackRange.PartyAll:     //パーティ全体
                 default:
                 {
-                    for (int i = 0; i < 5; i++)
+                    for (int i = 0; i < Constants.ENEMY_MAX; i++)
                     {
                         cEnemy enemy = m_BattleCalc.Enemy[i];
                         if (enemy == null)
@@ -2057,7 +2057,7 @@ namespace Samurai.App.Battle
                 break;
                 case eAttackRange.PartyWithoutMyself:   //マイセルフ以外全員
                 {
-                    for (int i = 0; i < 5; i++)
+                    for (int i = 0; i < Constants.ENEMY_MAX; i++)
                     {
                         cEnemy enemy = m_BattleCalc.Enemy[i];
                         if (enemy == null)
@@ -2093,7 +2093,7 @@ namespace Samurai.App.Battle
             List<cSamurai> addList = m_SamuraiList;
             m_SamuraiList.Clear();
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < Constants.DECK_MAX_MAIN; i++)
             {
                 cSamurai entry = m_Player.Deck.getSamurai(i);
                 if (entry == null)
@@ -2129,7 +2129,7 @@ namespace Samurai.App.Battle
                 case eAttackRange.PartyAll:     //パーティ全体
                 default:
                 {
-                    for (int i = 0; i < 5; i++)
+                    for (int i = 0; i < Constants.ENEMY_MAX; i++)
                     {
                         cEnemy enemy = m_BattleCalc.Enemy[i];
                         if (enemy == null)
@@ -2153,7 +2153,7 @@ namespace Samurai.App.Battle
                 break;
                 case eAttackRange.PartyWithoutMyself:   //マイセルフ以外全員
                 {
-                    for (int i = 0; i < 5; i++)
+                    for (int i = 0; i < Constants.ENEMY_MAX; i++)
                     {
                         cEnemy enemy = m_BattleCalc.Enemy[i];
                         if (enemy == null)
@@ -2189,7 +2189,7 @@ namespace Samurai.App.Battle
             List<cSamurai> addList = m_SamuraiList;
             m_SamuraiList.Clear();
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < Constants.DECK_MAX_MAIN; i++)
             {
                 cSamurai entry = m_Player.Deck.getSamurai(i);
                 if (entry == null)

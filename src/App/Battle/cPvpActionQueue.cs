@@ -21,8 +21,8 @@ namespace Samurai.App.Battle
 		/// One slot per fighter, four per side, indexed 0 to 3. Empty slots stay null and are
 		/// skipped when printing.
 		/// </summary>
-		private cSamuraiActionCondition[] m_PlayerCondition = new cSamuraiActionCondition[4];
-		private cSamuraiActionCondition[] m_RivalCondition = new cSamuraiActionCondition[4];
+		private cSamuraiActionCondition[] m_PlayerCondition = new cSamuraiActionCondition[Constants.c_PvpSamuraiMax];
+		private cSamuraiActionCondition[] m_RivalCondition = new cSamuraiActionCondition[Constants.c_PvpEnemyMax];
 		
 		private eQueueType m_QueueType;
 		private int m_Num;
@@ -368,7 +368,7 @@ namespace Samurai.App.Battle
 				{
 					if (ForAll)
 					{
-						for (int i = 0; i < 4; i++)
+						for (int i = 0; i < Constants.c_PvpSamuraiMax; i++)
 						{
 							if (m_PlayerCondition[i] == null) continue;
 							str += string.Format("Player{0}:", i) + m_PlayerCondition[i].ToString();
@@ -395,7 +395,7 @@ namespace Samurai.App.Battle
 				{
 					if (ForAll)
 					{
-						for (int i = 0; i < 4; i++)
+						for (int i = 0; i < Constants.c_PvpEnemyMax; i++)
 						{
 							if (m_RivalCondition[i] == null) continue;
 							str += string.Format("Rival{0}:", i) + m_RivalCondition[i].ToString();
@@ -438,15 +438,15 @@ namespace Samurai.App.Battle
 				str += "\n";
 				str += "StartBattleSamuraiSkill\n";
 				// Indexes 0 to 3 map to the player slots and 4 to 7 map to the rival slots 0 to 3.
-				for(int i=0; i<8; ++i)
+				for(int i=0; i<Constants.c_PvpActorMax; ++i)
 				{
 					string    pfix;
 					cSamuraiActionCondition con;
-					if(i<4){
+					if(i<Constants.c_PvpSamuraiMax){
 						con  = PlayerCondition[i];
 						pfix = string.Format("Player{0}:", i);
 					}else{
-						int no = i - 4;
+						int no = i - Constants.c_PvpSamuraiMax;
 						con  = RivalCondition[no];
 						pfix = string.Format("Rival{0}:", no );
 					}
@@ -465,15 +465,15 @@ namespace Samurai.App.Battle
 			else if(m_QueueType == eQueueType.EndTurn){
 				str += "EndTurn\n";
 				// Same 0-7 mapping as the battle-start dump.
-				for(int i=0; i<8; ++i)
+				for(int i=0; i<Constants.c_PvpActorMax; ++i)
 				{
 					string    pfix;
 					cSamuraiActionCondition con;
-					if(i<4){
+					if(i<Constants.c_PvpSamuraiMax){
 						con  = PlayerCondition[i];
 						pfix = string.Format("Player{0}:", i);
 					}else{
-						int no = i - 4;
+						int no = i - Constants.c_PvpSamuraiMax;
 						con  = RivalCondition[no];
 						pfix = string.Format("Rival{0}:", no );
 					}

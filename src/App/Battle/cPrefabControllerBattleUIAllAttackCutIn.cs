@@ -39,21 +39,21 @@ namespace Samurai.App.Battle
 		/// Fixed at five entries; Create indexes by the list count, so a list longer than five
 		/// overflows these arrays.
 		/// </summary>
-		private Samurai.App.Common.cSamurai[]		m_Samurai = new Samurai.App.Common.cSamurai[ 5 ];
+		private Samurai.App.Common.cSamurai[]		m_Samurai = new Samurai.App.Common.cSamurai[ FigureMax ];
 		private cMbUIInOutAnimationTween	m_tween;
-		private System.Collections.ArrayList [] m_Figure = new System.Collections.ArrayList[ 5 ];
-		private System.Collections.ArrayList [] m_White  = new System.Collections.ArrayList[ 5 ];
-		private System.Collections.ArrayList [] m_Add  = new System.Collections.ArrayList[ 5 ];
-		private System.Collections.ArrayList [] m_AddWhite  = new System.Collections.ArrayList[ 5 ];
+		private System.Collections.ArrayList [] m_Figure = new System.Collections.ArrayList[ FigureMax ];
+		private System.Collections.ArrayList [] m_White  = new System.Collections.ArrayList[ FigureMax ];
+		private System.Collections.ArrayList [] m_Add  = new System.Collections.ArrayList[ FigureMax ];
+		private System.Collections.ArrayList [] m_AddWhite  = new System.Collections.ArrayList[ FigureMax ];
 
-		private System.Collections.ArrayList [] m_GElement1  = new System.Collections.ArrayList[ 5 ];
-		private System.Collections.ArrayList [] m_GElement2  = new System.Collections.ArrayList[ 5 ];
-		private System.Collections.ArrayList [] m_GElement3  = new System.Collections.ArrayList[ 5 ];
+		private System.Collections.ArrayList [] m_GElement1  = new System.Collections.ArrayList[ FigureMax ];
+		private System.Collections.ArrayList [] m_GElement2  = new System.Collections.ArrayList[ FigureMax ];
+		private System.Collections.ArrayList [] m_GElement3  = new System.Collections.ArrayList[ FigureMax ];
 
 		private cMbActorControllerCommonSamurai	m_actor;			///< アクター.
-		private GameObject [] m_ObjWhite = new GameObject[ 5 ];
-		private GameObject [] m_ObjAdd = new GameObject[ 5 ];
-		private GameObject [] m_ObjAddWhite = new GameObject[ 5 ];
+		private GameObject [] m_ObjWhite = new GameObject[ FigureMax ];
+		private GameObject [] m_ObjAdd = new GameObject[ FigureMax ];
+		private GameObject [] m_ObjAddWhite = new GameObject[ FigureMax ];
 
 		private cMbBattleElementColor m_ElementColor;
 

@@ -174,7 +174,7 @@ namespace Samurai.App.Battle
         {
             // There are five enemy slots. Slots that have no enemy object still have their status
             // panel hidden, so old panels are not left showing.
-            for (int i = 0; i < 5; ++i)
+            for (int i = 0; i < Constants.ENEMY_MAX; ++i)
             {
                 if (m_BattleDemo.Enemy[i] != null)
                 {
@@ -225,7 +225,7 @@ namespace Samurai.App.Battle
         /// <returns></returns>
         private bool isPlayingGauge()
         {
-            for (int i = 0; i < 5; ++i)
+            for (int i = 0; i < Constants.ENEMY_MAX; ++i)
             {
                 // Slots without an enemy object are skipped, so only panels that belong to a live
                 // object are polled.
@@ -268,7 +268,7 @@ namespace Samurai.App.Battle
         {
             // All seven deck slots are reserved, not only the four on the field. Empty slots and
             // dead members are skipped.
-            for (int i = 0; i < 7; ++i)
+            for (int i = 0; i < Constants.DECK_MAX; ++i)
             {
                 cSamurai samurai = m_Player.Deck.getSamurai(i);
                 if (samurai == null) continue;
@@ -277,7 +277,7 @@ namespace Samurai.App.Battle
                 samurai.reserveUpdateBuffValue();
             }
 
-            for (int i = 0; i < 5; ++i)
+            for (int i = 0; i < Constants.ENEMY_MAX; ++i)
             {
                 cEnemy enemy = m_BattleCalc.Enemy[i];
                 if (enemy == null) continue;
@@ -622,7 +622,7 @@ namespace Samurai.App.Battle
             }
 
             // Only the four front-line party slots can be targeted.
-            for (int i = 0; i < 4; ++i)
+            for (int i = 0; i < Constants.c_SamuraiMax; ++i)
             {
                 if (!m_BattleCalc.checkTargetSamurai(i, false)) continue;
 
@@ -687,7 +687,7 @@ namespace Samurai.App.Battle
             int count = 0;
             if (!enemyFlag)
             {
-                for (int i = 0; i < 4; ++i)
+                for (int i = 0; i < Constants.c_SamuraiMax; ++i)
                 {
                     if (!m_BattleCalc.checkTargetSamurai(i, false)) continue;
                     if (m_BattleDemo.Samurai[i] == null) continue;
@@ -696,7 +696,7 @@ namespace Samurai.App.Battle
             }
             else
             {
-                for (int i = 0; i < 5; ++i)
+                for (int i = 0; i < Constants.ENEMY_MAX; ++i)
                 {
                     if (!m_BattleCalc.checkTargetEnemy(i)) continue;
                     if (m_BattleDemo.Enemy[i] == null) continue;
@@ -751,7 +751,7 @@ namespace Samurai.App.Battle
             }
 
             cSamurai samurai = ParamManager.Player.Deck.getSamurai(m_Mode == eMode.Multi ? m_UIMain.GetSamuraiIndexDirect() : m_BattleCalc.ActorIndex);
-            for (int i = 0; i < 5; ++i)
+            for (int i = 0; i < Constants.ENEMY_MAX; ++i)
             {
                 cEnemy enemy = m_BattleCalc.Enemy[i];
                 if (!m_BattleCalc.checkTargetEnemy(i)) continue;
@@ -1123,7 +1123,7 @@ namespace Samurai.App.Battle
                 return;
             }
 
-            int samurai_max = (m_Mode != eMode.PVPStandard) ? 7 : m_PvpMain.PlayerDeck.SamuraiMax;
+            int samurai_max = (m_Mode != eMode.PVPStandard) ? Constants.DECK_MAX : m_PvpMain.PlayerDeck.SamuraiMax;
             for (int i = 0; i < samurai_max; ++i)
             {
                 cSamurai samurai = (m_Mode != eMode.PVPStandard) ? m_Player.Deck.getSamurai(i) : m_PvpMain.PlayerDeck.getSamurai(i);
@@ -1143,7 +1143,7 @@ namespace Samurai.App.Battle
         {
             // weak_type の値は無視.
             int weak_type;
-            for (int i = 0; i < 5; ++i)
+            for (int i = 0; i < Constants.ENEMY_MAX; ++i)
             {
                 if (m_BattleCalc.Enemy[i] != null)
                 {
@@ -1167,7 +1167,7 @@ namespace Samurai.App.Battle
         /// </summary>
         private void hideEnemyWeak()
         {
-            for (int i = 0; i < 5; ++i)
+            for (int i = 0; i < Constants.ENEMY_MAX; ++i)
             {
                 cPrefabControllerBattleUIEnemyStatus enemyStatus = m_UIMain.GetEnemyStatus(i);
                 if (enemyStatus == null) continue;

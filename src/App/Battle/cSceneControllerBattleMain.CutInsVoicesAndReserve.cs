@@ -28,7 +28,7 @@ namespace Samurai.App.Battle
 			int indexRoot = 0;
 			int indexTip = 0;
 
-			for (int i = 0; i < 5; ++i)
+			for (int i = 0; i < Constants.ENEMY_MAX; ++i)
 			{
 				if (m_BattleDemo.Enemy[i] == null)
 				{
@@ -112,7 +112,7 @@ namespace Samurai.App.Battle
 		public int searchSamuraiTeamOrderNumber(cSamurai samurai)
 		{
 			
-			for(int searchindex = 0; searchindex < 4; searchindex++){
+			for(int searchindex = 0; searchindex < Constants.DECK_MAX_MAIN; searchindex++){
 
 				if(samurai == m_Player.Deck.getSamurai(searchindex))
 				{
@@ -517,7 +517,7 @@ namespace Samurai.App.Battle
 			Samurai.App.Common.cTowerData.cFloor floor = ParamManager.TowerData.getFloorInfo(floorIndex);
 			foreach (Samurai.App.Common.cTowerData.cEnemyParty party in floor.EnemyParty)
 			{
-				for (int i = 0; i < 5; ++i)
+				for (int i = 0; i < cTowerData.ENEMY_MAX; ++i)
 				{
 					eEnemy enemyId = party.Enemy[i];
 					if (enemyId == eEnemy.None)
@@ -631,7 +631,7 @@ namespace Samurai.App.Battle
 			// -1 when there is no reserve or no such slot.
 			if( m_Player.Deck.ExistReserver )
 			{
-				for(int searchindex = 0; searchindex < 4; searchindex++){
+				for(int searchindex = 0; searchindex < Constants.DECK_MAX_MAIN; searchindex++){
 
 					cSamurai samurai = m_Player.Deck.getSamurai(searchindex);
 					if(samurai != null){
@@ -670,7 +670,7 @@ namespace Samurai.App.Battle
 			}
 			
 			//参戦しうる4名以上なら控えから、最大3がバトル配置
-			if( index_join < 4 ){
+			if( index_join < Constants.DECK_MAX_MAIN ){
 				
 				var join  = m_BattleDemo.Samurai[index_join];
 				var deck_join = m_Player.Deck.getSamurai(index_join);
@@ -704,7 +704,7 @@ namespace Samurai.App.Battle
 			{
 				// Converts the deck-wide reserve index into an index of ReserveActorSamurai, e.g.
 				// 5 becomes 1.
-				index_join -= 4;
+				index_join -= Constants.DECK_MAX_MAIN;
 				
 				//入れ替え
 				m_BattleDemo.Samurai[index_away] = m_BattleDemo.ReserveActorSamurai[index_join];
@@ -713,9 +713,9 @@ namespace Samurai.App.Battle
 					
 					CSTransform.ChangeLayerWithChildren( m_BattleDemo.ReserveActorSamurai[index_join].Object, (int)eLayer.Default );
 					
-					// The displaced actor keeps a deck-wide index (reserve slot plus 4), so it
+					// The displaced actor keeps a deck-wide index (reserve slot plus DECK_MAX_MAIN), so it
 					// lines up with getSamurai numbering.
-					m_BattleDemo.ReserveActorSamurai[index_join].IndexBattleMain = index_join+4;
+					m_BattleDemo.ReserveActorSamurai[index_join].IndexBattleMain = index_join+Constants.DECK_MAX_MAIN;
 					// The displaced actor is moved under the non-displayed root, which hides it
 					// without destroying it.
 					CSTransform.SetParent( m_BattleDemo.ReserveActorSamurai[index_join].Object, cUtility.GetRoot(eLayer.NoDisp, true), true );
@@ -788,7 +788,7 @@ namespace Samurai.App.Battle
 
 		private bool isExistExecutableSamurai()
 		{
-			for (int i = 0; i < 4; ++i)
+			for (int i = 0; i < Constants.DECK_MAX_MAIN; ++i)
 			{
 				cSamurai samurai = m_Player.Deck.getSamurai(i);
 				if (samurai == null)
@@ -886,12 +886,12 @@ namespace Samurai.App.Battle
 				case eAttackRange.PartyAll:
 					// Deck indices 0-6 cover the four battle slots and the three reserves, so a
 					// party-wide leader skill reaches everyone.
-					for( i = 0; i < 7; ++i ) 
+					for( i = 0; i < Constants.DECK_MAX; ++i ) 
 						m_BattleCalcSamuraiSkill.calcAddLeaderSkillForSamurai(
 							actSkill.Samurai, skill, m_Player.Deck.getSamurai( i), false);
 					break;
 				case eAttackRange.EnemyAll:
-					for( i = 0; i < 5; ++i ) 
+					for( i = 0; i < Constants.ENEMY_MAX; ++i ) 
 						m_BattleCalcSamuraiSkill.calcAddLeaderSkillForEnemy(
 							actSkill.Samurai, skill, m_BattleCalc.getEnemy( i), false);
 					break;
@@ -1084,7 +1084,7 @@ namespace Samurai.App.Battle
 		{
 			// Deck indices 4-6 are the reserve members. They do not act in battle, so their status
 			// is advanced here at the end of the turn.
-			for( int index = 4; index < 7; index++ ){
+			for( int index = Constants.DECK_MAX_MAIN; index < Constants.DECK_MAX; index++ ){
 				
 				cSamurai samurai = m_Player.Deck.getSamurai(index);
 				if(samurai == null){

@@ -122,7 +122,7 @@ namespace Samurai.App.Battle
             if ( m_Mode == eMode.Standard ){
                 // 侍の情報
                 //   戦闘中は固定なので”最初の一回だけ”設定してよろしい
-                for ( int i = 0; i < 4; i++ ){
+                for ( int i = 0; i < Constants.DECK_MAX_MAIN; i++ ){
                     if ( m_BattleDemo.Samurai[i] != null ) {
                         cSamurai samurai = m_Player.Deck.getSamurai( i );
 
@@ -147,7 +147,7 @@ namespace Samurai.App.Battle
                 // 敵の情報
                 //   戦闘中は変更する可能性があるのでここで設定しない
                 //   下のUIのセットだけしておく
-                for ( int i = 0; i < 5; i++ ){
+                for ( int i = 0; i < Constants.ENEMY_MAX; i++ ){
                     if ( m_BattleDemo.Enemy[i] != null ) {
 					    cPrefabControllerBattleUIEnemyStatus enemyStatus = m_UIMain.GetEnemyStatus( i );
                         enemyStatus.Target = m_BattleDemo.Enemy[i].getCenterNode();
@@ -162,7 +162,7 @@ namespace Samurai.App.Battle
 
                         cPrefabControllerBattleUIOrderItem order = m_UIMain.GetEnemyOrder( i );
 			            order.SetEnemy( enemy, i );
-			            order.Order = i+4;
+			            order.Order = i+Constants.c_SamuraiMax;
                         order.SetElement( enemy.Element );
 
                         // ステータス表示
@@ -406,7 +406,7 @@ namespace Samurai.App.Battle
         private void SaveTowerEnemyDamage ()
         {
             var tower = ParamManager.Tower;
-            for (int i = 0; i < 5; ++i)
+            for (int i = 0; i < Constants.ENEMY_MAX; ++i)
             {
                 var enemy = m_BattleCalc.Enemy[i];
                 // A missing enemy slot is saved as int.MaxValue damage, so it reads as fully
@@ -574,7 +574,7 @@ namespace Samurai.App.Battle
                             }
                             
                             // 待機状態にする 手に持っている武器がなくなる
-                            for(int i = 0; i < 4; i++){
+                            for(int i = 0; i < Constants.c_SamuraiMax; i++){
                                 m_BattleDemo.resetToIdle(i);
                             }
 
@@ -659,7 +659,7 @@ namespace Samurai.App.Battle
                     // ズームのリセット
                     // 逃げる演出再生
 
-                    for(int i = 0; i < 4; i++){
+                    for(int i = 0; i < Constants.c_SamuraiMax; i++){
                         m_BattleDemo.resetToIdle(i);
                         m_BattleDemo.resetStunSamurai(i);
                     }
@@ -844,7 +844,7 @@ namespace Samurai.App.Battle
             target_ab.Unload(false);
 
             // 味方の情報を更新
-            for ( int i = 0; i < 4; i++ )
+            for ( int i = 0; i < Constants.c_SamuraiMax; i++ )
             {
                 var samurai = m_BattleDemo.Samurai[i];
                 if (samurai == null) { continue; }
@@ -857,7 +857,7 @@ namespace Samurai.App.Battle
                 m_BattleDemo.resetToIdle(i);
             }
             // 敵の情報を更新
-            for ( int i = 0; i < 5; i++ ){
+            for ( int i = 0; i < Constants.ENEMY_MAX; i++ ){
 				cMbActorControllerCommonEnemy enemy_actor = m_BattleDemo.Enemy[i];
 				cPrefabControllerBattleUIEnemyStatus enemyStatus = m_UIMain.GetEnemyStatus( i );
 				cPrefabControllerBattleUIOrderItem order = m_UIMain.GetEnemyOrder( i );
@@ -879,7 +879,7 @@ namespace Samurai.App.Battle
 
 			        //状態異常データセット
 			        order.SetEnemy( enemy, i );
-			        order.Order = i+4;
+			        order.Order = i+Constants.c_SamuraiMax;
                     order.SetElement( enemy.Element );
 
                     //3人攻撃に延期になったときHPを残量にする

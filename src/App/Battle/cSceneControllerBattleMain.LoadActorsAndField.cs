@@ -343,11 +343,11 @@ namespace Samurai.App.Battle
 			if(m_Mode == eMode.Solo) 
 			{
 				// ソロの時にサムライの情報と敵の基本情報をUIにセットする
-				for(int i=0; i<9; i++)
+				for(int i=0; i<Constants.c_ActorMax; i++)
 				{
 					cPrefabControllerBattleUIOrderItem OrderItem = null;
 					cPrefabControllerBattleUIOrderItem OrderItem2 = null;
-					if(i < 4)// 味方
+					if(i < Constants.c_SamuraiMax)// 味方
 					{
 						cSamurai Samurai = m_Player.Deck.getSamurai(i);
 						if(Samurai == null)
@@ -362,7 +362,7 @@ namespace Samurai.App.Battle
 					}
 					else// 敵
 					{
-						int index = i - 4;
+						int index = i - Constants.c_SamuraiMax;
 						cEnemy Enemy = m_BattleCalc.Enemy[index];
 						if(Enemy == null)
 							continue;
@@ -555,8 +555,8 @@ namespace Samurai.App.Battle
 			actor.InterceptDemoName = "SamuraiInterceptHit001";
 			actor.createSelectMarkNode();
 			// Deck slots 0 to 3 stand on the battle points; higher slots become reserve actors
-			// kept in ReserveActorSamurai at index indexDemo - 4.
-			if( indexDemo < 4 )	{ //味方											
+			// kept in ReserveActorSamurai at index indexDemo - DECK_MAX_MAIN.
+			if( indexDemo < Constants.DECK_MAX_MAIN )	{ //味方											
 				AttachBattlePointSamuraiActor(actor, Samurai, indexDeck);
 			} else {
 				actor.IndexBattleMain = indexDemo;			//インデックスは7体目
@@ -564,7 +564,7 @@ namespace Samurai.App.Battle
 				// サムライ出現用のモデルは描画レイヤーを変えておく(せめて弓矢の位置が決まるまでは隠しておく)
 				CSTransform.ChangeLayerWithChildren( actor.Object, 0 );
 				
-				m_BattleDemo.ReserveActorSamurai[indexDemo-4] = actor;										//ちょっと強引だけど配列作って保持やｎ
+				m_BattleDemo.ReserveActorSamurai[indexDemo-Constants.DECK_MAX_MAIN] = actor;										//ちょっと強引だけど配列作って保持やｎ
 			}
 			// Battle status is cleared after the actor is built, so a fighter marked dead was
 			// already laid down as a body by AttachBattlePointSamuraiActor.
@@ -582,7 +582,7 @@ namespace Samurai.App.Battle
 			cSamuraiResourceLoader samuraiLoader = new cSamuraiResourceLoader(this, eLayer.Action3D);
 			// Reserve fighters in slots 4 to 6 are loaded only in high-spec mode; otherwise only
 			// the four front slots are loaded.
-			int samurai_max = (!(cGameManager.GetInstance().HighSpecMode)) ? (4) : (7);
+			int samurai_max = (!(cGameManager.GetInstance().HighSpecMode)) ? (Constants.DECK_MAX_MAIN) : (Constants.DECK_MAX);
 			for (int i = 0; i< samurai_max ; i++)
 			{
 				// Units load one after another because they share one loader, and
@@ -838,7 +838,7 @@ namespace Samurai.App.Battle
 		/// <returns>The enemy actor solo.</returns>
 		private IEnumerator Load_EnemyActorSolo(cAssetBundle shadow_ab, cFieldAssetCache cache )
 		{
-			for(int battle_point_idx=0; battle_point_idx < 5; battle_point_idx++)
+			for(int battle_point_idx=0; battle_point_idx < Constants.ENEMY_MAX; battle_point_idx++)
 			{
 				if(m_BattleCalc.Enemy[battle_point_idx]==null)
 				{
@@ -898,7 +898,7 @@ namespace Samurai.App.Battle
 					// Five enemy slots are filled, matching the five battle point slots used by
 					// Load_EnemyActorSolo; an empty slot leaves the previous entry of
 					// m_BattleCalc.Enemy untouched.
-					for(int i=0; i < 5; ++i)
+					for(int i=0; i < cEnemyParty.MemberMax; ++i)
 					{	
 						// 補正値を加えて敵を生成
 						cEnemy Enemy = m_EnemyParty.createEnemy(i, level_rate);

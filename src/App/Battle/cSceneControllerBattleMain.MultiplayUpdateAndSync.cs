@@ -27,7 +27,7 @@ namespace Samurai.App.Battle
 			int floorIndex = tower.EnterableFloor;
 			cTowerData.cFloor floor = ParamManager.TowerData.getFloorInfo(floorIndex);
 			cTowerData.cEnemyParty party = floor.EnemyParty[m_WaveCount - 1];
-			for(int iEnemy = 0; iEnemy < 5; ++iEnemy)
+			for(int iEnemy = 0; iEnemy < cTowerData.ENEMY_MAX; ++iEnemy)
 			{
 				// 敵がいる場所じゃなければ無視
 				if(party.Enemy[iEnemy] == eEnemy.None)
@@ -84,7 +84,7 @@ namespace Samurai.App.Battle
 		{
 			if( m_BattleDemo!=null ){
 				// サムライをリロード
-				for (int index = 0; index < 7; index++){
+				for (int index = 0; index < Constants.DECK_MAX; index++){
 					cMbActorControllerCommonSamurai samurai_actor = null;
 					if( index<m_BattleDemo.Samurai.Length ){
 						samurai_actor = m_BattleDemo.Samurai[index];
@@ -601,7 +601,7 @@ namespace Samurai.App.Battle
 		int getBattlePointStatusIndexForEnemy( int id ){
 			// Enemy slots run 0 to 4; -1 is returned when the id is outside that range or either
 			// the enemy data or its actor is missing.
-			if( id<0 || 5<=id ){
+			if( id<0 || Constants.ENEMY_MAX<=id ){
 				return -1;
 			}
 			if( m_BattleCalc.Enemy[id]==null ){
@@ -687,7 +687,7 @@ namespace Samurai.App.Battle
 			bool	exist_enemy = false;
 			// Enemies may all have been defeated before this client joined; with none left the
 			// player is told and a draw exit is queued.
-			for (int index = 0; index < 5; index++)
+			for (int index = 0; index < Constants.ENEMY_MAX; index++)
 			{
 				if (getBattlePointStatusIndexForEnemy(index) != -1)
 				{
@@ -747,13 +747,13 @@ namespace Samurai.App.Battle
 		IEnumerator	executeLoadEnemyParty_coroutine( uint enemy, cBattleRemote.cCommand.cEnemyInfo[] enemy_info ){
 			// The enemy flag is a bitmask where bit n means slot n has an actor to load; only bits
 			// for slots 0 to 2 are checked here.
-			if( (enemy & 1)>0 ){
+			if( (enemy & cBattleRemote.cCommand.ENEMY1)>0 ){
 				yield return cGameManager.StartCoroutine(Load_EnemyActorMulti(0, m_TargetABMulti));
 			}
-			if( (enemy & 2)>0 ){
+			if( (enemy & cBattleRemote.cCommand.ENEMY2)>0 ){
 				yield return cGameManager.StartCoroutine(Load_EnemyActorMulti(1, m_TargetABMulti));
 			}
-			if( (enemy & 4)>0 ){
+			if( (enemy & cBattleRemote.cCommand.ENEMY3)>0 ){
 				yield return cGameManager.StartCoroutine(Load_EnemyActorMulti(2, m_TargetABMulti));
 			}
 			// Each entry names its own slot through m_point, so entries need not be in slot order.
@@ -855,7 +855,7 @@ namespace Samurai.App.Battle
 			}
 
 			// 今いる敵で配列にいないのが離脱したメンバー
-			for( int i=0; i<5; i++ ){
+			for( int i=0; i<Constants.ENEMY_MAX; i++ ){
 				// An enemy slot with a live enemy that the server no longer lists is removed from
 				// the scene, the calculator and the UI.
 				if( !exist.Contains(i) ){

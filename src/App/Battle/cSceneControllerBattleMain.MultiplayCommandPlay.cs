@@ -135,7 +135,7 @@ public partial class cSceneControllerBattleMain : aSceneController {
 			// After a fourth attack by the same slot the reserved command is dropped and that
 			// slot's count starts again.
 			m_MultiBattlePointStatus[m_BattleCalc.ActorIndex].m_AttackCnt++;
-			if (m_MultiBattlePointStatus[m_BattleCalc.ActorIndex].m_AttackCnt > 3) {
+			if (m_MultiBattlePointStatus[m_BattleCalc.ActorIndex].m_AttackCnt > CANCEL_BOUND_RESERVEDCOMMAND) {
 				cancelReservedCommand();
 				m_MultiBattlePointStatus[m_BattleCalc.ActorIndex].m_AttackCnt = 0;
 			}

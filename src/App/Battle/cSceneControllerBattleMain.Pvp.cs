@@ -470,7 +470,7 @@ namespace Samurai.App.Battle {
 			Common.cPvpDeck deck = m_PvpMain.PlayerDeck;
 			// Fixed four deck slots; empty slots are skipped, so actor, camera and dummy arrays
 			// may have gaps.
-			for( int i = 0, imax = 4; i < imax; ++i ) {
+			for( int i = 0, imax = cPvpDeck.MAX_SAMURAI_NUM; i < imax; ++i ) {
 				float scale = 1f;
 				float uki = 0.2f;
 				Common.cSamurai samurai = deck.getSamurai(i);
@@ -528,7 +528,7 @@ namespace Samurai.App.Battle {
 			}
 
 			Common.cPvpDeck deck = m_PvpMain.RivalDeck;
-			for( int i = 0, imax = 4; i < imax; ++i ) {
+			for( int i = 0, imax = cPvpDeck.MAX_SAMURAI_NUM; i < imax; ++i ) {
 				float uki = 0.2f;
 				Common.cSamurai samurai = deck.getSamurai( i );
 				if( samurai == null) continue;
@@ -574,11 +574,11 @@ namespace Samurai.App.Battle {
 		private void SetOrderItemForPvp() {
 			// Eight order slots: 0 to 3 are player deck slots, 4 to 7 are rival slots 0 to 3 (slot
 			// 6 shows rival 2), with Order set to the index within its own deck.
-			for( int i = 0, imax = 8; i < imax; ++i ) {
+			for( int i = 0, imax = Constants.c_PvpActorMax; i < imax; ++i ) {
 				cPrefabControllerBattleUIOrderItem UIOrderItem = null;
 				UIOrderItem = m_UIMain.GetSamuraiOrderPvp( i );
 				if( UIOrderItem != null ) {
-					if( i < 4) {
+					if( i < Constants.c_PvpSamuraiMax) {
 						Common.cSamurai samurai = m_PvpMain.PlayerDeck.getSamurai(i);
 						if( samurai != null ) {
 							UIOrderItem.SetSamurai(samurai);
@@ -586,7 +586,7 @@ namespace Samurai.App.Battle {
 							UIOrderItem.SetElement( samurai.Element );
 						}
 					} else {
-						int rivalIndex = i - 4;
+						int rivalIndex = i - Constants.c_PvpSamuraiMax;
 
 						Common.cSamurai samurai = m_PvpMain.RivalDeck.getSamurai( rivalIndex );
 						if( samurai != null ) {
@@ -717,7 +717,7 @@ namespace Samurai.App.Battle {
 				}
 
 				//プレイヤー側
-				for( int i = 0; i < 4; ++i ) {
+				for( int i = 0; i < Constants.c_PvpSamuraiMax; ++i ) {
 					cSamuraiActionCondition condition = m_PopItem.PlayerCondition[i];
 					if( condition == null ) continue;
 					foreach( eSamuraiSkill ID in condition.SamuraiSkillList ) {
@@ -739,7 +739,7 @@ namespace Samurai.App.Battle {
 				}
 
 				//エネミー側
-				for( int i = 0; i < 4; ++i ) {
+				for( int i = 0; i < Constants.c_PvpEnemyMax; ++i ) {
 					cSamuraiActionCondition condition = m_PopItem.RivalCondition[i];
 					if( condition == null ) continue;
 					foreach( eSamuraiSkill ID in condition.SamuraiSkillList ) {

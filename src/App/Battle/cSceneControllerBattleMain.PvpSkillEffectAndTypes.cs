@@ -72,7 +72,7 @@ namespace Samurai.App.Battle
             cPvpDeck deck = is_player_side ? m_PvpMain.PlayerDeck : m_PvpMain.RivalDeck;
             // A PvP deck is walked as four slots, 0 to 3. Each slot either gets a hit or an
             // outside mark, unless the range check below skips it.
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++)
             {
                 switch (data.TargetUnit.Range)
                 {

@@ -137,7 +137,7 @@ namespace Samurai.App.Battle
         private cBattleDemoParallelChecker m_BattleDemoParallelChecker;
         private cMultiBattlePointStatus[] m_MultiBattlePointStatus = new cMultiBattlePointStatus[4];
         private int m_AuraIndex = -1;
-        private cMultiBattlePointStatusEnemy[] m_MultiBattlePointStatusEnemy = new cMultiBattlePointStatusEnemy[5];
+        private cMultiBattlePointStatusEnemy[] m_MultiBattlePointStatusEnemy = new cMultiBattlePointStatusEnemy[Constants.ENEMY_MAX];
         private bool m_IsBlockReception;
         private bool m_IsExitMultiBattle;
         private cAssetBundle m_ShadowABMulti;
@@ -193,10 +193,10 @@ namespace Samurai.App.Battle
             m_ActiveSamuraiSkillDataList = new ArrayList();
             m_ActiveEnemySkillDataList = new ArrayList();
 
-            m_LookatDummyObject = new GameObject[4];
+            m_LookatDummyObject = new GameObject[Constants.c_SamuraiMax];
 
             // Sized to the 7 deck slots read in SetupPrevMemberChangeSamuraiList.
-            m_prevMemberChangeSamuraiList = new cSamurai[7];
+            m_prevMemberChangeSamuraiList = new cSamurai[Constants.DECK_MAX];
 
             // -1 means no continue-in-field reservation.
             m_continueInFieldReserveIndex = -1;
@@ -368,7 +368,7 @@ namespace Samurai.App.Battle
             }
 
             cSamurai[] dest = m_prevMemberChangeSamuraiList;
-            for (int i = 0; i < 7; i++)
+            for (int i = 0; i < Constants.DECK_MAX; i++)
             {
                 //侍の入れ替え直前の候補者リストを保持する
                 dest[i] = ParamManager.Player.Deck.getSamurai(i);

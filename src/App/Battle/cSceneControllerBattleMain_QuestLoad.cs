@@ -143,7 +143,7 @@ namespace Samurai.App.Battle
 							m_BattlePoint.resetDefaultPositionPlayer();
 							
 							// サムライに対する処理
-							for (int i = 0; i < 4; i++)
+							for (int i = 0; i < Constants.DECK_MAX_MAIN; i++)
 							{
 								cSamurai samurai = ParamManager.Player.Deck.getSamurai(i);
 								cMbActorControllerCommonSamurai actor = m_BattleDemo.Samurai[i];

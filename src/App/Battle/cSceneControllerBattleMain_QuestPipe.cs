@@ -625,8 +625,8 @@ namespace Samurai.App.Battle
 
 								// Seven slots: indices 0-3 are active members and 4-6 are
 								// reserves, the same split used below.
-								cSamurai[] nowSamurai = new cSamurai[7];
-								for (int i = 0; i < 7; i++)
+								cSamurai[] nowSamurai = new cSamurai[Constants.DECK_MAX];
+								for (int i = 0; i < Constants.DECK_MAX; i++)
 								{
 									nowSamurai[i] = ParamManager.Player.Deck.getSamurai(i);
 								}
@@ -667,7 +667,7 @@ namespace Samurai.App.Battle
 
 			if (effect)
 			{
-				for (int i = 0; i < 4; i++)
+				for (int i = 0; i < Constants.DECK_MAX_MAIN; i++)
 				{
 					// Only the first four slots are on the field and have visible actors to warp
 					// out.
@@ -691,8 +691,8 @@ namespace Samurai.App.Battle
 			{
 				// Without a deck update the current deck is taken as the result, so the diff below
 				// compares it against the previous snapshot.
-				resultSamurai = new cSamurai[7];
-				for (int i = 0; i < 7; i++)
+				resultSamurai = new cSamurai[Constants.DECK_MAX];
+				for (int i = 0; i < Constants.DECK_MAX; i++)
 				{
 					resultSamurai[i] = ParamManager.Player.Deck.getSamurai(i);
 				}
@@ -745,7 +745,7 @@ namespace Samurai.App.Battle
 				
 				away = i + 1;
 
-				while (away < 7)
+				while (away < Constants.DECK_MAX)
 				{
 					if (prevSamurai[away] == resultSamurai[i])
 					{
@@ -754,12 +754,12 @@ namespace Samurai.App.Battle
 						if (cGameManager.GetInstance().HighSpecMode == true)
 						{
 							// In high-spec mode reserve actors stay alive, so their array (offset
-							// by 4) is swapped to match the slots.
-							if (i >= 4)
+							// by DECK_MAX_MAIN) is swapped to match the slots.
+							if (i >= Constants.DECK_MAX_MAIN)
 							{
-								cMbActorControllerCommonSamurai tmpSamurai = m_BattleDemo.ReserveActorSamurai[away - 4];
-								m_BattleDemo.ReserveActorSamurai[away - 4] = m_BattleDemo.ReserveActorSamurai[i - 4];
-								m_BattleDemo.ReserveActorSamurai[i - 4] = tmpSamurai;
+								cMbActorControllerCommonSamurai tmpSamurai = m_BattleDemo.ReserveActorSamurai[away - Constants.DECK_MAX_MAIN];
+								m_BattleDemo.ReserveActorSamurai[away - Constants.DECK_MAX_MAIN] = m_BattleDemo.ReserveActorSamurai[i - Constants.DECK_MAX_MAIN];
+								m_BattleDemo.ReserveActorSamurai[i - Constants.DECK_MAX_MAIN] = tmpSamurai;
 							}
 						}
 
@@ -804,9 +804,9 @@ namespace Samurai.App.Battle
 			//既存のアクターの破棄
 			if (removeActor)
 			{
-				for (int i = 0; i < 4; i++)
+				for (int i = 0; i < Constants.DECK_MAX_MAIN; i++)
 				{
-					for (int ii = 4; ii < 7; ii++)
+					for (int ii = Constants.DECK_MAX_MAIN; ii < Constants.DECK_MAX; ii++)
 					{
 						// The actor is destroyed only when a front-line samurai moved to reserve.
 						// Its slot becomes null so that stale references are caught.
@@ -821,9 +821,9 @@ namespace Samurai.App.Battle
 				}
 			}
 
-			for (int i = 4; i < 7; i++)
+			for (int i = Constants.DECK_MAX_MAIN; i < Constants.DECK_MAX; i++)
 			{
-				for (int ii = 0; ii < 4; ii++)
+				for (int ii = 0; ii < Constants.DECK_MAX_MAIN; ii++)
 				{
 					if (prev[i] == now[ii])
 					{

@@ -119,9 +119,9 @@ namespace Samurai.App.Battle
 
 			// Four slots, one per team position 0 to 3; exec and releaseInstance use the same
 			// fixed count.
-			m_samuraiEffectObj = new UnityEngine.GameObject[4];
-			m_atlasInstance = new UIAtlas[4];
-			m_materialInstance = new Material[4];
+			m_samuraiEffectObj = new UnityEngine.GameObject[Constants.DECK_MAX_MAIN];
+			m_atlasInstance = new UIAtlas[Constants.DECK_MAX_MAIN];
+			m_materialInstance = new Material[Constants.DECK_MAX_MAIN];
 
 			m_isLoaded = true;
 		}
@@ -150,7 +150,7 @@ namespace Samurai.App.Battle
 			float delay = 0.1f;
 			// Positions are handled one after another, each waiting its own 0.1 s delay, so four
 			// living members take about 0.4 s after the initial 0.5 s wait.
-			for(int i = 0; i < 4; i++)
+			for(int i = 0; i < Constants.DECK_MAX_MAIN; i++)
 			{
 				// 行動順確認ボタンが参照するオブジェクトがなければnull.
 				var order = m_uiMain.GetSamuraiTeamOrder(i);
@@ -173,7 +173,7 @@ namespace Samurai.App.Battle
 			}
 
 			// 各御先祖様が死んでいる, もしくは後続なし.
-			for(int i = 4; i < 7; i++)
+			for(int i = Constants.DECK_MAX_MAIN; i < Constants.DECK_MAX; i++)
 			{
 				// Indices 4 to 6 are always notified as false, whatever the state of those slots.
 				battleCalc.continueSamuraiDemo(i, false);
@@ -316,7 +316,7 @@ namespace Samurai.App.Battle
 		{
 			// 顔エフェクト.
 			if (m_materialInstance != null){
-				for(int i = 0; i < 4; i++)	{
+				for(int i = 0; i < Constants.DECK_MAX_MAIN; i++)	{
 					// Null slots are passed here too; materials are destroyed before their atlases
 					// so nothing is left pointing at them.
 					DestroyImmediate(m_materialInstance[i]);
@@ -324,7 +324,7 @@ namespace Samurai.App.Battle
 				m_materialInstance = null;
 			}
 			if (m_atlasInstance != null){
-				for(int i = 0; i < 4; i++){
+				for(int i = 0; i < Constants.DECK_MAX_MAIN; i++){
 					if (m_atlasInstance[i] == null)	{
 						continue;
 					}
@@ -335,7 +335,7 @@ namespace Samurai.App.Battle
 				m_atlasInstance = null;
 			}
 			if (m_samuraiEffectObj != null){
-				for(int i = 0; i < 4; i++){
+				for(int i = 0; i < Constants.DECK_MAX_MAIN; i++){
 					if (m_samuraiEffectObj[i] == null){
 						continue;
 					}

@@ -266,7 +266,7 @@ namespace Samurai.App.Battle
             int targetIndex = -1;                           // ターゲットの侍インデックス (見つからなければ -1 を返すが他の意味はない)
             // Scans PVP deck slots 0 to 3 by reference. A samurai not found in the deck leaves the
             // entries unchanged.
-            for (int i = 0; i < 4; ++i)
+            for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; ++i)
             {
                 if (samurai == deck.getSamurai(i))
                 {
@@ -355,14 +355,14 @@ namespace Samurai.App.Battle
                 buf += "Hit:{";
                 // Always prints all five slots, for example "Hit:{1,0,0,0,0,}", whatever the party
                 // size.
-                for (int i = 0; i < 5; ++i)
+                for (int i = 0; i < Constants.ENEMY_MAX; ++i)
                 {
                     buf += spec.Hit[i] ? "1" : "0";
                     buf += ",";
                 }
                 buf += "}, ";
                 buf += "Target:{";
-                for (int i = 0; i < 5; ++i)
+                for (int i = 0; i < Constants.ENEMY_MAX; ++i)
                 {
                     buf += spec.Target[i] ? "1" : "0";
                     buf += ",";
@@ -393,11 +393,11 @@ namespace Samurai.App.Battle
             /// <summary>
             /// 5 人分の命中判定情報です。true: 命中。 false: 外れ。
             /// </summary>
-            public bool[] Hit = new bool[5];
+            public bool[] Hit = new bool[Constants.ENEMY_MAX];
             /// <summary>
             /// 5 人分の対象かどうかの情報です。
             /// </summary>
-            public bool[] Target = new bool[5];
+            public bool[] Target = new bool[Constants.ENEMY_MAX];
             
             /// <summary>
             /// 特殊コマンドのバトルステータスを生成し、特殊コマンドのレンジ情報からステータスをかける対象を

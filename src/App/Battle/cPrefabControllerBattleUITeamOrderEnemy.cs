@@ -8,7 +8,7 @@ namespace Samurai.App.Battle
 	/// </summary>
 	public class cPrefabControllerBattleUITeamOrderEnemy : aPrefabController{
 
-		GameObject[] m_EnemyPosition = new GameObject[5];
+		GameObject[] m_EnemyPosition = new GameObject[cBattleUIUtility.EnemyMax];
 
 		public cPrefabControllerBattleUITeamOrderEnemy(aSceneController parentScene) : base(parentScene){
 
@@ -18,7 +18,7 @@ namespace Samurai.App.Battle
 
 			cMbUIControlIndexer Indexer = Object.GetComponent<cMbUIControlIndexer>();
 
-			for( int i = 0;i < 5;i++)	{
+			for( int i = 0;i < cBattleUIUtility.EnemyMax;i++)	{
 				// Names run "EnemyOrder01" to "EnemyOrder05", so index 0 maps to suffix 01.
 				m_EnemyPosition[i] = Indexer.getGameObject("EnemyOrder0" + (i+1));
 			}

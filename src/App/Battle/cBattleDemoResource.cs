@@ -339,7 +339,7 @@ namespace Samurai.App.Battle
             m_getSamuraiDemoName_DemoList.Clear();
             // The seven command slots each give a normal and a series demo name. On low-spec
             // devices only slots 0 and 1 are read.
-            for( int numCom = 0; numCom < 7; numCom ++ ) {
+            for( int numCom = 0; numCom < cSamurai.SAMURAI_COMMAND_MAX; numCom ++ ) {
                 if (!m_HighSpecMode)
                 {
                     if (numCom >= 2) continue;	// ローエンド端末では最初の演出だけ読み込む
@@ -468,7 +468,7 @@ namespace Samurai.App.Battle
             }
             m_commonDict.makeDict();
             // 武将演出
-            int max = m_HighSpecMode ? 7 : 4;
+            int max = m_HighSpecMode ? Constants.DECK_MAX : Constants.DECK_MAX_MAIN;
             for( int nPlayerSamurai = 0; nPlayerSamurai < max; nPlayerSamurai ++ )
             {
                 cDeck deck = player.Deck;
@@ -815,11 +815,11 @@ namespace Samurai.App.Battle
                 eSamuraiActorLoadMode mode;
                 // Slots 0 to 3 come from the player deck and slots 4 to 8 from the rival deck,
                 // which is indices 0 to 4. All versus demos go into one common dictionary.
-                if( nPlayerSamurai < 4 ) {
+                if( nPlayerSamurai < Constants.c_PvpSamuraiMax ) {
                     samurai = pvpMain.PlayerDeck.getSamurai( nPlayerSamurai );
                     mode = eSamuraiActorLoadMode.PVP_Player;
                 }else{
-                    samurai = pvpMain.RivalDeck.getSamurai( nPlayerSamurai - 4 );
+                    samurai = pvpMain.RivalDeck.getSamurai( nPlayerSamurai - Constants.c_PvpSamuraiMax );
                     mode = eSamuraiActorLoadMode.PVP_Enemy;
                 }
                 if( samurai == null ) continue;

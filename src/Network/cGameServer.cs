@@ -2301,7 +2301,7 @@ namespace Samurai.Network
 				Common.cPlayer player = m_GameParamManager.Player;
 
 				// 強化に必要なアイテムをひく
-				for (int i = 0; i < 6; i++)
+				for (int i = 0; i < Common.cWeaponData.ProgressItemMax; i++)
 				{
 					var id = weapon.Data.getProgressItem(i);
 					if ((int)id == 0) { continue; }
@@ -3328,7 +3328,7 @@ namespace Samurai.Network
 				// ミッションクリアチェック
 				var info=m_GameParamManager.QuestTable.get(prev.ID);
 				// Three mission slots are checked.
-				for(int i=0;i<3;i++)
+				for(int i=0;i<Field.cQuestData.MissionCount;i++)
 				{
 					if(prev.MissionResult[i])
 					{

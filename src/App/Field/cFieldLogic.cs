@@ -1061,7 +1061,7 @@ namespace Samurai.App.Field
             {
                 // Every pressed unit overwrites m_UnitIndex, so the highest pressed index wins. A
                 // member-change press checked after the loop overrides a deck-unit press.
-                for (int i = 0; i < 4; i ++)
+                for (int i = 0; i < cDeck.RegularMax; i ++)
                 {
                     if (this.UI.Unit[i] != null && this.UI.Unit[i].Press)
                     {

@@ -413,7 +413,7 @@ namespace Samurai.App.Field {
       ArrayList samCoroutineList = new ArrayList();
       // Four unit slots, yet seven deck positions are scanned: every samurai found gets a
       // thumbnail atlas, but only positions 0 to 3 get a unit item.
-      Unit = new cPrefabControllerFieldUIUnit[ 4 ];
+      Unit = new cPrefabControllerFieldUIUnit[ cDeck.RegularMax ];
       for ( int i = 0; i < cDeck.SamuraiMax; i++ ) {
         cSamurai samurai = m_Player.Deck.getSamurai( i );
         if ( samurai == null ) {
@@ -424,7 +424,7 @@ namespace Samurai.App.Field {
         m_samuraiThumbAtlasList.Add( samurai );
         cCoroutine.Pool( samurai.loadThumbAtlas() , samCoroutineList );
 
-        if ( i < 4 ) {
+        if ( i < cDeck.RegularMax ) {
           Unit[ i ] = new cPrefabControllerFieldUIUnit( this.ParentScene , samurai , i );
           rm.InstantiatePrefabUI( battleItemsBundle.GetObjectFromName("UIOrderItem"), Unit[ i ] , eLayer.UI , string.Empty );
         }

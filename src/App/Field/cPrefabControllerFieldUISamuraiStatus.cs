@@ -160,7 +160,7 @@ namespace Samurai.App.Field {
 					}
 					// Tapping the unit already shown closes the screen. Tapping or dragging onto
 					// another unit switches the display to it.
-					for (int i = 0; i < 4; ++i) {
+					for (int i = 0; i < Common.cDeck.RegularMax; ++i) {
 						if (deck.Unit[i] == null) {
 							continue;
 						}

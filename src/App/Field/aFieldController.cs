@@ -235,10 +235,10 @@ namespace Samurai.App.Field
 		public System.Collections.ArrayList LandMark { get{return m_LandMark;} }
 		private void createLandMarks() {
 			m_LandMark = new System.Collections.ArrayList();
-            // The minimap is scanned as a fixed 32x32 grid in row order, which sets the order of
+            // The minimap is scanned as a fixed FieldSize x FieldSize grid in row order, which sets the order of
             // the landmarks.
-            for(int y=0; y<32; ++y) {
-                for(int x=0; x<32; ++x) {
+            for(int y=0; y<cFieldData.FieldSize; ++y) {
+                for(int x=0; x<cFieldData.FieldSize; ++x) {
 					eFieldSymbol symbol = this.Minimap.getSymbol(x, y);
 					
 					switch(symbol) {

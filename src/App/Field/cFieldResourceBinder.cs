@@ -55,10 +55,10 @@ namespace Samurai.App.Field
 			// Every floor model is resolved against the Fore base name, so all tiles share one
 			// model set.
 			string basename = Data.GetBaseName(Data.Fore);
-			// Both floor layers of the 32x32 grid are scanned; a tile adds a name only when its
+			// Both floor layers of the FieldSize x FieldSize grid are scanned; a tile adds a name only when its
 			// object maps to a non-Empty model.
-			for (int y = 0; y < 32; y++) {
-				for (int x = 0; x < 32; x++) {
+			for (int y = 0; y < cFieldData.FieldSize; y++) {
+				for (int x = 0; x < cFieldData.FieldSize; x++) {
 					eFieldObject objFloor = Data.getFloor(x, y);
 					eFieldObject objFloor2 = Data.getFloor2(x, y);
 					if (objFloor != eFieldObject.Empty) {

@@ -158,9 +158,9 @@ namespace Samurai.App.Field {
         // 0以外の場合計算されない
         private void clearWork() {
             //ワークエリアをクリア
-            for (int y = 0; y < 32; y++) {
-                // Assumes a 32 by 32 object grid; a smaller m_Object array would throw here.
-                for (int x = 0; x < 32; x++) m_Object[x, y].Work = 0;
+            for (int y = 0; y < cFieldData.FieldSize; y++) {
+                // Assumes a FieldSize by FieldSize object grid; a smaller m_Object array would throw here.
+                for (int x = 0; x < cFieldData.FieldSize; x++) m_Object[x, y].Work = 0;
             }
         }
         // ワーク取得
@@ -339,8 +339,8 @@ namespace Samurai.App.Field {
         private void switchGatePermission(eFieldObject gate, eFieldObject gatesw, bool permit) {
             // Every tile of this gate kind changes together, and every tile of the matching switch
             // shows the same open or closed frame.
-            for (int y = 0; y < 32; y++) {
-                for (int x = 0; x < 32; x++) {
+            for (int y = 0; y < cFieldData.FieldSize; y++) {
+                for (int x = 0; x < cFieldData.FieldSize; x++) {
 
                     //ゲートと同じオブジェクトを探す
                     if (m_Data.getFloor(x, y) == gate) {
@@ -403,8 +403,8 @@ namespace Samurai.App.Field {
 
         // ゲート状態初期化
         public void initGate() {
-            for (int y = 0; y < 32; y++) {
-                for (int x = 0; x < 32; x++) {
+            for (int y = 0; y < cFieldData.FieldSize; y++) {
+                for (int x = 0; x < cFieldData.FieldSize; x++) {
 
                     eFieldObject gate = m_Data.getFloor(x, y);
 

@@ -265,10 +265,10 @@ namespace Samurai.App.Field {
 
             sFloorChip chip = new sFloorChip();
 
-            // The scan covers a fixed 32 by 32 grid; cells outside it are never drawn even if the
+            // The scan covers a fixed FieldSize by FieldSize grid; cells outside it are never drawn even if the
             // minimap holds them.
-            for(int y=0; y<32; ++y) {
-                for(int x=0; x<32; ++x) {
+            for(int y=0; y<cFieldData.FieldSize; ++y) {
+                for(int x=0; x<cFieldData.FieldSize; ++x) {
 
                     if(!controller.Minimap.getFloorChip(ref chip, x, y)) {
                         continue;

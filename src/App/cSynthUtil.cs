@@ -299,7 +299,7 @@ namespace Samurai.App
 			expression = expression.Replace("BaseRarityParam", cost.ToString());
 
 			// 素材キャラの合成費用を入れる。素材に何も入っていない場合は１を入れる。
-			for(int i = 0; i < 5; ++i)
+			for(int i = 0; i < App.Common.cSamuraiData.RarityUpFeedMax; ++i)
 			{
 				App.Common.eSamurai feedId = sam.Data.RarityUpFeedId[i];
 				if(feedId != App.Common.eSamurai.None)
@@ -994,8 +994,8 @@ namespace Samurai.App
 				bacup.Clear();
 				materialCount.ForEach(x => bacup.Add(x.Key, x.Value));
 
-				// Only the first four material entries are checked and consumed here.
-				foreach(int slot in Enumerable.Range(0, 4)){
+				// All SlotMax material entries are checked and consumed here.
+				foreach(int slot in Enumerable.Range(0, Common.cCompositeMaterials.SlotMax)){
 					Common.eMaterialItem materialItem = pair.Value.materials.getItem(slot);
 					int requiredCount = pair.Value.materials.getCount(slot);
 					if(materialItem == Common.eMaterialItem.None){
@@ -1012,7 +1012,7 @@ namespace Samurai.App
 					// Money accumulates the crafting cost of each slot that needs crafting. Slots
 					// using owned copies add nothing.
 					money += calcEquipSynthCost(slotItems[pair.Key]);
-					foreach(int slot in Enumerable.Range(0, 4)){
+					foreach(int slot in Enumerable.Range(0, Common.cCompositeMaterials.SlotMax)){
 						Common.eMaterialItem materialItem = pair.Value.materials.getItem(slot);
 						if(materialItem == Common.eMaterialItem.None){
 							continue;

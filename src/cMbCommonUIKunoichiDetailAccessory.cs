@@ -62,7 +62,7 @@ public class cMbCommonUIKunoichiDetailAccessory : aMb {
 		// Lists are built only once, so calling Initialize again reuses existing items.
 		if(m_AccessoryList == null){
 			m_AccessoryList = new List<cPrefabControllerCommonUIKunoichiDetailAccessoryItem>();
-			for(int i = 0; i < 6; ++i){
+			for(int i = 0; i < cEquipCompData.ItemMax; ++i){
 				cPrefabControllerCommonUIKunoichiDetailAccessoryItem accItem = new cPrefabControllerCommonUIKunoichiDetailAccessoryItem(parentScene);
 				GameObject root = m_AccessoryRootList[i];
 				cCoroutine.Pool(accItem.Create(root, synthUtil), corList);
@@ -72,7 +72,7 @@ public class cMbCommonUIKunoichiDetailAccessory : aMb {
 
 		if(m_BackAccessoryList == null){
 			m_BackAccessoryList = new List<cPrefabControllerCommonUIKunoichiDetailAccessoryItem>();
-			for(int i = 0; i < 6; ++i){
+			for(int i = 0; i < cEquipCompData.ItemMax; ++i){
 				cPrefabControllerCommonUIKunoichiDetailAccessoryItem accItem = new cPrefabControllerCommonUIKunoichiDetailAccessoryItem(parentScene);
 				GameObject root = m_AccessoryRootList[i];
 				cCoroutine.Pool(accItem.Create(root, synthUtil), corList);
@@ -96,7 +96,7 @@ public class cMbCommonUIKunoichiDetailAccessory : aMb {
 	/// </summary>
 	public System.Collections.IEnumerator SetAccessorys(cKunoichi kuno, bool IsTop = true){
         System.Collections.ArrayList corList = new System.Collections.ArrayList();
-        for(int i = 0 ; i < 6; ++i)
+        for(int i = 0 ; i < cEquipCompData.ItemMax; ++i)
         {
 			// HasRelease is read once per slot when pooling, before any slot runs.
 			cCoroutine.Pool(SetAccessorySlot(kuno, i, IsTop, HasRelease), corList);
@@ -203,7 +203,7 @@ public class cMbCommonUIKunoichiDetailAccessory : aMb {
 	}
 
 	public void UpdateAccessorySlot(cKunoichi kuno){
-		for(int i = 0; i < 6; ++i){
+		for(int i = 0; i < cEquipCompData.ItemMax; ++i){
 			cPrefabControllerCommonUIKunoichiDetailAccessoryItem front = m_AccessoryList[i];
 			cPrefabControllerCommonUIKunoichiDetailAccessoryItem back  = m_BackAccessoryList[i];
 

@@ -329,7 +329,7 @@ namespace Samurai.SDebug {
 				// Battle Customize enum.
 				var prefsBattleEnumKeyDescription = new Dictionary<string,string>();
 				// Samurai.
-				for (int i = 0; i < 7; i++) {
+				for (int i = 0; i < cDeck.SamuraiMax; i++) {
 					// The number is zero-padded to two digits, e.g. i = 3 gives
 					// "...SAMURAITEAM03".
 					var enumKey = string.Format("SAMURAI_UNITY_EDITORPREFS_BATTLE_TEST_SAMURAITEAM{0:D2}",i);
@@ -337,13 +337,13 @@ namespace Samurai.SDebug {
 					prefsBattleEnumKeyDescription.Add(enumKey,enumDesc);
 				}
 				// Enemy.
-				for (int i = 0; i < 5; i++) {
+				for (int i = 0; i < cEnemyParty.MemberMax; i++) {
 					var enumKey = string.Format("SAMURAI_UNITY_EDITORPREFS_BATTLE_TEST_ENEMYTEAM{0:D2}",i);
 					var enumDesc = string.Format("Solo Enemy {0}",i);
 					prefsBattleEnumKeyDescription.Add(enumKey,enumDesc);
 				}
 				// PVP.
-				for (int i = 0; i < 4; i++) {
+				for (int i = 0; i < cPvpDeck.MAX_SAMURAI_NUM; i++) {
 					var enumKey = string.Format("SAMURAI_UNITY_EDITORPREFS_BATTLE_TEST_SAMURAITEAM_PVP{0:D2}",i);
 					var enumDesc = string.Format("PVP Enemy {0}",i);
 					prefsBattleEnumKeyDescription.Add(enumKey,enumDesc);

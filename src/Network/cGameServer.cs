@@ -5358,9 +5358,9 @@ namespace Samurai.Network
 		public IEnumerator questSkip_AddItem(Home.cSkipTicketResultParam result)
 		{
 			yield return addItems(result.RewardAllItemParam.ToArray(), true);
-			// Entries of category 14 are counted into PresentCount in addition to being passed to
+			// Entries of category Gem are counted into PresentCount in addition to being passed to
 			// addItems.
-			int count = result.RewardAllItemParam.Count(x => x.Category == 14);
+			int count = result.RewardAllItemParam.Count(x => x.Category == (int)Common.eItemCategory.Gem);
 			m_GameParamManager.Player.PresentCount += count;
 		}
 		

@@ -246,7 +246,7 @@ namespace Samurai.App.Common
 		{
 			// Without any flags set, every element passes, including values above 7.
 			if( isNoCheck( m_ActionElement ) ) return true;
-			if( (int)element >= (int)eElement.Max ) return false;
+			if( element >= eElement.Max ) return false;
 			return m_ActionElement[(int)element];
 		}
 
@@ -254,7 +254,7 @@ namespace Samurai.App.Common
 		{
 			if( isNoCheck( m_SamuraiElement ) ) return true;
 			// Valid element values are 1..6. Value 0 fails as soon as any flag is set.
-			if( (int)element <= (int)eElement.None || (int)element > (int)eElement.Dark ) return false;
+			if( element <= eElement.None || element > eElement.Dark ) return false;
 			return m_SamuraiElement[( int )element - 1];
 		}
 
@@ -262,7 +262,7 @@ namespace Samurai.App.Common
 		{
 			if( isNoCheck( m_SamuraiWeaponType ) ) return true;
 			// Valid weapon values are 1..6, mapped to indexes 0..5.
-			if( (int)type <= (int)eWeaponType.None || (int)type >= (int)eWeaponType.Material ) return false;
+			if( type <= eWeaponType.None || type >= eWeaponType.Material ) return false;
 			return m_SamuraiWeaponType[( int )type - 1];
 		}
 
@@ -270,7 +270,7 @@ namespace Samurai.App.Common
 		{
 			if( isNoCheck( m_SamuraiDispType ) ) return true;
 			// Valid display types are 1..5, mapped to indexes 0..4.
-			if( (int)type <= (int)eDispSamuraiType.None || (int)type >= (int)eDispSamuraiType.Max ) return false;
+			if( type <= eDispSamuraiType.None || type >= eDispSamuraiType.Max ) return false;
 			return m_SamuraiDispType[( int )type - 1];
 		}
 

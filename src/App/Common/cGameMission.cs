@@ -133,7 +133,7 @@ namespace Samurai.App.Common
 		/// </summary>
 		private void reserveComplete(eGameMissionType typeid,int param,Checker checker)
 		{
-			for(eGameMission i=eGameMission.No001;(int)i<(int)eGameMission.Max;i++){
+			for(eGameMission i=eGameMission.No001;i<eGameMission.Max;i++){
 				if(m_Data[(int)i].Opened){
 					if(m_Data[(int)i].Type==typeid){
 						// The checker also forwards the value to cMbGameCenter before it compares,
@@ -167,7 +167,7 @@ namespace Samurai.App.Common
 		/// </summary>
 		public IEnumerator send()
 		{
-			for(eGameMission id=eGameMission.No001;(int)id<(int)eGameMission.Max;id++){
+			for(eGameMission id=eGameMission.No001;id<eGameMission.Max;id++){
 				//未達成かつ達成予定の実績を送信する
 				if(!getComplete(id)){
 					if(getReserved(id)){

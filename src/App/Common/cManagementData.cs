@@ -290,7 +290,7 @@ namespace Samurai.App.Common
 
         public bool checkModuleRelease(eModuleRelease id)
         {
-             if ((int)id >= (int)eModuleRelease.No001 && (int)id < (int)eModuleRelease.Max)
+             if (id >= eModuleRelease.No001 && id < eModuleRelease.Max)
              {
                  return m_ModuleRelease[(int)id].InService;
              }

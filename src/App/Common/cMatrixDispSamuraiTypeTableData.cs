@@ -65,7 +65,7 @@ namespace Samurai.App.Common
 		{
 			// Valid types are 1 to 5 and map to columns 0 to 4, e.g. type 3 reads column 2;
 			// out-of-range types fail even when nothing is checked.
-			if((int)t <= (int)eDispSamuraiType.None || (int)t >= (int)eDispSamuraiType.Max)
+			if(t <= eDispSamuraiType.None || t >= eDispSamuraiType.Max)
 			{
 				return false;
 			}

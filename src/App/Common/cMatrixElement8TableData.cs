@@ -67,7 +67,7 @@ namespace Samurai.App.Common
 		public bool check(eElement e)
 		{
 			// Accepts values 0 to 7 and uses them directly as the column, with no offset.
-			if((int)e < (int)eElement.None || (int)e > (int)eElement.Almighty)
+			if(e < eElement.None || e > eElement.Almighty)
 			{
 				return false;
 			}

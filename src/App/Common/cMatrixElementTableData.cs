@@ -68,7 +68,7 @@ namespace Samurai.App.Common
 		{
 			// Valid elements are 1 to 6 and map to columns 0 to 5, e.g. element 6 reads column 5;
 			// zero is rejected.
-			if((int)e <= (int)eElement.None || (int)e > (int)eElement.Dark)
+			if(e <= eElement.None || e > eElement.Dark)
 			{
 				return false;
 			}

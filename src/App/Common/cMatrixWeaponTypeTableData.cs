@@ -64,7 +64,7 @@ namespace Samurai.App.Common
 		public bool check(eWeaponType t)
 		{
 			// Valid weapon types are 1 to 6 and map to columns 0 to 5; None (zero) never passes.
-			if((int)t <= (int)eWeaponType.None || (int)t >= (int)eWeaponType.Material)
+			if(t <= eWeaponType.None || t >= eWeaponType.Material)
 			{
 				return false;
 			}

@@ -74,7 +74,7 @@ namespace Samurai.App.Common
         public bool checkWeapon(eWeapon weapon)
         {
             // A weapon value of 0 in the data matches any weapon.
-            return ((int)m_ConditionWeapon == (int)eWeapon.None || m_ConditionWeapon == weapon);
+            return (m_ConditionWeapon == eWeapon.None || m_ConditionWeapon == weapon);
         }
 
         public bool checkLevel(int level)

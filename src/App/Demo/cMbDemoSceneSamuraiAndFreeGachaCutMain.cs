@@ -158,7 +158,7 @@ namespace Samurai.App.Demo {
 			foreach (eSamurai id in samuraiEnumList) {
 				// An id of 0 ends the list, so entries after the first zero are not added to the
 				// samurai data list.
-				if ((int)id == (int)eSamurai.None) {
+				if (id == eSamurai.None) {
 					break;
 				}
 				samruaiDataList.Add (sceneController.ParamManager.getSamuraiData (id));
@@ -581,7 +581,7 @@ namespace Samurai.App.Demo {
 			ChangeActiveGameObjectList (rareTextObjectList, false);
 			// Rarity values 0 and 1 share the normal text; Level3 to Level5 each have their own
 			// text object.
-			if ((int)r < (int)eRare.Level3) {
+			if (r < eRare.Level3) {
 				aMb.printf (Galnovo.Demo.StringExtensions.GalnovoDemoStringExtensions.LimeGreen ("ノーマル"));
 				rareTextObjectList [0].SetActive (true);
 			} else if (r == eRare.Level3) {
@@ -609,7 +609,7 @@ namespace Samurai.App.Demo {
 			}
 			// Same banding as the rarity text: values 0 and 1 share effect 0, and Level3 to Level5
 			// map to effects 1 to 3.
-			if ((int)r < (int)eRare.Level3) {
+			if (r < eRare.Level3) {
 				aMb.printf (Galnovo.Demo.StringExtensions.GalnovoDemoStringExtensions.LimeGreen ("☆1～2無＝cut4_effects_rare0"));
 				effectList [0].SetActive (true);
 			} else if (r == eRare.Level3) {

@@ -95,7 +95,7 @@ namespace Samurai.App.Field {
 		private bool									m_loadProcessEnd		= false;
 		public bool										loadProcessEnd			{get{return m_loadProcessEnd;}}
 		/// <summary> ロード処理（デモ部分）が終った状態. </summary>
-		public bool										loadDemoCommonEnd		{get{return ((int)m_loadDemoPhase >= (int)cBattleDemoResource.eLoadSoloPhase.CommonEnd);}}
+		public bool										loadDemoCommonEnd		{get{return (m_loadDemoPhase >= cBattleDemoResource.eLoadSoloPhase.CommonEnd);}}
 		/// <summary> ロード処理（デモ部分）が終った状態. </summary>
 		public bool										loadDemoMainSamuraiEnd	{get{
 				if (m_BattleDemo == null) {return false;}

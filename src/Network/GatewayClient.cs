@@ -96,10 +96,10 @@ User-Agent: samurai gateway client" ).Replace( "\n", "\r\n" ) + "\r\n" + "\r\n" 
             var ltsvs = sr.ReadToEnd().Split( '\n' );
             foreach ( var ltsv in ltsvs ) {
               var map = parseLTSV( ltsv );
-              // The first line with no key/value pair stops parsing, yet Success stays false. A
-              // trailing newline after the last record gives such a line.
+              // The first line with no key/value pair ends the records, as the empty line after a
+              // trailing newline does.
               if ( map.Count == 0 ) {
-                return;
+                break;
               }
               string h;
               if ( !map.TryGetValue( "host", out h ) ) {
@@ -139,7 +139,11 @@ User-Agent: samurai gateway client" ).Replace( "\n", "\r\n" ) + "\r\n" + "\r\n" 
       var map = new Dictionary<string, string>();
       foreach ( var xs in line.Split( '\t' ) ) {
         var kv = xs.Split( new[] { ':' }, 2 );
-        // Splits at the first colon only, so values may themselves hold colons.
+        // Splits at the first colon only, so values may themselves hold colons. A field without
+        // a colon, such as the empty one of an empty line, is skipped.
+        if ( kv.Length < 2 ) {
+          continue;
+        }
         map[ kv[ 0 ] ] = kv[ 1 ];
       }
       return map;

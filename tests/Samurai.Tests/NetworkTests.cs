@@ -130,5 +130,33 @@ namespace Samurai.Tests
 				Assert.True(request.isError);
 			}
 		}
+
+		/// <summary>A gateway body whose last record ends with a newline gives the servers it lists.</summary>
+		[Fact]
+		public void GatewayBodyEndingWithANewlineIsRead()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			new Thread(() =>
+			{
+				using (TcpClient peer = listener.AcceptTcpClient())
+				{
+					StreamReader reader = new StreamReader(peer.GetStream());
+					while (!string.IsNullOrEmpty(reader.ReadLine()))
+					{
+					}
+					byte[] reply = Encoding.UTF8.GetBytes("HTTP/1.0 200 OK\r\n\r\ntype:field\tfieldId:7\tport:4000\n");
+					peer.GetStream().Write(reply, 0, reply.Length);
+				}
+			}) { IsBackground = true }.Start();
+			GatewayClient client = new GatewayClient("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+			System.Collections.IEnumerator connect = client.Connect();
+			while (connect.MoveNext())
+				Thread.Sleep(1);
+			listener.Stop();
+
+			Assert.True(client.Success);
+			Assert.Equal(4000, client.Field(7, 0).Port);
+		}
 	}
 }

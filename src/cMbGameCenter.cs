@@ -90,11 +90,11 @@ public class cMbGameCenter : aMb {
 	//----------------------------
 	public void RequestAchivement( string achievementID, double progress ) {
 		if( IsAuth ) {  //認証させる
-			((PlayGamesPlatform) Social.Active).IncrementAchievement(
-				achievementID, (int) progress, RequestAchivementCallback );
-
 			//成功したかどうかのコールバック受け取り待ち
 			m_request = true;
+
+			((PlayGamesPlatform) Social.Active).IncrementAchievement(
+				achievementID, (int) progress, RequestAchivementCallback );
 		}
 	}
 
@@ -137,11 +137,11 @@ public class cMbGameCenter : aMb {
 
 			Debug.Log("Achivement Request:"+ achievementID +" : progress=" + progress );
 
-			((PlayGamesPlatform) Social.Active).IncrementAchievement(
-				achievementID, (int)(progress*5), RequestAchivementCallback );
-
 			//成功したかどうかのコールバック受け取り待ち
 			m_request = true;
+
+			((PlayGamesPlatform) Social.Active).IncrementAchievement(
+				achievementID, (int)(progress*5), RequestAchivementCallback );
 			// Waits for each callback before sending the next increment, so requests go out one at
 			// a time.
 			while( gamecenter.IsRequestDone == false ) {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Samurai.App;
@@ -635,6 +636,24 @@ namespace Samurai.Tests
 				lock (game.paths)
 					Assert.Contains("api/v1/samurai/rune/equip", game.paths);
 			}
+		}
+
+		/// <summary>
+		/// A kunoichi command that the battle takes on works on a copy of its loaded data, which keeps
+		/// the row's extra icon and effect level.
+		/// </summary>
+		[Fact]
+		public void KunoichiCommandKeepsItsExtraIconAndEffectLevel()
+		{
+			FileReader reader = new FileReader(new Dictionary<string, byte[]> {
+				{ "KunoichiCommand", new Record().Repeat(9, i => 1, (r, v) => r.U16(v)).U16(7).U16(3).Bytes },
+			});
+			reader.open("KunoichiCommand");
+			cKunoichiCommandData data = new cKunoichiCommandData();
+			data.load((eKunoichiCommand)1, reader);
+			cKunoichiCommandData copy = new cKunoichiCommand(data).Data;
+			Assert.Equal(7, copy.ExtraIcon);
+			Assert.Equal(3, copy.EffectLevel);
 		}
 	}
 }

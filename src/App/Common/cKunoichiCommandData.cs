@@ -26,8 +26,7 @@ namespace Samurai.App.Common
 	    private ushort	m_EffectLevel;
 
         /// <summary>
-        /// With null, nothing is copied. ExtraIcon and EffectLevel are never copied, so a copy
-        /// keeps them at zero even when the source has values.
+        /// With null, nothing is copied.
         /// </summary>
         public cKunoichiCommandData(cKunoichiCommandData data = null)
 	    {
@@ -48,6 +47,8 @@ namespace Samurai.App.Common
 		    m_Flavor			= data.Flavor;
 		    m_TargetElement		= data.TargetElement;
 		    m_TargetSex			= data.TargetSex;
+		    m_ExtraIcon			= data.ExtraIcon;
+		    m_EffectLevel		= data.EffectLevel;
 	    }
 
 	    //============================================================

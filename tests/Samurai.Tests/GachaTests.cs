@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Reflection;
+using Galnovo.Demo.SceneWeaponGacha;
 using Samurai.App.Common;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -144,6 +146,22 @@ namespace Samurai.Tests
 			player.Tap("UIFacilityCasinoPrizeDlg/CloseButton");
 			cItem item = player.Player.ItemList.find(eItemCategory.Mobile, 1);
 			Assert.Equal(1, item == null ? 0 : item.Count);
+		}
+
+		/// <summary>
+		/// The weapon gacha demo's cuts share their rarity's weights: a cut's stone chance-up, drawn
+		/// from its stone start on, leaves the shared chance-up weights as they were for the next cuts.
+		/// </summary>
+		[Fact]
+		public void WeaponGachaStoneChanceUpKeepsTheSharedWeights()
+		{
+			UnityEngine.GameObject root = new UnityEngine.GameObject("Bias");
+			cBiasEffects bias = root.AddComponent<cBiasEffects>();
+			foreach (var weights in new[] { ("m_StoneStart", new[] { 0, 1 }), ("m_Process", new[] { 1 }), ("m_StoneChanceUp", new[] { 1, 1 }), ("m_Onimusume", new[] { 1 }) })
+				typeof(cBiasEffects).GetField(weights.Item1, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(bias, weights.Item2);
+			Assert.Equal(1, new cState(null, bias, false).StoneChanceUp);
+			Assert.Equal(new[] { 1, 1 }, bias.StoneChanceUP);
+			UnityEngine.Object.DestroyImmediate(root);
 		}
 	}
 }

@@ -48,9 +48,9 @@ namespace Galnovo.Demo.SceneWeaponGacha
 			get
 			{
 				// 選択されたインデックスより前のものを除去する
-				int[] beam = this.CutOffBias(this.m_BiasEffect.StoneChanceUP, this.StoneStart);
-				// CutOffBias zeroes the shared StoneChanceUP array in place, so the result is
-				// never lower than StoneStart, and later reads of that array see the zeros too.
+				int[] beam = this.CutOffBias((int[])this.m_BiasEffect.StoneChanceUP.Clone(), this.StoneStart);
+				// CutOffBias zeroes a copy of the shared StoneChanceUP array, so the result is
+				// never lower than StoneStart and the shared weights stay as they are.
 				return this.GetRandomIndex(beam);
 			}
 		}

@@ -188,5 +188,21 @@ namespace Samurai.Tests
 			player.Tap("CommonDialog/Window/BottomParts/Agree/AgreeButton");
 			player.Tap("UIGemShop/CloseButton");
 		}
+
+		/// <summary>A day after the medal store's goods were shown its restock finds the new stock come.</summary>
+		[Fact]
+		public void MedalStoreRestockAfterTheNextArrivalShowsTheNewStock()
+		{
+			if (!QuestGame.InOwnProcess(nameof(MedalStoreRestockAfterTheNextArrivalShowsTheNewStock)))
+				return;
+			HomePlayer player = HomePlayer.Get();
+			player.Scene("HomeMedalStore");
+			player.Tap("UIFacilityShopBannerItem/Root");
+			HomePlayer.Until(() => HomePlayer.Find("Goods/grid/Item(Clone)/Button") != null);
+			player.Game.ParamManager.GameServer.Time.add(1, 0, 0, 0);
+			player.Tap("UIFacilityMedalStore/BtnItemUpdate");
+			player.Tap("UIMarketUpdateDialog/UpdateButton");
+			HomePlayer.Until(() => player.Shows("HomeFacilityNewArrival1"));
+		}
 	}
 }

@@ -465,9 +465,8 @@ namespace Samurai.App.Home
 				cGameManager gm = cGameManager.GetInstance();
 				m_Now = gm.ParamManager.GameServer.Time;
 				this.m_Now.update();
-				// m_VisitTime holds the same cTime object as m_Now, not a copy, so later
-				// m_Now.update() calls also move it.
-				m_VisitTime = m_Now;
+				// m_VisitTime is a copy, so later m_Now.update() calls do not move it.
+				m_VisitTime = new cTime(m_Now);
 				NextArrival();
 			}
 
@@ -731,7 +730,7 @@ namespace Samurai.App.Home
 			get
 			{
 				this.m_Now.update();
-				// True when now is before the last visit and not after the next arrival time, by
+				// True when now is after the last visit and not before the next arrival time, by
 				// compare's sign convention.
 				return
 				  this.m_Now.compare(this.m_VisitTime) < 0

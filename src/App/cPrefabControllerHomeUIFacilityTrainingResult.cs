@@ -208,10 +208,6 @@ namespace Samurai.App
 					m_Grid.AddChild(item.Object.transform);
 					m_GridObj.Add(m_ListObj[i]);
 				}
-				
-				// Cleared here, so RemoveItem returns at once and m_GridObj is not emptied; the
-				// previous page's items stay parented when the next page is added.
-				m_Grid = null;
 			}
 			
 			private void RemoveItem( )

@@ -441,11 +441,7 @@ public class cFieldKunoichiSkill
     /// <param name="power">Power.</param>
     public IEnumerator executeKunoichiSkillPowerSpot( int power)
     {
-		// くのいちスキルを種類ごとにGUI表示
-		yield return cGameManager.StartCoroutine( executeKunoichiSkillCutIn());
-
-		// executeKunoichiSkillCutIn has already emptied the queue by this point, so the loop below
-		// can only count entries that were added to the queue while the cut-ins were playing.
+		// The boosts are counted before executeKunoichiSkillCutIn empties the queue.
 		m_PowerSpotRank = 0;
 		// パワースポットパラメータ取得
 		for (int i = 0; i < getReservedSkillCount(); i++)
@@ -463,6 +459,8 @@ public class cFieldKunoichiSkill
 			// and a power of 3 give a rank of 5, while zero boosts leave the rank at 0.
 			m_PowerSpotRank	+= power;
 		}
+		// くのいちスキルを種類ごとにGUI表示
+		yield return cGameManager.StartCoroutine( executeKunoichiSkillCutIn());
     }
 	/// <summary>
 	/// パワースポットのランクチェック

@@ -542,27 +542,27 @@ public class cFieldKunoichiSkill
 	/// </summary>
 	/// <returns>The exec encount random enemy.</returns>
 	public IEnumerator executeKunoichiSkillEncountRandomEnemy(){
-		yield return cGameManager.StartCoroutine( executeKunoichiSkillCutIn());
-		// The result is 0 when no queued skill has the effect. Because the cut-in call has usually
-		// drained the queue, getParam mostly returns 0 here.
+		// The result is 0 when no queued skill has the effect. It is read before the cut-in call
+		// drains the queue.
 		m_Param = getParam(eKunoichiSkillEffect.EnemyLevelRate);
+		yield return cGameManager.StartCoroutine( executeKunoichiSkillCutIn());
 	}
 	/// <summary>
 	/// 秘伝の術:宝箱:金箱取った
 	/// </summary>
 	/// <returns>The exec get money box.</returns>
 	public IEnumerator executeKunoichiSkillGetMoneyBox(){
-		yield return cGameManager.StartCoroutine( executeKunoichiSkillCutIn());
 		m_Param = getParam(eKunoichiSkillEffect.MoneyRate);
+		yield return cGameManager.StartCoroutine( executeKunoichiSkillCutIn());
 	}
 	/// <summary>
 	/// 秘伝の術:宝箱:普通の宝箱見つけた
 	/// </summary>
 	/// <returns>The exec get normal treasure box.</returns>
 	public IEnumerator executeKunoichiSkillGetNormalTreasureBox(){
-		yield return cGameManager.StartCoroutine( executeKunoichiSkillCutIn());
 		// 宝箱スキル実行
 		m_Param = getParam( eKunoichiSkillEffect.TreasureBoxRankChange );
+		yield return cGameManager.StartCoroutine( executeKunoichiSkillCutIn());
 	}
 	/// <summary>
 	/// 遭遇シーン:シンボル敵で戦闘開始前

@@ -425,15 +425,15 @@ namespace Samurai
 			set
 			{
 				// Swapping binders: the old binder's reference is dropped first so it is never
-				// leaked. The own pool gets Release followed by AddReference, which leaves its
-				// count unchanged when it was above one.
+				// leaked. The own pool gets AddReference followed by Release, which leaves its
+				// count unchanged.
 				if (m_binderAssetPool != null)
 				{
 					m_binderAssetPool.Release();
 					m_binderAssetPool = null;
 				}
-				m_assetPool.Release();
 				m_assetPool.AddReference();
+				m_assetPool.Release();
 
 				// A null value only detaches; otherwise the new binder is held with its own
 				// reference until Release or the next swap.

@@ -1,5 +1,7 @@
 using System.Linq;
 using GameServer;
+using Samurai.Network;
+using Samurai.SDebug;
 using Xunit;
 
 namespace Samurai.Tests
@@ -23,6 +25,19 @@ namespace Samurai.Tests
 				lock (game.paths)
 					Assert.Equal(new[] { "rpc/common/host", "auth/register", "auth/accesstoken", "api/v1/officialinfo/maintenance", "api/v1/common/status" }, game.paths);
 			}
+		}
+
+		/// <summary>
+		/// A loader bound to another bundle's pool keeps its own pool and the assets it holds.
+		/// </summary>
+		[Fact]
+		public void LoaderBoundToABinderPoolKeepsItsOwnAssets()
+		{
+			QuestGame.Boot();
+			cAssetLoaderTypeMultiObjectNoLoadAsset loader = new cAssetLoaderTypeMultiObjectNoLoadAsset(null, "ui/bound", eLoadType.MultiObjectNoLoadAsset, eLoadDataType.Objects);
+			loader.RegistAssetPool(new UnityEngine.GameObject("Bound"), "Bound", new cMemoryUsedChecker());
+			loader.binderAssetPool = new cAssetPool();
+			Assert.Equal(1, loader.assetPool.Count);
 		}
 
 		static string[] Scenes(string log)

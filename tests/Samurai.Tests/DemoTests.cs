@@ -1,4 +1,7 @@
+using System.Collections;
 using System.Collections.Generic;
+using Galnovo.Demo.ImageProcessing;
+using Samurai.App.Common;
 using UnityEngine;
 using Xunit;
 
@@ -16,6 +19,33 @@ namespace Samurai.Tests
 				if (label.name == name && label.transform.parent.name == parent)
 					return label.text;
 			return null;
+		}
+
+		static IEnumerator Drive(Wait<UIAtlas> wait)
+		{
+			while (wait.MoveNext())
+				yield return wait.Current;
+		}
+
+		/// <summary>
+		/// Two samurai thumbnails asked for before the first wait ends: the first wait gives No0001's
+		/// atlas, not the second samurai's (whose atlas does not ship).
+		/// </summary>
+		[Fact]
+		public void ThumbnailWaitGivesTheAtlasOfItsOwnSamurai()
+		{
+			if (!QuestGame.InOwnProcess(nameof(ThumbnailWaitGivesTheAtlasOfItsOwnSamurai)))
+				return;
+			using (new QuestGame())
+			{
+				GalnovoDemoImageProcessing images = new GalnovoDemoImageProcessing { PM = QuestGame.Params, Category = eItemCategory.Samurai, ID = 1 };
+				Wait<UIAtlas> first = images.GetThumbnailAtlas();
+				images.ID = 2;
+				Wait<UIAtlas> second = images.GetThumbnailAtlas();
+				QuestGame.Run(Drive(first));
+				QuestGame.Run(Drive(second));
+				Assert.Equal("samurai_0001_s", first.Result.name);
+			}
 		}
 
 		/// <summary>

@@ -65,57 +65,57 @@ namespace Galnovo.Demo.ImageProcessing
 
 				ItemDataList.Add(ItemData);
 
-				// The lambda reads the ItemData field when it runs, so a later call that replaces
-				// the field changes what this wait returns.
-				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ()=>ItemData.getThumbAtlas());
+				// The getter is bound to this call's data, so a later call that replaces the field
+				// does not change what this wait returns.
+				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ItemData.getThumbAtlas);
 			case eItemCategory.Mobile:
 				ItemData = m_PM.getMobileItemData( (eMobileItem)m_ID );
 
 				ItemDataList.Add(ItemData);
 
-				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ()=>ItemData.getThumbAtlas());
+				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ItemData.getThumbAtlas);
 			case eItemCategory.Equip:
 				ItemData = m_PM.getEquipItemData( (eEquipItem)m_ID );
 
 				ItemDataList.Add(ItemData);
 
-				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ()=>ItemData.getThumbAtlas());
+				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ItemData.getThumbAtlas);
 			case eItemCategory.Material:
 				ItemData = m_PM.getMaterialItemData( (eMaterialItem)m_ID );
 
 				ItemDataList.Add(ItemData);
 
-				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ()=>ItemData.getThumbAtlas());
+				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ItemData.getThumbAtlas);
 			case eItemCategory.Parts:
 				ItemData = m_PM.getSamuraiPartsData( (eSamuraiParts)m_ID );
 
 				ItemDataList.Add(ItemData);
 
-				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ()=>ItemData.getThumbAtlas());
+				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ItemData.getThumbAtlas);
 			case eItemCategory.Ticket:
 				ItemData = m_PM.getGachaTicketData( (eGachaTicket)m_ID );
 
 				ItemDataList.Add(ItemData);
 
-				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ()=>ItemData.getThumbAtlas());
+				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ItemData.getThumbAtlas);
 			case eItemCategory.SkipTicket:
 				ItemData = m_PM.getSkipTicketData( (eSkipTicket)m_ID );
 
 				ItemDataList.Add(ItemData);
 
-				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ()=>ItemData.getThumbAtlas());
+				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ItemData.getThumbAtlas);
 			case eItemCategory.Event:
 				ItemData = m_PM.getEventItemData( (eEventItem)m_ID );
 
 				ItemDataList.Add(ItemData);
 
-				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ()=>ItemData.getThumbAtlas());
+				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ItemData.getThumbAtlas);
 			case eItemCategory.Casino:
 				ItemData = m_PM.getCasinoItemData( (eCasinoItem)m_ID );
 
 				ItemDataList.Add(ItemData);
 
-				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ()=>ItemData.getThumbAtlas());
+				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ItemData.getThumbAtlas);
 			case eItemCategory.Mark:
 				Debug.LogWarning(" error:eItemCategory.Markに対応していません");
 				break;
@@ -124,44 +124,44 @@ namespace Galnovo.Demo.ImageProcessing
 
 				ItemDataList.Add(ItemData);
 
-				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ()=>ItemData.getThumbAtlas());
+				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ItemData.getThumbAtlas);
 			case eItemCategory.Money:
 				// Money, Gem and Point take no ID, so m_ID is ignored for them.
 				ItemData = m_PM.getMoneyItemData( );
 
 				ItemDataList.Add(ItemData);
 
-				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ()=>ItemData.getThumbAtlas());
+				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ItemData.getThumbAtlas);
 			case eItemCategory.Samurai:
 				SamuraiData = m_PM.getSamuraiData( (eSamurai)m_ID );
 
 				SamuraiDataList.Add(SamuraiData);
 
-				return new Wait<UIAtlas>( SamuraiData.loadThumbAtlas(), ()=>SamuraiData.getThumbAtlas());
+				return new Wait<UIAtlas>( SamuraiData.loadThumbAtlas(), SamuraiData.getThumbAtlas);
 			case eItemCategory.Kunoichi:
 				KunoichiData = m_PM.getKunoichiData( (eKunoichi)m_ID );
 
 				KunoichiDataList.Add(KunoichiData);
 
-				return new Wait<UIAtlas>( KunoichiData.loadThumbAtlas(), ()=>KunoichiData.getThumbAtlas());
+				return new Wait<UIAtlas>( KunoichiData.loadThumbAtlas(), KunoichiData.getThumbAtlas);
 			case eItemCategory.Gem:
 				ItemData = m_PM.getGemItemData( );
 
 				ItemDataList.Add(ItemData);
 
-				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ()=>ItemData.getThumbAtlas());
+				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ItemData.getThumbAtlas);
 			case eItemCategory.Point:
 				ItemData = m_PM.getPointItemData( );
 
 				ItemDataList.Add(ItemData);
 
-				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ()=>ItemData.getThumbAtlas());
+				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ItemData.getThumbAtlas);
 			case eItemCategory.WeaponProgress:
 				ItemData = m_PM.getWeaponProgressItemData( (eWeaponProgressItem)m_ID );
 
 				ItemDataList.Add(ItemData);
 
-				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ()=>ItemData.getThumbAtlas());
+				return new Wait<UIAtlas>( ItemData.loadThumbAtlas(), ItemData.getThumbAtlas);
 			case eItemCategory.MultiContinue:
 				Debug.LogWarning(" error:マルチプレイコンティニューアイテムデータのの取得に対応していません");
 				break;

@@ -703,11 +703,6 @@ namespace Samurai.App.Home
             // shown. Update calls this again each frame until then.
             this.m_RqItemsShow = true;
 
-            if (this.m_MaterialNum == 0)
-            {
-                return;
-            }
-
             for (int idx = 0; idx < 2; idx++)
             {
                 if (this.m_InfoSam[idx] == null)

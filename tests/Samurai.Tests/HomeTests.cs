@@ -96,6 +96,26 @@ namespace Samurai.Tests
 				Params.Option.Save();
 			}
 		}
-	
+
+		/// <summary>
+		/// The upgrade's status panel of a samurai: a tap on its first command icon opens the command's
+		/// popup, with that command's name.
+		/// </summary>
+		[Fact]
+		public void FusionStatusCommandIconOpensItsPopup()
+		{
+			if (!QuestGame.InOwnProcess(nameof(FusionStatusCommandIconOpensItsPopup)))
+				return;
+			HomePlayer player = HomePlayer.Get();
+			player.Scene("HomeUnitGrowthDetail");
+			cSamurai samurai = player.Player.SamuraiList[0];
+			cPrefabControllerHomeUIFusionItem status = new cPrefabControllerHomeUIFusionItem(player.Game.SceneManager.CurrentSceneController);
+			HomePlayer.Run(status.Create(samurai, samurai));
+			HomePlayer.Until(() => status.IsInitialize && !status.IsResourceLoading);
+			status.Show();
+			HomePlayer.Frames(10);
+			QuestGame.Click(HomePlayer.Find("UIFusionItem/mbCommandList/ListItems0/IconParent/UICommandSkillButton/Button"));
+			HomePlayer.Until(() => player.Shows("UIUnitCommandDetailPopup/CommandName", samurai.Command[cSamurai.Command2].Data.Name));
+		}
 	}
 }

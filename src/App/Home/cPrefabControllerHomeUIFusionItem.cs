@@ -33,6 +33,9 @@ namespace Samurai.App.Home
 
         private const int COM_COUNT = 5;
 
+        // コマンドアイコンの高さ.
+        private const int CommandIconHeight = 60;
+
         #endregion
 
         /// <summary>
@@ -149,6 +152,7 @@ namespace Samurai.App.Home
 
                         this.m_ComPopup.Object.transform.parent = this.Object.transform;
                         this.m_ComPopup.Object.transform.localPosition = Vector3.zero;
+                        this.m_ComPopup.SetCommand(this.m_NewSam, this.m_SamuraiCommand[index].Data, index, index, false, this.m_CommandIcon[index].Object.transform, CommandIconHeight);
                     }
                     else
                     {

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Samurai.App;
 using Samurai.App.Common;
@@ -116,6 +117,42 @@ namespace Samurai.Tests
 			HomePlayer.Frames(10);
 			QuestGame.Click(HomePlayer.Find("UIFusionItem/mbCommandList/ListItems0/IconParent/UICommandSkillButton/Button"));
 			HomePlayer.Until(() => player.Shows("UIUnitCommandDetailPopup/CommandName", samurai.Command[cSamurai.Command2].Data.Name));
+		}
+
+		/// <summary>
+		/// The inventory's material list after a material exchange: the two exchangeable materials
+		/// leave the list and the other material stays.
+		/// </summary>
+		[Fact]
+		public void InventoryDropsTheExchangedMaterialsOnly()
+		{
+			if (!QuestGame.InOwnProcess(nameof(InventoryDropsTheExchangedMaterialsOnly)))
+				return;
+			HomePlayer player = HomePlayer.Get();
+			// Material rows 0 to 3 as the table stores them (rare, eval, flag, price, sort, category):
+			// 2 and 3 exchangeable.
+			Record r = new Record();
+			for (int id = 0; id < 4; id++)
+				r.U8(1).U8(0).U16(0).S32(10).U16(id).U8(id < 2 ? 0 : (int)eMaterialItemCategory.Exchange);
+			FileReader reader = new FileReader(new Dictionary<string, byte[]> { { "Item", r.Bytes } });
+			reader.open("Item");
+			cMaterialItemData[] table = new cMaterialItemData[4];
+			for (int id = 0; id < table.Length; id++)
+			{
+				table[id] = new cMaterialItemData();
+				table[id].load((eMaterialItem)id, reader);
+				if (id > 0)
+					player.Player.ItemList.add(new cItem(eItemCategory.Material, (uint)id, 1));
+			}
+			typeof(cGameParamManager).GetField("m_MaterialItemData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Params, table);
+			player.Scene("HomeInventry");
+			HomePlayer.Until(() => HomePlayer.Find("UIInventry/Grid/ItemThumb(Clone)") != null);
+			HomePlayer.Frames(30);
+			object inventry = typeof(cSceneControllerHomeInventry).GetField("m_Inventry", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(player.Game.SceneManager.CurrentSceneController);
+			ArrayList list = (ArrayList)inventry.GetType().GetField("m_ThumbParam", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(inventry);
+			Assert.Equal(3, list.Count);
+			inventry.GetType().GetMethod("RemoveMaterial", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(inventry, null);
+			Assert.Equal(new uint[] { 1 }, list.Cast<cItemThumbGridItemParam>().Select(x => x.Item.ID));
 		}
 	}
 }

@@ -551,10 +551,7 @@ namespace Samurai.App.Home {
 				}
 
 				// パラメータから削除
-				var index = gridItem.ParamIndex;
-				// Each RemoveAt shifts the entries after it, so any later ParamIndex read in this
-				// loop refers to the shortened list.
-				m_ThumbParam.RemoveAt(index);
+				m_ThumbParam.Remove(m_ThumbParam.Cast<cItemThumbGridItemParam>().FirstOrDefault(x => x.Item == item));
 			}
 
 			// 素材リストを取り直してソート

@@ -456,8 +456,9 @@ namespace Samurai.App.Home
         {
             m_NewParam = NewParam;
             m_PreParam = PreParam;
-            // Show the previous state with the favourite button hidden and the buttons disabled.
-            SetStatus( m_PreParam, true, false, false );
+            // Show the previous state (the new one when there is none) with the favourite button
+            // hidden and the buttons disabled.
+            SetStatus( m_PreParam ?? m_NewParam, true, false, false );
             if ( PreParam != null )
             {
                 // When PreParam is null, EffectChange keeps the value from the last call.

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Text.Json;
 using Samurai.App;
+using Samurai.App.Common;
 using Samurai.Network;
 using Xunit;
 
@@ -78,6 +79,30 @@ namespace Samurai.Tests
 			Assert.NotEqual(eApiResponseCode.OK, player.Game.ParamManager.GameServer.ResponseCode);
 			Assert.Equal(3, player.Player.PaidGem);
 			Assert.Equal(4, player.Player.FreeGem);
+		}
+
+		/// <summary>
+		/// The options fetched from the server after a move take only the push setting from it:
+		/// battle effects the player turned off stay off and auto battle stays on.
+		/// </summary>
+		[Fact]
+		public void OptionsFromTheServerKeepThePlayersOwnSettings()
+		{
+			QuestGame.Boot();
+			cPlayerOption option = cGameManager.GetInstance().ParamManager.Option;
+			try
+			{
+				option.SetFlag(ePlayerOptionFlag.BattleEffect, false);
+				option.SetFlag(ePlayerOptionFlag.AutoBattle, true);
+				option.Update(new cOptionParam { BgmVol = 10, SeVol = 10, VoiceVol = 10, PushFlag = 0 });
+				Assert.False(option.GetFlag(ePlayerOptionFlag.BattleEffect));
+				Assert.True(option.GetFlag(ePlayerOptionFlag.AutoBattle));
+				Assert.False(option.GetFlag(ePlayerOptionFlag.Push1));
+			}
+			finally
+			{
+				option.Reset();
+			}
 		}
 	}
 }

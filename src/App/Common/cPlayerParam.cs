@@ -227,11 +227,8 @@ namespace Samurai.App.Common
             m_BgmVolume					= param.BgmVol;
             m_SeVolume					= param.SeVol;
             m_VoiceVolume				= param.VoiceVol;
-            // Every flag is turned back on first, so only the Push1 bit comes from the server. Any
-            // flag the player had cleared locally is set again.
-            m_Flag						= 0xff;
 
-            // Only bit 0 of PushFlag is read.
+            // Only bit 0 of PushFlag is read; the other flags keep their local values.
             bool bit					= 0 != (param.PushFlag & 1);
             SetFlag(ePlayerOptionFlag.Push1, bit);
 

@@ -82,6 +82,40 @@ namespace Samurai.Tests
 		}
 
 		/// <summary>
+		/// An open event mission (clear quest 1 three times) cleared once more while its first clear
+		/// is being sent keeps that clear to send, and the next send takes it.
+		/// </summary>
+		[Fact]
+		public void EventMissionProgressMadeWhileASendWaitsIsSentNextTime()
+		{
+			if (!QuestGame.InOwnProcess(nameof(EventMissionProgressMadeWhileASendWaitsIsSentNextTime)))
+				return;
+			HomePlayer.Get();
+			string file = Path.Combine(AppContext.BaseDirectory, "Resources", "AccountTests", "EventMission.bytes");
+			Directory.CreateDirectory(Path.GetDirectoryName(file));
+			using (BinaryWriter w = new BinaryWriter(File.Create(file)))
+			{
+				w.Write(1);
+				foreach (short v in new short[] { 1, 1, 3, 1, 0, 0, 2000, 0x0101, 0, 2099, 0x1f0c, 0, 0, 0, 0, 0 })
+					w.Write(v);
+			}
+			cBinaryReader reader = new cBinaryReader();
+			reader.loadAndOpen("AccountTests/EventMission");
+			HomePlayer.Until(() => !reader.IsLoading);
+			cEventMission missions = new cEventMission();
+			missions.load(reader);
+
+			missions.clearUniqueQuest(1);
+			bool sent = false;
+			cGameManager.StartCoroutine(QuestGame.Finish(missions.send(), () => sent = true));
+			missions.clearUniqueQuest(1);
+			HomePlayer.Until(() => sent);
+			Assert.True(missions.checkReserved());
+			HomePlayer.Run(missions.send());
+			Assert.False(missions.checkReserved());
+		}
+
+		/// <summary>
 		/// The options fetched from the server after a move take only the push setting from it:
 		/// battle effects the player turned off stay off and auto battle stays on.
 		/// </summary>

@@ -174,13 +174,13 @@ namespace Samurai.App.Common
 
 			cGameServer server = cGameManager.GetInstance().ParamManager.GameServer;
 
-			// All pending missions go in one request, so a success clears every Update flag at
-			// once and a failure keeps them all for a retry.
+			// All pending missions go in one request, so a success clears the Update flag of each
+			// mission still at the count it was sent with, and a failure keeps them all for a retry.
 			yield return cGameManager.StartCoroutine(server.sendEventMission(Param));
 
 			if( server.ResponseCode == eApiResponseCode.OK ){
 				for( int i=0; i<m_Count; ++i ){
-					if( m_Data[i].Update ){
+					if( m_Data[i].Update && System.Array.Exists(Param, p => p.ID == m_Data[i].ID && p.Count == m_Data[i].Count) ){
 						m_Data[i].Update = false;
 						if( m_Data[i].Clear ){
 							notice(m_Data[i].ID);

@@ -6,6 +6,7 @@ using System.Text;
 using Samurai.App;
 using Samurai.App.Battle;
 using Samurai.App.Common;
+using Samurai.App.Field;
 using UnityEngine;
 using Xunit;
 
@@ -569,6 +570,32 @@ namespace Samurai.Tests
 			cGameManager.StartCoroutine(QuestGame.Finish(demos.loadDemoData("BattleDemoNotShipped"), () => first = true));
 			cGameManager.StartCoroutine(QuestGame.Finish(demos.loadDemoData("BattleDemoNotShipped"), () => second = true));
 			QuestGame.Until(() => first && second, 10);
+		}
+
+		/// <summary>
+		/// A multiplayer battle's end hands its reward list (two items and an empty slot) to the
+		/// result, which adds each item to the field's trophies.
+		/// </summary>
+		[Fact]
+		public void MultiplayBattleRewardsAreAllAddedAsTrophies()
+		{
+			QuestGame.Boot();
+			cGameParamManager pm = cGameManager.GetInstance().ParamManager;
+			FieldInfo field = typeof(cGameParamManager).GetField("m_FieldData", BindingFlags.NonPublic | BindingFlags.Instance);
+			object old = field.GetValue(pm);
+			field.SetValue(pm, new cFieldData());
+			try
+			{
+				cRewardList rewards = new cRewardList(3);
+				rewards.Set(0, new sReward(eItemCategory.Material, 1, 2));
+				rewards.Set(1, new sReward(eItemCategory.Material, 2, 1));
+				new cBattleResult(null, null, null).CalcBattleRewardMulti(rewards);
+				Assert.Equal(2, pm.FieldData.TrophyCount);
+			}
+			finally
+			{
+				field.SetValue(pm, old);
+			}
 		}
 	}
 

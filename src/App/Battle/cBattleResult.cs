@@ -127,12 +127,12 @@ namespace Samurai.App.Battle
 		}
 
         /// <summary>
-        /// Replaces the list, but m_BattleRewardCount is not updated, so SetRewardForField hands
-        /// out only as many items as the count still holds.
+        /// Replaces the list and its count, so SetRewardForField hands out every item it holds.
         /// </summary>
         public void CalcBattleRewardMulti(cRewardList reward_list)
         {
             m_BattleRewardList = reward_list;
+            m_BattleRewardCount = reward_list.Count;
 
             SetRewardForField();
 

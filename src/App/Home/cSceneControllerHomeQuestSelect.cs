@@ -973,8 +973,9 @@ namespace Samurai.App.Home {
 			setupActorCamera();
 
 			Transform tr = root.transform.Find( "light" );
-			// The light is created only once per Detail3D root, so m_Env is set only on that first
-			// call and the rim and outline settings in LoadKunoichi rely on it.
+			// The light is created only once per Detail3D root; m_Env is set on every call, as the
+			// rim and outline settings in LoadKunoichi rely on it.
+			m_Env = GameManager.ParamManager.UIEnvironmentTable.get( eUIEnvironment.P00_Common_StoryMode );
 			if( tr == null ) {
 				GameObject lightObject = new GameObject( "light" );
 				Light light = lightObject.AddComponent< Light >();
@@ -988,7 +989,6 @@ namespace Samurai.App.Home {
 				tr = light.transform;
 				tr.position = ActorLightPosition;
 
-				m_Env = GameManager.ParamManager.UIEnvironmentTable.get( eUIEnvironment.P00_Common_StoryMode );
 				m_Env.apply( light );
 			}
 		}

@@ -109,7 +109,7 @@ namespace Samurai.App.Tower
 
         /// <summary>
         /// Adds one directional light under the Detail3D root, lit only for that layer. The
-        /// environment is read only when the light is created.
+        /// environment is read on every call and applied only when the light is created.
         /// </summary>
         private void InitializeLayer()
         {
@@ -118,6 +118,7 @@ namespace Samurai.App.Tower
             Camera rootCamera = cUtility.GetRootCamera(layer, true);
             this.m_ActorDetailCamera = rootCamera;
             Transform child = root.transform.Find("light");
+            this.m_Env = GameManager.ParamManager.UIEnvironmentTable.@get(eUIEnvironment.P00_Common_StoryMode);
             if (child == null)
             {
                 GameObject gObj = new GameObject("light");
@@ -127,7 +128,6 @@ namespace Samurai.App.Tower
                 light.type = LightType.Directional;
                 light.cullingMask = LayerMask.GetMask(new string[] { layer.ToString() });
                 light.transform.position = ActorLightPosition;
-                this.m_Env = GameManager.ParamManager.UIEnvironmentTable.@get(eUIEnvironment.P00_Common_StoryMode);
                 this.m_Env.apply(light);
             }
         }
@@ -331,8 +331,8 @@ namespace Samurai.App.Tower
         }
 
         /// <summary>
-        /// Loads a heroine actor and replaces any existing one. It requires InitializeLayer to have
-        /// set m_Env, which happens only when the light is first created.
+        /// Loads a heroine actor and replaces any existing one. It takes its rim and outline
+        /// settings from m_Env, which InitializeLayer sets.
         /// </summary>
         public IEnumerator LoadKunoichi(cKunoichi kunoichi, bool showActor = true, bool entry = false)
         {

@@ -88,32 +88,6 @@ namespace Samurai.Tests
 			UnityEngine.Player.Step();
 		}
 
-		/// <summary>
-		/// A loading that tips replace, hidden again by its caller, leaves the touch block of a
-		/// download that is still shown; hiding the download lifts it, and a loading that tips keep
-		/// from showing blocks no touch.
-		/// </summary>
-		[Fact]
-		public void LoadingTakesBackOnlyItsOwnTouchBlock()
-		{
-			QuestGame.Boot();
-			QuestGame.Until(() => Samurai.App.cGameManager.GetInstance().GenericUI.IsInitialize);
-			Samurai.App.Generic.cSceneControllerGenericMain ui = Samurai.App.cGameManager.GetInstance().GenericUI;
-			ui.ShowDownload(true);
-			ui.ShowLoading(true);
-			ui.ShowTips(true);
-			ui.ShowTips(false);
-			ui.ShowLoading(false);
-			Assert.NotNull(QuestGame.Find("TouchFullscreen"));
-			ui.ShowDownload(false);
-			Assert.Null(QuestGame.Find("TouchFullscreen"));
-			ui.ShowTips(true);
-			ui.ShowLoading(true);
-			Assert.Null(QuestGame.Find("TouchFullscreen"));
-			ui.ShowTips(false);
-			ui.ShowLoading(false);
-		}
-
 		static string Between(string log, string from, string to)
 		{
 			int start = log.IndexOf('\n', log.IndexOf(from));

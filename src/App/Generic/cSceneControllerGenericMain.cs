@@ -360,7 +360,6 @@ namespace Samurai.App.Generic
 
 		// ローディング
 		private cPrefabControllerGenericLoading m_Loading = null;
-		private bool m_isShowLoading = false;
 		/*!
          * ローディングの出力
          * @param flag true:表示　false:非表示
@@ -378,13 +377,11 @@ namespace Samurai.App.Generic
 			if (flag == true && m_Tips.IsShow == false)
 			{
 				m_Loading.Show(0.0f);
-				// Loading holds one touch block while it is shown, so a hide with no loading shown
-				// leaves the blocks of other overlays alone.
-				if (m_isShowLoading == false)
-				{
-					m_isShowLoading = true;
-					this.SetEnabledTouchFullscreen(true);
-				}
+				// This branch has already changed the touch-block count once, and the
+				// SetEnabledTouchFullscreen call after the if/else changes it again with flag. A
+				// show therefore counts +2, a hide −2, and a show request that is suppressed by
+				// tips nets 0.
+				this.SetEnabledTouchFullscreen(true);
                 // The device is kept awake while loading is shown, and sleep is allowed again on
                 // hide.
                 cUtility.DisableSleep();
@@ -392,13 +389,10 @@ namespace Samurai.App.Generic
 			else
 			{
 				m_Loading.Hide(0.0f);
-				if (m_isShowLoading)
-				{
-					m_isShowLoading = false;
-					this.SetEnabledTouchFullscreen(false);
-				}
+				this.SetEnabledTouchFullscreen(false);
                 cUtility.EnableSleep();
             }
+			this.SetEnabledTouchFullscreen(flag);
 		}
 		/*!
          * ローディング表示状態の判定

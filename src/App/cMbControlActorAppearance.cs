@@ -128,7 +128,7 @@ namespace Samurai.App
 						case eShaderType.AddTransparent:
 							return (m_ShaderMaskType == eShaderMaskType.Masked) ? "Samurai/Chara/AddTransparentRimMaskNegaPosi" : "Samurai/Chara/AddTransparentRimNegaPosi";
 						case eShaderType.NoZWriteTransparent:
-							return "Samurai/Chara/NoZWriteTransparentRim";
+							return "Samurai/Chara/NoZWriteTransparentRimNegaPosi";
 					}
 					return "Samurai/Chara/PunchRimNegaPosi";
 				}	

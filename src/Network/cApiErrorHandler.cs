@@ -170,8 +170,8 @@ namespace Samurai.Network
                     throw new NotImplementedException("not implemented error code.");
             }
 
-            // There is no request here. A CancelMessage or noMessage path, which both read
-            // m_request, must never run with a handler built this way.
+            // There is no request here. A CancelMessage path reads m_request, so it must never run
+            // with a handler built this way; the noMessage log then names no API.
             m_request = null;
 
             m_noMessage = noMessage;
@@ -369,7 +369,7 @@ namespace Samurai.Network
             // once the dialog step has run.
             if (m_noMessage == false) { return (false); }
 
-            cLog.Get().PoolErrorLog("API error (noMessage mode) : " + this.m_request.apiRequest.apiName, this.m_errorstr, null);
+            cLog.Get().PoolErrorLog("API error (noMessage mode) : " + (this.m_request != null ? this.m_request.apiRequest.apiName : string.Empty), this.m_errorstr, null);
             this.m_errorstr = string.Empty;
             return (true);
         }

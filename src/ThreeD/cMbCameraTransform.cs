@@ -213,8 +213,7 @@ namespace Samurai.ThreeD
                 
                 m_time += Time.deltaTime;
 
-                // With no callback, a stop request is ignored and the state goes Stop only when
-                // time runs out.
+                // With no callback, the run stops at the end of time or on a stop request.
                 if( ( !isRunning )||( m_StopRequest ) ) 
                 {
                     if( m_callback != null ) 
@@ -222,6 +221,10 @@ namespace Samurai.ThreeD
                         m_state = callCallback()?
                             eState.RunningEnd:
                             eState.Stop;
+                    }
+                    else
+                    {
+                        m_state = eState.Stop;
                     }
                 }
 
@@ -266,6 +269,10 @@ namespace Samurai.ThreeD
                         m_state = callCallback()?
                             eState.RunningEnd:
                             eState.Stop;
+                    }
+                    else
+                    {
+                        m_state = eState.Stop;
                     }
                 }
                 break;
@@ -335,6 +342,10 @@ namespace Samurai.ThreeD
                         m_state = callCallback()?
                             eState.RunningEnd:
                             eState.Stop;
+                    }
+                    else
+                    {
+                        m_state = eState.Stop;
                     }
                 }
                 break;

@@ -339,10 +339,19 @@ namespace Samurai.App.Home
 				else
 				if(m_UIBoostResultDlg.PressOneMore())
 				{
-					// Unlike ExecBoost, this repeat call does not check m_Success. The result
-					// dialog is shown again whichever way it went.
 					yield return cGameManager.StartCoroutine( m_Casino.executeDrumUp() );
 					m_Success = m_Casino.Result;
+					if(m_Success == false)
+					{
+						// リセット
+						GenericUI.ShowCommonDialog(Text.Get("HomeInfo"), Text.Get("HomeCasinoResetDlgText"),  3, false);
+						while(GenericUI.IsShowDialog)
+						{
+							yield return null;
+						}
+						m_Phase	= eHomeCasinoPhase.ReEntry;
+						break;
+					}
 
 					m_UIBoost.ApplyDrumUp();
 					m_UICommon.UpdateShowMoney();

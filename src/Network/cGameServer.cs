@@ -3211,9 +3211,12 @@ namespace Samurai.Network
                 {
                     yield return finishPointQuest(data, res.PointBase, res.PointBonus, res.PointLimitedBonus, res.PointPenalty, res.PointContinue, res.PointQuestRewards, res.PointQuestPresentRewards, res.PointQuestNextRewards, res.TotalPoint, res.SubtotalPoint);
                 }
-                // For map quests finishQuest runs even when the response is not OK or the quest
-                // was lost, unlike the wave branch above.
-                yield return finishQuest(data, res.result.PlayerExp, res.result.SamuraiExp, (int)res.result.Money, (int)res.money, res.result.ItemBox, res.result.BattleReward, res.result.MissionReward, res.result.QuestReward, res.result.BattleBonus, res.result.LuckBonus, res.flag, res.friends);
+                // For map quests finishQuest runs on an OK response even when the quest was lost,
+                // unlike the wave branch above.
+                if (m_ResponseCode == eApiResponseCode.OK)
+                {
+                    yield return finishQuest(data, res.result.PlayerExp, res.result.SamuraiExp, (int)res.result.Money, (int)res.money, res.result.ItemBox, res.result.BattleReward, res.result.MissionReward, res.result.QuestReward, res.result.BattleBonus, res.result.LuckBonus, res.flag, res.friends);
+                }
 			}
 
 			// 参加回数を記録

@@ -286,6 +286,33 @@ namespace Samurai.Tests
 			}
 		}
 
+		/// <summary>
+		/// Quest 1 ended lost (quest/endmap) and then ended again, as the field ends it: the server, which holds
+		/// no quest of the player any more, refuses the second end, whose dialog the player closes. The refused
+		/// end applies nothing: the player keeps his money and the quest's flags.
+		/// </summary>
+		[Fact]
+		public void RefusedMapQuestEndKeepsTheMoneyAndQuestFlags()
+		{
+			if (!QuestGame.InOwnProcess(nameof(RefusedMapQuestEndKeepsTheMoneyAndQuestFlags)))
+				return;
+			using (QuestGame game = new QuestGame())
+			{
+				game.Enter(1);
+				cFieldData data = QuestGame.Params.FieldData;
+				QuestGame.Run(QuestGame.Params.GameServer.endQuest(data, eResultStatus.Lose, 0, null));
+				int money = QuestGame.Params.Player.Money;
+				uint flag = QuestGame.Params.QuestTable.getQuestFlag(1);
+				bool done = false;
+				cGameManager.StartCoroutine(QuestGame.Finish(QuestGame.Params.GameServer.endQuest(data, eResultStatus.Lose, 0, null), () => done = true));
+				QuestGame.Until(() => QuestGame.Find("CommonDialog/Window/BottomParts/Agree/AgreeButton") != null, 30);
+				game.Tap("CommonDialog/Window/BottomParts/Agree/AgreeButton");
+				QuestGame.Until(() => done, 30);
+				Assert.Equal(money, QuestGame.Params.Player.Money);
+				Assert.Equal(flag, QuestGame.Params.QuestTable.getQuestFlag(1));
+			}
+		}
+
 		/// <summary>The samurai of the battle's first turn order thumb.</summary>
 		static cSamurai FirstInOrder()
 		{

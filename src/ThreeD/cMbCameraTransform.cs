@@ -213,19 +213,13 @@ namespace Samurai.ThreeD
                 
                 m_time += Time.deltaTime;
 
-                // With no callback, the run stops at the end of time or on a stop request.
+                // With no callback, callCallback answers false, so the run stops at the end of
+                // time or on a stop request.
                 if( ( !isRunning )||( m_StopRequest ) ) 
                 {
-                    if( m_callback != null ) 
-                    {
-                        m_state = callCallback()?
-                            eState.RunningEnd:
-                            eState.Stop;
-                    }
-                    else
-                    {
-                        m_state = eState.Stop;
-                    }
+                    m_state = callCallback()?
+                        eState.RunningEnd:
+                        eState.Stop;
                 }
 
                 break;
@@ -264,16 +258,9 @@ namespace Samurai.ThreeD
 
                 if( ( !isRunning )||( m_StopRequest ) ) 
                 {
-                    if( m_callback != null ) 
-                    {
-                        m_state = callCallback()?
-                            eState.RunningEnd:
-                            eState.Stop;
-                    }
-                    else
-                    {
-                        m_state = eState.Stop;
-                    }
+                    m_state = callCallback()?
+                        eState.RunningEnd:
+                        eState.Stop;
                 }
                 break;
             case eCameraTransform.Rotate: 
@@ -337,16 +324,9 @@ namespace Samurai.ThreeD
 
                 if( ( !isRunning )||( m_StopRequest ) ) 
                 {
-                    if( m_callback != null ) 
-                    {
-                        m_state = callCallback()?
-                            eState.RunningEnd:
-                            eState.Stop;
-                    }
-                    else
-                    {
-                        m_state = eState.Stop;
-                    }
+                    m_state = callCallback()?
+                        eState.RunningEnd:
+                        eState.Stop;
                 }
                 break;
 
